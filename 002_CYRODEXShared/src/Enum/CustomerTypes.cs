@@ -1,0 +1,11 @@
+namespace CYRODEX.Shared.Enum
+{
+    /// <summary>
+    /// Explicit values from 1; a default zero matches no member.
+    /// </summary>
+    public enum CustomerTypes
+    {
+        Supplier = 1,
+        Consumer = 2
+    }
+}

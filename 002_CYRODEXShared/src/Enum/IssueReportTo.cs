@@ -1,0 +1,11 @@
+namespace CYRODEX.Shared.Enum
+{
+    /// <summary>
+    /// Explicit values from 1; a default zero matches no member.
+    /// </summary>
+    public enum IssueReportTo
+    {
+        TenantProvider = 1,
+        TenantConsumer = 2
+    }
+}

@@ -1,0 +1,17 @@
+namespace CYRODEX.Shared.Enum
+{
+    /// <summary>
+    /// Explicit values from 1; a default zero matches no member.
+    /// </summary>
+    public enum OrgnTypes
+    {
+        Academic = 1,
+        Technology = 2,
+        Warehouse = 3,
+        Retail = 4,
+        Service = 5,
+        Manufacturing = 6,
+        Health = 7,
+        Consortium = 8
+    }
+}

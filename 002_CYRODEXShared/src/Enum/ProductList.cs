@@ -1,0 +1,12 @@
+namespace CYRODEX.Shared.Enum
+{
+    /// <summary>
+    /// Explicit values from 1; a default zero matches no member.
+    /// </summary>
+    public enum ProductList
+    {
+        CYRODEX = 1,
+        ScomsWeb = 2,
+        ScomsMobile = 3
+    }
+}

@@ -1,0 +1,11 @@
+namespace CYRODEX.Shared.Enum;
+
+/// <summary>
+/// Explicit values from 1; a default zero matches no member.
+/// </summary>
+public enum StudentClassChangeStatus
+{
+    Upgrade = 1,
+    Downgrade = 2,
+    Retain = 3
+}

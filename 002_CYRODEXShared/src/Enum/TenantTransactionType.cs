@@ -1,0 +1,11 @@
+namespace CYRODEX.Shared.Enum
+{
+	/// <summary>
+	/// Explicit values from 1; a default zero matches no member.
+	/// </summary>
+	public enum TenantTransactionType
+	{
+		Invoice = 1,
+		Payment = 2
+	}
+}

@@ -1,0 +1,12 @@
+namespace CYRODEX.Shared.Enum;
+
+/// <summary>
+/// None is 0, so an unset value means no change.
+/// </summary>
+public enum TransportationChangeStatus
+{
+    None = 0,
+    Added = 1,
+    Removed = 2,
+    Changed = 3
+}

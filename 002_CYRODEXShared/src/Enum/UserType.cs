@@ -1,0 +1,15 @@
+namespace CYRODEX.Shared.Enum
+{
+    /// <summary>
+    /// EmployeeAndParent is its own value 4, not a flag combination.
+    /// </summary>
+    public enum UserType
+    {
+        Student = 1,
+        Employee = 2,
+        Parent = 3,
+        EmployeeAndParent = 4,
+        Member = 5,
+        ContactPerson = 6
+    }
+}

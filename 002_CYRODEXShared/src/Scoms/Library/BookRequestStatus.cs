@@ -1,0 +1,12 @@
+namespace CYRODEX.Shared.Scoms.Library;
+/// <summary>
+/// Starts at 1, so a default zero value matches no request status.
+/// </summary>
+public enum BookRequestStatus
+{
+    Pending=1,
+    Queued,
+    Approved,
+    Rejected,
+    Cancelled
+}

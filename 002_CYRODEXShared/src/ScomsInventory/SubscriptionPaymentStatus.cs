@@ -1,0 +1,14 @@
+using System.ComponentModel;
+
+namespace CYRODEX.Shared.ScomsInventory;
+/// <summary>
+/// Values are fixed explicitly from 1; zero matches no payment status.
+/// </summary>
+public enum SubscriptionPaymentStatus
+{
+    Pending = 1,
+    Completed = 2,
+    [Description("Completed Without Billing")]
+    CompletedWithoutBilling=3,
+    Canceled=4
+}

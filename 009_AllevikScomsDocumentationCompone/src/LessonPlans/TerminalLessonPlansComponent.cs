@@ -1,0 +1,88 @@
+namespace Allevik.Scoms.Documentation.Components.LessonPlans;
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Components;
+using CYRODEX.UI.Components.Interface;
+
+public partial class TerminalLessonPlansComponent:ComponentBase
+{
+    /// <summary>
+    /// Stores the grid's sort first so the view keeps its indicator, then reloads from the server
+    /// in that order.
+    /// </summary>
+    private async Task GridSortAsync(Allevik.Scoms.Shared.Components.Grid.ScomsGridView<CYRODEX.Shared.Dtos.Students.Academic.DtoForTerminalLessonPlan>.GridSort gridSort)
+    {
+        GridSort.SortingMode = gridSort.SortingMode;
+        GridSort.Field = gridSort.Field;
+        var filter = TerminalLessonPlanFilter;
+        // Both switches write to the shared TerminalLessonPlanFilter, not to a copy; an unmapped
+        // field keeps the previous SortBy.
+        filter.SortBy = gridSort.Field switch
+        {
+            nameof(CYRODEX.Shared.Dtos.Students.Academic.DtoForTerminalLessonPlan.ClassName) => CYRODEX.Shared.Dtos.Students.Academic.TerminalLessonPlanSortBy.ClassName,
+            nameof(CYRODEX.Shared.Dtos.Students.Academic.DtoForTerminalLessonPlan.SectionName) =>  CYRODEX.Shared.Dtos.Students.Academic.TerminalLessonPlanSortBy.SectionName,
+            nameof(CYRODEX.Shared.Dtos.Students.Academic.DtoForTerminalLessonPlan.GroupName) =>  CYRODEX.Shared.Dtos.Students.Academic.TerminalLessonPlanSortBy.GroupName,
+            nameof(CYRODEX.Shared.Dtos.Students.Academic.DtoForTerminalLessonPlan.SubjectName) => CYRODEX.Shared.Dtos.Students.Academic.TerminalLessonPlanSortBy.SubjectName,
+            nameof(CYRODEX.Shared.Dtos.Students.Academic.DtoForTerminalLessonPlan.TeacherName) => CYRODEX.Shared.Dtos.Students.Academic.TerminalLessonPlanSortBy.TeacherName,
+            nameof(CYRODEX.Shared.Dtos.Students.Academic.DtoForTerminalLessonPlan.ExamTypeName) => CYRODEX.Shared.Dtos.Students.Academic.TerminalLessonPlanSortBy.ExamTypeName,
+            nameof(CYRODEX.Shared.Dtos.Students.Academic.DtoForTerminalLessonPlan.Lesson) => CYRODEX.Shared.Dtos.Students.Academic.TerminalLessonPlanSortBy.Lesson,
+            nameof(CYRODEX.Shared.Dtos.Students.Academic.DtoForTerminalLessonPlan.ProjectWork) => CYRODEX.Shared.Dtos.Students.Academic.TerminalLessonPlanSortBy.ProjectWork,
+            nameof(CYRODEX.Shared.Dtos.Students.Academic.DtoForTerminalLessonPlan.Experiment) => CYRODEX.Shared.Dtos.Students.Academic.TerminalLessonPlanSortBy.Experiment,
+            nameof(CYRODEX.Shared.Dtos.Students.Academic.DtoForTerminalLessonPlan.EstimatedPeriod) => CYRODEX.Shared.Dtos.Students.Academic.TerminalLessonPlanSortBy.EstimatedPeriod,
+            _ =>TerminalLessonPlanFilter.SortBy
+        };
+        var filter1 = TerminalLessonPlanFilter;
+        // Any mode other than Ascending or Descending sends None, leaving the order to the server.
+        filter1.SortType = gridSort.SortingMode switch
+        {
+            Allevik.Scoms.Shared.Components.Grid.Enum.SortingMode.Ascending=>CYRODEX.Shared.Enum.SortType.Ascending,
+            Allevik.Scoms.Shared.Components.Grid.Enum.SortingMode.Descending=>CYRODEX.Shared.Enum.SortType.Descending,
+            _=>CYRODEX.Shared.Enum.SortType.None
+        };
+        await RefreshLessonPlansAsync().ConfigureAwait(false);
+    }
+
+    private async Task<Allevik.Scoms.Shared.Interface.ExportDto<CYRODEX.Shared.Dtos.Students.Academic.DtoForTerminalLessonPlan>> OnExportAsync()
+    {
+        ExportDto = new Allevik.Scoms.Shared.Interface.ExportDto<CYRODEX.Shared.Dtos.Students.Academic.DtoForTerminalLessonPlan>();
+        
+        try
+        {
+            ShowExportSpinner = true;
+            // Runs only when the first row's TotalCount exceeds the rows held, i.e. the grid shows
+            // a single page; a null or empty list compares false and the loaded rows are exported
+            // as they are.
+            if (TerminalLessonPlans?.FirstOrDefault()?.TotalCount > TerminalLessonPlans?.Count())
+            {
+                // Asks for one page as large as the whole result set, so a total of 230 gives
+                // PageSize 230 and PageNumber 1. These values stay on the shared filter and apply
+                // to later reloads too.
+                TerminalLessonPlanFilter.PageSize=TerminalLessonPlans?.FirstOrDefault()?.TotalCount??0;
+                TerminalLessonPlanFilter.PageNumber = 1;
+                TerminalLessonPlans =await LessonPlanClient.GetTerminalLessonPlansAsync(TerminalLessonPlanFilter).ConfigureAwait(false);
+            }
+            // Takes the rows in the grid's current sort order rather than the fetched order, so
+            // the report matches what the user sees.
+            ExportDto.Data = TerminalLessonPlansGridView?.SortedDataSource;
+            ExportDto.Columns = TerminalLessonPlansGridView?.GetExportColumns();
+            ExportDto.FileName = "Terminal_Lesson_Plans";
+            ExportDto.Note = "Terminal Lesson Plans Report";
+        }
+        catch (Exception e)
+        {
+            // On failure the partly filled ExportDto is still returned after the spinner is
+            // cleared.
+            ToastService.ShowError(e.Message);
+        }
+        finally
+        {
+            ShowExportSpinner = false;
+            // ConfigureAwait(false) may resume off the render context, so the re-render goes
+            // through InvokeAsync.
+            await InvokeAsync(StateHasChanged).ConfigureAwait(false);
+        }
+        return ExportDto;
+    }
+    
+}

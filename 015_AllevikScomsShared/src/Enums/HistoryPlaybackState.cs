@@ -1,0 +1,14 @@
+namespace Allevik.Scoms.Shared.Enums
+{
+    /// <summary>
+    /// State of a location history replay.
+    /// </summary>
+    public enum HistoryPlaybackState
+    {
+        None,
+        Playing,
+        Paused,
+        Ended
+    }
+
+}

@@ -1,0 +1,11 @@
+namespace Allevik.Scoms.Shared.Enums
+{
+    /// <summary>
+    /// Colour scheme of the JSON viewer.
+    /// </summary>
+    public enum JsonViewerTheme
+    {
+        Light,
+        Dark
+    }
+}

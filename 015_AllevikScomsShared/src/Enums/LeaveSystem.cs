@@ -1,0 +1,11 @@
+namespace Allevik.Scoms.Shared.Enums
+{
+    /// <summary>
+    /// Period over which leave is counted, starting at 1.
+    /// </summary>
+    public enum LeaveSystem
+    {
+        Monthly=1,
+        Yearly
+    }
+}

@@ -1,0 +1,11 @@
+namespace Allevik.Scoms.Shared.Enums
+{
+    /// <summary>
+    /// Institution kind, starting at 1.
+    /// </summary>
+    public enum OfficeType
+    {
+        School = 1,
+        College
+    }
+}

@@ -1,0 +1,12 @@
+namespace Allevik.Scoms.Shared.Enums
+{
+    /// <summary>
+    /// Font styling of text.
+    /// </summary>
+    public enum TextStyle
+    {
+        Normal,
+        Bold,
+        Italic
+    }
+}

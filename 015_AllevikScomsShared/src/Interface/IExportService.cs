@@ -1,0 +1,39 @@
+namespace Allevik.Scoms.Shared.Interface
+{
+    /// <summary>
+    /// Writes tabular data to Excel or PDF.
+    /// </summary>
+    public interface IExportService
+    {
+        /// <summary>
+        /// totalRow is added as the final row when given; headerDetails are rows of text shown
+        /// above the table.
+        /// </summary>
+        Task ExportToExcelAsync<T>(
+            IEnumerable<string> columns,
+            IEnumerable<T> data,
+            string fileName,
+            T totalRow = default,
+            string? note = null,
+            string[][]? headerDetails = null);
+
+        /// <summary>
+        /// Defaults to portrait orientation.
+        /// </summary>
+        Task ExportToPdfAsync<T>(
+        IEnumerable<string> columns,
+        IEnumerable<T> data,
+        T totalRow = default,
+        string? note = null,
+        string[][]? headerDetails = null,
+        bool isPotrait = true);
+
+        /// <summary>
+        /// Overloads that take every option in a single DTO.
+        /// </summary>
+        Task ExportToExcelAsync<T>(ExportDto<T> excelExport);
+        Task ExportToPdfAsync<T>(ExportDto<T> pdfExport);
+
+
+    }
+}

@@ -1,0 +1,56 @@
+using CYRODEX.Shared.Dtos.Address;
+using CYRODEX.Shared.Scoms;
+using Allevik.Scoms.Shared.Dtos;
+using System.Collections.Generic;
+
+namespace Allevik.Scoms.Shared.Interface
+{
+    /// <summary>
+    /// Fetches master lists for dropdowns and lookups.
+    /// </summary>
+    public interface IMasterDataService
+    {
+        /// <summary>
+        /// Fiscal years, offices and the offices open to the current user.
+        /// </summary>
+        Task<List<DtoForFiscalYear>> GetFiscalYearsAsync();
+        Task<List<DtoForOfficeDetail>> GetOffices();
+        Task<List<DtoForUserOffice>> GetUserOffices();
+        /// <summary>
+        /// Address hierarchy: states, districts and municipalities.
+        /// </summary>
+        Task<List<DtoForGetAllStates>> GetStatesAsync();
+        Task<List<DtoForGetAllDistricts>> GetDistrictsAsync();
+        Task<List<DtoForGetAllMunicipalities>> GetMunicipalitiesAsync();
+        Task<List<DtoForOccupation>> GetOccupationsAsync();
+
+        /// <summary>
+        /// Academic structure lists.
+        /// </summary>
+        Task<List<DtoForLevels>> GetLevelsAsync();
+        Task<List<DtoForStudentClasses>> GetClassesAsync();
+        Task<List<DtoForStudentSection>> GetSectionsAsync();
+        Task<List<DtoForShift>> GetShiftsAsync();
+        Task<List<DtoForGroupType>> GetGroupTypesAsync();
+
+        /// <summary>
+        /// Staff organization lists.
+        /// </summary>
+        Task<List<DtoForScomsStaffGroup>> GetStaffGroupsAsync();
+        Task<List<DtoForStaffDepartment>> GetDepartmentsAsync();
+        Task<List<DtoForStaffDesignation>> GetDesignationsAsync();
+
+        /// <summary>
+        /// Student profile lookup lists.
+        /// </summary>
+        Task<List<DtoForYear>> GetYearsAsync();
+        Task<List<DtoForHouse>> GetHousesAsync();
+        Task<List<DtoForReligion>> GetReligionsAsync();
+        Task<List<DtoForRelation>> GetRelationsAsync();
+        Task<List<DtoForStudentCast>> GetCastesAsync();
+        Task<List<DtoForNationality>> GetNationalitiesAsync();
+        Task<List<DtoForFreeTypes>> GetFreeTypesAsync();
+        Task<List<DtoForHobbies>> GetHobbiesAsync();
+        Task<List<DtoForMonth>> GetMonthsAsync();
+    }
+}

@@ -1,0 +1,62 @@
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Authorization;
+using Allevik.Scoms.Library.Messages.Student;
+using Allevik.Scoms.Shared.Helper;
+using Allevik.Scoms.Shared.Security;
+using CYRODEX.Shared.Scoms;
+using CYRODEX.Shared;
+using CYRODEX.Shared.Enum;
+using CYRODEX.Client.UI;
+using CYRODEX.Shared.Dtos.Request;
+using Microsoft.JSInterop;
+using CYRODEX.Shared.Dtos.Response;
+using CYRODEX.Shared.General;
+using Allevik.Scoms.Library.Extensions;
+using Allevik.Scoms.Ticket.Messages;
+using Allevik.Scoms.Students.Messages.Student;
+using Blazored.LocalStorage;
+using Allevik.Scoms.Shared.Messages.Student;
+using Allevik.Scoms.Documentation.Messages;
+using Allevik.Scoms.Shared.Interface;
+using Allevik.Scoms.Students.Client.Clients;
+using CYRODEX.Shared.Constants;
+#nullable disable
+namespace Allevik.Scoms.Students.Components.StudentProfile
+{
+    public partial class StudentProfileComponent : ComponentBase, IAsyncDisposable
+    {
+        async Task PrintReceipt(CYRODEX.Shared.Dtos.Response.Response response)
+        {
+            // The amount in words is set on the first student entry before rendering, so the PDF
+            // script receives it along with the rest of StudentInfos.
+            response.IntimationInfo.StudentInfos.FirstOrDefault().InWords = Allevik.Scoms.Shared.Helper.StringHelper.AmountToWords((long)response?.IntimationInfo?.StudentInfos?.FirstOrDefault()?.IntimationMaster?.TenderAmount);
+            if (response?.IntimationInfo?.TransactionTemplate == null)
+            {
+                // The office default is used only when the response carries no template of its
+                // own.
+                var defaultTemplate = await TemplateClient.GetDefaultTemplateAsync(OfficeId, TemplateType.StudentReceipt, "").ConfigureAwait(false);
+                response.IntimationInfo.TransactionTemplate =new TransactionTemplate()
+                {
+                    TemplateMaster =defaultTemplate.TemplateMaster, 
+                    ReceiptTemplate = defaultTemplate.ReceiptTemplate
+                };
+                // This check runs only when the office default was used. A template already
+                // attached to the response goes straight to rendering without it.
+                if (response?.IntimationInfo?.TransactionTemplate?.TemplateMaster is null || response?.IntimationInfo?.TransactionTemplate?.ReceiptTemplate?.Any()==false)
+                {
+                    // Returning here means no PDF is generated and no previewer opens.
+                    ToastService.ShowError("Receipt template is missing, please design the receipt template first, or contact with service provider.");
+                    return;
+                }
+                defaultTemplate = null;
+            }
+            // The JS function gets the student entries, the template master and the receipt
+            // template in that order, and returns the URL the previewer opens.
+            var pdfUrl = await JSRuntime.InvokeAsync<string>("generateInvoicePdf", response?.IntimationInfo?.StudentInfos,response?.IntimationInfo?.TransactionTemplate?.TemplateMaster, response?.IntimationInfo?.TransactionTemplate?.ReceiptTemplate);
+            Previewer.OpenPreviewer(pdfUrl, "Receipt", async (w) =>
+            {
+
+            });
+        }
+    }
+}

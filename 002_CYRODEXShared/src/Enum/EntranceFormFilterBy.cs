@@ -7,5 +7,9 @@ public enum EntranceFormFilterBy
 {
     All,
     Admitted,
-    Pending
+    Pending,
+    None,
+    New,
+    Approved,
+    Student
 }

@@ -20,6 +20,8 @@ namespace CYRODEX.Shared.Enum
         Lms = 13,
         Communication = 14,
         Vouchers = 15,
-        Aims = 16
+        Aims = 16,
+        Subscription = 17,
+        SubscriptionDocument = 18
     }
 }

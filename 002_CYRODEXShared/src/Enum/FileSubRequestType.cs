@@ -6,6 +6,7 @@ namespace CYRODEX.Shared.Enum
     public enum FileSubRequestType
     {
         Images = 1,
-        Documents = 2
+        Documents = 2,
+        Subscription = 3
     }
 }

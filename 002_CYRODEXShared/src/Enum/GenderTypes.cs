@@ -1,10 +1,11 @@
 namespace CYRODEX.Shared.Enum
 {
     /// <summary>
-    /// Explicit values from 1; a default zero matches no member.
+    /// Unknown is the default zero; the genders count from 1.
     /// </summary>
     public enum GenderTypes
     {
+        Unknown = 0,
         Male = 1,
         Female = 2,
         Others = 3

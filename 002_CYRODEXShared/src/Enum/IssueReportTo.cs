@@ -6,6 +6,7 @@ namespace CYRODEX.Shared.Enum
     public enum IssueReportTo
     {
         TenantProvider = 1,
-        TenantConsumer = 2
+        TenantConsumer = 2,
+        Allevik = 3
     }
 }

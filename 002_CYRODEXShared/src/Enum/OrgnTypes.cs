@@ -12,6 +12,14 @@ namespace CYRODEX.Shared.Enum
         Service = 5,
         Manufacturing = 6,
         Health = 7,
-        Consortium = 8
+        Consortium = 8,
+        HeadOffice = 9,
+        Profit = 10,
+        Corporate = 11,
+        Hotel = 12,
+        Pan = 13,
+        School = 14,
+        ClassBased = 15,
+        customer = 16
     }
 }

@@ -7,6 +7,7 @@ namespace CYRODEX.Shared.Enum
     {
         CYRODEX = 1,
         ScomsWeb = 2,
-        ScomsMobile = 3
+        ScomsMobile = 3,
+        Office = 4
     }
 }

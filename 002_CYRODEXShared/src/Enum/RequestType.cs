@@ -6,6 +6,9 @@ namespace CYRODEX.Shared.Enum
     public enum RequestType
     {
         Web = 1,
-        Mobile = 2
+        Mobile = 2,
+        UI = 3,
+        Admitted = 4,
+        Add = 5
     }
 }

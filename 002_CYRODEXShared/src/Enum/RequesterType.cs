@@ -6,6 +6,8 @@ namespace CYRODEX.Shared.Enum
     public enum RequesterType
     {
         Staff = 1,
-        Student = 2
+        Student = 2,
+        Employee = 3,
+        Teacher = 4
     }
 }

@@ -14,6 +14,10 @@ namespace CYRODEX.Shared.Enum
         [Description("Half Yearly")]
         HalfYearly,
         Yearly,
-        Flat
+        Flat,
+        Data = 7,
+        FREEMIUM = 8,
+        QualityMonth = 9,
+        Trial = 10
     }
 }

@@ -6,6 +6,7 @@ namespace CYRODEX.Shared.Enum
 	public enum TenantTransactionType
 	{
 		Invoice = 1,
-		Payment = 2
+		Payment = 2,
+		ClientReceivables = 3
 	}
 }

@@ -2,7 +2,6 @@ using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
 using NepDate;
-using CYRODEX.Shared.Dtos.Common;
 using System.Text.RegularExpressions;
 
 namespace CYRODEX.Shared.ExcelService

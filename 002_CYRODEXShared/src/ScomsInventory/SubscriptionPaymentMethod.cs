@@ -9,5 +9,7 @@ public enum SubscriptionPaymentMethod
     [Description("Online Qr")]
     OnlineQr,
     [Description("Bank Transfer")]
-    BankTransfer
+    BankTransfer,
+    BankDeposit,
+    ConnectIps
 }

@@ -10,5 +10,6 @@ public enum SubscriptionPaymentStatus
     Completed = 2,
     [Description("Completed Without Billing")]
     CompletedWithoutBilling=3,
-    Canceled=4
+    Cancelled=4,
+    Due = 5
 }

@@ -8,6 +8,7 @@ using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Interface;
 using System.Net;
 using System.Net.Http.Json;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Shared.Services
 {

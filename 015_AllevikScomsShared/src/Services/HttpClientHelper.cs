@@ -8,6 +8,7 @@ using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Interface.ClientInfoDetector;
 using System.IdentityModel.Tokens.Jwt;
 using System.Net.Http.Headers;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Shared.Services;
 public class HttpClientHelper(

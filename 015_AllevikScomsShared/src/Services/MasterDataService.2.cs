@@ -16,7 +16,7 @@ public partial class MasterDataService : IMasterDataService
     /// </summary>
     public async Task<List<DtoForStudentClasses>> GetClassFromCacheAsync()
     {
-        var list = await localStorageService.GetItemAsync<List<DtoForStudentClasses>>("studentClasses").ConfigureAwait(false);
+        var list = await _localStorageService.GetItemAsync<List<DtoForStudentClasses>>("studentClasses").ConfigureAwait(false);
         // An empty stored list counts as a miss, so an empty result from the server is fetched
         // again on every call.
         if (list == null || !list.Any())
@@ -25,7 +25,7 @@ public partial class MasterDataService : IMasterDataService
             // Only active classes are stored, so a class made active later stays absent until the
             // cache is cleared.
             list = list.Where(x => x.IsActive).ToList();
-            await localStorageService.SetItemAsync("studentClasses", list).ConfigureAwait(false);
+            await _localStorageService.SetItemAsync("studentClasses", list).ConfigureAwait(false);
         }
         return list;
     }
@@ -33,11 +33,11 @@ public partial class MasterDataService : IMasterDataService
     public async Task<List<DtoForStaffDepartment>> GetDepartmentFromCacheAsync()
     {
 
-        var list = await localStorageService.GetItemAsync<List<DtoForStaffDepartment>>("departments").ConfigureAwait(false);
+        var list = await _localStorageService.GetItemAsync<List<DtoForStaffDepartment>>("departments").ConfigureAwait(false);
         if (list == null || !list.Any())
         {
             list = await _departmentClient.DepartmentsAsync().ConfigureAwait(false);
-            await localStorageService.SetItemAsync("departments", list).ConfigureAwait(false);
+            await _localStorageService.SetItemAsync("departments", list).ConfigureAwait(false);
         }
         return list;
 
@@ -46,11 +46,11 @@ public partial class MasterDataService : IMasterDataService
     public async Task<List<DtoForStaffDesignation>> GetDesignationFromCacheAsync()
     {
 
-        var list = await localStorageService.GetItemAsync<List<DtoForStaffDesignation>>("designations").ConfigureAwait(false);
+        var list = await _localStorageService.GetItemAsync<List<DtoForStaffDesignation>>("designations").ConfigureAwait(false);
         if (list == null || !list.Any())
         {
             list = await _designationClient.DesignationsAsync().ConfigureAwait(false);
-            await localStorageService.SetItemAsync("designations", list).ConfigureAwait(false);
+            await _localStorageService.SetItemAsync("designations", list).ConfigureAwait(false);
         }
         return list;
 
@@ -59,14 +59,14 @@ public partial class MasterDataService : IMasterDataService
     public async Task<List<DtoForGetAllDistricts>> GetDistricrtFromCacheAsync()
     {
 
-        var list = await localStorageService.GetItemAsync<List<DtoForGetAllDistricts>>("districts").ConfigureAwait(false);
+        var list = await _localStorageService.GetItemAsync<List<DtoForGetAllDistricts>>("districts").ConfigureAwait(false);
         // Same rule as the other lookups, written as an early return: a non-empty stored list
         // wins.
         if (list != null && list.Any())
             return list;
 
         list = await _addressClient.GetAllDistrictsAsync().ConfigureAwait(false);
-        await localStorageService.SetItemAsync("districts", list).ConfigureAwait(false);
+        await _localStorageService.SetItemAsync("districts", list).ConfigureAwait(false);
         return list;
     }
 }

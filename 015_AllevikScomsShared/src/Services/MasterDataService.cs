@@ -12,9 +12,9 @@ namespace Allevik.Scoms.Shared.Services
     /// fiscal years and castes are read from browser local storage first and fetched only when the
     /// stored list is missing or empty.
     /// </summary>
-    public class MasterDataService : IMasterDataService
+    public partial class MasterDataService : IMasterDataService
     {
-        private ILocalStorageService _localStorage;
+        private ILocalStorageService _localStorageService;
         private IAddressClient _addressClient;
         private IOccupationClient _occupationClient;
         private ILevelsClient _levelsClient;
@@ -61,7 +61,7 @@ namespace Allevik.Scoms.Shared.Services
                                  IDepartmentClient departmentClient,
                                  ILocalStorageService localStorageService)
         {
-            _localStorage = localStorageService;
+            _localStorageService = localStorageService;
             _addressClient = addressClient;
             _occupationClient = occupationClient;
             _levelsClient = levelsClient;
@@ -90,16 +90,16 @@ namespace Allevik.Scoms.Shared.Services
         {
             // The local storage key "FiscalYears" is shared with anything else reading or clearing
             // this cache; renaming it leaves old entries behind and forces a refetch.
-            var years = await _localStorage.GetItemAsync<List<DtoForFiscalYear>>("FiscalYears").ConfigureAwait(false);
+            var years = await _localStorageService.GetItemAsync<List<DtoForFiscalYear>>("FiscalYears").ConfigureAwait(false);
             // An empty stored list is treated the same as a missing one, so a server that
             // genuinely has no fiscal years is asked again on every call.
             if (years is null || !years.Any())
             {
-                var response = await _fiscalYearClient.GetFiscalYearsAsync().ConfigureAwait(false);
+                var response = await _fiscalYearClient.FiscalYearsAsync().ConfigureAwait(false);
                 years = response;
                 // Whatever the client returned is stored as-is, including an empty list; if the
                 // response is null, the stored value is null and the next call fetches again.
-                await _localStorage.SetItemAsync("FiscalYears", years).ConfigureAwait(false);
+                await _localStorageService.SetItemAsync("FiscalYears", years).ConfigureAwait(false);
             }
             // Cached fiscal years are never refreshed here, so entries added on the server stay
             // invisible until the "FiscalYears" key is removed. No IsActive filter is applied,
@@ -119,20 +119,16 @@ namespace Allevik.Scoms.Shared.Services
 
         public async Task<List<DtoForGetAllStates>> GetStatesAsync()
         {
-            var response= await _addressClient.GetAllProvinces().ConfigureAwait(false);
-            // Address lists come wrapped in a response object; only its Data is returned, with no
-            // active filter.
-            return response.Data;
+            // Address lists are returned as the server sends them, with no active filter.
+            return await _addressClient.GetAllStatesAsync().ConfigureAwait(false);
         }
         public async Task<List<DtoForGetAllDistricts>> GetDistrictsAsync()
         {
-            var response = await _addressClient.GetAllDistricts().ConfigureAwait(false);
-            return response.Data;
+            return await _addressClient.GetAllDistrictsAsync().ConfigureAwait(false);
         }
         public async Task<List<DtoForGetAllMunicipalities>> GetMunicipalitiesAsync()
         {
-            var response = await _addressClient.GetAllMunicipality().ConfigureAwait(false);
-            return response.Data;
+            return await _addressClient.GetAllMunicipalitiesAsync().ConfigureAwait(false);
         }
         public async Task<List<DtoForOccupation>> GetOccupationsAsync()
         {
@@ -154,37 +150,32 @@ namespace Allevik.Scoms.Shared.Services
         }
         public async Task<List<DtoForStudentSection>> GetSectionsAsync()
         {
-            var response = await _sectionClient.GetSectionsAsync().ConfigureAwait(false);
+            var response = await _sectionClient.StudentSectionsAsync().ConfigureAwait(false);
             return response.Where(c => c.IsActive is true).ToList();
         }
         public async Task<List<DtoForShift>> GetShiftsAsync()
         {
-            var response = await _shiftClient.GetShiftsAsync().ConfigureAwait(false);
+            var response = await _shiftClient.GetShftsAsync().ConfigureAwait(false);
             return response.Where(c => c.IsActive is true).ToList();
         }
         public async Task<List<DtoForGroupType>> GetGroupTypesAsync()
         {
-            var response = await _groupTypeClient.GetGroupTypesAsync().ConfigureAwait(false);
+            var response = await _groupTypeClient.GetGroupsAsync().ConfigureAwait(false);
             return response.Where(c => c.IsActive is true).ToList();
         }
         public async Task<List<DtoForScomsStaffGroup>> GetStaffGroupsAsync()
         {
-            var response = await _groupClient.GetGroupsAsync().ConfigureAwait(false);
+            var response = await _groupClient.GroupsAsync().ConfigureAwait(false);
             return response.Where(c => c.IsActive is true).ToList();
         }
         public async Task<List<DtoForStaffDepartment>> GetDepartmentsAsync()
         {
-            var response = await _departmentClient.GetDepartmentsAsync().ConfigureAwait(false);
+            var response = await _departmentClient.DepartmentsAsync().ConfigureAwait(false);
             return response.Where(c => c.IsActive is true).ToList();
         }
         public async Task<List<DtoForStaffDesignation>> GetDesignationsAsync()
         {
-            var response = await _designationClient.GetDesignationsAsync().ConfigureAwait(false);
-            return response.Where(c => c.IsActive is true).ToList();
-        }
-        public async Task<List<DtoForYear>> GetYearsAsync()
-        {
-            var response = await _yearClient.GetYearsAsync().ConfigureAwait(false);
+            var response = await _designationClient.DesignationsAsync().ConfigureAwait(false);
             return response.Where(c => c.IsActive is true).ToList();
         }
         public async Task<List<DtoForHouse>> GetHousesAsync()
@@ -206,7 +197,7 @@ namespace Allevik.Scoms.Shared.Services
         {
             // Castes use the key "studentCasts". The whole list is cached unfiltered, so inactive
             // castes are returned too, both on first fetch and from storage.
-            var castes = await _localStorage.GetItemAsync<List<DtoForStudentCast>>("studentCasts").ConfigureAwait(false);
+            var castes = await _localStorageService.GetItemAsync<List<DtoForStudentCast>>("studentCasts").ConfigureAwait(false);
             // As with fiscal years, an empty stored list counts as a cache miss and triggers
             // another fetch.
             if (castes is null || !castes.Any())
@@ -214,25 +205,23 @@ namespace Allevik.Scoms.Shared.Services
                 castes = await _castClient.GetStudentCastsAsync().ConfigureAwait(false);
                 // The list is written back to storage right after fetching, so later calls skip
                 // the server until the key is cleared.
-                await _localStorage.SetItemAsync("studentCasts", castes).ConfigureAwait(false);
+                await _localStorageService.SetItemAsync("studentCasts", castes).ConfigureAwait(false);
             }
             return castes;
         }
         public async Task<List<DtoForNationality>> GetNationalitiesAsync()
         {
-            var response = await _nationalityClient.GetNationalitiesAsync().ConfigureAwait(false);
+            var response = await _nationalityClient.NationalitiesAsync().ConfigureAwait(false);
             return response.Where(c => c.IsActive is true).ToList();
         }
         public async Task<List<DtoForFreeTypes>> GetFreeTypesAsync()
         {
-            var response = await _freeTypeClient.GetFreeTypesAsync().ConfigureAwait(false);
+            var response = await _freeTypeClient.GetAllFreeTypes().ConfigureAwait(false);
             return response.Where(c => c.IsActive is true).ToList();
         }
         public async Task<List<DtoForHobbies>> GetHobbiesAsync()
         {
-            // The hobbies client's method is GetHobbyNamesAsync, but its result is filtered and
-            // returned like the other DTO lists.
-            var response = await _hobbiesClient.GetHobbyNamesAsync().ConfigureAwait(false);
+            var response = await _hobbiesClient.GetAllHobbiesAsync().ConfigureAwait(false);
             return response.Where(c => c.IsActive is true).ToList();
         }
         public async Task<List<DtoForMonth>> GetMonthsAsync()

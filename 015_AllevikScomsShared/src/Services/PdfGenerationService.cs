@@ -23,6 +23,8 @@ using System.Linq;
 using System.Net.Http;
 using System.Text.Json;
 using System.Threading.Tasks;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
+using IPreviewer = Allevik.Scoms.Shared.Interface.IPreviewer;
 
 namespace Allevik.Scoms.Shared.Services
 {

@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using CYRODEX.Client.Interface.Auth;
 using CYRODEX.Shared.Dtos.Auth;
-using Allevik.Scoms.Shared.Common;
 using Allevik.Scoms.Shared.Dtos;
 using Allevik.Scoms.Shared.Interface;
 using System.Collections.Generic;

@@ -39,5 +39,12 @@ namespace CYRODEX.Client.Services.General
             // are returned as a Response rather than thrown.
             return JsonSerializer.Deserialize<Response>(context, new JsonSerializerOptions() { PropertyNameCaseInsensitive = true });
         }
+
+        public async Task<Response> DeleteOccupationAsync(short id)
+        {
+            var response = await httpClient.DeleteAsync($"/general/api/1/Occupations/deleteoccupation?id={id}").ConfigureAwait(false);
+            var context = await response.Content.ReadAsStringAsync();
+            return JsonSerializer.Deserialize<Response>(context, new JsonSerializerOptions() { PropertyNameCaseInsensitive = true });
+        }
     }
 }

@@ -22,6 +22,11 @@ namespace CYRODEX.Client.Services.General
             return await httpClient.GetFromJsonAsync<DtoForStudentSection>($"/general/api/1/StudentSections/getstudentsection?Id={Id}").ConfigureAwait(false);
         }
 
+        public async Task<DtoForStudentSection> StudentSectionAsync(string sectionName, short Id)
+        {
+            return await httpClient.GetFromJsonAsync<DtoForStudentSection>($"/general/api/1/StudentSections/getstudentsectionbyname?sectionName={sectionName}&Id={Id}").ConfigureAwait(false);
+        }
+
         public async Task<List<DtoForShiftSection>> ShiftSectionAsync(short classId)
         {
             return await httpClient.GetFromJsonAsync<List<DtoForShiftSection>>($"/general/api/1/StudentSections/shiftsections?classId={classId}").ConfigureAwait(false);

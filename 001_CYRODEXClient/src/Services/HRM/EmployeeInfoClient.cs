@@ -224,4 +224,9 @@ public class EmployeeInfoClient : IEmployeeInfoClient
     public async Task<List<DtoForTeacherSubject>?> GetTeacherSubjectsAsync(short staffId, short officeId, short yearId) {
         return await httpClient.GetFromJsonAsync<List<DtoForTeacherSubject>>($"/allevikhrm/api/1/EmployeeInfo/getteachersubjects?staffId={staffId}&officeId={officeId}&ayearId={yearId}").ConfigureAwait(false);
     }
+
+    public async Task<CYRODEX.Shared.Enum.JobStatus> GetEmployeeStatusAsync(int staffId)
+    {
+        return await httpClient.GetFromJsonAsync<CYRODEX.Shared.Enum.JobStatus>($"/allevikhrm/api/1/EmployeeInfo/employeestatus?staffId={staffId}").ConfigureAwait(false);
+    }
 }

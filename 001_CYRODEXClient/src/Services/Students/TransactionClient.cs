@@ -252,5 +252,13 @@ namespace CYRODEX.Client.Services.Students
         {
             return await httpClient.GetFromJsonAsync<IEnumerable<DtoForAdvanceGeneratedInvoices>>($"scomsbilling/api/1/Transactions/advanceGeneratedInvoices?fiscalYearId={fiscalYearId}").ConfigureAwait(false);
         }
+
+        public async Task<FeePaymentResponse> FeePaymentProcessAsync(DtoForFeePaymentProcessing feePaymentProcesssing)
+        {
+            var response = await httpClient.PostAsJsonAsync("scomsbilling/api/1/Transactions/feepaymentprocess", feePaymentProcesssing).ConfigureAwait(false);
+            string context = await response.Content.ReadAsStringAsync();
+
+            return JsonSerializer.Deserialize<FeePaymentResponse>(context, new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
+        }
     }
 }

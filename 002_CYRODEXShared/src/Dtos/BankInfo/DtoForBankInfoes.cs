@@ -1,7 +1,7 @@
 using CYRODEX.Shared.Enum;
 using System.ComponentModel.DataAnnotations;
 
-namespace CYRODEX.Shared.Dtos.BankInfo
+namespace CYRODEX.Shared.Scoms
 {
     /// <summary>
     /// Bank master record per organisation, picked by DtoForEmployeeBankInfoes.BankId.

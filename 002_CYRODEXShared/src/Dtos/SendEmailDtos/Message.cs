@@ -14,7 +14,7 @@ namespace CYRODEX.Shared.Dtos.SendEmailDtos
 		{
 			// Makes a new list with one address per input string, in the same order. Empty input
 			// gives an empty list.
-			To = [.. to.Select(x => new MailboxAddress(x))];
+			To = [.. to.Select(x => new MailboxAddress(string.Empty, x))];
 			Subject = subject;
 			Content = content;
 			Attachments = attachments;

@@ -14,7 +14,7 @@ namespace CYRODEX.UI.Components.Components.Calendar
         /// This is used if you want show event that is belongs to day in calendar
         /// </summary>
         [Parameter]
-        public List<DateTime> Events { get; set; } = default!;
+        public List<DateTime> Events { get; set; } = new();
         /// <summary>
         /// This is used if you want disable dates in specific range
         /// </summary>
@@ -55,10 +55,10 @@ namespace CYRODEX.UI.Components.Components.Calendar
         #region Variables
         private DateTime CurrentDate { get; set; }
         private DayOfWeek DayOfWeek { get; set; }
-        private List<DateTime> Dates { get; set; } = default!;
+        private List<DateTime> Dates { get; set; } = new();
         private List<DateTime> Months { get; set; } = default!;
         private List<DateTime> Years { get; set; } = default!;
-        private List<string> WeekDays { get; set; } = default!;
+        private List<string> WeekDays { get; set; } = new() { "Sun", "Mon", "Tue", "Wed", "Thu", "Fri", "Sat" };
         private CalendarViews _pickerView;
         #endregion
         #region Methods

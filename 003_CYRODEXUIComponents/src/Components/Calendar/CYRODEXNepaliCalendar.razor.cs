@@ -2,6 +2,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using CYRODEX.UI.Components.Components.Button;
+using CYRODEX.UI.Components.Components.DropDownList;
 using CYRODEX.UI.Components.Components.Spinner;
 using CYRODEX.UI.Components.Dtos;
 using NepDate.Extensions;
@@ -428,27 +429,23 @@ namespace CYRODEX.UI.Components.Components.Calendar
                 builder.AddComponentParameter(18, "ChildContent", new RenderFragment(content => content.AddMarkupContent(19, "<i class=\"fa fa-arrow-left\"></i>")));
                 builder.CloseComponent();
 
-                builder.OpenElement(21, "CYRODEXDropdownList");
-                builder.AddAttribute(22, "TItem", "int");
-                builder.AddAttribute(23, "TValue", "int");
-                builder.AddAttribute(24, "GetItemText", "item => item.ToString()");
-                builder.AddAttribute(25, "GetItemValue", "item => item");
-                builder.AddAttribute(26, "EnableFilter", "true");
-                builder.AddAttribute(27, "DataSource", "YearList");
-                builder.AddAttribute(28, "SelectedValue", "Year");
-                builder.AddAttribute(29, "SelectedValueChanged", "OnYearChanged");
-                builder.CloseElement();
+                builder.OpenComponent<CYRODEXDropdownList<int, int>>(21);
+                builder.AddComponentParameter(24, "GetItemText", (Func<int, string>)(item => item.ToString()));
+                builder.AddComponentParameter(25, "GetItemValue", (Func<int, int>)(item => item));
+                builder.AddComponentParameter(26, "EnableFilter", true);
+                builder.AddComponentParameter(27, "DataSource", YearList);
+                builder.AddComponentParameter(28, "SelectedValue", Year);
+                builder.AddComponentParameter(29, "SelectedValueChanged", EventCallback.Factory.Create<int>(this, OnYearChanged));
+                builder.CloseComponent();
 
-                builder.OpenElement(31, "CYRODEXDropdownList");
-                builder.AddAttribute(32, "TItem", "DtoForMonth");
-                builder.AddAttribute(33, "TValue", "int");
-                builder.AddAttribute(34, "EnableFilter", "true");
-                builder.AddAttribute(35, "DataSource", "Months");
-                builder.AddAttribute(36, "SelectedValue", "MonthId");
-                builder.AddAttribute(37, "GetItemText", "item => item.MonthName");
-                builder.AddAttribute(38, "GetItemValue", "item => (int)item.MonthId");
-                builder.AddAttribute(39, "SelectedValueChanged", "OnMonthChanged");
-                builder.CloseElement();
+                builder.OpenComponent<CYRODEXDropdownList<int, DtoForMonth>>(31);
+                builder.AddComponentParameter(34, "EnableFilter", true);
+                builder.AddComponentParameter(35, "DataSource", Months);
+                builder.AddComponentParameter(36, "SelectedValue", MonthId);
+                builder.AddComponentParameter(37, "GetItemText", (Func<DtoForMonth, string>)(item => item.MonthName));
+                builder.AddComponentParameter(38, "GetItemValue", (Func<DtoForMonth, int>)(item => (int)item.MonthId));
+                builder.AddComponentParameter(39, "SelectedValueChanged", EventCallback.Factory.Create<int>(this, OnMonthChanged));
+                builder.CloseComponent();
 
                 builder.OpenComponent<CYRODEXButton>(41);
                 builder.AddComponentParameter(42, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, NextMonth));
@@ -480,7 +477,7 @@ namespace CYRODEX.UI.Components.Components.Calendar
 
                 foreach (var calenderItem in CalenderItems)
                 {
-                    var date = calenderItem.Date;
+                    var date = calenderItem.Date.Value;
                     builder.OpenElement(53, "div");
                     builder.OpenElement(54, "h6");
                     // Days inside the highlighted range stay clickable even when they fall outside

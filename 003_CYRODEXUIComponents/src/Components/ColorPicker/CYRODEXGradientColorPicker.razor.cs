@@ -3,6 +3,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
+using CYRODEX.UI.Components.Components.DropDownList;
 using CYRODEX.UI.Components.Components.Radio;
 using CYRODEX.UI.Components.Enums;
 
@@ -325,19 +326,17 @@ public class CYRODEXGradientColorPicker : ComponentBase
             {
                 builder.OpenElement(37, "div");
                 builder.AddAttribute(38, "class", "mb-2");
-                builder.OpenElement(39, "CYRODEXDropdownList");
-                builder.AddAttribute(40, "TItem", "string");
-                builder.AddAttribute(41, "TValue", "string");
-                builder.AddAttribute(42, "DataSource", "GradientDirections");
-                builder.AddAttribute(43, "SelectedValue", GradientDirection);
-                builder.AddAttribute(44, "SelectedValueChanged", "OnGradientDirectionSelect");
-                builder.AddAttribute(45, "GetItemText", "item => item");
-                builder.AddAttribute(46, "GetItemValue", "item => item");
-                builder.AddAttribute(47, "EnableFilter", "true");
-                builder.AddAttribute(48, "FloatingLabel", "true");
-                builder.AddAttribute(49, "Label", "Gradient Direction");
-                builder.AddAttribute(50, "Placeholder", "Select Gradient Direction");
-                builder.CloseElement();
+                builder.OpenComponent<CYRODEXDropdownList<string, string>>(39);
+                builder.AddComponentParameter(42, "DataSource", GradientDirections);
+                builder.AddComponentParameter(43, "SelectedValue", GradientDirection);
+                builder.AddComponentParameter(44, "SelectedValueChanged", EventCallback.Factory.Create<string>(this, OnGradientDirectionSelect));
+                builder.AddComponentParameter(45, "GetItemText", (Func<string, string>)(item => item));
+                builder.AddComponentParameter(46, "GetItemValue", (Func<string, string>)(item => item));
+                builder.AddComponentParameter(47, "EnableFilter", true);
+                builder.AddComponentParameter(48, "FloatingLabel", true);
+                builder.AddComponentParameter(49, "Label", "Gradient Direction");
+                builder.AddComponentParameter(50, "Placeholder", "Select Gradient Direction");
+                builder.CloseComponent();
                 builder.CloseElement();
             }
 

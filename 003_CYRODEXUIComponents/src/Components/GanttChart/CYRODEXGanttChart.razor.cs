@@ -1,5 +1,4 @@
 using Microsoft.AspNetCore.Components;
-using CYRODEX.UI.Components.Components.Table;
 using System;
 using System.Collections.Generic;
 using System.Reflection;

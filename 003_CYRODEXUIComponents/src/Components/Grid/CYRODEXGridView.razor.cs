@@ -803,7 +803,7 @@ namespace CYRODEX.UI.Components.Components.Grid
         {
             _currentPage = page;
             // The page number is 1-based. Page 3 at size 10 skips 20 rows and takes up to 10.
-            ItemList = FilteredDataSource
+            ItemList = SortedDataSource
                 .Skip((page - 1) * PageSize)
                 .Take(PageSize);
         }

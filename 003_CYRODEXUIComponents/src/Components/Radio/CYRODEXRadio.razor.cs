@@ -36,6 +36,8 @@ namespace CYRODEX.UI.Components.Components.Radio
         /// </summary>
         private string? GroupName => Parent?.Id;
 
+        private bool IsChecked => Parent is not null && EqualityComparer<T>.Default.Equals(Parent.SelectedOption, Value);
+
         private async Task HandleChangedAsync(ChangeEventArgs e)
         {
             // Passes the typed Value rather than the event's string, so a cascading group is

@@ -33,8 +33,8 @@ public class CYRODEXSkeleton : ComponentBase
 
     protected override void BuildRenderTree(RenderTreeBuilder __builder)
     {
-        // Any AnimationType other than Fade falls back to the wave animation.
-        string text1 = AnimationType == AnimationType.Fade ? "fade" : "wave";
+        // Pulse gives the fade animation; any other AnimationType falls back to the wave animation.
+        string text1 = AnimationType == AnimationType.Pulse ? "fade" : "wave";
         // Circle gets a 50% radius, so it is round only when Width equals Height. Every other type
         // gets 10px corners.
         string text2 = Type == SkeletonType.Circle ? "50%" : "10px";

@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
 using Newtonsoft.Json.Linq;
-using Allevik.Scoms.Shared.Helpers;
 
 namespace Allevik.Scoms.Shared.Components.Accordion
 {

@@ -1,3 +1,4 @@
+using Microsoft.AspNetCore.Components;
 namespace Allevik.Scoms.Shared.Components.Checkbox;
 
 public partial class ScomsCheckbox : ComponentBase

@@ -1,3 +1,4 @@
+using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using Allevik.Scoms.Shared.Components.Radio;
 using Allevik.Scoms.Shared.Enums;

@@ -12,6 +12,7 @@ using CYRODEX.UI.Components.Interface;
 using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Interface;
 using System.Net;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Shared.Components.Home;
 

@@ -31,6 +31,11 @@ namespace Allevik.Scoms.Shared.Components.Radio
         private string GroupName => Parent?.Id;
 
         /// <summary>
+        /// Checked when the group's selected option equals this radio's value.
+        /// </summary>
+        private bool IsChecked => Parent is not null && EqualityComparer<T>.Default.Equals(Parent.SelectedOption, Value);
+
+        /// <summary>
         /// Handles the change event asynchronously when the value of a radio button changes,
         /// updating the corresponding parent's state and invoking any subscribers of the change event.
         /// </summary>

@@ -28,6 +28,8 @@ using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Allevik.Scoms.Shared.Helper;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
+using IPreviewer = Allevik.Scoms.Shared.Interface.IPreviewer;
 
 namespace Allevik.Scoms.Shared.Components.Subscriptions;
 

@@ -11,6 +11,8 @@ using Allevik.Scoms.Shared.Interface.Pos;
 using Allevik.Scoms.Shared.Services;
 using System.Text.RegularExpressions;
 using CYRODEX.Shared.Dtos.Auth;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
+using IPreviewer = Allevik.Scoms.Shared.Interface.IPreviewer;
 
 namespace Allevik.Scoms.Shared.Components.Subscriptions;
 

@@ -2,10 +2,10 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
-using Allevik.Welnozo.Shared.Components.Skeleton;
+using Allevik.Scoms.Shared.Components.Skeleton;
 using System.Linq;
 
-namespace Allevik.Welnozo.Shared.Components.AutoComplete
+namespace Allevik.Scoms.Shared.Components.AutoComplete
 {
     public class CYRODEXAutoComplete<TValue, TItem> : ComponentBase
     {
@@ -452,7 +452,7 @@ namespace Allevik.Welnozo.Shared.Components.AutoComplete
 
                     builder.OpenElement(58, "div");
                     builder.AddAttribute(59, "class", "mb-1");
-                    builder.OpenComponent<WelnozoSkeleton>(60);
+                    builder.OpenComponent<ScomsSkeleton>(60);
                     builder.AddComponentParameter(61, "Height", "40px");
                     builder.AddComponentParameter(62, "Width", "100%");
                     builder.CloseComponent();
@@ -461,7 +461,7 @@ namespace Allevik.Welnozo.Shared.Components.AutoComplete
                     builder.AddMarkupContent(63, "\n                    ");
                     builder.OpenElement(64, "div");
                     builder.AddAttribute(65, "class", "mb-1");
-                    builder.OpenComponent<WelnozoSkeleton>(66);
+                    builder.OpenComponent<ScomsSkeleton>(66);
                     builder.AddComponentParameter(67, "Height", "40px");
                     builder.AddComponentParameter(68, "Width", "100%");
                     builder.CloseComponent();
@@ -469,7 +469,7 @@ namespace Allevik.Welnozo.Shared.Components.AutoComplete
 
                     builder.AddMarkupContent(69, "\n                    ");
                     builder.OpenElement(70, "div");
-                    builder.OpenComponent<WelnozoSkeleton>(71);
+                    builder.OpenComponent<ScomsSkeleton>(71);
                     builder.AddComponentParameter(72, "Height", "40px");
                     builder.AddComponentParameter(73, "Width", "100%");
                     builder.CloseComponent();

@@ -3,11 +3,11 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using CYRODEX.Shared.Dtos.Auth;
-using Allevik.Welnozo.Shared.Components.Spinner;
-using Allevik.Welnozo.Shared.Components.Tooltip;
-using Allevik.Welnozo.Shared.Enums;
+using Allevik.Scoms.Shared.Components.Spinner;
+using Allevik.Scoms.Shared.Components.Tooltip;
+using Allevik.Scoms.Shared.Enums;
 
-namespace Allevik.Welnozo.Shared.Components.Menu;
+namespace Allevik.Scoms.Shared.Components.Menu;
 public class MenuComponent : ComponentBase
 {
     [Inject]
@@ -37,7 +37,7 @@ public class MenuComponent : ComponentBase
         // Menus is rebuilt from the shared configuration on every parameter change, sorted by
         // application order number, so a change to SmallMenuSize also picks up the current
         // permission list.
-        Menus = WelnozoConfig.OfficeApplicationsPermissions.OrderBy(x => x.Application.OrderNo).ToList();
+        Menus = ScomsConfig.OfficeApplicationsPermissions.OrderBy(x => x.Application.OrderNo).ToList();
     }
 
     private bool IsMenuActive(string menuUrl)
@@ -69,7 +69,7 @@ public class MenuComponent : ComponentBase
         // skipped.
         if (ShowSpinner)
         {
-            builder.OpenComponent<WelnozoSpinner>(0);
+            builder.OpenComponent<ScomsSpinner>(0);
             builder.CloseComponent();
             return;
         }
@@ -145,14 +145,14 @@ public class MenuComponent : ComponentBase
         builder.AddAttribute(23, "class", "z-3 w-100 py-2 d-flex flex-wrap align-items-center position-relative justify-content-center gap-1");
         // The compact bar reads the configuration directly instead of Menus and lists only
         // applications with at least one menu flagged for the navigation menu.
-        foreach (var menu in WelnozoConfig.OfficeApplicationsPermissions.OrderBy(x => x.Application.OrderNo))
+        foreach (var menu in ScomsConfig.OfficeApplicationsPermissions.OrderBy(x => x.Application.OrderNo))
         {
             if (!menu.ApplicationMenus.Any(x => x.ShowInNavMenu))
             {
                 continue;
             }
 
-            builder.OpenComponent<WelnozoTooltip>(24);
+            builder.OpenComponent<ScomsTooltip>(24);
             builder.AddComponentParameter(25, "Position", TooltipPosition.Bottom);
             builder.AddComponentParameter(26, "Title", menu?.Application?.ApplicationName);
             // The tile is passed as the tooltip's child content, so the tooltip wraps each link.

@@ -3,9 +3,9 @@ using System.Net.Http;
 using System.Net.Http.Json;
 using System.Threading.Tasks;
 using CYRODEX.Shared.Meeting;
-using Allevik.Welnozo.Shared.Interface.Meeting;
+using Allevik.Scoms.Shared.Interface.Meeting;
 
-namespace Allevik.Welnozo.Shared.Services.Meeting
+namespace Allevik.Scoms.Shared.Services.Meeting
 {
     /// <summary>
     /// Client for linking a staff member's meeting account through the backend web API; every

@@ -4,9 +4,9 @@ using System.Net.Http;
 using System.Net.Http.Json;
 using System.Threading.Tasks;
 using CYRODEX.Shared.Meeting;
-using Allevik.Welnozo.Shared.Interface.Meeting;
+using Allevik.Scoms.Shared.Interface.Meeting;
 
-namespace Allevik.Welnozo.Shared.Services.Meeting
+namespace Allevik.Scoms.Shared.Services.Meeting
 {
     /// <summary>
     /// Client for the administrator operations on meeting app configurations; each call is a single

@@ -1,7 +1,7 @@
 using Microsoft.AspNetCore.Components;
 using CYRODEX.Shared.Dtos.Auth;
 
-namespace Allevik.Welnozo.Shared.Components.Menu.NavBar;
+namespace Allevik.Scoms.Shared.Components.Menu.NavBar;
 
 public class NavItem : ComponentBase
 {

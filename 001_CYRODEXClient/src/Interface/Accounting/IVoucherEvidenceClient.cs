@@ -1,0 +1,5 @@
+namespace CYRODEX.Client.Interface.Accounting;
+
+public interface IVoucherEvidenceClient
+{
+}

@@ -1,0 +1,6 @@
+namespace CYRODEX.Client.Interface;
+
+public interface ITenantService
+{
+    Task<string?> GetTenantIdAsync();
+}

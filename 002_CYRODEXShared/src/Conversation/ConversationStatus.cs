@@ -1,0 +1,7 @@
+namespace CYRODEX.Shared.Conversation;
+
+public enum ConversationStatus
+{
+    Active,
+    Archived,
+}

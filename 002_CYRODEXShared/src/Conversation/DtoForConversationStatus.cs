@@ -1,0 +1,5 @@
+namespace CYRODEX.Shared.Conversation;
+
+public class DtoForConversationStatus
+{
+}

@@ -1,0 +1,9 @@
+namespace CYRODEX.Shared.Conversation;
+
+public class DtoForDeleteMessage
+{
+    public int MessageId { get; set; }
+    public int LoggedInId { get; set; }
+    public string LoggedInUserType { get; set; }
+    public string MessageDeleteType { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace CYRODEX.Shared.Crm;
+
+public enum DealsType
+{
+    Current,
+}

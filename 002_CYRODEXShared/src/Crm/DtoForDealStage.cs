@@ -1,0 +1,5 @@
+namespace CYRODEX.Shared.Crm;
+
+public class DtoForDealStage
+{
+}

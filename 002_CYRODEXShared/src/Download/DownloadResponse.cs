@@ -1,0 +1,5 @@
+namespace CYRODEX.Shared.Download;
+
+public class DownloadResponse
+{
+}

@@ -1,0 +1,5 @@
+namespace CYRODEX.Shared.Dtos.Address;
+
+public class DtoForGetAllStates
+{
+}

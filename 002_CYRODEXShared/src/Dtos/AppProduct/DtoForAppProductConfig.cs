@@ -1,0 +1,5 @@
+namespace CYRODEX.Shared.Dtos.AppProduct;
+
+public class DtoForAppProductConfig
+{
+}

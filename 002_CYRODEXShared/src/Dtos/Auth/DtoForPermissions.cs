@@ -1,0 +1,8 @@
+namespace CYRODEX.Shared.Dtos.Auth;
+
+public class DtoForPermissions
+{
+    public string OfficePermissions { get; set; }
+    public string TenantId { get; set; }
+    public string RoleId { get; set; }
+}

@@ -1,0 +1,7 @@
+namespace CYRODEX.Shared.Dtos.Auth;
+
+public class DtoForTokenValidation
+{
+    public string Token { get; set; }
+    public string Email { get; set; }
+}

@@ -1,0 +1,12 @@
+namespace CYRODEX.Shared.Dtos.Auth;
+
+public class DtoForUserInfo
+{
+    public int UserId { get; set; }
+    public string UserFullName { get; set; }
+    public string MobileNo { get; set; }
+    public string UserType { get; set; }
+    public string DeviceType { get; set; }
+    public int ScomsStaffId { get; set; }
+    public int ParentId { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace CYRODEX.Shared.Dtos.Auth;
+
+public class DtoForUserTenants
+{
+    public int TenantId { get; set; }
+}

@@ -1,0 +1,5 @@
+namespace CYRODEX.Shared.Dtos.Configurations;
+
+public class DtoForLocationConfiguration
+{
+}

@@ -1,0 +1,5 @@
+namespace CYRODEX.Shared.Dtos.Organization;
+
+public class DtoForUpdatePaymentSetting
+{
+}

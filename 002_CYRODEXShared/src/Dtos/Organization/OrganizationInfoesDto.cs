@@ -1,0 +1,8 @@
+namespace CYRODEX.Shared.Dtos.Organization;
+
+public class OrganizationInfoesDto
+{
+    public class OrganizationResponse
+    {
+    }
+}

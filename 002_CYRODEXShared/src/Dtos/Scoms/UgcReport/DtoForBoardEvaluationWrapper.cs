@@ -1,0 +1,5 @@
+namespace CYRODEX.Shared.Dtos.Scoms.UgcReport;
+
+public class DtoForBoardEvaluationWrapper
+{
+}

@@ -1,0 +1,13 @@
+namespace CYRODEX.Shared.Dtos.Scoms.UgcReport;
+
+public class DtoForBoardMarksEntry
+{
+    public decimal BoardStudentMarks { get; set; }
+    public int OfficeId { get; set; }
+    public int YearId { get; set; }
+    public int ClassId { get; set; }
+    public int CreatedBy { get; set; }
+    public int LastUpdatedBy { get; set; }
+    public string PracticalFm { get; set; }
+    public string TheoryFm { get; set; }
+}

@@ -1,0 +1,7 @@
+namespace CYRODEX.Shared.Dtos.Scoms.UgcReport;
+
+public enum StudentSummaryType
+{
+    GenderSummary,
+    Overall,
+}

@@ -1,0 +1,22 @@
+namespace CYRODEX.Shared.Dtos.Students.Academic;
+
+public class DtoForTerminalLessonPlan
+{
+    public string TeacherName { get; set; }
+    public string ApprovalStatus { get; set; }
+    public string EditDataLogs { get; set; }
+    public int LessonPlanID { get; set; }
+    public int TeacherId { get; set; }
+    public int OfficeId { get; set; }
+    public string CreatedBy { get; set; }
+    public string LastUpdatedBy { get; set; }
+    public int ClassId { get; set; }
+    public int SectionId { get; set; }
+    public int GroupId { get; set; }
+    public int ExamTypeId { get; set; }
+    public int SubjectId { get; set; }
+    public string Lesson { get; set; }
+    public string EstimatedPeriod { get; set; }
+    public string Experiment { get; set; }
+    public int Id { get; set; }
+}

@@ -1,0 +1,15 @@
+namespace CYRODEX.Shared.Dtos.Students.Academic;
+
+public class TerminalLessonPlanFilter
+{
+    public int OfficeId { get; set; }
+    public int TeacherId { get; set; }
+    public string PageSize { get; set; }
+    public int ClassId { get; set; }
+    public int SectionId { get; set; }
+    public int GroupId { get; set; }
+    public int ExamTypeId { get; set; }
+    public int SubjectId { get; set; }
+    public string GlobalSearch { get; set; }
+    public string PageNumber { get; set; }
+}

@@ -1,0 +1,8 @@
+namespace CYRODEX.Shared.Enum
+{
+    public enum AccountTypes
+    {
+        Saving,
+        Current
+    }
+}

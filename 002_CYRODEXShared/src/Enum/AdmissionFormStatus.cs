@@ -1,0 +1,7 @@
+namespace CYRODEX.Shared.Enum
+{
+    public enum AdmissionFormStatus
+    {
+        Pending = 1
+    }
+}

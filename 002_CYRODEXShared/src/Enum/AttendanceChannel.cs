@@ -1,0 +1,8 @@
+namespace CYRODEX.Shared.Enum
+{
+    public enum AttendanceChannel
+    {
+        Web,
+        Device
+    }
+}

@@ -1,0 +1,9 @@
+namespace CYRODEX.Shared.Enum
+{
+    public enum AttendanceStatusType
+    {
+        Present,
+        Absent,
+        Leave
+    }
+}

@@ -1,0 +1,7 @@
+namespace CYRODEX.Shared.Enum
+{
+    public enum Feedbacks
+    {
+        Unknown = 0
+    }
+}

@@ -1,0 +1,7 @@
+namespace CYRODEX.Shared.ExcelService;
+
+public class ColumnData
+{
+    public string ColumnName { get; set; }
+    public bool IsRequired { get; set; }
+}

@@ -1,0 +1,5 @@
+namespace CYRODEX.Shared.GPS;
+
+public class OverSpeedLogDto
+{
+}

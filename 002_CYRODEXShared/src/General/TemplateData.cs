@@ -1,0 +1,5 @@
+namespace CYRODEX.Shared.General;
+
+public class TemplateData
+{
+}

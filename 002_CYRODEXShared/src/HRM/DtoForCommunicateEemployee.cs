@@ -1,0 +1,6 @@
+namespace CYRODEX.Shared.HRM;
+
+public class DtoForCommunicateEemployee
+{
+    public string DistinctBy { get; set; }
+}

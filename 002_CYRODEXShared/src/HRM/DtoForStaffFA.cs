@@ -1,0 +1,5 @@
+namespace CYRODEX.Shared.HRM;
+
+public class DtoForStaffFA
+{
+}

@@ -1,0 +1,7 @@
+namespace CYRODEX.Shared.HRM;
+
+public class FundAllowAcListDto
+{
+    public string Type { get; set; }
+    public int AccountId { get; set; }
+}

@@ -1,0 +1,11 @@
+namespace CYRODEX.Shared.HRM;
+
+public class FundAllowFormDto
+{
+    public bool IsPc { get; set; }
+    public int AValue { get; set; }
+    public string Applicable { get; set; }
+    public string Type { get; set; }
+    public bool AllowTypes { get; set; }
+    public int AccountId { get; set; }
+}

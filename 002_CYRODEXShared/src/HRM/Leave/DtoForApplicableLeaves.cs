@@ -1,0 +1,6 @@
+namespace CYRODEX.Shared.HRM.Leave;
+
+public class DtoForApplicableLeaves
+{
+    public int TypeId { get; set; }
+}

@@ -1,0 +1,8 @@
+namespace CYRODEX.Shared.HRM;
+
+public class MonthlyExtraClassDto
+{
+    public int TypeId { get; set; }
+    public int OfficeId { get; set; }
+    public int YearId { get; set; }
+}

@@ -1,0 +1,5 @@
+namespace CYRODEX.Shared.Meeting;
+
+public class DtoForEndMeeting
+{
+}

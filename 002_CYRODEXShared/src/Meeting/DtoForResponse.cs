@@ -1,0 +1,8 @@
+namespace CYRODEX.Shared.Meeting;
+
+public class DtoForResponse
+{
+    public bool IsSuccess { get; set; }
+    public string MediaUrl { get; set; }
+    public string Message { get; set; }
+}

@@ -1,0 +1,10 @@
+namespace CYRODEX.Shared.Meeting;
+
+public class DtoForZoomApp
+{
+    public int StaffId { get; set; }
+    public string AppName { get; set; }
+    public int ClientId { get; set; }
+    public string ClientSecret { get; set; }
+    public string RedirectUri { get; set; }
+}

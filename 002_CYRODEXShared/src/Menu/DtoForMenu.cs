@@ -1,0 +1,5 @@
+namespace CYRODEX.Shared.Menu;
+
+public class DtoForMenu
+{
+}

@@ -1,0 +1,11 @@
+namespace CYRODEX.Shared.Note;
+
+public class DtoForOwnNote
+{
+    public int UserID { get; set; }
+    public DateTime CreatedDateTime { get; set; }
+    public DateTime UpdateDateTime { get; set; }
+    public int StaffId { get; set; }
+    public int OfficeId { get; set; }
+    public int YearId { get; set; }
+}

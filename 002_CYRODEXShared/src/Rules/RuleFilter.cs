@@ -1,0 +1,5 @@
+namespace CYRODEX.Shared.Rules;
+
+public class RuleFilter
+{
+}

@@ -1,0 +1,9 @@
+namespace CYRODEX.Shared.Scoms;
+
+public class DtoForClassBilledMonth
+{
+    public int Id { get; set; }
+    public int ClassId { get; set; }
+    public int GroupId { get; set; }
+    public int ShiftId { get; set; }
+}

@@ -1,0 +1,14 @@
+using CYRODEX.Shared.Enum;
+
+namespace CYRODEX.Shared.Scoms;
+
+public class DtoForEvaluationFilter
+{
+    public int YearId { get; set; }
+    public int OfficeId { get; set; }
+    public int ClassId { get; set; }
+    public int SectionId { get; set; }
+    public int ExamTypeId { get; set; }
+    public ResultFilter ResultFilter { get; set; }
+    public PublishFilterType PublishFilter { get; set; }
+}

@@ -1,0 +1,15 @@
+namespace CYRODEX.Shared.Scoms;
+
+public class DtoForFeeRate
+{
+    public string Rate { get; set; }
+    public int OfficeId { get; set; }
+    public string LastUpdatedBy { get; set; }
+    public DateTime LastUpdatedDateTime { get; set; }
+    public bool IsActive { get; set; }
+    public bool IsTransportation { get; set; }
+    public int YearId { get; set; }
+    public int RateId { get; set; }
+    public string Heading { get; set; }
+    public int AyearId { get; set; }
+}

@@ -1,0 +1,29 @@
+namespace CYRODEX.Shared.Scoms;
+
+public class DtoForIncomeType
+{
+    public bool IsMonthNeed { get; set; }
+    public int Id { get; set; }
+    public string Name { get; set; }
+    public int IncomeTypeId { get; set; }
+    public string AccountName { get; set; }
+    public string Year { get; set; }
+    public string ClassName { get; set; }
+    public string MonthName { get; set; }
+    public int TypeId { get; set; }
+    public int LevelId { get; set; }
+    public int ClassID { get; set; }
+    public decimal Amount { get; set; }
+    public int StudentId { get; set; }
+    public short AccountId { get; set; }
+    public int OfficeId { get; set; }
+    public int YearId { get; set; }
+    public bool IsActive { get; set; }
+    public string Period { get; set; }
+    public string Type { get; set; }
+    public string None { get; set; }
+    public int CreatedBy { get; set; }
+    public DateTime CreatedDateTime { get; set; }
+    public int LastUpdatedBy { get; set; }
+    public DateTime LastUpdatedDateTime { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace CYRODEX.Shared.Scoms;
+
+public class DtoForParentShortProfile
+{
+    public int ParentId { get; set; }
+}

@@ -1,0 +1,20 @@
+namespace CYRODEX.Shared.Scoms;
+
+public class DtoForParentWithStudent
+{
+    public int StudentId { get; set; }
+    public int ParentId { get; set; }
+    public int TypeId { get; set; }
+    public int LevelId { get; set; }
+    public int ClassID { get; set; }
+    public string CreatedDateTime { get; set; }
+    public int StaffId { get; set; }
+    public string MobileNo { get; set; }
+    public int BusStopId { get; set; }
+    public string Column { get; set; }
+    public string Message { get; set; }
+    public string PhoneNumber { get; set; }
+    public string PrimaryContact { get; set; }
+    public string MotherMobileNo { get; set; }
+    public string FatherMobileNo { get; set; }
+}

@@ -1,0 +1,19 @@
+namespace CYRODEX.Shared.Scoms;
+
+public class DtoForTeacherSubject
+{
+    public int Id { get; set; }
+    public short SubjectId { get; set; }
+    public short StaffId { get; set; }
+    public int ClassId { get; set; }
+    public int SectionId { get; set; }
+    public string FromTime { get; set; }
+    public string ToTime { get; set; }
+    public int DayId { get; set; }
+    public int PeriodId { get; set; }
+    public bool IsClassTeacher { get; set; }
+    public string ParentCommunication { get; set; }
+    public int OfficeId { get; set; }
+    public int YearId { get; set; }
+    public int AyearId { get; set; }
+}

@@ -1,0 +1,5 @@
+namespace CYRODEX.Shared.Scoms.Examinations;
+
+public class DtoForEvaluationSubjectClassEntry
+{
+}

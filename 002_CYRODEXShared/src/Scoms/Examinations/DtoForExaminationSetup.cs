@@ -1,0 +1,19 @@
+namespace CYRODEX.Shared.Scoms.Examinations;
+
+public class DtoForExaminationSetup
+{
+    public string ReviewStartDate { get; set; }
+    public string ReviewEndDate { get; set; }
+    public string PublishedDate { get; set; }
+    public bool IsActive { get; set; }
+    public int ExamTypeId { get; set; }
+    public int ClassId { get; set; }
+    public int Id { get; set; }
+    public string ClassIds { get; set; }
+    public string CreatedBy { get; set; }
+    public DateTime CreatedDateTime { get; set; }
+    public string LastUpdatedBy { get; set; }
+    public DateTime LastUpdatedDateTime { get; set; }
+    public int OfficeId { get; set; }
+    public int YearId { get; set; }
+}

@@ -1,0 +1,7 @@
+namespace CYRODEX.Shared.Scoms;
+
+public class GeneratedCertificates
+{
+    public int RowCount { get; set; }
+    public string Certificates { get; set; }
+}

@@ -1,0 +1,7 @@
+namespace CYRODEX.Shared.Scoms.Library;
+
+public class DtoForSector
+{
+    public int SectorId { get; set; }
+    public string SectorName { get; set; }
+}

@@ -1,0 +1,5 @@
+namespace CYRODEX.Shared.Scoms.StudentEntrance;
+
+public class DtoForInstitution
+{
+}

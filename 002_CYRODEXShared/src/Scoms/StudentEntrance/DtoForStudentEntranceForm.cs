@@ -1,0 +1,24 @@
+namespace CYRODEX.Shared.Scoms.StudentEntrance;
+
+public class DtoForStudentEntranceForm
+{
+    public string Dob { get; set; }
+    public string ContactNo { get; set; }
+    public string VdcName { get; set; }
+    public short VdcId { get; set; }
+    public int OfficeId { get; set; }
+    public string TenantId { get; set; }
+    public short InstitutionId { get; set; }
+    public string Institution { get; set; }
+    public string FirstName { get; set; }
+    public string LastName { get; set; }
+    public string FFirstName { get; set; }
+    public string FLastName { get; set; }
+    public string Gender { get; set; }
+    public int ClassId { get; set; }
+    public short ZoneId { get; set; }
+    public short DistrictId { get; set; }
+    public string Address { get; set; }
+    public string RegistrationNumber { get; set; }
+    public int Id { get; set; }
+}

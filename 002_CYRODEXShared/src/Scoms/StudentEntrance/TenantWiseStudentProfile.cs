@@ -1,0 +1,6 @@
+namespace CYRODEX.Shared.Scoms.StudentEntrance;
+
+public class TenantWiseStudentProfile
+{
+    public string StudentEntranceForms { get; set; }
+}

@@ -1,0 +1,12 @@
+namespace CYRODEX.Shared.Scoms.StudentTransaction;
+
+public class DtoForStudentDeposit
+{
+    public int Id { get; set; }
+    public decimal DrAmount { get; set; }
+    public decimal CrAmount { get; set; }
+    public string Notes { get; set; }
+    public string TransactionDate { get; set; }
+    public string CreatedBy { get; set; }
+    public string UpdatedBy { get; set; }
+}

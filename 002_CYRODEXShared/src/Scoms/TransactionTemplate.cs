@@ -1,0 +1,7 @@
+namespace CYRODEX.Shared.Scoms;
+
+public class TransactionTemplate
+{
+    public string TemplateMaster { get; set; }
+    public string ReceiptTemplate { get; set; }
+}

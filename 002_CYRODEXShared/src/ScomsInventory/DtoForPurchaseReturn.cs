@@ -1,0 +1,12 @@
+namespace CYRODEX.Shared.ScomsInventory;
+
+public class DtoForPurchaseReturn
+{
+    public int MasterId { get; set; }
+    public int CreatedBy { get; set; }
+    public int LastUpdatedBy { get; set; }
+    public int FYearId { get; set; }
+    public int VOfficeId { get; set; }
+    public string PurchaseReturnDetails { get; set; }
+    public string Remarks { get; set; }
+}

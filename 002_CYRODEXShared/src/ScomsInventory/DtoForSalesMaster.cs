@@ -1,0 +1,40 @@
+using CYRODEX.Shared.Enum;
+
+namespace CYRODEX.Shared.ScomsInventory;
+
+public class DtoForSalesMaster
+{
+    public string SalesDetails { get; set; }
+    public int PerformaId { get; set; }
+    public int AccountId { get; set; }
+    public string Remarks { get; set; }
+    public decimal SubTotal { get; set; }
+    public decimal Discount { get; set; }
+    public decimal Tax { get; set; }
+    public decimal NetAmount { get; set; }
+    public PurchaseType SalesType { get; set; }
+    public DateTime SaveDate { get; set; }
+    public int CreatedBy { get; set; }
+    public int LastUpdatedBy { get; set; }
+    public int YearId { get; set; }
+    public int OfficeId { get; set; }
+    public int VOfficeId { get; set; }
+    public int FYearId { get; set; }
+    public string AccountName { get; set; }
+    public string OrgnTypes { get; set; }
+    public string Freight { get; set; }
+    public int MasterId { get; set; }
+    public string Ref { get; set; }
+    public int VoucherId { get; set; }
+    public string RefNo { get; set; }
+    public decimal TaxableAmount { get; set; }
+    public decimal NonTaxableAmount { get; set; }
+    public int ItemsId { get; set; }
+    public string Rate { get; set; }
+    public int Quantity { get; set; }
+    public DateTime CreatedDateTime { get; set; }
+    public int IOfficeId { get; set; }
+    public short ClassId { get; set; }
+    public DateTime LastUpdatedDateTime { get; set; }
+    public decimal CashAmount { get; set; }
+}

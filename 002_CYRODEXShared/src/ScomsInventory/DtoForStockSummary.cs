@@ -1,0 +1,5 @@
+namespace CYRODEX.Shared.ScomsInventory;
+
+public class DtoForStockSummary
+{
+}

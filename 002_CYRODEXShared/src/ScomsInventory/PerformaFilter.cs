@@ -1,0 +1,15 @@
+namespace CYRODEX.Shared.ScomsInventory;
+
+public class PerformaFilter
+{
+    public string FromDate { get; set; }
+    public DateTime ToDate { get; set; }
+    public int OfficeId { get; set; }
+    public int PageSize { get; set; }
+    public string SortBy { get; set; }
+    public string SortType { get; set; }
+    public int PageNumber { get; set; }
+    public string GlobalSearch { get; set; }
+    public string PerformaType { get; set; }
+    public int AccountId { get; set; }
+}

@@ -1,0 +1,15 @@
+namespace CYRODEX.Shared.ScomsInventory;
+
+public class SalesFilter
+{
+    public int PageSize { get; set; }
+    public int PageNumber { get; set; }
+    public string GlobalSearch { get; set; }
+    public int OfficeId { get; set; }
+    public string SortBy { get; set; }
+    public string SortType { get; set; }
+    public string FromDate { get; set; }
+    public string ToDate { get; set; }
+    public string OrgnTypes { get; set; }
+    public int AccountId { get; set; }
+}

@@ -1,0 +1,5 @@
+namespace CYRODEX.Shared.Tenant;
+
+public class DtoForCollectionHistoryRequest
+{
+}

@@ -1,0 +1,5 @@
+namespace CYRODEX.Shared.Tenants;
+
+public class TenantPaymentGatewayConfiguration
+{
+}

@@ -1,0 +1,5 @@
+namespace CYRODEX.Shared.Ticket;
+
+public class DtoForCaseReAssign
+{
+}

@@ -1,0 +1,6 @@
+namespace CYRODEX.Shared.Trade.Dtos.Products.Reports;
+
+public class DtoForTransactionSummaryGrid
+{
+    public int Id { get; set; }
+}

@@ -1,0 +1,5 @@
+namespace CYRODEX.Shared.Trade.Dtos.Products.Sales;
+
+public class DtoForTransactionOverview
+{
+}

@@ -1,0 +1,181 @@
+using System.Text.Json;
+using System.Text.Json.Nodes;
+
+namespace Allevik.Api;
+
+/// <summary>
+/// Answers a request by its route: the operation works on the route's store, the shape says what the
+/// calling client reads.
+/// </summary>
+public partial class Api(RouteTable routes, Store store)
+{
+    public async Task HandleAsync(HttpContext ctx)
+    {
+        var values = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        var route = routes.Match(ctx.Request.Method, ctx.Request.Path.Value ?? "", values);
+        if (route is null)
+        {
+            await WriteAsync(ctx, 404, Result(false, $"No such path: {ctx.Request.Method} {ctx.Request.Path}"));
+            return;
+        }
+        foreach (var (k, v) in ctx.Request.Query) values[k] = v.ToString();
+        var body = await ReadBodyAsync(ctx.Request);
+        var (status, answer) = route.Op switch
+        {
+            "list" => (200, List(route, Filters(values, body))),
+            "get" => (200, Get(route, Filters(values, body))),
+            "save" => (200, Save(route, body, values)),
+            "delete" => (200, Delete(route, Filters(values, body))),
+            "ok" => (200, Result(true, "Done")),
+            "tree" => (200, Tree(route.Shape, values)),
+            _ => Auth(route.Op, body as JsonObject ?? [], ctx.Request.Headers.Authorization.ToString(), values),
+        };
+        await WriteAsync(ctx, status, answer, route.Shape == "X");
+    }
+
+    private static async Task WriteAsync(HttpContext ctx, int status, JsonNode? answer, bool plain = false)
+    {
+        ctx.Response.StatusCode = status;
+        ctx.Response.ContentType = plain ? "text/plain" : "application/json";
+        await ctx.Response.WriteAsync(plain ? Store.Text(answer) ?? "" : answer?.ToJsonString() ?? "null");
+    }
+
+    private static async Task<JsonNode?> ReadBodyAsync(HttpRequest request)
+    {
+        if (request.HasFormContentType)
+        {
+            var form = await request.ReadFormAsync();
+            var fields = new JsonObject();
+            foreach (var (k, v) in form) fields[k] = v.ToString();
+            foreach (var file in form.Files) fields[file.Name] = file.FileName;
+            return fields;
+        }
+        var text = await new StreamReader(request.Body).ReadToEndAsync();
+        try { return string.IsNullOrWhiteSpace(text) ? null : JsonNode.Parse(text); }
+        catch (JsonException) { return JsonValue.Create(text); }
+    }
+
+    /// <summary>The query values and, for reads and deletes sent with a body, its plain fields but false.</summary>
+    private static Dictionary<string, string> Filters(Dictionary<string, string> values, JsonNode? body)
+    {
+        var filters = new Dictionary<string, string>(values, StringComparer.OrdinalIgnoreCase);
+        foreach (var (k, v) in body as JsonObject ?? [])
+            if (v is JsonValue value && value.GetValueKind() != JsonValueKind.False && Store.Text(v) is { } text) filters.TryAdd(k, text);
+        return filters;
+    }
+
+    public static JsonObject Result(bool success, string message, JsonNode? id = null)
+    {
+        var result = new JsonObject { ["IsSuccess"] = success, ["Message"] = message };
+        if (id is JsonValue v && v.GetValueKind() == JsonValueKind.Number) result["Id"] = v.DeepClone();
+        return result;
+    }
+
+    private List<JsonObject> Matches(Route route, Dictionary<string, string> filters)
+    {
+        lock (store.Gate)
+        {
+            var items = Store.Filter(store.Of(route.Key), route.Key, filters, out _);
+            // A value that names no field may still be the id the caller asks for.
+            var byId = items.Where(i => filters.Values.Contains(Store.Text(i[Store.IdName(i, route.Key)]), StringComparer.OrdinalIgnoreCase)).ToList();
+            return (route.Op == "get" && byId.Count > 0 ? byId : items).Select(i => (JsonObject)i.DeepClone()).ToList();
+        }
+    }
+
+    private JsonNode? List(Route route, Dictionary<string, string> filters)
+    {
+        var items = Matches(route, filters);
+        if (route.Shape != "D") return new JsonArray([.. items]);
+        // A dictionary of lists, grouped by the items' first field.
+        var groups = new JsonObject();
+        foreach (var group in items.GroupBy(i => Store.Text(i.FirstOrDefault().Value) ?? ""))
+            groups[group.Key] = new JsonArray([.. group]);
+        return groups;
+    }
+
+    private JsonNode? Get(Route route, Dictionary<string, string> filters)
+    {
+        var items = Matches(route, filters);
+        var first = items.FirstOrDefault();
+        var action = route.Segments[^1].ToLowerInvariant();
+        return route.Shape switch
+        {
+            "O" => first,
+            "R" => Result(first is not null, first is not null ? "Found" : "Not found", first?[Store.IdName(first, route.Key)]),
+            "B" => first is not null,
+            "S" or "X" => first?.Select(p => p.Value).OfType<JsonValue>().FirstOrDefault(v => v.GetValueKind() == JsonValueKind.String)?.DeepClone() ?? "",
+            // A number: an id where the action names one, a sum where the items hold the named amount, else a count.
+            _ when action.EndsWith("id") => first?[Store.IdName(first, route.Key)]?.DeepClone() ?? 0,
+            _ => Sum(items, action),
+        };
+    }
+
+    private static JsonNode Sum(List<JsonObject> items, string action)
+    {
+        var amounts = items.SelectMany(i => i)
+            .Where(p => p.Key.Length > 3 && !p.Key.EndsWith("id", StringComparison.OrdinalIgnoreCase) && action.Contains(p.Key.ToLowerInvariant())
+                && p.Value is JsonValue v && v.GetValueKind() == JsonValueKind.Number)
+            .Select(p => p.Value!.GetValue<double>()).ToList();
+        return amounts.Count > 0 ? amounts.Sum() : items.Count;
+    }
+
+    private JsonNode? Save(Route route, JsonNode? body, Dictionary<string, string> values)
+    {
+        var items = body switch
+        {
+            JsonArray a => a.OfType<JsonObject>().ToList(),
+            JsonObject o => [o],
+            _ => [],
+        };
+        var saved = new List<JsonObject>();
+        lock (store.Gate)
+        {
+            foreach (var item in items) saved.Add(store.Put(route.Key, (JsonObject)item.DeepClone()));
+            if (items.Count == 0)
+            {
+                // No body: the query names the item by an id value and sets the other fields.
+                foreach (var item in store.Of(route.Key).Where(i => values.Any(v => v.Key.EndsWith("id", StringComparison.OrdinalIgnoreCase)
+                             && string.Equals(Store.Text(i[Store.IdName(i, route.Key)]), v.Value, StringComparison.OrdinalIgnoreCase))))
+                {
+                    var idName = Store.IdName(item, route.Key);
+                    foreach (var (k, v) in values)
+                        if (item.Select(p => p.Key).FirstOrDefault(n => n.Equals(k, StringComparison.OrdinalIgnoreCase)) is { } name && name != idName)
+                            item[name] = v;
+                    saved.Add(item);
+                }
+            }
+            saved = saved.Select(i => (JsonObject)i.DeepClone()).ToList();
+        }
+        var last = saved.LastOrDefault();
+        var id = last?[Store.IdName(last, route.Key)];
+        switch (route.Shape)
+        {
+            case "L": return new JsonArray([.. saved]);
+            case "N": return id?.DeepClone() ?? saved.Count;
+            case "S" or "X": return Store.Text(id) ?? "";
+            case "B": return saved.Count > 0;
+            case "O" when last is not null:
+                last.TryAdd("IsSuccess", true);
+                last.TryAdd("Message", "Saved successfully");
+                return last;
+            default: return Result(saved.Count > 0, saved.Count > 0 ? "Saved successfully" : "Nothing to save", id);
+        }
+    }
+
+    /// <summary>
+    /// Removes the items named by id among the values, within the items the field filters match; with
+    /// no id match, the items the filters match, if any filter applied.
+    /// </summary>
+    private JsonNode? Delete(Route route, Dictionary<string, string> filters)
+    {
+        lock (store.Gate)
+        {
+            var list = store.Of(route.Key);
+            var items = Store.Filter(list, route.Key, filters, out var applied);
+            var byId = items.Where(i => filters.Values.Contains(Store.Text(i[Store.IdName(i, route.Key)]), StringComparer.OrdinalIgnoreCase)).ToList();
+            var gone = byId.Count > 0 ? byId : applied > 0 ? items : [];
+            list.RemoveAll(gone.Contains);
+            return Result(gone.Count > 0, gone.Count > 0 ? "Deleted successfully" : "Not found");
+        }
+    }
+}

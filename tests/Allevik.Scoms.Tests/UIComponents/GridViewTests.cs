@@ -1,0 +1,67 @@
+using Bunit;
+using CYRODEX.UI.Components.Components.Grid;
+using CYRODEX.UI.Components.Extensions;
+
+namespace Allevik.Scoms.Tests;
+
+public class GridViewTests : BunitContext
+{
+    public record Pupil(string Name, int Marks);
+
+    private static readonly List<Pupil> Pupils =
+        Enumerable.Range(1, 12).Select(i => new Pupil($"Pupil {i:00}", i % 2 == 0 ? 100 - i : i)).ToList();
+
+    public GridViewTests()
+    {
+        Services.AddNEAPESUI();
+        JSInterop.Mode = JSRuntimeMode.Loose;
+    }
+
+    private IRenderedComponent<CYRODEXGridView<Pupil>> RenderGrid() => Render<CYRODEXGridView<Pupil>>(p => p
+        .Add(x => x.DataSource, Pupils)
+        .Add(x => x.PageSize, 5)
+        .Add(x => x.EnablePagination, true)
+        .Add(x => x.EnableSorting, true)
+        .Add(x => x.Columns, new List<GridColumn>
+        {
+            new() { Field = "Name", Heading = "Name", Filterable = true },
+            new() { Field = "Marks", Heading = "Marks" },
+        }));
+
+    private static List<string> Names(IRenderedComponent<CYRODEXGridView<Pupil>> grid) =>
+        grid.FindAll("tbody tr").Select(r => r.QuerySelector("td").TextContent.Trim()).ToList();
+
+    [Fact]
+    public void PagesFiveRowsAtATimeAndSortsOnHeaderClicks()
+    {
+        var grid = RenderGrid();
+        Assert.Equal(new[] { "Pupil 01", "Pupil 02", "Pupil 03", "Pupil 04", "Pupil 05" }, Names(grid));
+        Assert.Contains("1 of 3 pages", grid.Find("div.card-footer p").TextContent);
+
+        grid.Find("button:has(i.fa-angle-right)").Click();
+        Assert.Equal("Pupil 06", Names(grid)[0]);
+        grid.Find("button:has(i.fa-angles-right)").Click();
+        Assert.Equal(new[] { "Pupil 11", "Pupil 12" }, Names(grid));
+
+        var marks = grid.FindAll("thead th")[1];
+        marks.Click();
+        Assert.Equal(new[] { "Pupil 01", "Pupil 03", "Pupil 05", "Pupil 07", "Pupil 09" }, Names(grid));
+        grid.FindAll("thead th")[1].Click();
+        Assert.Equal(new[] { "Pupil 02", "Pupil 04", "Pupil 06", "Pupil 08", "Pupil 10" }, Names(grid));
+        grid.Find("button:has(i.fa-angles-left)").Click();
+        grid.Find("button:has(i.fa-angle-right)").Click();
+        Assert.Equal(new[] { "Pupil 12", "Pupil 11", "Pupil 09", "Pupil 07", "Pupil 05" }, Names(grid));
+    }
+
+    [Fact]
+    public void ColumnFilterNarrowsRowsAndRecountsPages()
+    {
+        var grid = RenderGrid();
+
+        grid.Find("thead input").Input("pupil 1");
+
+        Assert.Equal(new[] { "Pupil 10", "Pupil 11", "Pupil 12" }, Names(grid));
+        Assert.Contains("1 of 1 pages", grid.Find("div.card-footer p").TextContent);
+        Assert.Contains("(3 Items)", grid.Find("div.card-footer p").TextContent);
+    }
+}

@@ -6,7 +6,7 @@ public class DtoForConversation
     public string SenderType { get; set; }
     public int ReceiverId { get; set; }
     public string ReceiverType { get; set; }
-    public int ReferenceId { get; set; }
+    public string ReferenceId { get; set; }
     public string Name { get; set; }
     public string ReferenceName { get; set; }
     public bool IsSenderView { get; set; }

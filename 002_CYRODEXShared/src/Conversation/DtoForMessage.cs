@@ -15,7 +15,7 @@ public class DtoForMessage
     public DateTime SentAt { get; set; }
     public int SenderId { get; set; }
     public string SenderType { get; set; }
-    public int ReferenceId { get; set; }
+    public string ReferenceId { get; set; }
     public int ReceiverId { get; set; }
     public string ReceiverType { get; set; }
     public int ClassID { get; set; }

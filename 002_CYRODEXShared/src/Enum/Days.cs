@@ -6,12 +6,12 @@ namespace CYRODEX.Shared.Enum
     /// </summary>
     public enum Days
     {
-        Sun = 1,
-        Mon = 2,
-        Tue = 3,
-        Wed = 4,
-        Thu = 5,
-        Fri = 6,
-        Sat = 7
+        Sunday = 1,
+        Monday = 2,
+        Tuesday = 3,
+        Wednesday = 4,
+        Thursday = 5,
+        Friday = 6,
+        Saturday = 7
     }
 }

@@ -9,7 +9,7 @@ namespace CYRODEX.Shared.Enum
         /// Returns the Description attribute text, or the enum name when there is none. A combined
         /// flags value that matches no single member also falls back to its ToString text.
         /// </summary>
-        public static string GetDescription(System.Enum value)
+        public static string GetDescription(this System.Enum value)
         {
             var memberInfo = value.GetType().GetMember(value.ToString()).FirstOrDefault();
             var attribute = memberInfo == null ? null : memberInfo.GetCustomAttribute(typeof(DescriptionAttribute)) as DescriptionAttribute;

@@ -15,6 +15,7 @@ namespace CYRODEX.Shared.Enum
         [Description("Invoice Reverse")]
         Ir = 3,
         [Description("Receipt Reverse")]
-        Rr = 4
+        Rr = 4,
+        InvoiceDueBill = 5
     }
 }

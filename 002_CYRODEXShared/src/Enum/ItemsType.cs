@@ -12,6 +12,8 @@ namespace CYRODEX.Shared.Enum
         Service = 3,
         [Description("Internal Issues")]
         InternalIssues = 4,
-        Subscription = 5
+        Subscription = 5,
+        Labour = 6,
+        NonStock = 7
     }
 }

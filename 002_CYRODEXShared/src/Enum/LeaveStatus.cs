@@ -14,5 +14,11 @@ namespace CYRODEX.Shared.Enum
         Rejected = 5,
         Cancelled = 6,
         Completed = 7,
+        Accepted = 8,
+        Hold = 9,
+        Pending = 10,
+        Proposed = 11,
+        UnderReview = 12,
+        Verified = 13
     }
 }

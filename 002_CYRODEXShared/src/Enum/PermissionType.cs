@@ -14,5 +14,12 @@ public enum PermissionType
     [Description("Add & Edit")]
     AddEdit = 3,
     [Description("Delete")]
-    Delete = 4
+    Delete = 4,
+    Create = 5,
+    Edit = 6,
+    Print = 7,
+    Read = 8,
+    Update = 9,
+    Upload = 10,
+    Write = 11
 }

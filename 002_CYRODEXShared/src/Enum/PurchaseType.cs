@@ -8,5 +8,6 @@ public enum PurchaseType
     Cash = 1,
     Credit = 2,
     Opening = 3,
-    Online = 4
+    Online = 4,
+    Return = 5
 }

@@ -10,5 +10,8 @@ namespace CYRODEX.Shared.Enum
         Completed = 3, 
         Failed = 4,
         PartiallyCompleted = 5,
+        InProcess = 6,
+        Pending = 7,
+        Queued = 8
     }
 }

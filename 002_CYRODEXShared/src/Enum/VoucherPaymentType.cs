@@ -6,6 +6,7 @@ namespace CYRODEX.Shared.Enum
     public enum VoucherPaymentType
     {
         Cash = 1,
-        Bank = 2
+        Bank = 2,
+        Cheque = 3
     }
 }

@@ -6,6 +6,7 @@ namespace CYRODEX.Shared.Enum
     public enum VoucherTransactionType
     {
         Payment = 1,
-        Receipt = 2
+        Receipt = 2,
+        Income = 3
     }
 }

@@ -7,7 +7,7 @@ public class DtoForFeedback
     public string Feedback { get; set; }
     public ProductList Product { get; set; }
     public DateTime CreatedOn { get; set; }
-    public string FeedbackFor { get; set; }
+    public System.Collections.Generic.List<System.Guid> FeedbackFor { get; set; }
     public IssueReportTo SubmitTo { get; set; }
-    public string Rating { get; set; }
+    public int Rating { get; set; }
 }

@@ -8,4 +8,7 @@ public class DtoForMessageTemplate
     public DateTime UpdatedDateTime { get; set; }
     public DateTime CreatedDateTime { get; set; }
     public short CreatedBy { get; set; }
+    public string Subject { get; set; }
+    public string Description { get; set; }
+    public CYRODEX.Shared.Enum.MessageTemplateType Type { get; set; }
 }

@@ -2,5 +2,4 @@ namespace CYRODEX.Shared.HRM;
 
 public class DtoForCommunicateEemployee
 {
-    public string DistinctBy { get; set; }
 }

@@ -5,7 +5,6 @@ public class DtoForClassSubject
     public int SubjectId { get; set; }
     public string SubjectName { get; set; }
     public int ClassId { get; set; }
-    public string DistinctBy { get; set; }
     public bool IsActive { get; set; }
     public bool IsGrade { get; set; }
     public int TheoryFm { get; set; }
@@ -22,4 +21,6 @@ public class DtoForClassSubject
     public bool IsDerived { get; set; }
     public int LevelId { get; set; }
     public string SCode { get; set; }
+    public bool IsExtra { get; set; }
+    public bool IsOptional { get; set; }
 }

@@ -2,4 +2,5 @@ namespace CYRODEX.Shared.Scoms;
 
 public class DtoForFeeReceivedAccount
 {
+    public string Name { get; set; }
 }

@@ -2,4 +2,6 @@ namespace CYRODEX.Shared.Scoms;
 
 public class DtoForFiscalYear
 {
+    public short FYearId { get; set; }
+    public string FBsYear { get; set; }
 }

@@ -2,4 +2,6 @@ namespace CYRODEX.Shared.Scoms;
 
 public class DtoForLevels
 {
+    public short LevelId { get; set; }
+    public string LevelName { get; set; }
 }

@@ -2,4 +2,6 @@ namespace CYRODEX.Shared.Scoms;
 
 public class DtoForMonth
 {
+    public short MonthID { get; set; }
+    public string MonthName { get; set; }
 }

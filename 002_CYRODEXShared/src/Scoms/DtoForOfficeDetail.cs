@@ -6,4 +6,5 @@ public class DtoForOfficeDetail
     public string Name { get; set; }
     public string Address { get; set; }
     public string PhoneNo { get; set; }
+    public CYRODEX.Shared.Enum.AcademicOfficeType TypeId { get; set; }
 }

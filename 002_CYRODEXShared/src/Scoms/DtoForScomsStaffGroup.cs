@@ -7,4 +7,5 @@ public class DtoForScomsStaffGroup
 {
     public int GroupId { get; set; }
     public string GroupName { get; set; }
+    public bool IsActive { get; set; }
 }

@@ -16,7 +16,6 @@ public class DtoForSubjectsWithMark
     public bool IsPublished { get; set; }
     public int PracticalMark { get; set; }
     public bool PrAbsent { get; set; }
-    public string DistinctBy { get; set; }
     public bool IsOptional { get; set; }
     public string TheoryFm { get; set; }
     public string TheoryPm { get; set; }

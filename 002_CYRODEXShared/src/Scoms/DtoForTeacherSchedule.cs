@@ -9,5 +9,4 @@ public class DtoForTeacherSchedule
     public string Thu { get; set; }
     public string Fri { get; set; }
     public string Sat { get; set; }
-    public string SelectMany { get; set; }
 }

@@ -9,5 +9,4 @@ public class DtoForUpCommingBilledMonth
     public string ClassName { get; set; }
     public string AccountName { get; set; }
     public int IncomeTypeId { get; set; }
-    public string LastOrDefault { get; set; }
 }

@@ -2,4 +2,6 @@ namespace CYRODEX.Shared.Scoms;
 
 public class DtoForUserOffice
 {
+    public short OfficeId { get; set; }
+    public string OfficeName { get; set; }
 }

@@ -2,4 +2,7 @@ namespace CYRODEX.Shared.Scoms;
 
 public class DtoForYear
 {
+    public short AyearId { get; set; }
+    public string CYear { get; set; }
+    public string SYear { get; set; }
 }

@@ -25,4 +25,5 @@ public class DtoForSalesDetail
     public decimal TaxableAmount { get; set; }
     public decimal NonTaxableAmount { get; set; }
     public string Stock { get; set; }
+    public string ItemCode { get; set; }
 }

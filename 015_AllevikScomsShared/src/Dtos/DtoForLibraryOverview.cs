@@ -1,4 +1,4 @@
-namespace Allevik.Scoms.Shared.Dtos;
+namespace CYRODEX.Shared.Scoms.Library;
 /// <summary>
 /// Class DtoForLibraryOverview.
 /// </summary>

@@ -1,6 +1,6 @@
 using CYRODEX.Shared.Tenant;
 
-namespace Allevik.Scoms.Shared.Dtos;
+namespace CYRODEX.Shared.Scoms.Library;
 
 /// <summary>
 /// Class DtoForPublisher.

@@ -1,4 +1,3 @@
-using CYRODEX.Shared.Report.Template;
 
 namespace Allevik.Scoms.Shared.Enums
 {

@@ -159,7 +159,7 @@ namespace Allevik.Scoms.Shared.Services
 
                 // Reached only after the script call completes without throwing, so a failed
                 // export never opens the previewer.
-                this.previewer.OpenPreviewer(url); 
+                this.previewer.OpenPreviewer(url, note ?? string.Empty); 
             }
             catch (JSException ex)
             {
@@ -199,7 +199,7 @@ namespace Allevik.Scoms.Shared.Services
 
 
                 
-                this.previewer.OpenPreviewer(url);
+                this.previewer.OpenPreviewer(url, pdfExport.FileName ?? string.Empty);
             }
             catch (JSException ex)
             {

@@ -1,9 +1,6 @@
-using CYRODEX.Client.Interface.General.Student;
-using CYRODEX.Shared.Dtos.Staff;
 using CYRODEX.Client.Interface.General;
 using CYRODEX.Client.Interface.HRM;
 using CYRODEX.Shared.Dtos.Address;
-using CYRODEX.Shared.Dtos.General.Student;
 using CYRODEX.Shared.Scoms;
 using Allevik.Scoms.Shared.Interface;
 using Blazored.LocalStorage;

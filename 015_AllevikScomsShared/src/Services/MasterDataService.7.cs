@@ -3,10 +3,8 @@ using CYRODEX.Client.Interface.General;
 using CYRODEX.Client.Interface.HRM;
 using CYRODEX.Shared.Dtos.Address;
 using CYRODEX.Shared.Dtos.Auth;
-using CYRODEX.Shared.Dtos.Library;
 using CYRODEX.Shared.Scoms;
 using Allevik.Scoms.Shared.Interface;
-using static CYRODEX.Client.Utility.ClientHelperMethods;
 
 namespace Allevik.Scoms.Shared.Services
 {

@@ -1,4 +1,5 @@
 using CYRODEX.Shared.Dtos.Auth;
+using CYRODEX.Shared.Enum;
 
 namespace Allevik.Scoms.Shared.Services
 {

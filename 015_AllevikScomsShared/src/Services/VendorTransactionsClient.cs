@@ -4,8 +4,6 @@ using System.Diagnostics;
 using System.Net.Http;
 using System.Net.Http.Json;
 using System.Threading.Tasks;
-using CYRODEX.Shared.Dtos.Base;
-using CYRODEX.Shared.Helpers;
 using CYRODEX.Shared.Trade.Dtos.Products.Reports;
 using Allevik.Scoms.Shared.Interface;
 

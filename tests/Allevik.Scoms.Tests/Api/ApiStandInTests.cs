@@ -1,46 +1,58 @@
 using System.Net;
 using System.Net.Http.Json;
 using System.Text.Json.Nodes;
+using CYRODEX.Client.Services.General;
+using CYRODEX.Shared.Scoms;
 using Microsoft.AspNetCore.Mvc.Testing;
 
 namespace Allevik.Scoms.Tests;
 
-public class ApiStandInTests(WebApplicationFactory<Program> factory) : IClassFixture<WebApplicationFactory<Program>>
+public class ApiStandInTests
 {
     private const string Stops = "/general/api/1/BusRouteStop/";
 
     [Fact]
-    public async Task StoreKeepsWritesFiltersReadsAndDeletes()
+    public async Task BusRouteStopClientWritesReadsBackAndDeletes()
     {
-        var http = factory.CreateClient();
+        using var factory = new WebApplicationFactory<Program>();
+        var client = new BusRouteStopClient(factory.CreateClient());
 
-        var saved = await (await http.PostAsJsonAsync(Stops + "submitbusroutestop", new[]
+        var saved = await client.SubmitBusRouteStopAsync([new DtoForBusRouteStop(), new DtoForBusRouteStop()]);
+        Assert.True(saved!.IsSuccess);
+        Assert.Equal(2, saved.Id);
+        Assert.Equal(2, (await client.BusRouteStopsAsync()).Count);
+        Assert.NotNull(await client.BusRouteStopAsync((short)saved.Id));
+
+        Assert.True((await client.DeleteBusRouteStopAsync((short)saved.Id))!.IsSuccess);
+        Assert.Single(await client.BusRouteStopsAsync());
+        Assert.False((await client.DeleteBusRouteStopAsync((short)saved.Id))!.IsSuccess);
+    }
+
+    [Fact]
+    public async Task ReadsFilterByQueryFieldsAndUpdatesMerge()
+    {
+        using var factory = new WebApplicationFactory<Program>();
+        var http = factory.CreateClient();
+        await http.PostAsJsonAsync(Stops + "submitbusroutestop", new[]
         {
             new { id = 0, routeId = 3, busStopId = 7 },
             new { id = 0, routeId = 4, busStopId = 8 },
-        })).Content.ReadFromJsonAsync<JsonObject>();
-        Assert.True((bool)saved!["IsSuccess"]!);
+        });
 
-        var route3 = await http.GetFromJsonAsync<JsonArray>(Stops + "busstopsbyroute?routeId=3");
-        var stop = Assert.Single(route3!)!.AsObject();
+        var stop = Assert.Single((await http.GetFromJsonAsync<JsonArray>(Stops + "busstopsbyroute?routeId=3"))!)!;
         var id = (int)stop["id"]!;
-        Assert.True(id > 0);
-
         await http.PutAsJsonAsync(Stops + "updatedpickupanddroptime", new { id, pickupTime = "07:30" });
         var updated = await http.GetFromJsonAsync<JsonObject>($"{Stops}getbusroutestop?Id={id}");
         Assert.Equal("07:30", (string?)updated!["pickupTime"]);
         Assert.Equal(7, (int)updated["busStopId"]!);
-
-        var deleted = await (await http.DeleteAsync($"{Stops}deletebusroutestop?id={id}")).Content.ReadFromJsonAsync<JsonObject>();
-        Assert.True((bool)deleted!["IsSuccess"]!);
-        Assert.Empty((await http.GetFromJsonAsync<JsonArray>(Stops + "busstopsbyroute?routeId=3"))!);
-        Assert.Single((await http.GetFromJsonAsync<JsonArray>(Stops + "busstopsbyroute?routeId=4"))!);
+        Assert.Equal(2, (await http.GetFromJsonAsync<JsonArray>(Stops + "busstopsbyroute?routeId=0"))!.Count);
         Assert.Equal(HttpStatusCode.NotFound, (await http.GetAsync("/general/api/1/NoSuch/path")).StatusCode);
     }
 
     [Fact]
     public async Task LoginChecksPasswordAndAnswersWithMenus()
     {
+        using var factory = new WebApplicationFactory<Program>();
         var http = factory.CreateClient();
         const string login = "/authorization/api/1/Account/login";
 

@@ -1,5 +1,4 @@
 using CYRODEX.Client.Services.Auth;
-using CYRODEX.Client.Services.Examination;
 using CYRODEX.Client.Services.General;
 using CYRODEX.Shared.Dtos.Auth;
 using System.Net;
@@ -29,20 +28,22 @@ public class ClientRulesTests
     }
 
     [Fact]
-    public async Task ExamTypeOverloadsCallTheirOwnPaths()
+    public async Task SectionOverloadsCallTheirOwnPaths()
     {
-        var stub = new ClientStubHandler(_ => ClientStubHandler.Json(HttpStatusCode.OK, "[]"));
-        var examTypes = new ExamTypeService(stub.Client());
+        var stub = new ClientStubHandler(request => ClientStubHandler.Json(HttpStatusCode.OK, request.RequestUri!.AbsolutePath.EndsWith("sections") || request.RequestUri.AbsolutePath.EndsWith("byclass") ? "[]" : "{}"));
+        var sections = new StudentSectionClient(stub.Client());
 
-        await examTypes.GetAllExamTypesAsync();
-        await examTypes.GetAllExamTypesAsync((short)3);
-        await examTypes.GetAllExamTypesAsync(42, 2081);
+        await sections.StudentSectionsAsync();
+        await sections.StudentSectionsAsync(3);
+        await sections.StudentSectionAsync(7);
+        await sections.StudentSectionAsync("A", 7);
 
         Assert.Equal(
         [
-            "GET /examination/api/1/ExamTypes/examtypes",
-            "GET /examination/api/1/ExamTypes/examtypesbylevel?levelId=3",
-            "GET /examination/api/1/ExamTypes/examtypesbystudentandyear?studentId=42&yearId=2081",
+            "GET /general/api/1/StudentSections/getsections",
+            "GET /general/api/1/StudentSections/getsectionsbyclass?classId=3",
+            "GET /general/api/1/StudentSections/getstudentsection?Id=7",
+            "GET /general/api/1/StudentSections/getstudentsectionbyname?sectionName=A&Id=7",
         ], stub.Sent);
     }
 

@@ -1,5 +1,4 @@
 using CYRODEX.Client.Interface.General;
-using CYRODEX.Shared.Class.HelperClasses;
 using CYRODEX.Shared.Note;
 using System.Net.Http.Json;
 

@@ -48,9 +48,7 @@ namespace CYRODEX.Client.Services.General
 
         public async Task<Response> SoftDeleteOfRuleAsync(Guid ruleId, int updatedBy)
         {
-            // This path lacks the general/api/1/RuleEngine prefix that every other call here uses,
-            // so it resolves directly against the base address.
-            var response = await httpClient.DeleteAsync($"deleterule?ruleId={ruleId}&updatedBy={updatedBy}").ConfigureAwait(false);
+            var response = await httpClient.DeleteAsync($"general/api/1/RuleEngine/deleterule?ruleId={ruleId}&updatedBy={updatedBy}").ConfigureAwait(false);
             var content = await response.Content.ReadAsStringAsync();
             return JsonSerializer.Deserialize<Response>(content, new JsonSerializerOptions() { PropertyNameCaseInsensitive = true });
         }

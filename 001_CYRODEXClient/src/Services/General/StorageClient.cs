@@ -2,7 +2,6 @@ using Blazored.LocalStorage;
 using CYRODEX.Client.Helpers;
 using CYRODEX.Client.Interface.General;
 using CYRODEX.Shared.Download;
-using CYRODEX.Shared.Dtos.Request;
 using CYRODEX.Shared.Dtos.Response;
 using CYRODEX.Shared.Dtos.Storage;
 using CYRODEX.Shared.Scoms;

@@ -2,4 +2,6 @@ namespace CYRODEX.Shared.Dtos.Address;
 
 public class DtoForGetAllDistricts
 {
+    public int DistrictId { get; set; }
+    public string DistrictName { get; set; }
 }

@@ -7,5 +7,6 @@ namespace CYRODEX.Shared.Dtos.Auth
     {
         public Guid SubMenuId { get; set; }
         public Guid MainMenuId { get; set; }
+        public List<DtoForActions> Actions { get; set; }
     }
 }

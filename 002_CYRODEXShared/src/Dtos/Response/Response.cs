@@ -8,4 +8,5 @@ public class Response
     public bool IsSuccess { get; set; }
     public string Message { get; set; }
     public int Id { get; set; }
+    public string MediaUrl { get; set; }
 }

@@ -14,4 +14,12 @@ public class DtoForLeaveConfiguration
     public DateTime UpdatedOn { get; set; }
     public int TypeId { get; set; }
     public string LeaveDays { get; set; }
+    public string Applicable { get; set; }
+    public string Department { get; set; }
+    public string Duration { get; set; }
+    public string Gender { get; set; }
+    public string MaxEmployment { get; set; }
+    public string MinEmployment { get; set; }
+    public string Position { get; set; }
+    public string TypeName { get; set; }
 }

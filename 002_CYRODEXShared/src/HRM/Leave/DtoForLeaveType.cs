@@ -13,4 +13,7 @@ public class DtoForLeaveType
     public string ReviewRequired { get; set; }
     public int ReviewerId { get; set; }
     public bool ReviewerIsManager { get; set; }
+    public int LeaveTypeId { get; set; }
+    public string LeaveType { get; set; }
+    public bool IsActive { get; set; }
 }

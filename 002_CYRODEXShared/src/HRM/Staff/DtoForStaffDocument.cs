@@ -10,4 +10,5 @@ public class DtoForStaffDocument
     public string LastUpdatedBy { get; set; }
     public DateTime LastUpdatedDateTime { get; set; }
     public string DocUrl { get; set; }
+    public string Description { get; set; }
 }

@@ -9,6 +9,11 @@ namespace CYRODEX.Shared.Payment.ConnectIps
         Cancelled = 2,
         Failed = 3,
         PartiallyCompleted = 4, 
-        Completed = 5
+        Completed = 5,
+        Initiated = 6,
+        Papering = 7,
+        PaymentValidationFailed = 8,
+        Pending = 9,
+        Refunded = 10
     }
 }

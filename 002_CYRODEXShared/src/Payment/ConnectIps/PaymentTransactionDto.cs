@@ -2,8 +2,8 @@ namespace CYRODEX.Shared.Payment.ConnectIps;
 
 public class PaymentTransactionDto
 {
-    public int MerchantId { get; set; }
-    public int AppId { get; set; }
+    public string MerchantId { get; set; }
+    public string AppId { get; set; }
     public string AppName { get; set; }
     public string TxnDate { get; set; }
     public decimal Amount { get; set; }
@@ -11,5 +11,15 @@ public class PaymentTransactionDto
     public string Particulars { get; set; }
     public string SaveDate { get; set; }
     public string Heading { get; set; }
-    public int TransactionId { get; set; }
+    public string TransactionId { get; set; }
+    public int CreatedBy { get; set; }
+    public int LastUpdatedBy { get; set; }
+    public DateTime CreatedDateTime { get; set; }
+    public DateTime LastUpdatedDateTime { get; set; }
+    public string TenantId { get; set; }
+    public string TxnCrncy { get; set; }
+    public short YearId { get; set; }
+    public short OfficeId { get; set; }
+    public CYRODEX.Shared.Enum.OrgnTypes OrgnTypes { get; set; }
+    public OnlinePaymentStatus PaymentStatus { get; set; }
 }

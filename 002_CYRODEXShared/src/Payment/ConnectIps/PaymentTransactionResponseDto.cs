@@ -4,6 +4,6 @@ public class PaymentTransactionResponseDto
 {
     public bool IsSuccess { get; set; }
     public string Message { get; set; }
-    public int TransactionId { get; set; }
+    public string TransactionId { get; set; }
     public string Token { get; set; }
 }

@@ -8,5 +8,8 @@ public enum BookRequestStatus
     Queued,
     Approved,
     Rejected,
-    Cancelled
+    Cancelled,
+    Issued = 6,
+    NotFound = 7,
+    Requested = 8
 }

@@ -8,4 +8,11 @@ public class DtoForBook
     public int LanguageId { get; set; }
     public int SectorId { get; set; }
     public int SubSectorId { get; set; }
+    public string CategoryName { get; set; }
+    public string LanguageName { get; set; }
+    public string SectorName { get; set; }
+    public string SubSectorName { get; set; }
+    public int TotalAvailableCopies { get; set; }
+    public int TotalCopies { get; set; }
+    public int TotalUnavailableCopies { get; set; }
 }

@@ -11,4 +11,11 @@ public class DtoForBookDetail
     public int PublisherId { get; set; }
     public string InternalBook { get; set; }
     public int SupplierId { get; set; }
+    public int NoOfAvailableCopies { get; set; }
+    public int NoOfCopies { get; set; }
+    public int NoOfUnavailableCopies { get; set; }
+    public int Pages { get; set; }
+    public decimal Price { get; set; }
+    public string PublishedYear { get; set; }
+    public string PublisherName { get; set; }
 }

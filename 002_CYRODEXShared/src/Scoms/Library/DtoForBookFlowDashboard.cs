@@ -13,4 +13,5 @@ public class DtoForBookFlowDashboard
     public string MemberLastName { get; set; }
     public string DateOfFlow { get; set; }
     public string DueDate { get; set; }
+    public int BookVolume { get; set; }
 }

@@ -18,4 +18,6 @@ public class DtoForIndividualBook
     public decimal Price { get; set; }
     public string PublisherName { get; set; }
     public string SupplierName { get; set; }
+    public string SectorName { get; set; }
+    public string SubSectorName { get; set; }
 }

@@ -21,4 +21,10 @@ public class DtoForStudentEntranceForm
     public string Address { get; set; }
     public string RegistrationNumber { get; set; }
     public int Id { get; set; }
+    public int StudentId { get; set; }
+    public int FormNo { get; set; }
+    public string AdmDate { get; set; }
+    public string ClassName { get; set; }
+    public string InstitutionName { get; set; }
+    public bool IsAdmitted { get; set; }
 }

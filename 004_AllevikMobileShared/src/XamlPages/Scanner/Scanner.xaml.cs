@@ -4,7 +4,6 @@ using ZXing.Net.Maui;
 
 namespace Allevik.Mobile.Shared.XamlPages.Scanner;
 
-[XamlFilePath("XamlPages/Scanner/Scanner.xaml")]
 public partial class Scanner : ContentPage
 {
     private TaskCompletionSource<BarcodeResult[]>? _scanTask;

@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Components.Web;
 using NepDate;
 using NepDate.Extensions;
 using CYRODEX.Shared.Scoms;
-using CYRODEX.UI.Components.Common;
 using Allevik.Scoms.Shared.Components.Button;
 using Allevik.Scoms.Shared.Components.DropdDownList;
 using Allevik.Scoms.Shared.Components.Spinner;
@@ -313,7 +312,7 @@ namespace Allevik.Scoms.Shared.Components.Calendar
                         RenderDay(builder, calenderItem, "selectedDate", true);
                     else if (calenderItem.Date == NepaliDate.Now)
                         RenderDay(builder, calenderItem, "todayCircle", true);
-                    else if (calenderItem.Date.DayOfWeek == DayOfWeek.Saturday)
+                    else if (calenderItem.Date?.DayOfWeek == DayOfWeek.Saturday)
                         RenderDay(builder, calenderItem, "holidayCircle", true);
                     else
                         RenderDay(builder, calenderItem, "regular", true);
@@ -340,7 +339,7 @@ namespace Allevik.Scoms.Shared.Components.Calendar
             if (!selectable)
                 builder.AddAttribute(53, "style", "color: #b3b3b3;");
             // Only the day number is shown. The full date string goes to SelectDate.
-            builder.AddContent(54, calenderItem.Date.Day);
+            builder.AddContent(54, calenderItem.Date?.Day);
             builder.CloseElement();
         }
     }

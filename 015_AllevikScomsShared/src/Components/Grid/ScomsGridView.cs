@@ -8,6 +8,7 @@ using Allevik.Scoms.Shared.Components.Checkbox;
 using Allevik.Scoms.Shared.Components.Dialog;
 using Allevik.Scoms.Shared.Components.Grid.Enum;
 using Allevik.Scoms.Shared.Components.Skeleton;
+using Allevik.Scoms.Shared.Components.ListView;
 using Allevik.Scoms.Shared.Components.Spinner;
 using Allevik.Scoms.Shared.Services;
 

@@ -1,7 +1,5 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
-using CYRODEX.Components.Lang;
-using CYRODEX.Shared.Domain.Models;
 using CYRODEX.UI.Components;
 using NepDate;
 using Allevik.Scoms.Shared.Components.Button;

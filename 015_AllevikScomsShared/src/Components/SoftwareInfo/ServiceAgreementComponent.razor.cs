@@ -112,7 +112,7 @@ public partial class ServiceAgreementComponent : ComponentBase
         // dialog still closes.
         if (!string.IsNullOrWhiteSpace(pdfUrl))
         {
-            Previewer.OpenPreviewer(pdfUrl, "Service Agreement", padding: false);
+            Previewer.OpenPreviewer(pdfUrl, "Service Agreement");
         }
 
         await OnClose.InvokeAsync().ConfigureAwait(false);

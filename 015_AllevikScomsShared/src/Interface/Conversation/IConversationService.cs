@@ -1,5 +1,6 @@
 using CYRODEX.Shared.Conversation;
 using CYRODEX.Shared.Meeting;
+using CYRODEX.Shared.Enum;
 
 namespace Allevik.Scoms.Shared.Interface.Conversation;
 

@@ -1,9 +1,8 @@
 using CYRODEX.Shared.Conversation;
 using System.Net.Http.Json;
 using Allevik.Scoms.Shared.Interface.Conversation;
-using CYRODEX.Shared.AcademicPeriod;
-using CYRODEX.Shared.AcademicPeriod.Observer;
 using CYRODEX.Shared.Meeting;
+using CYRODEX.Shared.Enum;
 
 namespace Allevik.Scoms.Shared.Services.Conversation
 {

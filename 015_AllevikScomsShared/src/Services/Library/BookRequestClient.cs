@@ -9,8 +9,6 @@ using Blazored.LocalStorage;
 using CYRODEX.Shared.Enum;
 using CYRODEX.Shared.Scoms.Library;
 using CYRODEX.Shared.Dtos.Response;
-using CYRODEX.UI.Components.Pagination.tools;
-using CYRODEX.UI.Components.Enum;
 using Allevik.Scoms.Shared.Interface.Library;
 
 namespace Allevik.Scoms.Shared.Services.Library

@@ -1,7 +1,5 @@
-using CYRODEX.Shared.Constant;
 using CYRODEX.Shared.Dtos.Response;
 using CYRODEX.Shared.ScomsInventory;
-using Allevik.Scoms.Shared.Interface.Inventory;
 using Allevik.Scoms.Shared.Interface.Pos;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using CYRODEX.Shared.Dtos.Response;
-using CYRODEX.Shared.ExtensionMethods;
 using CYRODEX.Shared.ScomsInventory;
 using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Interface.Pos;

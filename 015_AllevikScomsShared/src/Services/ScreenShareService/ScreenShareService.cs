@@ -3,11 +3,7 @@ using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.JSInterop;
 using CYRODEX.Client.Services;
 
-using Allevik.Scoms.Shared.Enum;
-using Allevik.Scoms.Shared.Extension;
-using Allevik.Scoms.Shared.Interface.Products;
 using Allevik.Scoms.Shared.Interface.ScreenShare;
-using Allevik.Scoms.Shared.Models.Products;
 
 namespace Allevik.Scoms.Shared.Services.ScreenShareService
 {

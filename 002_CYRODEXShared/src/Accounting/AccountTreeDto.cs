@@ -1,0 +1,7 @@
+namespace CYRODEX.Shared.Accounting;
+
+public class AccountTreeDto
+{
+    public string Name { get; set; }
+    public int Id { get; set; }
+}

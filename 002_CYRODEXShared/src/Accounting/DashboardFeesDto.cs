@@ -1,0 +1,5 @@
+namespace CYRODEX.Shared.Accounting;
+
+public class DashboardFeesDto
+{
+}

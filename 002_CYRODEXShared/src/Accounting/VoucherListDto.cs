@@ -1,0 +1,21 @@
+namespace CYRODEX.Shared.Accounting;
+
+public class VoucherListDto
+{
+    public string Vtype { get; set; }
+    public string Heading { get; set; }
+    public decimal CrAmount { get; set; }
+    public string Posted { get; set; }
+    public string Vno { get; set; }
+    public string SaveDate { get; set; }
+    public decimal Amount { get; set; }
+    public string VType { get; set; }
+    public string Narration { get; set; }
+    public string InWord { get; set; }
+    public string Encloser { get; set; }
+    public string CreatedBy { get; set; }
+    public string ApprovedBy { get; set; }
+    public string Ledgers { get; set; }
+    public int MasterId { get; set; }
+    public bool IsSystemGenerated { get; set; }
+}

@@ -1,0 +1,27 @@
+using CYRODEX.Shared.Enum;
+
+namespace CYRODEX.Shared.Accounting;
+
+public class VoucherSaveDto
+{
+    public short CUserId { get; set; }
+    public DateTime CDate { get; set; }
+    public short AUserId { get; set; }
+    public short MUserId { get; set; }
+    public DateTime MDate { get; set; }
+    public int FYearId { get; set; }
+    public int OfficeId { get; set; }
+    public DateTime SaveDate { get; set; }
+    public VoucherTypes VType { get; set; }
+    public string Ledgers { get; set; }
+    public int Amount { get; set; }
+    public string InWord { get; set; }
+    public string Narration { get; set; }
+    public string Posted { get; set; }
+    public string Vno { get; set; }
+    public string Encloser { get; set; }
+    public string CreatedBy { get; set; }
+    public string ApprovedBy { get; set; }
+    public int MasterId { get; set; }
+    public bool IsSystemGenerated { get; set; }
+}

@@ -1,0 +1,5 @@
+namespace CYRODEX.Shared.Dtos.Auth;
+
+public class StaffSearchResponse
+{
+}

@@ -1,0 +1,9 @@
+namespace CYRODEX.Shared.Enum
+{
+    public enum AcademicOfficeType
+    {
+        School = 1,
+        HighSchoolOffice = 2,
+        Provincial = 3
+    }
+}

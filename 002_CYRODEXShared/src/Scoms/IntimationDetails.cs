@@ -1,0 +1,13 @@
+namespace CYRODEX.Shared.Scoms;
+
+public class IntimationDetails
+{
+    public int AccountSetupId { get; set; }
+    public decimal AmountBalance { get; set; }
+    public decimal DrAmount { get; set; }
+    public decimal CrAmount { get; set; }
+    public int DetailId { get; set; }
+    public string AccountName { get; set; }
+    public string MonthName { get; set; }
+    public int SpaceTimingsId { get; set; }
+}

@@ -5,7 +5,7 @@ public class LedgerDto
     public string Particulars { get; set; }
     public int OfficeId { get; set; }
     public decimal DrAmount { get; set; }
-    public int CrAmount { get; set; }
+    public decimal CrAmount { get; set; }
     public int AccountId { get; set; }
     public string SubLedger { get; set; }
     public int DetailId { get; set; }

@@ -2,10 +2,9 @@ namespace CYRODEX.Shared.Accounting;
 
 public class VoucherListDto
 {
-    public string Vtype { get; set; }
     public string Heading { get; set; }
     public decimal CrAmount { get; set; }
-    public string Posted { get; set; }
+    public bool Posted { get; set; }
     public string Vno { get; set; }
     public string SaveDate { get; set; }
     public decimal Amount { get; set; }
@@ -15,7 +14,7 @@ public class VoucherListDto
     public string Encloser { get; set; }
     public string CreatedBy { get; set; }
     public string ApprovedBy { get; set; }
-    public string Ledgers { get; set; }
+    public List<LedgerDto> Ledgers { get; set; }
     public int MasterId { get; set; }
     public bool IsSystemGenerated { get; set; }
 }

@@ -3,5 +3,5 @@ namespace CYRODEX.Shared.Conversation;
 public enum ConversationStatus
 {
     Active,
-    Archived,
+    Archived
 }

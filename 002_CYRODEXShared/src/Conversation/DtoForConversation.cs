@@ -3,10 +3,10 @@ namespace CYRODEX.Shared.Conversation;
 public class DtoForConversation
 {
     public int SenderId { get; set; }
-    public string SenderType { get; set; }
+    public CYRODEX.Shared.Enum.UserType SenderType { get; set; }
     public int ReceiverId { get; set; }
-    public string ReceiverType { get; set; }
-    public string ReferenceId { get; set; }
+    public CYRODEX.Shared.Enum.UserType ReceiverType { get; set; }
+    public int ReferenceId { get; set; }
     public string Name { get; set; }
     public string ReferenceName { get; set; }
     public bool IsSenderView { get; set; }

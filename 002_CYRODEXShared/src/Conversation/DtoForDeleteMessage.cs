@@ -4,6 +4,6 @@ public class DtoForDeleteMessage
 {
     public int MessageId { get; set; }
     public int LoggedInId { get; set; }
-    public string LoggedInUserType { get; set; }
+    public CYRODEX.Shared.Enum.UserType LoggedInUserType { get; set; }
     public string MessageDeleteType { get; set; }
 }

@@ -1,10 +1,12 @@
+using CYRODEX.Shared.Enum;
+
 namespace CYRODEX.Shared.Conversation;
 
 public class DtoForMessage
 {
     public string MessageDeleteType { get; set; }
     public int MsgSenderId { get; set; }
-    public string MsgSenderType { get; set; }
+    public UserType MsgSenderType { get; set; }
     public string Content { get; set; }
     public int MessageId { get; set; }
     public bool IsSending { get; set; }

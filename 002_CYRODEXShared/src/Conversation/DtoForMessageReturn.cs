@@ -2,6 +2,6 @@ namespace CYRODEX.Shared.Conversation;
 
 public class DtoForMessageReturn
 {
-    public string Messages { get; set; }
+    public List<DtoForMessage> Messages { get; set; }
     public string TotalRows { get; set; }
 }

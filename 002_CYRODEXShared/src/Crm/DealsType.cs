@@ -2,5 +2,5 @@ namespace CYRODEX.Shared.Crm;
 
 public enum DealsType
 {
-    Current,
+    Current
 }

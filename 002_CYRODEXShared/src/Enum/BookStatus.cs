@@ -9,6 +9,7 @@ namespace CYRODEX.Shared.Enum
         Binding = 2,
         Lost = 3,
         Available = 4,
-        Reserved = 5
+        Reserved = 5,
+        VIRTUAL = 6
     }
 }

@@ -9,4 +9,7 @@ public enum CashClosingReferenceType
     Voucher,
     InvoiceAndReceipt,
     ClosingCash,
+    CashClosing,
+    OpeningCashClosing,
+    Total
 }

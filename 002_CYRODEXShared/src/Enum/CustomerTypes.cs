@@ -6,6 +6,8 @@ namespace CYRODEX.Shared.Enum
     public enum CustomerTypes
     {
         Supplier = 1,
-        Consumer = 2
+        Consumer = 2,
+        Customer = 3,
+        Suppliers = 4
     }
 }

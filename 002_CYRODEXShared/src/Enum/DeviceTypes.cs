@@ -11,6 +11,7 @@ namespace CYRODEX.Shared.Enum
         Web = 4,
         Mac = 5,
         Linux = 6,
-        Other = 7
+        Other = 7,
+        All = 8
     }
 }

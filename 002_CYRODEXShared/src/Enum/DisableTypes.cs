@@ -10,5 +10,6 @@ namespace CYRODEX.Shared.Enum
         B = 2,
         C = 3,
         D = 4,
+        No = 5
     }
 }

@@ -11,5 +11,6 @@ public enum EmploymentType
     FullTime = 1,
     [Description("Part Time")] 
     PartTime = 2,
-    Other = 3
+    Other = 3,
+    Permanent = 4
 }

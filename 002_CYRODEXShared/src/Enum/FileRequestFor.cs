@@ -22,6 +22,15 @@ namespace CYRODEX.Shared.Enum
         Vouchers = 15,
         Aims = 16,
         Subscription = 17,
-        SubscriptionDocument = 18
+        SubscriptionDocument = 18,
+        Conversation = 19,
+        Documentation = 20,
+        ExportImageSetting = 21,
+        Homework = 22,
+        OrganizationAssets = 23,
+        StudentPicture = 24,
+        StudentProfilePicture = 25,
+        Student_Document = 26,
+        TransactionPdfPrint = 27
     }
 }

@@ -7,6 +7,13 @@ namespace CYRODEX.Shared.Enum
     {
         Images = 1,
         Documents = 2,
-        Subscription = 3
+        Subscription = 3,
+        OriginalImage = 4,
+        Photo = 5,
+        Single = 6,
+        StaffDocuments = 7,
+        StudentDocuments = 8,
+        Student_Certificate = 9,
+        TemplateDesign = 10
     }
 }

@@ -15,6 +15,11 @@ namespace CYRODEX.Shared.Enum
         StartsWith = 8,
         EndsWith = 9,
         Between = 10,
-        Top = 11
+        Top = 11,
+        BeginsWith = 12,
+        DueAmountZero = 13,
+        GreaterThanGPA = 14,
+        None = 15,
+        TabulationGpa = 16
     }
 }

@@ -9,5 +9,8 @@ public enum FundAllowTypes
     DashainBonus,
     LeaveCash,
     ExtraClass,
-    OverTime
+    OverTime,
+    Both = 5,
+    None = 6,
+    Staff = 7
 }

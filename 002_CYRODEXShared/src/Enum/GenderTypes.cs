@@ -8,6 +8,8 @@ namespace CYRODEX.Shared.Enum
         Unknown = 0,
         Male = 1,
         Female = 2,
-        Others = 3
+        Others = 3,
+        None = 4,
+        Other = 5
     }
 }

@@ -7,6 +7,7 @@ namespace CYRODEX.Shared.Enum
     {
         None = 0,
         Monthly = 1,
-        Annual = 2
+        Annual = 2,
+        Annually = 3
     }
 }

@@ -7,6 +7,9 @@ namespace CYRODEX.Shared.Enum
     {
         TenantProvider = 1,
         TenantConsumer = 2,
-        Allevik = 3
+        Allevik = 3,
+        SCOMS = 4,
+        SysAdmin = 5,
+        Technical = 6
     }
 }

@@ -26,6 +26,9 @@ namespace CYRODEX.Shared.Enum
         InAnalysis = 19,
         InPlanning = 20,
         InBacklog = 21,
-        InQueue = 22
+        InQueue = 22,
+        Open = 23,
+        Reopen = 24,
+        Review = 25
     }
 }

@@ -14,6 +14,8 @@ namespace CYRODEX.Shared.Enum
         InternalIssues = 4,
         Subscription = 5,
         Labour = 6,
-        NonStock = 7
+        NonStock = 7,
+        NonInventory = 8,
+        Stock = 9
     }
 }

@@ -6,6 +6,7 @@ namespace CYRODEX.Shared.Enum
     public enum MemberType
     {
         Staff = 1,
-        Student = 2
+        Student = 2,
+        Employee = 3
     }
 }

@@ -8,5 +8,8 @@ public enum PaperSize
     A4 = 1,
     A5 = 2,
     Letter = 3,
-    Custom = 4
+    Custom = 4,
+    Landscape = 5,
+    Portrait = 6,
+    SquareSheetPaper216mm = 7
 }

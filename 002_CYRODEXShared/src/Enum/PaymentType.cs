@@ -15,6 +15,7 @@ namespace CYRODEX.Shared.Enum
         DebitCard = 3,
         [Description("Bank Account")]
         Bank = 4,
-        EPayment = 5
+        EPayment = 5,
+        CASH = 6
     }
 }

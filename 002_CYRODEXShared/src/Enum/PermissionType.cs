@@ -21,5 +21,6 @@ public enum PermissionType
     Read = 8,
     Update = 9,
     Upload = 10,
-    Write = 11
+    Write = 11,
+    AddUpdate = 12
 }

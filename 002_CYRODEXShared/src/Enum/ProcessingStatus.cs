@@ -7,5 +7,6 @@ public enum ProcessingStatus
 {
     Processing = 1,
     Failed = 2,
-    Successed = 3
+    Successed = 3,
+    InProgress = 4
 }

@@ -7,5 +7,6 @@ public enum PublishFilterType
 {
     All = 0,
     Published = 1,
-    Unpublished = 2
+    Unpublished = 2,
+    UnPublished = 3
 }

@@ -14,5 +14,8 @@ public enum PublishMode
     [Description("Published On Web Only")]
     PublishedOnWebOnly = 3,
     [Description("Published On Mobile Only")]
-    PublishedOnMobileOnly = 4
+    PublishedOnMobileOnly = 4,
+    Beta = 5,
+    NotPublished = 6,
+    Production = 7
 }

@@ -9,5 +9,6 @@ public enum PurchaseType
     Credit = 2,
     Opening = 3,
     Online = 4,
-    Return = 5
+    Return = 5,
+    Posted = 6
 }

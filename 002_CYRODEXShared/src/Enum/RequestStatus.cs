@@ -12,6 +12,8 @@ namespace CYRODEX.Shared.Enum
         PartiallyCompleted = 5,
         InProcess = 6,
         Pending = 7,
-        Queued = 8
+        Queued = 8,
+        Initialized = 9,
+        Processed = 10
     }
 }

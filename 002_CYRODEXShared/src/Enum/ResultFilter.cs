@@ -12,5 +12,9 @@ public enum ResultFilter
     [Description("Pass")] 
     P = 2,
     [Description("Fail")] 
-    F = 3
+    F = 3,
+    All = 4,
+    Enrolled = 5,
+    Fail = 6,
+    Pass = 7
 }

@@ -13,6 +13,7 @@ namespace CYRODEX.Shared.Enum
         [Description("(A+ To NG)")]
         NewType,
         [Description("(A To F)")]
-        SemesterType
+        SemesterType,
+        Grade = 4
     }
 }

@@ -60,6 +60,11 @@ namespace CYRODEX.Shared.Enum
         Driver = 31,
         [Display(Name = "Transaction Reverse")]
         [Description("Transaction Reverse")]
-        TransactionReverse = 32
+        TransactionReverse = 32,
+        Admin = 33,
+        Employee = 34,
+        ExamController = 35,
+        IQACQAincharge = 36,
+        Select = 37
     }
 }

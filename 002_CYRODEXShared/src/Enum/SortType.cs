@@ -7,6 +7,10 @@ namespace CYRODEX.Shared.Enum
     {
         Asc = 1,
         Desc = 2,
-        None = 3
+        None = 3,
+        Ascending = 4,
+        Descending = 5,
+        NoSort = 6,
+        NoSorting = 7
     }
 }

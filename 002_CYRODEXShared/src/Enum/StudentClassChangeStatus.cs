@@ -7,5 +7,7 @@ public enum StudentClassChangeStatus
 {
     Upgrade = 1,
     Downgrade = 2,
-    Retain = 3
+    Retain = 3,
+    Pass = 4,
+    Upgraded = 5
 }

@@ -20,5 +20,8 @@ public enum TemplateDataType
     [Description("Tabular Data 2")]
     TabularData2,
     Sums,
-    Background
+    Background,
+    CombinedData = 11,
+    CombinedText = 12,
+    Label = 13
 }

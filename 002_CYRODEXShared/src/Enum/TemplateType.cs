@@ -45,6 +45,28 @@ namespace CYRODEX.Shared.Enum
         [Description("Meal Wallet")]
         MealWallet,
         [Description("Deposit Slip")]
-        DepositSlip
+        DepositSlip,
+        AdmitCardDesign = 22,
+        Bill = 23,
+        BillReturn = 24,
+        BusFee = 25,
+        Contract = 26,
+        CreditVoucher = 27,
+        EmpBirthdayCard = 28,
+        Evaluation = 29,
+        Fee = 30,
+        Fine = 31,
+        Grade = 32,
+        GstInvoice = 33,
+        IdCard = 34,
+        Intimation = 35,
+        PurchaseOrder = 36,
+        Quotation = 37,
+        Reminder = 38,
+        SalaryVoucher = 39,
+        SalesReceipt = 40,
+        StaffBirthday = 41,
+        StaffIdCard = 42,
+        StudentReceipt = 43
     }
 }

@@ -7,6 +7,7 @@ namespace CYRODEX.Shared.Enum
 	{
 		Invoice = 1,
 		Payment = 2,
-		ClientReceivables = 3
+		ClientReceivables = 3,
+		CASHJOURNAL = 4
 	}
 }

@@ -13,5 +13,9 @@ public enum TextFormat
 	[Description("Lower Case")]
 	LowerCase,
 	[Description("Title Case")]
-	TitleCase
+	TitleCase,
+	Lower,
+	None,
+	Title,
+	Upper
 }

@@ -6,6 +6,7 @@ namespace CYRODEX.Shared.Enum
     public enum TransactionRefTypes
     {
         Member = 1,
-        Vendor = 2
+        Vendor = 2,
+        FiscalSubLedger = 3
     }
 }

@@ -8,5 +8,11 @@ public enum TransportationChangeStatus
     None = 0,
     Added = 1,
     Removed = 2,
-    Changed = 3
+    Changed = 3,
+    Assigned = 4,
+    NoChange = 5,
+    NoRequest = 6,
+    Not = 7,
+    Requested = 8,
+    Reset = 9
 }

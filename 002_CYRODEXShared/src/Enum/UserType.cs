@@ -10,6 +10,10 @@ namespace CYRODEX.Shared.Enum
         Parent = 3,
         EmployeeAndParent = 4,
         Member = 5,
-        ContactPerson = 6
+        ContactPerson = 6,
+        All = 7,
+        EmployeeApprover = 8,
+        Staff = 9,
+        Teacher = 10
     }
 }

@@ -9,6 +9,7 @@ namespace CYRODEX.Shared.Enum
         PurchaseSale = 1,
         Purchase = 2, 
         Performa = 3,
-        Sales = 4
+        Sales = 4,
+        Summary = 5
     }
 }

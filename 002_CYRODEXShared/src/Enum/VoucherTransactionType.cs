@@ -7,6 +7,7 @@ namespace CYRODEX.Shared.Enum
     {
         Payment = 1,
         Receipt = 2,
-        Income = 3
+        Income = 3,
+        Expenses = 4
     }
 }

@@ -13,6 +13,7 @@ namespace CYRODEX.Shared.Enum
         Sales = 5,
         Purchase = 6,
         DebitNote =7,
-        CreditNote = 8
+        CreditNote = 8,
+        BulkAccountingEntries = 9
     }
 }

@@ -363,9 +363,9 @@ namespace CYRODEX.Shared.ExcelService
             {
                 string columnName = GetColumnName(cell.CellReference);
 
-                // This index is one-based, which equals the zero-based count of cells already
-                // yielded before the cell.
-                int currentColumnIndex = ConvertColumnNameToNumber(columnName);
+                // The column number is one-based, so one less is the count of cells that come
+                // before the cell.
+                int currentColumnIndex = ConvertColumnNameToNumber(columnName) - 1;
 
                 for (; currentCount < currentColumnIndex; currentCount++)
                 {

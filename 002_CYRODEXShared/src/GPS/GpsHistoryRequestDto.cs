@@ -4,7 +4,7 @@ public class GpsHistoryRequestDto
 {
     public string FromTime { get; set; }
     public string ToTime { get; set; }
-    public int DeviceId { get; set; }
-    public string FromDate { get; set; }
-    public string ToDate { get; set; }
+    public string DeviceId { get; set; }
+    public System.DateTime FromDate { get; set; }
+    public System.DateTime ToDate { get; set; }
 }

@@ -2,6 +2,6 @@ namespace CYRODEX.Shared.GPS;
 
 public class RealTimeGpsRequest
 {
-    public string DeviceIds { get; set; }
+    public System.Collections.Generic.List<string> DeviceIds { get; set; }
     public int Count { get; set; }
 }

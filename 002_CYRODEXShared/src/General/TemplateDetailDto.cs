@@ -7,10 +7,10 @@ public class TemplateDetailDto
     public string Caption1 { get; set; }
     public short FontSize { get; set; }
     public string FontColor { get; set; }
-    public string LeftAlign { get; set; }
-    public string TopAlign { get; set; }
-    public string Width { get; set; }
-    public string Height { get; set; }
+    public decimal LeftAlign { get; set; }
+    public decimal TopAlign { get; set; }
+    public short Width { get; set; }
+    public short Height { get; set; }
     public string TextAlign { get; set; }
     public string TextStyle { get; set; }
     public bool IsActive { get; set; }
@@ -18,6 +18,6 @@ public class TemplateDetailDto
     public int DetailId { get; set; }
     public string TenantId { get; set; }
     public int MasterId { get; set; }
-    public string TextFormat { get; set; }
+    public CYRODEX.Shared.Enum.TextFormat TextFormat { get; set; }
     public string DisplayName { get; set; }
 }

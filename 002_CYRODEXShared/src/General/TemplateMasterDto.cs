@@ -8,7 +8,6 @@ public class TemplateMasterDto
     public string TemplateImageUrl { get; set; }
     public string PageMargin { get; set; }
     public int AyearId { get; set; }
-    public int ClassID { get; set; }
     public string TemplateType { get; set; }
     public bool IsDefault { get; set; }
     public string RequestStatus { get; set; }
@@ -44,4 +43,7 @@ public class TemplateMasterDto
     public int SectionID { get; set; }
     public int GroupID { get; set; }
     public int MasterId { get; set; }
+    public int ReportPerPage { get; set; }
+    public string TemplateName { get; set; }
+    public string Orientation { get; set; }
 }

@@ -2,4 +2,6 @@ namespace CYRODEX.Shared.HRM;
 
 public class DtoForCommunicateEemployee
 {
+    public int StaffId { get; set; }
+    public string DisplayName { get; set; }
 }

@@ -32,4 +32,6 @@ public class DtoForEmployeeDashboard
     public string TeacherAssignments { get; set; }
     public int Id { get; set; }
     public string Heading { get; set; }
+    public string ZoneName { get; set; }
+    public string DistrictName { get; set; }
 }

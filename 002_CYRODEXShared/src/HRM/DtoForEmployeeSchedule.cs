@@ -1,15 +1,17 @@
+using CYRODEX.Shared.Enum;
+
 namespace CYRODEX.Shared.HRM;
 
 public class DtoForEmployeeSchedule
 {
-    public string ScheduleType { get; set; }
+    public ScheduleType ScheduleType { get; set; }
     public string StartTime { get; set; }
     public string EndTime { get; set; }
     public DateTime UpdatedAt { get; set; }
-    public string UpdatedBy { get; set; }
+    public int UpdatedBy { get; set; }
     public int ScheduleId { get; set; }
     public DateTime CreatedAt { get; set; }
-    public string CreatedBy { get; set; }
+    public int CreatedBy { get; set; }
     public int OfficeId { get; set; }
     public int StaffId { get; set; }
 }

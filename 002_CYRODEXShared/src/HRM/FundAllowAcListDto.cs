@@ -4,4 +4,5 @@ public class FundAllowAcListDto
 {
     public string Type { get; set; }
     public int AccountId { get; set; }
+    public string Name { get; set; }
 }

@@ -6,7 +6,7 @@ public class FundAllowDto
     public int AccountId { get; set; }
     public bool IsActive { get; set; }
     public bool IsTaxable { get; set; }
-    public bool AllowTypes { get; set; }
+    public CYRODEX.Shared.Enum.FundAllowTypes AllowTypes { get; set; }
     public int OfficeId { get; set; }
     public int YearId { get; set; }
     public string Name { get; set; }

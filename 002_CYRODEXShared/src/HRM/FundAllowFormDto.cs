@@ -8,4 +8,7 @@ public class FundAllowFormDto
     public string Type { get; set; }
     public bool AllowTypes { get; set; }
     public int AccountId { get; set; }
+    public int mUserId { get; set; }
+    public DateTime mDate { get; set; }
+    public int AccountNo { get; set; }
 }

@@ -10,8 +10,8 @@ public class StaffMainDto
     public string MobileNo { get; set; }
     public string VdcName { get; set; }
     public int VdcId { get; set; }
-    public DateTime JoinDate { get; set; }
-    public DateTime PermanentDate { get; set; }
+    public string JoinDate { get; set; }
+    public string PermanentDate { get; set; }
     public int OfficeId { get; set; }
     public int StatusId { get; set; }
     public string WardNo { get; set; }
@@ -38,7 +38,7 @@ public class StaffMainDto
     public int GroupId { get; set; }
     public string RetireDate { get; set; }
     public int YearId { get; set; }
-    public int TenantId { get; set; }
+    public string TenantId { get; set; }
     public int CreatedBy { get; set; }
     public int LastUpdatedBy { get; set; }
     public int StaffId { get; set; }

@@ -5,4 +5,5 @@ public class StaffOverTimeDto
     public int TypeId { get; set; }
     public int OfficeId { get; set; }
     public int YearId { get; set; }
+    public double Hours { get; set; }
 }

@@ -2,8 +2,8 @@ namespace CYRODEX.Shared.Meeting;
 
 public class DtoForMeetingParticipant
 {
-    public int MeetingId { get; set; }
+    public long MeetingId { get; set; }
     public int ParticipantId { get; set; }
-    public string User { get; set; }
+    public CYRODEX.Shared.Enum.UserType User { get; set; }
     public DateTime JoinedAt { get; set; }
 }

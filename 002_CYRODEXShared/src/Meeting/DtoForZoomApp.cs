@@ -7,4 +7,5 @@ public class DtoForZoomApp
     public int ClientId { get; set; }
     public string ClientSecret { get; set; }
     public string RedirectUri { get; set; }
+    public int AppId { get; set; }
 }

@@ -14,5 +14,6 @@ public enum MeetingType
     [Description("Recuring No Fixed Time")]
     RecurringNoFixedTime = 3,
     [Description("Recuring Fixed Time")]
-    RecurringFixedTime = 8
+    RecurringFixedTime = 8,
+    PreRecordedVideo = 9
 }

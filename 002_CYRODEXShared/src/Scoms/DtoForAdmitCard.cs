@@ -19,7 +19,7 @@ public class DtoForAdmitCard
     public string ExamType { get; set; }
     public string UserName { get; set; }
     public string QrCode { get; set; }
-    public string RollNo { get; set; }
+    public short RollNo { get; set; }
     public string ClassName { get; set; }
     public string SectionName { get; set; }
     public string Dob { get; set; }
@@ -32,6 +32,7 @@ public class DtoForAdmitCard
     public string Address { get; set; }
     public string OfficeCode { get; set; }
     public string OfficeName { get; set; }
-    public string UserYear { get; set; }
+    public int UserYear { get; set; }
     public string IssueDate { get; set; }
+    public string UniqueIdentity { get; set; }
 }

@@ -11,13 +11,13 @@ public class DtoForAssignment
     public int YearId { get; set; }
     public string Assignment { get; set; }
     public short StaffId { get; set; }
-    public int UserId { get; set; }
+    public string UserId { get; set; }
     public string TenantId { get; set; }
     public FileRequestFor RequestFor { get; set; }
     public FileSubRequestType SubRequestType { get; set; }
     public DateTime USd { get; set; }
     public int SubjectId { get; set; }
-    public string ImageUrls { get; set; }
+    public List<string> ImageUrls { get; set; }
     public string SaveDate { get; set; }
     public int LevelId { get; set; }
     public string SubjectName { get; set; }

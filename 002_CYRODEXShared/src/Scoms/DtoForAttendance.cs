@@ -4,11 +4,11 @@ namespace CYRODEX.Shared.Scoms;
 
 public class DtoForAttendance
 {
-    public string InBy { get; set; }
+    public int InBy { get; set; }
     public AttendanceStatusType Status { get; set; }
-    public DateTime InTime { get; set; }
-    public string OutBy { get; set; }
-    public DateTime OutTime { get; set; }
+    public string InTime { get; set; }
+    public int OutBy { get; set; }
+    public string OutTime { get; set; }
     public int StudentID { get; set; }
     public int AttendanceId { get; set; }
     public string FirstName { get; set; }
@@ -17,9 +17,7 @@ public class DtoForAttendance
     public int TypeId { get; set; }
     public int LevelId { get; set; }
     public bool IsClassTeacher { get; set; }
-    public int ClassID { get; set; }
     public int ClassId { get; set; }
-    public int SectionID { get; set; }
     public int SectionId { get; set; }
     public string Heading { get; set; }
     public int GroupID { get; set; }

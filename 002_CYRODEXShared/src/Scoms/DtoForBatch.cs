@@ -5,6 +5,6 @@ public class DtoForBatch
     public int Id { get; set; }
     public string Batch { get; set; }
     public string Description { get; set; }
-    public string CreatedBy { get; set; }
-    public string UpdatedBy { get; set; }
+    public int CreatedBy { get; set; }
+    public int UpdatedBy { get; set; }
 }

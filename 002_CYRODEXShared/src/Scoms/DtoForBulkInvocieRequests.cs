@@ -1,21 +1,22 @@
+using CYRODEX.Shared.Enum;
+
 namespace CYRODEX.Shared.Scoms;
 
 public class DtoForBulkInvocieRequests
 {
-    public string RequestedDateTime { get; set; }
+    public DateTime RequestedDateTime { get; set; }
     public int MasterId { get; set; }
     public int TypeId { get; set; }
     public string Applicable { get; set; }
     public int ShiftId { get; set; }
-    public int ClassID { get; set; }
     public int ClassId { get; set; }
     public int StudentId { get; set; }
     public string FirstName { get; set; }
     public string LastName { get; set; }
     public string ClassName { get; set; }
     public string RollNo { get; set; }
-    public string InvoiceStatus { get; set; }
+    public CYRODEX.Shared.Enum.RequestStatus InvoiceStatus { get; set; }
     public int RequestId { get; set; }
-    public string Status { get; set; }
-    public decimal CompletionPercentage { get; set; }
+    public CYRODEX.Shared.Enum.RequestStatus Status { get; set; }
+    public double CompletionPercentage { get; set; }
 }

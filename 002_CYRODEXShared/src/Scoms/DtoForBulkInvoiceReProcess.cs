@@ -2,6 +2,6 @@ namespace CYRODEX.Shared.Scoms;
 
 public class DtoForBulkInvoiceReProcess
 {
-    public int RequestId { get; set; }
+    public string RequestId { get; set; }
     public int StudentId { get; set; }
 }

@@ -2,4 +2,5 @@ namespace CYRODEX.Shared.Scoms;
 
 public class DtoForBulkStudentImport
 {
+    public string Students { get; set; }
 }

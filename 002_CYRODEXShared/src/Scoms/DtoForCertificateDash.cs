@@ -9,20 +9,20 @@ public class DtoForCertificateDash
     public string RegNo { get; set; }
     public string SymbolNo { get; set; }
     public short ClassId { get; set; }
-    public DateTime YearBs { get; set; }
-    public DateTime YearAd { get; set; }
+    public string YearBs { get; set; }
+    public string YearAd { get; set; }
     public string Address { get; set; }
     public string FirstName { get; set; }
     public string LastName { get; set; }
     public string EmisNo { get; set; }
     public short UserId { get; set; }
     public int OfficeId { get; set; }
-    public string BoardType { get; set; }
+    public CYRODEX.Shared.Enum.BoardType BoardType { get; set; }
     public string BoardDesc { get; set; }
     public int ExamTypeId { get; set; }
     public int PassedYearId { get; set; }
     public string TranscriptNo { get; set; }
-    public string PerGpa { get; set; }
+    public decimal PerGpa { get; set; }
     public string PDivision { get; set; }
     public string ChaDetail { get; set; }
     public string RefNo { get; set; }

@@ -16,4 +16,6 @@ public class DtoForDayBook
     public int MasterId { get; set; }
     public int ClassId { get; set; }
     public int StudentId { get; set; }
+    public string UserName { get; set; }
+    public string Ledger { get; set; }
 }

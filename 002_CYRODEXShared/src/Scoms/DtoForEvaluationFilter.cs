@@ -11,4 +11,8 @@ public class DtoForEvaluationFilter
     public int ExamTypeId { get; set; }
     public ResultFilter ResultFilter { get; set; }
     public PublishFilterType PublishFilter { get; set; }
+    public string GpaFilter { get; set; }
+    public CYRODEX.Shared.Enum.FilterType? GpaFilterType { get; set; }
+    public CYRODEX.Shared.Enum.FilterType? DueFilterType { get; set; }
+    public string DueFilter { get; set; }
 }

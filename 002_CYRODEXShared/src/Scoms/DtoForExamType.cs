@@ -5,10 +5,7 @@ public class DtoForExamType
     public int TypeId { get; set; }
     public int LevelId { get; set; }
     public int ClassId { get; set; }
-    public int ClassID { get; set; }
-    public int GroupID { get; set; }
     public int SectionID { get; set; }
-    public int ExamTypeID { get; set; }
     public bool IsActive { get; set; }
     public int AyearId { get; set; }
     public string SYear { get; set; }
@@ -28,7 +25,6 @@ public class DtoForExamType
     public string TheoryPm { get; set; }
     public int SubjectId { get; set; }
     public int Id { get; set; }
-    public int LevelID { get; set; }
     public int ExamTypeId { get; set; }
     public string LevelName { get; set; }
     public string SubjectName { get; set; }

@@ -2,7 +2,7 @@ namespace CYRODEX.Shared.Scoms;
 
 public class DtoForFeeRate
 {
-    public string Rate { get; set; }
+    public decimal Rate { get; set; }
     public int OfficeId { get; set; }
     public string LastUpdatedBy { get; set; }
     public DateTime LastUpdatedDateTime { get; set; }

@@ -4,4 +4,5 @@ public class DtoForFiscalYear
 {
     public short FYearId { get; set; }
     public string FBsYear { get; set; }
+    public string FAdYear { get; set; }
 }

@@ -2,4 +2,5 @@ namespace CYRODEX.Shared.Scoms;
 
 public class DtoForFreeTypes
 {
+    public int FreeId { get; set; }
 }

@@ -7,7 +7,7 @@ public class DtoForGradeSheetIssue
     public int ExamTypeId { get; set; }
     public int SectionId { get; set; }
     public int YearId { get; set; }
-    public string MasterIds { get; set; }
+    public System.Collections.Generic.List<int> MasterIds { get; set; }
     public int StaffId { get; set; }
     public string IssueComments { get; set; }
 }

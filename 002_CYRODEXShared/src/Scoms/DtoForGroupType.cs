@@ -4,4 +4,6 @@ public class DtoForGroupType
 {
     public short GroupID { get; set; }
     public string GroupType { get; set; }
+    public int ClassID { get; set; }
+    public int OfficeId { get; set; }
 }

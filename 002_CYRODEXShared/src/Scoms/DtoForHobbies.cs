@@ -2,4 +2,6 @@ namespace CYRODEX.Shared.Scoms;
 
 public class DtoForHobbies
 {
+    public int HobbyId { get; set; }
+    public string Hobbies { get; set; }
 }

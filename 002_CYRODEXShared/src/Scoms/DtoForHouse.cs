@@ -2,6 +2,6 @@ namespace CYRODEX.Shared.Scoms;
 
 public class DtoForHouse
 {
-    public int Id { get; set; }
+    public int? Id { get; set; }
     public string HouseName { get; set; }
 }

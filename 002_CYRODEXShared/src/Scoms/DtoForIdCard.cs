@@ -8,9 +8,9 @@ public class DtoForIdCard
     public string ClassName { get; set; }
     public string MobileNo { get; set; }
     public string StudentMobileNo { get; set; }
-    public bool ProfilePicture { get; set; }
+    public string ProfilePicture { get; set; }
     public string StudentName { get; set; }
-    public string RollNo { get; set; }
+    public short RollNo { get; set; }
     public string SectionName { get; set; }
     public int StudentId { get; set; }
     public string Dob { get; set; }
@@ -24,9 +24,10 @@ public class DtoForIdCard
     public string ProfilePictureSign { get; set; }
     public string Class { get; set; }
     public string Section { get; set; }
-    public string DOB { get; set; }
-    public string PrimaryContact { get; set; }
+    public CYRODEX.Shared.Enum.PrimaryContact PrimaryContact { get; set; }
     public string PrimaryContactNum { get; set; }
-    public bool DobAd { get; set; }
+    public string DobAd { get; set; }
     public string BusStopName { get; set; }
+    public string Faculty { get; set; }
+    public string Program { get; set; }
 }

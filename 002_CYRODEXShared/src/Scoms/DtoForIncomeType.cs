@@ -5,7 +5,7 @@ public class DtoForIncomeType
     public bool IsMonthNeed { get; set; }
     public int Id { get; set; }
     public string Name { get; set; }
-    public int IncomeTypeId { get; set; }
+    public short IncomeTypeId { get; set; }
     public string AccountName { get; set; }
     public string Year { get; set; }
     public string ClassName { get; set; }

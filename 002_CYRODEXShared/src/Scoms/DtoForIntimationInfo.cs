@@ -2,6 +2,6 @@ namespace CYRODEX.Shared.Scoms;
 
 public class DtoForIntimationInfo
 {
-    public string StudentInfos { get; set; }
-    public string TransactionTemplate { get; set; }
+    public List<DtoForIntimationStudentInfo> StudentInfos { get; set; }
+    public TransactionTemplate TransactionTemplate { get; set; }
 }

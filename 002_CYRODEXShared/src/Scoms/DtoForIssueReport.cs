@@ -4,14 +4,14 @@ namespace CYRODEX.Shared.Scoms;
 
 public class DtoForIssueReport
 {
-    public string IssueResponse { get; set; }
-    public string IssueReporter { get; set; }
+    public List<DtoForIssueResponse> IssueResponse { get; set; }
+    public CYRODEX.Shared.Dtos.Auth.DtoForIssueReporter IssueReporter { get; set; }
     public int Id { get; set; }
     public string IssueTitle { get; set; }
-    public string IssueStatus { get; set; }
+    public CYRODEX.Shared.Enum.IssueStatus IssueStatus { get; set; }
     public string IssueDescription { get; set; }
-    public string TenantIssueType { get; set; }
-    public string IssuePriority { get; set; }
+    public Guid? TenantIssueType { get; set; }
+    public CYRODEX.Shared.Scoms.IssuePriority IssuePriority { get; set; }
     public string LastUpdateBy { get; set; }
     public IssueReportTo ReportTo { get; set; }
     public DateTime IssueCreatedDate { get; set; }

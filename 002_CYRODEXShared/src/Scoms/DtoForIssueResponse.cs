@@ -2,9 +2,9 @@ namespace CYRODEX.Shared.Scoms;
 
 public class DtoForIssueResponse
 {
-    public int IssueId { get; set; }
+    public int? IssueId { get; set; }
     public string Response { get; set; }
     public string ResponseBy { get; set; }
     public DateTime ResponseDate { get; set; }
-    public string MentionUserIds { get; set; }
+    public List<string> MentionUserIds { get; set; }
 }

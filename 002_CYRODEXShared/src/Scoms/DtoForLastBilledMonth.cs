@@ -3,7 +3,7 @@ namespace CYRODEX.Shared.Scoms;
 public class DtoForLastBilledMonth
 {
     public int StudentId { get; set; }
-    public string MaxMonth { get; set; }
+    public short MaxMonth { get; set; }
     public int OfficeId { get; set; }
     public int YearId { get; set; }
     public int LevelId { get; set; }

@@ -7,15 +7,16 @@ public class DtoForMarkProcessing
     public short ExamTypeId { get; set; }
     public short SectionId { get; set; }
     public int AyearId { get; set; }
-    public string AttendanceDerived { get; set; }
-    public string PassedBy { get; set; }
+    public bool AttendanceDerived { get; set; }
+    public bool PassedBy { get; set; }
     public short UserId { get; set; }
-    public int ClassID { get; set; }
     public string TemplateType { get; set; }
     public bool IsDefault { get; set; }
     public string RequestStatus { get; set; }
     public bool IsPublished { get; set; }
     public bool IsIssued { get; set; }
-    public int RequestId { get; set; }
+    public System.Guid RequestId { get; set; }
     public int StudentId { get; set; }
+    public bool IsUiRequest { get; set; }
+    public bool IsCh { get; set; }
 }

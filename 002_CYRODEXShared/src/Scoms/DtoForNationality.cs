@@ -2,4 +2,6 @@ namespace CYRODEX.Shared.Scoms;
 
 public class DtoForNationality
 {
+    public int NationalityID { get; set; }
+    public string NationalityName { get; set; }
 }

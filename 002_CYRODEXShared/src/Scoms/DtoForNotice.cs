@@ -3,11 +3,11 @@ namespace CYRODEX.Shared.Scoms;
 public class DtoForNotice
 {
     public bool IsPublished { get; set; }
-    public string Audience { get; set; }
+    public CYRODEX.Shared.Enum.Audience Audience { get; set; }
     public string Title { get; set; }
     public DateTime CreatedDateTime { get; set; }
     public string Notice { get; set; }
-    public string ImageUrls { get; set; }
+    public List<string> ImageUrls { get; set; }
     public int TypeId { get; set; }
     public int LevelId { get; set; }
     public int ClassID { get; set; }
@@ -16,11 +16,11 @@ public class DtoForNotice
     public int NoticeId { get; set; }
     public bool AllowPopUp { get; set; }
     public string ExpiredOn { get; set; }
-    public int UserId { get; set; }
+    public string UserId { get; set; }
     public string SaveDate { get; set; }
     public int CreatedBy { get; set; }
     public short CUserID { get; set; }
-    public int MUserId { get; set; }
+    public string MUserId { get; set; }
     public DateTime MDate { get; set; }
     public DateTime LastUpdatedDateTime { get; set; }
     public int LastUpdatedBy { get; set; }

@@ -8,18 +8,18 @@ public class DtoForNotifications
     public int RefId { get; set; }
     public string NotificationDetail { get; set; }
     public DateTime CreatedDateTime { get; set; }
-    public string Audience { get; set; }
+    public CYRODEX.Shared.Enum.Audience Audience { get; set; }
     public string TenantId { get; set; }
     public bool AllowPopUp { get; set; }
     public string ExpiredOn { get; set; }
     public string INoticeService { get; set; }
     public string INotificationsClient { get; set; }
     public int ClassId { get; set; }
-    public string AllSections { get; set; }
+    public bool AllSections { get; set; }
     public int SectionId { get; set; }
     public bool IsGlobalNotice { get; set; }
-    public string ParentIds { get; set; }
-    public string StaffIds { get; set; }
+    public List<int> ParentIds { get; set; }
+    public List<int> StaffIds { get; set; }
     public int NotificationID { get; set; }
     public bool IsViewd { get; set; }
     public int OfficeId { get; set; }

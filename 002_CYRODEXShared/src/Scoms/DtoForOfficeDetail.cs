@@ -1,3 +1,5 @@
+using CYRODEX.Shared.Enum;
+
 namespace CYRODEX.Shared.Scoms;
 
 public class DtoForOfficeDetail
@@ -7,4 +9,11 @@ public class DtoForOfficeDetail
     public string Address { get; set; }
     public string PhoneNo { get; set; }
     public CYRODEX.Shared.Enum.AcademicOfficeType TypeId { get; set; }
+    public string ApprovedBy { get; set; }
+    public int IOfficeID { get; set; }
+    public int vOfficeID { get; set; }
+    public string PanNo { get; set; }
+    public string RebetPer { get; set; }
+    public double Latitude { get; set; }
+    public double Longitude { get; set; }
 }

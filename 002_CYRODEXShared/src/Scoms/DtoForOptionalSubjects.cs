@@ -11,5 +11,6 @@ public class DtoForOptionalSubjects
     public int GroupID { get; set; }
     public string StudentName { get; set; }
     public string RollNo { get; set; }
-    public string ExistingOptionalSubjects { get; set; }
+    public List<DtoForSubject> ExistingOptionalSubjects { get; set; }
+    public string SubjectName { get; set; }
 }

@@ -2,7 +2,7 @@ namespace CYRODEX.Shared.Scoms;
 
 public class DtoForParentProfile
 {
-    public string StudentsProfile { get; set; }
+    public List<DtoForStudentsProfile> StudentsProfile { get; set; }
     public int ParentId { get; set; }
     public string PFirstName { get; set; }
     public string PLastName { get; set; }

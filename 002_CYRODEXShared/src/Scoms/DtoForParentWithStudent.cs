@@ -14,7 +14,8 @@ public class DtoForParentWithStudent
     public string Column { get; set; }
     public string Message { get; set; }
     public string PhoneNumber { get; set; }
-    public string PrimaryContact { get; set; }
+    public CYRODEX.Shared.Enum.PrimaryContact PrimaryContact { get; set; }
     public string MotherMobileNo { get; set; }
     public string FatherMobileNo { get; set; }
+    public string StudentName { get; set; }
 }

@@ -20,4 +20,5 @@ public class DtoForScholarshipType : ClientTenant
     /// Soft-delete flag; the row stays and readers are expected to filter on it.
     /// </summary>
     public bool IsDeleted { get; set; }
+    public string ScholarshipType { get; set; }
 }

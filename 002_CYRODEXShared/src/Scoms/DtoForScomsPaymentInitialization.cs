@@ -1,3 +1,4 @@
+using CYRODEX.Shared.Enum;
 using CYRODEX.Shared.Rules;
 
 namespace CYRODEX.Shared.Scoms;
@@ -28,6 +29,10 @@ public class DtoForPaymentCalculation
     public decimal PayableAmount { get; set; }
     public string Remarks { get; set; }
     public List<DtoForUnPaidAccount> UnPaidAccounts { get; set; } = new();
+    public int ClassId { get; set; }
+    public int YearId { get; set; }
+    public int OfficeId { get; set; }
+    public int StudentId { get; set; }
 }
 
 /// <summary>

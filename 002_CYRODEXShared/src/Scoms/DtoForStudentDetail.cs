@@ -68,4 +68,11 @@ public class DtoForStudentDetail : ClientTenant
     public int BatchId { get; set; } = 0;
     public bool IsCurrent { get; set; }
     public string? Batch { get; set; }
+    public string ProfilePicture { get; set; }
+    public int CountryId { get; set; }
+    public string Email { get; set; }
+    public string Status { get; set; }
+    public int OfcId { get; set; }
+    public decimal BusFee { get; set; }
+    public string ExamRollNo { get; set; }
 }

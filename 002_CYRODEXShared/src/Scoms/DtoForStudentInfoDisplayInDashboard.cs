@@ -44,4 +44,17 @@ public class DtoForStudentInfoDisplayInDashboard : DtoForStudentDetail
     public StudentClassChangeStatus ClassChangeStatus { get; set; }
     public string? Faculty { get; set; }
     public string? Program { get; set; }
+    public string PrimaryContactNum { get; set; }
+    public int GuardianNo { get; set; }
+    public string Email { get; set; }
+    public string ProfilePictureSign { get; set; }
+    public string Name { get; set; }
+    public string GroupName { get; set; }
+    public string FatherName { get; set; }
+    public string OfficeCode { get; set; }
+    public string SchoolName { get; set; }
+    public int UserYear { get; set; }
+    public string ValidTill { get; set; }
+    public int Id { get; set; }
+    public int CountryId { get; set; }
 }

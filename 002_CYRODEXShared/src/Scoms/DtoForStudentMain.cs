@@ -63,4 +63,10 @@ public class DtoForStudentMain : ClientTenant
     public List<DtoForDsBrHistory> DsBrHistories { get; set; } = new();
     public string? AdmissionYear { get; set; }
     public int LastUpdatedBy { get; set; }
+    public string Email { get; set; }
+    public int NationalityCountryId { get; set; }
+    public int PappId { get; set; }
+    public int GappId { get; set; }
+    public string Image { get; set; }
+    public string MiddleName { get; set; }
 }

@@ -26,4 +26,6 @@ public class DtoForStudentPastAcademicHistory
     /// Starts as a new object, so it is not null by default.
     /// </summary>
     public DtoForInstitution AcademicInstitution { get; set; } = new();
+    public bool IsActive { get; set; }
+    public int AYearId { get; set; }
 }

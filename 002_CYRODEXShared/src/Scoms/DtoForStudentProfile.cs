@@ -51,6 +51,9 @@ public class DtoForStudentProfile: ClientTenant
     /// Can be null, so callers must check it before enumerating.
     /// </summary>
     public List<DtoForStudentAcademicHistory>? AcademicHistories { get; set; }
+    public string AcademicNo { get; set; }
+    public string MiddleName { get; set; }
+    public string Section { get; set; }
 }
 
 /// <summary>

@@ -31,5 +31,10 @@ public class DtoForStudentsMark
     public bool IsChance { get; set; } = false;
     public string? ThCode { get; set; }
     public string? PrCode { get; set; }
-    public bool IsPublished { get; set; } = false;    
+    public bool IsPublished { get; set; } = false;
+    public DtoForStudentProfile StudentProfile { get; set; }
+    public decimal Total { get; set; }
+    public string MarkType { get; set; }
+    public string GradeSystem { get; set; }
+    public decimal GradePoint { get; set; }
 }

@@ -2,10 +2,11 @@ namespace CYRODEX.Shared.Scoms;
 
 public class DtoForStudentsProfile
 {
-    public string Components { get; set; }
+    public List<CYRODEX.Shared.Dtos.Auth.DtoForComponents> Components { get; set; }
     public string Photo { get; set; }
     public string FirstName { get; set; }
     public string LastName { get; set; }
     public int StudentID { get; set; }
-    public string AcademicHistories { get; set; }
+    public List<DtoForStudentPastAcademicHistory> AcademicHistories { get; set; }
+    public decimal DuesAmount { get; set; }
 }

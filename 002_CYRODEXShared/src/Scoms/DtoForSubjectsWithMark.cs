@@ -12,14 +12,14 @@ public class DtoForSubjectsWithMark
     public int YearId { get; set; }
     public int StudentId { get; set; }
     public string FullName { get; set; }
-    public string EvaluationDetails { get; set; }
+    public List<CYRODEX.Shared.Scoms.Examinations.DtoForEvaluationDetails> EvaluationDetails { get; set; }
     public bool IsPublished { get; set; }
     public int PracticalMark { get; set; }
     public bool PrAbsent { get; set; }
     public bool IsOptional { get; set; }
-    public string TheoryFm { get; set; }
-    public string TheoryPm { get; set; }
-    public string PracticalFm { get; set; }
-    public string PracticalPm { get; set; }
+    public float TheoryFm { get; set; }
+    public float TheoryPm { get; set; }
+    public float PracticalFm { get; set; }
+    public float PracticalPm { get; set; }
     public string Title { get; set; }
 }

@@ -9,8 +9,8 @@ public class DtoForTeacherSubject
     public int SectionId { get; set; }
     public string FromTime { get; set; }
     public string ToTime { get; set; }
-    public int DayId { get; set; }
-    public int PeriodId { get; set; }
+    public CYRODEX.Shared.Enum.Days DayId { get; set; }
+    public CYRODEX.Shared.Enum.ClassPeriods PeriodId { get; set; }
     public bool IsClassTeacher { get; set; }
     public string ParentCommunication { get; set; }
     public int OfficeId { get; set; }

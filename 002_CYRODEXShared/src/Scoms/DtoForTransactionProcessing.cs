@@ -1,3 +1,5 @@
+using CYRODEX.Shared.Enum;
+
 namespace CYRODEX.Shared.Scoms;
 
 public class DtoForTransactionProcessing
@@ -13,8 +15,19 @@ public class DtoForTransactionProcessing
     public int YearId { get; set; }
     public int GroupId { get; set; }
     public int ShiftId { get; set; }
-    public int LoginUserId { get; set; }
-    public string InvoiceDetails { get; set; }
+    public string LoginUserId { get; set; }
+    public List<InvoiceDetail> InvoiceDetails { get; set; }
     public string Shift { get; set; }
     public int SectionId { get; set; }
+    public int TenantId { get; set; }
+    public System.Collections.Generic.List<CYRODEX.Shared.Scoms.DtoForPaymentAccount> PaymentAccounts { get; set; }
+    public decimal TenderAmount { get; set; }
+    public string DateTime { get; set; }
+    public string PaidBy { get; set; }
+    public int MasterId { get; set; }
+    public TransactionType TransactionType { get; set; }
+    public int CollectionAmount { get; set; }
+    public int FeeReceivedAccountId { get; set; }
+    public bool IsIncludePreviousDue { get; set; }
+    public System.Collections.Generic.List<CYRODEX.Shared.Scoms.DtoForUpCommingBilledMonth> UpCommingBilledMonths { get; set; }
 }

@@ -3,11 +3,11 @@ namespace CYRODEX.Shared.Scoms;
 public class DtoForUpdateClassSubect
 {
     public int CsId { get; set; }
-    public string CrHrPr { get; set; }
-    public string CrHrTh { get; set; }
+    public int CrHrPr { get; set; }
+    public int CrHrTh { get; set; }
     public bool IsGrade { get; set; }
-    public string PracticalFm { get; set; }
-    public string PracticalPm { get; set; }
-    public string TheoryFm { get; set; }
-    public string TheoryPm { get; set; }
+    public int PracticalFm { get; set; }
+    public int PracticalPm { get; set; }
+    public int TheoryFm { get; set; }
+    public int TheoryPm { get; set; }
 }

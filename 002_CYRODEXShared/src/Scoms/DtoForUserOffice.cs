@@ -4,4 +4,5 @@ public class DtoForUserOffice
 {
     public short OfficeId { get; set; }
     public string OfficeName { get; set; }
+    public short UserId { get; set; }
 }

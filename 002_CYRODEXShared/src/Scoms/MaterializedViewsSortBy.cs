@@ -25,5 +25,6 @@ public enum MaterializedViewsSortBy
     PaymentMethod,
     PaymentType,
     VatRefundAmount,
-    TransactionId
+    TransactionId,
+    RefNo
 }

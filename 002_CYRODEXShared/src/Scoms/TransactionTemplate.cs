@@ -2,6 +2,6 @@ namespace CYRODEX.Shared.Scoms;
 
 public class TransactionTemplate
 {
-    public string TemplateMaster { get; set; }
-    public string ReceiptTemplate { get; set; }
+    public CYRODEX.Shared.General.TemplateMasterDto TemplateMaster { get; set; }
+    public List<CYRODEX.Shared.General.TemplateDetailDto> ReceiptTemplate { get; set; }
 }

@@ -2,4 +2,6 @@ namespace CYRODEX.Shared.ScomsInventory;
 
 public class ApiResponse
 {
+    public bool IsSuccess { get; set; }
+    public string Message { get; set; }
 }

@@ -22,5 +22,6 @@ namespace CYRODEX.Shared.ScomsInventory
         /// </summary>
         public float NewSalesRate { get; set; }
         public float NewPurchaseRate { get; set; }
+        public int LastUpdatedBy { get; set; }
     }
 }

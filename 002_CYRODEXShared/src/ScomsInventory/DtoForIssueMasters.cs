@@ -32,5 +32,6 @@ namespace CYRODEX.Shared.ScomsInventory
         /// check.
         /// </summary>
         public List<DtoForIssueDetails>? IssueDetails { get; set; } = new List<DtoForIssueDetails>();
+        public int LastUpdatedBy { get; set; }
     }
 }

@@ -37,5 +37,6 @@ namespace CYRODEX.Shared.ScomsInventory
         public float PurchaseRate {  get; set; }
         public float SalesRate {  get; set; }
         public decimal Stock {  get; set; }
+        public string LastUpdatedBy { get; set; }
     }
 }

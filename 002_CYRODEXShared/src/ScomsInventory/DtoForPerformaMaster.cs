@@ -31,5 +31,6 @@ namespace CYRODEX.Shared.ScomsInventory
         /// Starts as an empty list, so a new master has no details rather than null.
         /// </summary>
         public List<DtoForPerformaDetail> PerformaDetails { get; set; } = new List<DtoForPerformaDetail>();
+        public int LastUpdatedBy { get; set; }
     }
 }

@@ -5,12 +5,12 @@ namespace CYRODEX.Shared.ScomsInventory;
 public class DtoForPurchaseMaster
 {
     public PurchaseType PurchaseType { get; set; }
-    public DateTime PurchaseDate { get; set; }
+    public string PurchaseDate { get; set; }
     public decimal SubTotal { get; set; }
     public decimal Tax { get; set; }
     public decimal Discount { get; set; }
     public decimal NetAmount { get; set; }
-    public string PurchaseDetails { get; set; }
+    public List<DtoForPurchaseDetail> PurchaseDetails { get; set; }
     public int CreatedBy { get; set; }
     public DateTime CreatedDateTime { get; set; }
     public int LastUpdatedBy { get; set; }
@@ -20,12 +20,13 @@ public class DtoForPurchaseMaster
     public int VOfficeId { get; set; }
     public int FYearId { get; set; }
     public string AccountName { get; set; }
-    public string OrgnTypes { get; set; }
+    public CYRODEX.Shared.Enum.OrgnTypes OrgnTypes { get; set; }
     public string PurchaseBillNo { get; set; }
     public short AccountId { get; set; }
     public string Remarks { get; set; }
-    public string Freight { get; set; }
+    public decimal Freight { get; set; }
     public int MasterId { get; set; }
     public string Ref { get; set; }
     public int VoucherId { get; set; }
+    public int TotalCount { get; set; }
 }

@@ -2,21 +2,21 @@ namespace CYRODEX.Shared.ScomsInventory;
 
 public class DtoForSalesDetail
 {
-    public short ItemsId { get; set; }
+    public int ItemsId { get; set; }
     public string ItemName { get; set; }
-    public int Quantity { get; set; }
-    public string Rate { get; set; }
+    public decimal Quantity { get; set; }
+    public decimal Rate { get; set; }
     public decimal SubTotal { get; set; }
     public bool IsTaxable { get; set; }
     public decimal Tax { get; set; }
     public decimal NetAmount { get; set; }
-    public int Discount { get; set; }
-    public int DiscountPercent { get; set; }
+    public decimal Discount { get; set; }
+    public decimal DiscountPercent { get; set; }
     public string Remarks { get; set; }
     public string SalesRate { get; set; }
     public string ItemsName { get; set; }
     public string ItemsCode { get; set; }
-    public int ReturnedQuantity { get; set; }
+    public decimal ReturnedQuantity { get; set; }
     public int DetailId { get; set; }
     public int AssetsId { get; set; }
     public int ExpensesId { get; set; }
@@ -26,4 +26,5 @@ public class DtoForSalesDetail
     public decimal NonTaxableAmount { get; set; }
     public string Stock { get; set; }
     public string ItemCode { get; set; }
+    public int SN { get; set; }
 }

@@ -4,7 +4,7 @@ namespace CYRODEX.Shared.ScomsInventory;
 
 public class DtoForSalesMaster
 {
-    public string SalesDetails { get; set; }
+    public List<DtoForSalesDetail> SalesDetails { get; set; }
     public int PerformaId { get; set; }
     public int AccountId { get; set; }
     public string Remarks { get; set; }
@@ -13,7 +13,7 @@ public class DtoForSalesMaster
     public decimal Tax { get; set; }
     public decimal NetAmount { get; set; }
     public PurchaseType SalesType { get; set; }
-    public DateTime SaveDate { get; set; }
+    public string SaveDate { get; set; }
     public int CreatedBy { get; set; }
     public int LastUpdatedBy { get; set; }
     public int YearId { get; set; }
@@ -21,8 +21,8 @@ public class DtoForSalesMaster
     public int VOfficeId { get; set; }
     public int FYearId { get; set; }
     public string AccountName { get; set; }
-    public string OrgnTypes { get; set; }
-    public string Freight { get; set; }
+    public CYRODEX.Shared.Enum.OrgnTypes OrgnTypes { get; set; }
+    public decimal Freight { get; set; }
     public int MasterId { get; set; }
     public string Ref { get; set; }
     public int VoucherId { get; set; }
@@ -37,4 +37,5 @@ public class DtoForSalesMaster
     public short ClassId { get; set; }
     public DateTime LastUpdatedDateTime { get; set; }
     public decimal CashAmount { get; set; }
+    public int TotalCount { get; set; }
 }

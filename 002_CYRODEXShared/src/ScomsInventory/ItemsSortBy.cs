@@ -12,5 +12,8 @@ public enum ItemsSortBy
     Remarks,
     ReorderLevel,
     MaxOrderLevel,
-    Stock
+    Stock,
+    ItemCode,
+    ItemName,
+    ReOrderLevel
 }

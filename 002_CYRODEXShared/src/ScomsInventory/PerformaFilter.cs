@@ -3,13 +3,13 @@ namespace CYRODEX.Shared.ScomsInventory;
 public class PerformaFilter
 {
     public string FromDate { get; set; }
-    public DateTime ToDate { get; set; }
+    public string ToDate { get; set; }
     public int OfficeId { get; set; }
     public int PageSize { get; set; }
     public string SortBy { get; set; }
     public string SortType { get; set; }
     public int PageNumber { get; set; }
     public string GlobalSearch { get; set; }
-    public string PerformaType { get; set; }
+    public CYRODEX.Shared.ScomsInventory.PerformaType PerformaType { get; set; }
     public int AccountId { get; set; }
 }

@@ -14,5 +14,8 @@ public enum PerformaSortBy
     NonTaxableAmount,
     TaxAmount,
     NetAmount,
-    Remarks
+    Remarks,
+    AccountName,
+    SubTotal,
+    Tax
 }

@@ -3,12 +3,12 @@ namespace CYRODEX.Shared.ScomsInventory;
 public class PurchaseFilter
 {
     public int PageSize { get; set; }
-    public string PageNumber { get; set; }
+    public int PageNumber { get; set; }
     public string GlobalSearch { get; set; }
     public int OfficeId { get; set; }
     public string SortBy { get; set; }
     public string SortType { get; set; }
     public string FromDate { get; set; }
-    public DateTime ToDate { get; set; }
+    public string ToDate { get; set; }
     public int AccountId { get; set; }
 }

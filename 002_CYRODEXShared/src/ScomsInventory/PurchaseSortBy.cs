@@ -16,5 +16,9 @@ public enum PurchaseSortBy
     Discount,
     TaxAmount,
     NetAmount,
-    Remarks
+    Remarks,
+    AccountName,
+    PurchaseBillNo,
+    PurchaseType,
+    Tax
 }

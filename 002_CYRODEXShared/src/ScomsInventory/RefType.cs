@@ -31,5 +31,11 @@ public enum RefType
     /// Performa
     /// </summary>
     [Description("Performa")]
-    Pf
+    Pf,
+    EXP,
+    REV,
+    Return,
+    Returned,
+    SAL,
+    SRT
 }

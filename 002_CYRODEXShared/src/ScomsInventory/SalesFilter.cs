@@ -10,6 +10,6 @@ public class SalesFilter
     public string SortType { get; set; }
     public string FromDate { get; set; }
     public string ToDate { get; set; }
-    public string OrgnTypes { get; set; }
+    public CYRODEX.Shared.Enum.OrgnTypes OrgnTypes { get; set; }
     public int AccountId { get; set; }
 }

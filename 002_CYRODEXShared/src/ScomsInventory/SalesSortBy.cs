@@ -16,5 +16,8 @@ public enum SalesSortBy
     TaxAmount,
     NetAmount,
     Remarks,
-    SalesBy
+    SalesBy,
+    AccountName,
+    CreatedByDisplayName,
+    CustomerPanNo
 }

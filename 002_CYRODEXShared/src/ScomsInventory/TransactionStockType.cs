@@ -7,5 +7,6 @@ public enum TransactionStockType
 {
     Sales,
     Inventory,
-    InternalIssues
+    InternalIssues,
+    Out
 }

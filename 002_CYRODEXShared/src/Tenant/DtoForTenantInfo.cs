@@ -2,6 +2,6 @@ namespace CYRODEX.Shared.Tenant;
 
 public class DtoForTenantInfo
 {
-    public int TenantId { get; set; }
+    public string TenantId { get; set; }
     public string TenantName { get; set; }
 }

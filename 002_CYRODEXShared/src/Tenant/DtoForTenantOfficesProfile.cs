@@ -1,3 +1,5 @@
+using CYRODEX.Shared.Enum;
+
 namespace CYRODEX.Shared.Tenant;
 
 public class DtoForTenantOfficesProfile

@@ -7,7 +7,7 @@ public class DtoForTenantIrdCredential
     public string UserName { get; set; }
     public Guid CreatedBy { get; set; }
     public DateTime CreatedOn { get; set; }
-    public int TenantId { get; set; }
+    public System.Guid TenantId { get; set; }
     public Guid UpdatedBy { get; set; }
     public DateTime UpdatedOn { get; set; }
 }

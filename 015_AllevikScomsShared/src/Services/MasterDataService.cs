@@ -176,7 +176,7 @@ namespace Allevik.Scoms.Shared.Services
         public async Task<List<DtoForStaffDesignation>> GetDesignationsAsync()
         {
             var response = await _designationClient.DesignationsAsync().ConfigureAwait(false);
-            return response.Where(c => c.IsActive is true).ToList();
+            return response.Where(c => string.Equals(c.IsActive, "true", StringComparison.OrdinalIgnoreCase)).ToList();
         }
         public async Task<List<DtoForHouse>> GetHousesAsync()
         {

@@ -1,6 +1,7 @@
 using Blazored.LocalStorage;
 using Microsoft.JSInterop;
 using NepDate;
+using NepDate.Extensions;
 using CYRODEX.Client.Interface.Accounting;
 using CYRODEX.Client.Interface.General;
 using CYRODEX.Client.Interface.Students;
@@ -70,7 +71,7 @@ namespace Allevik.Scoms.Shared.Services
         {
             try
             {
-                var result = await _voucherClient.GetVoucherByIdAsync(voucherMasterId: masterId, voucherOfficeId: (int)ScomsConfig.VOfficeId).ConfigureAwait(false);
+                var result = await _voucherClient.GetVoucherByIdAsync(masterId, (int)ScomsConfig.VOfficeId).ConfigureAwait(false);
                 
                 var voucher = new VoucherPdfDto()
                 {
@@ -122,7 +123,7 @@ namespace Allevik.Scoms.Shared.Services
         {
             try
             {
-                var result = await _salesClient.GetSalesAsync(invoiceMasterId: masterId, requestTenantId).ConfigureAwait(false);
+                var result = await _salesClient.GetSalesAsync(masterId, requestTenantId).ConfigureAwait(false);
                 var sales = result;
 
                 if (sales == null)
@@ -296,7 +297,7 @@ namespace Allevik.Scoms.Shared.Services
         {
             try
             {
-                var result = await _performaClient.GetPerformaAsync(performaMasterId: masterId, requestTenantId).ConfigureAwait(false);
+                var result = await _performaClient.GetPerformaAsync(masterId, requestTenantId).ConfigureAwait(false);
                 var performa = result;
 
                 if (performa == null)
@@ -421,7 +422,7 @@ namespace Allevik.Scoms.Shared.Services
             try
             {
                 #region <----- Get Transaction Details ----->
-                var transactionDetails = await _transactionClient.GetTransactionDetailsAsync(transactionFrom: fromMasterId, transactionTo: toMasterId, intimationType, false, classId, officeId).ConfigureAwait(false);
+                var transactionDetails = await _transactionClient.GetTransactionDetailsAsync(fromMasterId, toMasterId, intimationType, false, classId, officeId).ConfigureAwait(false);
 
                 // Only an empty StudentInfos list stops here. A null response, or a null list,
                 // makes the comparison false, so the method carries on.
@@ -473,7 +474,7 @@ namespace Allevik.Scoms.Shared.Services
                 // every other type it comes from TenderAmount.
                 if (intimationType is IntimationType.Fees or IntimationType.Bus)
                 {
-                    foreach (var studentInfo in transactionDetails?.StudentInfos ?? new List<StudentInfo>())
+                    foreach (var studentInfo in transactionDetails?.StudentInfos ?? new List<DtoForIntimationStudentInfo>())
                     {
                         // The cast to long drops any fraction before conversion. For example,
                         // 1250.75 is written in words as 1250.
@@ -501,7 +502,7 @@ namespace Allevik.Scoms.Shared.Services
                 }
                 else
                 {
-                    foreach (var studentInfo in transactionDetails?.StudentInfos ?? new List<StudentInfo>())
+                    foreach (var studentInfo in transactionDetails?.StudentInfos ?? new List<DtoForIntimationStudentInfo>())
                     {
                         // Unlike the Fees and Bus branch, there is no null-conditional access
                         // here. A StudentInfo without an IntimationMaster throws

@@ -1,4 +1,6 @@
 using Blazored.LocalStorage;
+using CYRODEX.Shared.Dtos.Auth;
+using CYRODEX.Shared.Scoms;
 using Allevik.Scoms.Shared.Constants;
 
 namespace Allevik.Scoms.Shared.Services;
@@ -17,6 +19,19 @@ public class StateContainerService(ILocalStorageService localStorageService)
     public async Task<string?> GetValueAsync(string key)
     {
         return await localStorageService.GetItemAsStringAsync(key).ConfigureAwait(false);
+    }
+
+    /// <summary>
+    /// Reads the signed-in office's values again: the organisation, the user's year, the office
+    /// details and the office id.
+    /// </summary>
+    public async Task<(DtosForOrgnAuthResponse? AuthResponse, short YearId, DtoForOfficeDetail? OfficeDetail, short OfficeId)> ReloadOfficeParameter()
+    {
+        var authResponse = await localStorageService.GetItemAsync<DtosForOrgnAuthResponse>(LocalStorageConstant.OrgnInfo).ConfigureAwait(false);
+        var yearId = await localStorageService.GetItemAsync<short>(LocalStorageConstant.UserYear).ConfigureAwait(false);
+        var officeDetail = await localStorageService.GetItemAsync<DtoForOfficeDetail>(LocalStorageConstant.OfficeDetails).ConfigureAwait(false);
+        var officeId = await localStorageService.GetItemAsync<short>(LocalStorageConstant.OfficeId).ConfigureAwait(false);
+        return (authResponse, yearId, officeDetail, officeId);
     }
 
     /// <summary>

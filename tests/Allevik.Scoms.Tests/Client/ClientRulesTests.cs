@@ -1,3 +1,4 @@
+using CYRODEX.Client.Services.Accounting;
 using CYRODEX.Client.Services.Auth;
 using CYRODEX.Client.Services.General;
 using CYRODEX.Shared.Dtos.Auth;
@@ -15,9 +16,11 @@ public class ClientRulesTests
         var stub = new ClientStubHandler(_ => ClientStubHandler.Json(status, "{}"));
         var leaveTypes = new LeaveTypeClient(stub.Client());
         var overview = new HrmOverviewClient(stub.Client(), null!);
+        var reports = new ReportClient(stub.Client());
 
         Assert.Empty(await leaveTypes.GetLeaveTypesAsync());
         Assert.Null(await leaveTypes.GetLeaveTypeAsync(4));
+        Assert.Empty(await reports.GetSubLedgerReportsAsync(12, "2081-01-01", "2081-12-30", 1));
 
         status = HttpStatusCode.Unauthorized;
         Assert.Empty(await overview.GetOverviewReportAsync());
@@ -25,6 +28,7 @@ public class ClientRulesTests
         status = HttpStatusCode.InternalServerError;
         await Assert.ThrowsAsync<HttpRequestException>(() => leaveTypes.GetLeaveTypesAsync());
         await Assert.ThrowsAsync<HttpRequestException>(() => overview.GetOverviewReportAsync());
+        await Assert.ThrowsAsync<HttpRequestException>(() => reports.GetSubLedgerReportsAsync(12, "2081-01-01", "2081-12-30", 1));
     }
 
     [Fact]

@@ -16,8 +16,8 @@ public class DtoFoGetAddress
     public string Numbering { get; set; }
     public string DistrictName { get; set; }
     public int Id { get; set; }
-    public int ClassID { get; set; }
     public string Number { get; set; }
     public string SubLocation { get; set; }
     public string Location { get; set; }
+    public int GeneratedNumber { get; set; }
 }

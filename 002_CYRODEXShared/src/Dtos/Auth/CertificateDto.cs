@@ -24,7 +24,7 @@ public class CertificateDto
     public string ParentName { get; set; }
     public string PrintDate { get; set; }
     public string PrintDateBsAd { get; set; }
-    public bool DobAd { get; set; }
+    public string DobAd { get; set; }
     public string ProfilePicture { get; set; }
     public string RefNo { get; set; }
     public string ExamType { get; set; }
@@ -40,4 +40,6 @@ public class CertificateDto
     public string Character { get; set; }
     public string BoardType { get; set; }
     public string ClassCode { get; set; }
+    public int Id { get; set; }
+    public string Type { get; set; }
 }

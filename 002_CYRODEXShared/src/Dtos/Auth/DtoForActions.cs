@@ -10,5 +10,6 @@ namespace CYRODEX.Shared.Dtos.Auth
         public string Function { get; set; }
         public string Method { get; set; }
         public string ButtonClass { get; set; }
+        public string Title { get; set; }
     }
 }

@@ -2,7 +2,7 @@ namespace CYRODEX.Shared.Dtos.Auth;
 
 public class DtoForPermissions
 {
-    public string OfficePermissions { get; set; }
+    public List<OfficeApplicationsPermission> OfficePermissions { get; set; }
     public string TenantId { get; set; }
     public string RoleId { get; set; }
 }

@@ -2,5 +2,5 @@ namespace CYRODEX.Shared.Dtos.Auth;
 
 public class DtoForProductTreeView
 {
-    public string Applications { get; set; }
+    public List<DtoForApplicationMenus> Applications { get; set; }
 }

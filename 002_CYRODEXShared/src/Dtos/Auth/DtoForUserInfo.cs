@@ -1,3 +1,5 @@
+using CYRODEX.Shared.Enum;
+
 namespace CYRODEX.Shared.Dtos.Auth;
 
 public class DtoForUserInfo
@@ -5,7 +7,7 @@ public class DtoForUserInfo
     public int UserId { get; set; }
     public string UserFullName { get; set; }
     public string MobileNo { get; set; }
-    public string UserType { get; set; }
+    public UserType UserType { get; set; }
     public string DeviceType { get; set; }
     public int ScomsStaffId { get; set; }
     public int ParentId { get; set; }

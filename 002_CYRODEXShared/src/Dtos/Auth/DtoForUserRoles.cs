@@ -3,6 +3,6 @@ namespace CYRODEX.Shared.Dtos.Auth;
 public class DtoForUserRoles
 {
     public string UserName { get; set; }
-    public int TenantId { get; set; }
-    public string UserRoles { get; set; }
+    public string TenantId { get; set; }
+    public List<string> UserRoles { get; set; }
 }

@@ -2,4 +2,7 @@ namespace CYRODEX.Shared.Dtos.Auth;
 
 public class DtoForUserTenantRefresh
 {
+    public string UserId { get; set; }
+    public string RefreshToken { get; set; }
+    public int TenantId { get; set; }
 }

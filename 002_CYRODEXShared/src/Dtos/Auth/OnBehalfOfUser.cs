@@ -2,7 +2,7 @@ namespace CYRODEX.Shared.Dtos.Auth;
 
 public class OnBehalfOfUser
 {
-    public int RequesterId { get; set; }
-    public int ToUserId { get; set; }
-    public int TenantId { get; set; }
+    public string RequesterId { get; set; }
+    public int? ToUserId { get; set; }
+    public string TenantId { get; set; }
 }

@@ -21,5 +21,5 @@ public class PrintSalesDto
     public string PrintedBy { get; set; }
     public string PrintedDateTime { get; set; }
     public string PrintDateBsAd { get; set; }
-    public string Details { get; set; }
+    public List<CYRODEX.Shared.ScomsInventory.DtoForSalesDetail> Details { get; set; }
 }

@@ -15,5 +15,5 @@ public class TenantRolesDto
     public Guid UpdatedBy { get; set; }
     public DateTime CreatedDate { get; set; }
     public Guid CreatedBy { get; set; }
-    public string TenantUserRoles { get; set; }
+    public List<TenantUserRolesDto> TenantUserRoles { get; set; }
 }

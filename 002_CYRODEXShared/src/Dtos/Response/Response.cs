@@ -9,4 +9,8 @@ public class Response
     public string Message { get; set; }
     public int Id { get; set; }
     public string MediaUrl { get; set; }
+    public ResponseValues? Values { get; set; }
+    public int InvoiceId { get; set; }
+    public int ReceiptId { get; set; }
+    public CYRODEX.Shared.Scoms.DtoForIntimationInfo? IntimationInfo { get; set; }
 }

@@ -2,6 +2,6 @@ namespace CYRODEX.Shared.HRM.Leave;
 
 public class DtoForLeaveCategory
 {
-    public int LeaveCategoryId { get; set; }
+    public short LeaveCategoryId { get; set; }
     public string LeaveCategory { get; set; }
 }

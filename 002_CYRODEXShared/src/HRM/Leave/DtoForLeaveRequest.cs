@@ -17,4 +17,5 @@ public class DtoForLeaveRequest
     public int ReviewedBy { get; set; }
     public int UpdatedBy { get; set; }
     public DateTime UpdatedDateTime { get; set; }
+    public string Reasons { get; set; }
 }

@@ -10,7 +10,7 @@ public class DtoForLeaveType
     public int LastUpdatedBy { get; set; }
     public int OfficeId { get; set; }
     public int YearId { get; set; }
-    public string ReviewRequired { get; set; }
+    public bool ReviewRequired { get; set; }
     public int ReviewerId { get; set; }
     public bool ReviewerIsManager { get; set; }
     public int LeaveTypeId { get; set; }

@@ -5,9 +5,9 @@ public class DtoForStaffDocument
     public int StaffId { get; set; }
     public string SaveDate { get; set; }
     public int Id { get; set; }
-    public string CreatedBy { get; set; }
+    public int CreatedBy { get; set; }
     public DateTime CreatedDateTime { get; set; }
-    public string LastUpdatedBy { get; set; }
+    public int LastUpdatedBy { get; set; }
     public DateTime LastUpdatedDateTime { get; set; }
     public string DocUrl { get; set; }
     public string Description { get; set; }

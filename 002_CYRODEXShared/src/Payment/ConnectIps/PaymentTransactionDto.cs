@@ -1,3 +1,5 @@
+using CYRODEX.Shared.Enum;
+
 namespace CYRODEX.Shared.Payment.ConnectIps;
 
 public class PaymentTransactionDto
@@ -22,4 +24,13 @@ public class PaymentTransactionDto
     public short OfficeId { get; set; }
     public CYRODEX.Shared.Enum.OrgnTypes OrgnTypes { get; set; }
     public OnlinePaymentStatus PaymentStatus { get; set; }
+    public int TotalCount { get; set; }
+    public string StudentName { get; set; }
+    public string ParentName { get; set; }
+    public int StudentId { get; set; }
+    public int ParentId { get; set; }
+    public int ClassId { get; set; }
+    public int VOfficeId { get; set; }
+    public int IOfficeId { get; set; }
+    public string EntityName { get; set; }
 }

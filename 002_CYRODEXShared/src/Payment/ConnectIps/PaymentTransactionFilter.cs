@@ -4,11 +4,11 @@ public class PaymentTransactionFilter
 {
     public string FromDate { get; set; }
     public string ToDate { get; set; }
-    public string PageSize { get; set; }
-    public int TenantId { get; set; }
+    public int PageSize { get; set; }
+    public string TenantId { get; set; }
     public int PageNumber { get; set; }
     public string GlobalSearch { get; set; }
     public string SortBy { get; set; }
     public string SortType { get; set; }
-    public string PaymentStatus { get; set; }
+    public CYRODEX.Shared.Payment.ConnectIps.OnlinePaymentStatus PaymentStatus { get; set; }
 }

@@ -14,6 +14,7 @@ namespace CYRODEX.Shared.Payment.ConnectIps
         Remarks = 6,
         ParentName = 7,
         ClassName = 8,
-        EntityName = 9
+        EntityName = 9,
+        CreatedDateTime = 10
     }
 }

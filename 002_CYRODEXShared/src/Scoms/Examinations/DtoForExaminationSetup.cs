@@ -9,10 +9,10 @@ public class DtoForExaminationSetup
     public int ExamTypeId { get; set; }
     public int ClassId { get; set; }
     public int Id { get; set; }
-    public string ClassIds { get; set; }
-    public string CreatedBy { get; set; }
+    public List<short> ClassIds { get; set; }
+    public int CreatedBy { get; set; }
     public DateTime CreatedDateTime { get; set; }
-    public string LastUpdatedBy { get; set; }
+    public int LastUpdatedBy { get; set; }
     public DateTime LastUpdatedDateTime { get; set; }
     public int OfficeId { get; set; }
     public int YearId { get; set; }

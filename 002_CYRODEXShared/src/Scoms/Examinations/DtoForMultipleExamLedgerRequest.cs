@@ -2,7 +2,7 @@ namespace CYRODEX.Shared.Scoms.Examinations;
 
 public class DtoForMultipleExamLedgerRequest
 {
-    public string ExamTypeIds { get; set; }
+    public System.Collections.Generic.List<short> ExamTypeIds { get; set; }
     public int ClassId { get; set; }
     public int SectionId { get; set; }
     public int OfficeId { get; set; }

@@ -2,7 +2,7 @@ namespace CYRODEX.Shared.Scoms.Examinations;
 
 public class DtoForStudentsEvaluationDetail
 {
-    public string EvaluationDetails { get; set; }
+    public List<DtoForEvaluationDetails> EvaluationDetails { get; set; }
     public bool IsGrade { get; set; }
     public string RollNo { get; set; }
     public int OfficeId { get; set; }

@@ -2,9 +2,9 @@ namespace CYRODEX.Shared.Scoms.Library;
 
 public class BookRequestFilter
 {
-    public string PageSize { get; set; }
-    public string PageNumber { get; set; }
-    public string RequestStatus { get; set; }
+    public int PageSize { get; set; }
+    public int PageNumber { get; set; }
+    public CYRODEX.Shared.Scoms.Library.BookRequestStatus RequestStatus { get; set; }
     public string GlobalSearch { get; set; }
     public string SortBy { get; set; }
     public string SortType { get; set; }

@@ -11,5 +11,8 @@ public enum BookRequestStatus
     Cancelled,
     Issued = 6,
     NotFound = 7,
-    Requested = 8
+    Requested = 8,
+    Approve = 9,
+    Queue = 10,
+    Reject = 11
 }

@@ -6,7 +6,7 @@ public class DtoForBookDetail
     public string RecDate { get; set; }
     public string CurSymbol { get; set; }
     public int DetailId { get; set; }
-    public string Authors { get; set; }
+    public List<DtoForAuthor> Authors { get; set; }
     public string BillNo { get; set; }
     public int PublisherId { get; set; }
     public string InternalBook { get; set; }
@@ -18,4 +18,7 @@ public class DtoForBookDetail
     public decimal Price { get; set; }
     public string PublishedYear { get; set; }
     public string PublisherName { get; set; }
+    public string BookTitle { get; set; }
+    public string Volume { get; set; }
+    public string Edition { get; set; }
 }

@@ -4,7 +4,7 @@ namespace CYRODEX.Shared.Scoms.Library;
 
 public class DtoForBookFlow
 {
-    public MemberType MemberType { get; set; }
+    public CYRODEX.Shared.Enum.MemberType MemberType { get; set; }
     public int BookId { get; set; }
     public string ProfilePictureUrl { get; set; }
     public string MemberFirstName { get; set; }
@@ -14,5 +14,5 @@ public class DtoForBookFlow
     public string Volume { get; set; }
     public string Edition { get; set; }
     public string CategoryName { get; set; }
-    public string DaysLeft { get; set; }
+    public int DaysLeft { get; set; }
 }

@@ -12,7 +12,7 @@ public class DtoForIndividualBook
     public string BarCode { get; set; }
     public string SaveDate { get; set; }
     public string BillNo { get; set; }
-    public string Authors { get; set; }
+    public List<DtoForAuthor> Authors { get; set; }
     public string Location { get; set; }
     public string PublishedYear { get; set; }
     public decimal Price { get; set; }
@@ -20,4 +20,5 @@ public class DtoForIndividualBook
     public string SupplierName { get; set; }
     public string SectorName { get; set; }
     public string SubSectorName { get; set; }
+    public int TotalCount { get; set; }
 }

@@ -2,9 +2,9 @@ namespace CYRODEX.Shared.Scoms.Library;
 
 public class IndividualBookFilter
 {
-    public string PageSize { get; set; }
-    public string PageNumber { get; set; }
-    public string BookStatus { get; set; }
+    public int PageSize { get; set; }
+    public int PageNumber { get; set; }
+    public CYRODEX.Shared.Enum.BookStatus BookStatus { get; set; }
     public string GlobalSearch { get; set; }
     public string SortBy { get; set; }
     public string SortType { get; set; }

@@ -19,5 +19,6 @@ public enum IndividualBookSortBy
     PublisherName,
     SupplierName,
     SectorName,
-    SubSectorName
+    SubSectorName,
+    BookVolume
 }

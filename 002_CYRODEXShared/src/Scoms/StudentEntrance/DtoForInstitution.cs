@@ -4,4 +4,8 @@ public class DtoForInstitution
 {
     public short IId { get; set; }
     public string Name { get; set; }
+    public string PrincipalName { get; set; }
+    public string Address { get; set; }
+    public int OfficeId { get; set; }
+    public int YearId { get; set; }
 }

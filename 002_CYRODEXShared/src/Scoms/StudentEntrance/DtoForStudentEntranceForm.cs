@@ -9,7 +9,7 @@ public class DtoForStudentEntranceForm
     public int OfficeId { get; set; }
     public string TenantId { get; set; }
     public short InstitutionId { get; set; }
-    public string Institution { get; set; }
+    public CYRODEX.Shared.Scoms.StudentEntrance.DtoForInstitution Institution { get; set; }
     public string FirstName { get; set; }
     public string LastName { get; set; }
     public string FFirstName { get; set; }
@@ -27,4 +27,7 @@ public class DtoForStudentEntranceForm
     public string ClassName { get; set; }
     public string InstitutionName { get; set; }
     public bool IsAdmitted { get; set; }
+    public string ZoneName { get; set; }
+    public string DistrictName { get; set; }
+    public string DuesFromPreviousInstitution { get; set; }
 }

@@ -2,5 +2,5 @@ namespace CYRODEX.Shared.Scoms.StudentEntrance;
 
 public class TenantWiseStudentProfile
 {
-    public string StudentEntranceForms { get; set; }
+    public List<DtoForStudentEntranceForm> StudentEntranceForms { get; set; }
 }

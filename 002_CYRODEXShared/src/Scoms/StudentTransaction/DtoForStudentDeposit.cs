@@ -6,7 +6,8 @@ public class DtoForStudentDeposit
     public decimal DrAmount { get; set; }
     public decimal CrAmount { get; set; }
     public string Notes { get; set; }
-    public string TransactionDate { get; set; }
+    public System.DateTime TransactionDate { get; set; }
     public string CreatedBy { get; set; }
     public string UpdatedBy { get; set; }
+    public int StudentId { get; set; }
 }

@@ -794,7 +794,7 @@ public class ScomsGridView<TValue> : ComponentBase, IAsyncDisposable
             contentBuilder.OpenElement(195, "div");
             contentBuilder.OpenComponent<ScomsListViewComponent<GridColumn>>(196);
             contentBuilder.AddComponentParameter(197, "DataSource", Columns);
-            contentBuilder.AddComponentParameter(198, "ItemTemplate", (RenderFragment<GridColumn>)(context => itemBuilder =>
+            contentBuilder.AddComponentParameter(198, "Template", (RenderFragment<GridColumn>)(context => itemBuilder =>
             {
                 itemBuilder.OpenElement(199, "div");
                 itemBuilder.OpenElement(200, "div");

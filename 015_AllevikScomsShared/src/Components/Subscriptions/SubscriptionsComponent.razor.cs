@@ -267,7 +267,7 @@ public class SubscriptionsComponent : ComponentBase
     private async Task ExportToPdfAsync()
     {
         var (columns, data) = PrepareExportData();
-        await ExportService.ExportToPdfAsync<object>(columns!, data!, title: "Client Subscriptions").ConfigureAwait(false);
+        await ExportService.ExportToPdfAsync<object>(columns!, data!, note: "Client Subscriptions").ConfigureAwait(false);
     }
 
     private async Task ExportToExcelAsync()

@@ -90,7 +90,7 @@ public partial class SubscriptionsContainerComponent : ComponentBase
             DtoForBalanceConfirmation balance = await BalanceConfirmationClient.GetBalanceConfirmationAsync(new BalanceConfirmationRequest
             {
                 TenantId = ScomsConfig.AllevikTenantId,
-                AccountId = AuthResponse?.TenantOfficesProfile?.RefId!.Value,
+                AccountId = (AuthResponse?.TenantOfficesProfile?.RefId)!.Value,
                 OfficeId = (short)ScomsConfig.AllevikOfficeId,
                 WithTemplate = true,
                 FromDate = fiscalStartDate,

@@ -2,7 +2,7 @@ namespace CYRODEX.Shared.Dtos.Scoms.UgcReport;
 
 public class DtoForBoardMarksEntry
 {
-    public decimal BoardStudentMarks { get; set; }
+    public System.Collections.Generic.List<CYRODEX.Shared.Dtos.Scoms.UgcReport.DtoForBoardStudentMark> BoardStudentMarks { get; set; }
     public int OfficeId { get; set; }
     public int YearId { get; set; }
     public int ClassId { get; set; }

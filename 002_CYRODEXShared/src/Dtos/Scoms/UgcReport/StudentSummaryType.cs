@@ -3,5 +3,5 @@ namespace CYRODEX.Shared.Dtos.Scoms.UgcReport;
 public enum StudentSummaryType
 {
     GenderSummary,
-    Overall,
+    Overall
 }

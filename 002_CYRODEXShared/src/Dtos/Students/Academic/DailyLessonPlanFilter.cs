@@ -8,9 +8,11 @@ public class DailyLessonPlanFilter
     public int SubjectId { get; set; }
     public string GlobalSearch { get; set; }
     public int PageNumber { get; set; }
-    public string SortBy { get; set; }
-    public string SortType { get; set; }
-    public string PageSize { get; set; }
+    public DailyLessonPlanSortBy SortBy { get; set; }
+    public CYRODEX.Shared.Enum.SortType SortType { get; set; }
+    public int PageSize { get; set; }
     public string FromDate { get; set; }
     public string ToDate { get; set; }
+    public int OfficeId { get; set; }
+    public int TeacherId { get; set; }
 }

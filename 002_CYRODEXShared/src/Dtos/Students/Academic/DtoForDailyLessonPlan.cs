@@ -15,11 +15,12 @@ public class DtoForDailyLessonPlan
     public int GroupId { get; set; }
     public int SubjectId { get; set; }
     public int OfficeId { get; set; }
-    public string CreatedBy { get; set; }
-    public string LastUpdatedBy { get; set; }
+    public int CreatedBy { get; set; }
+    public int LastUpdatedBy { get; set; }
     public string Evaluation { get; set; }
     public string TeachingMaterials { get; set; }
     public string TeachingMethodology { get; set; }
     public string Objectives { get; set; }
     public int TeacherId { get; set; }
+    public int TotalCount { get; set; }
 }

@@ -8,8 +8,8 @@ public class DtoForTerminalLessonPlan
     public int LessonPlanID { get; set; }
     public int TeacherId { get; set; }
     public int OfficeId { get; set; }
-    public string CreatedBy { get; set; }
-    public string LastUpdatedBy { get; set; }
+    public int CreatedBy { get; set; }
+    public int LastUpdatedBy { get; set; }
     public int ClassId { get; set; }
     public int SectionId { get; set; }
     public int GroupId { get; set; }
@@ -19,4 +19,13 @@ public class DtoForTerminalLessonPlan
     public string EstimatedPeriod { get; set; }
     public string Experiment { get; set; }
     public int Id { get; set; }
+    public string ProjectWork { get; set; }
+    public int TotalCount { get; set; }
+    public string SubmissionDateInfo { get; set; }
+    public string ClassName { get; set; }
+    public string SubjectName { get; set; }
+    public bool IsModified { get; set; }
+    public string SectionName { get; set; }
+    public string GroupName { get; set; }
+    public string ExamTypeName { get; set; }
 }

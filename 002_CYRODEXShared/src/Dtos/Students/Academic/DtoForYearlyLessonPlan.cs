@@ -7,7 +7,7 @@ public class DtoForYearlyLessonPlan
     public string GroupName { get; set; }
     public string TeacherName { get; set; }
     public string SubjectName { get; set; }
-    public string EstimatedPeriod { get; set; }
+    public int EstimatedPeriod { get; set; }
     public string Lesson { get; set; }
     public int Id { get; set; }
     public int ClassId { get; set; }
@@ -15,7 +15,8 @@ public class DtoForYearlyLessonPlan
     public int GroupId { get; set; }
     public int SubjectId { get; set; }
     public int OfficeId { get; set; }
-    public string CreatedBy { get; set; }
-    public string LastUpdatedBy { get; set; }
+    public int CreatedBy { get; set; }
+    public int LastUpdatedBy { get; set; }
     public int TeacherId { get; set; }
+    public int TotalCount { get; set; }
 }

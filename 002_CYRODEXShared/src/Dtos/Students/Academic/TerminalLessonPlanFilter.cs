@@ -4,12 +4,14 @@ public class TerminalLessonPlanFilter
 {
     public int OfficeId { get; set; }
     public int TeacherId { get; set; }
-    public string PageSize { get; set; }
+    public int PageSize { get; set; }
     public int ClassId { get; set; }
     public int SectionId { get; set; }
     public int GroupId { get; set; }
     public int ExamTypeId { get; set; }
     public int SubjectId { get; set; }
     public string GlobalSearch { get; set; }
-    public string PageNumber { get; set; }
+    public int PageNumber { get; set; }
+    public TerminalLessonPlanSortBy SortBy { get; set; }
+    public CYRODEX.Shared.Enum.SortType SortType { get; set; }
 }

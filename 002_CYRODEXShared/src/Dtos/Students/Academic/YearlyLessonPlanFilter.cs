@@ -8,7 +8,9 @@ public class YearlyLessonPlanFilter
     public int SubjectId { get; set; }
     public string GlobalSearch { get; set; }
     public int PageNumber { get; set; }
-    public string SortBy { get; set; }
-    public string SortType { get; set; }
-    public string PageSize { get; set; }
+    public YearlyLessonPlanSortBy SortBy { get; set; }
+    public CYRODEX.Shared.Enum.SortType SortType { get; set; }
+    public int PageSize { get; set; }
+    public int OfficeId { get; set; }
+    public int TeacherId { get; set; }
 }

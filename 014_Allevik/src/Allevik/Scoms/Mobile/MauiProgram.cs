@@ -6,6 +6,7 @@ using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components.WebView.Maui;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection.Extensions;
+using Microsoft.Extensions.Hosting;
 using CYRODEX.Client.Helpers;
 using CYRODEX.Client.Interface.Accounting;
 using CYRODEX.Client.Interface.Auth;
@@ -59,6 +60,7 @@ using ApplicationInsights = Allevik.Scoms.Shared.Services.AppInsights.Applicatio
 using BookClient = Allevik.Scoms.Shared.Services.Library.BookClient;
 using BookFlowClient = Allevik.Scoms.Shared.Services.Library.BookFlowClient;
 using BusTrackerService = Allevik.Scoms.Shared.Services.BusTracker.BusTrackerService;
+using HttpClientHelper = Allevik.Scoms.Shared.Services.HttpClientHelper;
 using ConversationService = Allevik.Scoms.Shared.Services.Conversation.ConversationService;
 using DocumentClient = Allevik.Scoms.Shared.Services.Documentation.DocumentClient;
 using GpsDeviceClient = Allevik.Scoms.Shared.Services.BusTracker.GpsDeviceClient;
@@ -126,6 +128,12 @@ public static class MauiProgram
 				fonts.AddFont("OpenSans-Regular.ttf", "OpenSansRegular");
 			});
 
+		ConfigureServices(builder);
+		return builder.Build();
+	}
+
+	public static void ConfigureServices(IHostApplicationBuilder builder)
+	{
 		// Load configuration embedded as a resource
 		var assembly = System.Reflection.Assembly.GetExecutingAssembly();
 		// The resource name is the default namespace plus the file name, so moving or renaming
@@ -177,7 +185,7 @@ public static class MauiProgram
 
 			return new HttpClient(refreshHandler)
 			{
-				BaseAddress = new Uri("https://api.schoolhost.example/")
+				BaseAddress = new Uri(builder.Configuration["ApiBaseAddress"])
 			};
 		});
 
@@ -233,7 +241,7 @@ public static class MauiProgram
 		ScomsConfig.Os = DeviceInfo.Platform.ToString();
 
 		// Ensure the value is valid before assigning it to ScomsConfig.DeviceType
-		if (Enum.TryParse(DeviceInfo.Platform.ToString(), out CYRODEX.Shared.Enum.DeviceTypes deviceType))
+		if (System.Enum.TryParse(DeviceInfo.Platform.ToString(), out CYRODEX.Shared.Enum.DeviceTypes deviceType))
 		{
 			ScomsConfig.DeviceType = deviceType;
 		}
@@ -420,6 +428,7 @@ public static class MauiProgram
 
 		builder.Services.AddScoped<GridColumnsStateHandler>();
 		builder.Services.AddScoped<JsInteropService>();
+		builder.Services.AddScoped<IToastService, ToastService>();
 		builder.Services.AddScoped<IExaminationSetupValidator, ExaminationSetupValidator>();
 		builder.Services.AddScoped<IMasterDataService, MasterDataService>();
 		builder.Services.AddScoped<IPaymentQrGenerator, PaymentQrGenerator>();
@@ -433,7 +442,6 @@ public static class MauiProgram
 		// Runs before Build, so the theme, logo and colours are in ScomsConfig before the first
 		// page renders. Startup blocks here for the length of the server call.
 		GetClientInfo(builder);
-		return builder.Build();
 	}
 
 	/// <summary>
@@ -441,12 +449,12 @@ public static class MauiProgram
 	/// own HttpClient and ClientService instead of resolving them. Any failure leaves
 	/// ScomsConfig.ClientInfo null and startup carries on with the embedded settings.
 	/// </summary>
-	static void GetClientInfo(MauiAppBuilder builder)
+	static void GetClientInfo(IHostApplicationBuilder builder)
 	{
 		// With no internet the server lookup is skipped and ClientInfo, LoginLogoUrl and the
 		// registration flag keep whatever they held. When EnableDynamicBackground is on,
 		// Background is then never set at all, because only the non-dynamic branch in
-		// CreateMauiApp assigns it.
+		// ConfigureServices assigns it.
 		if (!Connectivity.NetworkAccess.HasFlag(NetworkAccess.Internet))
 		{
 			return;
@@ -456,7 +464,7 @@ public static class MauiProgram
 			// This client has no RefreshTokenHandler in its pipeline and no bearer token, so the
 			// client list must be reachable without sign-in.
 			var httpClient = new HttpClient();
-			httpClient.BaseAddress = new Uri("https://api.schoolhost.example/");
+			httpClient.BaseAddress = new Uri(builder.Configuration["ApiBaseAddress"]);
 			var clientService = new ClientService(httpClient, null);
 			// .Result blocks startup until the server answers; a network error surfaces as an
 			// AggregateException and lands in the catch below.
@@ -474,7 +482,7 @@ public static class MauiProgram
 			ScomsConfig.ClientInfo = clientInfo;
 
 			// Background is filled here only when it is dynamic; otherwise it was already read
-			// from config in CreateMauiApp and must not be overwritten.
+			// from config in ConfigureServices and must not be overwritten.
 			if (ScomsMobileConfig.EnableDynamicBackground)
 			{
 				// The server theme wins; the embedded "Background" value is used only when

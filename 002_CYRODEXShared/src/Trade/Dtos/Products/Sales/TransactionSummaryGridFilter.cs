@@ -7,9 +7,9 @@ public class TransactionSummaryGridFilter
     public int OfficeId { get; set; }
     public int RefId { get; set; }
     public TransactionRefTypes RefType { get; set; }
-    public string FromTransactionDate { get; set; }
-    public string ToTransactionDate { get; set; }
-    public string PageSize { get; set; }
+    public System.DateTime FromTransactionDate { get; set; }
+    public System.DateTime ToTransactionDate { get; set; }
+    public int PageSize { get; set; }
     public int PageNumber { get; set; }
     public string GlobalSearch { get; set; }
     public string SortBy { get; set; }

@@ -12,5 +12,7 @@ namespace Allevik.Scoms.Mobile.Config
         public static bool EnableParentProfileEditForMobile { get; set; }
         public static MobileUserType MobileUserType { get; set; }
         public static bool EnableDynamicBackground { get; set; }
+        public static ApiUrls ApiUrls { get; set; } = new();
+        public static Allevik.Scoms.Shared.ColorSettings AppColors { get; set; }
     }
 }

@@ -9,7 +9,6 @@ using CYRODEX.Client.Services;
 using CYRODEX.Client.Services.General;
 using CYRODEX.Client.Services.Students;
 using CYRODEX.Shared.Dtos.Auth;
-using CYRODEX.Shared.ExternalServices;
 using CYRODEX.Shared.Scoms;
 using Allevik.Scoms.Mobile.Config;
 using Allevik.Scoms.Mobile.State;
@@ -174,6 +173,12 @@ namespace Allevik.Scoms.Mobile.Components.Component
                 .Select(assembly => assembly.GetType(typeName))
                 .FirstOrDefault(type => type != null);
         }
+
+        /// <summary>
+        /// keep the parameters that the component declares
+        /// </summary>
+        private static Dictionary<string, object> DeclaredParameters(Type type, Dictionary<string, object> parameters)
+            => parameters.Where(p => type.GetProperties().Any(x => x.Name == p.Key && x.IsDefined(typeof(ParameterAttribute)))).ToDictionary(p => p.Key, p => p.Value);
 
         /// <summary>
         /// Exports a PDF asynchronously.
@@ -359,7 +364,7 @@ namespace Allevik.Scoms.Mobile.Components.Component
                             // The keys must match the target's parameter names, because
                             // DynamicComponent sets them by name. Here StudentId is passed as the
                             // raw string and ClassId may be null.
-                            builder.AddComponentParameter(45, "Parameters", (IDictionary<string, object>)new Dictionary<string, object>
+                            builder.AddComponentParameter(45, "Parameters", (IDictionary<string, object>)DeclaredParameters(GetType(component?.Type, component?.ComponentName), new Dictionary<string, object>
                             {
                                 { "ApplicationUrl", ApplicationUrl?.Substring(1) },
                                 { "OnPdfExport", onPdfExport },
@@ -370,7 +375,7 @@ namespace Allevik.Scoms.Mobile.Components.Component
                                 { "ClassId", firstStudentDetail?.ClassId },
                                 { "PdfStudentInfo", PdfStudentInfo },
                                 { "ThemeColor", ScomsMobileConfig.AppColors?.Primary },
-                            });
+                            }));
                             builder.CloseComponent();
                             break;
                         case "StudentResultComponent":
@@ -541,17 +546,17 @@ namespace Allevik.Scoms.Mobile.Components.Component
                         default:
                             builder.OpenComponent<DynamicComponent>(167);
                             builder.AddComponentParameter(168, "Type", GetType(component?.Type, component?.ComponentName));
-                            // This is the fallback parameter set, which any resolved type must
-                            // accept. StudentId is parsed to int here, which differs from the
-                            // StudentCalendar case.
-                            builder.AddComponentParameter(169, "Parameters", (IDictionary<string, object>)new Dictionary<string, object>
+                            // This is the fallback parameter set; the resolved type gets those of
+                            // it that it declares. StudentId is parsed to int here, which differs
+                            // from the StudentCalendar case.
+                            builder.AddComponentParameter(169, "Parameters", (IDictionary<string, object>)DeclaredParameters(GetType(component?.Type, component?.ComponentName), new Dictionary<string, object>
                             {
                                 { "ApplicationUrl", ApplicationUrl?.Substring(1) },
                                 { "MenuUrl", MainMenuUrl?.Substring(1) },
                                 { "SubMenuId", SubMenu?.SubMenuId },
                                 { "StudentId", int.Parse(StudentId) },
                                 { "PdfStudentInfo", PdfStudentInfo },
-                            });
+                            }));
                             builder.CloseComponent();
                             break;
                     }

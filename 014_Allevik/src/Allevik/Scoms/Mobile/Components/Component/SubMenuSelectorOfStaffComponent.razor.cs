@@ -1,5 +1,4 @@
 using Blazored.LocalStorage;
-using CommunityToolkit.Maui.ApplicationModel;
 using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Maui.Storage;
 using Microsoft.AspNetCore.Components;
@@ -13,13 +12,11 @@ using CYRODEX.Client.Services.General;
 using CYRODEX.Client.Services.HRM;
 using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Shared.HRM;
-using Allevik.Scoms.Mobile.Components.HRM.Holiday;
 using Allevik.Scoms.Shared.Dtos;
 using Allevik.Scoms.Shared.Enums;
 using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Services;
-using Allevik.Scoms.Shared.Utilities;
 using System.Net.Http.Headers;
 using Allevik.Scoms.Students.Components.Students;
 using Allevik.Scoms.Mobile.State;
@@ -59,7 +56,7 @@ public partial class SubMenuSelectorOfStaffComponent : ComponentBase
             {
                 ShowSpinner = true;
                 AuthResponse = await LocalStorageService.GetItemAsync<DtosForOrgnAuthResponse>("orgnInfo").ConfigureAwait(false);
-                var client = await HttpClientHelper.GetHttpClient(Apis.HrApi).ConfigureAwait(false);
+                var client = await HttpClientHelper.GetHttpClient(Apis.HrmApi).ConfigureAwait(false);
                 EmployeeInfoClient = new EmployeeInfoClient(client);
                 // .Value throws InvalidOperationException when no staff id is stored. That
                 // exception lands in the general catch, so the page shows a toast and loads
@@ -123,6 +120,12 @@ public partial class SubMenuSelectorOfStaffComponent : ComponentBase
             .Select(assembly => assembly.GetType(typeName))
             .FirstOrDefault(type => type != null);
     }
+
+    /// <summary>
+    /// Keeps the parameters that the resolved type declares.
+    /// </summary>
+    private static Dictionary<string, object> DeclaredParameters(Type type, Dictionary<string, object> parameters)
+        => parameters.Where(p => type.GetProperties().Any(x => x.Name == p.Key && x.IsDefined(typeof(ParameterAttribute)))).ToDictionary(p => p.Key, p => p.Value);
     
     private async Task PdfExportAsync(string pdfUrl)
     {

@@ -102,7 +102,7 @@ namespace Allevik.Scoms.Mobile.Components.Component
                 // Non-production items stay only for the dev tenant; Guid.Parse throws if
                 // ScomsConfig.DevTenantId is not a GUID, which lands in the catch with SubMenus
                 // left unfiltered.
-                SubMenus = SubMenus?.Where(x => x.PublishMode is PublishMode.Prod || 
+                SubMenus = SubMenus?.Where(x => x.PublishMode is PublishMode.Production || 
                                                 Guid.Parse(ScomsConfig.DevTenantId) == AuthResponse?.OrgnId).ToList();
             }
 
@@ -247,9 +247,9 @@ namespace Allevik.Scoms.Mobile.Components.Component
                         StudentID = Convert.ToInt32(getStudentInfo.StudentID),
                         InTime = DateTime.UtcNow.ToString("HH:mm:ss"),
                         InBy = AuthResponse?.EmployeeInfo?.StaffId ?? 0,
-                        Status = AttendanceStatusType.PRESENT,
+                        Status = AttendanceStatusType.Present,
                         BsDate = NepaliDate.Now.ToString(),
-                        ClassID = getStudentInfo?.StudentDetails?.FirstOrDefault()?.ClassId ?? 0,
+                        ClassId = getStudentInfo?.StudentDetails?.FirstOrDefault()?.ClassId ?? 0,
                         OfficeId = ScomsConfig.OfficeId,
                         YearId = ScomsConfig.UserYear,
                         Remarks = "Present"

@@ -10,20 +10,14 @@ using Microsoft.JSInterop;
 using Microsoft.Maui.Networking;
 using NepDate;
 using CYRODEX.Client.Interface.Auth;
-using CYRODEX.Client.Interface.Employee;
 using CYRODEX.Client.Interface.General;
-using CYRODEX.Client.Interface.Helpers;
 using CYRODEX.Client.Interface.Notification;
 using CYRODEX.Client.Interface.Search;
 using CYRODEX.Client.Interface.Students;
 using CYRODEX.Shared.Dtos.Auth;
-using CYRODEX.Shared.Dtos.Certificate;
 using CYRODEX.Shared.Enum;
-using CYRODEX.Shared.Helpers;
 using CYRODEX.Shared.HRM;
-using CYRODEX.Shared.Interface.Auth;
 using CYRODEX.Shared.Scoms;
-using CYRODEX.Shared.Validation;
 using CYRODEX.UI.Components.Components.Alert;
 using CYRODEX.UI.Components.Interface;
 using Allevik.Scoms.Mobile.Components.Component.Generic;
@@ -48,6 +42,7 @@ using System.Text.Json;
 using Button = Allevik.Scoms.Shared.Components.Button.ScomsButton;
 using MobileUserType = Allevik.Scoms.Mobile.Enum.MobileUserType;
 using DtoForNotifications = CYRODEX.Shared.Scoms.DtoForNotifications;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Mobile.Components.Layout;
 

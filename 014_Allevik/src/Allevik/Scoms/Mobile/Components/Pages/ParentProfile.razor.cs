@@ -10,7 +10,6 @@ using CYRODEX.Client.Services.HRM;
 using CYRODEX.Client.Services.Students;
 using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Shared.Enum;
-using CYRODEX.Shared.Helpers;
 using CYRODEX.Shared.HRM;
 using CYRODEX.Shared.Scoms;
 using Allevik.Scoms.Mobile.Components.Component;

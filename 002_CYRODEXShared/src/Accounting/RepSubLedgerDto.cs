@@ -1,0 +1,9 @@
+namespace CYRODEX.Shared.Accounting;
+
+public class RepSubLedgerDto
+{
+    public int MasterId { get; set; }
+    public string Heading { get; set; }
+    public decimal DrAmount { get; set; }
+    public decimal CrAmount { get; set; }
+}

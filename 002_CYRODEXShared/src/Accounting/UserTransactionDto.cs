@@ -1,0 +1,10 @@
+using CYRODEX.Shared.Enum;
+
+namespace CYRODEX.Shared.Accounting;
+
+public class UserTransactionDto
+{
+    public CashClosingReferenceType CashClosingReferenceType { get; set; }
+    public decimal DrAmount { get; set; }
+    public decimal CrAmount { get; set; }
+}

@@ -1,0 +1,12 @@
+namespace CYRODEX.Shared.Dtos.Students.Academic;
+
+public enum YearlyLessonPlanSortBy
+{
+    Class,
+    Section,
+    Group,
+    Subject,
+    Teacher,
+    Lesson,
+    Period
+}

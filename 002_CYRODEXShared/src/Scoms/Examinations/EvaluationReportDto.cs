@@ -1,0 +1,6 @@
+namespace CYRODEX.Shared.Scoms.Examinations;
+
+public class EvaluationReportDto
+{
+    public string Data { get; set; }
+}

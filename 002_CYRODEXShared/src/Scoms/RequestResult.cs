@@ -1,0 +1,6 @@
+namespace CYRODEX.Shared.Scoms;
+
+public enum RequestResult
+{
+    Success
+}

@@ -1,0 +1,52 @@
+using Allevik.Scoms.Shared.Components.Grid;
+using Allevik.Scoms.Shared.Services;
+using Bunit;
+using CYRODEX.UI.Components.Extensions;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace Allevik.Scoms.Tests;
+
+public class ScomsGridViewTests : BunitContext
+{
+    public record Pupil(string Name, int Marks);
+
+    private static readonly List<Pupil> Pupils =
+        Enumerable.Range(1, 7).Select(i => new Pupil($"Pupil {i}", i % 2 == 0 ? 100 - i : i)).ToList();
+
+    public ScomsGridViewTests()
+    {
+        Services.AddNEAPESUI();
+        Services.AddScoped<GridColumnsStateHandler>();
+        JSInterop.Mode = JSRuntimeMode.Loose;
+    }
+
+    private IRenderedComponent<ScomsGridView<Pupil>> RenderGrid() => Render<ScomsGridView<Pupil>>(p => p
+        .Add(x => x.DataSource, Pupils)
+        .Add(x => x.PageSize, 3)
+        .Add(x => x.EnablePagination, true)
+        .Add(x => x.EnableSorting, true)
+        .AddChildContent<GridColumn>(c => c.Add(x => x.Field, "Name").Add(x => x.Heading, "Name").Add(x => x.Filterable, true))
+        .AddChildContent<GridColumn>(c => c.Add(x => x.Field, "Marks").Add(x => x.Heading, "Marks").Add(x => x.Sortable, true)));
+
+    private static List<string> Names(IRenderedComponent<ScomsGridView<Pupil>> grid) =>
+        grid.FindAll("tbody tr").Select(r => r.QuerySelector("td")!.TextContent.Trim()).ToList();
+
+    [Fact]
+    public void ColumnsDeclaredInMarkupPageSortAndFilterTheRows()
+    {
+        var grid = RenderGrid();
+        Assert.Equal(new[] { "Name", "Marks" }, grid.Instance.Columns.Select(c => c.Heading));
+        Assert.Equal(new[] { "Pupil 1", "Pupil 2", "Pupil 3" }, Names(grid));
+
+        grid.Find("button:has(i.fa-angle-right)").Click();
+        Assert.Equal(new[] { "Pupil 4", "Pupil 5", "Pupil 6" }, Names(grid));
+
+        grid.FindAll("thead th")[1].Click();
+        Assert.Equal(new[] { "Pupil 1", "Pupil 3", "Pupil 5" }, Names(grid));
+        grid.FindAll("thead th")[1].Click();
+        Assert.Equal(new[] { "Pupil 2", "Pupil 4", "Pupil 6" }, Names(grid));
+
+        grid.Find("thead input").Input("pupil 7");
+        Assert.Equal(new[] { "Pupil 7" }, Names(grid));
+    }
+}

@@ -1,0 +1,26 @@
+using Allevik.Scoms.Shared.Components.MaskTextBox;
+using Bunit;
+
+namespace Allevik.Scoms.Tests;
+
+public class ScomsMaskTextBoxTests : BunitContext
+{
+    [Fact]
+    public void KeepsDigitsInTheMaskPlacesAndReportsTheUnmaskedValue()
+    {
+        JSInterop.Mode = JSRuntimeMode.Loose;
+        string? bound = null;
+        InputChanged? changed = null;
+        var box = Render<ScomsMaskTextBox>(p => p
+            .Add(x => x.Mask, "000-0000")
+            .Add(x => x.ValueChanged, (string value) => bound = value)
+            .Add(x => x.OnChanged, (InputChanged value) => changed = value));
+
+        box.Find("input").Input("12a3456789");
+        Assert.Equal("123-4567", bound);
+
+        box.Find("input").Change("98 76");
+        Assert.Equal("987-6", changed!.Value);
+        Assert.Equal("9876", changed.UnMaskedValue);
+    }
+}

@@ -147,6 +147,14 @@ public static class ScomsConfig
     /// Defaults to false, so parent registration stays hidden unless enabled.
     /// </summary>
     public static bool EnableParentRegistrationOnLoginPage { get; set; } = false;
+    public static string? UserName { get; set; }
+    public static string? OfficeCode { get; set; }
+    public static string? VOfficeCode { get; set; }
+    public static string? DefaultUserImage { get; set; }
+    public static bool IsDues { get; set; }
+    public static bool AutoPost { get; set; }
+    public static bool EnableBaseUrl { get; set; }
+    public static bool EnableLogoGeneration { get; set; }
 
 }
 

@@ -28,7 +28,7 @@ public partial class Api(RouteTable routes, Store store)
             "delete" => (200, Delete(route, Filters(values, body))),
             "ok" => (200, Result(true, "Done")),
             "tree" => (200, Tree(route.Shape, values)),
-            _ => Auth(route.Op, body as JsonObject ?? [], ctx.Request.Headers.Authorization.ToString(), values),
+            _ => Auth(route, body as JsonObject ?? [], ctx.Request.Headers.Authorization.ToString(), values),
         };
         await WriteAsync(ctx, status, answer, route.Shape == "X");
     }
@@ -78,7 +78,10 @@ public partial class Api(RouteTable routes, Store store)
             var items = Store.Filter(store.Of(route.Key), route.Key, filters, out _);
             // A value that names no field may still be the id the caller asks for.
             var byId = items.Where(i => filters.Values.Contains(Store.Text(i[Store.IdName(i, route.Key)]), StringComparer.OrdinalIgnoreCase)).ToList();
-            return (route.Op == "get" && byId.Count > 0 ? byId : items).Select(i => (JsonObject)i.DeepClone()).ToList();
+            var found = (route.Op == "get" && byId.Count > 0 ? byId : items).Select(i => (JsonObject)i.DeepClone()).ToList();
+            // Users are read without their secrets.
+            if (route.Key == Store.Users) found.ForEach(u => { u.Remove("password"); u.Remove("pin"); });
+            return found;
         }
     }
 

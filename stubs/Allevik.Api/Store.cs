@@ -12,7 +12,8 @@ public class Store
     public JsonObject Seed { get; }
 
     public const string Apps = "authorization/applications/application", Menus = "authorization/applications/mainmenu",
-        SubMenus = "authorization/applications/submenu", Actions = "authorization/applications/action";
+        SubMenus = "authorization/applications/submenu", Actions = "authorization/applications/action",
+        Users = "authorization/account";
 
     private Store(JsonObject seed) => Seed = seed;
 
@@ -20,6 +21,8 @@ public class Store
     {
         var seed = JsonNode.Parse(File.ReadAllText(file))!.AsObject();
         var store = new Store(seed);
+        foreach (var user in seed["users"]?.AsArray().OfType<JsonObject>() ?? [])
+            store.Put(Users, (JsonObject)user.DeepClone());
         foreach (var (key, items) in seed["collections"]?.AsObject() ?? [])
             foreach (var item in items!.AsArray().OfType<JsonObject>())
                 store.Put(key, (JsonObject)item.DeepClone());

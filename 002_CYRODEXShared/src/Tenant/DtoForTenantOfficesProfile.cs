@@ -4,7 +4,7 @@ namespace CYRODEX.Shared.Tenant;
 
 public class DtoForTenantOfficesProfile
 {
-    public Guid OrgnId { get; set; }
+    public string OrgnId { get; set; }
     public string OrgnName { get; set; }
     public CYRODEX.Shared.Enum.OrgnTypes OrgnType { get; set; }
     public int CountryId { get; set; }

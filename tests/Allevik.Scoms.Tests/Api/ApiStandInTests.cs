@@ -1,9 +1,17 @@
 using System.Net;
 using System.Net.Http.Json;
 using System.Text.Json.Nodes;
+using Blazored.LocalStorage;
+using Bunit;
+using CYRODEX.Client.Helpers;
+using CYRODEX.Client.Interface.Auth;
+using CYRODEX.Client.Services.Auth;
 using CYRODEX.Client.Services.General;
+using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Shared.Scoms;
+using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.Extensions.DependencyInjection;
 
 namespace Allevik.Scoms.Tests;
 
@@ -50,26 +58,44 @@ public class ApiStandInTests
     }
 
     [Fact]
-    public async Task LoginChecksPasswordAndAnswersWithMenus()
+    public async Task AuthServiceSignsInSeededUsersOnly()
+    {
+        using var factory = new WebApplicationFactory<Program>();
+        using var context = new BunitContext();
+        context.JSInterop.Mode = JSRuntimeMode.Loose;
+        context.Services.AddBlazoredLocalStorage();
+        context.Services.AddScoped<AuthenticationStateProvider, AuthStateProvider>();
+        context.Services.AddScoped(_ => factory.CreateClient());
+        context.Services.AddScoped<IAuthService, AuthService>();
+        var auth = context.Services.GetRequiredService<IAuthService>();
+
+        var failure = await auth.LoginAsync(new DtoForUserLogin { UserName = "admin", Password = "nope" });
+        Assert.False(failure.IsAuthSuccessful);
+        Assert.False(string.IsNullOrEmpty(failure.Message));
+
+        foreach (var (user, password) in new[] { ("admin", "Admin@123"), ("teacher", "Teacher@123"), ("parent", "Parent@123") })
+        {
+            var result = await auth.LoginAsync(new DtoForUserLogin { UserName = user, Password = password });
+            Assert.True(result.IsAuthSuccessful);
+            Assert.Equal(3, result.Token.Split('.').Length);
+            Assert.NotNull(result.TenantOfficesProfile);
+        }
+    }
+
+    [Fact]
+    public async Task LoginAnswersWithMenusAndRefreshes()
     {
         using var factory = new WebApplicationFactory<Program>();
         var http = factory.CreateClient();
-        const string login = "/authorization/api/1/Account/login";
 
-        var wrong = await http.PostAsJsonAsync(login, new { userName = "admin", password = "nope" });
-        Assert.Equal(HttpStatusCode.Unauthorized, wrong.StatusCode);
-        var failure = await wrong.Content.ReadFromJsonAsync<JsonObject>();
-        Assert.False((bool)failure!["IsAuthSuccessful"]!);
-        Assert.False(string.IsNullOrEmpty((string?)failure["Message"]));
-
-        var auth = await (await http.PostAsJsonAsync(login, new { userName = "admin", password = "Admin@123" })).Content.ReadFromJsonAsync<JsonObject>();
-        Assert.True((bool)auth!["IsAuthSuccessful"]!);
-        Assert.Equal(3, ((string)auth["Token"]!).Split('.').Length);
-        var subMenu = auth["Applications"]![0]!["ApplicationMenus"]![0]!["ApplicationSubMenus"]![0]!;
+        var auth = await (await http.PostAsJsonAsync("/authorization/api/1/Account/login", new { userName = "admin", password = "Admin@123" })).Content.ReadFromJsonAsync<JsonObject>();
+        var subMenu = auth!["Applications"]![0]!["ApplicationMenus"]![0]!["ApplicationSubMenus"]![0]!;
         Assert.False(string.IsNullOrEmpty((string?)subMenu["components"]![0]!["componentName"]));
+        Assert.False(string.IsNullOrEmpty((string?)subMenu["components"]![0]!["type"]));
 
         var refreshed = await (await http.PostAsJsonAsync("/authorization/api/1/Account/refreshtoken", new { refreshToken = (string)auth["RefreshToken"]! }))
             .Content.ReadFromJsonAsync<JsonObject>();
         Assert.Equal("admin", (string?)refreshed!["UserName"]);
+        Assert.Equal(HttpStatusCode.Unauthorized, (await http.PostAsJsonAsync("/authorization/api/1/Account/refreshtoken", new { refreshToken = "stale" })).StatusCode);
     }
 }

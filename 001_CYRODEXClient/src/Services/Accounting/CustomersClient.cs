@@ -47,31 +47,34 @@ public class CustomersClient : ICustomersClient
 
     public async Task<DtoForProviders> GetProviderByPanNoAsync(string panNo)
     {
-        return await GetProviderAsync($"accounting/api/1/Customers/providerbypanno?panNo={panNo}").ConfigureAwait(false);
-    }
-
-    public async Task<DtoForProviders> GetProviderByPhoneNoAsync(string phoneNo)
-    {
-        return await GetProviderAsync($"accounting/api/1/Customers/providerbyphoneno?phoneNo={phoneNo}").ConfigureAwait(false);
-    }
-
-    public async Task<Response> SubmitFeedbackAsync(DtoForProviderFeedback providerFeedback)
-    {
-        var response = await httpClient.PostAsJsonAsync("accounting/api/1/Customers/submitfeedback", providerFeedback).ConfigureAwait(false);
-        return await ReadResponseAsync(response).ConfigureAwait(false);
-    }
-
-    private async Task<DtoForProviders> GetProviderAsync(string requestUri)
-    {
         try
         {
-            return await httpClient.GetFromJsonAsync<DtoForProviders>(requestUri).ConfigureAwait(false);
+            return await httpClient.GetFromJsonAsync<DtoForProviders>($"accounting/api/1/Customers/providerbypanno?panNo={panNo}").ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)
         {
             return null;
         }
+    }
+
+    public async Task<DtoForProviders> GetProviderByPhoneNoAsync(string phoneNo)
+    {
+        try
+        {
+            return await httpClient.GetFromJsonAsync<DtoForProviders>($"accounting/api/1/Customers/providerbyphoneno?phoneNo={phoneNo}").ConfigureAwait(false);
+        }
+        catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
+                                             ex.StatusCode == System.Net.HttpStatusCode.NoContent)
+        {
+            return null;
+        }
+    }
+
+    public async Task<Response> SubmitFeedbackAsync(DtoForProviderFeedback providerFeedback)
+    {
+        var response = await httpClient.PostAsJsonAsync("accounting/api/1/Customers/submitfeedback", providerFeedback).ConfigureAwait(false);
+        return await ReadResponseAsync(response).ConfigureAwait(false);
     }
 
     private static async Task<Response> ReadResponseAsync(HttpResponseMessage response)

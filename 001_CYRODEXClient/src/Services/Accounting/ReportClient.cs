@@ -20,59 +20,118 @@ public class ReportClient : IReportClient
 
     public async Task<List<RepTrialBalanceDto>> GetTrialBalanceReportsAsync(string fromDate, string toDate, short officeId, bool isOpening)
     {
-        return await GetListAsync<RepTrialBalanceDto>($"accounting/api/1/Reports/trialbalance?fromDate={fromDate}&toDate={toDate}&officeId={officeId}&isOpening={isOpening}").ConfigureAwait(false);
-    }
-
-    public async Task<List<RepBalancesheetDto>> GetBalanceSheetReportsAsync(string fromDate, string toDate, short officeId, bool isOpening)
-    {
-        return await GetListAsync<RepBalancesheetDto>($"accounting/api/1/Reports/balancesheet?fromDate={fromDate}&toDate={toDate}&officeId={officeId}&isOpening={isOpening}").ConfigureAwait(false);
-    }
-
-    public async Task<List<RepProfitLossDto>> GetBProfitLossReportsAsync(string fromDate, string toDate, short officeId, bool isOpening)
-    {
-        return await GetListAsync<RepProfitLossDto>($"accounting/api/1/Reports/profitloss?fromDate={fromDate}&toDate={toDate}&officeId={officeId}&isOpening={isOpening}").ConfigureAwait(false);
-    }
-
-    public async Task<List<RepMainLedgerDto>> GetMainLedgerReportsAsync(int mainLedgerId, string fromDate, string toDate, short officeId, bool isOpening)
-    {
-        return await GetListAsync<RepMainLedgerDto>($"accounting/api/1/Reports/mainledger?mainLedgerId={mainLedgerId}&fromDate={fromDate}&toDate={toDate}&officeId={officeId}&isOpening={isOpening}").ConfigureAwait(false);
-    }
-
-    public async Task<List<RepSubLedgerDto>> GetSubLedgerReportsAsync(int accountId, string fromDate, string toDate, int officeId, bool isOpening = false)
-    {
-        return await GetListAsync<RepSubLedgerDto>($"accounting/api/1/Reports/subledger?accountId={accountId}&fromDate={fromDate}&toDate={toDate}&officeId={officeId}&isOpening={isOpening}").ConfigureAwait(false);
-    }
-
-    public async Task<List<UserTransactionDto>> GetUserTransactionAsync(string saveDate, int userId, short officeId)
-    {
-        return await GetListAsync<UserTransactionDto>($"accounting/api/1/Reports/usertransactions?saveDate={saveDate}&userId={userId}&officeId={officeId}").ConfigureAwait(false);
-    }
-
-    public async Task<List<DashboardFeesDto>> GetDashboardFeesAsync(int year, int officeId)
-    {
-        return await GetListAsync<DashboardFeesDto>($"accounting/api/1/Reports/dashboardfees?year={year}&officeId={officeId}").ConfigureAwait(false);
-    }
-
-    public async Task<List<DashboardPlBlDto>> GetDashboardPlBlAsync(int fiscalYearId, int officeId)
-    {
-        return await GetListAsync<DashboardPlBlDto>($"accounting/api/1/Reports/dashboardplbl?fiscalYearId={fiscalYearId}&officeId={officeId}").ConfigureAwait(false);
-    }
-
-    public async Task<List<DashboardCbDto>> GetDashboardCbAsync(int fiscalYearId, int officeId)
-    {
-        return await GetListAsync<DashboardCbDto>($"accounting/api/1/Reports/dashboardcb?fiscalYearId={fiscalYearId}&officeId={officeId}").ConfigureAwait(false);
-    }
-
-    private async Task<List<T>> GetListAsync<T>(string requestUri)
-    {
         try
         {
-            return await httpClient.GetFromJsonAsync<List<T>>(requestUri).ConfigureAwait(false);
+            return await httpClient.GetFromJsonAsync<List<RepTrialBalanceDto>>($"accounting/api/1/Reports/trialbalance?fromDate={fromDate}&toDate={toDate}&officeId={officeId}&isOpening={isOpening}").ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)
         {
-            return new List<T>();
+            return new List<RepTrialBalanceDto>();
+        }
+    }
+
+    public async Task<List<RepBalancesheetDto>> GetBalanceSheetReportsAsync(string fromDate, string toDate, short officeId, bool isOpening)
+    {
+        try
+        {
+            return await httpClient.GetFromJsonAsync<List<RepBalancesheetDto>>($"accounting/api/1/Reports/balancesheet?fromDate={fromDate}&toDate={toDate}&officeId={officeId}&isOpening={isOpening}").ConfigureAwait(false);
+        }
+        catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
+                                             ex.StatusCode == System.Net.HttpStatusCode.NoContent)
+        {
+            return new List<RepBalancesheetDto>();
+        }
+    }
+
+    public async Task<List<RepProfitLossDto>> GetBProfitLossReportsAsync(string fromDate, string toDate, short officeId, bool isOpening)
+    {
+        try
+        {
+            return await httpClient.GetFromJsonAsync<List<RepProfitLossDto>>($"accounting/api/1/Reports/profitloss?fromDate={fromDate}&toDate={toDate}&officeId={officeId}&isOpening={isOpening}").ConfigureAwait(false);
+        }
+        catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
+                                             ex.StatusCode == System.Net.HttpStatusCode.NoContent)
+        {
+            return new List<RepProfitLossDto>();
+        }
+    }
+
+    public async Task<List<RepMainLedgerDto>> GetMainLedgerReportsAsync(int mainLedgerId, string fromDate, string toDate, short officeId, bool isOpening)
+    {
+        try
+        {
+            return await httpClient.GetFromJsonAsync<List<RepMainLedgerDto>>($"accounting/api/1/Reports/mainledger?mainLedgerId={mainLedgerId}&fromDate={fromDate}&toDate={toDate}&officeId={officeId}&isOpening={isOpening}").ConfigureAwait(false);
+        }
+        catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
+                                             ex.StatusCode == System.Net.HttpStatusCode.NoContent)
+        {
+            return new List<RepMainLedgerDto>();
+        }
+    }
+
+    public async Task<List<RepSubLedgerDto>> GetSubLedgerReportsAsync(int accountId, string fromDate, string toDate, int officeId, bool isOpening = false)
+    {
+        try
+        {
+            return await httpClient.GetFromJsonAsync<List<RepSubLedgerDto>>($"accounting/api/1/Reports/subledger?accountId={accountId}&fromDate={fromDate}&toDate={toDate}&officeId={officeId}&isOpening={isOpening}").ConfigureAwait(false);
+        }
+        catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
+                                             ex.StatusCode == System.Net.HttpStatusCode.NoContent)
+        {
+            return new List<RepSubLedgerDto>();
+        }
+    }
+
+    public async Task<List<UserTransactionDto>> GetUserTransactionAsync(string saveDate, int userId, short officeId)
+    {
+        try
+        {
+            return await httpClient.GetFromJsonAsync<List<UserTransactionDto>>($"accounting/api/1/Reports/usertransactions?saveDate={saveDate}&userId={userId}&officeId={officeId}").ConfigureAwait(false);
+        }
+        catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
+                                             ex.StatusCode == System.Net.HttpStatusCode.NoContent)
+        {
+            return new List<UserTransactionDto>();
+        }
+    }
+
+    public async Task<List<DashboardFeesDto>> GetDashboardFeesAsync(int year, int officeId)
+    {
+        try
+        {
+            return await httpClient.GetFromJsonAsync<List<DashboardFeesDto>>($"accounting/api/1/Reports/dashboardfees?year={year}&officeId={officeId}").ConfigureAwait(false);
+        }
+        catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
+                                             ex.StatusCode == System.Net.HttpStatusCode.NoContent)
+        {
+            return new List<DashboardFeesDto>();
+        }
+    }
+
+    public async Task<List<DashboardPlBlDto>> GetDashboardPlBlAsync(int fiscalYearId, int officeId)
+    {
+        try
+        {
+            return await httpClient.GetFromJsonAsync<List<DashboardPlBlDto>>($"accounting/api/1/Reports/dashboardplbl?fiscalYearId={fiscalYearId}&officeId={officeId}").ConfigureAwait(false);
+        }
+        catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
+                                             ex.StatusCode == System.Net.HttpStatusCode.NoContent)
+        {
+            return new List<DashboardPlBlDto>();
+        }
+    }
+
+    public async Task<List<DashboardCbDto>> GetDashboardCbAsync(int fiscalYearId, int officeId)
+    {
+        try
+        {
+            return await httpClient.GetFromJsonAsync<List<DashboardCbDto>>($"accounting/api/1/Reports/dashboardcb?fiscalYearId={fiscalYearId}&officeId={officeId}").ConfigureAwait(false);
+        }
+        catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
+                                             ex.StatusCode == System.Net.HttpStatusCode.NoContent)
+        {
+            return new List<DashboardCbDto>();
         }
     }
 }

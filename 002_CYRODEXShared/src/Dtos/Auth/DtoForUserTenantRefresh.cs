@@ -4,5 +4,5 @@ public class DtoForUserTenantRefresh
 {
     public string UserId { get; set; }
     public string RefreshToken { get; set; }
-    public int TenantId { get; set; }
+    public Guid TenantId { get; set; }
 }

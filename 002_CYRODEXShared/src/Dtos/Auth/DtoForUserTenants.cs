@@ -2,5 +2,7 @@ namespace CYRODEX.Shared.Dtos.Auth;
 
 public class DtoForUserTenants
 {
-    public int TenantId { get; set; }
+    public Guid TenantId { get; set; }
+    public string ClientName { get; set; }
+    public string LogoUrl { get; set; }
 }

@@ -12,7 +12,6 @@ using CYRODEX.Shared.Dtos.Documentation;
 using CYRODEX.Shared.Dtos.Response;
 using CYRODEX.Shared.Dtos.Storage;
 using CYRODEX.Shared.Scoms;
-using CYRODEX.UI.Components.Interface;
 using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Components.Dialog;
 using Allevik.Scoms.Shared.Components.DropdDownList;
@@ -27,13 +26,13 @@ using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Interface.Documentation;
 using CYRODEX.Shared.Enum;
 using CYRODEX.Shared.Dtos.Auth;
-using Allevik.Scoms.Shared.Components.RadioButton;
 using Allevik.Scoms.Shared.Components.Button;
 using Microsoft.AspNetCore.Components;
 using Allevik.Scoms.Shared.Enums;
 using System.Web;
 using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Components.NumericTextBox;
+using IDocumentClient = Allevik.Scoms.Shared.Interface.Documentation.IDocumentClient;
 
 namespace Allevik.Scoms.Documentation.Components;
 
@@ -200,7 +199,7 @@ public partial class ScomsDocumentationComponent
                     var levels = await MasterDataService.GetLevelsAsync().ConfigureAwait(continueOnCapturedContext: false);
                     var levelId = levels?.FirstOrDefault(x => x.TypeId == OfficeDetail.TypeId)?.LevelId;
 
-                    Classes = classes.Where(x => x.TypeId == OfficeDetail.TypeId && x.LevelId == levelId).ToList();
+                    Classes = classes.Where(x => x.TypeId == (int)OfficeDetail.TypeId && x.LevelId == levelId).ToList();
 
 
                     ClassId = (int)(Classes?.FirstOrDefault()?.ClassId);
@@ -255,7 +254,7 @@ public partial class ScomsDocumentationComponent
 
                 if (!string.IsNullOrWhiteSpace(ChapterId))
                 {
-                    var chapter = await DocumentClient.GetChapterAsync(ChapterId: ChapterId, false).ConfigureAwait(continueOnCapturedContext: false);
+                    var chapter = await DocumentClient.GetChapterAsync(ChapterId, false).ConfigureAwait(continueOnCapturedContext: false);
                     if (chapter != null)
                     {
                         await OnChapterSelectedAsync(chapter).ConfigureAwait(continueOnCapturedContext: false);
@@ -343,9 +342,9 @@ public partial class ScomsDocumentationComponent
 
         DisableContentEntryDialogPrimaryBtn = false;
 
-        ContentEntryDialogPrimaryBtnText = ContentForEntry?.Id is null or Guid.Empty ? "Add" : "Update";
+        ContentEntryDialogPrimaryBtnText = (ContentForEntry?.Id ?? Guid.Empty) == Guid.Empty ? "Add" : "Update";
 
-        ContentEntryDialogTitle = ContentForEntry?.Id is null or Guid.Empty ? "Add Content" : "Update Content";
+        ContentEntryDialogTitle = (ContentForEntry?.Id ?? Guid.Empty) == Guid.Empty ? "Add Content" : "Update Content";
 
         ContentTitleForEntry = ContentForEntry.Title;
     }
@@ -426,7 +425,7 @@ public partial class ScomsDocumentationComponent
         finally
         {
             DisableContentEntryDialogPrimaryBtn = false;
-            ContentEntryDialogPrimaryBtnText = Content?.Id is null or Guid.Empty ? "Add" : "Update";
+            ContentEntryDialogPrimaryBtnText = (Content?.Id ?? Guid.Empty) == Guid.Empty ? "Add" : "Update";
         }
     }
 
@@ -486,13 +485,13 @@ public partial class ScomsDocumentationComponent
 
         DisableChapterEntryDialogPrimaryBtn = false;
 
-        ChapterEntryDialogPrimaryBtnText = ChapterForSubmit?.Id is null or Guid.Empty ? "Add" : "Update";
+        ChapterEntryDialogPrimaryBtnText = (ChapterForSubmit?.Id ?? Guid.Empty) == Guid.Empty ? "Add" : "Update";
 
-        ChapterEntryDialogTitle = IsLms ? ChapterForSubmit?.ParentChapterId is null or Guid.Empty && ChapterForSubmit?.Id is null or Guid.Empty ? "Add Subject" :
-            ChapterForSubmit?.ParentChapterId is not null and not Guid.Empty && ChapterForSubmit?.Id is null or Guid.Empty ? "Add Chapter" :
-            ChapterForSubmit?.ParentChapterId is not null and not Guid.Empty && ChapterForSubmit?.Id is not null and not Guid.Empty ? "Update Chapter" :
-            ChapterForSubmit?.ParentChapterId is null or Guid.Empty && ChapterForSubmit?.Id is not null and not Guid.Empty ? "Update Subject" :
-            "Update Chapter" : ChapterForSubmit?.Id is null or Guid.Empty ? "Add Chapter" : "Update Chapter";
+        ChapterEntryDialogTitle = IsLms ? (ChapterForSubmit?.ParentChapterId ?? Guid.Empty) == Guid.Empty && (ChapterForSubmit?.Id ?? Guid.Empty) == Guid.Empty ? "Add Subject" :
+            (ChapterForSubmit?.ParentChapterId ?? Guid.Empty) != Guid.Empty && (ChapterForSubmit?.Id ?? Guid.Empty) == Guid.Empty ? "Add Chapter" :
+            (ChapterForSubmit?.ParentChapterId ?? Guid.Empty) != Guid.Empty && (ChapterForSubmit?.Id ?? Guid.Empty) != Guid.Empty ? "Update Chapter" :
+            (ChapterForSubmit?.ParentChapterId ?? Guid.Empty) == Guid.Empty && (ChapterForSubmit?.Id ?? Guid.Empty) != Guid.Empty ? "Update Subject" :
+            "Update Chapter" : (ChapterForSubmit?.Id ?? Guid.Empty) == Guid.Empty ? "Add Chapter" : "Update Chapter";
 
         ChapterTitleForEntry = ChapterForSubmit?.ChapterName;
 
@@ -560,7 +559,7 @@ public partial class ScomsDocumentationComponent
         }
         finally
         {
-            ChapterEntryDialogPrimaryBtnText = ChapterForSubmit?.Id is null or Guid.Empty ? "Add" : "Update";
+            ChapterEntryDialogPrimaryBtnText = (ChapterForSubmit?.Id ?? Guid.Empty) == Guid.Empty ? "Add" : "Update";
 
             DisableChapterEntryDialogPrimaryBtn = false;
         }

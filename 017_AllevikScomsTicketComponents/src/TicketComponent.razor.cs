@@ -9,7 +9,6 @@ using CYRODEX.Client.Interface.HRM;
 using CYRODEX.Client.Interface.Notification;
 using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Shared.Enum;
-using CYRODEX.Shared.Enum.HRM;
 using CYRODEX.Shared.Scoms;
 using CYRODEX.Shared.StringHelper;
 using CYRODEX.UI.Components.Interface;
@@ -17,10 +16,8 @@ using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Components.Accordion;
 using Allevik.Scoms.Shared.Components.Button;
 using Allevik.Scoms.Shared.Components.Comment;
-using Allevik.Scoms.Shared.Components.DataForm;
 using Allevik.Scoms.Shared.Components.Dialog;
 using Allevik.Scoms.Shared.Components.DropdDownList;
-using Allevik.Scoms.Shared.Components.DropDownTreeView;
 using Allevik.Scoms.Shared.Components.Grid;
 using Allevik.Scoms.Shared.Components.Menu;
 using Allevik.Scoms.Shared.Components.Persona;
@@ -325,10 +322,10 @@ public class TicketComponent : ComponentBase
 
             switch (filterType)
             {
-                case TicketFilterType.MyTicket:
+                case TicketFilterType.FilterByMe:
                     IssueReportList = await IssueReportClient.GetIssueReportsAsync(AuthResponse?.UserId).ConfigureAwait(false);
                     break;
-                case TicketFilterType.MentionMe:
+                case TicketFilterType.Mentioned:
                     IssueReportList = await IssueReportService.GetMentionedUserIssues(AuthResponse?.UserId).ConfigureAwait(false);
                     break;
                 default:
@@ -357,7 +354,7 @@ public class TicketComponent : ComponentBase
         }
         else
         {
-            return Enum.GetNames(typeof(TicketFilterType)).Where(x => x != TicketFilterType.None.ToString());
+            return Enum.GetNames(typeof(TicketFilterType)).Where(x => x != TicketFilterType.All.ToString());
         }
     }
     #endregion

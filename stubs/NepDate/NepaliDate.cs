@@ -93,15 +93,18 @@ namespace NepDate
         public NepaliDate AddDays(int days) => new NepaliDate(EnglishDate.AddDays(days));
 
         /// <summary>
-        /// The same day the given number of months later (or earlier), moved back to the month's last day
-        /// when that month is shorter.
+        /// The same day the given number of months later (or earlier). When that month is shorter, the date is
+        /// moved back to its last day, or with awayFromMonthEnd the days beyond its end carry into the next month.
         /// </summary>
-        public NepaliDate AddMonths(int months)
+        public NepaliDate AddMonths(int months, bool awayFromMonthEnd = false)
         {
             var monthIndex = Year * 12 + Month - 1 + months;
             var year = monthIndex / 12;
             var month = monthIndex % 12 + 1;
-            return new NepaliDate(year, month, Math.Min(Day, NepaliCalendar.DaysInMonth(year, month)));
+            var monthEnd = NepaliCalendar.DaysInMonth(year, month);
+            return Day <= monthEnd || !awayFromMonthEnd
+                ? new NepaliDate(year, month, Math.Min(Day, monthEnd))
+                : new NepaliDate(year, month, monthEnd).AddDays(Day - monthEnd);
         }
 
         public TimeSpan Subtract(NepaliDate other) => this - other;

@@ -4,4 +4,5 @@ public class AccountTreeDto
 {
     public string Name { get; set; }
     public int Id { get; set; }
+    public int AccountId { get; set; }
 }

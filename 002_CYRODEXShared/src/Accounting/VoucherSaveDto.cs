@@ -11,17 +11,17 @@ public class VoucherSaveDto
     public DateTime MDate { get; set; }
     public int FYearId { get; set; }
     public int OfficeId { get; set; }
-    public DateTime SaveDate { get; set; }
+    public string SaveDate { get; set; }
     public VoucherTypes VType { get; set; }
     public List<LedgerDto> Ledgers { get; set; }
-    public int Amount { get; set; }
+    public decimal Amount { get; set; }
     public string InWord { get; set; }
     public string Narration { get; set; }
-    public string Posted { get; set; }
-    public string Vno { get; set; }
+    public bool Posted { get; set; }
+    public int Vno { get; set; }
     public string Encloser { get; set; }
-    public string CreatedBy { get; set; }
-    public string ApprovedBy { get; set; }
+    public CYRODEX.Shared.HRM.StaffMainDto CreatedBy { get; set; }
+    public CYRODEX.Shared.HRM.StaffMainDto ApprovedBy { get; set; }
     public int MasterId { get; set; }
     public bool IsSystemGenerated { get; set; }
 }

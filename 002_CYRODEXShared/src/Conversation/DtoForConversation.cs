@@ -12,8 +12,8 @@ public class DtoForConversation
     public bool IsSenderView { get; set; }
     public bool IsReceiverView { get; set; }
     public string Photo { get; set; }
-    public string LastMessageAt { get; set; }
-    public string ConversationMessages { get; set; }
+    public DateTime LastMessageAt { get; set; }
+    public DtoForMessageReturn ConversationMessages { get; set; }
     public int ConversationId { get; set; }
     public string LastContent { get; set; }
     public int StaffId { get; set; }

@@ -4,7 +4,7 @@ namespace CYRODEX.Shared.Conversation;
 
 public class DtoForMessage
 {
-    public string MessageDeleteType { get; set; }
+    public MessageDeleteType MessageDeleteType { get; set; }
     public int MsgSenderId { get; set; }
     public UserType MsgSenderType { get; set; }
     public string Content { get; set; }

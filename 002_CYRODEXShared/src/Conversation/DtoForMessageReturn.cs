@@ -3,5 +3,5 @@ namespace CYRODEX.Shared.Conversation;
 public class DtoForMessageReturn
 {
     public List<DtoForMessage> Messages { get; set; }
-    public string TotalRows { get; set; }
+    public int TotalRows { get; set; }
 }

@@ -4,8 +4,8 @@ public class GpsDataDto
 {
     public int DeviceId { get; set; }
     public string Date { get; set; }
-    public string Speed { get; set; }
+    public double Speed { get; set; }
     public string Timestamp { get; set; }
-    public string Longitude { get; set; }
-    public string Latitude { get; set; }
+    public double Longitude { get; set; }
+    public double Latitude { get; set; }
 }

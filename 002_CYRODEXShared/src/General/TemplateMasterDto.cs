@@ -2,13 +2,13 @@ namespace CYRODEX.Shared.General;
 
 public class TemplateMasterDto
 {
-    public string PaperSize { get; set; }
+    public short PaperSize { get; set; }
     public short TemplateHeight { get; set; }
     public short TemplateWidth { get; set; }
     public string TemplateImageUrl { get; set; }
-    public string PageMargin { get; set; }
+    public short PageMargin { get; set; }
     public int AyearId { get; set; }
-    public string TemplateType { get; set; }
+    public short TemplateType { get; set; }
     public bool IsDefault { get; set; }
     public string RequestStatus { get; set; }
     public bool IsPublished { get; set; }
@@ -42,7 +42,7 @@ public class TemplateMasterDto
     public int ClassId { get; set; }
     public int SectionID { get; set; }
     public int GroupID { get; set; }
-    public int MasterId { get; set; }
+    public short MasterId { get; set; }
     public int ReportPerPage { get; set; }
     public string TemplateName { get; set; }
     public string Orientation { get; set; }

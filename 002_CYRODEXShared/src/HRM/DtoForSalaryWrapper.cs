@@ -2,6 +2,6 @@ namespace CYRODEX.Shared.HRM;
 
 public class DtoForSalaryWrapper
 {
-    public string SalariesDetails { get; set; }
-    public string SalaryHeads { get; set; }
+    public List<DtoForStaffDetails> SalariesDetails { get; set; }
+    public List<CYRODEX.Shared.Scoms.DtoForSalaryDetail> SalaryHeads { get; set; }
 }

@@ -4,7 +4,7 @@ public class DtoForSalaryYtd
 {
     public int SmId { get; set; }
     public decimal DrAmount { get; set; }
-    public string TillYear { get; set; }
+    public decimal TillYear { get; set; }
     public decimal CrAmount { get; set; }
     public int OfficeId { get; set; }
     public string Heading { get; set; }

@@ -7,9 +7,9 @@ public class DtoForStaffDetails
     public string BankName { get; set; }
     public string BankAc { get; set; }
     public string PanNo { get; set; }
-    public string Salaries { get; set; }
+    public List<CYRODEX.Shared.Scoms.DtoForSalaryDetail> Salaries { get; set; }
     public decimal TotalSalary { get; set; }
-    public string TotalDeduction { get; set; }
+    public decimal TotalDeduction { get; set; }
     public decimal AdvanceAmount { get; set; }
     public decimal NetAmount { get; set; }
 }

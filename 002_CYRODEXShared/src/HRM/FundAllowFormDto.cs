@@ -4,11 +4,11 @@ public class FundAllowFormDto
 {
     public bool IsPc { get; set; }
     public int AValue { get; set; }
-    public string Applicable { get; set; }
+    public bool Applicable { get; set; }
     public string Type { get; set; }
     public bool AllowTypes { get; set; }
     public int AccountId { get; set; }
     public int mUserId { get; set; }
     public DateTime mDate { get; set; }
-    public int AccountNo { get; set; }
+    public string AccountNo { get; set; }
 }

@@ -9,5 +9,5 @@ public class IncomeTaxLimitDto
     public decimal Tax { get; set; }
     public decimal MinAmount { get; set; }
     public decimal MaxAmount { get; set; }
-    public string MaritalStatus { get; set; }
+    public int MaritalStatus { get; set; }
 }

@@ -6,6 +6,6 @@ public class MonthlyExtraClassDto
     public int OfficeId { get; set; }
     public int YearId { get; set; }
     public string YearMonth { get; set; }
-    public decimal Rate { get; set; }
-    public decimal Quantity { get; set; }
+    public double Rate { get; set; }
+    public double Quantity { get; set; }
 }

@@ -2,6 +2,6 @@ namespace CYRODEX.Shared.Meeting;
 
 public class DtoForEndMeeting
 {
-    public int MeetingId { get; set; }
+    public long MeetingId { get; set; }
     public int StaffId { get; set; }
 }

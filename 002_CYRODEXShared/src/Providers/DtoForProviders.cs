@@ -10,5 +10,5 @@ public class DtoForProviders
     public string ContactNo { get; set; }
     public string Fax { get; set; }
     public string ContactPerson { get; set; }
-    public string FeedBacks { get; set; }
+    public List<DtoForProviderFeedback> FeedBacks { get; set; }
 }

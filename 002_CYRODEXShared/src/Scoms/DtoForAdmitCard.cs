@@ -6,7 +6,7 @@ public class DtoForAdmitCard
     public int LevelId { get; set; }
     public int ClassID { get; set; }
     public bool IsActive { get; set; }
-    public bool ProfilePicture { get; set; }
+    public string ProfilePicture { get; set; }
     public string ExamSymbolNo { get; set; }
     public string Ch { get; set; }
     public int Id { get; set; }

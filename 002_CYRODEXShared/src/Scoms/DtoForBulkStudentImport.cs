@@ -2,5 +2,5 @@ namespace CYRODEX.Shared.Scoms;
 
 public class DtoForBulkStudentImport
 {
-    public string Students { get; set; }
+    public List<DtoForStudentImport> Students { get; set; } = new();
 }

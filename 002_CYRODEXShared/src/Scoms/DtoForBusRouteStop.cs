@@ -2,8 +2,8 @@ namespace CYRODEX.Shared.Scoms;
 
 public class DtoForBusRouteStop
 {
-    public int BusStopId { get; set; }
-    public int RouteId { get; set; }
+    public short BusStopId { get; set; }
+    public short RouteId { get; set; }
     public int YearId { get; set; }
     public int OfficeId { get; set; }
     public int Id { get; set; }

@@ -6,4 +6,5 @@ public class DtoForGroupType
     public string GroupType { get; set; }
     public int ClassID { get; set; }
     public int OfficeId { get; set; }
+    public bool IsActive { get; set; }
 }

@@ -4,4 +4,5 @@ public class DtoForHobbies
 {
     public int HobbyId { get; set; }
     public string Hobbies { get; set; }
+    public bool IsActive { get; set; }
 }

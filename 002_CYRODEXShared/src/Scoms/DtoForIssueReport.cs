@@ -6,7 +6,7 @@ public class DtoForIssueReport
 {
     public List<DtoForIssueResponse> IssueResponse { get; set; }
     public CYRODEX.Shared.Dtos.Auth.DtoForIssueReporter IssueReporter { get; set; }
-    public int Id { get; set; }
+    public string Id { get; set; }
     public string IssueTitle { get; set; }
     public CYRODEX.Shared.Enum.IssueStatus IssueStatus { get; set; }
     public string IssueDescription { get; set; }

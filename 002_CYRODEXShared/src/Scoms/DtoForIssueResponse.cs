@@ -2,7 +2,7 @@ namespace CYRODEX.Shared.Scoms;
 
 public class DtoForIssueResponse
 {
-    public int? IssueId { get; set; }
+    public string IssueId { get; set; }
     public string Response { get; set; }
     public string ResponseBy { get; set; }
     public DateTime ResponseDate { get; set; }

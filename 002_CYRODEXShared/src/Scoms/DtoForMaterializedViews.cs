@@ -18,8 +18,8 @@ public class DtoForMaterializedViews
     public decimal NonTaxableAmount { get; set; }
     public decimal TaxAmount { get; set; }
     public decimal TotalAmount { get; set; }
-    public string SyncWithIrd { get; set; }
-    public string PrintedTime { get; set; }
+    public bool SyncWithIrd { get; set; }
+    public DateTime PrintedTime { get; set; }
     public string EnteredBy { get; set; }
     public string PrintedBy { get; set; }
     public bool IsRealTime { get; set; }

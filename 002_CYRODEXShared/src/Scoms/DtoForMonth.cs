@@ -5,4 +5,5 @@ public class DtoForMonth
     public short MonthID { get; set; }
     public string MonthName { get; set; }
     public int LevelID { get; set; }
+    public bool IsActive { get; set; }
 }

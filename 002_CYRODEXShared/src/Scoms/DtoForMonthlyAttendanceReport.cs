@@ -2,7 +2,7 @@ namespace CYRODEX.Shared.Scoms;
 
 public class DtoForMonthlyAttendanceReport
 {
-    public string AttendanceReport { get; set; }
+    public AttendanceReport AttendanceReport { get; set; }
     public string OfficeDays { get; set; }
     public string TotalRecords { get; set; }
     public string NoOfPresent { get; set; }

@@ -2,6 +2,7 @@ namespace CYRODEX.Shared.Scoms;
 
 public class DtoForOccupation
 {
-    public int OccupationID { get; set; }
+    public short OccupationID { get; set; }
     public string Occupation { get; set; }
+    public bool IsActive { get; set; }
 }

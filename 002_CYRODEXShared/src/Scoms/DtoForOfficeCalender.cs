@@ -1,6 +1,8 @@
+using CYRODEX.Shared.Tenant;
+
 namespace CYRODEX.Shared.Scoms;
 
-public class DtoForOfficeCalender
+public class DtoForOfficeCalender : ClientTenant
 {
     public string DateVS { get; set; }
     public int MonthId { get; set; }

@@ -11,11 +11,11 @@ public class DtoForParent
     public string PFirstName { get; set; }
     public string PLastName { get; set; }
     public string MobileNo { get; set; }
-    public int OccupationID { get; set; }
+    public short OccupationID { get; set; }
     public string MFirstName { get; set; }
     public string MLastName { get; set; }
     public string MMobileNo { get; set; }
-    public int MOccupationID { get; set; }
+    public short MOccupationID { get; set; }
     public string PhoneR { get; set; }
     public string PhoneO { get; set; }
     public string Email { get; set; }
@@ -23,9 +23,9 @@ public class DtoForParent
     public string GFLastName { get; set; }
     public string GMFirstName { get; set; }
     public string GMLastName { get; set; }
-    public int WardNo { get; set; }
+    public short WardNo { get; set; }
     public string Tole { get; set; }
-    public int TWardNo { get; set; }
+    public short TWardNo { get; set; }
     public string TVillage { get; set; }
     public short ZoneID { get; set; }
     public short DistrictID { get; set; }

@@ -9,4 +9,5 @@ public class DtoForRelation : ClientTenant
 {
 	public short RelationID { get; set; }
 	public string Relation { get; set; }
+	public bool IsActive { get; set; }
 }

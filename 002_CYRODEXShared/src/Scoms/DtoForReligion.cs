@@ -9,4 +9,5 @@ public class DtoForReligion : ClientTenant
 {
 	public short ReligionID { get; set; }
 	public string ReligionName { get; set; }
+	public bool IsActive { get; set; }
 }

@@ -10,4 +10,5 @@ public class DtoForShift : ClientTenant
 	public short ShiftId { get; set; }
 	public short ClassId { get; set; }
 	public string ShiftName { get; set; }
+	public bool IsActive { get; set; }
 }

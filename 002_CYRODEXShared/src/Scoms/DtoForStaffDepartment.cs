@@ -10,4 +10,5 @@ public class DtoForStaffDepartment : ClientTenant
     public short DepartmentID { get; set; }
     public string DepartmentCode { get; set; }
     public string DepartmentName { get; set; }
+    public bool IsActive { get; set; }
 }

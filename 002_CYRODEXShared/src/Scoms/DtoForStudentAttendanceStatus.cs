@@ -21,7 +21,7 @@ public class DtoForStudentAttendanceStatus
     public short SectionId { get; set; }
     public bool IsPresent { get; set; }
     public string? SectionName { get; set; }
-    public AttendanceStatus Status { get; set; }
+    public AttendanceStatusType Status { get; set; }
     public string? ParentName { get; set; }
     public string? MobileNo { get; set; }
 }

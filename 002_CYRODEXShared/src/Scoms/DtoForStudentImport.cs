@@ -9,7 +9,7 @@ public class DtoForStudentImport
     public int YearId { get; set; }
     public int AdmYearID { get; set; }
     public int OfficeId { get; set; }
-    public string StudentDetails { get; set; }
-    public string Parent { get; set; }
-    public string StudentAccount { get; set; }
+    public List<DtoForStudentDetail> StudentDetails { get; set; }
+    public DtoForParent Parent { get; set; }
+    public DtoForTransactionProcessing StudentAccount { get; set; }
 }

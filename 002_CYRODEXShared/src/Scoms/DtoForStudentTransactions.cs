@@ -16,6 +16,6 @@ public class DtoForStudentTransactions
     public int Id { get; set; }
     public int MasterId { get; set; }
     public int ClassId { get; set; }
-    public string Posted { get; set; }
+    public bool Posted { get; set; }
     public string TransactionType { get; set; }
 }

@@ -4,6 +4,7 @@ public class DtoForTeacherSubject
 {
     public int Id { get; set; }
     public short SubjectId { get; set; }
+    public string SubjectName { get; set; }
     public short StaffId { get; set; }
     public int ClassId { get; set; }
     public int SectionId { get; set; }

@@ -16,11 +16,11 @@ public class DtoForTransactionProcessing
     public int GroupId { get; set; }
     public int ShiftId { get; set; }
     public string LoginUserId { get; set; }
-    public List<InvoiceDetail> InvoiceDetails { get; set; }
+    public List<InvoiceDetail> InvoiceDetails { get; set; } = new();
     public string Shift { get; set; }
     public int SectionId { get; set; }
     public int TenantId { get; set; }
-    public System.Collections.Generic.List<CYRODEX.Shared.Scoms.DtoForPaymentAccount> PaymentAccounts { get; set; }
+    public System.Collections.Generic.List<CYRODEX.Shared.Scoms.DtoForPaymentAccount> PaymentAccounts { get; set; } = new();
     public decimal TenderAmount { get; set; }
     public string DateTime { get; set; }
     public string PaidBy { get; set; }

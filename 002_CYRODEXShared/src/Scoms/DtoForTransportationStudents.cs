@@ -10,7 +10,7 @@ public class DtoForTransportationStudents
     public string StudentMobileNo { get; set; }
     public string Photo { get; set; }
     public string StudentName { get; set; }
-    public string RollNo { get; set; }
+    public short RollNo { get; set; }
     public string SectionName { get; set; }
     public int StudentId { get; set; }
     public string Dob { get; set; }
@@ -18,5 +18,5 @@ public class DtoForTransportationStudents
     public string BloodGroup { get; set; }
     public string GroupName { get; set; }
     public string UniqueIdentity { get; set; }
-    public bool IsActive { get; set; }
+    public string IsActive { get; set; }
 }

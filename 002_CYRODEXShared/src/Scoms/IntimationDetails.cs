@@ -9,5 +9,8 @@ public class IntimationDetails
     public int DetailId { get; set; }
     public string AccountName { get; set; }
     public string MonthName { get; set; }
+    public short MonthId { get; set; }
+    public short IncomeTypeId { get; set; }
+    public decimal Discount { get; set; }
     public int SpaceTimingsId { get; set; }
 }

@@ -5,8 +5,8 @@ public class MaterializedViewsFilter
     public int PageSize { get; set; }
     public int PageNumber { get; set; }
     public string GlobalSearch { get; set; }
-    public string SortBy { get; set; }
-    public string SortType { get; set; }
+    public CYRODEX.Shared.Scoms.MaterializedViewsSortBy SortBy { get; set; }
+    public CYRODEX.Shared.Enum.SortType SortType { get; set; }
     public string FromDate { get; set; }
     public string ToDate { get; set; }
     public int OfficeId { get; set; }

@@ -37,6 +37,6 @@ namespace CYRODEX.Shared.ScomsInventory
         public float PurchaseRate {  get; set; }
         public float SalesRate {  get; set; }
         public decimal Stock {  get; set; }
-        public string LastUpdatedBy { get; set; }
+        public int LastUpdatedBy { get; set; }
     }
 }

@@ -14,6 +14,6 @@ namespace CYRODEX.Shared.ScomsInventory
         public decimal SalesRate { get; set; }
         public decimal Discount { get; set; }
         public string? ItemsName { get; set; }
-        public string LastUpdatedBy { get; set; }
+        public int LastUpdatedBy { get; set; }
     }
 }

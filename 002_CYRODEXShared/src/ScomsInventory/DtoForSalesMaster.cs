@@ -21,6 +21,9 @@ public class DtoForSalesMaster
     public int VOfficeId { get; set; }
     public int FYearId { get; set; }
     public string AccountName { get; set; }
+    public string CustomerAddress { get; set; }
+    public string CustomerPanNo { get; set; }
+    public int PCount { get; set; }
     public CYRODEX.Shared.Enum.OrgnTypes OrgnTypes { get; set; }
     public decimal Freight { get; set; }
     public int MasterId { get; set; }

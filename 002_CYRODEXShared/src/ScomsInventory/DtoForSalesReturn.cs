@@ -7,6 +7,6 @@ public class DtoForSalesReturn
     public int LastUpdatedBy { get; set; }
     public int FYearId { get; set; }
     public int VOfficeId { get; set; }
-    public List<DtoForSalesDetail> SalesReturnDetails { get; set; }
+    public List<DtoForSalesReturnDetail> SalesReturnDetails { get; set; }
     public string Remarks { get; set; }
 }

@@ -7,7 +7,7 @@ public class ItemsFilter
     public int SubCategoryId { get; set; }
     public string GlobalSearch { get; set; }
     public int PageNumber { get; set; }
-    public string SortBy { get; set; }
-    public string SortType { get; set; }
+    public CYRODEX.Shared.ScomsInventory.ItemsSortBy SortBy { get; set; }
+    public CYRODEX.Shared.Enum.SortType SortType { get; set; }
     public int PageSize { get; set; }
 }

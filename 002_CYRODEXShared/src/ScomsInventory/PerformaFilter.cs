@@ -6,8 +6,8 @@ public class PerformaFilter
     public string ToDate { get; set; }
     public int OfficeId { get; set; }
     public int PageSize { get; set; }
-    public string SortBy { get; set; }
-    public string SortType { get; set; }
+    public CYRODEX.Shared.ScomsInventory.PerformaSortBy SortBy { get; set; }
+    public CYRODEX.Shared.Enum.SortType SortType { get; set; }
     public int PageNumber { get; set; }
     public string GlobalSearch { get; set; }
     public CYRODEX.Shared.ScomsInventory.PerformaType PerformaType { get; set; }

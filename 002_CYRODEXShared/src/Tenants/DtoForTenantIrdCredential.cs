@@ -2,7 +2,7 @@ namespace CYRODEX.Shared.Tenants;
 
 public class DtoForTenantIrdCredential
 {
-    public int Id { get; set; }
+    public Guid Id { get; set; }
     public string Credential { get; set; }
     public string UserName { get; set; }
     public Guid CreatedBy { get; set; }

@@ -11,7 +11,6 @@ using CYRODEX.Client.Interface.HRM;
 using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Shared.Dtos.Response;
 using CYRODEX.Shared.Dtos.Students.Academic;
-using CYRODEX.Shared.Dtos.Students.Exam;
 using CYRODEX.Shared.Enum;
 using CYRODEX.Shared.HRM;
 using CYRODEX.Shared.Scoms;
@@ -20,7 +19,6 @@ using CYRODEX.UI.Components.Components.DateRangePicker;
 using CYRODEX.UI.Components.Components.Dialog;
 using CYRODEX.UI.Components.Components.Spinner;
 using CYRODEX.UI.Components.Dtos;
-using CYRODEX.UI.Components.Interface;
 using NepDate;
 using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Components.Button;
@@ -39,7 +37,6 @@ using Allevik.Scoms.Shared.Enums;
 using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Interface.Documentation;
-using Allevik.Scoms.Shared.Scoms;
 using Allevik.Scoms.Shared.Services;
 
 namespace Allevik.Scoms.Documentation.Components.LessonPlans;
@@ -237,7 +234,7 @@ public class DailyLessonPlansComponent : ComponentBase
 
             if (!ForStudentProfile)
             {
-                var teacherClasses = IsAdmin ? Classes.Where(x => x.TypeId == OfficeDetail.TypeId).ToList() : await HrmAssignmentClient.GetTeacherAssignedClassAsync((short)TeacherId, ScomsConfig.UserYear).ConfigureAwait(false);
+                var teacherClasses = IsAdmin ? Classes.Where(x => x.TypeId == (int)OfficeDetail.TypeId).ToList() : await HrmAssignmentClient.GetTeacherAssignedClassAsync((short)TeacherId, ScomsConfig.UserYear).ConfigureAwait(false);
                 GridClasses = teacherClasses;
                 DailyLessonPlanFilter.ClassId = GridClasses?.FirstOrDefault()?.ClassId ?? 0;
                 if (EnableSectionGroupsSelection)
@@ -344,7 +341,7 @@ public class DailyLessonPlansComponent : ComponentBase
 
             if (IsAdmin)
             {
-                FormClasses = [.. Classes.Where(x => x.TypeId == OfficeDetail.TypeId)];
+                FormClasses = [.. Classes.Where(x => x.TypeId == (int)OfficeDetail.TypeId)];
             }
             else
             {
@@ -354,7 +351,7 @@ public class DailyLessonPlansComponent : ComponentBase
 
             if (IsAdmin)
             {
-                employeeTask = EmployeeInfoClient.EmployeeInfoesAsync(ScomsConfig.OfficeId, (short)EmployeeProfileState.Current);
+                employeeTask = EmployeeInfoClient.EmployeeInfoesAsync(ScomsConfig.OfficeId, (short)JobStatus.Continue);
                 tasks.Add(employeeTask);
             }
 
@@ -576,7 +573,7 @@ public class DailyLessonPlansComponent : ComponentBase
         await DebounceService.DebounceAsync(async () =>
         {
             await RefreshLessonPlansAsync().ConfigureAwait(false);
-        }, delay: 500);
+        }, 500);
     }
 
     private async Task OnLessonPlanPageChangedAsync(int pageNumber)
@@ -629,7 +626,7 @@ public class DailyLessonPlansComponent : ComponentBase
                 DailyLessonPlans = await LessonPlanClient.GetDailyLessonPlansAsync(DailyLessonPlanFilter).ConfigureAwait(false);
             }
 
-            exportData.Data = DailyLessonPlansGridView?.SortedDataSource;
+            exportData.Data = DailyLessonPlansGridView?.SortedDataSource?.ToList();
             exportData.Columns = DailyLessonPlansGridView?.GetExportColumns();
             exportData.FileName = "Daily_Lesson_Plans";
             exportData.Note = $"Daily Lesson Plans Report for {DailyLessonPlanFilter?.FromDate} to {DailyLessonPlanFilter?.ToDate}";
@@ -1353,7 +1350,7 @@ public class DailyLessonPlansComponent : ComponentBase
             }
             else
             {
-                builder.AddContent(235, StringHelper.CustomTextLingth(context?.Lesson, 60));
+                builder.AddContent(235, CYRODEX.Shared.StringHelper.StringHelper.CustomTextLingth(context?.Lesson, 60));
             }
             builder.CloseElement();
             builder.CloseElement();

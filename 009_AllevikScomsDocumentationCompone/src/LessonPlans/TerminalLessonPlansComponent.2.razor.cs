@@ -77,7 +77,7 @@ namespace Allevik.Scoms.Documentation.Components.LessonPlans
                         TerminalLessonPlanFilter.GroupId = GridGroupTypes?.FirstOrDefault()?.GroupID ?? 0;
                     }
                     TerminalLessonPlanFilter.SubjectId = GridSubjects?.FirstOrDefault()?.SubjectId ?? 0;
-                    TerminalLessonPlanFilter.ExamTypeId = GridExamTypes?.FirstOrDefault()?.ExamTypeID ?? 0;
+                    TerminalLessonPlanFilter.ExamTypeId = GridExamTypes?.FirstOrDefault()?.ExamTypeId ?? 0;
                 }
                 else
                 {

@@ -8,7 +8,6 @@ using CYRODEX.Shared.Dtos.Students.Academic;
 using CYRODEX.Shared.Enum;
 using CYRODEX.Shared.HRM;
 using CYRODEX.Shared.Scoms;
-using CYRODEX.UI.Components.Models;
 using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Components.Button;
 using Allevik.Scoms.Shared.Components.Dialog;
@@ -16,6 +15,7 @@ using Allevik.Scoms.Shared.Components.DropdDownList;
 using Allevik.Scoms.Shared.Components.Grid;
 using Allevik.Scoms.Shared.Components.Grid.Enum;
 using Allevik.Scoms.Shared.Components.ListView;
+using Allevik.Scoms.Shared.Components.NumericTextBox;
 using Allevik.Scoms.Shared.Components.RichEditor;
 using Allevik.Scoms.Shared.Components.Skeleton;
 using Allevik.Scoms.Shared.Components.Spinner;
@@ -29,24 +29,6 @@ namespace Allevik.Scoms.Documentation.Components.LessonPlans;
 
 public partial class TerminalLessonPlansComponent : ComponentBase
 {
-    #region <---------------------- Fields --------------------->
-    private bool ShowEntryPanel;
-    private bool ShowPanelSpinner;
-    private bool ShowGridFilterSpinner;
-    private bool ShowFormFilterSpinner;
-    private bool ShowSubjectSpinner;
-    private bool DisableLessonTab;
-    private bool DisableProjectWorkTab;
-    private bool DisableExperimentTab;
-    private bool ShowDeleteConfirmation;
-    private bool ShowExportSpinner;
-    private bool DisableDeleteConfirmationPrimaryBtn;
-    private bool ShowDetailsDialog;
-
-    private ScomsRichEditor ProjectWorkRichEditorRef = null!;
-    private ScomsRichEditor ExperimentRichEditorRef = null!;
-    #endregion
-
     #region <-------------------------- Build Render Tree ------------------------>
     protected override void BuildRenderTree(RenderTreeBuilder __builder)
     {
@@ -130,7 +112,7 @@ public partial class TerminalLessonPlansComponent : ComponentBase
                     __builder.AddComponentParameter(43, "Label", "Exam Type");
                     __builder.AddComponentParameter(44, "EnableFilter", true);
                     __builder.AddComponentParameter(45, "Clearable", true);
-                    __builder.AddComponentParameter(46, "GetItemValue", new Func<DtoForExamType, int>(item => item.ExamTypeID));
+                    __builder.AddComponentParameter(46, "GetItemValue", new Func<DtoForExamType, int>(item => item.ExamTypeId));
                     __builder.AddComponentParameter(47, "GetItemText", new Func<DtoForExamType, string>(item => item.ExamType));
                     __builder.AddComponentParameter(48, "SelectedValue", (int)TerminalLessonPlanFilter.ExamTypeId);
                     __builder.AddComponentParameter(49, "SelectedValueChanged", EventCallback.Factory.Create<int>(this, OnExamTypeChangedAsync));
@@ -270,7 +252,7 @@ public partial class TerminalLessonPlansComponent : ComponentBase
                     __builder.AddComponentParameter(131, "Label", "Exam Type");
                     __builder.AddComponentParameter(132, "EnableFilter", true);
                     __builder.AddComponentParameter(133, "Clearable", true);
-                    __builder.AddComponentParameter(134, "GetItemValue", new Func<DtoForExamType, int>(item => item.ExamTypeID));
+                    __builder.AddComponentParameter(134, "GetItemValue", new Func<DtoForExamType, int>(item => item.ExamTypeId));
                     __builder.AddComponentParameter(135, "GetItemText", new Func<DtoForExamType, string>(item => item.ExamType));
                     __builder.AddComponentParameter(136, "SelectedValue", (int)TerminalLessonPlanFilter.ExamTypeId);
                     __builder.AddComponentParameter(137, "SelectedValueChanged", EventCallback.Factory.Create<int>(this, OnExamTypeChangedAsync));
@@ -644,7 +626,7 @@ public partial class TerminalLessonPlansComponent : ComponentBase
                             lesson.AddComponentParameter(394, "Label", "Exam Type");
                             lesson.AddComponentParameter(395, "EnableFilter", true);
                             lesson.AddComponentParameter(396, "EnableRequiredSymbol", true);
-                            lesson.AddComponentParameter(397, "GetItemValue", new Func<DtoForExamType, int>(item => item.ExamTypeID));
+                            lesson.AddComponentParameter(397, "GetItemValue", new Func<DtoForExamType, int>(item => item.ExamTypeId));
                             lesson.AddComponentParameter(398, "GetItemText", new Func<DtoForExamType, string>(item => item.ExamType));
                             lesson.AddComponentParameter(399, "Placeholder", "Exam Type");
                             lesson.AddComponentParameter(400, "DataSource", FormExamTypes);

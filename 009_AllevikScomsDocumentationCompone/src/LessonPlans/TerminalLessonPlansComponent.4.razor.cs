@@ -27,8 +27,8 @@ namespace Allevik.Scoms.Documentation.Components.LessonPlans
         /// <summary>
         /// The storage keys must match the keys these values are saved under.
         /// </summary>
-        private async Task<DtosForOrgnAuthResponse?> gp() => await LocalStorageService.GetItemAsync<DtosForOrgnAuthResponse>("orgnInfo").ConfigureAwait(false);
-        private async Task<DtoForOfficeDetail?> gq() => await LocalStorageService.GetItemAsync<DtoForOfficeDetail>("officeDetails").ConfigureAwait(false);
+        private async Task<DtosForOrgnAuthResponse?> GetResponseData() => await LocalStorageService.GetItemAsync<DtosForOrgnAuthResponse>("orgnInfo").ConfigureAwait(false);
+        private async Task<DtoForOfficeDetail?> GetOfficeData() => await LocalStorageService.GetItemAsync<DtoForOfficeDetail>("officeDetails").ConfigureAwait(false);
         /// <summary>
         /// OfficeDetail must be loaded before this runs, or the null-forgiving access throws.
         /// </summary>

@@ -2,14 +2,9 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using CYRODEX.Client.Interface.Auth;
-using CYRODEX.Client.Interface.Core;
 using CYRODEX.Client.Interface.Examination;
-using CYRODEX.Client.Interface.Student.Exam;
-using CYRODEX.Client.Service.Core;
-using CYRODEX.Client.Service.Student.Exam;
 using CYRODEX.Shared.Dtos.Students.Academic;
 using CYRODEX.Shared.Scoms;
-using Allevik.Scoms.Documentation.Helper;
 using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Components;
 using Allevik.Scoms.Shared.Components.Grid;
@@ -27,7 +22,7 @@ public partial class TerminalLessonPlansComponent :
     /// Handles class selection changes and updates the grid data accordingly
     /// </summary>
     /// <param name="classId">Selected class ID</param>
-    private async Task OnClassChange(int classId)
+    private async Task OnClassChangedAsync(int classId)
     {
         // Spinner flags are set before any awaiting so the form shows it is loading while
         // sections, exam types and subjects are fetched together.
@@ -101,7 +96,7 @@ public partial class TerminalLessonPlansComponent :
 
             // Falls back to 0 when the class level has no exam types, and the exam type is reset
             // on every class change.
-            TerminalLessonPlan.ExamTypeId = FormExamTypes.FirstOrDefault()?.ExamTypeID ?? 0;
+            TerminalLessonPlan.ExamTypeId = FormExamTypes.FirstOrDefault()?.ExamTypeId ?? 0;
         }
         catch (HttpRequestException hrex)
         {
@@ -231,7 +226,7 @@ public partial class TerminalLessonPlansComponent :
 
             // Set filter defaults
             TerminalLessonPlanFilter.SubjectId = GridSubjects.FirstOrDefault()?.SubjectId ?? 0;
-            TerminalLessonPlanFilter.ExamTypeId = GridExamTypes.FirstOrDefault()?.ExamTypeID ?? 0;
+            TerminalLessonPlanFilter.ExamTypeId = GridExamTypes.FirstOrDefault()?.ExamTypeId ?? 0;
 
             // Load initial lesson plans
             await RefreshLessonPlansAsync().ConfigureAwait(false);

@@ -7,11 +7,13 @@ using CYRODEX.UI.Components.Interface;
 
 public partial class TerminalLessonPlansComponent:ComponentBase
 {
+    private Allevik.Scoms.Shared.Interface.ExportDto<CYRODEX.Shared.Dtos.Students.Academic.DtoForTerminalLessonPlan> ExportDto { get; set; }
+
     /// <summary>
     /// Stores the grid's sort first so the view keeps its indicator, then reloads from the server
     /// in that order.
     /// </summary>
-    private async Task GridSortAsync(Allevik.Scoms.Shared.Components.Grid.ScomsGridView<CYRODEX.Shared.Dtos.Students.Academic.DtoForTerminalLessonPlan>.GridSort gridSort)
+    private async Task OnLessonPlanSortAsync(Allevik.Scoms.Shared.Components.Grid.ScomsGridView<CYRODEX.Shared.Dtos.Students.Academic.DtoForTerminalLessonPlan>.GridSort gridSort)
     {
         GridSort.SortingMode = gridSort.SortingMode;
         GridSort.Field = gridSort.Field;
@@ -43,7 +45,7 @@ public partial class TerminalLessonPlansComponent:ComponentBase
         await RefreshLessonPlansAsync().ConfigureAwait(false);
     }
 
-    private async Task<Allevik.Scoms.Shared.Interface.ExportDto<CYRODEX.Shared.Dtos.Students.Academic.DtoForTerminalLessonPlan>> OnExportAsync()
+    private async Task<Allevik.Scoms.Shared.Interface.ExportDto<CYRODEX.Shared.Dtos.Students.Academic.DtoForTerminalLessonPlan>> PrepareExportDataAsync()
     {
         ExportDto = new Allevik.Scoms.Shared.Interface.ExportDto<CYRODEX.Shared.Dtos.Students.Academic.DtoForTerminalLessonPlan>();
         
@@ -64,7 +66,7 @@ public partial class TerminalLessonPlansComponent:ComponentBase
             }
             // Takes the rows in the grid's current sort order rather than the fetched order, so
             // the report matches what the user sees.
-            ExportDto.Data = TerminalLessonPlansGridView?.SortedDataSource;
+            ExportDto.Data = TerminalLessonPlansGridView?.SortedDataSource?.ToList();
             ExportDto.Columns = TerminalLessonPlansGridView?.GetExportColumns();
             ExportDto.FileName = "Terminal_Lesson_Plans";
             ExportDto.Note = "Terminal Lesson Plans Report";

@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.JSInterop;
 
 using Allevik.Scoms.Shared;
-using Allevik.Scoms.Shared.Components.DateInput;
 using Allevik.Scoms.Shared.Components.Grid;
 using Allevik.Scoms.Shared.Components.RichEditor;
 using Allevik.Scoms.Shared.Helper;
@@ -20,7 +19,6 @@ using CYRODEX.Shared.Dtos.Students.Academic;
 using CYRODEX.Shared.Enum;
 using CYRODEX.Shared.HRM;
 using CYRODEX.Shared.Scoms;
-using CYRODEX.UI.Components.Interface;
 
 using Blazored.LocalStorage;
 
@@ -186,7 +184,7 @@ public partial class TerminalLessonPlansComponent : ComponentBase
             // Admin classes come from the cached list, narrowed to the office's type. Teachers get
             // only the classes assigned to them for the current year.
             if (IsAdmin)
-                FormClasses = Classes.Where(x => x.TypeId == OfficeDetail.TypeId).ToList();
+                FormClasses = Classes.Where(x => x.TypeId == (int)OfficeDetail.TypeId).ToList();
             else
             {
                 // The client takes short ids, so staff ids are expected to stay within short
@@ -197,7 +195,7 @@ public partial class TerminalLessonPlansComponent : ComponentBase
 
             if (IsAdmin)
             {
-                employeeTask = EmployeeInfoClient.EmployeeInfoesAsync(ScomsConfig.OfficeId, (short)EmployeeTypes.Teaching);
+                employeeTask = EmployeeInfoClient.EmployeeInfoesAsync(ScomsConfig.OfficeId, (short)JobStatus.Continue);
                 tasks.Add(employeeTask);
             }
 

@@ -12,7 +12,6 @@ using CYRODEX.Shared.Dtos.Students.Academic;
 using CYRODEX.Shared.Enum;
 using CYRODEX.Shared.HRM;
 using CYRODEX.Shared.Scoms;
-using CYRODEX.UI.Components.Interface;
 using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Components.Button;
 using Allevik.Scoms.Shared.Components.Dialog;
@@ -131,7 +130,7 @@ namespace Allevik.Scoms.Documentation.Components.LessonPlans
                 };
 
                 // Filter only is used for grid filter.
-                GridClasses = IsAdmin ? Classes.Where(x => x.TypeId == OfficeDetail.TypeId).ToList()
+                GridClasses = IsAdmin ? Classes.Where(x => x.TypeId == (int)OfficeDetail.TypeId).ToList()
                     : await HrmAssignmentClient.GetTeacherAssignedClassAsync((short)TeacherId, ScomsConfig.UserYear).ConfigureAwait(false);
 
                 YearlyLessonPlanFilter.ClassId = (int)(GridClasses?.FirstOrDefault()?.ClassId ?? 0);
@@ -224,7 +223,7 @@ namespace Allevik.Scoms.Documentation.Components.LessonPlans
 
                 if (IsAdmin)
                 {
-                    FormClasses = Classes.Where(x => x.TypeId == OfficeDetail.TypeId).ToList();
+                    FormClasses = Classes.Where(x => x.TypeId == (int)OfficeDetail.TypeId).ToList();
                 }
                 else
                 {
@@ -234,7 +233,7 @@ namespace Allevik.Scoms.Documentation.Components.LessonPlans
 
                 if (IsAdmin)
                 {
-                    employeeTask = EmployeeInfoClient.EmployeeInfoesAsync(ScomsConfig.OfficeId, (short)EmployeeStatus.Active);
+                    employeeTask = EmployeeInfoClient.EmployeeInfoesAsync(ScomsConfig.OfficeId, (short)JobStatus.Continue);
                     tasks.Add(employeeTask);
                 }
 
@@ -507,7 +506,7 @@ namespace Allevik.Scoms.Documentation.Components.LessonPlans
                 }
 
                
-                export.Data = YearlyLessonPlansGridView?.SortedDataSource;
+                export.Data = YearlyLessonPlansGridView?.SortedDataSource?.ToList();
                 export.Columns = YearlyLessonPlansGridView?.GetExportColumns();
                 export.FileName = "Yearly_Lesson_Plans";
                 export.Note = "Yearly Lesson Plans Report";

@@ -5,10 +5,10 @@ namespace Allevik.Scoms.Shared.Enums
     /// </summary>
     public enum HistoryPlaybackState
     {
-        None,
+        Idle,
         Playing,
         Paused,
-        Ended
+        Completed
     }
 
 }

@@ -18,7 +18,7 @@ namespace Allevik.Scoms.Shared.Interface
             string[][]? headerDetails = null);
 
         /// <summary>
-        /// Defaults to portrait orientation.
+        /// Defaults to portrait orientation; landscape turns the page. title heads the PDF.
         /// </summary>
         Task ExportToPdfAsync<T>(
         IEnumerable<string> columns,
@@ -26,7 +26,9 @@ namespace Allevik.Scoms.Shared.Interface
         T totalRow = default,
         string? note = null,
         string[][]? headerDetails = null,
-        bool isPotrait = true);
+        bool isPotrait = true,
+        string? title = null,
+        bool landscape = false);
 
         /// <summary>
         /// Overloads that take every option in a single DTO.

@@ -134,7 +134,7 @@ namespace Allevik.Scoms.Shared.Services
         /// <summary>
         /// isPotrait defaults to true, giving a portrait page unless the caller asks otherwise.
         /// </summary>
-        public async Task ExportToPdfAsync<T>(IEnumerable<string> columns, IEnumerable<T> data, T totalRow = default, string note = null, string[][] headerDetails = null, bool isPotrait = true)
+        public async Task ExportToPdfAsync<T>(IEnumerable<string> columns, IEnumerable<T> data, T totalRow = default, string note = null, string[][] headerDetails = null, bool isPotrait = true, string title = null, bool landscape = false)
         {
             try
             {
@@ -145,7 +145,7 @@ namespace Allevik.Scoms.Shared.Services
                 // The script returns a string that is handed straight to the previewer; there is
                 // no file name here, since the result is previewed rather than saved.
                 var url = await jsRuntime.InvokeAsync<string>("tableToPdf", new object[] {
-                    headerDetails,                              //  Header Details
+                    title is null ? headerDetails : new[] { new[] { title } }.Concat(headerDetails ?? Array.Empty<string[]>()).ToArray(),  //  Header Details, under the title
                     columns,                                    //  Available Columns of Table
                     data,                                       //  Data to be Exported
                     totalRow,                                   //  Summary Row Attached in a last and will be bold in format
@@ -153,13 +153,13 @@ namespace Allevik.Scoms.Shared.Services
                     orgnInfo?.TenantOfficesProfile?.OrgnName,                       //  Company Name
                     orgnInfo?.TenantOfficesProfile?.Address,                                     //  Address Information
                     officeDetails?.PhoneNo,                     // Contact Information
-                    isPotrait
+                    isPotrait && !landscape
                 }).ConfigureAwait(false);
 
 
                 // Reached only after the script call completes without throwing, so a failed
                 // export never opens the previewer.
-                this.previewer.OpenPreviewer(url, note ?? string.Empty); 
+                this.previewer.OpenPreviewer(url, title ?? note ?? string.Empty); 
             }
             catch (JSException ex)
             {

@@ -17,7 +17,7 @@ public class HttpClientHelper(
     IToastService toastService,
     IEncryptionService encryptionService
     ,IClientInfoDetector clientInfoDetector
-    
+    ,Microsoft.Extensions.Configuration.IConfiguration configuration
     ) : IHttpClientHelper
 {
     private readonly ILocalStorageService localStorageService = localStorageService;
@@ -42,7 +42,7 @@ public class HttpClientHelper(
 
             client.DefaultRequestHeaders.Add("ProductId", ScomsConfig.CurrentProductId);
 
-            client.BaseAddress = new Uri("https://backend.example/");
+            client.BaseAddress = new Uri(configuration["ApiBaseAddress"]);
 
             return client;
 

@@ -40,6 +40,8 @@ using Allevik.Scoms.Shared.Components.TextBox;
 using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Interface.Conversation;
 using Allevik.Scoms.Shared.Services;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
+using IAssignmentClient = CYRODEX.Client.Interface.HRM.IAssignmentClient;
 
 namespace Allevik.Scoms.Utilities.Components.Conversation
 {
@@ -172,7 +174,7 @@ namespace Allevik.Scoms.Utilities.Components.Conversation
                     // Other staff get only the classes assigned to them for YearId.
                     if (UserRoles.Contains("Orgn Admin"))
                     {
-                       TeacherAssignedClasses = Classes.Where(x=>x.TypeId == OfficeDetail.TypeId).ToList();
+                       TeacherAssignedClasses = Classes.Where(x=>x.TypeId == (short)OfficeDetail.TypeId).ToList();
                     }
                     else
                     {

@@ -16,6 +16,7 @@ using Allevik.Scoms.Shared.Components.Skeleton;
 using Allevik.Scoms.Shared.Enums;
 using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Interface;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Utilities.Components.Evalutaions;
 /// <summary>
@@ -134,8 +135,8 @@ public class ExaminationHeadComponent : ComponentBase {
             await LoadExamTypeAsync().ConfigureAwait(false);
             ExamTypeId = await LocalStorageService.GetItemAsync<short>("examTypeId").ConfigureAwait(false);
             //update ExamTypeId value according to the available  ExamType list suppose the School change  at runtime this increase the data accuracy
-            if (ExamTypeId <= 0 || !ExamTypes?.Any(x => x.ExamTypeID == ExamTypeId) == true) {
-                ExamTypeId = ExamTypes.FirstOrDefault()?.ExamTypeID ?? 0;
+            if (ExamTypeId <= 0 || !ExamTypes?.Any(x => x.ExamTypeId == ExamTypeId) == true) {
+                ExamTypeId = (short)(ExamTypes.FirstOrDefault()?.ExamTypeId ?? 0);
                 await LocalStorageService.SetItemAsync<short>("examTypeId", ExamTypeId).ConfigureAwait(false);
             }
             // Sends the settled selection to the host once loading is done.
@@ -264,12 +265,12 @@ public class ExaminationHeadComponent : ComponentBase {
         // null.
         var className = FilteredClasses?.FirstOrDefault(x => x.ClassId == ClassId)?.ClassName;
         var sectionName = FilteredSections?.FirstOrDefault(x => x.SectionID == SectionId)?.SectionName;
-        var examTypeName = ExamTypes?.FirstOrDefault(x => x.ExamTypeID == ExamTypeId)?.ExamType;
+        var examTypeName = ExamTypes?.FirstOrDefault(x => x.ExamTypeId == ExamTypeId)?.ExamType;
         var year = Years?.FirstOrDefault(x => x.AyearId == YearId)?.SYear;
         var groupTypeName = FilteredGroupTypes?.FirstOrDefault(x => x.GroupID == GroupTypeId)?.GroupType;
         // OnRefresh must be set by the host; it is invoked on every change and on the refresh
         // button.
-        await OnRefresh.Invoke(LevelId, ClassId, SectionId, ExamTypeId, YearId, GroupTypeId, className, sectionName, examTypeName, year, groupTypeName, FilteredClasses, ExamTypes, ExamTypes.FirstOrDefault(x => x.ExamTypeID == ExamTypeId)).ConfigureAwait(false);
+        await OnRefresh.Invoke(LevelId, ClassId, SectionId, ExamTypeId, YearId, GroupTypeId, className, sectionName, examTypeName, year, groupTypeName, FilteredClasses, ExamTypes, ExamTypes.FirstOrDefault(x => x.ExamTypeId == ExamTypeId)).ConfigureAwait(false);
     }
     protected override void BuildRenderTree(RenderTreeBuilder builder) {
         builder.OpenElement(0, "div");
@@ -341,7 +342,7 @@ public class ExaminationHeadComponent : ComponentBase {
             if (ShowExamType) {
                 builder.OpenElement(44, "div");
                 builder.AddAttribute(45, "class", "flex-grow-1 flex-md-grow-0");
-                AddDropdownList<DtoForExamType>(builder, 46, "Exam Type", item => item.ExamTypeID, item => item.ExamType, ExamTypeId, OnExamTypeChangedAsync, "Exam Type", ExamTypes?.Where(x => x.IsActive));
+                AddDropdownList<DtoForExamType>(builder, 46, "Exam Type", item => (short)item.ExamTypeId, item => item.ExamType, ExamTypeId, OnExamTypeChangedAsync, "Exam Type", ExamTypes?.Where(x => x.IsActive));
                 builder.CloseElement();
             }
             builder.OpenElement(47, "div");

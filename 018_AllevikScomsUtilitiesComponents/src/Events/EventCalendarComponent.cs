@@ -6,7 +6,6 @@ using NepDate;
 using NepDate.Extensions;
 using CYRODEX.Client.Interface.Auth;
 using CYRODEX.Client.Interface.General;
-using CYRODEX.Shared.Request;
 using CYRODEX.Shared.Scoms;
 using CYRODEX.Shared.StringHelper;
 using CYRODEX.Shared.Tenant;
@@ -16,7 +15,6 @@ using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Services;
 using System.Linq;
-using Allevik.Scoms.Shared.JSModels;
 using Allevik.Scoms.Shared.Components.TextBox;
 using Allevik.Scoms.Shared.Components.Spinner;
 using Allevik.Scoms.Shared.Components.Button;
@@ -25,6 +23,8 @@ using Allevik.Scoms.Shared.Components.Dialog;
 using Allevik.Scoms.Shared.Components.Checkbox;
 using Blazored.LocalStorage;
 using Allevik.Scoms.Shared.Helper;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
+using IPreviewer = Allevik.Scoms.Shared.Interface.IPreviewer;
 
 namespace Allevik.Scoms.Utilities.Components.Events
 {
@@ -624,18 +624,18 @@ namespace Allevik.Scoms.Utilities.Components.Events
                         builder.CloseElement();
 
                         builder.OpenElement(75, "h3");
-                        builder.AddContent(76, calenderItem.Date.Day);
+                        builder.AddContent(76, calenderItem.Date?.Day);
                         builder.CloseElement();
 
                         builder.CloseElement();
                     }
-                    else if (calenderItem.Date.DayOfWeek == DayOfWeek.Saturday)
+                    else if (calenderItem.Date?.DayOfWeek == DayOfWeek.Saturday)
                     {
                         builder.OpenElement(89, "div");
                         builder.AddAttribute(90, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, args => SelectDate(args, date)));
                         builder.AddAttribute(91, "class", "event-holidayCircle");
                         builder.OpenElement(92, "h3");
-                        builder.AddContent(93, calenderItem.Date.Day);
+                        builder.AddContent(93, calenderItem.Date?.Day);
                         builder.CloseElement();
                         builder.CloseElement();
                     }
@@ -646,7 +646,7 @@ namespace Allevik.Scoms.Utilities.Components.Events
                         builder.AddAttribute(96, "class", "event-regular event-hover");
                         builder.AddAttribute(97, "style", printBorderStyle);
                         builder.OpenElement(98, "h3");
-                        builder.AddContent(99, calenderItem.Date.Day);
+                        builder.AddContent(99, calenderItem.Date?.Day);
                         builder.CloseElement();
                         builder.CloseElement();
                     }

@@ -16,6 +16,7 @@ using Allevik.Scoms.Shared.Components.Dialog;
 using Allevik.Scoms.Shared.Components.Grid;
 using Allevik.Scoms.Shared.Components.Spinner;
 using Allevik.Scoms.Shared.Components.TextBox;
+using Allevik.Scoms.Shared.Components.NumericTextBox;
 
 namespace Allevik.Scoms.Utilities.Components.GPS;
 

@@ -25,6 +25,8 @@ namespace Allevik.Scoms.Utilities.Components.Meeting
     using Allevik.Scoms.Shared.Components.TextBox;
     using Allevik.Scoms.Shared.Interface;
     using Allevik.Scoms.Shared.Interface.Meeting;
+    using IToastService = CYRODEX.UI.Components.Interface.IToastService;
+    using IAssignmentClient = CYRODEX.Client.Interface.HRM.IAssignmentClient;
 
     /// <summary>
     /// Dialog for creating or editing one meeting. A MeetingId of zero or less opens an empty form;
@@ -129,7 +131,7 @@ namespace Allevik.Scoms.Utilities.Components.Meeting
                 // their staff id for the current user year.
                 if (this.UserRoles.Contains("Orgn Admin"))
                 {
-                    this.StudentClasses = this.Classes.Where(x => x.TypeId == this.OfficeDetail.TypeId).ToList();
+                    this.StudentClasses = this.Classes.Where(x => x.TypeId == (short)this.OfficeDetail.TypeId).ToList();
                 }
                 else
                 {
@@ -426,7 +428,7 @@ namespace Allevik.Scoms.Utilities.Components.Meeting
                         contentBuilder.AddComponentParameter(79, "FloatingLabel", true);
                         contentBuilder.AddComponentParameter(80, "DataSource", (IEnumerable<DtoForSubject>)this.Subjects);
                         contentBuilder.AddComponentParameter(81, "GetItemText", (Func<DtoForSubject, string>)(item => item.SubjectName));
-                        contentBuilder.AddComponentParameter(82, "GetItemValue", (Func<DtoForSubject, short>)(item => item.SubjectId));
+                        contentBuilder.AddComponentParameter(82, "GetItemValue", (Func<DtoForSubject, short>)(item => (short)item.SubjectId));
                         contentBuilder.AddComponentParameter(83, "Placeholder", "Select Subject");
                         contentBuilder.AddComponentParameter(84, "Label", "Subject");
                         contentBuilder.AddComponentParameter(85, "EnableRequiredSymbol", true);

@@ -13,7 +13,6 @@ using CYRODEX.Shared.Validation;
 using Blazored.LocalStorage;
 using System.Linq;
 using System.Net.Http;
-using CYRODEX.Shared.Helpers;
 
 namespace Allevik.Scoms.Utilities.Components.Notices
 {

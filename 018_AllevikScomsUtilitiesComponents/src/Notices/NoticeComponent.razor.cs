@@ -464,8 +464,8 @@ public class NoticeComponent : ComponentBase
             ParentWithStudents = await ParentClient.GetParentsWithStudentsAsync(
                 ScomsConfig.UserYear,
                 ScomsConfig.OfficeId,
-                Notification.ClassId,
-                Notification.SectionId).ConfigureAwait(false);
+                (short)Notification.ClassId,
+                (short)Notification.SectionId).ConfigureAwait(false);
 
             Notification.ParentIds.Clear();
 

@@ -7,7 +7,6 @@ using Microsoft.JSInterop;
 using CYRODEX.Client.Interface.Auth;
 using CYRODEX.Client.Interface.Notification;
 using CYRODEX.Shared.Dtos.Auth;
-using CYRODEX.Shared.Helpers;
 using CYRODEX.Shared.Scoms;
 using CYRODEX.Shared.Validation;
 using CYRODEX.UI.Components.Interface;
@@ -18,7 +17,8 @@ using Allevik.Scoms.Shared.Components.Spinner;
 using Allevik.Scoms.Shared.Enums;
 using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Interface;
-using Syncfusion.Blazor.RichTextEditor;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
+using IPreviewer = Allevik.Scoms.Shared.Interface.IPreviewer;
 namespace Allevik.Scoms.Utilities.Components.Notices;
 
 public class NoticeViewComponent : ComponentBase

@@ -1,5 +1,4 @@
 using Allevik.Scoms.Shared;
-using Allevik.Scoms.Shared.Components.Apps;
 using Microsoft.AspNetCore.Components;
 
 namespace Allevik.Scoms.Utilities.Components.Overview

@@ -6,6 +6,7 @@ using Allevik.Scoms.Shared.Components.TextBox;
 using Allevik.Scoms.Shared.Dtos;
 using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Interface;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Utilities.Components.SmsPortal
 {

@@ -12,6 +12,7 @@ using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Services;
 using Allevik.Scoms.Utilities.Components.SmsPortal;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Utilities.Components.SmsPortal
 {

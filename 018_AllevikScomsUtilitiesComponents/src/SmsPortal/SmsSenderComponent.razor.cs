@@ -24,6 +24,7 @@ using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Services;
 using System.Net.Http;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Utilities.Components.SmsPortal;
 
@@ -148,7 +149,7 @@ public partial class SmsSenderComponent : ComponentBase
         }
         catch (Exception ex)
         {
-            ToastService.ShowError(ex.Message, persist: true);
+            ToastService.ShowError(ex.Message, useAlertContainer: true);
         }
         finally
         {
@@ -170,11 +171,11 @@ public partial class SmsSenderComponent : ComponentBase
         }
         catch (HttpRequestException ex)
         {
-            ToastService.ShowError(ex.Message, persist: true);
+            ToastService.ShowError(ex.Message, useAlertContainer: true);
         }
         catch (Exception ex)
         {
-            ToastService.ShowError(ex.Message, persist: true);
+            ToastService.ShowError(ex.Message, useAlertContainer: true);
         }
         finally
         {
@@ -192,11 +193,11 @@ public partial class SmsSenderComponent : ComponentBase
         }
         catch (HttpRequestException ex)
         {
-            ToastService.ShowError(ex.Message, persist: true);
+            ToastService.ShowError(ex.Message, useAlertContainer: true);
         }
         catch (Exception ex)
         {
-            ToastService.ShowError(ex.Message, persist: true);
+            ToastService.ShowError(ex.Message, useAlertContainer: true);
         }
         finally
         {
@@ -275,7 +276,7 @@ public partial class SmsSenderComponent : ComponentBase
             // and only raised a toast. That case stops here rather than calling the SMS service.
             if (PhoneNumberList == null || !PhoneNumberList.Any())
             {
-                ToastService.ShowError("No phone numbers found.", persist: true);
+                ToastService.ShowError("No phone numbers found.", useAlertContainer: true);
                 return;
             }
 
@@ -283,7 +284,7 @@ public partial class SmsSenderComponent : ComponentBase
 
             if (response.Error)
             {
-                ToastService.ShowError(response.Message, persist: true);
+                ToastService.ShowError(response.Message, useAlertContainer: true);
                 return;
             }
             ToastService.ShowSuccess(response.Message);
@@ -298,7 +299,7 @@ public partial class SmsSenderComponent : ComponentBase
         }
         catch (Exception ex)
         {
-            ToastService.ShowError(ex.Message, persist: true);
+            ToastService.ShowError(ex.Message, useAlertContainer: true);
         }
         finally
         {
@@ -321,12 +322,12 @@ public partial class SmsSenderComponent : ComponentBase
         }
         catch (HttpRequestException ex)
         {
-            ToastService.ShowError(ex.Message, persist: true);
+            ToastService.ShowError(ex.Message, useAlertContainer: true);
 
         }
         catch (Exception ex)
         {
-            ToastService.ShowError(ex.Message, persist: true);
+            ToastService.ShowError(ex.Message, useAlertContainer: true);
         }
         return parentNumbers;
     }
@@ -344,12 +345,12 @@ public partial class SmsSenderComponent : ComponentBase
         }
         catch (HttpRequestException ex)
         {
-            ToastService.ShowError(ex.Message, persist: true);
+            ToastService.ShowError(ex.Message, useAlertContainer: true);
 
         }
         catch (Exception ex)
         {
-            ToastService.ShowError(ex.Message, persist: true);
+            ToastService.ShowError(ex.Message, useAlertContainer: true);
 
         }
         return staffNumbers;
@@ -376,12 +377,12 @@ public partial class SmsSenderComponent : ComponentBase
         }
         catch (HttpRequestException ex)
         {
-            ToastService.ShowError(ex.Message, persist: true);
+            ToastService.ShowError(ex.Message, useAlertContainer: true);
 
         }
         catch (Exception ex)
         {
-            ToastService.ShowError(ex.Message, persist: true);
+            ToastService.ShowError(ex.Message, useAlertContainer: true);
 
         }
         return allPhoneNumbers;
@@ -540,7 +541,7 @@ public partial class SmsSenderComponent : ComponentBase
         }
         catch (Exception ex)
         {
-            ToastService.ShowError(ex.Message, persist: true);
+            ToastService.ShowError(ex.Message, useAlertContainer: true);
         }
         finally
         {
@@ -642,7 +643,7 @@ public partial class SmsSenderComponent : ComponentBase
         }
         catch (Exception e)
         {
-            ToastService.ShowError(e.Message, persist: true);
+            ToastService.ShowError(e.Message, useAlertContainer: true);
         }
         finally
         {

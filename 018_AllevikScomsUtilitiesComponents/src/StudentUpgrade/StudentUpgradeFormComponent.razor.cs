@@ -16,6 +16,7 @@ using Allevik.Scoms.Shared.Components.DropdDownList;
 using Allevik.Scoms.Shared.Components.Spinner;
 using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Interface;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Utilities.Components.StudentUpgrade;
 

@@ -29,6 +29,8 @@ using Allevik.Scoms.Shared.Components.NumericTextBox;
 using Allevik.Scoms.Shared.Components.Skeleton;
 using Allevik.Scoms.Shared.Components.Spinner;
 using Allevik.Scoms.Shared.Components.TextBox;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
+using IPreviewer = Allevik.Scoms.Shared.Interface.IPreviewer;
 
 namespace Allevik.Scoms.Utilities.Components.TemplateDesign
 {

@@ -41,6 +41,7 @@ public class NepaliDateTests
         Assert.Equal(31, new NepaliDate(2081, 3, 1).MonthEndDay);
         Assert.Equal(32, new NepaliDate(2082, 3, 1).MonthEndDay);
         Assert.Equal(new NepaliDate(2082, 4, 31), new NepaliDate(2082, 3, 32).AddMonths(1));
+        Assert.Equal(new NepaliDate(2082, 5, 1), new NepaliDate(2082, 3, 32).AddMonths(1, true));
         Assert.Equal(new NepaliDate(2081, 1, 1), new NepaliDate(2080, 12, 30).AddDays(1));
         Assert.Equal(366, new NepaliDate(2082, 1, 1).Subtract(new NepaliDate(2081, 1, 1)).Days);
         Assert.True(new NepaliDate(2080, 12, 30) < new NepaliDate(2081, 1, 1));

@@ -4,7 +4,7 @@ namespace CYRODEX.Shared.Dtos.Auth;
 
 public class DtoForUserInfo
 {
-    public int UserId { get; set; }
+    public string UserId { get; set; }
     public string UserFullName { get; set; }
     public string MobileNo { get; set; }
     public UserType UserType { get; set; }

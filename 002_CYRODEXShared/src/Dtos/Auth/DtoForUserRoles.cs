@@ -4,5 +4,5 @@ public class DtoForUserRoles
 {
     public string UserName { get; set; }
     public string TenantId { get; set; }
-    public List<string> UserRoles { get; set; }
+    public List<CYRODEX.Shared.Enum.RolesOfUser> UserRoles { get; set; }
 }

@@ -3,7 +3,7 @@ namespace CYRODEX.Shared.Dtos.Auth;
 public class TenantRolesDto
 {
     public bool IsActive { get; set; }
-    public int RoleId { get; set; }
+    public Guid RoleId { get; set; }
     public int Id { get; set; }
     public string Key { get; set; }
     public int OfficeId { get; set; }

@@ -20,7 +20,7 @@ namespace CYRODEX.Shared.Dtos.Employees
         /// Hours actually worked, set against the planned WorkingHours above.
         /// </summary>
         public double? TotlaWorkedHours { get; set; } // actual working hours
-        public AttendanceStatus AttendanceStatus { get; set; }
+        public AttendanceStatusType AttendanceStatus { get; set; }
         public AttendanceTypes Through { get; set; }
         /// <summary>
         /// A locked record is expected to stay unchanged by later punches.

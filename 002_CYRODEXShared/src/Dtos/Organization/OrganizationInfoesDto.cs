@@ -4,5 +4,7 @@ public class OrganizationInfoesDto
 {
     public class OrganizationResponse
     {
+        public bool IsCreateSuccessful { get; set; }
+        public string Message { get; set; }
     }
 }

@@ -8,7 +8,7 @@ public class PaymentTransactionFilter
     public string TenantId { get; set; }
     public int PageNumber { get; set; }
     public string GlobalSearch { get; set; }
-    public string SortBy { get; set; }
-    public string SortType { get; set; }
+    public PaymentTransactionSortBy SortBy { get; set; }
+    public CYRODEX.Shared.Enum.SortType SortType { get; set; }
     public CYRODEX.Shared.Payment.ConnectIps.OnlinePaymentStatus PaymentStatus { get; set; }
 }

@@ -9,7 +9,7 @@ public class DtoForExaminationSetup
     public int ExamTypeId { get; set; }
     public int ClassId { get; set; }
     public int Id { get; set; }
-    public List<short> ClassIds { get; set; }
+    public List<int> ClassIds { get; set; }
     public int CreatedBy { get; set; }
     public DateTime CreatedDateTime { get; set; }
     public int LastUpdatedBy { get; set; }

@@ -6,6 +6,6 @@ public class BookRequestFilter
     public int PageNumber { get; set; }
     public CYRODEX.Shared.Scoms.Library.BookRequestStatus RequestStatus { get; set; }
     public string GlobalSearch { get; set; }
-    public string SortBy { get; set; }
-    public string SortType { get; set; }
+    public BookRequestSortBy SortBy { get; set; }
+    public CYRODEX.Shared.Enum.SortType SortType { get; set; }
 }

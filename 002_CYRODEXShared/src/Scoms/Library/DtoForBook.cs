@@ -4,6 +4,8 @@ public class DtoForBook
 {
     public int NameId { get; set; }
     public string Title { get; set; }
+    public string BookClass { get; set; }
+    public string BookDescription { get; set; }
     public int CategoryId { get; set; }
     public int LanguageId { get; set; }
     public int SectorId { get; set; }

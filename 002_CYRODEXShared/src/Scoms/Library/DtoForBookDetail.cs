@@ -9,7 +9,7 @@ public class DtoForBookDetail
     public List<DtoForAuthor> Authors { get; set; }
     public string BillNo { get; set; }
     public int PublisherId { get; set; }
-    public string InternalBook { get; set; }
+    public bool InternalBook { get; set; }
     public int SupplierId { get; set; }
     public int NoOfAvailableCopies { get; set; }
     public int NoOfCopies { get; set; }
@@ -21,4 +21,7 @@ public class DtoForBookDetail
     public string BookTitle { get; set; }
     public string Volume { get; set; }
     public string Edition { get; set; }
+    public string IsbnNo { get; set; }
+    public string PlaceOfPublication { get; set; }
+    public string Location { get; set; }
 }

@@ -7,7 +7,7 @@ public class DtoForIndividualBook
     public string BookVolume { get; set; }
     public string Edition { get; set; }
     public int NameId { get; set; }
-    public string BookStatus { get; set; }
+    public CYRODEX.Shared.Enum.BookStatus BookStatus { get; set; }
     public string Remarks { get; set; }
     public string BarCode { get; set; }
     public string SaveDate { get; set; }

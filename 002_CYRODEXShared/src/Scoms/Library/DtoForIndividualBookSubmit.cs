@@ -11,4 +11,5 @@ public class DtoForIndividualBookSubmit
     public BookStatus BookStatus { get; set; }
     public string Remarks { get; set; }
     public int DetailId { get; set; }
+    public int NoOfCopies { get; set; }
 }

@@ -6,8 +6,8 @@ public class IndividualBookFilter
     public int PageNumber { get; set; }
     public CYRODEX.Shared.Enum.BookStatus BookStatus { get; set; }
     public string GlobalSearch { get; set; }
-    public string SortBy { get; set; }
-    public string SortType { get; set; }
+    public IndividualBookSortBy SortBy { get; set; }
+    public CYRODEX.Shared.Enum.SortType SortType { get; set; }
     public int CategoryId { get; set; }
     public int PublisherId { get; set; }
     public int AuthorId { get; set; }

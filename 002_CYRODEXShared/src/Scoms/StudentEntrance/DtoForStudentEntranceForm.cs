@@ -7,6 +7,7 @@ public class DtoForStudentEntranceForm
     public string VdcName { get; set; }
     public short VdcId { get; set; }
     public int OfficeId { get; set; }
+    public short AYearId { get; set; }
     public string TenantId { get; set; }
     public short InstitutionId { get; set; }
     public CYRODEX.Shared.Scoms.StudentEntrance.DtoForInstitution Institution { get; set; }
@@ -14,7 +15,7 @@ public class DtoForStudentEntranceForm
     public string LastName { get; set; }
     public string FFirstName { get; set; }
     public string FLastName { get; set; }
-    public string Gender { get; set; }
+    public CYRODEX.Shared.Enum.GenderTypes Gender { get; set; }
     public int ClassId { get; set; }
     public short ZoneId { get; set; }
     public short DistrictId { get; set; }
@@ -29,5 +30,5 @@ public class DtoForStudentEntranceForm
     public bool IsAdmitted { get; set; }
     public string ZoneName { get; set; }
     public string DistrictName { get; set; }
-    public string DuesFromPreviousInstitution { get; set; }
+    public decimal DuesFromPreviousInstitution { get; set; }
 }

@@ -2,7 +2,7 @@ namespace CYRODEX.Shared.Scoms.StudentTransaction;
 
 public class DtoForStudentWrapper
 {
-    public string StudentAccountSetups { get; set; }
+    public List<CYRODEX.Shared.Scoms.DtoForStudentAccountSetup> StudentAccountSetups { get; set; }
     public int StudentId { get; set; }
     public string Name { get; set; }
     public string ClassName { get; set; }

@@ -1,11 +1,12 @@
 namespace Allevik.Scoms.Shared.Components.Accordion
 {
     /// <summary>
-    /// Layout direction for an accordion.
+    /// Layout of an accordion: a row, a column, or a column of items edge to edge (flush).
     /// </summary>
     public enum AccordionDisplay
     {
         Horizontal,
-        Vertical
+        Vertical,
+        Flush
     }
 }

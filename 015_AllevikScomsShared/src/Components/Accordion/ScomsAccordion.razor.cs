@@ -51,9 +51,9 @@ namespace Allevik.Scoms.Shared.Components.Accordion
             __builder.AddAttribute(2, "ChildContent", (RenderFragment)(__builder2 =>
             {
                 __builder2.OpenElement(3, "div");
-                // Vertical always stacks in a column; any other value stacks on narrow screens and
-                // becomes a row from the md breakpoint up.
-                __builder2.AddAttribute(4, "class", (AccordionDisplay == AccordionDisplay.Vertical ? ("d-flex gap-1 flex-column") : ("d-flex gap-1 flex-column flex-md-row")));
+                // Vertical always stacks in a column; Flush stacks the items edge to edge without gaps;
+                // Horizontal stacks on narrow screens and becomes a row from the md breakpoint up.
+                __builder2.AddAttribute(4, "class", AccordionDisplay switch { AccordionDisplay.Vertical => "d-flex gap-1 flex-column", AccordionDisplay.Flush => "d-flex flex-column accordion-flush", _ => "d-flex gap-1 flex-column flex-md-row" });
                 __builder2.AddContent(5, ChildContent);
                 __builder2.CloseElement();
             }));

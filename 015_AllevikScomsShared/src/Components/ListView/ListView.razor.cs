@@ -42,6 +42,9 @@ public class ScomsListViewComponent<TItem>: ComponentBase
     public string Width { get; set; }
 
     [Parameter]
+    public string Height { get; set; }
+
+    [Parameter]
     public Func<TItem, string> SetRowColor { get; set; }
     
     
@@ -167,7 +170,7 @@ public class ScomsListViewComponent<TItem>: ComponentBase
 
         builder.OpenElement(5, "ul");
         builder.AddAttribute(6, "class", $"list_view_ul_{Id} {CssClass}");
-        builder.AddAttribute(7, "style", Style);
+        builder.AddAttribute(7, "style", Height is null ? Style : $"height: {Height}; overflow-y: auto; {Style}");
 
         if (FilteredData?.Any() == true)
         {

@@ -17,7 +17,7 @@ public interface IMapInteropService
     /// time and speed are passed as preformatted strings for display.
     /// </summary>
     Task UpdateMarkerAsync(string deviceId, double latitude, double longitude, string vehicleNo,
-        string time, string speed);
+        string time = null, string speed = null);
     /// <summary>
     /// Plots a history track that the play, pause, restart and clear calls then act on.
     /// </summary>

@@ -26,7 +26,7 @@ public class MapInteropService: IMapInteropService
             dotnetRef, mapId, latitude, longitude, zoomLevel).ConfigureAwait(false);
     }
 
-    public async Task UpdateMarkerAsync(string deviceId, double latitude, double longitude, string vehicleNo, string time, string speed)
+    public async Task UpdateMarkerAsync(string deviceId, double latitude, double longitude, string vehicleNo, string time = null, string speed = null)
     {
         // Time and speed go across as strings with no conversion here; formatting is the caller's
         // job.

@@ -8,6 +8,6 @@ public class DtoForBoardMarksEntry
     public int ClassId { get; set; }
     public int CreatedBy { get; set; }
     public int LastUpdatedBy { get; set; }
-    public string PracticalFm { get; set; }
-    public string TheoryFm { get; set; }
+    public decimal PracticalFm { get; set; }
+    public decimal TheoryFm { get; set; }
 }

@@ -2,7 +2,7 @@ namespace CYRODEX.Shared.Dtos.Scoms.UgcReport;
 
 public class DtoForStaffEnrollment
 {
-    public string StaffSummaries { get; set; }
+    public List<DtoForStaffSummary> StaffSummaries { get; set; }
     public string GroupName { get; set; }
     public string PositionName { get; set; }
     public int OfficeId { get; set; }

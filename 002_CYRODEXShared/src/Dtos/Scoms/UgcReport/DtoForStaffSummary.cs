@@ -3,5 +3,5 @@ namespace CYRODEX.Shared.Dtos.Scoms.UgcReport;
 public class DtoForStaffSummary
 {
     public string Name { get; set; }
-    public string Nos { get; set; }
+    public int Nos { get; set; }
 }

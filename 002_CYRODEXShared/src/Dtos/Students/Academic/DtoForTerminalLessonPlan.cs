@@ -4,7 +4,7 @@ public class DtoForTerminalLessonPlan
 {
     public string TeacherName { get; set; }
     public string ApprovalStatus { get; set; }
-    public string EditDataLogs { get; set; }
+    public List<DtoForTerminalLessonPlan> EditDataLogs { get; set; }
     public int LessonPlanID { get; set; }
     public int TeacherId { get; set; }
     public int OfficeId { get; set; }
@@ -16,7 +16,7 @@ public class DtoForTerminalLessonPlan
     public int ExamTypeId { get; set; }
     public int SubjectId { get; set; }
     public string Lesson { get; set; }
-    public string EstimatedPeriod { get; set; }
+    public int? EstimatedPeriod { get; set; }
     public string Experiment { get; set; }
     public int Id { get; set; }
     public string ProjectWork { get; set; }

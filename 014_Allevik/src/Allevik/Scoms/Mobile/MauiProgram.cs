@@ -428,6 +428,7 @@ public static class MauiProgram
 
 		builder.Services.AddScoped<GridColumnsStateHandler>();
 		builder.Services.AddScoped<JsInteropService>();
+		builder.Services.AddScoped<AlertStateHandler>();
 		builder.Services.AddScoped<IToastService, ToastService>();
 		builder.Services.AddScoped<IExaminationSetupValidator, ExaminationSetupValidator>();
 		builder.Services.AddScoped<IMasterDataService, MasterDataService>();

@@ -12,6 +12,6 @@ public class TransactionSummaryGridFilter
     public int PageSize { get; set; }
     public int PageNumber { get; set; }
     public string GlobalSearch { get; set; }
-    public string SortBy { get; set; }
-    public string SortType { get; set; }
+    public CYRODEX.Shared.Trade.Pms.TransactionSummarySortBy SortBy { get; set; }
+    public CYRODEX.Shared.Enum.SortType SortType { get; set; }
 }

@@ -27,7 +27,7 @@ namespace Allevik.OnBoarding.Components.Students
         public IStudentOnBoardingClient StudentOnBoardingClient { get; set; }
 
         [Inject]
-        public IToastService ToastService { get; set; }
+        public CYRODEX.UI.Components.Interface.IToastService ToastService { get; set; }
         [Inject]
         public ILocalStorageService LocalStorageService { get; set; }
 

@@ -12,8 +12,6 @@ using CYRODEX.Shared.Enum;
 using CYRODEX.Shared.HRM;
 using CYRODEX.Shared.Scoms;
 using CYRODEX.Shared.Scoms.Library;
-using CYRODEX.Shared.Scoms.Library.Request;
-using CYRODEX.Shared.Scoms.Library.Response;
 using CYRODEX.UI.Components.Interface;
 using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Components.Button;
@@ -201,11 +199,11 @@ public class BookIssueDashboardComponent : ComponentBase
             ShowSpinner = true;
             // Only BookIssues uses the issued-books endpoint. Every other type loads all flows for
             // the range.
-            BookIssueList = BookFlowType == BookFlowType.BookIssues
+            BookIssueList = BookFlowType == BookFlowType.BookIssued
                 ? await BookFlowClient.GetAllBooksIssuedAsync(FromDate, ToDate).ConfigureAwait(false) :
                 await BookFlowClient.GetBookFlowsAsync(FromDate, ToDate).ConfigureAwait(false);
 
-            if (BookFlowType == BookFlowType.BookReturns)
+            if (BookFlowType == BookFlowType.BookReturned)
             {
                 // Returns come from the full flow list, keeping only rows that have a return date.
                 BookIssueList = BookIssueList.Where(x => x.ReturnedDate != null).ToList();
@@ -575,9 +573,9 @@ public class BookIssueDashboardComponent : ComponentBase
     {
         return BookFlowType switch
         {
-            BookFlowType.BookIssues => $"Book Issue List " +
+            BookFlowType.BookIssued => $"Book Issue List " +
                                        $"({FromDate} - {ToDate})",
-            BookFlowType.BookReturns => $"Book Return List " +
+            BookFlowType.BookReturned => $"Book Return List " +
                                         $"({FromDate} - {ToDate})",
             _ => $"Book Flows " +
                  $"({FromDate} - {ToDate})"
@@ -806,7 +804,7 @@ public class BookIssueDashboardComponent : ComponentBase
             AddGridColumn(columnsBuilder, 99, "Due Date", "DueDate");
 
             // Return dates are shown only when returned rows can be in the list.
-            if (BookFlowType != BookFlowType.BookIssues)
+            if (BookFlowType != BookFlowType.BookIssued)
             {
                 AddGridColumn(columnsBuilder, 102, "Return Date", "ReturnedDate");
             }

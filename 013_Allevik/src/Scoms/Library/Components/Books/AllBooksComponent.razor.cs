@@ -327,7 +327,7 @@ namespace Allevik.Scoms.Library.Components.Books
             individualBookFilter1.SortType = gridSort.SortingMode switch
             {
                 SortingMode.Ascending => SortType.Asc,
-                SortingMode.Descending => SortType.Des,
+                SortingMode.Descending => SortType.Desc,
                 _ => SortType.NoSort
             };
 

@@ -5,27 +5,19 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Shared.Scoms.Library;
-using CYRODEX.Shared.Scoms.Student;
 using CYRODEX.UI.Components.Interface;
 using NepDate;
 using NepDate.Extensions;
-using Allevik.Scoms.Ticket.Components.Borrowers.Forms;
-using Allevik.Scoms.Library.Utils;
-using Allevik.Scoms.Library.Utils.Base64ToBytes;
 using Allevik.Scoms.Shared.Components.Button;
 using Allevik.Scoms.Shared.Components.DateRangePicker;
 using Allevik.Scoms.Shared.Components.Grid;
 using Allevik.Scoms.Shared.Components.Spinner;
 using Allevik.Scoms.Shared.Enums;
-using Allevik.Scoms.Shared.Events;
-using Allevik.Scoms.Shared.Components.Forms;
 using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Interface.Library;
 using Allevik.Scoms.Shared.Services;
-using Allevik.Scoms.Shared.Utilities;
 using System.Net.Http;
-using CYRODEX.Shared.Scoms.Library.Setup.Admin;
 
 namespace Allevik.Scoms.Library.Components.Reports;
 

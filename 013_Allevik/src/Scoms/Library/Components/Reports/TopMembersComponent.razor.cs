@@ -30,7 +30,7 @@ public partial class TopMembersComponent : DynamicMenuComponent
     private string FromDate { get; set; } = StringHelper.FirstDateOfCurrentMonthInNepali().ToString();
     private string ToDate { get; set; } = NepDate.NepaliDate.Now.ToString();
     private IEnumerable<DtoForTopMembers> TopMembers { get; set; }
-    public TopType TopType { get; set; } = TopType.All;
+    public TopType TopType { get; set; } = TopType.Top10;
     public ViewType ViewType { get; set; } = ViewType.Grid;
     private ScomsGridView<DtoForTopMembers> TopMembersGridView { get; set; }
     private bool ShowSpinner { get; set; }
@@ -142,7 +142,7 @@ public partial class TopMembersComponent : DynamicMenuComponent
     {
         try
         {
-            return await BookFlowClient.GetBookFlowsByMemberAsync(topMember.MemberId, topMember.MemberType, FromDate, ToDate).ConfigureAwait(false);
+            return await BookFlowClient.GetBookFlowsByMemberAsync(topMember.MemberId, Enum.Parse<MemberType>(topMember.MemberType), FromDate, ToDate).ConfigureAwait(false);
         }
         catch (HttpRequestException ex)
         {

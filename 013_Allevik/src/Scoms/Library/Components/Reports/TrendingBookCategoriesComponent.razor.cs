@@ -46,7 +46,7 @@ public class TrendingBookCategoriesComponent : DynamicMenuComponent
     /// TopType. Only Custom lets Top differ.
     /// </summary>
     public int Top { get; set; } = 10;
-    public TopType TopType { get; set; } = TopType.Ten;
+    public TopType TopType { get; set; } = TopType.Top10;
 
 
     /// <summary>
@@ -275,7 +275,7 @@ public class TrendingBookCategoriesComponent : DynamicMenuComponent
 
         // The chart-type picker is shown only in Chart view. ChartTypeName keeps its value,
         // defaulting to "bar", across view switches.
-        if (ViewType == ViewType.Chart)
+        if (ViewType == ViewType.Graph)
         {
             builder.OpenElement(53, "div");
             builder.OpenComponent<ScomsDropdownList<string, KeyValuePair<string, string>>>(54);
@@ -316,7 +316,7 @@ public class TrendingBookCategoriesComponent : DynamicMenuComponent
             builder.OpenComponent<ScomsSpinner>(70);
             builder.CloseComponent();
         }
-        else if (ViewType == ViewType.Chart)
+        else if (ViewType == ViewType.Graph)
         {
             builder.OpenElement(71, "div");
             builder.AddAttribute(72, "class", "card");

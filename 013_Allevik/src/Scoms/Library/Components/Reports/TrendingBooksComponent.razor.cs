@@ -7,21 +7,16 @@ using CYRODEX.Shared.Enum;
 using CYRODEX.Shared.Interface;
 using CYRODEX.Shared.Scoms.Library;
 using CYRODEX.UI.Components.Interface;
-using Allevik.Scoms.Library.Services;
 using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Components.Button;
 using Allevik.Scoms.Shared.Components.Chart;
-using Allevik.Scoms.Shared.Components.CheckBox;
 using Allevik.Scoms.Shared.Components.DateRangePicker;
 using Allevik.Scoms.Shared.Components.Dialog;
 using Allevik.Scoms.Shared.Components.DropdDownList;
 using Allevik.Scoms.Shared.Components.Dynamic;
 using Allevik.Scoms.Shared.Components.Grid;
 using Allevik.Scoms.Shared.Components.NumericTextBox;
-using Allevik.Scoms.Shared.Components.Panel_Map;
 using Allevik.Scoms.Shared.Components.Spinner;
-using Allevik.Scoms.Shared.Components.TabStrip;
-using Allevik.Scoms.Shared.Components.TextArea;
 using Allevik.Scoms.Shared.Components.TextBox;
 using Allevik.Scoms.Shared.Enums;
 using Allevik.Scoms.Shared.Helper;
@@ -44,7 +39,7 @@ public class TrendingBooksComponent : DynamicMenuComponent
     /// </summary>
     private string FromDate { get; set; } = StringHelper.FirstDateOfCurrentMonthInNepali().ToString();
     private string ToDate { get; set; } = NepDate.NepaliDate.Now.ToString();
-    public TopType TopType { get; set; } = TopType.TopTen;
+    public TopType TopType { get; set; } = TopType.Top10;
     public ViewType ViewType { get; set; } = ViewType.Grid;
     public string ChartTypeName { get; set; } = "bar";
     public int Top { get; set; } = 10;
@@ -162,7 +157,7 @@ public class TrendingBooksComponent : DynamicMenuComponent
 
         // TopN only reveals the custom count box. Fetching waits until the user enters a number,
         // which TopValueChangedAsync then handles. Until then, Top holds TopN's own numeric value.
-        if (TopType == TopType.TopN) return;
+        if (TopType == TopType.Custom) return;
 
         await RefreshTrendingBooksAsync().ConfigureAwait(false);
     }
@@ -182,7 +177,7 @@ public class TrendingBooksComponent : DynamicMenuComponent
     {
         var topType = (TopType)Enum.Parse(typeof(TopType), item);
 
-        if (topType is TopType.TopN) return "Custom";
+        if (topType is TopType.Custom) return "Custom";
 
         return $"{EnumHelper.GetDescription((TopType)Enum.Parse(typeof(TopType), item))} Books";
     }
@@ -252,7 +247,7 @@ public class TrendingBooksComponent : DynamicMenuComponent
 
         // The custom count box exists only in TopN mode. Its OnChanged triggers a fetch with the
         // entered number.
-        if (TopType == TopType.TopN)
+        if (TopType == TopType.Custom)
         {
             builder.OpenComponent<ScomsNumericTextBox<int>>(36);
             builder.AddComponentParameter(37, "Label", "Top");
@@ -281,7 +276,7 @@ public class TrendingBooksComponent : DynamicMenuComponent
 
         // The chart type picker only appears in chart view. ChartTypeName keeps its value across
         // view switches.
-        if (ViewType == ViewType.Chart)
+        if (ViewType == ViewType.Graph)
         {
             builder.OpenElement(51, "div");
             builder.OpenComponent<ScomsDropdownList<string, KeyValuePair<string, string>>>(52);
@@ -326,7 +321,7 @@ public class TrendingBooksComponent : DynamicMenuComponent
             builder.OpenComponent<ScomsSpinner>(69);
             builder.CloseComponent();
         }
-        else if (ViewType == ViewType.Chart)
+        else if (ViewType == ViewType.Graph)
         {
             builder.OpenElement(70, "div");
             builder.AddAttribute(71, "class", "card");

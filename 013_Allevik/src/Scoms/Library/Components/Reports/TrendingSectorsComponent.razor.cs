@@ -141,8 +141,8 @@ public partial class TrendingSectorsComponent : DynamicMenuComponent
         return $"{EnumHelper.GetDescription((TopType)Enum.Parse(typeof(TopType), item))} Sectors";
     }
 
-    public TopType TopType { get; set; } = TopType.Ten;
-    public ViewType ViewType { get; set; } = ViewType.Table;
+    public TopType TopType { get; set; } = TopType.Top10;
+    public ViewType ViewType { get; set; } = ViewType.Grid;
     public string ChartTypeName { get; set; } = "bar";
     public int Top { get; set; } = 10;
     /// <summary>

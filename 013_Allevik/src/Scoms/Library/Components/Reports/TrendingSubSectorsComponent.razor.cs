@@ -21,7 +21,6 @@ using CYRODEX.Shared.Enum;
 using CYRODEX.Shared.Scoms.Library;
 using CYRODEX.UI.Components.Interface;
 using Allevik.Scoms.Shared.Helper;
-using Allevik.Scoms.Shared.Interface.Ticket;
 
 namespace Allevik.Scoms.Library.Components.Reports
 {
@@ -35,8 +34,8 @@ namespace Allevik.Scoms.Library.Components.Reports
         private string FromDate { get; set; } = StringHelper.FirstDateOfCurrentMonthInNepali().ToString();
         private string ToDate { get; set; } = NepaliDate.Now.ToString();
         private bool ShowSpinner { get; set; }
-        public TopType TopType { get; set; } = TopType.Ten;
-        public ViewType ViewType { get; set; } = ViewType.Tabular;
+        public TopType TopType { get; set; } = TopType.Top10;
+        public ViewType ViewType { get; set; } = ViewType.Grid;
         public string ChartTypeName { get; set; } = "bar";
         public int Top { get; set; } = 10;
 
@@ -262,7 +261,7 @@ namespace Allevik.Scoms.Library.Components.Reports
 
             // The chart type selector is shown only in chart view; ChartTypeName keeps its value
             // across view switches and starts as "bar".
-            if (ViewType == ViewType.Chart)
+            if (ViewType == ViewType.Graph)
             {
                 builder.OpenElement(51, "div");
                 builder.OpenComponent<ScomsDropdownList<string, KeyValuePair<string, string>>>(52);
@@ -310,7 +309,7 @@ namespace Allevik.Scoms.Library.Components.Reports
                 builder.OpenComponent<ScomsSpinner>(69);
                 builder.CloseComponent();
             }
-            else if (ViewType == ViewType.Chart)
+            else if (ViewType == ViewType.Graph)
             {
                 builder.OpenElement(70, "div");
                 builder.AddAttribute(71, "class", "card");

@@ -4,7 +4,6 @@ using CYRODEX.Client.Helpers;
 using CYRODEX.Shared.Dtos.Response;
 using CYRODEX.Shared.Scoms.Library;
 using CYRODEX.UI.Components.Interface;
-using Allevik.Scoms.Shared.Component;
 using Allevik.Scoms.Shared.Components.Button;
 using Allevik.Scoms.Shared.Components.Dialog;
 using Allevik.Scoms.Shared.Components.Grid;

@@ -6,7 +6,6 @@ using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Shared.Enum;
 using CYRODEX.Shared.Scoms.Library;
 using CYRODEX.UI.Components.Interface;
-using Allevik.Scoms.Shared.Component;
 using Allevik.Scoms.Shared.Components.Button;
 using Allevik.Scoms.Shared.Components.Grid;
 using Allevik.Scoms.Shared.Components.Spinner;

@@ -1,12 +1,12 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
-using CYRODEX.Shared.Welnozo.Library;
+using CYRODEX.Shared.Scoms.Library;
 using CYRODEX.UI.Components.Interface;
-using Allevik.Welnozo.Shared.Components.Spinner;
-using Allevik.Welnozo.Shared.Helper;
-using Allevik.Welnozo.Shared.Interface.Library;
+using Allevik.Scoms.Shared.Components.Spinner;
+using Allevik.Scoms.Shared.Helper;
+using Allevik.Scoms.Shared.Interface.Library;
 
-namespace Allevik.Welnozo.Library.Components.Overview;
+namespace Allevik.Scoms.Library.Components.Overview;
 
 public class LibraryOverviewComponent : ComponentBase
 {   
@@ -89,7 +89,7 @@ public class LibraryOverviewComponent : ComponentBase
             {
                 if (hasUnauthorizedRetry)
                 {
-                    Allevik.Welnozo.Shared.Helper.HandleException.HttpRequestException(ex, ToastService); 
+                    Allevik.Scoms.Shared.Helper.HandleException.HttpRequestException(ex, ToastService); 
                     break;
                 }
                 else
@@ -130,7 +130,7 @@ public class LibraryOverviewComponent : ComponentBase
         }
         catch (HttpRequestException ex)
         {
-            Allevik.Welnozo.Shared.Helper.HandleException.HttpRequestException(ex, ToastService);
+            Allevik.Scoms.Shared.Helper.HandleException.HttpRequestException(ex, ToastService);
         }
         catch (Exception ex)
         {
@@ -148,7 +148,7 @@ public class LibraryOverviewComponent : ComponentBase
         // request is pending. After initialization ends, the flag is false and the tiles render.
         if (ShowSpinner)
         {
-            builder.OpenComponent<WelnozoSpinner>(0);
+            builder.OpenComponent<ScomsSpinner>(0);
             builder.CloseComponent();
             return;
         }

@@ -3,16 +3,16 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.JSInterop;
 using CYRODEX.Shared.Dtos.Response;
-using CYRODEX.Shared.Welnozo.Library;
-using Allevik.Welnozo.Shared.Components.Dialog;
-using Allevik.Welnozo.Shared.Components.MaskTextBox;
-using Allevik.Welnozo.Shared.Components.Spinner;
-using Allevik.Welnozo.Shared.Components.TextBox;
-using Allevik.Welnozo.Shared.Helper;
-using Allevik.Welnozo.Shared.Interface.Library;
+using CYRODEX.Shared.Scoms.Library;
+using Allevik.Scoms.Shared.Components.Dialog;
+using Allevik.Scoms.Shared.Components.MaskTextBox;
+using Allevik.Scoms.Shared.Components.Spinner;
+using Allevik.Scoms.Shared.Components.TextBox;
+using Allevik.Scoms.Shared.Helper;
+using Allevik.Scoms.Shared.Interface.Library;
 using CYRODEX.UI.Components.Interface;
 
-namespace Allevik.Welnozo.Library.Components.Setup;
+namespace Allevik.Scoms.Library.Components.Setup;
 
 /// <summary>
 /// Side-panel editor for one publisher. PublisherId greater than zero loads and edits that record;
@@ -143,7 +143,7 @@ public class PublisherEntryComponent : ComponentBase
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
-        builder.OpenComponent<WelnozoDialog>(0);
+        builder.OpenComponent<ScomsDialog>(0);
         builder.AddComponentParameter(1, "ShowAsPanel", true);
         builder.AddComponentParameter(2, "Width", "300px");
         builder.AddComponentParameter(3, "PrimaryButtonText", PrimaryButtonText);
@@ -165,12 +165,12 @@ public class PublisherEntryComponent : ComponentBase
             {
                 // Sequence numbers are fixed literals so Blazor can match frames between renders.
                 // They must stay unique and constant even though this branch returns early.
-                contentBuilder.OpenComponent<WelnozoSpinner>(10);
+                contentBuilder.OpenComponent<ScomsSpinner>(10);
                 contentBuilder.CloseComponent();
                 return;
             }
 
-            contentBuilder.OpenComponent<WelnozoTextBox>(11);
+            contentBuilder.OpenComponent<ScomsTextBox>(11);
             contentBuilder.AddComponentParameter(12, "AlphabetsOnly", true);
             contentBuilder.AddComponentParameter(13, "Label", "Name");
             contentBuilder.AddComponentParameter(14, "Placeholder", "Name");
@@ -183,7 +183,7 @@ public class PublisherEntryComponent : ComponentBase
 
             contentBuilder.OpenElement(19, "div");
             contentBuilder.AddAttribute(20, "class", "my-1");
-            contentBuilder.OpenComponent<WelnozoMaskTextBox>(21);
+            contentBuilder.OpenComponent<ScomsMaskTextBox>(21);
             contentBuilder.AddComponentParameter(22, "Label", "Contact No.");
             contentBuilder.AddComponentParameter(23, "Mask", "0000000000");
             contentBuilder.AddComponentParameter(24, "Placeholder", "Contact No.");
@@ -197,7 +197,7 @@ public class PublisherEntryComponent : ComponentBase
             contentBuilder.CloseComponent();
             contentBuilder.CloseElement();
 
-            contentBuilder.OpenComponent<WelnozoTextBox>(29);
+            contentBuilder.OpenComponent<ScomsTextBox>(29);
             contentBuilder.AddComponentParameter(30, "Label", "Email");
             contentBuilder.AddComponentParameter(31, "Placeholder", "Email");
             contentBuilder.AddComponentParameter(32, "FloatingLabel", true);
@@ -208,7 +208,7 @@ public class PublisherEntryComponent : ComponentBase
 
             contentBuilder.OpenElement(35, "div");
             contentBuilder.AddAttribute(36, "class", "mt-1");
-            contentBuilder.OpenComponent<WelnozoTextBox>(37);
+            contentBuilder.OpenComponent<ScomsTextBox>(37);
             contentBuilder.AddComponentParameter(38, "Label", "Address");
             contentBuilder.AddComponentParameter(39, "Placeholder", "Address");
             contentBuilder.AddComponentParameter(40, "FloatingLabel", true);
@@ -220,7 +220,7 @@ public class PublisherEntryComponent : ComponentBase
 
             contentBuilder.OpenElement(43, "div");
             contentBuilder.AddAttribute(44, "class", "mt-1");
-            contentBuilder.OpenComponent<WelnozoTextBox>(45);
+            contentBuilder.OpenComponent<ScomsTextBox>(45);
             contentBuilder.AddComponentParameter(46, "Label", "Remarks");
             contentBuilder.AddComponentParameter(47, "Placeholder", "Remarks");
             contentBuilder.AddComponentParameter(48, "FloatingLabel", true);

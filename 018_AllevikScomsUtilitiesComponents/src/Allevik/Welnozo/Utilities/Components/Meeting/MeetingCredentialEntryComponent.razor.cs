@@ -4,13 +4,13 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using CYRODEX.Shared.Meeting;
-using Allevik.Welnozo.Shared.Components.Dialog;
-using Allevik.Welnozo.Shared.Components.TextBox;
-using Allevik.Welnozo.Shared.Services;
-using Allevik.Welnozo.Shared.Interface.Meeting;
+using Allevik.Scoms.Shared.Components.Dialog;
+using Allevik.Scoms.Shared.Components.TextBox;
+using Allevik.Scoms.Shared.Services;
+using Allevik.Scoms.Shared.Interface.Meeting;
 using CYRODEX.UI.Components.Interface;
 
-namespace Allevik.Welnozo.Utilities.Components.Meeting
+namespace Allevik.Scoms.Utilities.Components.Meeting
 {
     public class MeetingCredentialEntryComponent : ComponentBase
     {
@@ -120,7 +120,7 @@ namespace Allevik.Welnozo.Utilities.Components.Meeting
         {
             // Sequence numbers are hand-written; they must stay fixed per call site and unique, or
             // diffing will reuse the wrong frames.
-            builder.OpenComponent<WelnozoDialog>(0);
+            builder.OpenComponent<ScomsDialog>(0);
             builder.AddComponentParameter(1, "PrimaryButtonText", PrimaryButtonText);
             builder.AddComponentParameter(2, "ShowHeaderIcon", false);
             builder.AddComponentParameter(3, "SecondaryButtonText", "Cancel");
@@ -136,7 +136,7 @@ namespace Allevik.Welnozo.Utilities.Components.Meeting
             {
                 content.OpenElement(11, "div");
                 content.AddAttribute(12, "class", "mb-3");
-                content.OpenComponent<WelnozoTextBox>(13);
+                content.OpenComponent<ScomsTextBox>(13);
                 content.AddComponentParameter(14, "FloatingLabel", true);
                 content.AddComponentParameter(15, "Label", "Invite Link");
                 content.AddComponentParameter(16, "Placeholder", "Enter invitation link");

@@ -9,16 +9,16 @@ using CYRODEX.Client.Interface.General;
 using CYRODEX.Shared.General;
 using CYRODEX.UI.Components.Interface;
 
-using Allevik.Welnozo.Shared;
-using Allevik.Welnozo.Shared.Components.Accordion;
-using Allevik.Welnozo.Shared.Components.Button;
-using Allevik.Welnozo.Shared.Components.ListView;
-using Allevik.Welnozo.Shared.Components.NumericTextBox;
-using Allevik.Welnozo.Shared.Helper;
+using Allevik.Scoms.Shared;
+using Allevik.Scoms.Shared.Components.Accordion;
+using Allevik.Scoms.Shared.Components.Button;
+using Allevik.Scoms.Shared.Components.ListView;
+using Allevik.Scoms.Shared.Components.NumericTextBox;
+using Allevik.Scoms.Shared.Helper;
 
-using Syncfusion.Blazor.Diagram;
+using CYRODEX.Shared.Enum;
 
-namespace Allevik.Welnozo.Utilities.Components.TemplateDesign;
+namespace Allevik.Scoms.Utilities.Components.TemplateDesign;
 
 /// <summary>
 /// Page editor for a print template. It lists items by type, draws the active ones on a page sized
@@ -250,7 +250,7 @@ public class DraggableTemplateDesignComponent : ComponentBase
     {
         // Bold and italic share the one TextStyle value, so turning one on replaces the other.
         TemplateDetail.TextStyle = TemplateDetail.TextStyle == CYRODEX.UI.Components.Enums.TextStyle.Bold.ToString()
-            ? CYRODEX.UI.Components.Enums.TextStyle.Regular.ToString()
+            ? CYRODEX.UI.Components.Enums.TextStyle.Normal.ToString()
             : CYRODEX.UI.Components.Enums.TextStyle.Bold.ToString();
 
         SubmitTemplateDetail(TemplateDetail);
@@ -259,7 +259,7 @@ public class DraggableTemplateDesignComponent : ComponentBase
     private void ItalicBtnClicked()
     {
         TemplateDetail.TextStyle = TemplateDetail.TextStyle == CYRODEX.UI.Components.Enums.TextStyle.Italic.ToString()
-            ? CYRODEX.UI.Components.Enums.TextStyle.Regular.ToString()
+            ? CYRODEX.UI.Components.Enums.TextStyle.Normal.ToString()
             : CYRODEX.UI.Components.Enums.TextStyle.Italic.ToString();
 
         SubmitTemplateDetail(TemplateDetail);
@@ -460,7 +460,7 @@ public class DraggableTemplateDesignComponent : ComponentBase
         builder.OpenElement(7, "div");
         builder.AddAttribute(8, "class", "card-body p-1");
         builder.AddAttribute(9, "style", "max-height: 60vh!important; overflow-y: auto;");
-        builder.OpenComponent<WelnozoAccordion>(10);
+        builder.OpenComponent<ScomsAccordion>(10);
         builder.AddComponentParameter(11, "AllowMultipleExpansions", false);
         builder.AddComponentParameter(12, "AccordionDisplay", AccordionDisplay.Flush);
         builder.AddComponentParameter(13, "ChildContent", (RenderFragment)RenderAccordionItems);
@@ -559,13 +559,13 @@ public class DraggableTemplateDesignComponent : ComponentBase
             return;
         }
 
-        builder.OpenComponent<WelnozoAccordionItem>(0);
-        builder.AddComponentParameter(1, "HeadingBackgroundColor", WelnozoConfig.ColorPalette?.Secondary);
+        builder.OpenComponent<ScomsAccordionItem>(0);
+        builder.AddComponentParameter(1, "HeadingBackgroundColor", ScomsConfig.ColorPalette?.Secondary);
         builder.AddComponentParameter(2, "HeadingTemplate",
             (RenderFragment)(heading => heading.AddMarkupContent(0, $"<h6><i style=\"width: 22px\" class=\"fa {icon}\"></i> {title}</h6>")));
         builder.AddComponentParameter(3, "ChildContent", (RenderFragment)(content =>
         {
-            content.OpenComponent<WelnozoListViewComponent<TemplateDetailDto>>(0);
+            content.OpenComponent<ScomsListViewComponent<TemplateDetailDto>>(0);
             content.AddComponentParameter(1, "RowColor", (Func<TemplateDetailDto, string>)SetRowColor);
             content.AddComponentParameter(2, "DataSource", items);
             content.AddComponentParameter(3, "ItemTemplate", (RenderFragment<TemplateDetailDto>)RenderListItem);
@@ -584,7 +584,7 @@ public class DraggableTemplateDesignComponent : ComponentBase
         builder.CloseElement();
         builder.AddMarkupContent(5, "\n");
         builder.OpenElement(6, "div");
-        builder.OpenComponent<WelnozoButton>(7);
+        builder.OpenComponent<ScomsButton>(7);
         builder.AddComponentParameter(8, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => ToggleStatusAsync(context)));
         builder.AddComponentParameter(9, "Title", context.IsActive ? "Deactivate" : "Activate");
         builder.AddComponentParameter(10, "ButtonClass", "border-0 p-0 m-0 brand-color");
@@ -805,7 +805,7 @@ public class DraggableTemplateDesignComponent : ComponentBase
 
         builder.AddMarkupContent(305, "\n");
 
-        builder.OpenComponent<WelnozoButton>(306);
+        builder.OpenComponent<ScomsButton>(306);
         builder.AddComponentParameter(307, "TooltipPosition", Shared.Enums.TooltipPosition.Bottom);
         builder.AddComponentParameter(308, "ButtonClass", "btn-outline-secondary");
         builder.AddComponentParameter(309, "Title", "Edit");
@@ -824,7 +824,7 @@ public class DraggableTemplateDesignComponent : ComponentBase
         builder.AddAttribute(sequence + 1, "class", "d-flex");
         RenderButton(builder, sequence + 2, decrease, Icon("fa fa-minus"));
         builder.AddMarkupContent(sequence + 5, "\n");
-        builder.OpenComponent<WelnozoNumericTextBox<short>>(sequence + 6);
+        builder.OpenComponent<ScomsNumericTextBox<short>>(sequence + 6);
         builder.AddComponentParameter(sequence + 7, "FloatingLabel", true);
         builder.AddComponentParameter(sequence + 8, "Label", label);
         builder.AddComponentParameter(sequence + 9, "Width", "80px");
@@ -838,7 +838,7 @@ public class DraggableTemplateDesignComponent : ComponentBase
 
     private void RenderButton(RenderTreeBuilder builder, int sequence, Action onClick, RenderFragment content)
     {
-        builder.OpenComponent<WelnozoButton>(sequence);
+        builder.OpenComponent<ScomsButton>(sequence);
         builder.AddComponentParameter(sequence + 1, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, onClick));
         builder.AddComponentParameter(sequence + 2, "ChildContent", content);
         builder.CloseComponent();
@@ -846,7 +846,7 @@ public class DraggableTemplateDesignComponent : ComponentBase
 
     private void RenderZoomButton(RenderTreeBuilder builder, int sequence, Func<Task> onClick, string title, string iconClass)
     {
-        builder.OpenComponent<WelnozoButton>(sequence);
+        builder.OpenComponent<ScomsButton>(sequence);
         builder.AddComponentParameter(sequence + 1, "ButtonClass", "btn btn-primary");
         builder.AddComponentParameter(sequence + 2, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, onClick));
         builder.AddComponentParameter(sequence + 3, "Title", title);

@@ -1,8 +1,0 @@
-namespace CYRODEX.Shared.Enum
-{
-    public enum AttendanceStatus
-    {
-        Present,
-        Absent
-    }
-}

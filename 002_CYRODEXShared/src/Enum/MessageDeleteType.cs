@@ -1,0 +1,8 @@
+namespace CYRODEX.Shared.Enum
+{
+    public enum MessageDeleteType
+    {
+        MessageDeletedForMe = 1,
+        MessageDeletedForEveryOne = 2
+    }
+}

@@ -1,0 +1,102 @@
+using System.Net.Http.Json;
+using System.Reflection;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using Blazored.LocalStorage;
+using Bunit;
+using CYRODEX.Client.Helpers;
+using CYRODEX.Client.Services.OnBoarding;
+using CYRODEX.UI.Components.Extensions;
+using Allevik.Scoms.Shared.Interface;
+using Allevik.Scoms.Shared.Services;
+using Microsoft.AspNetCore.Components.Authorization;
+using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.DependencyInjection.Extensions;
+
+namespace Allevik.Scoms.Tests;
+
+/// <summary>A module screen under bunit as a signed-in user sees it: every CYRODEX client over the API stand-in,
+/// local storage answering from the login, toasts recorded.</summary>
+public abstract class SignedInScreenTest : BunitContext
+{
+    protected readonly WebApplicationFactory<Program> Api = new();
+    protected readonly RecordedToasts Toasts = new();
+    protected JsonObject Login = [];
+    /// <summary>Method and path with query of each request the screen sent.</summary>
+    protected readonly List<string> Sent = [];
+
+    protected SignedInScreenTest()
+    {
+        JSInterop.Mode = JSRuntimeMode.Loose;
+        JSInterop.Setup<int>("calculatePageSize").SetResult(10);
+        Services.AddBlazoredLocalStorage();
+        Services.AddNEAPESUI();
+        Services.AddScoped<AlertStateHandler>();
+        Services.AddScoped<GridColumnsStateHandler>();
+        Services.AddScoped<CYRODEX.UI.Components.Interface.IToastService>(_ => Toasts);
+        Services.AddScoped(_ => Api.CreateDefaultClient(new Recorder(Sent)));
+        Services.AddScoped<AuthenticationStateProvider, AuthStateProvider>();
+        foreach (var type in typeof(StudentOnBoardingClient).Assembly.GetTypes().Where(t => t is { IsClass: true, IsAbstract: false, Namespace: not null } && t.Namespace.StartsWith("CYRODEX.Client.Services")))
+            foreach (var contract in type.GetInterfaces().Where(i => i.Namespace?.StartsWith("CYRODEX.Client.Interface") == true))
+                Services.TryAddScoped(contract, type);
+        // 015's MasterDataService and PdfGenerationService are not in its build yet, and exports are no job here:
+        // stand-ins that answer empty.
+        Services.AddScoped(_ => DispatchProxy.Create<IMasterDataService, EmptyAnswers>());
+        Services.AddScoped(_ => DispatchProxy.Create<IPdfGenerationService, EmptyAnswers>());
+        Services.AddScoped(_ => DispatchProxy.Create<IExportService, EmptyAnswers>());
+    }
+
+    protected async Task SignInAsync(string user, string password)
+    {
+        var answer = await Api.CreateClient().PostAsJsonAsync("/authorization/api/1/Account/login", new { userName = user, password });
+        Login = (await answer.Content.ReadFromJsonAsync<JsonObject>())!;
+        Store("orgnInfo", Login);
+        Store("years", Login["Years"]);
+    }
+
+    protected void Store(string key, object? value) =>
+        JSInterop.Setup<string>("localStorage.getItem", key).SetResult(JsonSerializer.Serialize(value));
+
+    protected override void Dispose(bool disposing)
+    {
+        base.Dispose(disposing);
+        if (disposing) Api.Dispose();
+    }
+
+    private sealed class Recorder(List<string> sent) : DelegatingHandler
+    {
+        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+        {
+            lock (sent) sent.Add($"{request.Method} {Uri.UnescapeDataString(request.RequestUri!.PathAndQuery)}");
+            // Answered before returning, so the screens' ConfigureAwait(false) continuations stay on the renderer's thread.
+            var response = Task.Run(async () =>
+            {
+                var answer = await base.SendAsync(request, cancellationToken);
+                await answer.Content.LoadIntoBufferAsync(cancellationToken);
+                return answer;
+            }).GetAwaiter().GetResult();
+            return Task.FromResult(response);
+        }
+    }
+
+    public class EmptyAnswers : DispatchProxy
+    {
+        protected override object? Invoke(MethodInfo? method, object?[]? args)
+        {
+            if (!method!.ReturnType.IsGenericType) return Task.CompletedTask;
+            var result = method.ReturnType.GetGenericArguments()[0];
+            return typeof(Task).GetMethod(nameof(Task.FromResult))!.MakeGenericMethod(result).Invoke(null, [Activator.CreateInstance(result)]);
+        }
+    }
+
+    protected sealed class RecordedToasts : CYRODEX.UI.Components.Interface.IToastService
+    {
+        public List<string> Errors { get; } = [];
+        public List<string> Successes { get; } = [];
+        public void ShowSuccess(string title, int? timeout = default) => Successes.Add(title);
+        public void ShowWarning(string title, bool useAlertContainer = true, int? timeout = default) => Errors.Add(title);
+        public void ShowError(string title, bool useAlertContainer = true, int? timeout = default) => Errors.Add(title);
+        public void ShowInfo(string title, int? timeout = default) { }
+    }
+}

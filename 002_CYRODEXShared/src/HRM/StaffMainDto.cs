@@ -44,6 +44,7 @@ public class StaffMainDto
     public int StaffId { get; set; }
     public string Code { get; set; }
     public string PositionName { get; set; }
+    public string DepartmentName { get; set; }
     public string ZoneName { get; set; }
     public string DistrictName { get; set; }
     public List<short> AssignedOffice { get; set; }

@@ -2,6 +2,6 @@ namespace CYRODEX.Shared.Scoms;
 
 public class DtoForBusStop
 {
-    public int BusStopID { get; set; }
+    public short BusStopID { get; set; }
     public string BusStopName { get; set; }
 }

@@ -7,6 +7,6 @@ public class DtoForStudentsProfile
     public string FirstName { get; set; }
     public string LastName { get; set; }
     public int StudentID { get; set; }
-    public List<DtoForStudentPastAcademicHistory> AcademicHistories { get; set; }
+    public List<DtoForStudentAcademicHistory> AcademicHistories { get; set; }
     public decimal DuesAmount { get; set; }
 }

@@ -21,6 +21,7 @@ using Allevik.Scoms.Shared.Components.MaskTextBox;
 using Allevik.Scoms.Shared.Components.NumericTextBox;
 using Allevik.Scoms.Shared.Components.Spinner;
 using Allevik.Scoms.Shared.Components.TextBox;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Students.Components.ParentProfile
 {

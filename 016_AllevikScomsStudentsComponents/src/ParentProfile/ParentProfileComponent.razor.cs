@@ -611,8 +611,8 @@ public class ParentProfileComponent : ComponentBase
         builder.OpenElement(215, "div");
         builder.AddAttribute(216, "class", "p-2");
         builder.OpenComponent<ScomsRadioGroup<bool>>(217);
-        builder.AddComponentParameter(218, "Value", IsOnboardingOption);
-        builder.AddComponentParameter(219, "ValueChanged", EventCallback.Factory.Create<bool>(this, (bool value) => IsOnboardingOption = value));
+        builder.AddComponentParameter(218, "SelectedOption", IsOnboardingOption);
+        builder.AddComponentParameter(219, "SelectedOptionChanged", EventCallback.Factory.Create<bool>(this, (bool value) => IsOnboardingOption = value));
         builder.AddComponentParameter(220, "ChildContent", (RenderFragment)(radios =>
         {
             radios.OpenComponent<ScomsRadio<bool>>(221);

@@ -4,13 +4,11 @@ using Microsoft.AspNetCore.Components.Web;
 using CYRODEX.Client.Interface.Students;
 using CYRODEX.Shared.Dtos.Response;
 using CYRODEX.Shared.Scoms;
-using CYRODEX.UI.Components.Alert;
 using CYRODEX.UI.Components.Interface;
 using Allevik.Scoms.Shared.Components.Dialog;
 using Allevik.Scoms.Shared.Components.MaskTextBox;
 using Allevik.Scoms.Shared.Components.NumericTextBox;
 using Allevik.Scoms.Shared.Components.Radio;
-using Allevik.Scoms.Shared.Components.RadioGroup;
 using Allevik.Scoms.Shared.Components.TextBox;
 using System.Net;
 
@@ -169,7 +167,7 @@ public class ChangeParentComponent : ComponentBase
 
             // Parent is the result of the most recent successful search. The preview only opens
             // after that search returns a non-null parent.
-            studentInfo.ParentId = Parent.ParentID;
+            studentInfo.ParentId = Parent.ParentId;
 
             var response = await StudentInfoesClient.UpdateStudentMainAsync(studentInfo).ConfigureAwait(false);
 
@@ -245,8 +243,8 @@ public class ChangeParentComponent : ComponentBase
             // True selects Parent ID mode and false selects Phone Number mode. BuildRenderTree and
             // SearchParentAsync both branch on this value.
             content.OpenComponent<ScomsRadioGroup<bool>>(13);
-            content.AddComponentParameter(14, "Value", SearchWithParentId);
-            content.AddComponentParameter(15, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => SearchWithParentId = value));
+            content.AddComponentParameter(14, "SelectedOption", SearchWithParentId);
+            content.AddComponentParameter(15, "SelectedOptionChanged", EventCallback.Factory.Create<bool>(this, value => SearchWithParentId = value));
             content.AddComponentParameter(16, "ChildContent", (RenderFragment)(radios =>
             {
                 radios.OpenComponent<ScomsRadio<bool>>(17);

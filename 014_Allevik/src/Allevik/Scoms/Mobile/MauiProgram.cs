@@ -427,6 +427,18 @@ public static class MauiProgram
 		builder.Services.AddScoped<IApplicationInsights, ApplicationInsights>();
 
 		builder.Services.AddScoped<GridColumnsStateHandler>();
+		builder.Services.AddScoped<ShortcutService>();
+		builder.Services.AddScoped<StaffGridStateHandler>();
+		builder.Services.AddScoped<StudentGridStateHandler>();
+		builder.Services.AddScoped<DynamicLayoutStateHandler>();
+		builder.Services.AddScoped<ISmsService, SmsService>();
+		builder.Services.AddScoped<CYRODEX.Shared.ExcelService.IExcelFileManager, CYRODEX.Shared.ExcelService.ExcelFileManager>();
+		builder.Services.AddScoped<ITenantTransactionClient, TenantTransactionClient>();
+		builder.Services.AddScoped<IVoucherEvidenceClient, VoucherEvidenceClient>();
+		builder.Services.AddScoped<IStaffConfigurationClient, StaffConfigurationClient>();
+		builder.Services.AddScoped<IBatchClient, BatchClient>();
+		builder.Services.AddScoped<ILeaveConfigurationClient, LeaveConfigurationClient>();
+		builder.Services.AddScoped<ITenantIrdCredentialClient, TenantIrdCredentialClient>();
 		builder.Services.AddScoped<JsInteropService>();
 		builder.Services.AddScoped<AlertStateHandler>();
 		builder.Services.AddScoped<IToastService, ToastService>();

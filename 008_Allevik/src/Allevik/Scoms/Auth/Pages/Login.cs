@@ -223,7 +223,7 @@ public partial class Login
         {
             // The address is checked before the button is disabled, so an invalid address never
             // shows "Processing".
-            if (!EmailValidation.IsEmailAddress(ForgotPassword?.Email))
+            if (!StringValidation.IsEmailAddress(ForgotPassword?.Email))
             {
                 ToastService.ShowError("Invalid email address");
                 return;
@@ -492,7 +492,7 @@ public partial class Login
     {
         try
         {
-            if (!MobileNoValidation.IsValidMobileNumber(UserRegister?.MobileNo))
+            if (!StringValidation.IsValidMobileNumber(UserRegister?.MobileNo))
             {
                 ToastService.ShowError("Please enter valid mobile no!");
                 return;

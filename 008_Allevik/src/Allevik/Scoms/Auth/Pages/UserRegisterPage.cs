@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using CYRODEX.Client.Interface;
-using CYRODEX.Shared.Models;
 using CYRODEX.Shared.Scoms;
 using System.Net.Http.Json;
 

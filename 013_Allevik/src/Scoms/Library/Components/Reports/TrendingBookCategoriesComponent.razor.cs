@@ -330,8 +330,8 @@ public class TrendingBookCategoriesComponent : DynamicMenuComponent
             builder.AddComponentParameter(80, "DataSource", TrendingCategories);
             // XField and YField name DTO properties by string. Renaming CategoryName or IssueCount
             // breaks the chart and grid columns without a compile error.
-            builder.AddComponentParameter(81, "XField", "CategoryName");
-            builder.AddComponentParameter(82, "YField", "IssueCount");
+            builder.AddComponentParameter(81, "XName", "CategoryName");
+            builder.AddComponentParameter(82, "YName", "IssueCount");
             builder.AddComponentParameter(83, "ChartType", ChartTypeName);
             builder.CloseComponent();
             builder.CloseElement();
@@ -342,7 +342,7 @@ public class TrendingBookCategoriesComponent : DynamicMenuComponent
             builder.OpenComponent<ScomsGridView<DtoForTrendingBookCategories>>(84);
             builder.AddComponentParameter(85, "DataSource", TrendingCategories);
             builder.AddComponentParameter(86, "PageSize", PageSize);
-            builder.AddComponentParameter(87, "AllowPaging", true);
+            builder.AddComponentParameter(87, "EnablePagination", true);
             builder.AddAttribute(88, "ChildContent", (RenderFragment)(gridContent =>
             {
                 gridContent.OpenComponent<GridColumns>(89);

@@ -330,11 +330,11 @@ public class TrendingBooksComponent : DynamicMenuComponent
             builder.AddAttribute(74, "style", "position: relative; height: 50vh;");
             builder.OpenComponent<ScomsChart<DtoForTrendingBooks>>(75);
             builder.AddComponentParameter(76, "Title", "Trending Books");
-            builder.AddComponentParameter(77, "XAxis", "Books");
-            builder.AddComponentParameter(78, "YAxis", "No. of Issues");
+            builder.AddComponentParameter(77, "XAxisTitle", "Books");
+            builder.AddComponentParameter(78, "YAxisTitle", "No. of Issues");
             builder.AddComponentParameter(79, "Data", TrendingBooks);
-            builder.AddComponentParameter(80, "XValue", nameof(DtoForTrendingBooks.BookTitle));
-            builder.AddComponentParameter(81, "YValue", nameof(DtoForTrendingBooks.IssueCount));
+            builder.AddComponentParameter(80, "XName", nameof(DtoForTrendingBooks.BookTitle));
+            builder.AddComponentParameter(81, "YName", nameof(DtoForTrendingBooks.IssueCount));
             builder.AddComponentParameter(82, "ChartType", ChartTypeName);
             builder.CloseComponent();
             builder.CloseElement();
@@ -345,7 +345,7 @@ public class TrendingBooksComponent : DynamicMenuComponent
             builder.OpenComponent<ScomsGridView<DtoForTrendingBooks>>(83);
             builder.AddComponentParameter(84, "DataSource", TrendingBooks);
             builder.AddComponentParameter(85, "PageSize", PageSize);
-            builder.AddComponentParameter(86, "Pagination", true);
+            builder.AddComponentParameter(86, "EnablePagination", true);
             builder.AddComponentParameter(87, "ChildContent", (RenderFragment)(gridContent =>
             {
                 gridContent.OpenComponent<GridColumns>(88);

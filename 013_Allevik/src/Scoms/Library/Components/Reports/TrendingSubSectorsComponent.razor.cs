@@ -324,8 +324,8 @@ namespace Allevik.Scoms.Library.Components.Reports
                 // XField and YField name properties of DtoForTrendingSubSectors as strings;
                 // renaming those properties breaks the chart and the grid columns without a
                 // compile error.
-                builder.AddComponentParameter(80, "XField", "SubSectorName");
-                builder.AddComponentParameter(81, "YField", "IssueCount");
+                builder.AddComponentParameter(80, "XName", "SubSectorName");
+                builder.AddComponentParameter(81, "YName", "IssueCount");
                 builder.AddComponentParameter(82, "ChartType", ChartTypeName);
                 builder.CloseComponent();
                 builder.CloseElement();
@@ -337,7 +337,7 @@ namespace Allevik.Scoms.Library.Components.Reports
                 builder.AddComponentParameter(84, "DataSource", TrendingSubSectors);
                 // PageSize is read from the base component.
                 builder.AddComponentParameter(85, "PageSize", PageSize);
-                builder.AddComponentParameter(86, "AllowPaging", true);
+                builder.AddComponentParameter(86, "EnablePagination", true);
                 builder.AddComponentParameter(87, "ChildContent", (RenderFragment)(gridBuilder =>
                 {
                     gridBuilder.OpenComponent<GridColumns>(88);

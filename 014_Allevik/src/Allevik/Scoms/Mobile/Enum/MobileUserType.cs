@@ -7,6 +7,7 @@ namespace Allevik.Scoms.Mobile.Enum
     {
         Staff = 0,
         Parent = 1,
-        StaffAndParent = 2
+        StaffAndParent = 2,
+        Student = 3
     }
 }

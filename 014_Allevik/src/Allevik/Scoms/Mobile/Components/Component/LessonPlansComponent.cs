@@ -42,7 +42,7 @@ public class LessonPlansComponent : ComponentBase
                         ApplicationUrl?[1..]);
                     // Every plan type uses the same list page size of 10.
                     builder.AddComponentParameter(3, "ListViewPageSize", 10);
-                    builder.AddComponentParameter(4, "SubMenuId", SubMenu?.SubMenuId!.Value);
+                    builder.AddComponentParameter(4, "SubMenuId", SubMenu?.SubMenuId);
                     builder.CloseComponent();
                     break;
                 case nameof(TerminalLessonPlansComponent):
@@ -51,7 +51,7 @@ public class LessonPlansComponent : ComponentBase
                     builder.AddComponentParameter(7, "ApplicationUrl",
                         ApplicationUrl?[1..]);
                     builder.AddComponentParameter(8, "ListViewPageSize", 10);
-                    builder.AddComponentParameter(9, "SubMenuId", SubMenu?.SubMenuId!.Value);
+                    builder.AddComponentParameter(9, "SubMenuId", SubMenu?.SubMenuId);
                     builder.CloseComponent();
                     break;
                 case nameof(DailyLessonPlansComponent):
@@ -60,7 +60,7 @@ public class LessonPlansComponent : ComponentBase
                     builder.AddComponentParameter(12, "ApplicationUrl",
                         ApplicationUrl?[1..]);
                     builder.AddComponentParameter(13, "ListViewPageSize", 10);
-                    builder.AddComponentParameter(14, "SubMenuId", SubMenu?.SubMenuId!.Value);
+                    builder.AddComponentParameter(14, "SubMenuId", SubMenu?.SubMenuId);
                     builder.CloseComponent();
                     break;
             }

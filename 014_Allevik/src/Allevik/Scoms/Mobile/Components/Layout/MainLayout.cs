@@ -228,10 +228,10 @@ public class MainLayout : LayoutComponentBase
                             // The virtual and internal office ids come from the office entry that
                             // matches the selected OfficeId. If no entry matches, both fall back
                             // to 0.
-                            ScomsConfig.VOfficeId = AuthResponse?.TenantOfficesProfile?.UserOfficeDetails
-                                .FirstOrDefault(x => x.OfficeId == ScomsConfig.OfficeId)?.vOfficeID ?? 0;
-                            ScomsConfig.IOfficeId = AuthResponse?.TenantOfficesProfile?.UserOfficeDetails
-                                .FirstOrDefault(x => x.OfficeId == ScomsConfig.OfficeId)?.IOfficeID ?? 0;
+                            ScomsConfig.VOfficeId = (short)(AuthResponse?.TenantOfficesProfile?.UserOfficeDetails
+                                .FirstOrDefault(x => x.OfficeId == ScomsConfig.OfficeId)?.vOfficeID ?? 0);
+                            ScomsConfig.IOfficeId = (short)(AuthResponse?.TenantOfficesProfile?.UserOfficeDetails
+                                .FirstOrDefault(x => x.OfficeId == ScomsConfig.OfficeId)?.IOfficeID ?? 0);
                         }
 
                         ScomsConfig.StudentProfilePictureBaseUrl =
@@ -404,7 +404,7 @@ public class MainLayout : LayoutComponentBase
                                 DisplayName = subMenu?.DisplayName,
                                 OperationPermissions =
                                 [
-                                    PermissionType.Add,
+                                    PermissionType.Create,
                                     PermissionType.Edit,
                                     PermissionType.Delete,
                                     PermissionType.View
@@ -1210,7 +1210,7 @@ public class MainLayout : LayoutComponentBase
                 builder.AddContent(93, Body);
                 builder.CloseElement();
                 builder.AddMarkupContent(94, "\n        ");
-                builder.OpenComponent<FooterComponent>(95);
+                builder.OpenComponent<FooterLayout>(95);
                 builder.CloseComponent();
                 builder.AddMarkupContent(96, "\n        ");
                 builder.OpenComponent<Allevik.Scoms.Shared.Components.SourcePreviewer.SourcePreviewer>(97);

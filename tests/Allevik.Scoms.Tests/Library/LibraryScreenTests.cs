@@ -1,0 +1,60 @@
+using System.Net.Http.Json;
+using Allevik.Scoms.Library.Components.Overview;
+using Allevik.Scoms.Library.Components.Reports;
+using Allevik.Scoms.Library.Components.Setup;
+using Allevik.Scoms.Shared.Services;
+using CYRODEX.Shared.Scoms.Library;
+using Allevik.Scoms.Shared.Services.Library;
+using Bunit;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace Allevik.Scoms.Tests;
+
+public class LibraryScreenTests : SignedInScreenTest
+{
+    public LibraryScreenTests()
+    {
+        foreach (var type in typeof(PublisherClient).Assembly.GetTypes().Where(t => t.Namespace == typeof(PublisherClient).Namespace && t.IsClass))
+            foreach (var contract in type.GetInterfaces())
+                Services.AddScoped(contract, type);
+        Services.AddScoped<JsInteropService>();
+    }
+
+    [Fact]
+    public async Task PublisherEntrySavesTheNewPublisher()
+    {
+        await SignInAsync("admin", "Admin@123");
+        PublisherEntryComponent.PublisherDialogResult? closed = null;
+
+        var screen = Render<PublisherEntryComponent>(p => p.Add(c => c.OnClose, r => closed = r));
+        screen.WaitForAssertion(() => Assert.NotEmpty(screen.FindAll("input")));
+        screen.FindAll("input")[0].Input("Ekta Books");
+        screen.FindAll("button").Single(b => b.TextContent.Trim() == "Add").Click();
+
+        screen.WaitForAssertion(() => Assert.True(closed?.Status));
+        Assert.Contains("New publisher added successfully", Toasts.Successes);
+        var saved = await Api.CreateClient().GetFromJsonAsync<List<DtoForPublisher>>("library/api/1/Publisher/getpublishers");
+        Assert.Contains(saved!, x => x.Name == "Ekta Books");
+    }
+
+    [Fact]
+    public async Task OverviewLoadsFromTheApi()
+    {
+        await SignInAsync("admin", "Admin@123");
+
+        var screen = Render<LibraryOverviewComponent>();
+        screen.WaitForAssertion(() => Assert.Contains("GET /library/api/1/LibraryOverview/getlibraryoverview", Sent));
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
+    public async Task TrendingBooksAsksForTheTopTenOfThisMonth()
+    {
+        await SignInAsync("admin", "Admin@123");
+
+        var screen = Render<TrendingBooksComponent>();
+        screen.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith("GET /library/api/1/LibraryOverview/gettoptrendingbooks?top=10&")));
+        Assert.Contains($"toDate={NepDate.NepaliDate.Now}", Sent.Single(s => s.Contains("gettoptrendingbooks")));
+        Assert.Empty(Toasts.Errors);
+    }
+}

@@ -2,7 +2,7 @@ namespace Allevik.Scoms.Shared.Enums
 {
     /// <summary>
     /// Backend services. Values start at 1 and jump to 10 at Library, so 9 is unused; Document
-    /// through BaseUrl take 11 to 14.
+    /// through StorageApi take 11 to 15.
     /// </summary>
     public enum Apis
     {
@@ -18,6 +18,7 @@ namespace Allevik.Scoms.Shared.Enums
         Document,
         Inventory,
         BusTracker,
-        BaseUrl
+        BaseUrl,
+        StorageApi
     }
 }

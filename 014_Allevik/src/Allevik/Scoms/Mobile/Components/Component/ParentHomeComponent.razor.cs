@@ -57,7 +57,7 @@ namespace Allevik.Scoms.Mobile.Components.Component
                     // so Parent stays null and the page renders the empty branch.
                     if (AuthResponse?.ParentProfile?.ParentId > 0)
                     {
-                        var httpClient = await HttpClientHelper.GetHttpClient(Apis.StudentInfoApi).ConfigureAwait(false);
+                        var httpClient = await HttpClientHelper.GetHttpClient(Apis.Info).ConfigureAwait(false);
                         ParentClient = new ParentClient(httpClient);
                         // The cast is reached only after the id check above, so the nullable chain
                         // has a value here.

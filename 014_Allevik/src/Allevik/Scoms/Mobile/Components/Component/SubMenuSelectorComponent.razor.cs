@@ -10,6 +10,7 @@ using CYRODEX.Client.Services.General;
 using CYRODEX.Client.Services.Students;
 using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Shared.Scoms;
+using Allevik.Scoms.Mobile.Components.Component.Generic;
 using Allevik.Scoms.Mobile.Config;
 using Allevik.Scoms.Mobile.State;
 using Allevik.Scoms.Shared.Components.Dialog;
@@ -22,6 +23,7 @@ using Allevik.Scoms.Students.Components.StudentProfile;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -103,7 +105,7 @@ namespace Allevik.Scoms.Mobile.Components.Component
 
                     // On every pass this replaces any client that the retry handler built, so the
                     // second attempt also ends up using the helper's client.
-                    var httpClient = await HttpClientHelper.GetHttpClient(Shared.Enums.Apis.StudentInfoApi).ConfigureAwait(false);
+                    var httpClient = await HttpClientHelper.GetHttpClient(Shared.Enums.Apis.Info).ConfigureAwait(false);
                     StudentInfoesClient = new StudentInfoesClient(httpClient);
                     // StudentId must be numeric text. A FormatException from int.Parse is handled
                     // by the general catch, so nothing is loaded and no retry happens.
@@ -215,7 +217,7 @@ namespace Allevik.Scoms.Mobile.Components.Component
             if (!status)
             {
                 ShowPdfPreviewerDialog = false;
-                var httpClient = await HttpClientHelper.GetHttpClient(Shared.Enums.Apis.ScomsDocsApi).ConfigureAwait(false);
+                var httpClient = await HttpClientHelper.GetHttpClient(Shared.Enums.Apis.Document).ConfigureAwait(false);
                 // This replaces the injected StorageClient with one built on the docs API client.
                 StorageClient = new StorageClient(httpClient);
                 // The delete is fire-and-forget and runs about 5 seconds later, so closing is not

@@ -18,6 +18,7 @@ using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Services;
 using System.Net.Http.Headers;
+using System.Reflection;
 using Allevik.Scoms.Students.Components.Students;
 using Allevik.Scoms.Mobile.State;
 using Allevik.Scoms.Mobile.Config;
@@ -56,7 +57,7 @@ public partial class SubMenuSelectorOfStaffComponent : ComponentBase
             {
                 ShowSpinner = true;
                 AuthResponse = await LocalStorageService.GetItemAsync<DtosForOrgnAuthResponse>("orgnInfo").ConfigureAwait(false);
-                var client = await HttpClientHelper.GetHttpClient(Apis.HrmApi).ConfigureAwait(false);
+                var client = await HttpClientHelper.GetHttpClient(Apis.Hrm).ConfigureAwait(false);
                 EmployeeInfoClient = new EmployeeInfoClient(client);
                 // .Value throws InvalidOperationException when no staff id is stored. That
                 // exception lands in the general catch, so the page shows a toast and loads

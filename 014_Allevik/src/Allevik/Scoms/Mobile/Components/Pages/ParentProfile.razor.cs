@@ -146,10 +146,10 @@ public class ParentProfile : ComponentBase
                 // when both ids are positive and both roles are present.
                 if ((AuthResponse?.ParentProfile?.ParentId > 0) && AuthResponse?.ScomsStaffProfile != null && AuthResponse?.ScomsStaffProfile?.StaffId > 0 && IsStaff && IsParent)
                 {
-                    var studentHttpClient = await HttpClientHelper.GetHttpClient(Apis.StudentInfoApi).ConfigureAwait(false);
+                    var studentHttpClient = await HttpClientHelper.GetHttpClient(Apis.Info).ConfigureAwait(false);
                     ParentClient = new ParentClient(studentHttpClient, null);
 
-                    var hrmHttpClient = await HttpClientHelper.GetHttpClient(Apis.HrmApi).ConfigureAwait(false);
+                    var hrmHttpClient = await HttpClientHelper.GetHttpClient(Apis.Hrm).ConfigureAwait(false);
                     EmployeeInfoClient = new EmployeeInfoClient(hrmHttpClient, null);
 
                     // The two requests go to different APIs and do not depend on each other, so
@@ -165,16 +165,15 @@ public class ParentProfile : ComponentBase
 
                 } else if (AuthResponse?.ParentProfile?.ParentId > 0 && IsParent)
                 {
-                    var studentHttpClient = await HttpClientHelper.GetHttpClient(Apis.StudentInfoApi).ConfigureAwait(false);
+                    var studentHttpClient = await HttpClientHelper.GetHttpClient(Apis.Info).ConfigureAwait(false);
                     ParentClient = new ParentClient(studentHttpClient, null);
-                    // ParentId is known to be positive in this branch, so .Value cannot throw.
-                    Parent = await ParentClient.ParentWithStudentsProfileAsync(AuthResponse.ParentProfile.ParentId.Value).ConfigureAwait(false);
+                    Parent = await ParentClient.ParentWithStudentsProfileAsync(AuthResponse.ParentProfile.ParentId).ConfigureAwait(false);
                 }
                 else if (AuthResponse?.ScomsStaffProfile != null && AuthResponse?.ScomsStaffProfile?.StaffId > 0 && IsStaff)
                 {
-                    var hrmHttpClient = await HttpClientHelper.GetHttpClient(Apis.HrmApi).ConfigureAwait(false);
+                    var hrmHttpClient = await HttpClientHelper.GetHttpClient(Apis.Hrm).ConfigureAwait(false);
                     EmployeeInfoClient = new EmployeeInfoClient(hrmHttpClient, null);
-                    StaffDetail = await EmployeeInfoClient.EmployeeInfoAsync(AuthResponse.ScomsStaffProfile.StaffId.Value).ConfigureAwait(false);
+                    StaffDetail = await EmployeeInfoClient.EmployeeInfoAsync(AuthResponse.ScomsStaffProfile.StaffId).ConfigureAwait(false);
                 }
                 var hrUrl = MenuService.GetApplicationUrl("hr");
                 var hrMainMenuUrl = MenuService.GetMainMenuUrl("hr", "staffProfile");

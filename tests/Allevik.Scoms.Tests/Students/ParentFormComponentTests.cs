@@ -14,41 +14,17 @@ namespace Allevik.Scoms.Tests;
 
 public class ParentFormComponentTests : BunitContext
 {
-    public class ParentStub : DispatchProxy
-    {
-        public Dictionary<string, object> Results { get; } = [];
-        public List<(string Name, object?[] Args)> Calls { get; } = [];
-
-        protected override object? Invoke(MethodInfo? method, object?[]? args)
-        {
-            Calls.Add((method!.Name, args ?? []));
-            var type = method.ReturnType;
-            if (!type.IsGenericType) return type == typeof(Task) ? Task.CompletedTask : null;
-            var result = type.GetGenericArguments()[0];
-            var value = Results.TryGetValue(method.Name, out var given) ? given : result.IsGenericType && !result.IsInterface ? Activator.CreateInstance(result) : null;
-            return typeof(Task).GetMethod(nameof(Task.FromResult))!.MakeGenericMethod(result).Invoke(null, [value]);
-        }
-    }
-
-    private static ParentStub Add<T>(IServiceCollection services, Action<ParentStub>? setup = null) where T : class
-    {
-        var proxy = DispatchProxy.Create<T, ParentStub>();
-        setup?.Invoke((ParentStub)(object)proxy);
-        services.AddSingleton(proxy);
-        return (ParentStub)(object)proxy;
-    }
-
     [Fact]
     public async Task SavingAParentShowsTheFirstRuleBrokenAndSavesTitleCasedNamesOnceAllPass()
     {
         Services.AddNEAPESUI();
         JSInterop.Mode = JSRuntimeMode.Loose;
         var parent = new DtoForParent { PFirstName = "ram", PLastName = "thapa", MobileNo = "98", OccupationID = 1, MFirstName = "sita", MLastName = "thapa", MMobileNo = "9812345678" };
-        var toast = Add<CYRODEX.UI.Components.Interface.IToastService>(Services);
-        Add<IMasterDataService>(Services);
-        Add<IAddressClient>(Services);
-        Add<ILocalStorageService>(Services);
-        var client = Add<IParentClient>(Services, s =>
+        var toast = RecordingStub.Add<CYRODEX.UI.Components.Interface.IToastService>(Services);
+        RecordingStub.Add<IMasterDataService>(Services);
+        RecordingStub.Add<IAddressClient>(Services);
+        RecordingStub.Add<ILocalStorageService>(Services);
+        var client = RecordingStub.Add<IParentClient>(Services, s =>
         {
             s.Results["ParentProfileAsync"] = parent;
             s.Results["UpdateParentProfileAsync"] = new Response { IsSuccess = true, Message = "Updated" };

@@ -40,7 +40,7 @@ public abstract class SignedInScreenTest : BunitContext
         foreach (var type in typeof(StudentOnBoardingClient).Assembly.GetTypes().Where(t => t is { IsClass: true, IsAbstract: false, Namespace: not null } && t.Namespace.StartsWith("CYRODEX.Client.Services")))
             foreach (var contract in type.GetInterfaces().Where(i => i.Namespace?.StartsWith("CYRODEX.Client.Interface") == true))
                 Services.TryAddScoped(contract, type);
-        // 015's MasterDataService and PdfGenerationService are not in its build yet, and exports are no job here:
+        // Master data, PDFs and exports are no job of these screens:
         // stand-ins that answer empty.
         Services.AddScoped(_ => DispatchProxy.Create<IMasterDataService, EmptyAnswers>());
         Services.AddScoped(_ => DispatchProxy.Create<IPdfGenerationService, EmptyAnswers>());

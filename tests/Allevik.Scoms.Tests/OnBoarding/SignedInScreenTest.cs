@@ -40,6 +40,10 @@ public abstract class SignedInScreenTest : BunitContext
         foreach (var type in typeof(StudentOnBoardingClient).Assembly.GetTypes().Where(t => t is { IsClass: true, IsAbstract: false, Namespace: not null } && t.Namespace.StartsWith("CYRODEX.Client.Services")))
             foreach (var contract in type.GetInterfaces().Where(i => i.Namespace?.StartsWith("CYRODEX.Client.Interface") == true))
                 Services.TryAddScoped(contract, type);
+        // The app's own clients and services (Allevik.Scoms.Shared), as MauiProgram registers them.
+        foreach (var type in typeof(Allevik.Scoms.Shared.Services.HttpClientHelper).Assembly.GetTypes().Where(t => t is { IsClass: true, IsAbstract: false, IsGenericTypeDefinition: false, Namespace: not null } && t.Namespace.StartsWith("Allevik.Scoms.Shared.Services")))
+            foreach (var contract in type.GetInterfaces().Where(i => i.Namespace?.StartsWith("Allevik.Scoms.Shared.Interface") == true))
+                Services.TryAddScoped(contract, type);
         // Master data, PDFs and exports are no job of these screens:
         // stand-ins that answer empty.
         Services.AddScoped(_ => DispatchProxy.Create<IMasterDataService, EmptyAnswers>());

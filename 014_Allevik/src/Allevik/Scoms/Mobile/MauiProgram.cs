@@ -445,6 +445,19 @@ public static class MauiProgram
 		builder.Services.AddScoped<IExaminationSetupValidator, ExaminationSetupValidator>();
 		builder.Services.AddScoped<IMasterDataService, MasterDataService>();
 		builder.Services.AddScoped<IPaymentQrGenerator, PaymentQrGenerator>();
+		builder.Services.AddScoped<IPdfGenerationService, PdfGenerationService>();
+		builder.Services.AddScoped<IFileUploadService, FileUploadService>();
+		builder.Services.AddScoped<IFiscalYearService, FiscalYearService>();
+		builder.Services.AddScoped<IVendorTransactionsClient, VendorTransactionsClient>();
+		builder.Services.AddScoped<ISubscriptionClient, SubscriptionClient>();
+		builder.Services.AddScoped<IBalanceConfirmationClient, BalanceConfirmationClient>();
+		builder.Services.AddScoped<IPerformaClient, PerformaClient>();
+		builder.Services.AddScoped<IInventoryCategoryClient, InventoryCategoryClient>();
+		builder.Services.AddScoped<IInventoryReportClient, InventoryReportClient>();
+		builder.Services.AddScoped<IBorrowingLimitsClient, BorrowingLimitsClient>();
+		builder.Services.AddScoped<Allevik.Scoms.Shared.Interface.IssueReport.IIssueReportService, Allevik.Scoms.Shared.Services.IssueReport.IssueReportService>();
+		builder.Services.AddScoped<Allevik.Scoms.Shared.Interface.ScreenShare.IScreenShareService, Allevik.Scoms.Shared.Services.ScreenShareService.ScreenShareService>();
+		builder.Services.AddScoped<Allevik.Scoms.Shared.Interface.UgcReport.IUgcReportClient, Allevik.Scoms.Shared.Services.UgcReport.UgcReportClient>();
 		
 		builder.Services.AddScoped<IMapInteropService, MapInteropService>();
 		builder.Services.AddScoped<MenuSearchState>();

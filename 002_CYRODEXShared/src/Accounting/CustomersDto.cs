@@ -31,4 +31,6 @@ public class CustomersDto
     public int OfficeId { get; set; }
     public int YearId { get; set; }
     public string PhoneNo { get; set; }
+    public bool IsActive { get; set; }
+    public int DuesDays { get; set; }
 }

@@ -6,8 +6,8 @@ public class RepBalancesheetDto
     public string Code { get; set; }
     public string MainLedger { get; set; }
     public string SubLedger { get; set; }
-    public string Opening { get; set; }
+    public decimal Opening { get; set; }
     public decimal DrAmount { get; set; }
     public decimal CrAmount { get; set; }
-    public string Closing { get; set; }
+    public decimal Closing { get; set; }
 }

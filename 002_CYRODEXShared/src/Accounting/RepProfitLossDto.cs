@@ -5,9 +5,9 @@ public class RepProfitLossDto
     public string Code { get; set; }
     public string MainLedger { get; set; }
     public string SubLedger { get; set; }
-    public string Opening { get; set; }
+    public decimal Opening { get; set; }
     public decimal CrAmount { get; set; }
     public decimal DrAmount { get; set; }
-    public string Closing { get; set; }
+    public decimal Closing { get; set; }
     public int AccountId { get; set; }
 }

@@ -6,4 +6,6 @@ public class RepSubLedgerDto
     public string Heading { get; set; }
     public decimal DrAmount { get; set; }
     public decimal CrAmount { get; set; }
+    public string SaveDate { get; set; }
+    public string Particulars { get; set; }
 }

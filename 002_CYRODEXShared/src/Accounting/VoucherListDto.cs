@@ -1,3 +1,5 @@
+using CYRODEX.Shared.Enum;
+
 namespace CYRODEX.Shared.Accounting;
 
 public class VoucherListDto
@@ -8,7 +10,7 @@ public class VoucherListDto
     public string Vno { get; set; }
     public string SaveDate { get; set; }
     public decimal Amount { get; set; }
-    public string VType { get; set; }
+    public VoucherTypes VType { get; set; }
     public string Narration { get; set; }
     public string InWord { get; set; }
     public string Encloser { get; set; }

@@ -9,7 +9,7 @@ public class VoucherSaveDto
     public short AUserId { get; set; }
     public short MUserId { get; set; }
     public DateTime MDate { get; set; }
-    public int FYearId { get; set; }
+    public short FYearId { get; set; }
     public int OfficeId { get; set; }
     public string SaveDate { get; set; }
     public VoucherTypes VType { get; set; }

@@ -3,10 +3,11 @@ using System.ComponentModel.DataAnnotations;
 namespace CYRODEX.Shared.Enum
 {
     /// <summary>
-    /// Explicit values from 1; a default zero matches no member.
+    /// None is the default zero; the statuses count from 1.
     /// </summary>
     public enum LeaveStatus
     {
+        None = 0,
         Submitted = 1,
         OnHold = 2,
         InProgress = 3,
@@ -19,6 +20,13 @@ namespace CYRODEX.Shared.Enum
         Pending = 10,
         Proposed = 11,
         UnderReview = 12,
-        Verified = 13
+        Verified = 13,
+        Reviewed = 14,
+        Checked = 15,
+        Declined = 16,
+        Void = 17,
+        Absent = 18,
+        Warning = 19,
+        Present = 20
     }
 }

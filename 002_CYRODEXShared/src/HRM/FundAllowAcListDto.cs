@@ -3,6 +3,6 @@ namespace CYRODEX.Shared.HRM;
 public class FundAllowAcListDto
 {
     public string Type { get; set; }
-    public int AccountId { get; set; }
+    public short AccountId { get; set; }
     public string Name { get; set; }
 }

@@ -3,7 +3,7 @@ namespace CYRODEX.Shared.HRM;
 public class FundAllowDto
 {
     public string Fund { get; set; }
-    public int AccountId { get; set; }
+    public short AccountId { get; set; }
     public bool IsActive { get; set; }
     public bool IsTaxable { get; set; }
     public CYRODEX.Shared.Enum.FundAllowTypes AllowTypes { get; set; }

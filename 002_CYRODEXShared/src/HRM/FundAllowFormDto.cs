@@ -3,7 +3,7 @@ namespace CYRODEX.Shared.HRM;
 public class FundAllowFormDto
 {
     public bool IsPc { get; set; }
-    public int AValue { get; set; }
+    public double AValue { get; set; }
     public bool Applicable { get; set; }
     public string Type { get; set; }
     public bool AllowTypes { get; set; }

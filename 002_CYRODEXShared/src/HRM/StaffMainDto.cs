@@ -12,7 +12,7 @@ public class StaffMainDto
     public int VdcId { get; set; }
     public string JoinDate { get; set; }
     public string PermanentDate { get; set; }
-    public int OfficeId { get; set; }
+    public short OfficeId { get; set; }
     public int StatusId { get; set; }
     public string WardNo { get; set; }
     public EmploymentType EmploymentType { get; set; }
@@ -25,8 +25,10 @@ public class StaffMainDto
     public string PanNo { get; set; }
     public string Email { get; set; }
     public string BankAc { get; set; }
-    public string MaritalStatus { get; set; }
-    public string Gender { get; set; }
+    public MaritalStatusType MaritalStatus { get; set; }
+    public GenderTypes Gender { get; set; }
+    public short CastId { get; set; }
+    public string NationalIdNo { get; set; }
     public string BloodGroup { get; set; }
     public int CDistrictId { get; set; }
     public int ZoneId { get; set; }
@@ -34,7 +36,10 @@ public class StaffMainDto
     public int DepartmentId { get; set; }
     public int PositionId { get; set; }
     public int BankId { get; set; }
-    public string SelOffice { get; set; }
+    public int SelOffice { get; set; }
+    public short ManagerId { get; set; }
+    public int EnrollNo { get; set; }
+    public int Grade { get; set; }
     public int GroupId { get; set; }
     public string RetireDate { get; set; }
     public int YearId { get; set; }

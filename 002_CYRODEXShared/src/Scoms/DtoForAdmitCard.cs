@@ -15,7 +15,7 @@ public class DtoForAdmitCard
     public string SubjectName { get; set; }
     public string StartTime { get; set; }
     public int ExamTypeID { get; set; }
-    public DateTime PrintDate { get; set; }
+    public string PrintDate { get; set; }
     public string ExamType { get; set; }
     public string UserName { get; set; }
     public string QrCode { get; set; }

@@ -12,4 +12,5 @@ public class DtoForBusRouteStop
     public decimal Fee { get; set; }
     public int RouteStopId { get; set; }
     public string BusRouteStop { get; set; }
+    public string BusStopName { get; set; }
 }

@@ -21,6 +21,7 @@ public class DtoForClassSubject
     public bool IsDerived { get; set; }
     public int LevelId { get; set; }
     public string SCode { get; set; }
+    public string PCode { get; set; }
     public bool IsExtra { get; set; }
     public bool IsOptional { get; set; }
 }

@@ -4,7 +4,7 @@ public class DtoForFeeRate
 {
     public decimal Rate { get; set; }
     public int OfficeId { get; set; }
-    public string LastUpdatedBy { get; set; }
+    public int LastUpdatedBy { get; set; }
     public DateTime LastUpdatedDateTime { get; set; }
     public bool IsActive { get; set; }
     public bool IsTransportation { get; set; }

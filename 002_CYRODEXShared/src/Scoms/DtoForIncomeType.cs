@@ -1,3 +1,5 @@
+using CYRODEX.Shared.Enum;
+
 namespace CYRODEX.Shared.Scoms;
 
 public class DtoForIncomeType
@@ -19,8 +21,9 @@ public class DtoForIncomeType
     public int OfficeId { get; set; }
     public int YearId { get; set; }
     public bool IsActive { get; set; }
-    public string Period { get; set; }
-    public string Type { get; set; }
+    public bool IsTaxable { get; set; }
+    public IntimationPeriod Period { get; set; }
+    public IncomeType Type { get; set; }
     public string None { get; set; }
     public int CreatedBy { get; set; }
     public DateTime CreatedDateTime { get; set; }

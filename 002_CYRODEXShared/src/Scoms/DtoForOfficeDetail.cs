@@ -9,7 +9,7 @@ public class DtoForOfficeDetail
     public string Address { get; set; }
     public string PhoneNo { get; set; }
     public CYRODEX.Shared.Enum.AcademicOfficeType TypeId { get; set; }
-    public string ApprovedBy { get; set; }
+    public short? ApprovedBy { get; set; }
     public int IOfficeID { get; set; }
     public int vOfficeID { get; set; }
     public string PanNo { get; set; }

@@ -9,4 +9,10 @@ public class DtoForSymbolNo
     public int OfficeID { get; set; }
     public int AyearID { get; set; }
     public int ClassId { get; set; }
+    public int RoomNo { get; set; }
+    public string Prefix { get; set; }
+    public string CH { get; set; }
+    public string FullName { get; set; }
+    public string SectionName { get; set; }
+    public int RollNo { get; set; }
 }

@@ -4,5 +4,6 @@ public class DtoForUserOffice
 {
     public short OfficeId { get; set; }
     public string OfficeName { get; set; }
+    public string OfficeType { get; set; }
     public short UserId { get; set; }
 }

@@ -7,6 +7,6 @@ public class DtoForPurchaseReturn
     public int LastUpdatedBy { get; set; }
     public int FYearId { get; set; }
     public int VOfficeId { get; set; }
-    public List<DtoForPurchaseDetail> PurchaseReturnDetails { get; set; }
+    public List<DtoForPurchaseReturnDetail> PurchaseReturnDetails { get; set; }
     public string Remarks { get; set; }
 }

@@ -361,7 +361,7 @@ namespace Allevik.Scoms.Accounting.Components.BookKeeping
 
             // The amount in words always follows the debit total, and it is recomputed after each
             // add, edit or delete.
-            Voucher.InWord = Voucher.Ledgers?.Sum(x=>x.DrAmount).ToString().NepaliAmountToWords();
+            Voucher.InWord = StringHelper.NepaliAmountToWords(Voucher.Ledgers?.Sum(x=>x.DrAmount).ToString());
 
             // The entry fields are cleared after every add. LedgerGridRowId is not cleared here;
             // the Enter handler clears it only when the voucher is still unbalanced.
@@ -436,7 +436,7 @@ namespace Allevik.Scoms.Accounting.Components.BookKeeping
 
                 // Only the default template of the Voucher type is used. When there are several
                 // defaults, the first one returned wins.
-                var templateMaster = templateMasters.FirstOrDefault(x => x.TemplateType == (int)TemplateTypes.Voucher && x.IsDefault);
+                var templateMaster = templateMasters.FirstOrDefault(x => x.TemplateType == (int)TemplateType.Voucher && x.IsDefault);
                 if (templateMaster == null)
                 {
                     ToastService.ShowError("Voucher template is missing, please design the voucher template first, or contact with service provider.", true);
@@ -488,7 +488,7 @@ namespace Allevik.Scoms.Accounting.Components.BookKeeping
         {
             // Remove matches by reference, so the exact grid item must be passed in.
             Voucher.Ledgers.Remove(ledger);
-            Voucher.InWord = Voucher.Ledgers?.Sum(x => x.DrAmount).ToString().NepaliAmountToWords();
+            Voucher.InWord = StringHelper.NepaliAmountToWords(Voucher.Ledgers?.Sum(x => x.DrAmount).ToString());
         }
 
         public void Dispose()

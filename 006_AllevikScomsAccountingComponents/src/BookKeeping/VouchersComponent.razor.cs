@@ -7,6 +7,7 @@ using NepDate.Extensions;
 using CYRODEX.Client.Interface.Accounting;
 using CYRODEX.Client.Interface.Auth;
 using CYRODEX.Client.Interface.General;
+using IBankClient = CYRODEX.Client.Interface.Accounting.IBankClient;
 using CYRODEX.Shared.Accounting;
 using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Shared.Dtos.Response;
@@ -220,7 +221,7 @@ public partial class VouchersComponent : ComponentBase
                 FilteredVoucherLists = VoucherLists;
             }
             else
-                FilteredVoucherLists = VoucherLists.Where(x => x.Vtype == VoucherType).ToList();
+                FilteredVoucherLists = VoucherLists.Where(x => x.VType == VoucherType).ToList();
         }
         catch (HttpRequestException ex)
         {
@@ -251,7 +252,7 @@ public partial class VouchersComponent : ComponentBase
             FilteredVoucherLists = VoucherLists;
         }
         else
-            FilteredVoucherLists = VoucherLists.Where(x => x.Vtype == VoucherType).ToList();
+            FilteredVoucherLists = VoucherLists.Where(x => x.VType == VoucherType).ToList();
     }
     private async Task GoBackAsync()
     {

@@ -97,7 +97,7 @@ public class BulkAccountingEntriesComponent : ComponentBase
             // Only the most recently saved bulk-entry voucher in the fiscal-year window is
             // reloaded. Other voucher types in the same list are skipped, and if there are none,
             // the grid stays blank for a new voucher.
-            int? masterId = tempVouchersList?.OrderByDescending(x => x.SaveDate).FirstOrDefault(x => x.Vtype == VoucherTypes.BulkAccountingEntries)?.MasterId;
+            int? masterId = tempVouchersList?.OrderByDescending(x => x.SaveDate).FirstOrDefault(x => x.VType == VoucherTypes.BulkAccountingEntries)?.MasterId;
             if (masterId != null)
             {
                 Voucher = await VoucherClient.GetVoucherByIdAsync(masterId.Value,(int)ScomsConfig.VOfficeId).ConfigureAwait(false);

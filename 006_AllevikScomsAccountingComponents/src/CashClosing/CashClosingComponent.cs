@@ -1,6 +1,5 @@
 #pragma warning disable CS8602
 using System.Net.Http;
-using CYRODEX.Client.Implement;
 using CYRODEX.Client.Interface.Accounting;
 using CYRODEX.Shared.Accounting;
 using CYRODEX.Shared.Dtos.Auth;
@@ -24,6 +23,7 @@ using Allevik.Scoms.Shared.Components.TextBox;
 using Allevik.Scoms.Shared.Enums;
 using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Services;
+using Helper = Allevik.Scoms.Shared.Helper;
 
 namespace Allevik.Scoms.Accounting.Components.CashClosing;
 
@@ -225,7 +225,7 @@ public class CashClosingComponent : ComponentBase
   {
     // Dates are compared as Nepali calendar dates. A future pick is rejected, and both SaveDate
     // and the loaded data stay on the previous day.
-    if (saveDate.ToNepaliDate() > NepaliDate.Now)
+    if (NepaliDate.Parse(saveDate) > NepaliDate.Now)
     {
       ToastService.ShowError("Future date is not allowed. Please select a valid date.", true);
       return;

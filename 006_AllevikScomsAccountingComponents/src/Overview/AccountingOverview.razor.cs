@@ -5,7 +5,6 @@ using CYRODEX.Shared;
 using CYRODEX.Shared.Accounting;
 using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Shared.Enum;
-using CYRODEX.Shared.Helper;
 using CYRODEX.Shared.Scoms;
 using CYRODEX.UI.Components.Interface;
 using Allevik.Scoms.Shared;

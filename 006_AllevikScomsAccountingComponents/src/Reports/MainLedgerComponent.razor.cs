@@ -5,12 +5,9 @@ using CYRODEX.Client.Interface.Accounting;
 using Microsoft.AspNetCore.Components.Forms;
 using CYRODEX.Shared.Accounting;
 using Microsoft.JSInterop;
-using CYRODEX.Client.Interface.Inventory;
-using CYRODEX.Shared.Database;
 using Allevik.Scoms.Shared.Constants;
 using Microsoft.AspNetCore.Components.Web;
 using System.Runtime.InteropServices.JavaScript;
-using CYRODEX.Shared.Inventory;
 using Allevik.Scoms.Shared.Components.DateRangePicker;
 using Blazored.LocalStorage;
 using System.Text.Json;
@@ -18,7 +15,6 @@ using CYRODEX.UI.Components.Interface;
 using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Components.Grid;
 using CYRODEX.Shared.Scoms;
-using Allevik.Scoms.Shared.Components.PrintArea;
 using NepDate.Extensions;
 using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared;
@@ -289,7 +285,7 @@ public class MainLedgerComponent : ComponentBase
         await ExportService.ExportToPdfAsync(
             columns,
             data,
-            footer: totalRow,
+            totalRow: totalRow,
             note,
             showSignature: true
         ).ConfigureAwait(false);
@@ -302,7 +298,7 @@ public class MainLedgerComponent : ComponentBase
             columns,
             data,
             fileName: $"Main_Ledgers_{MainLedgersForDropdown?.FirstOrDefault(x => x.Id == MainLedgerId)?.MainLedger}_{FromDate}_to_{ToDate}",
-            footer: totalRow
+            totalRow: totalRow
         ).ConfigureAwait(false);
     }
 

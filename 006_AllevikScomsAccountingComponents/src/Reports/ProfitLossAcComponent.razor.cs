@@ -10,6 +10,7 @@ namespace Allevik.Scoms.Accounting.Components.Reports
     using CYRODEX.Shared.Enum;
     using CYRODEX.Shared.Scoms;
     using CYRODEX.UI.Components.Interface;
+    using IToastService = CYRODEX.UI.Components.Interface.IToastService;
     using NepDate;
     using NepDate.Extensions;
     using Allevik.Scoms.Shared;

@@ -7,7 +7,6 @@ using CYRODEX.Client.Interface.Accounting;
 using CYRODEX.Shared;
 using CYRODEX.Shared.Accounting;
 using CYRODEX.Shared.Dtos.Auth;
-using CYRODEX.Shared.Dtos.Page;
 using CYRODEX.Shared.Enum;
 using CYRODEX.Shared.Scoms;
 using CYRODEX.Shared.Tenant;
@@ -382,9 +381,7 @@ public class TrialBalanceComponent : ComponentBase
         builder.AddComponentParameter(16, "Placeholder", "Office");
         builder.AddComponentParameter(17, "FloatingLabel", true);
         builder.AddComponentParameter(18, "EnableFilter", true);
-        // The office id is read through a cast to ClientTenant. The cast must succeed for every
-        // item in UserOffices, or rendering the list fails.
-        builder.AddComponentParameter(19, "GetItemValue", new Func<DtoForUserOffice, short>(item => ((ClientTenant)item).OfficeId));
+        builder.AddComponentParameter(19, "GetItemValue", new Func<DtoForUserOffice, short>(item => item.OfficeId));
         builder.AddComponentParameter(20, "GetItemText", new Func<DtoForUserOffice, string>(item => item.OfficeName));
         builder.AddComponentParameter(21, "SelectedValue", OfficeId);
         builder.AddComponentParameter(22, "SelectedValueChanged", EventCallback.Factory.Create<short>(this, OnOfficeChangedAsync));

@@ -9,7 +9,6 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using CYRODEX.Client.Interface.Accounting;
 using CYRODEX.Shared.Accounting;
-using CYRODEX.Shared.Accounting.Enums;
 using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Shared.Enum;
 using CYRODEX.Shared.Feedback;
@@ -211,7 +210,7 @@ public partial class CustomerSuppliersComponent : ComponentBase
     {
         (List<string> columns, List<object> data) = PrepareExportData();
 
-        await ExportService.ExportToPdfAsync(columns, data, reportTitle: "Customer/Supplier List")
+        await ExportService.ExportToPdfAsync(columns, data, title: "Customer/Supplier List")
             .ConfigureAwait(false);
     }
 
@@ -242,7 +241,7 @@ public partial class CustomerSuppliersComponent : ComponentBase
         ProviderFeedbackForSubmit = new DtoForProviderFeedback
         {
             ProviderId = customer?.AccountId.ToString(),
-            Type = ((int)ProviderTypes.Customer).ToString(),
+            Type = ((int)CustomerTypes.Customer).ToString(),
             UserId = AuthResponse.UserId,
             TenantId = AuthResponse?.OrgnId.ToString(),
             CreatedDateTime = DateTime.UtcNow,

@@ -220,7 +220,7 @@ public class VendorEntryComponent : ComponentBase
             if (Provider == null)
             {
                 ToastService.ShowError("No provider found.", true);
-                (FindByPanNo ? () => CustomerSupplier.PanNo = FindByNo : () => CustomerSupplier.ContactNo = FindByNo)();
+                ((Action)(FindByPanNo ? () => CustomerSupplier.PanNo = FindByNo : () => CustomerSupplier.ContactNo = FindByNo))();
 
                 return;
             }

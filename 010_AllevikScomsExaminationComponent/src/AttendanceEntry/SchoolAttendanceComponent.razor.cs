@@ -6,15 +6,14 @@ using Microsoft.AspNetCore.Components.Web;
 using CYRODEX.Client.Interface.Auth;
 using CYRODEX.Client.Interface.Examination;
 using CYRODEX.Shared.Dtos.Auth;
-using CYRODEX.Shared.Dtos.Examination;
 using CYRODEX.Shared.Dtos.Response;
 using CYRODEX.Shared.Enum;
 using CYRODEX.Shared.Scoms;
 using CYRODEX.UI.Components.Interface;
 using NepDate;
 using NepDate.Extensions;
-using Allevik.Scoms.Examination.Components.StudentExamMarks;
 using Allevik.Scoms.Shared;
+using Allevik.Scoms.Shared.Components.ListView;
 using Allevik.Scoms.Shared.Components.Dialog;
 using Allevik.Scoms.Shared.Components.Button;
 using Allevik.Scoms.Shared.Components.DateRangePicker;
@@ -578,8 +577,7 @@ namespace Allevik.Scoms.Examination.Components.AttendanceEntry
                 builder.AddComponentParameter(83, "Clearable", true);
                 builder.AddComponentParameter(84, "SelectedValue", SortType);
                 builder.AddComponentParameter(85, "SelectedValueChanged", EventCallback.Factory.Create<MarksSortType>(this, SortTypeChanged));
-                // Rank is left out of the sort options on this page.
-                builder.AddComponentParameter(86, "DataSource", (IEnumerable<string>)Enum.GetNames(typeof(MarksSortType)).Where(x => x != MarksSortType.Rank.ToString()).ToList());
+                builder.AddComponentParameter(86, "DataSource", (IEnumerable<string>)Enum.GetNames(typeof(MarksSortType)).ToList());
                 builder.AddComponentParameter(87, "GetItemValue", new Func<string, MarksSortType>(item => Enum.Parse<MarksSortType>(item)));
                 builder.AddComponentParameter(88, "GetItemText", new Func<string, string>(item => EnumHelper.GetDescription(Enum.Parse<MarksSortType>(item))));
                 builder.AddComponentParameter(89, "Placeholder", "Sort By");
@@ -591,9 +589,9 @@ namespace Allevik.Scoms.Examination.Components.AttendanceEntry
                 // The mobile list binds the sorted copy, while the desktop grid binds
                 // AttendanceList and sorts itself.
                 builder.AddComponentParameter(92, "DataSource", FilteredAttendanceList);
-                builder.AddComponentParameter(93, "Class", "mt-1");
+                builder.AddComponentParameter(93, "CssClass", "mt-1");
                 builder.AddComponentParameter(94, "Style", "background-color: whitesmoke");
-                builder.AddComponentParameter(95, "ItemTemplate", (RenderFragment<DtoForSchoolAttendance>)(context => itemBuilder =>
+                builder.AddComponentParameter(95, "Template", (RenderFragment<DtoForSchoolAttendance>)(context => itemBuilder =>
                 {
                     itemBuilder.OpenElement(96, "div");
                     itemBuilder.AddAttribute(97, "class", "d-flex align-items-center gap-1");

@@ -414,9 +414,9 @@ namespace Allevik.Scoms.Examination.Components.EvaluationEntry
             FilteredEvaluations = sortType switch
             {
                 default(MarksSortType) => Evaluations,
-                MarksSortType.ByRollAsc => [.. Evaluations.OrderBy(x => x.RollNo)],
-                MarksSortType.ByName => [.. Evaluations.OrderBy(x => x.FullName)],
-                MarksSortType.ByRegNoAsc => [.. Evaluations.OrderBy(x => x.StudentId)],
+                MarksSortType.RollNo => [.. Evaluations.OrderBy(x => x.RollNo)],
+                MarksSortType.StudentName => [.. Evaluations.OrderBy(x => x.FullName)],
+                MarksSortType.StudentId => [.. Evaluations.OrderBy(x => x.StudentId)],
                 _ => FilteredEvaluations,
             };
         }

@@ -1,17 +1,12 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
-using CYRODEX.Client.Exceptions;
 using CYRODEX.Shared.Dtos;
-using CYRODEX.Shared.Dtos.Examinations;
 using CYRODEX.Shared.Dtos.Response;
-using CYRODEX.Shared.DtoService.Interface;
 using CYRODEX.Shared.Enum;
 using CYRODEX.Shared.Examination;
 using CYRODEX.Shared.Scoms;
 using CYRODEX.Shared.Scoms.Examinations;
-using CYRODEX.UI.Components.ConfirmationDialog;
 using NepDate;
-using Allevik.Scoms.Examination.Services;
 using Allevik.Scoms.Shared.Dtos;
 using Allevik.Scoms.Shared.Enums;
 using Allevik.Scoms.Shared.Helper;

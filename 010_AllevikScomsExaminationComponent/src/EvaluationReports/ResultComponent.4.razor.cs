@@ -1,11 +1,9 @@
 using Microsoft.AspNetCore.Components;
-using Allevik.Scoms.Shared.BaseComponents;
 using Allevik.Scoms.Shared.Components.Grid;
 using Allevik.Scoms.Shared.Dtos;
 using Allevik.Scoms.Shared.Enums;
 using CYRODEX.Shared;
 using CYRODEX.Shared.Enum;
-using CYRODEX.Shared.Exceptions;
 using CYRODEX.Shared.Scoms;
 using System.Net.Http.Json;
 using System.Text.Json;

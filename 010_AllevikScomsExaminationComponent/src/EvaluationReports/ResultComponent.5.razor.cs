@@ -3,8 +3,6 @@ using Blazored.LocalStorage;
 using Microsoft.AspNetCore.Components;
 using CYRODEX.Shared.Enum;
 using CYRODEX.Shared.Scoms;
-using Allevik.Scoms.Datasource;
-using Allevik.Scoms.Examination.Components.ExamReports;
 using Allevik.Scoms.Utilities;
 
 namespace Allevik.Scoms.Examination.Components.EvaluationReports;

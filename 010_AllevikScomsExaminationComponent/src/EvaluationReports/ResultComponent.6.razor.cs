@@ -1,25 +1,14 @@
 using Microsoft.AspNetCore.Components;
-using CYRODEX.Client.Service.GeneralReport;
-using CYRODEX.Client.Service.Scoms;
 using CYRODEX.Shared.Enum;
 using CYRODEX.Shared.Scoms;
-using CYRODEX.UI.Components.Shared.Morden;
-using Allevik.Scoms.Examination.Components.ViewModels;
-using Allevik.Scoms.Examination.Models;
-using Allevik.Scoms.Shared.Components.ActionSheet;
 using Allevik.Scoms.Shared.Components.Button;
-using Allevik.Scoms.Shared.Components.ComboBox;
 using Allevik.Scoms.Shared.Components.DropdDownList;
 using Allevik.Scoms.Shared.Components.Grid;
 using Allevik.Scoms.Shared.Components.Radio;
 using Allevik.Scoms.Shared.Components.Spinner;
 using Allevik.Scoms.Shared.Components.TextBox;
-using Allevik.Scoms.Shared.Components.Toast;
 using Allevik.Scoms.Shared.Dtos;
 using Allevik.Scoms.Shared.Enums;
-using Allevik.Scoms.Shared.Extensions;
-using Allevik.Scoms.Shared.Helpers;
-using Allevik.Scoms.Shared.Models;
 using Allevik.Scoms.Shared.Services;
 using System.Net.Http.Json;
 

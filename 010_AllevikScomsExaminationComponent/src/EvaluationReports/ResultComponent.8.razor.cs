@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Components.Rendering;
 using CYRODEX.Shared.Scoms;
 using Allevik.Scoms.Shared.Dtos;
 using Allevik.Scoms.Shared.Enums;
-using static Allevik.Scoms.Examination.Tabulations.ResultsheetClass;
 
 namespace Allevik.Scoms.Examination.Components.EvaluationReports
 {

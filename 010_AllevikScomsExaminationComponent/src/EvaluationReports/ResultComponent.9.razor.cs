@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using CYRODEX.Client;
-using CYRODEX.Client.Helper;
 using CYRODEX.Shared.General;
 using CYRODEX.Shared.Scoms;
 using NepDate;

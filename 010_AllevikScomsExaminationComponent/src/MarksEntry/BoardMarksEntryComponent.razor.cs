@@ -10,7 +10,6 @@ using CYRODEX.Client.Interface.Examination;
 using CYRODEX.Client.Interface.HRM;
 using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Shared.Dtos.Scoms.UgcReport;
-using CYRODEX.Shared.Dtos.Settings;
 using CYRODEX.Shared.Scoms;
 using CYRODEX.UI.Components.Interface;
 using Allevik.Scoms.Shared;
@@ -184,7 +183,7 @@ public class BoardMarksEntryComponent : Shared.Components.Dynamic.DynamicMenuCom
                 // the lookup throws and lands in the generic catch.
                 Subjects = await AssignmentClient.GetTeacherSubjectsForMarkEntryAsync(ClassId,
                         sectionId: 0,
-                        ExamTypeId, ScomsConfig.UserYear, (short)AuthResponse?.EmployeeInfo?.StaffId!.Value)
+                        ExamTypeId, ScomsConfig.UserYear, (short)AuthResponse?.EmployeeInfo?.StaffId)
                     .ConfigureAwait(false);
                 // Returning here skips the admin query, and the finally block still clears the
                 // spinner.

@@ -3,25 +3,14 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using CYRODEX.Client;
-using CYRODEX.Client.Components.ConfirmDialog;
-using CYRODEX.Client.Components.ScomsMessageBox;
-using CYRODEX.Shared.Api.Auth;
 using CYRODEX.Shared.Dtos;
 using CYRODEX.Shared.Dtos.Auth;
-using CYRODEX.Shared.Extensions;
 using CYRODEX.Shared.Scoms;
-using CYRODEX.UI.Components.Button;
-using CYRODEX.UI.Components.Radio;
-using Allevik.Scoms.Examination.Api;
-using Allevik.Scoms.Shared.Components.BootstrapTable;
 using Allevik.Scoms.Shared.Components.DropdDownList;
-using Allevik.Scoms.Shared.Components.ScomsForm;
 using Allevik.Scoms.Shared.Enums;
-using Allevik.Scoms.Shared.Events;
-using Allevik.Scoms.Shared.Helpers;
 using Allevik.Scoms.Shared.Services;
+using Allevik.Scoms.Shared.Components.Radio;
 using System.Text.Json;
-using static Allevik.Scoms.Shared.Components.BootstrapTable.BootstrapTable<CYRODEX.Shared.Scoms.DtoForStudentsMark>;
 using static System.Runtime.InteropServices.JavaScript.JSType;
 
 namespace Allevik.Scoms.Examination.Components.MarksEntry
@@ -61,7 +50,7 @@ namespace Allevik.Scoms.Examination.Components.MarksEntry
             __builder2.CloseElement();
             // The source summary is always built, even when FromSubjectId matches nothing, in
             // which case it shows empty values.
-            BuildSubjectMarkSummary(__builder2, 16, MoveSubjectMark.FromSubjectId);
+            BuildSubjectMarkSummary(__builder2, 16, (short)MoveSubjectMark.FromSubjectId);
             __builder2.CloseElement();
 
             __builder2.OpenElement(17, "div");
@@ -87,7 +76,7 @@ namespace Allevik.Scoms.Examination.Components.MarksEntry
             // below counts as no selection.
             if (MoveSubjectMark.ToSubjectId > 0)
             {
-                BuildSubjectMarkSummary(__builder2, 30, MoveSubjectMark.ToSubjectId);
+                BuildSubjectMarkSummary(__builder2, 30, (short)MoveSubjectMark.ToSubjectId);
             }
             __builder2.CloseElement();
 
@@ -147,8 +136,8 @@ namespace Allevik.Scoms.Examination.Components.MarksEntry
             // Two-way bound choice between printing with marks (true) and without (false);
             // ValueChanged writes the chosen value to WithMarks.
             __builder2.OpenComponent<ScomsRadioGroup<bool>>(0);
-            __builder2.AddComponentParameter(1, "Value", WithMarks);
-            __builder2.AddComponentParameter(2, "ValueChanged", EventCallback.Factory.Create<bool>(this, new Action<bool>(value => WithMarks = value)));
+            __builder2.AddComponentParameter(1, "SelectedOption", WithMarks);
+            __builder2.AddComponentParameter(2, "SelectedOptionChanged", EventCallback.Factory.Create<bool>(this, new Action<bool>(value => WithMarks = value)));
             __builder2.AddComponentParameter(3, "ChildContent", (RenderFragment)(__builder3 =>
             {
                 __builder3.OpenComponent<ScomsRadio<bool>>(4);

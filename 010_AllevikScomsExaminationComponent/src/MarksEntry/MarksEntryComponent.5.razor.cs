@@ -12,7 +12,7 @@ namespace Allevik.Scoms.Examination.Components.MarksEntry
         /// list is emptied first so rows from the previous selection are not shown while the
         /// request is pending.
         /// </summary>
-        private async Task GetTeacherSubjectMarksAsync()
+        private async Task LoadStudentsWithMarksEntryAsync()
         {
             try
             {

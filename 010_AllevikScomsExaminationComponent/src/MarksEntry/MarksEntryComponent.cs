@@ -5,7 +5,6 @@ using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
-using CYRODEX.Client.Exceptions;
 using CYRODEX.Client.Interface.Auth;
 using CYRODEX.Client.Interface.HRM;
 using CYRODEX.Client.Interface.Examination;
@@ -16,10 +15,8 @@ using CYRODEX.Shared.Scoms;
 using CYRODEX.UI.Components.Interface;
 using Newtonsoft.Json;
 using Allevik.Scoms.Shared;
-using Allevik.Scoms.Shared.Components.Display;
 using Allevik.Scoms.Shared.Components.Grid;
 using Allevik.Scoms.Shared.Enums;
-using Allevik.Scoms.Shared.Exceptions;
 using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Services;
@@ -50,10 +47,8 @@ namespace Allevik.Scoms.Examination.Components.MarksEntry
         [Parameter] public EventCallback<DtoForStudentsMark> OnGradeInputChanged { get; set; }
         
 
-        public DtoForStudentMarkEntry StudentMarkEntry { get; set; }
         public List<DtoForStudentsMark> StudentsMarks { get; set; }
         public List<DtoForStudentsMark> FilteredStudentsMarks { get; set; }
-        public List<DtoForSubjectsWithMark> Subjects { get; set; }
         public DtosForOrgnAuthResponse AuthResponse { get; set; }
         public DtoForOfficeDetail OfficeDetail { get; set; }
         public bool ShowStudents { get; set; }
@@ -63,12 +58,8 @@ namespace Allevik.Scoms.Examination.Components.MarksEntry
         public short SectionId { get; set; }
         public short ExamTypeId { get; set; }
         public string ClassName { get; set; }
-        public string SectionName { get; set; }
         public string ExamTypeName { get; set; }
-        public short SubjectId { get; set; }
         public bool ShowSpinner { get; set; }
-        public bool IsOptional { get; set; }
-        public ScomsGridView<DtoForStudentsMark> MarksEntryGridView { get; set; }
         public bool ShowDeleteConfirmationDialog { get; set; }
         public bool ShowMarksTransferDialog { get; set; }
         public string MarksTransferDialogPrimaryBtnText { get; set; }
@@ -76,11 +67,9 @@ namespace Allevik.Scoms.Examination.Components.MarksEntry
         public bool ShowPrintConfirmationDialog { get; set; }
         public DtoForSubMenus SubMenu { get; set; }
         public string PdfUrl { get; set; }
-        public bool IsMobileDevice { get; set; }
         public List<string> UserRoles { get; set; }
         public bool MarksFromEvaluation { get; set; }
         public bool ShowImportMarksFromEvaluationDialog { get; set; }
-        public bool DisableMarksEntry { get; set; }
         public MarksSortType MarksSortType { get; set; }
         public float GlobalThMarks { get; set; }
         public float GlobalPrMarks { get; set; }

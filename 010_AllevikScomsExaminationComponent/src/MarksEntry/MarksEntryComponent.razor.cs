@@ -5,7 +5,6 @@ using CYRODEX.Shared.Scoms;
 using Allevik.Scoms.Shared.Components.Grid;
 using Allevik.Scoms.Shared.Enums;
 using Allevik.Scoms.Shared.Interface;
-using static Allevik.Scoms.Examination.Components.EditMarks.EditMarksConfirmationForm;
 
 namespace Allevik.Scoms.Examination.Components.MarksEntry;
 
@@ -122,15 +121,15 @@ public partial class MarksEntryComponent : ComponentBase
     {
         MarksSortType = sortType;
 
-        // Unknown sort types leave the current filtered list unchanged; None shares the
+        // Unknown sort types leave the current filtered list unchanged; the default shares the
         // StudentsMarks list instead of copying it.
         FilteredStudentsMarks = sortType switch
         {
-            MarksSortType.None => StudentsMarks,
-            MarksSortType.SortByStNoAscending => StudentsMarks.OrderBy(x => x.RollNo).ToList(),
-            MarksSortType.SortBySymbolNo => StudentsMarks.OrderBy(x => x.ExamSymbolNo).ToList(),
-            MarksSortType.SortByName => StudentsMarks.OrderBy(x => x.StudentName).ToList(),
-            MarksSortType.SortByIdAscending => StudentsMarks.OrderBy(x => x.StudentId).ToList(),
+            default(MarksSortType) => StudentsMarks,
+            MarksSortType.RollNo => StudentsMarks.OrderBy(x => x.RollNo).ToList(),
+            MarksSortType.SymbolNo => StudentsMarks.OrderBy(x => x.ExamSymbolNo).ToList(),
+            MarksSortType.StudentName => StudentsMarks.OrderBy(x => x.StudentName).ToList(),
+            MarksSortType.StudentId => StudentsMarks.OrderBy(x => x.StudentId).ToList(),
 
             _ => FilteredStudentsMarks
         };

@@ -6,8 +6,6 @@ using CYRODEX.Client.Interface.General;
 using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Shared.Dtos.Response;
 using CYRODEX.Shared.Enum;
-using CYRODEX.Shared.Paths;
-using CYRODEX.Shared.Responses;
 using CYRODEX.Shared.Scoms;
 using CYRODEX.UI.Components.Interface;
 using Allevik.Scoms.Shared.Components.Dialog;
@@ -544,7 +542,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 // Inactive exam types are dropped before the first one is picked. With none left,
                 // ExamTypeId is 0.
                 ExamTypes = ExamTypes.Where(x => x.IsActive).ToList();
-                ExamTypeId = ExamTypes.FirstOrDefault()?.ExamTypeID ?? 0;
+                ExamTypeId = (short)(ExamTypes.FirstOrDefault()?.ExamTypeId ?? 0);
 
                 await RefreshSubjectsWithMarks().ConfigureAwait(false);
             }
@@ -686,7 +684,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
 
                 // The class and subject come from the row captured in OpenConfirmationDialog,
                 // while year and office come from the session.
-                Response response = await ClassSubjectService.DeleteClassSubjectAsync(ClassSubject.ClassId, ClassSubject.SubjectId, YearId, OfficeId, levelId).ConfigureAwait(false);
+                Response response = await ClassSubjectService.DeleteClassSubjectAsync((short)ClassSubject.ClassId, (short)ClassSubject.SubjectId, YearId, OfficeId, levelId).ConfigureAwait(false);
 
                 if (!response.IsSuccess)
                 {

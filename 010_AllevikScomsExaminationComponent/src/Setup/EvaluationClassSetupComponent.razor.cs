@@ -5,7 +5,6 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using CYRODEX.Client.Interface.General;
 using CYRODEX.Shared.Dtos.Auth;
-using CYRODEX.Shared.PagingCommons;
 using CYRODEX.Shared.Scoms;
 using CYRODEX.Shared.Scoms.Examinations;
 using CYRODEX.UI.Components.Interface;
@@ -16,10 +15,10 @@ using Allevik.Scoms.Shared.Components.Dialog;
 using Allevik.Scoms.Shared.Components.DropdDownList;
 using Allevik.Scoms.Shared.Components.Grid;
 using Allevik.Scoms.Shared.Components.Spinner;
+using Allevik.Scoms.Shared.Components.NumericTextBox;
 using Allevik.Scoms.Shared.Components.TextBox;
 using Allevik.Scoms.Shared.Enums;
 using Allevik.Scoms.Shared.Helper;
-using Allevik.Scoms.Shared.Models.Button;
 using Allevik.Scoms.Shared.Services;
 
 namespace Allevik.Scoms.Examination.Components.Setup
@@ -129,7 +128,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 ExamTypes = ExamTypes.Where(x => x.IsActive).ToList();
                 // An empty active list makes .Value throw. The catch below reports it and the grid
                 // keeps its previous rows.
-                await OnExamTypeChangedAsync((ExamTypes?.FirstOrDefault()?.ExamTypeID).Value).ConfigureAwait(false);
+                await OnExamTypeChangedAsync((short)(ExamTypes?.FirstOrDefault()?.ExamTypeId).Value).ConfigureAwait(false);
             }
             catch (HttpRequestException ex)
             {
@@ -413,7 +412,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
             builder.OpenComponent<ScomsDropdownList<short, DtoForExamType>>(54);
             builder.AddComponentParameter(55, "EnableFilter", true);
             builder.AddComponentParameter(56, "Label", "Exam Type");
-            builder.AddComponentParameter(57, "GetItemValue", new Func<DtoForExamType, short>(item => item.ExamTypeID));
+            builder.AddComponentParameter(57, "GetItemValue", new Func<DtoForExamType, short>(item => (short)item.ExamTypeId));
             builder.AddComponentParameter(58, "GetItemText", new Func<DtoForExamType, string>(item => item.ExamType));
             builder.AddComponentParameter(59, "SelectedValue", ExamTypeId);
             builder.AddComponentParameter(60, "SelectedValueChanged", EventCallback.Factory.Create<short>(this, OnExamTypeChangedAsync));

@@ -198,7 +198,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 // Only active exam types can be chosen. If there are none, the routines are not
                 // reloaded.
                 ExamTypes = ExamTypes.Where(x => x.IsActive).ToList();
-                ExamTypeId = ExamTypes.FirstOrDefault()?.ExamTypeID ?? 0;
+                ExamTypeId = (short)(ExamTypes.FirstOrDefault()?.ExamTypeId ?? 0);
 
 
 

@@ -279,14 +279,14 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 DisablePrimaryButton = false;
                 // An ExamTypeID above zero means an existing record to edit. Zero, as in the empty
                 // instance from the Add button, means a new one.
-                PrimaryButtonText = examType.ExamTypeID > 0 ? "Update" : "Add";
-                PanelTitle = examType.ExamTypeID > 0 ? "Edit Exam Type" : "Add Exam Type";
+                PrimaryButtonText = examType.ExamTypeId > 0 ? "Update" : "Add";
+                PanelTitle = examType.ExamTypeId > 0 ? "Edit Exam Type" : "Add Exam Type";
                 // Editing loads a fresh copy from the service instead of using the grid row, so
                 // edits in the panel don't touch the row shown in the grid. A new record starts
                 // under the currently selected level and as active.
-                ExamType = examType.ExamTypeID > 0 ? await ExamTypeService.GetExamTypeAsync(examType.ExamTypeID).ConfigureAwait(false) : new DtoForExamType()
+                ExamType = examType.ExamTypeId > 0 ? await ExamTypeService.GetExamTypeAsync((short)examType.ExamTypeId).ConfigureAwait(false) : new DtoForExamType()
                 {
-                    LevelID = LevelId,
+                    LevelId = LevelId,
                     IsActive = true
                 };
                 // A snapshot of the name and status as loaded. DisablePrimaryBtn compares the
@@ -342,7 +342,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 // Disabling the button blocks a second click while the request is in flight. The
                 // label shows the pending action, such as "Adding..." for a new record.
                 DisablePrimaryButton = true;
-                PrimaryButtonText = ExamType!.ExamTypeID > 0 ? "Updating..." : "Adding...";
+                PrimaryButtonText = ExamType!.ExamTypeId > 0 ? "Updating..." : "Adding...";
                 // Surrounding spaces are removed before sending, so " Final " is saved as "Final".
                 // This matches the trimmed comparison in DisablePrimaryBtn.
                 ExamType!.ExamType = ExamType?.ExamType?.Trim();
@@ -359,7 +359,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 await RefreshExamTypesAsync().ConfigureAwait(false);
                 // The message is chosen from ExamTypeID on the submitted instance, the same test
                 // that chose the button text.
-                ToastService.ShowSuccess(ExamType!.ExamTypeID > 0 ? "Exam type updated successfully" : "Exam type added successfully");
+                ToastService.ShowSuccess(ExamType!.ExamTypeId > 0 ? "Exam type updated successfully" : "Exam type added successfully");
             }
             catch (HttpRequestException ex)
             {

@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using CYRODEX.Client.Interface.Examination;
 using CYRODEX.Client.Interface.General;
-using CYRODEX.Shared.Audit;
 using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Shared.Enum;
 using CYRODEX.Shared.Scoms;
@@ -152,7 +151,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 // none are active, ExamTypeId becomes 0 and the grid filter matches no setups that
                 // carry a real type.
                 ExamTypes = ExamTypes.Where(x => x.IsActive).ToList();
-                ExamTypeId = ExamTypes.FirstOrDefault()?.ExamTypeID ?? 0;
+                ExamTypeId = (short)(ExamTypes.FirstOrDefault()?.ExamTypeId ?? 0);
             }
             catch (HttpRequestException ex)
             {
@@ -432,7 +431,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 builder.AddComponentParameter(47, "Label", "Exam Type");
                 builder.AddComponentParameter(48, "EnableFilter", true);
                 builder.AddComponentParameter(49, "FloatingLabel", true);
-                builder.AddComponentParameter(50, "GetItemValue", new Func<DtoForExamType, short>(item => item.ExamTypeID));
+                builder.AddComponentParameter(50, "GetItemValue", new Func<DtoForExamType, short>(item => (short)item.ExamTypeId));
                 builder.AddComponentParameter(51, "GetItemText", new Func<DtoForExamType, string>(item => item.ExamType));
                 builder.AddComponentParameter(52, "SelectedValue", ExamTypeId);
                 builder.AddComponentParameter(53, "SelectedValueChanged", EventCallback.Factory.Create<short>(this, new Action<short>(OnExaminationChanged)));
@@ -595,7 +594,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 panelBuilder.AddComponentParameter(144, "Label", "Exam Type");
                 panelBuilder.AddComponentParameter(145, "EnableFilter", true);
                 panelBuilder.AddComponentParameter(146, "EnableRequiredSymbol", true);
-                panelBuilder.AddComponentParameter(147, "GetItemValue", new Func<DtoForExamType, short>(item => item.ExamTypeID));
+                panelBuilder.AddComponentParameter(147, "GetItemValue", new Func<DtoForExamType, short>(item => (short)item.ExamTypeId));
                 panelBuilder.AddComponentParameter(148, "GetItemText", new Func<DtoForExamType, string>(item => item.ExamType));
                 panelBuilder.AddComponentParameter(149, "Placeholder", "Exam Type");
                 panelBuilder.AddComponentParameter(150, "DataSource", (IEnumerable<DtoForExamType>)ExamTypes);

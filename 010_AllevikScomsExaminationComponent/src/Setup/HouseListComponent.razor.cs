@@ -254,7 +254,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
                     //Set Dynamic Primary button
                     PrimaryButtonText = "Update";
                     //Call API to Get details based on Id
-                    House = await HouseClient!.GetHouseAsync(house.Id).ConfigureAwait(false);
+                    House = await HouseClient!.GetHouseAsync((short)house.Id).ConfigureAwait(false);
                     PanelTitle = "Edit House";
                 }
 

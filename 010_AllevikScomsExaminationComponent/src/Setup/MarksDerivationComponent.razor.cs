@@ -227,7 +227,7 @@ public class MarksDerivationComponent : ComponentBase
             ExamTypes = ExamTypes.Where(x => x.IsActive).ToList();
             // Falls back to 0 when no exam type is active. The class-change handler reads 0 as
             // "none" and clears the grid instead of querying.
-            ExamTypeId = ExamTypes?.FirstOrDefault()?.ExamTypeID ?? default;
+            ExamTypeId = (short)(ExamTypes?.FirstOrDefault()?.ExamTypeId ?? default);
         }
         catch (HttpRequestException httpEx)
         {
@@ -245,7 +245,7 @@ public class MarksDerivationComponent : ComponentBase
         // DExamTypeId shows an error and leaves the list unchanged.
         if (MarkDerivations.Any(x => x.DExamTypeId == DExamTypeId))
         {
-            ToastService.ShowError(ExamTypes?.FirstOrDefault(x => x.ExamTypeID == DExamTypeId)?.ExamType + " already selected");
+            ToastService.ShowError(ExamTypes?.FirstOrDefault(x => x.ExamTypeId == DExamTypeId)?.ExamType + " already selected");
             return;
         }
 
@@ -255,7 +255,7 @@ public class MarksDerivationComponent : ComponentBase
         var markDerivation = new DtoForMarkDerivation
         {
             ExamTypeId = ExamTypeId,
-            ExamType = ExamTypes?.FirstOrDefault(x => x.ExamTypeID == DExamTypeId)?.ExamType ?? string.Empty,
+            ExamType = ExamTypes?.FirstOrDefault(x => x.ExamTypeId == DExamTypeId)?.ExamType ?? string.Empty,
             DExamTypeId = DExamTypeId,
             ThPc = ThPercentage,
             PrPc = PrPercentage
@@ -509,7 +509,7 @@ public class MarksDerivationComponent : ComponentBase
             builder.AddComponentParameter(45, "SelectedValue", ExamTypeId);
             builder.AddComponentParameter(46, "SelectedValueChanged", EventCallback.Factory.Create<short>(this, ExamTypeChangedAsync));
             builder.AddComponentParameter(47, "GetItemText", (Func<DtoForExamType, string>)(item => item.ExamType));
-            builder.AddComponentParameter(48, "GetItemValue", (Func<DtoForExamType, short>)(item => item.ExamTypeID));
+            builder.AddComponentParameter(48, "GetItemValue", (Func<DtoForExamType, short>)(item => (short)item.ExamTypeId));
             builder.AddComponentParameter(49, "Placeholder", "Exam Type");
             builder.CloseComponent();
             builder.CloseElement();
@@ -541,7 +541,7 @@ public class MarksDerivationComponent : ComponentBase
                 builder.AddComponentParameter(66, "Label", "Derived Exam Type");
                 builder.AddComponentParameter(67, "DataSource", ExamTypes?.Where(x => x.IsActive));
                 builder.AddComponentParameter(68, "GetItemText", (Func<DtoForExamType, string>)(item => item.ExamType));
-                builder.AddComponentParameter(69, "GetItemValue", (Func<DtoForExamType, short>)(item => item.ExamTypeID));
+                builder.AddComponentParameter(69, "GetItemValue", (Func<DtoForExamType, short>)(item => (short)item.ExamTypeId));
                 builder.AddComponentParameter(70, "Placeholder", "Derived Exam Type");
                 builder.AddComponentParameter(71, "SelectedValue", DExamTypeId);
                 builder.AddComponentParameter(72, "SelectedValueChanged", EventCallback.Factory.Create<short>(this, value => DExamTypeId = value));

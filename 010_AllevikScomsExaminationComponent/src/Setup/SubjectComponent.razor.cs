@@ -164,7 +164,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 PrimaryButtonText = subject.SubjectId > 0 ? "Update" : "Add";
                 PanelTitle = subject.SubjectId > 0 ? "Edit Subject" : "Add Subject";
                 Subject = subject.SubjectId > 0
-                    ? await SubjectService.SubjectAsync(subject.SubjectId).ConfigureAwait(false)
+                    ? await SubjectService.SubjectAsync((short)subject.SubjectId).ConfigureAwait(false)
                     : new DtoForSubject();
                 // For an edit, the code comes from the grid row that was clicked, not from the
                 // fetched record. For an add, the code is the next number after the current

@@ -133,9 +133,9 @@ namespace Allevik.Scoms.Examination.Components.Setup
             try
             {
                 ShowSpinner = true;
-                SubMenu = MenuService.GetSubMenu(ApplicationUrl: $"/{ApplicationUrl}",
-                                                 MenuUrl: $"/{MenuUrl}",
-                                                 SubMenuId: SubMenuId);
+                SubMenu = MenuService.GetSubMenu(applicationUrl: $"/{ApplicationUrl}",
+                                                 mainMenuUrl: $"/{MenuUrl}",
+                                                 subMenuId: SubMenuId);
 
 
                 AuthResponse = await LocalStorageService.GetItemAsync<DtosForOrgnAuthResponse>("orgnInfo").ConfigureAwait(false);

@@ -6,8 +6,6 @@ using CYRODEX.Client.Interface.HRM;
 using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Shared.Dtos.Response;
 using CYRODEX.Shared.Enum;
-using CYRODEX.Shared.Extensions;
-using CYRODEX.Shared.Messages.Errors;
 using CYRODEX.Shared.Scoms;
 using CYRODEX.UI.Components.Interface;
 using Allevik.Scoms.Shared.Components.Button;
@@ -29,7 +27,6 @@ using NepDate;
 using NepDate.Extensions;
 using Microsoft.AspNetCore.Components.CompilerServices;
 using System.IO;
-using CYRODEX.Shared.Helpers;
 using Microsoft.JSInterop;
 using System.Net.Http;
 using System.Collections.Generic;
@@ -405,7 +402,7 @@ public class EmployeeAttendanceSubmissionComponent : ComponentBase
 
         // The file name includes the selected date, so exports for different days get different
         // names.
-        await ExportService.ExportToExcelAsync(columns: columns, data: data, title: $"Daily Staff Attendance Report", fileName: $"Employee_Attendance_Submission_{SelectedDate}");
+        await ExportService.ExportToExcelAsync(columns: columns, data: data, fileName: $"Employee_Attendance_Submission_{SelectedDate}");
     }
 
     private bool DisableExportBtn()
@@ -501,11 +498,9 @@ public class EmployeeAttendanceSubmissionComponent : ComponentBase
         else
         {
             builder.OpenComponent<ScomsGridView<DtoForStaffAttendance>>(34);
-            builder.AddComponentParameter(35, "Items", Attendances);
-            builder.AddComponentParameter(36, "Scrollable", true);
+            builder.AddComponentParameter(35, "DataSource", Attendances);
             builder.AddComponentParameter(37, "Height", "60vh");
-            builder.AddComponentParameter(38, "Resizable", true);
-            builder.AddComponentParameter(39, "RowColorProvider", (Func<DtoForStaffAttendance, string>)RowColorProvider);
+            builder.AddComponentParameter(39, "SetGridRowColor", (Func<DtoForStaffAttendance, string>)RowColorProvider);
             builder.AddAttribute(40, "ChildContent", (RenderFragment)BuildGridColumns);
             // Keeps the grid instance for search, column selection and export.
             builder.AddComponentReferenceCapture(41, grid => AttendanceGrid = (ScomsGridView<DtoForStaffAttendance>)grid);

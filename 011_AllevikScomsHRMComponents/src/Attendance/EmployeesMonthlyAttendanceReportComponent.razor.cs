@@ -5,7 +5,6 @@ using Microsoft.JSInterop;
 using CYRODEX.Client.Interface.HRM;
 using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Shared.Enum;
-using CYRODEX.Shared.Helpers;
 using CYRODEX.Shared.Scoms;
 using NepDate.Extensions;
 using Allevik.Scoms.Shared.Components.Grid;

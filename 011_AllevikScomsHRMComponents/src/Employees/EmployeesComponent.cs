@@ -207,7 +207,7 @@ public class EmployeesComponent : ComponentBase, IAsyncDisposable
     private static string RowColorProvider(DtoForEmployeeDashboard employeeInfo)
     {
         // Staff not marked present get a light red row.
-        return employeeInfo.Status != AttendanceStatusType.Present ? "#FFEBEB" : "#FFFFFF";
+        return employeeInfo.Status != AttendanceStatusType.Present.ToString() ? "#FFEBEB" : "#FFFFFF";
     }
 
     /// <summary>
@@ -799,7 +799,6 @@ public class EmployeesComponent : ComponentBase, IAsyncDisposable
 
             content.OpenElement(204, "div");
             content.OpenComponent<ScomsMaskTextBox>(205);
-            content.AddComponentParameter(206, "TValue", "string");
             content.AddComponentParameter(207, "OnInput",
                 EventCallback.Factory.Create<string>(this, InputStaffPhoneNumber));
             content.AddComponentParameter(208, "Mask", "0000000000");

@@ -12,7 +12,6 @@ using Allevik.Scoms.Shared.Services;
 using CYRODEX.Client.Interface.General;
 using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Shared.Enum;
-using CYRODEX.Shared.Helpers;
 using CYRODEX.Shared.Scoms;
 using CYRODEX.Client.Interface.HRM;
 using CYRODEX.Shared.Dtos;

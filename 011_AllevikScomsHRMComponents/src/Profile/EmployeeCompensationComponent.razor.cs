@@ -81,7 +81,7 @@ public class EmployeeCompensationComponent: ComponentBase
         }
         catch (Exception e)
         {
-            ToastService.ShowError(e.Message, autoClose: true);
+            ToastService.ShowError(e.Message, useAlertContainer: false);
         }
         finally
         {
@@ -131,7 +131,7 @@ public class EmployeeCompensationComponent: ComponentBase
             }
             catch (Exception rs)
             {
-                ToastService.ShowError(rs.Message, autoClose: true);
+                ToastService.ShowError(rs.Message, useAlertContainer: false);
             }
         }
         finally
@@ -158,7 +158,7 @@ public class EmployeeCompensationComponent: ComponentBase
         }
         catch(Exception ex)
         {
-            ToastService.ShowError(ex.Message, autoClose: true);
+            ToastService.ShowError(ex.Message, useAlertContainer: false);
         }
         finally
         {
@@ -339,7 +339,7 @@ public class EmployeeCompensationComponent: ComponentBase
         }
         catch (Exception ex)
         {
-            ToastService.ShowError(ex.Message, autoClose: true);
+            ToastService.ShowError(ex.Message, useAlertContainer: false);
         }
         finally
         {
@@ -398,7 +398,7 @@ public class EmployeeCompensationComponent: ComponentBase
             }
             else
             {
-                ToastService.ShowError(res.Message, autoClose: true);
+                ToastService.ShowError(res.Message, useAlertContainer: false);
             }
         }
         catch (HttpRequestException exception)
@@ -407,7 +407,7 @@ public class EmployeeCompensationComponent: ComponentBase
         }
         catch (Exception ex)
         {
-            ToastService.ShowError(ex.Message, autoClose: true);
+            ToastService.ShowError(ex.Message, useAlertContainer: false);
         }
     }
 

@@ -8,12 +8,9 @@ using CYRODEX.Shared.Accounting;
 using CYRODEX.Shared.Dtos.Address;
 using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Shared.Dtos.Response;
-using CYRODEX.Shared.Dtos.Search;
 using CYRODEX.Shared.Enum;
-using CYRODEX.Shared.Extensions;
 using CYRODEX.Shared.HRM;
 using CYRODEX.Shared.Scoms;
-using CYRODEX.Shared.Student;
 using CYRODEX.Shared.Validation;
 using CYRODEX.UI.Components.Interface;
 using NepDate;
@@ -25,7 +22,6 @@ using Allevik.Scoms.Shared.Components.DropdDownList;
 using Allevik.Scoms.Shared.Components.MaskTextBox;
 using Allevik.Scoms.Shared.Components.Spinner;
 using Allevik.Scoms.Shared.Components.TextBox;
-using Allevik.Scoms.Shared.Dtos.General;
 using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Interface;
 using System;
@@ -56,7 +52,7 @@ public partial class EmployeeFormComponent : ComponentBase
     public IToastService ToastService { get; set; }
 
     [Inject]
-    public IBankClient BankClient { get; set; }
+    public CYRODEX.Client.Interface.Accounting.IBankClient BankClient { get; set; }
 
     [Inject]
     public IOfficeClient OfficeClient { get; set; }

@@ -48,7 +48,7 @@ public class EmployeeFundAllowanceComponent : ComponentBase
         }
         catch (HttpRequestException ex)
         {
-            Helper.HandleException.HttpRequestException(ex, ToastService);
+            Shared.Helper.HandleException.HttpRequestException(ex, ToastService);
         }
         catch(Exception ex)
         {
@@ -76,7 +76,7 @@ public class EmployeeFundAllowanceComponent : ComponentBase
         {
             // On failure FundAllowList keeps its previous value, which is null before the first
             // successful load, and that value is passed to the list or grid as Items.
-            Helper.HandleException.HttpRequestException(ex, ToastService);
+            Shared.Helper.HandleException.HttpRequestException(ex, ToastService);
         }
         catch (Exception ex)
         {
@@ -186,12 +186,11 @@ public class EmployeeFundAllowanceComponent : ComponentBase
 
             builder.OpenComponent<ScomsListViewComponent<DtoForStaffFA>>(21);
             builder.AddComponentParameter(22, "Height", "94%");
-            builder.AddComponentParameter(23, "Items", FundAllowList);
-            builder.AddComponentParameter(24, "AllowSearch", true);
-            builder.AddComponentParameter(25, "Gap", 3);
-            builder.AddComponentParameter(26, "Class", "mt-1");
+            builder.AddComponentParameter(23, "DataSource", FundAllowList);
+            builder.AddComponentParameter(24, "EnableSearch", true);
+            builder.AddComponentParameter(26, "CssClass", "mt-1");
             builder.AddComponentParameter(27, "Style", "background-color: whitesmoke");
-            builder.AddComponentParameter(28, "ItemTemplate", itemTemplate);
+            builder.AddComponentParameter(28, "Template", itemTemplate);
             builder.CloseComponent();
         }
         else
@@ -226,14 +225,12 @@ public class EmployeeFundAllowanceComponent : ComponentBase
             };
 
             builder.OpenComponent<ScomsGrid<DtoForStaffFA>>(45);
-            builder.AddComponentParameter(46, "Items", FundAllowList);
+            builder.AddComponentParameter(46, "DataSource", FundAllowList);
             builder.AddComponentParameter(47, "PageSize", 10);
-            builder.AddComponentParameter(48, "AllowPaging", true);
-            builder.AddComponentParameter(49, "AllowSorting", true);
-            builder.AddComponentParameter(50, "AllowSearch", true);
-            builder.AddComponentParameter(51, "IsStriped", true);
-            builder.AddComponentParameter(52, "HeaderTemplate", headerTemplate);
-            builder.AddComponentParameter(57, "RowTemplate", rowTemplate);
+            builder.AddComponentParameter(48, "ShowPagination", true);
+            builder.AddComponentParameter(51, "StripedEnable", true);
+            builder.AddComponentParameter(52, "GridHeader", headerTemplate);
+            builder.AddComponentParameter(57, "GridRow", rowTemplate);
             // The capture keeps FundAllowGrid current whenever the grid is recreated, such as
             // after the spinner has been shown.
             builder.AddComponentReferenceCapture(69, grid => FundAllowGrid = (ScomsGrid<DtoForStaffFA>)grid);

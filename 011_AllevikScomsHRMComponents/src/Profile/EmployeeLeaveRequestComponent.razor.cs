@@ -64,7 +64,7 @@ namespace Allevik.Scoms.HRM.Components.Profile
 
                 // EnableBaseUrl chooses between the BaseApi and General endpoints, and both
                 // clients below share the resulting HTTP client.
-                var generalApi = await HttpClientHelper.GetHttpClient(Allevik.Scoms.Shared.ScomsConfig.EnableBaseUrl ? Allevik.Scoms.Shared.Enums.Apis.BaseApi : Allevik.Scoms.Shared.Enums.Apis.General).ConfigureAwait(false);
+                var generalApi = await HttpClientHelper.GetHttpClient(Allevik.Scoms.Shared.ScomsConfig.EnableBaseUrl ? Allevik.Scoms.Shared.Enums.Apis.BaseUrl : Allevik.Scoms.Shared.Enums.Apis.General).ConfigureAwait(false);
                 // Replaces the injected client with one bound to the chosen HTTP client. Every
                 // later call goes through this instance.
                 LeaveRequestClient = new LeaveRequestClient(generalApi);
@@ -187,7 +187,7 @@ namespace Allevik.Scoms.HRM.Components.Profile
                     return;
                 }
 
-                ToastService.ShowSuccess(message: "Leave request submitted successfully.");
+                ToastService.ShowSuccess("Leave request submitted successfully.");
                 ShowLeaveRequestEntryPanel = false;
                 // Reloads after the panel closes so the new request appears in the list.
                 await RefreshLeaveRequestsAsync().ConfigureAwait(false);

@@ -239,15 +239,15 @@ public class EmployeeLibraryComponent : ComponentBase
 
     private void BuildBookFlowListView(RenderTreeBuilder builder)
     {
-        builder.OpenComponent<ScomsListView<DtoForBookFlowDashboard>>(31);
+        builder.OpenComponent<ScomsListViewComponent<DtoForBookFlowDashboard>>(31);
         builder.AddComponentParameter(32, "Height", "94%");
         builder.AddComponentParameter(33, "DataSource", BookFlows);
-        builder.AddComponentParameter(34, "EnablePaging", true);
+        builder.AddComponentParameter(34, "EnablePagination", true);
         builder.AddComponentParameter(35, "PageSize", ListViewPageSize);
-        builder.AddComponentParameter(36, "ContainerClass", "mt-1");
-        builder.AddComponentParameter(37, "ContainerStyle", "background-color: whitesmoke");
+        builder.AddComponentParameter(36, "CssClass", "mt-1");
+        builder.AddComponentParameter(37, "Style", "background-color: whitesmoke");
         // Each item is drawn by BuildBookFlowItem, with the row passed as context.
-        builder.AddAttribute(38, "ItemTemplate", (RenderFragment<DtoForBookFlowDashboard>)(context => item => BuildBookFlowItem(item, context)));
+        builder.AddAttribute(38, "Template", (RenderFragment<DtoForBookFlowDashboard>)(context => item => BuildBookFlowItem(item, context)));
         builder.CloseComponent();
     }
 

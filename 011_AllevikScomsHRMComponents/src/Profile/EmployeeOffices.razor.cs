@@ -6,7 +6,6 @@ using CYRODEX.Shared.Dtos.Response;
 using CYRODEX.Shared.Scoms;
 using CYRODEX.Shared.Tenant;
 using CYRODEX.UI.Components.Interface;
-using Allevik.Scoms.HRM.Layout.Components;
 using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Components.Dialog;
 using Allevik.Scoms.Shared.Components.Grid;

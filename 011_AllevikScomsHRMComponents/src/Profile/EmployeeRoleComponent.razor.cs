@@ -298,7 +298,7 @@ namespace Allevik.Scoms.HRM.Components.Profile
             builder.OpenComponent<ScomsListViewComponent<string>>(17);
             builder.AddComponentParameter(18, "Height", "94%");
             builder.AddComponentParameter(19, "DataSource", EmployeeRoles);
-            builder.AddComponentParameter(20, "EnablePaging", true);
+            builder.AddComponentParameter(20, "EnablePagination", true);
             builder.AddComponentParameter(21, "PageSize", ListViewPageSize);
             builder.AddComponentParameter(22, "CssClass", "mt-1");
             builder.AddComponentParameter(23, "Style", "background-color: whitesmoke");

@@ -203,7 +203,7 @@ namespace Allevik.Scoms.HRM.Components.Report
         private bool DisableExportBtn()
         {
             return
-                StaffEnrollmentGridView?.SortedDataSource?.Any() != true || ViewType == ViewType.Chart;
+                StaffEnrollmentGridView?.SortedDataSource?.Any() != true || ViewType == ViewType.Graph;
         }
         private async Task OnOfficeChangedAsync(short officeId)
         {
@@ -303,7 +303,7 @@ namespace Allevik.Scoms.HRM.Components.Report
             builder.CloseElement();
             // The chart type picker is shown only in chart view; ChartTypeName keeps its value
             // while hidden, so it starts at "bar" and otherwise keeps the last choice.
-            if (ViewType == ViewType.Chart)
+            if (ViewType == ViewType.Graph)
             {
                 builder.OpenElement(59, "div");
                 builder.AddAttribute(60, "class", "flex-grow-1");
@@ -345,7 +345,7 @@ namespace Allevik.Scoms.HRM.Components.Report
                 builder.OpenComponent<ScomsSpinner>(77);
                 builder.CloseComponent();
             }
-            else if (ViewType == ViewType.Chart)
+            else if (ViewType == ViewType.Graph)
             {
                 builder.OpenElement(78, "div");
                 builder.AddAttribute(79, "class", "card");
@@ -359,8 +359,8 @@ namespace Allevik.Scoms.HRM.Components.Report
                 // The chart binds to the per-name totals and reads them through the "Name" and
                 // "Nos" field names, which must match the DtoForStaffSummary property names.
                 builder.AddComponentParameter(87, "DataSource", StaffSummaries);
-                builder.AddComponentParameter(88, "XField", "Name");
-                builder.AddComponentParameter(89, "YField", "Nos");
+                builder.AddComponentParameter(88, "XName", "Name");
+                builder.AddComponentParameter(89, "YName", "Nos");
                 builder.AddComponentParameter(90, "ChartType", ChartTypeName);
                 builder.CloseComponent();
                 builder.CloseElement();
@@ -370,9 +370,8 @@ namespace Allevik.Scoms.HRM.Components.Report
             {
                 builder.OpenComponent<ScomsGridView<ExpandoObject>>(91);
                 builder.AddComponentParameter(92, "DataSource", StaffEnrollmentList);
-                builder.AddComponentParameter(93, "AllowSorting", true);
+                builder.AddComponentParameter(93, "EnableSorting", true);
                 builder.AddComponentParameter(94, "Height", "70vh");
-                builder.AddComponentParameter(95, "ShowFooter", true);
                 builder.AddAttribute(96, "ChildContent", (RenderFragment)(gridBuilder =>
                 {
                     gridBuilder.OpenComponent<GridColumns>(97);

@@ -8,12 +8,9 @@ using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Shared.Dtos.Response;
 using CYRODEX.Shared.HRM;
 using CYRODEX.UI.Components.Interface;
-using Allevik.Scoms.HRM.Services.Token;
 using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Components.Grid;
-using Allevik.Scoms.Shared.Dropdowns.Setups;
 using Allevik.Scoms.Shared.Helper;
-using Allevik.Scoms.Shared.Interfaces;
 using Allevik.Scoms.Shared.Services;
 
 namespace Allevik.Scoms.HRM.Components.Setup;
@@ -85,7 +82,7 @@ public partial class BasicSalarySetupComponent : ComponentBase
         }
         catch (HttpRequestException httpRequestException)
         {
-            HandleException.HttpRequestException(httpRequestException, ToastService: ToastService);
+            HandleException.HttpRequestException(httpRequestException, toastService: ToastService);
         }
         catch (Exception exception)
         {
@@ -118,7 +115,7 @@ public partial class BasicSalarySetupComponent : ComponentBase
         }
         catch (HttpRequestException httpRequestException)
         {
-            HandleException.HttpRequestException(httpRequestException, ToastService: ToastService);
+            HandleException.HttpRequestException(httpRequestException, toastService: ToastService);
         }
         catch (Exception exception)
         {
@@ -189,7 +186,7 @@ public partial class BasicSalarySetupComponent : ComponentBase
         }
         catch (HttpRequestException httpRequestException)
         {
-            HandleException.HttpRequestException(httpRequestException, ToastService: ToastService);
+            HandleException.HttpRequestException(httpRequestException, toastService: ToastService);
         }
         catch (Exception exception)
         {

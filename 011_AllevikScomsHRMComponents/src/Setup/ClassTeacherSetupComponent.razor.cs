@@ -88,7 +88,7 @@ public partial class ClassTeacherSetupComponent
             // Only classes whose TypeId matches the stored office's TypeId are offered; this
             // throws (caught below as a general error) if either "studentClasses" or
             // "officeDetails" is missing from local storage.
-            Classes = classes.Where(x => x.TypeId == OfficeDetail.TypeId).ToList();
+            Classes = classes.Where(x => x.TypeId == (short)OfficeDetail.TypeId).ToList();
 
             Sections = await this.LocalStorageService.GetItemAsync<List<DtoForStudentSection>>("studentSections").ConfigureAwait(false);
 

@@ -15,6 +15,7 @@ using Allevik.Scoms.Shared.Components.Button;
 using Allevik.Scoms.Shared.Components.Dialog;
 using Allevik.Scoms.Shared.Components.DropdDownList;
 using Allevik.Scoms.Shared.Components.Grid;
+using Allevik.Scoms.Shared.Components.NumericTextBox;
 using Allevik.Scoms.Shared.Components.Spinner;
 using Allevik.Scoms.Shared.Components.TextBox;
 using Allevik.Scoms.Shared.Constants;

@@ -694,7 +694,7 @@ public class SalaryConfigurationComponent : ComponentBase
                 builder.CloseElement();
 
                 builder.OpenComponent<ScomsGridView<DtoForSalaryMain>>(24);
-                builder.AddComponentParameter(25, "AllowPaging", true);
+                builder.AddComponentParameter(25, "EnablePagination", true);
                 builder.AddComponentParameter(26, "PageSize", PageSize);
                 builder.AddComponentParameter(27, "DataSource", SalaryMainList);
                 builder.AddComponentParameter(28, "ChildContent", (RenderFragment)(grid =>
@@ -841,11 +841,11 @@ public class SalaryConfigurationComponent : ComponentBase
 
                 builder.OpenComponent<ScomsGrid<DtoForStaffDetails>>(109);
                 builder.AddComponentParameter(110, "DataSource", SalaryWrapper?.SalariesDetails);
-                builder.AddComponentParameter(111, "AllowPaging", true);
-                builder.AddComponentParameter(112, "StickyHeader", true);
-                builder.AddComponentParameter(113, "ShowSubHeader", ShowDetailsOnGrid);
+                builder.AddComponentParameter(111, "ShowPagination", true);
+                builder.AddComponentParameter(112, "Scrollable", true);
+                builder.AddComponentParameter(113, "ShowGridHeader", ShowDetailsOnGrid);
                 builder.AddComponentParameter(114, "PageSize", PageSize);
-                builder.AddComponentParameter(115, "HeaderTemplate", (RenderFragment)(header =>
+                builder.AddComponentParameter(115, "AdditionalGridHeader", (RenderFragment)(header =>
                 {
                     header.AddMarkupContent(116, "<th class=\"sticky-col\">Staff Name</th>");
                     header.AddMarkupContent(117, "<th>Designation</th>");
@@ -866,7 +866,7 @@ public class SalaryConfigurationComponent : ComponentBase
                     header.AddMarkupContent(126, "<th>Advance Deduct</th>");
                     header.AddMarkupContent(127, "<th>Net Amount</th>");
                 }));
-                builder.AddComponentParameter(128, "SubHeaderTemplate", (RenderFragment)(subHeader =>
+                builder.AddComponentParameter(128, "GridHeader", (RenderFragment)(subHeader =>
                 {
                     // The empty cells cover the five fixed columns: one sticky column plus colspan
                     // 4. Adding or removing a fixed column requires changing this as well.
@@ -877,7 +877,7 @@ public class SalaryConfigurationComponent : ComponentBase
                         subHeader.AddMarkupContent(131, "<th>Deduct Amount</th>");
                     }
                 }));
-                builder.AddComponentParameter(132, "RowTemplate", (RenderFragment<DtoForStaffDetails>)(context => row =>
+                builder.AddComponentParameter(132, "GridRow", (RenderFragment<DtoForStaffDetails>)(context => row =>
                 {
                     row.OpenElement(133, "td");
                     row.AddAttribute(134, "class", "sticky-col");

@@ -25,7 +25,8 @@ using Allevik.Scoms.Shared.Components.Button;
 using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Helper;
 using CYRODEX.Shared.Dtos.Response;
-using CYRODEX.Client.Interface.General.ScheduledJobClient;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
+using IPreviewer = Allevik.Scoms.Shared.Interface.IPreviewer;
 
 namespace Allevik.Scoms.Inventory.Components.Issue
 {

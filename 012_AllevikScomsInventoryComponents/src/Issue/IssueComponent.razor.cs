@@ -18,6 +18,7 @@ using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Interface.Pos;
 using Allevik.Scoms.Shared.Services;
 using System.Net.Http;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Inventory.Components.Issue
 {

@@ -11,7 +11,6 @@ using Allevik.Scoms.Shared.Components.Spinner;
 using Allevik.Scoms.Shared.Components.TextBox;
 using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Interface.Pos;
-using Allevik.Scoms.Shared.Interface.Setting;
 using Allevik.Scoms.Shared.Services;
 using CYRODEX.Client.Interface.Accounting;
 using CYRODEX.Shared.Dtos.Auth;

@@ -291,15 +291,15 @@ public class ItemsComponent : ComponentBase
         // SortBy rather than resetting it.
         ItemsFilter.SortBy = gridSort.Field switch
         {
-            nameof(DtoForItemsReport.ItemsName) => ItemsSortBy.ItemName,
-            nameof(DtoForItemsReport.ItemsCode) => ItemsSortBy.ItemCode,
-            nameof(DtoForItemsReport.CategoryName) => ItemsSortBy.CategoryName,
-            nameof(DtoForItemsReport.PurchaseRate) => ItemsSortBy.PurchaseRate,
-            nameof(DtoForItemsReport.SalesRate) => ItemsSortBy.SalesRate,
-            nameof(DtoForItemsReport.Remarks) => ItemsSortBy.Remarks,
-            nameof(DtoForItemsReport.ReOrderLevel) => ItemsSortBy.ReOrderLevel,
-            nameof(DtoForItemsReport.MaxOrderLevel) => ItemsSortBy.MaxOrderLevel,
-            nameof(DtoForItemsReport.Stock) => ItemsSortBy.Stock,
+            nameof(DtoForItems.ItemsName) => ItemsSortBy.ItemName,
+            nameof(DtoForItems.ItemsCode) => ItemsSortBy.ItemCode,
+            nameof(DtoForItems.CategoryName) => ItemsSortBy.CategoryName,
+            nameof(DtoForItems.PurchaseRate) => ItemsSortBy.PurchaseRate,
+            nameof(DtoForItems.SalesRate) => ItemsSortBy.SalesRate,
+            nameof(DtoForItems.Remarks) => ItemsSortBy.Remarks,
+            nameof(DtoForItems.ReOrderLevel) => ItemsSortBy.ReOrderLevel,
+            nameof(DtoForItems.MaxOrderLevel) => ItemsSortBy.MaxOrderLevel,
+            nameof(DtoForItems.Stock) => ItemsSortBy.Stock,
             _ => ItemsFilter.SortBy
         };
 

@@ -16,6 +16,8 @@ using Allevik.Scoms.Shared.Services;
 using static Allevik.Scoms.Shared.Components.Grid.ScomsGridView<CYRODEX.Shared.ScomsInventory.DtoForPerformaMaster>;
 using Allevik.Scoms.Shared.Components.DateRangePicker;
 using CYRODEX.Shared.Enum;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
+using IPreviewer = Allevik.Scoms.Shared.Interface.IPreviewer;
 
 namespace Allevik.Scoms.Inventory.Components.Performa
 {
@@ -379,7 +381,7 @@ namespace Allevik.Scoms.Inventory.Components.Performa
             {
                 ShowExportSpinner = true;
                 (var columns, var data) = await PrepareExportDataAsync();
-                await ExportService.ExportToExcelAsync(columns, data, sheetName: "ProformaRegister", title: "Proforma Register - " + PerformaFilter.FromDate + " to " + PerformaFilter.ToDate).ConfigureAwait(false);
+                await ExportService.ExportToExcelAsync(columns, data, "ProformaRegister", headerDetails: [["Proforma Register - " + PerformaFilter.FromDate + " to " + PerformaFilter.ToDate]]).ConfigureAwait(false);
             }
             catch (Exception ex)
             {

@@ -1,20 +1,16 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
-using CYRODEX.Shared.Dtos.Filter;
 using CYRODEX.Shared.ScomsInventory;
-using Allevik.Scoms.Inventory.Pages.FeeTransaction;
 using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Components.DropdDownList;
 using Allevik.Scoms.Shared.Components.Grid;
 using Allevik.Scoms.Shared.Components.NumericTextBox;
 using Allevik.Scoms.Shared.Components.TextBox;
 using System.Net.Http;
-using Allevik.Scoms.Shared.Enum;
 using CYRODEX.Shared.Accounting;
 using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Shared.Scoms;
 using Microsoft.JSInterop;
-using Allevik.Scoms.Shared.Components.Accounting;
 using Blazored.LocalStorage;
 using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Dtos;
@@ -25,6 +21,8 @@ using CYRODEX.UI.Components.Interface;
 using CYRODEX.Client.Interface.Accounting;
 using CYRODEX.Client.Interface.General;
 using CYRODEX.Shared.Enum;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
+using IPreviewer = Allevik.Scoms.Shared.Interface.IPreviewer;
 
 namespace Allevik.Scoms.Inventory.Components.Performa;
 
@@ -138,10 +136,10 @@ public partial class PerformaEntryComponent : ComponentBase
                 var customers = await CustomersClient.GetCusSupListAsync();
                 // Only accounts whose type matches the customer value are offered, because the
                 // shared list holds both customers and suppliers.
-                return customers.Where(x => x.Type == ((int)CusSupAccountType.Customer).ToString()).ToList();
+                return customers.Where(x => x.Type == ((int)CustomerTypes.Customer).ToString()).ToList();
             });
 
-            var items = Task.Run(async () => await ItemClient.GetSalableItemsWithStockAsync(ScomsConfig.VOfficeId));
+            var items = Task.Run(async () => await ItemClient.GetSalableItemsWithStockAsync(ScomsConfig.VOfficeId, TransactionStockType.Sales));
             await Task.WhenAll(customersTask, items);
 
             Customers = customersTask.Result;

@@ -27,6 +27,8 @@ using NepDate.Extensions;
 using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Shared.Scoms;
 using Allevik.Scoms.Shared;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
+using IPreviewer = Allevik.Scoms.Shared.Interface.IPreviewer;
 
 namespace Allevik.Scoms.Inventory.Components.Purchase;
 

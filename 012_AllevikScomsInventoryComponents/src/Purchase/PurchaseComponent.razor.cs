@@ -19,11 +19,11 @@ using Microsoft.JSInterop;
 using NepDate.Extensions;
 using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Shared.ScomsInventory;
-using CYRODEX.UI.Components.Components.Toast;
 using CYRODEX.UI.Components.Interface;
 using CYRODEX.Shared.Enum;
 using Allevik.Scoms.Shared;
 using Allevik.Scoms.Accounting.Components.BookKeeping;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Inventory.Components.Purchase;
 
@@ -247,7 +247,7 @@ public class PurchaseComponent : ComponentBase
         await DebounceService.DebounceAsync(async () =>
         {
             await RefreshPurchaseMastersAsync().ConfigureAwait(false);
-        }, delay: 500);
+        }, delayMilliseconds: 500);
     }
 
     void OpenPurchaseReturnDialog(int masterId)
@@ -357,7 +357,7 @@ public class PurchaseComponent : ComponentBase
             ShowExportSpinner = true;
             var (columns, data) = await PrepareExportDataAsync();
 
-            await ExportService.ExportToExcelAsync(columns, data, "PurchaseRegister", title: "Purchase Register - " + this.PurchaseFilter.FromDate + " to " + this.PurchaseFilter.ToDate).ConfigureAwait(false);
+            await ExportService.ExportToExcelAsync(columns, data, "PurchaseRegister", headerDetails: [["Purchase Register - " + this.PurchaseFilter.FromDate + " to " + this.PurchaseFilter.ToDate]]).ConfigureAwait(false);
         }
         catch (Exception ex)
         {

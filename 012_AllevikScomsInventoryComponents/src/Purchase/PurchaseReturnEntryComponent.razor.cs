@@ -6,6 +6,8 @@ using CYRODEX.UI.Components.Interface;
 using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Interface;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
+using IPreviewer = Allevik.Scoms.Shared.Interface.IPreviewer;
 
 namespace Allevik.Scoms.Inventory.Components.Purchase
 {

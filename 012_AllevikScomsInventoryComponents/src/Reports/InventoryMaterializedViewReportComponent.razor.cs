@@ -21,6 +21,7 @@ using Allevik.Scoms.Shared.Services;
 using System.Net.Http;
 using Blazored.LocalStorage;
 using Allevik.Scoms.Shared.Interface.Pos;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 
 namespace Allevik.Scoms.Inventory.Components.Reports

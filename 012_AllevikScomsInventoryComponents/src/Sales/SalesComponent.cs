@@ -30,6 +30,8 @@ using Allevik.Scoms.Shared.Components.Button;
 using System.Linq;
 using CYRODEX.UI.Components;
 using CYRODEX.Shared.Enum;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
+using IPreviewer = Allevik.Scoms.Shared.Interface.IPreviewer;
 
 namespace Allevik.Scoms.Inventory.Components.Sales
 {
@@ -123,9 +125,9 @@ namespace Allevik.Scoms.Inventory.Components.Sales
 
                     SalesFilter.ToDate = NepDate.Extensions.Extensions.ToNepaliDate(DateTime.Now).ToString();
                     SalesFilter.OfficeId = (int)ScomsConfig.VOfficeId;
-                    // Throws if orgnInfo is missing from local storage or has no org type. The
+                    // Throws if orgnInfo is missing from local storage or has no office profile. The
                     // general catch below turns that into a toast, with no retry.
-                    SalesFilter.OrgnTypes = AuthResponse!.TenantOfficesProfile!.OrgnType!.Value;
+                    SalesFilter.OrgnTypes = AuthResponse!.TenantOfficesProfile!.OrgnType;
                     // Page size comes from the browser's calculatePageSize script, so the page
                     // count depends on the viewport.
                     SalesFilter.PageSize = await JsRuntime.InvokeAsync<int>("calculatePageSize");
@@ -478,8 +480,8 @@ namespace Allevik.Scoms.Inventory.Components.Sales
                 await ExportService.ExportToExcelAsync(
                        columns,
                        data,
-                       sheetName: "SalesRegister",
-                       title: $"Sales Register - {SalesFilter.FromDate} to {SalesFilter.ToDate}"
+                       "SalesRegister",
+                       headerDetails: [[$"Sales Register - {SalesFilter.FromDate} to {SalesFilter.ToDate}"]]
                        );
             }
             catch (Exception e)
@@ -536,7 +538,7 @@ namespace Allevik.Scoms.Inventory.Components.Sales
                 {
                     // Throws inside the task if the stored auth has no staff id, so no print is
                     // recorded.
-                    await SalesClient.UpdateSalesPrintCountAsync(new DtoForSalesPrint { MasterId = MasterIdToPrint, PrintedBy = AuthResponse!.EmployeeInfo!.StaffId!.Value });
+                    await SalesClient.UpdateSalesPrintCountAsync(new DtoForSalesPrint { MasterId = MasterIdToPrint, PrintedBy = AuthResponse!.EmployeeInfo!.StaffId.ToString() });
                 });
                 ShowPrintConfirmation = false;
                 StateHasChanged();

@@ -19,6 +19,8 @@ using Allevik.Scoms.Shared.Components.TextBox;
 using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Interface.Pos;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
+using IPreviewer = Allevik.Scoms.Shared.Interface.IPreviewer;
 
 namespace Allevik.Scoms.Inventory.Components.Sales;
 public partial class SalesEntryComponent : ComponentBase
@@ -85,9 +87,9 @@ public partial class SalesEntryComponent : ComponentBase
             var customersTask = Task.Run(async () =>
             {
                 var customers = await CustomersClient.GetCusSupListAsync().ConfigureAwait(false);
-                return customers.Where(x => x.Type == CustomerTypes.Customer.ToString()).ToList();
+                return customers.Where(x => x.Type == ((int)CustomerTypes.Customer).ToString()).ToList();
             });
-            var items = Task.Run(async () => await ItemClient.GetSalableItemsWithStockAsync((int)ScomsConfig.VOfficeId).ConfigureAwait(false));
+            var items = Task.Run(async () => await ItemClient.GetSalableItemsWithStockAsync((int)ScomsConfig.VOfficeId, TransactionStockType.Sales).ConfigureAwait(false));
             await Task.WhenAll(customersTask, items).ConfigureAwait(false); 
             Customers = customersTask.Result;            
             IssueStocks = items.Result.ToList();
@@ -486,7 +488,7 @@ public partial class SalesEntryComponent : ComponentBase
             await SalesClient.UpdateSalesPrintCountAsync(new()
             {
                 MasterId = MasterIdToPrint,
-                PrintedBy = (int)AuthResponse?.EmployeeInfo?.StaffId
+                PrintedBy = AuthResponse?.EmployeeInfo?.StaffId.ToString()
             });
         });
         ShowPrintConfirmation = false;
@@ -514,7 +516,7 @@ public partial class SalesEntryComponent : ComponentBase
         {
             ShowItemEntry = false;             
             // The stock list is reloaded so that a newly added item shows up for selection.
-            var items = await ItemClient.GetSalableItemsWithStockAsync((int)ScomsConfig.VOfficeId).ConfigureAwait(false);
+            var items = await ItemClient.GetSalableItemsWithStockAsync((int)ScomsConfig.VOfficeId, TransactionStockType.Sales).ConfigureAwait(false);
             IssueStocks = items.ToList();
             await Task.Delay(30).ConfigureAwait(false);
             await SearchRef.FocusAsync().ConfigureAwait(false);
@@ -539,7 +541,7 @@ public partial class SalesEntryComponent : ComponentBase
         {
             ShowVendorEntry = false;
             var customers = await CustomersClient.GetCusSupListAsync().ConfigureAwait(false);
-            Customers = customers.Where(x => x.Type == CustomerTypes.Customer.ToString()).ToList();
+            Customers = customers.Where(x => x.Type == ((int)CustomerTypes.Customer).ToString()).ToList();
             // The newly created customer is selected after the customer list has been reloaded, so
             // it appears in the dropdown.
             SalesMaster.AccountId = onClose.Id;

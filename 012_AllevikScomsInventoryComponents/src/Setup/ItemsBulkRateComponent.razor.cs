@@ -11,6 +11,7 @@ namespace Allevik.Scoms.Inventory.Components.Setup
     using Allevik.Scoms.Shared.Components.Grid;
     using Allevik.Scoms.Shared.Components.Spinner;
     using Allevik.Scoms.Shared.Components.TextBox;
+    using Allevik.Scoms.Shared.Components.NumericTextBox;
     using CYRODEX.UI.Components.Interface;
     using CYRODEX.Shared.Dtos.Response;
     using Allevik.Scoms.Shared;

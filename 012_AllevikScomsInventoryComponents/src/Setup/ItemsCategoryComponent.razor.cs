@@ -169,7 +169,7 @@ public partial class ItemsCategoryComponent : ComponentBase
         return string.Equals(ExistingCategoryName?.Trim(), Category?.CategoryName?.Trim(), StringComparison.CurrentCulture) &&
                ExistingType == Category?.Type && ExistingAssetsId == Category?.AssetsId ||
                 string.IsNullOrWhiteSpace(Category?.CategoryName) ||
-              Category?.Type is ItemsType.Asets or ItemsType.Stock && Category?.AssetsId <= 0;
+              Category?.Type is ItemsType.Assets or ItemsType.Stock && Category?.AssetsId <= 0;
     }
     private async Task OnTypeChangedAsync(ItemsType itemsType)
     {
@@ -187,7 +187,7 @@ public partial class ItemsCategoryComponent : ComponentBase
                     AccTreeList = AccTreeList.Take(2).ToList();
                     break;
 
-                case ItemsType.Asets:
+                case ItemsType.Assets:
                     var assetshead = await AccTreeClient!.GetManageHeadAsync("FASSETS").ConfigureAwait(false);
                     AccTreeList = await AccTreeClient!.GetAccTreeListAsync((int)assetshead.AccountId).ConfigureAwait(false);
                     break;

@@ -82,7 +82,7 @@ namespace Allevik.Scoms.Inventory.Components.Setup
             }
             catch (HttpRequestException ex)
             {
-                HttpRequestException(ex, ToastService);
+                ex.HttpRequestException(ToastService);
             }
             catch (Exception ex)
             {
@@ -111,7 +111,7 @@ namespace Allevik.Scoms.Inventory.Components.Setup
             }
             catch (HttpRequestException ex)
             {
-                HttpRequestException(ex, ToastService);
+                ex.HttpRequestException(ToastService);
             }
             catch (Exception ex)
             {
@@ -144,7 +144,7 @@ namespace Allevik.Scoms.Inventory.Components.Setup
             }
             catch (HttpRequestException ex)
             {
-                HttpRequestException(ex, ToastService);
+                ex.HttpRequestException(ToastService);
             }
             catch (Exception ex)
             {
@@ -199,7 +199,7 @@ namespace Allevik.Scoms.Inventory.Components.Setup
             }
             catch (HttpRequestException ex)
             {
-                HttpRequestException(ex, ToastService);
+                ex.HttpRequestException(ToastService);
             }
             catch (Exception ex)
             {

@@ -64,7 +64,7 @@ public partial class ItemsRateComponent : ComponentBase
             ShowSpinner = true;
             // Resolves the sub-menu whose actions and update permission decide which buttons and
             // the edit column are shown.
-            SubMenu = MenuService.GetSubMenu(urlInHex: $"/{ApplicationUrl}", urlInPage: $"/{MenuUrl}", SubMenuId);
+            SubMenu = MenuService.GetSubMenu($"/{ApplicationUrl}", $"/{MenuUrl}", SubMenuId);
             AuthResponse = await LocalStorageService.GetItemAsync<DtosForOrgnAuthResponse>("orgnInfo").ConfigureAwait(false);
             PageSize = await JsInteropService.GetDynamicPageSize().ConfigureAwait(false);
 
@@ -76,7 +76,7 @@ public partial class ItemsRateComponent : ComponentBase
         }
         catch (Exception ex)
         {
-            ToastService.ShowError(ex.Message, autoClose: true);
+            ToastService.ShowError(ex.Message, useAlertContainer: false);
         }
         finally
         {
@@ -100,7 +100,7 @@ public partial class ItemsRateComponent : ComponentBase
         }
         catch (Exception ex)
         {
-            ToastService.ShowError(ex.Message, autoClose: true);
+            ToastService.ShowError(ex.Message, useAlertContainer: false);
         }
         finally
         {
@@ -135,7 +135,7 @@ public partial class ItemsRateComponent : ComponentBase
         }
         catch (Exception ex)
         {
-            ToastService.ShowError(ex.Message, autoClose: true);
+            ToastService.ShowError(ex.Message, useAlertContainer: false);
         }
         finally
         {
@@ -173,7 +173,7 @@ public partial class ItemsRateComponent : ComponentBase
 
             if (!response.IsSuccess)
             {
-                ToastService.ShowError(response.Message, autoClose: true);
+                ToastService.ShowError(response.Message, useAlertContainer: false);
                 // On a failed response the panel stays open so the entered values are kept for
                 // another attempt.
                 return;
@@ -188,7 +188,7 @@ public partial class ItemsRateComponent : ComponentBase
         }
         catch (Exception ex)
         {
-            ToastService.ShowError(ex.Message, autoClose: true);
+            ToastService.ShowError(ex.Message, useAlertContainer: false);
         }
         finally
         {

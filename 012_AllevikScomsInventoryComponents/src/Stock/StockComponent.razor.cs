@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using CYRODEX.UI.Components.Interface;
-using Allevik.Scoms.Accounting.PartyManagement;
 using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Components.Button;
 using Allevik.Scoms.Shared.Components.DateRangePicker;
@@ -15,6 +14,7 @@ using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Shared.ScomsInventory;
 using NepDate.Extensions;
 using CYRODEX.Client.Interface.Auth;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 namespace Allevik.Scoms.Inventory.Components.Stock;
 public partial class StockComponent
 {

@@ -301,10 +301,10 @@ function tableRows(headerDetails, columns, data, totalRow) {
     const head = Array.isArray(headerDetails) ? headerDetails.map(r => [].concat(r).join(' ')) : Object.entries(headerDetails || {}).map(([k, v]) => `${k}: ${v ?? ''}`);
     return { head, header: cols.map(c => c[1]), rows: (data || []).map(r => cols.map(c => cell(r, c[0]))), total: totalRow ? cols.map(c => cell(totalRow, c[0])) : null };
 }
-function tablePdf(headerDetails, columns, data, totalRow, note, orgName, address, phone, isPortrait) {
+function tablePdf(headerDetails, columns, data, totalRow, note, orgName, address, phone, isPortrait, showSignature) {
     const t = tableRows(headerDetails, columns, data, totalRow);
     const line = r => r.map(v => String(v).slice(0, 18).padEnd(18)).join(' ');
-    return textPdf([orgName, address, phone, ...t.head, '', line(t.header), ...t.rows.map(line), ...(t.total ? [line(t.total)] : []), '', note].filter(l => l != null), isPortrait === false);
+    return textPdf([orgName, address, phone, ...t.head, '', line(t.header), ...t.rows.map(line), ...(t.total ? [line(t.total)] : []), '', note, ...(showSignature ? ['', '', line(['Prepared By', 'Checked By', 'Approved By'])] : [])].filter(l => l != null), isPortrait === false);
 }
 window.tableToPdf = tablePdf;
 window.gridViewToPdf = tablePdf;

@@ -8,8 +8,10 @@ namespace Allevik.Scoms.Shared.Enums
         /// <summary>
         /// This enum is used for bill status of student 
         /// </summary>
+        None = 0,
         Advance = 1,
         Dues,
-        Nil
+        Nil,
+        UnPaid
     }
 }

@@ -14,6 +14,10 @@ namespace Allevik.Scoms.Shared.Enums
         [Description("Receipt Reverse")]
         Rr,
         [Description("Invoice Reverse")]
-        Ir
+        Ir,
+        Admission,
+        CashReceipt,
+        OtherIntimation,
+        StudentAdmission
     }
 }

@@ -38,6 +38,21 @@ public static class StringHelper
         && password.Any(c => !char.IsLetterOrDigit(c));
 
     /// <summary>
+    /// A random password of the given length (at least 4) that passes ValidatePassword: one
+    /// character of each kind, the rest from all of them, shuffled.
+    /// </summary>
+    public static string GenerateRandomPassword(int length)
+    {
+        string[] sets = ["ABCDEFGHJKLMNPQRSTUVWXYZ", "abcdefghijkmnpqrstuvwxyz", "23456789", "!@#$%&*?"];
+        var all = string.Concat(sets);
+        var chars = sets.Select(set => set[System.Security.Cryptography.RandomNumberGenerator.GetInt32(set.Length)])
+            .Concat(Enumerable.Range(0, Math.Max(length, sets.Length) - sets.Length).Select(_ => all[System.Security.Cryptography.RandomNumberGenerator.GetInt32(all.Length)]))
+            .ToArray();
+        System.Security.Cryptography.RandomNumberGenerator.Shuffle(chars.AsSpan());
+        return new string(chars);
+    }
+
+    /// <summary>
     /// Whole amount in words on the international scale, for example 1250 gives "One Thousand Two Hundred Fifty".
     /// </summary>
     public static string AmountToWords(long amount)

@@ -15,7 +15,8 @@ namespace Allevik.Scoms.Shared.Interface
             string fileName,
             T totalRow = default,
             string? note = null,
-            string[][]? headerDetails = null);
+            string[][]? headerDetails = null,
+            string? title = null);
 
         /// <summary>
         /// Defaults to portrait orientation; landscape turns the page. title heads the PDF.
@@ -28,7 +29,8 @@ namespace Allevik.Scoms.Shared.Interface
         string[][]? headerDetails = null,
         bool isPotrait = true,
         string? title = null,
-        bool landscape = false);
+        bool landscape = false,
+        bool showSignature = false);
 
         /// <summary>
         /// Overloads that take every option in a single DTO.

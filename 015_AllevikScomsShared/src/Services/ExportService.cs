@@ -45,7 +45,7 @@ namespace Allevik.Scoms.Shared.Services
         /// totalRow, note and headerDetails are optional and go to the script as null or the type's
         /// default when omitted.
         /// </summary>
-        public async Task ExportToExcelAsync<T>(IEnumerable<string> columns, IEnumerable<T> data, string fileName, T totalRow = default, string note = null, string[][] headerDetails = null)
+        public async Task ExportToExcelAsync<T>(IEnumerable<string> columns, IEnumerable<T> data, string fileName, T totalRow = default, string note = null, string[][] headerDetails = null, string title = null)
         {
             try
             {
@@ -60,7 +60,7 @@ namespace Allevik.Scoms.Shared.Services
                 // for name, address and phone rather than failing.
                 await jsRuntime.InvokeVoidAsync("tableToExcel", new object[]
                 {
-                    headerDetails,                          //  Header Details
+                    title is null ? headerDetails : new[] { new[] { title } }.Concat(headerDetails ?? Array.Empty<string[]>()).ToArray(),  //  Header Details, under the title
                     columns,                                //  Available Columns of Table
                     data,                                   //  Data to be Exported
                     totalRow,                               //  Summary Row Attached in a last and will be bold in format
@@ -134,7 +134,7 @@ namespace Allevik.Scoms.Shared.Services
         /// <summary>
         /// isPotrait defaults to true, giving a portrait page unless the caller asks otherwise.
         /// </summary>
-        public async Task ExportToPdfAsync<T>(IEnumerable<string> columns, IEnumerable<T> data, T totalRow = default, string note = null, string[][] headerDetails = null, bool isPotrait = true, string title = null, bool landscape = false)
+        public async Task ExportToPdfAsync<T>(IEnumerable<string> columns, IEnumerable<T> data, T totalRow = default, string note = null, string[][] headerDetails = null, bool isPotrait = true, string title = null, bool landscape = false, bool showSignature = false)
         {
             try
             {
@@ -153,7 +153,8 @@ namespace Allevik.Scoms.Shared.Services
                     orgnInfo?.TenantOfficesProfile?.OrgnName,                       //  Company Name
                     orgnInfo?.TenantOfficesProfile?.Address,                                     //  Address Information
                     officeDetails?.PhoneNo,                     // Contact Information
-                    isPotrait && !landscape
+                    isPotrait && !landscape,
+                    showSignature                               //  Signature lines under the table
                 }).ConfigureAwait(false);
 
 

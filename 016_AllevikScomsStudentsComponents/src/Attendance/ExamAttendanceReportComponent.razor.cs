@@ -1,5 +1,4 @@
 using Microsoft.AspNetCore.Components;
-using CYRODEX.Shared.Scoms.ExaminationMod;
 using CYRODEX.Shared.Scoms;
 using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Components.DateRangePicker;
@@ -16,6 +15,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Students.Components.Attendance
 {

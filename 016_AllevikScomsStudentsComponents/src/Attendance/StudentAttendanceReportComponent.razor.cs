@@ -7,7 +7,6 @@ using CYRODEX.Client.Interface.General;
 using CYRODEX.Client.Interface.Students;
 using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Shared.Enum;
-using CYRODEX.Shared.Helpers;
 using CYRODEX.Shared.Scoms;
 using CYRODEX.UI.Components.Interface;
 using NepDate.Extensions;
@@ -26,6 +25,7 @@ using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Services;
 using Allevik.Scoms.Students.Components.StudentProfile;
 using System.Net.Http;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Students.Components.Attendance;
 
@@ -225,7 +225,7 @@ public class StudentAttendanceReportComponent : ComponentBase
     /// </summary>
     private static string GetRowColor(DtoForStudentAttendanceStatus item)
     {
-        return (item.Status != AttendanceStatus.Present)
+        return (item.Status != AttendanceStatusType.Present)
             ? "#FFEBEB" : ""; 
     }
 
@@ -252,9 +252,7 @@ public class StudentAttendanceReportComponent : ComponentBase
         await ExportService.ExportToPdfAsync<dynamic>(
             columns: columns,
             data: data,
-            userDto: null,
-            reportTitle: "Daily Attendance Report",
-            hasImages: true).ConfigureAwait(false);
+            title: "Daily Attendance Report").ConfigureAwait(false);
     }
 
     private async Task ExportToExcelAsync()
@@ -263,8 +261,7 @@ public class StudentAttendanceReportComponent : ComponentBase
         await ExportService.ExportToExcelAsync<dynamic>(
             columns: columns,
             data: data,
-            fileName: $"Student_Daily_Attendance_{ClassName}_{SelectedDate}_{PresentAbsentStatus}",           
-            reportTitle: "Daily Attendance Report").ConfigureAwait(false);
+            fileName: $"Student_Daily_Attendance_{ClassName}_{SelectedDate}_{PresentAbsentStatus}").ConfigureAwait(false);
     }
 
     /// <summary>
@@ -312,8 +309,8 @@ public class StudentAttendanceReportComponent : ComponentBase
         // leave it as it is.
         StudentInfoes = PresentAbsentStatus switch
         {
-            "Present" => StudentInfoes?.Where(x => x.Status == AttendanceStatus.Present)?.ToList(),
-            "Absent" => StudentInfoes?.Where(x => x.Status == AttendanceStatus.Absent)?.ToList(),
+            "Present" => StudentInfoes?.Where(x => x.Status == AttendanceStatusType.Present)?.ToList(),
+            "Absent" => StudentInfoes?.Where(x => x.Status == AttendanceStatusType.Absent)?.ToList(),
             _ => StudentInfoes
         };
 

@@ -11,7 +11,6 @@ using CYRODEX.Client.Interface.Students;
 using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Shared.Dtos.Response;
 using CYRODEX.Shared.Enum;
-using CYRODEX.Shared.Helpers;
 using CYRODEX.Shared.Scoms;
 using CYRODEX.UI.Components.Interface;
 using NepDate;
@@ -33,6 +32,8 @@ using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Services;
 using Allevik.Scoms.Students.Components.StudentProfile;
 using static Allevik.Scoms.Shared.Services.ActionService;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
+using IAssignmentClient = CYRODEX.Client.Interface.HRM.IAssignmentClient;
 
 namespace Allevik.Scoms.Students.Components.Attendance;
 

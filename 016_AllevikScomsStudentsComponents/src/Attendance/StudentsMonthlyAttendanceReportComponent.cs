@@ -20,6 +20,8 @@ using Allevik.Scoms.Shared.Enums;
 using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Services;
+using IPreviewer = Allevik.Scoms.Shared.Interface.IPreviewer;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Students.Components.Attendance
 {

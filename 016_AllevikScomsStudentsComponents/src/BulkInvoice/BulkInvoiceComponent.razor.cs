@@ -20,7 +20,8 @@ using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Services;
 using JsRuntime = Microsoft.JSInterop.IJSRuntime;
 using ScomsConfig = Allevik.Scoms.Shared.ScomsConfig;
-using ScomsValidationMessage = Allevik.Scoms.Shared.Validation.ScomsValidationMessage;
+using IPreviewer = Allevik.Scoms.Shared.Interface.IPreviewer;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 
 namespace Allevik.Scoms.Students.Components.BulkInvoice
@@ -224,7 +225,7 @@ namespace Allevik.Scoms.Students.Components.BulkInvoice
                 List<DtoForStudentClasses>? classes = await MasterDataService.GetClassesAsync();
                 // Only classes whose TypeId matches the office's TypeId from local storage are
                 // offered.
-                Classes = classes.Where(x => x.TypeId == OfficeDetails.TypeId).ToList();
+                Classes = classes.Where(x => x.TypeId == (int)OfficeDetails.TypeId).ToList();
                 Shifts = await MasterDataService.GetShiftsAsync();
                 
             }
@@ -321,8 +322,8 @@ namespace Allevik.Scoms.Students.Components.BulkInvoice
                 // the staff id is missing.
                 TransactionProcessing.UserId = (short)AuthResponse?.EmployeeInfo?.StaffId!;
                 TransactionProcessing.OfficeId = OfficeId;
-                TransactionProcessing.IOfficeId = OfficeDetails?.IOfficeID!.Value!;
-                TransactionProcessing.VOfficeId = OfficeDetails?.vOfficeID!.Value!;
+                TransactionProcessing.IOfficeId = (short)(OfficeDetails?.IOfficeID)!.Value;
+                TransactionProcessing.VOfficeId = (short)(OfficeDetails?.vOfficeID)!.Value;
                 TransactionProcessing.YearId = YearId;
                 TransactionProcessing.GroupId = GroupId;
                 TransactionProcessing.ShiftId = ShiftId;
@@ -346,17 +347,17 @@ namespace Allevik.Scoms.Students.Components.BulkInvoice
                         {
                             TransactionProcessing.InvoiceDetails.Add(new InvoiceDetail
                             {
-                                Id = accountSetup?.IncomeTypeId!.Value!,
-                                Period = accountSetup?.Period.ToUpper() switch
+                                Id = (accountSetup?.IncomeTypeId)!.Value,
+                                Period = (accountSetup?.Period.ToUpper() switch
                                 {
                                     "ANNUAL" => IntimationPeriod.Annual,
                                     "NONE" => IntimationPeriod.None,
                                     _ => IntimationPeriod.Monthly
-                                },
-                                MonthId = (short)UpCommingBilledMonthsForGrid?.FirstOrDefault()?.MonthId!.Value!,
-                                Amount = accountSetup?.Rate!.Value!,
-                                Discount = accountSetup?.Discount!.Value!,
-                                DiscountPercentage = accountSetup?.DiscountPercent!.Value!,
+                                }).ToString(),
+                                MonthId = (short)(UpCommingBilledMonthsForGrid?.FirstOrDefault()?.MonthId)!.Value,
+                                Amount = (accountSetup?.Rate)!.Value,
+                                Discount = (accountSetup?.Discount)!.Value,
+                                DiscountPercentage = (accountSetup?.DiscountPercent)!.Value,
                             });
                             
                             // Leaves the month loop, so an Annual or None head is never repeated
@@ -366,17 +367,17 @@ namespace Allevik.Scoms.Students.Components.BulkInvoice
                         
                         TransactionProcessing.InvoiceDetails.Add(new InvoiceDetail
                         {
-                            Id = accountSetup?.IncomeTypeId!.Value!,
-                            Period = accountSetup?.Period.ToUpper() switch
+                            Id = (accountSetup?.IncomeTypeId)!.Value,
+                            Period = (accountSetup?.Period.ToUpper() switch
                             {
                                 "ANNUAL" => IntimationPeriod.Annual,
                                 "NONE" => IntimationPeriod.None,
                                 _ => IntimationPeriod.Monthly
-                            },
-                            MonthId = (short)billedMonth?.MonthId!.Value!,
-                            Amount = accountSetup?.Rate!.Value!,
-                            Discount = accountSetup?.Discount!.Value!,
-                            DiscountPercentage = accountSetup?.DiscountPercent!.Value!,
+                            }).ToString(),
+                            MonthId = (short)(billedMonth?.MonthId)!.Value,
+                            Amount = (accountSetup?.Rate)!.Value,
+                            Discount = (accountSetup?.Discount)!.Value,
+                            DiscountPercentage = (accountSetup?.DiscountPercent)!.Value,
                         });
                     }
                 }
@@ -575,19 +576,19 @@ namespace Allevik.Scoms.Students.Components.BulkInvoice
                 {
                     RePrintUpdates.Add(new DtoForRePrintUpdate
                     {
-                        StudentId = studentInfo?.StudentId!.Value!,
-                        MasterId = studentInfo?.IntimationMaster?.MasterId!.Value!,
-                        UserId = AuthResponse?.EmployeeInfo?.StaffId!.Value!,
-                        PUserId = AuthResponse?.EmployeeInfo?.StaffId!.Value!,
+                        StudentId = (studentInfo?.StudentId)!.Value,
+                        MasterId = (studentInfo?.IntimationMaster?.MasterId)!.Value,
+                        UserId = (AuthResponse?.EmployeeInfo?.StaffId)!.Value,
+                        PUserId = (AuthResponse?.EmployeeInfo?.StaffId)!.Value,
                         DateTime = DateTime.UtcNow.ToString(),
-                        PCount = (short) studentInfo?.IntimationMaster?.PCount!.Value!,
+                        PCount = (short) (studentInfo?.IntimationMaster?.PCount)!.Value,
                         IntimationType = IntimationType.MonthlyInvoice
                     });
                 }
 
                 // Closing the previewer opens the "Have you printed" dialog. The reprint updates
                 // are sent only if the user then answers Yes.
-                this.Previewer.OpenPreviewer(base64Pdf, "Invoice",OnCloseCallback: () =>
+                this.Previewer.OpenPreviewer(base64Pdf, "Invoice",onCloseCallback: () =>
                 {
                     ShowPrintConfirmationDialog = true;
                     this.StateHasChanged();
@@ -815,7 +816,7 @@ namespace Allevik.Scoms.Students.Components.BulkInvoice
             // Details load only if the submenu grants Read. Without that permission, clicking a
             // row does nothing.
             if(SubMenu.OperationPermissions?.Contains(PermissionType.Read) ?? false) {
-                await LoadBulkInvoiceRequestDetailsAsync(invoiceRequest.RequestId, invoiceRequest.ClassId);
+                await LoadBulkInvoiceRequestDetailsAsync(invoiceRequest.RequestId.ToString(), invoiceRequest.ClassId);
             }
         }
 

@@ -19,6 +19,7 @@ using Allevik.Scoms.Shared.Services;
 using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Shared.Dtos.Response;
 using Blazored.LocalStorage;
+using Allevik.Scoms.Shared.Components.NumericTextBox;
 
 namespace Allevik.Scoms.Students.Components.BulkInvoice;
 

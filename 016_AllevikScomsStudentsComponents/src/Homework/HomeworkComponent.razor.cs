@@ -517,14 +517,14 @@ public class HomeworkComponent : ComponentBase
                 if (Roles.Contains("School Admin") || Roles.Contains("Orgn Admin"))
                 {
                     // Fetching Sections By ClassId Async
-                    SectionsForEntryForm = await StudentSectionClient.StudentSectionsAsync(Assignment.ClassId)
+                    SectionsForEntryForm = await StudentSectionClient.StudentSectionsAsync((short)Assignment.ClassId)
                         .ConfigureAwait(false);
                 }
                 else
                 {
                     // Fetching Sections By TeacherId and YearId
                     SectionsForEntryForm = await HrmAssignmentClient.GetTeacherAssignedSectionAsync((short)AuthResponse?.EmployeeInfo?.StaffId!,
-                            ScomsConfig.UserYear, Assignment.ClassId)
+                            ScomsConfig.UserYear, (short)Assignment.ClassId)
                         .ConfigureAwait(false);
                 }
 
@@ -834,7 +834,7 @@ public class HomeworkComponent : ComponentBase
             builder.OpenComponent<ScomsDropdownList<short, DtoForClassSubject>>(25);
             builder.AddComponentParameter(26, "Label", "Subject");
             builder.AddComponentParameter(27, "EnableFilter", true);
-            builder.AddComponentParameter(28, "GetItemValue", new Func<DtoForClassSubject, short>(item => item.SubjectId));
+            builder.AddComponentParameter(28, "GetItemValue", new Func<DtoForClassSubject, short>(item => (short)item.SubjectId));
             builder.AddComponentParameter(29, "GetItemText", new Func<DtoForClassSubject, string>(item => item.SubjectName));
             builder.AddComponentParameter(30, "Placeholder", "Subject");
             builder.AddComponentParameter(31, "DataSource", Subjects?.DistinctBy(x => x.SubjectId));

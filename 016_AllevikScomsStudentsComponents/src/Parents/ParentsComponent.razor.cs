@@ -29,6 +29,7 @@ using Allevik.Scoms.Shared.Services;
 using Allevik.Scoms.Students.Components.ParentProfile;
 using System.Linq.Expressions;
 using System.Net;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Students.Components.Parents
 {

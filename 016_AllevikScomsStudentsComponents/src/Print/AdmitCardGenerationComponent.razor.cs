@@ -9,7 +9,6 @@ using CYRODEX.Client.Interface.General;
 using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Shared.Enum;
 using CYRODEX.Shared.Examination;
-using CYRODEX.Shared.Helpers;
 using CYRODEX.Shared.Scoms;
 using CYRODEX.UI.Components.Interface;
 using Allevik.Scoms.Shared;
@@ -29,6 +28,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
+using NepDate.Extensions;
+using IPreviewer = Allevik.Scoms.Shared.Interface.IPreviewer;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Students.Components.Print
 {
@@ -141,7 +143,7 @@ namespace Allevik.Scoms.Students.Components.Print
                 // the grid.
                 ExamTypes = await ExamTypeService.GetAllExamTypesAsync(levelId).ConfigureAwait(false);
                 ExamTypes = ExamTypes.Where(x => x.IsActive).ToList();
-                ExamTypeId = ExamTypes.FirstOrDefault()?.ExamTypeID ?? 0;
+                ExamTypeId = (short)(ExamTypes.FirstOrDefault()?.ExamTypeId ?? 0);
 
                 await RefreshAdmitCardsAsync().ConfigureAwait(false);
             }
@@ -287,9 +289,9 @@ namespace Allevik.Scoms.Students.Components.Print
                         {
                             SubjectName = x?.SubjectName,
                             BsDate = x?.BsDate,
-                            StartTime = x?.StartTime.Value.GetLocalTimeFromUtc().ToString("h:mm tt"),
-                            ETime = x?.eTime.Value.GetLocalTimeFromUtc().ToString("h:mm tt"),
-                            Time = $"{x?.StartTime.Value.GetLocalTimeFromUtc().ToString("h:mm tt")} - {x?.eTime.Value.GetLocalTimeFromUtc().ToString("h:mm tt")}"
+                            StartTime = TimeZoneHelper.GetLocalTimeFromUtc(x!.StartTime).ToString("h:mm tt"),
+                            ETime = TimeZoneHelper.GetLocalTimeFromUtc(x!.eTime).ToString("h:mm tt"),
+                            Time = $"{TimeZoneHelper.GetLocalTimeFromUtc(x!.StartTime).ToString("h:mm tt")} - {TimeZoneHelper.GetLocalTimeFromUtc(x!.eTime).ToString("h:mm tt")}"
                         })
                         .ToList();
 
@@ -302,7 +304,7 @@ namespace Allevik.Scoms.Students.Components.Print
                     studentInfo.PrintDate = DateTime.Now.ToNepaliDate().ToString(default(DateFormats), default(Separators), true);
                     // The exam type name comes from the current selection, not from the card.
                     // Changing the exam type refreshes the grid, which keeps the two in step.
-                    studentInfo.ExamType = ExamTypes?.FirstOrDefault(x => x.ExamTypeID == ExamTypeId)?.ExamType;
+                    studentInfo.ExamType = ExamTypes?.FirstOrDefault(x => x.ExamTypeId == ExamTypeId)?.ExamType;
                     studentInfo.UserName = $"{AuthResponse?.EmployeeInfo?.FirstName} {AuthResponse?.EmployeeInfo?.LastName}";
                     // Plain-text QR payload with five labelled lines separated by newlines.
                     studentInfo.QrCode = QrCodeService.GenerateQrCode($"Name: {studentInfo?.StudentName}\n" +
@@ -318,7 +320,7 @@ namespace Allevik.Scoms.Students.Components.Print
                 // These arguments are passed by position, so their order must match the parameters
                 // of the script's generateAdmitCardPdf function. The string it returns goes to the
                 // previewer as is.
-                var pdfData = await JsRuntime.InvokeAsync<string>("generateAdmitCardPdf", admitCards, ExamTypes?.FirstOrDefault(x => x.ExamTypeID == ExamTypeId), examRoutineForPdf, getDefaultTemplate?.TemplateMaster, getDefaultTemplate?.ReceiptTemplate, IsA4Print);
+                var pdfData = await JsRuntime.InvokeAsync<string>("generateAdmitCardPdf", admitCards, ExamTypes?.FirstOrDefault(x => x.ExamTypeId == ExamTypeId), examRoutineForPdf, getDefaultTemplate?.TemplateMaster, getDefaultTemplate?.ReceiptTemplate, IsA4Print);
                 Previewer.OpenPreviewer(pdfData, "Admit Cards");
             }
             catch (HttpRequestException ex)
@@ -469,7 +471,7 @@ namespace Allevik.Scoms.Students.Components.Print
             builder.OpenComponent<ScomsDropdownList<short, DtoForExamType>>(69);
             builder.AddComponentParameter(70, "Label", "Exam Type");
             builder.AddComponentParameter(71, "EnableFilter", true);
-            builder.AddComponentParameter(72, "GetItemValue", new Func<DtoForExamType, short>(item => item.ExamTypeID));
+            builder.AddComponentParameter(72, "GetItemValue", new Func<DtoForExamType, short>(item => (short)item.ExamTypeId));
             builder.AddComponentParameter(73, "GetItemText", new Func<DtoForExamType, string>(item => item.ExamType));
             builder.AddComponentParameter(74, "SelectedValue", ExamTypeId);
             builder.AddComponentParameter(75, "SelectedValueChanged", EventCallback.Factory.Create<short>(this, OnExamTypeChangedAsync));

@@ -31,6 +31,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
+using IPreviewer = Allevik.Scoms.Shared.Interface.IPreviewer;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Students.Components.Print
 {

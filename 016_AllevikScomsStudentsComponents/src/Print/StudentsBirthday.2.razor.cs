@@ -19,7 +19,7 @@ using CYRODEX.UI.Components.Interface;
 
 namespace Allevik.Scoms.Students.Components.Print
 {
-    public partial class StudentsBirthdayComponent : ComponentBase
+    public partial class StudentsBirthday : ComponentBase
     {
         /// <summary>
         /// Wraps a single row so one card goes through the same path as the bulk export.

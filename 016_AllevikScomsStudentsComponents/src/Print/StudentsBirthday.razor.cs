@@ -17,10 +17,12 @@ using Allevik.Scoms.Shared.Services;
 using System.Net.Http;
 using Microsoft.JSInterop;
 using CYRODEX.UI.Components.Interface;
+using IPreviewer = Allevik.Scoms.Shared.Interface.IPreviewer;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Students.Components.Print
 {
-    public partial class StudentsBirthdayComponent : ComponentBase
+    public partial class StudentsBirthday : ComponentBase
     {
         /// <summary>
         /// Services used by the birthday-card and export paths. SubMenu, PageSize and

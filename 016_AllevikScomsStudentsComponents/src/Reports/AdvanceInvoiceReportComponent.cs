@@ -4,10 +4,8 @@ using Microsoft.JSInterop;
 using Microsoft.AspNetCore.Components.Rendering;
 using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Components.Button;
-using Allevik.Scoms.Shared.Components.DatePicker;
 using Allevik.Scoms.Shared.Components.DropdDownList;
 using Allevik.Scoms.Shared.Components.Grid;
-using Allevik.Scoms.Shared.Components.Pager;
 using Allevik.Scoms.Shared.Components.Spinner;
 using Allevik.Scoms.Shared.Components.TextBox;
 using Allevik.Scoms.Shared.Components.Dynamic;
@@ -18,10 +16,9 @@ using Allevik.Scoms.Shared.Services;
 using CYRODEX.Client.Interface.Students;
 using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Shared.Scoms;
-using CYRODEX.Shared.Scoms.Employee;
-using CYRODEX.Shared.Scoms.Students;
 using CYRODEX.UI.Components.Interface;
 using CYRODEX.Shared.Scoms.StudentTransaction;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Students.Components.Reports;
 

@@ -20,6 +20,8 @@ using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Services;
 using Allevik.Scoms.Students.Components.StudentProfile;
 using System.Text.Json;
+using IPreviewer = Allevik.Scoms.Shared.Interface.IPreviewer;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Students.Components.Reports
 {
@@ -87,7 +89,7 @@ namespace Allevik.Scoms.Students.Components.Reports
 
         public string MessageTemplate { get; set; }
 
-        public SmsTemplateType SmsTemplateType { get; set; } = SmsTemplateType.DuesReminder;
+        public SmsTemplateType SmsTemplateType { get; set; } = SmsTemplateType.Dues;
 
         public bool EnableSmsService { get; set; } = true;
 
@@ -554,7 +556,7 @@ namespace Allevik.Scoms.Students.Components.Reports
             // Send button.
             MessageTemplate = smsTemplateType switch
             {
-                SmsTemplateType.DuesReminder => "Dear {parentName}, we are writing to remind you that {studentName} academic dues of Rs {amount} are still pending and require your attention.",
+                SmsTemplateType.Dues => "Dear {parentName}, we are writing to remind you that {studentName} academic dues of Rs {amount} are still pending and require your attention.",
                 SmsTemplateType.Invoice => "Dear {studentName}, your invoice dues is Rs: {amount}",
                 _ => ""
             };

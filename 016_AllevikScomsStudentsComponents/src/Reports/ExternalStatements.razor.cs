@@ -8,7 +8,6 @@ using CYRODEX.Shared.Enum;
 using CYRODEX.Shared.Trade.Dtos.Products.Reports;
 using CYRODEX.Shared.Trade.Dtos.Products.Sales;
 using CYRODEX.Shared.Trade.Pms;
-using CYRODEX.Shared.Utilities;
 using CYRODEX.UI.Components.Interface;
 using NepDate;
 using Allevik.Scoms.Shared;
@@ -19,6 +18,7 @@ using Allevik.Scoms.Shared.Components.Grid.Enum;
 using Allevik.Scoms.Shared.Components.Spinner;
 using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Services;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 using static Allevik.Scoms.Shared.Components.Grid.ScomsGridView<CYRODEX.Shared.Trade.Dtos.Products.Reports.DtoForTransactionSummaryGrid>;
 
 namespace Allevik.Scoms.Students.Components.Reports;
@@ -276,7 +276,7 @@ public class ExternalStatementsComponent : ComponentBase
             }
             // The rows come from the grid's sorted view rather than from TransactionSummaries, so
             // the export follows the order the grid shows.
-            exportData.Data = TransactionSummariesGridView?.SortedDataSource; // Get the sorted data source
+            exportData.Data = TransactionSummariesGridView?.SortedDataSource?.ToList(); // Get the sorted data source
             exportData.Columns = TransactionSummariesGridView?.GetExportColumns();
             exportData.FileName = "ExternalStatements"; // Set the file name
             exportData.Note = "External Statements"; // Set the note

@@ -20,6 +20,7 @@ using Allevik.Scoms.Shared.Enums;
 using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Services;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Students.Components.Reports;
 
@@ -53,7 +54,7 @@ public partial class MaterializedViewReportComponent : ComponentBase
     /// </summary>
     public NepaliMonths Month { get; set; } = 0;
     public List<DtoForMonthlyMaterializedViews> MonthlyMaterializedViews { get; set; } = [];
-    public MaterializedViewsType MaterializedViewsType { get; set; } = MaterializedViewsType.Materialized;
+    public MaterializedViewsType MaterializedViewsType { get; set; } = MaterializedViewsType.Daily;
 
     protected override async Task OnInitializedAsync()
     {
@@ -151,7 +152,7 @@ public partial class MaterializedViewReportComponent : ComponentBase
             { "Pan No", panNo },
         };
         exportData.Columns = MaterializedViewsGridView?.GetExportColumns();
-        exportData.Data = MaterializedViewsGridView?.SortedDataSource;
+        exportData.Data = MaterializedViewsGridView?.SortedDataSource?.ToList();
         // The month name is added to the title only when a month filter is set. This export sets
         // no FileName, unlike the monthly export.
         exportData.Note = $"Materialized View Report ({FromDate} - {ToDate})" + (Month > 0 ? $" - {Month}" : string.Empty);
@@ -169,7 +170,7 @@ public partial class MaterializedViewReportComponent : ComponentBase
             { "Pan No", panNo },
         };
         exportData.Columns = MonthlyMaterializedViewsGridView?.GetExportColumns();
-        exportData.Data = MonthlyMaterializedViewsGridView?.SortedDataSource;
+        exportData.Data = MonthlyMaterializedViewsGridView?.SortedDataSource?.ToList();
         exportData.Note = $"Monthly Materialized View Report ({FromDate} - {ToDate})";
         // The file name is built from the Nepali date strings, for example
         // "MonthlyMaterializedViews_2081-01-01_2081-01-15".

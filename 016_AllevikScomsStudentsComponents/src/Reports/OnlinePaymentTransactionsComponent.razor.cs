@@ -6,7 +6,6 @@ using CYRODEX.Shared.Enum;
 using CYRODEX.Shared.Payment.ConnectIps;
 using CYRODEX.Shared.Tenant;
 using CYRODEX.UI.Components.Interface;
-using CYRODEX.UI.Components.Interface.DataGrid;
 using NepDate;
 using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Components;
@@ -19,6 +18,7 @@ using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Services;
 using System.Linq.Expressions;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Students.Components.Reports
 {
@@ -150,7 +150,7 @@ namespace Allevik.Scoms.Students.Components.Reports
                 // Data comes from the grid's sorted view, not from PaymentTransactions, so the
                 // export follows the order the grid shows; with no grid reference Data and Columns
                 // are null.
-                exportData.Data = PaymentTransactionsGridView?.SortedDataSource;
+                exportData.Data = PaymentTransactionsGridView?.SortedDataSource?.ToList();
                 exportData.Columns = PaymentTransactionsGridView?.GetExportColumns();
                 exportData.FileName = "PaymentTransactions";
                 exportData.Note = "Online Payment Transactions";
@@ -242,8 +242,8 @@ namespace Allevik.Scoms.Students.Components.Reports
             // SortType.None.
             PaymentTransactionFilter.SortType = (GridSort.SortingMode) switch
             {
-                SortingMode.SortAsc => SortType.Ascending,
-                SortingMode.SortDesc => SortType.Descending,
+                SortingMode.Ascending => SortType.Ascending,
+                SortingMode.Descending => SortType.Descending,
                 _ => SortType.None
             };
             await RefreshPaymentTransactionsAsync().ConfigureAwait(false);

@@ -16,9 +16,9 @@ using Allevik.Scoms.Shared;
 using CYRODEX.Shared.Dtos.Auth;
 using Allevik.Scoms.Shared.Helper;
 using CYRODEX.Shared.Dtos.Response;
-using CYRODEX.Shared.Extensions;
 using CYRODEX.Client;
 using CYRODEX.Shared.Tenant;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Students.Components.Reports;
 public partial class OnlinePaymentsComponent : ComponentBase
@@ -193,7 +193,7 @@ public partial class OnlinePaymentsComponent : ComponentBase
     public async Task ExportToPdfAsync()
     { 
         var (columns, data) = PrepareExportData();
-        await ExportService.ExportToPdfAsync(columns, data, fileName: "Online Transactions").ConfigureAwait(false);
+        await ExportService.ExportToPdfAsync(columns, data, title: "Online Transactions").ConfigureAwait(false);
     }
 
     public async Task ExportToExcelAsync() 

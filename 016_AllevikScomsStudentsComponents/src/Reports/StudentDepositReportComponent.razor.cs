@@ -8,6 +8,7 @@ using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Services;
 using Microsoft.AspNetCore.Components;
 using CYRODEX.UI.Components.Interface;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Students.Components.Reports;
 

@@ -17,6 +17,7 @@ using CYRODEX.Shared.Enum;
 using CYRODEX.Shared.Scoms;
 using CYRODEX.UI.Components.Interface;
 using System.Dynamic;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Students.Components.Reports;
 
@@ -43,7 +44,7 @@ public partial class StudentEnrollmentReportComponent : DynamicMenuComponent
     public List<DtoForUserOffice> UserOffices { get; set; } = default!;
     public DtoForOfficeDetail OfficeDetail { get; set; } = default!;
     public List<DtoForStudentClasses> StudentClasses { get; set; } = default!;
-    public ViewType ViewType { get; set; } = ViewType.TableView;
+    public ViewType ViewType { get; set; } = ViewType.Grid;
     public List<DtoForStudentSummary> StudentSummaries { get; set; } = [];
     public string ChartTypeName { get; set; } = "bar";
     public int ClassId { get; set; }
@@ -188,7 +189,7 @@ public partial class StudentEnrollmentReportComponent : DynamicMenuComponent
     {
         // Export reads the grid instance, which is not rendered in chart view, so the button stays
         // disabled there as well as when the grid has no rows.
-        return !(StudentEnrollmentGridView?.SortedDataSource?.Any() == true) || ViewType == ViewType.ChartView;
+        return !(StudentEnrollmentGridView?.SortedDataSource?.Any() == true) || ViewType == ViewType.Graph;
     }
     private async Task OnOfficeChangedAsync(short officeId)
     {
@@ -200,7 +201,7 @@ public partial class StudentEnrollmentReportComponent : DynamicMenuComponent
         ViewType = viewType;
         // The class filter is only offered in chart view; returning to the table with a class
         // still selected reloads with ClassId 0 so the table is not silently filtered.
-        if (ViewType == ViewType.TableView && ClassId > 0)
+        if (ViewType == ViewType.Grid && ClassId > 0)
         {
             ClassId = 0;
             await RefreshStudentEnrollmentReportAsync().ConfigureAwait(false);

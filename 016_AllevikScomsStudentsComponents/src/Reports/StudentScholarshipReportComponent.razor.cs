@@ -11,13 +11,9 @@ using CYRODEX.Client.Interface.Auth;
 using CYRODEX.Client.Interface.General;
 using CYRODEX.UI.Components.Interface;
 using System.Net.Http;
-using Allevik.Scoms.DocumentationService;
 using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Enums;
 using Allevik.Scoms.Shared.Helper;
-using Allevik.Scoms.Shared.Tools;
-using Allevik.Scoms.Students.Models;
-using CYRODEX.Client.Client.AcademicClient;
 using Allevik.Scoms.Shared.Components.Grid;
 using Allevik.Scoms.Shared.Components.Button;
 using Allevik.Scoms.Shared.Components.Checkbox;
@@ -28,6 +24,7 @@ using CYRODEX.Shared.Scoms;
 using CYRODEX.Client.Interface.Students;
 using CYRODEX.Shared.Scoms.StudentTransaction;
 using CYRODEX.Shared.Dtos.Auth;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Students.Components.Reports;
 

@@ -25,6 +25,9 @@ using Allevik.Scoms.Shared.Enums;
 using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Services;
+using NepDate.Extensions;
+using IPreviewer = Allevik.Scoms.Shared.Interface.IPreviewer;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 
 namespace Allevik.Scoms.Students.Components.Reports;
@@ -105,7 +108,7 @@ public class TransportationStudentsReport : ComponentBase
             // Only classes whose TypeId matches the stored office details are offered. If
             // "officeDetails" is absent from local storage, this throws and the general catch
             // below shows the message.
-            Classes = classes.Where(x => x.TypeId == OfficeDetail.TypeId).ToList();
+            Classes = classes.Where(x => x.TypeId == (int)OfficeDetail.TypeId).ToList();
 
             // With no classes, ClassId falls back to 0. The sections filter then keeps only
             // sections whose ClassID is 0.

@@ -21,6 +21,7 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Allevik.Scoms.Shared.Components.Spinner;
 using Allevik.Scoms.Shared.Components.TextBox;
 using Allevik.Scoms.Shared.Components.Dialog;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Students.Components.Setup;
 

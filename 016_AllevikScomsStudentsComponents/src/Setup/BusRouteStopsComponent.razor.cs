@@ -20,6 +20,7 @@ using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Services;
 using ScomsConfig = Allevik.Scoms.Shared.ScomsConfig;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Students.Components.Setup
 {
@@ -447,16 +448,15 @@ namespace Allevik.Scoms.Students.Components.Setup
 
             // The heading ends with the selected route's name. If no route matches RouteId,
             // nothing is appended after the fixed text.
-            await ExportService.ExportToPdfAsync<object>(columns, data, footer: null,
-                                heading: $"Bus Route Stops for the Bus Route " + this.BusRoutes?.FirstOrDefault(x => x.RouteId == RouteId)?.RouteName).ConfigureAwait(false);
+            await ExportService.ExportToPdfAsync<object>(columns, data,
+                                title: $"Bus Route Stops for the Bus Route " + this.BusRoutes?.FirstOrDefault(x => x.RouteId == RouteId)?.RouteName).ConfigureAwait(false);
         }
 
         public async Task ExportToExcelAsync()
         {
             var (columns, data) = PrepareExportData();
 
-            await ExportService.ExportToExcelAsync<object>(columns, data, fileName: "BusRouteStops", footer: null,
-                                sheetName: $"Bus Route Stops for the Bus Route " + this.BusRoutes?.FirstOrDefault(x => x.RouteId == RouteId)?.RouteName).ConfigureAwait(false);
+            await ExportService.ExportToExcelAsync<object>(columns, data, fileName: "BusRouteStops").ConfigureAwait(false);
         }
 
         /// <summary>

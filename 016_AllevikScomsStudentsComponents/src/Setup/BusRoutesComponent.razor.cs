@@ -5,12 +5,9 @@ using Microsoft.AspNetCore.Components.Web;
 using CYRODEX.Client.Interface.General;
 using CYRODEX.Client.Interface.HRM;
 using CYRODEX.Shared.Enum;
-using CYRODEX.Shared.Enums;
 using CYRODEX.Shared.GPS;
-using CYRODEX.Shared.Library;
 using CYRODEX.Shared.Scoms;
 using CYRODEX.Shared.Dtos.Auth;
-using CYRODEX.Shared.Dtos.Pager;
 using CYRODEX.Shared.Dtos.Response;
 using CYRODEX.Shared.HRM;
 using Allevik.Scoms.Shared;
@@ -24,12 +21,12 @@ using Allevik.Scoms.Shared.Enums;
 using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Interface.BusTracker;
-using Allevik.Scoms.Shared.Scoms;
 using Allevik.Scoms.Shared.Services;
 using System.Net.Http;
 using System.Runtime.CompilerServices;
 using Microsoft.JSInterop;
 using CYRODEX.UI.Components.Interface;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Students.Components.Setup;
 
@@ -354,13 +351,13 @@ public class BusRoutesComponent : ComponentBase
     public async Task ExportToPdfAsync()
     {
         var (columns, data) = PrepareExportData();
-        await ExportService.ExportToPdfAsync(columns, data, pdfTitle: "Bus Routes").ConfigureAwait(false);
+        await ExportService.ExportToPdfAsync(columns, data, title: "Bus Routes").ConfigureAwait(false);
     }
 
     public async Task ExportToExcelAsync()
     {
         var (columns, data) = PrepareExportData();
-        await ExportService.ExportToExcelAsync(columns, data, "BusRoutes", sheetName: "Bus Routes").ConfigureAwait(false);
+        await ExportService.ExportToExcelAsync(columns, data, "BusRoutes").ConfigureAwait(false);
     }
 
     /// <summary>

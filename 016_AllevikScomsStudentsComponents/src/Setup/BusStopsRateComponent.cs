@@ -24,6 +24,8 @@ using Allevik.Scoms.Shared.Enums;
 using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Services;
+using Allevik.Scoms.Shared.Components.NumericTextBox;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Students.Components.Setup;
 

@@ -1,9 +1,7 @@
 using Allevik.Scoms.Shared.Constants;
 using CYRODEX.Shared.Dtos.Auth;
-using CYRODEX.Shared.Extensions;
 using Allevik.Scoms.Shared.Components.Button;
 using Microsoft.AspNetCore.Components;
-using Allevik.Scoms.Students.Pages.Students;
 using Allevik.Scoms.Shared.Services;
 using CYRODEX.UI.Components.Interface;
 

@@ -10,7 +10,7 @@ using Allevik.Scoms.Shared.Services;
 
 namespace Allevik.Scoms.Students.Components.Setup;
 
-public class RelationsComponent : ComponentBase
+public partial class Relations : ComponentBase
 {
     private ScomsGridView<DtoForRelation> RelationGrid;
 

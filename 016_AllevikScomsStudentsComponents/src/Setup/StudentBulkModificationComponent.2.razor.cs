@@ -3,15 +3,12 @@ using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.JSInterop;
 using CYRODEX.Client.Interface.Examination;
 using CYRODEX.Client.Interface.General;
-using CYRODEX.Shared.Constants;
 using CYRODEX.Shared.Dtos.Response;
 using CYRODEX.Shared.Enum;
 using CYRODEX.Shared.Examination;
 using CYRODEX.Shared.General;
-using CYRODEX.Shared.Helpers;
 using CYRODEX.Shared.Scoms;
 using CYRODEX.UI.Components.Interface;
-using CYRODEX.UI.Components.Validations.Interface;
 using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Components.Grid;
 using Allevik.Scoms.Shared.Dtos;
@@ -22,7 +19,6 @@ using Allevik.Scoms.Shared.Services;
 using System.Net.Http.Headers;
 using System.Text.Json;
 using Microsoft.AspNetCore.Components.Authorization;
-using Allevik.Scoms.Documentation.Dtos;
 
 namespace Allevik.Scoms.Students.Components.Setup;
 
@@ -49,109 +45,6 @@ public partial class StudentBulkModificationComponent : ComponentBase
     {
         List<DtoForStudentInfoDisplayInDashboard> studentInfos = [studentInfo];
         await ExportIdCardsToPdfAsync(studentInfos).ConfigureAwait(false);
-    }
-
-    /// <summary>
-    /// Builds ID cards on the client from the office's default ID card template; the spinner is
-    /// cleared in the finally block even when the template check returns early.
-    /// </summary>
-    private async Task ExportIdCardsToPdfAsync(List<DtoForStudentInfoDisplayInDashboard> studentInfoes)
-    {
-        try
-        {
-            ShowPdfSpinner = true;
-            List<TemplateMasterDto> templateMasters = await TemplateClient!.GetTemplateDesignListAsync(ScomsConfig.OfficeId);
-            // Only a template marked as default for the ID card type is used; other ID card
-            // templates in the office list are ignored.
-            TemplateMasterDto? templateMaster = templateMasters.FirstOrDefault(x => x.TemplateType == (short)EnumMetaType.IdCard && x.IsDefault);
-            List<TemplateDetailDto>? templateDetails = await TemplateClient!.GetTemplateDetailByMasterIdAsync((short)templateMaster?.MasterId!);
-
-            if (templateDetails is null || !templateDetails.Any())
-            {
-                ToastService?.ShowError("ID card template is missing, please design the ID card template first, or contact with service provider.");
-                return;
-            }
-
-            // Check if logo generation is enabled and has students
-            if (ScomsConfig.EnableLogoGeneration && studentInfoes.Count > 0)
-            {
-                // When logo generation is enabled, the bulk export runs first. Its navigation does
-                // not end this method, so the client-side PDF below is still built and previewed.
-                var result = await ExportBulkIdCardsToPdfAsync(studentInfoes, ScomsConfig.OfficeCode);
-
-                if (result.IsSuccess && !string.IsNullOrEmpty(result.DownloadUrl))
-                {
-                    // Show success message
-                    ToastService?.ShowSuccess(result.Message);
-                    NavigationManager!.NavigateTo("/students/idCardHistory");
-                }
-            }
-
-            //Step 1
-            var rawStudentProfilePicture = ScomsConfig.StudentProfilePictureBaseUrl;
-            // This writes PrimaryContactNum back onto the passed rows, so the grid rows keep the
-            // resolved number afterwards. Father picks the father's mobile, Mother the mother's,
-            // and any other value falls back to the guardian number.
-            foreach (var item in studentInfoes)
-            {
-                if (!item.PrimaryContact.Equals(PrimaryContact.Father))
-                {
-                    if (!item.PrimaryContact.Equals(PrimaryContact.Mother))
-                    {
-                        item.PrimaryContactNum = item.GuardianNo;
-                    }
-                    else
-                    {
-                        item.PrimaryContactNum = item.MotherMobileNo;
-                    }
-                }
-                else
-                {
-                    item.PrimaryContactNum = item.FatherMobileNo;
-                }
-               
-            }
-            List<DtoForIdCard> idCards = [.. studentInfoes.Select(x => new DtoForIdCard
-            {
-                Email =  x.Email,
-                ProfilePictureSign = x.ProfilePictureSign,
-                ProfilePicture = string.IsNullOrWhiteSpace(x.ProfilePicture) ? ScomsConfig.DefaultUserImage : $"{rawStudentProfilePicture}{x.ProfilePicture}",
-                StudentName = x.Name,
-                Address = x.Address,
-                Class = $"{x.ClassName}  {x.GroupName}",
-                Section = x.SectionName,
-                RollNo = x.RollNo,
-                DOB = x.DOB,
-                FatherName = x.FatherName,
-                PrimaryContact = x.PrimaryContact,
-                PrimaryContactNum = x.PrimaryContactNum
-            })];
-
-            // step 2
-            string? pdfUrl = await JSRuntime!.InvokeAsync<string>("generateIdCardPdf", idCards, templateMaster, templateDetails);
-            //Step 3
-            Previewer!.OpenPreviewer(
-                pdfUrl!,
-                "ID Cards"
-            );
-        }
-        catch (HttpRequestException httpRequestException)
-        {
-            ToastService?.ShowError(httpRequestException.Message);
-        }
-        catch (JSException)
-        {
-            ToastService?.ShowError("Error while generating id card, please try again.");
-        }
-        catch (Exception ex)
-        {
-            ToastService?.ShowError(ex.Message);
-        }
-        finally
-        {
-            ShowPdfSpinner = false;
-            StateHasChanged();
-        }
     }
 
     /// <summary>
@@ -230,7 +123,7 @@ public partial class StudentBulkModificationComponent : ComponentBase
 
             // The exam type object passed to JS is the one whose ID matches the selected
             // ExamTypeId.
-            string? pdfUrl = await JSRuntime!.InvokeAsync<string>("generateAdmitCardPdf", admitCards, ExamTypes!.FirstOrDefault(x => x.ExamTypeID == ExamTypeId), examRoutinesForAdmitCard, templateMaster, templateDetails);
+            string? pdfUrl = await JSRuntime!.InvokeAsync<string>("generateAdmitCardPdf", admitCards, ExamTypes!.FirstOrDefault(x => x.ExamTypeId == ExamTypeId), examRoutinesForAdmitCard, templateMaster, templateDetails);
             Previewer!.OpenPreviewer(pdfUrl!, "Admit Cards");
         }
         catch (HttpRequestException httpRequestException)
@@ -275,7 +168,7 @@ public partial class StudentBulkModificationComponent : ComponentBase
         {
             ShowPdfSpinner = true;
             List<TemplateMasterDto> templateMasters = await TemplateClient!.GetTemplateDesignListAsync(ScomsConfig.OfficeId);
-            TemplateMasterDto? templateMaster = templateMasters.FirstOrDefault(x => x.TemplateType == (short)EnumMetaType.BusCard && x.IsDefault);
+            TemplateMasterDto? templateMaster = templateMasters.FirstOrDefault(x => x.TemplateType == (short)TemplateType.BusCard && x.IsDefault);
             List<TemplateDetailDto>? templateDetails = await TemplateClient!.GetTemplateDetailByMasterIdAsync((templateMaster?.MasterId)!.Value);
 
             if (templateDetails is null || !templateDetails.Any())
@@ -373,7 +266,7 @@ public partial class StudentBulkModificationComponent : ComponentBase
         {
             switch (StudentBoardNoFilter)
             {
-                case StudentBoardNoFilter.SymbolNo:
+                case StudentBoardNoFilter.SymNo:
                     string symbolNoGridValue = string.Empty;
                     if (!string.IsNullOrWhiteSpace(SymbolNoPrefix))
                     {
@@ -389,7 +282,7 @@ public partial class StudentBulkModificationComponent : ComponentBase
                     // original start.
                     SymbolNoStartingFrom = SymbolNoStartingFrom + 1;
                     break;
-                case StudentBoardNoFilter.RegistrationNo:
+                case StudentBoardNoFilter.RegNo:
                     string regNoGridValue = string.Empty;
                     if (!string.IsNullOrWhiteSpace(SymbolNoPrefix))
                     {
@@ -403,7 +296,7 @@ public partial class StudentBulkModificationComponent : ComponentBase
                     studentRow.RegNo = regNoGridValue;
                     SymbolNoStartingFrom = SymbolNoStartingFrom + 1;
                     break;
-                case StudentBoardNoFilter.EmisNo:
+                case StudentBoardNoFilter.IemisNo:
                     string emisNoGridValue = string.Empty;
                     if (!string.IsNullOrWhiteSpace(SymbolNoPrefix))
                     {

@@ -1,22 +1,15 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
-using CYRODEX.Shared.Corp;
 using CYRODEX.Shared.Enum;
 using CYRODEX.Shared.General;
-using CYRODEX.Shared.Repository.Getter;
 using CYRODEX.Shared.Scoms;
-using Allevik.OnBoarding.Components.Setup;
 using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Components;
-using Allevik.Scoms.Shared.Components.CommonDropdown;
 using Allevik.Scoms.Shared.Components.Grid;
 using Allevik.Scoms.Shared.Dtos;
 using Allevik.Scoms.Shared.Enums;
 using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Services;
-using Allevik.Scoms.Shared.Setting;
-using Allevik.Scoms.Students.Components.Setup.CommunicationComponents;
-using Allevik.Scoms.Students.Pages;
 using System.Text.Json;
 
 namespace Allevik.Scoms.Students.Components.Setup;

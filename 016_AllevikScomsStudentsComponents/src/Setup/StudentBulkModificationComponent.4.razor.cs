@@ -9,10 +9,11 @@ using CYRODEX.Client.Interface.General;
 using CYRODEX.Shared.General;
 using CYRODEX.Shared.Scoms;
 using NepDate;
-using Allevik.Scoms.Documentation.Shared.Enums;
 using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Dtos;
 using Allevik.Scoms.Shared.Helper;
+using Allevik.Scoms.Shared.Services;
+using CYRODEX.Shared.Enum;
 
 namespace Allevik.Scoms.Students.Components.Setup
 {
@@ -93,7 +94,7 @@ namespace Allevik.Scoms.Students.Components.Setup
                 }
 
                 List<TemplateMasterDto> templates = await TemplateClient.GetTemplateDesignListAsync(ScomsConfig.OfficeId).ConfigureAwait(false);
-                TemplateMasterDto template = templates.FirstOrDefault(x => x.TemplateType == (int)TemplateType.IdCard && x.IsDefault);
+                TemplateMasterDto template = templates.FirstOrDefault(x => x.TemplateType == (int)TemplateType.IdCardStudent && x.IsDefault);
 
                 // No template counts as missing whether no default ID card template exists or the
                 // default has no MasterId. In both cases the user is told and no PDF is built.
@@ -103,7 +104,7 @@ namespace Allevik.Scoms.Students.Components.Setup
                     return;
                 }
 
-                List<TemplateDetailDto> templateDetails = await TemplateClient.GetTemplateDetailByMasterIdAsync(template.MasterId.Value).ConfigureAwait(false);
+                List<TemplateDetailDto> templateDetails = await TemplateClient.GetTemplateDetailByMasterIdAsync(template.MasterId).ConfigureAwait(false);
 
                 // A null list fails the "== false" test, so a null detail result goes on to the
                 // JavaScript call. Only a non-null empty list stops here.

@@ -2,35 +2,27 @@ using Blazored.LocalStorage;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
-using CYRODEX.Client.Base;
 using CYRODEX.Client.Interface.Examination;
 using CYRODEX.Client.Interface.General;
-using CYRODEX.Core.Extensions;
-using CYRODEX.Core.Wrappers;
-using CYRODEX.Shared.Dtos.Attendance;
 using CYRODEX.Shared.Dtos.Auth;
-using CYRODEX.Shared.Dtos.Examination;
 using CYRODEX.Shared.Dtos.Response;
 using CYRODEX.Shared.Dtos.Scoms;
 using CYRODEX.Shared.Enum;
 using CYRODEX.Shared.Scoms;
 using CYRODEX.Shared.Utils;
-using CYRODEX.Shared.Wrapper;
 using CYRODEX.UI.Components.Interface;
 using Allevik.Scoms.Shared.Services;
-using Allevik.Scoms.Students.Models.IdCard;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Components.Authorization;
-using CYRODEX.Shared.ViewModels.Report;
-using CYRODEX.Shared.ViewModels;
 using Allevik.Scoms.Shared.Components.Grid;
 using Allevik.Scoms.Shared.Interface;
-using Allevik.Scoms.Shared.Components.Modal;
 using CYRODEX.Client.Interface.Students;
+using IPreviewer = Allevik.Scoms.Shared.Interface.IPreviewer;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Students.Components.Setup
 {

@@ -1,29 +1,26 @@
 using Microsoft.AspNetCore.Components.Forms;
 using CYRODEX.Client.Interface.Auth;
-using CYRODEX.Client.Service;
 using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Shared.Enum;
 using CYRODEX.Shared.Scoms;
-using CYRODEX.UI.Components.Component.DataGrid.Column;
-using CYRODEX.UI.Components.Component.DataGrid;
 using Allevik.Scoms.Shared.Components.Button;
-using Allevik.Scoms.Shared.Components.Modal;
 using Allevik.Scoms.Shared.Components.Spinner;
 using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Services;
-using Allevik.Scoms.Students.Client.Components.Add;
-using Allevik.Scoms.Ticket.Client.Services;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
-using Allevik.Scoms.Shared.Components.ScomsDropdown;
 using Allevik.Scoms.Shared.Enums;
-using CYRODEX.Shared.Enum.FileType;
 
 namespace Allevik.Scoms.Students.Components.Setup
 {
     public partial class StudentBulkModificationComponent : ComponentBase
     {
+        protected override async Task OnInitializedAsync()
+        {
+            await InitializeAsync().ConfigureAwait(false);
+        }
+
         /// <summary>
         /// Loads the master data in dependency order: levels decide exam types, and the first class
         /// decides which sections and group types are kept. Ends by loading the student list.
@@ -87,7 +84,7 @@ namespace Allevik.Scoms.Students.Components.Setup
                     if (ShowAdmitCardGenerationInActionColumn)
                     {
                         ExamTypes = await ExamTypeService.GetAllExamTypesAsync(LevelId).ConfigureAwait(false);
-                        ExamTypeId = ExamTypes.FirstOrDefault()?.ExamTypeID ?? (sbyte)0;
+                        ExamTypeId = (short)(ExamTypes.FirstOrDefault()?.ExamTypeId ?? (sbyte)0);
                     }
 
                     await RefreshStudentInfoesAsync().ConfigureAwait(false);

@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using CYRODEX.Shared.Dtos.Auth;
-using CYRODEX.UI.Components.Component.DataGrid.Column;
 using Allevik.Scoms.Shared.Components.Button;
 using Allevik.Scoms.Shared.Enums;
 using Allevik.Scoms.Shared.Services;

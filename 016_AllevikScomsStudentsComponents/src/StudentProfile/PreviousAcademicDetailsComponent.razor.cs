@@ -17,6 +17,7 @@ using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Services;
 using System.Net.Http;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Students.Components.StudentProfile
 {
@@ -335,13 +336,13 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
         private async Task ExportToPdfAsync()
         {
             var (headerDetails, columns, data) = PrepareExportData();
-            await ExportService.ExportToPdfAsync(columns, data, header: headerDetails).ConfigureAwait(false);
+            await ExportService.ExportToPdfAsync(columns, data, headerDetails: headerDetails).ConfigureAwait(false);
         }
         private async Task ExportToExcelAsync()
         {
             var (headerDetails, columns, data) = PrepareExportData();
             // The file name carries today's date in the Nepali calendar.
-            await ExportService.ExportToExcelAsync(columns, data, $"Academic_History_{DateTime.Now.ToNepaliDate()}", header: headerDetails).ConfigureAwait(false);
+            await ExportService.ExportToExcelAsync(columns, data, $"Academic_History_{DateTime.Now.ToNepaliDate()}", headerDetails: headerDetails).ConfigureAwait(false);
         }
         /// <summary>
         /// new() has RecNo 0, so the panel opens in add mode.

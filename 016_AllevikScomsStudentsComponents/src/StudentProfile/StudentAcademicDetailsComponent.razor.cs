@@ -29,6 +29,7 @@ using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Services;
 using System.Net.Http;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Students.Components.StudentProfile
 {
@@ -825,7 +826,7 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
             builder.OpenComponent<ScomsDropdownList<short, DtoForHouse>>(178);
             builder.AddComponentParameter(179, "Label", "House");
             builder.AddComponentParameter(180, "EnableFilter", true);
-            builder.AddComponentParameter(181, "GetItemValue", new Func<DtoForHouse, short>(item => item.Id));
+            builder.AddComponentParameter(181, "GetItemValue", new Func<DtoForHouse, short>(item => (short)item.Id));
             builder.AddComponentParameter(182, "GetItemText", new Func<DtoForHouse, string>(item => item.HouseName));
             builder.AddComponentParameter(183, "Placeholder", "House");
             builder.AddComponentParameter(184, "DataSource", (IEnumerable<DtoForHouse>)Houses);

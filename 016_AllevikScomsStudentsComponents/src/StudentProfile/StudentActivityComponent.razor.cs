@@ -2,10 +2,8 @@ using System.Net.Http.Json;
 using CYRODEX.Client.Interface.Auth;
 using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Client.Interface.Students;
-using CYRODEX.Shared.Filter;
 using CYRODEX.UI.Components.Interface;
 using Allevik.Scoms.Shared;
-using Allevik.Scoms.Shared.Components.DropDownList;
 using Allevik.Scoms.Shared.Components.Radio;
 using Allevik.Scoms.Shared.Components.Schedule;
 using Allevik.Scoms.Shared.Components.Spinner;
@@ -21,6 +19,7 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using Allevik.Scoms.Shared.Components.Button;
 using NepDate.Extensions;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Students.Components.StudentProfile;
 

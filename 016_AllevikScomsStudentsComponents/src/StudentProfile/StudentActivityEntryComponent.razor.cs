@@ -10,6 +10,7 @@ using Allevik.Scoms.Shared.Interface;
 using System.Net.Http.Json;
 using Blazored.LocalStorage;
 using Allevik.Scoms.Shared;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Students.Components.StudentProfile;
 

@@ -12,12 +12,12 @@ using Allevik.Scoms.Shared.Dtos;
 using Allevik.Scoms.Shared.Interface;
 using CYRODEX.Client.Interface.General;
 using CYRODEX.Shared;
-using Allevik.Scoms.Shared.Dtos.Shared;
 using Allevik.Scoms.Shared.Services;
 using CYRODEX.UI.Components.Interface;
 using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Components.Grid;
 using CYRODEX.Shared.Dtos.Auth;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Students.Components.StudentProfile
 {
@@ -319,7 +319,7 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
                         BsDate = SelectedDate,
                         OfficeId = OfficeId,
                         YearId = YearId,
-                        ClassID = ClassId,
+                        ClassId = ClassId,
                         Remarks = "Present"
                     }
                 };

@@ -15,14 +15,15 @@ using Allevik.Scoms.Shared.Components.Grid;
 using Allevik.Scoms.Shared.Components.ListView;
 using Allevik.Scoms.Shared.Components.Spinner;
 using Allevik.Scoms.Shared.Components.TextBox;
+using Allevik.Scoms.Shared.Components.NumericTextBox;
 using Allevik.Scoms.Shared.Enums;
 using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Services;
 using Allevik.Scoms.Shared;
-using static Allevik.Scoms.Shared.Helper.Utilities;
 using CYRODEX.Shared.Dtos.Response;
 using CYRODEX.UI.Components.Interface;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Students.Components.StudentProfile;
 /// <summary>
@@ -132,7 +133,7 @@ public class StudentDepositComponent(): DynamicMenuComponent
         }
         catch (HttpRequestException ex)
         {
-            Helper.HandleException.HttpRequestException(ex, ToastService, null);
+            HandleException.HttpRequestException(ex, ToastService, null);
         }
         catch (Exception ex)
         {
@@ -411,7 +412,7 @@ public class StudentDepositComponent(): DynamicMenuComponent
         }
         catch (HttpRequestException ex)
         {
-            Helper.HandleException.HttpRequestException(ex, ToastService, null);
+            HandleException.HttpRequestException(ex, ToastService, null);
         }
         catch (Exception ex)
         {
@@ -532,8 +533,8 @@ public class StudentDepositComponent(): DynamicMenuComponent
             EntryPanelPrimaryBtnText = "Saving...";
 
             #region Prepare Data
-            Deposit.CreatedBy = (AuthResponse?.EmployeeInfo?.StaffId).Value;
-            Deposit.UpdatedBy = (AuthResponse?.EmployeeInfo?.StaffId).Value;
+            Deposit.CreatedBy = (AuthResponse?.EmployeeInfo?.StaffId).Value.ToString();
+            Deposit.UpdatedBy = (AuthResponse?.EmployeeInfo?.StaffId).Value.ToString();
             // The date picker works with a Nepali-calendar string. It is turned back into a
             // Gregorian DateTime here, the reverse of the conversion done when the panel opens.
             Deposit.TransactionDate = NepaliDate.Parse(TransactionDate).EnglishDate;
@@ -565,7 +566,7 @@ public class StudentDepositComponent(): DynamicMenuComponent
         }
         catch (HttpRequestException ex)
         {
-            Helper.HandleException.HttpRequestException(ex, ToastService, null);
+            HandleException.HttpRequestException(ex, ToastService, null);
         }
         catch (Exception ex)
         {

@@ -30,6 +30,8 @@ using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Services;
 using Allevik.Scoms.Students.Components.Print;
 using Extensions = NepDate.Extensions.Extensions;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
+using IPreviewer = Allevik.Scoms.Shared.Interface.IPreviewer;
 
 namespace Allevik.Scoms.Students.Components.StudentProfile;
 
@@ -419,7 +421,7 @@ public class StudentDocumentsComponent : ComponentBase
             // error toast.
             var certificateInfo = new CertificateDto
             {
-                StudentId = this.StudentMain!.StudentID ?? 0,
+                StudentId = this.StudentMain!.StudentID,
                 IssuedDate = NepaliDate.Now.ToString(),
                 IssuedDateAdBs = NepaliDate.Now + " B.S. (" + DateTime.Now.ToString("yyyy/MM/dd") + " A.D. )",
                 StudentName = this.StudentMain?.FirstName + " " + this.StudentMain?.LastName,
@@ -672,7 +674,7 @@ public class StudentDocumentsComponent : ComponentBase
                     row.OpenElement(86, "td");
                     // The stored update time is converted from UTC to local time before
                     // formatting.
-                    row.AddContent(87, StringHelper.GetScomsDateTimeFormat(CYRODEX.Shared.Helpers.TimeZoneHelper.GetLocalTimeFromUtc(context.UpdatedDateTime)));
+                    row.AddContent(87, StringHelper.GetScomsDateTimeFormat(TimeZoneHelper.GetLocalTimeFromUtc(context.UpdatedDateTime)));
                     row.CloseElement();
                 }
 

@@ -9,13 +9,10 @@ using CYRODEX.Client.Interface.Examination;
 using CYRODEX.Client.Interface.General;
 using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Shared.Examination;
-using CYRODEX.Shared.Helpers;
 using CYRODEX.Shared.Scoms;
 using CYRODEX.UI.Components.Interface;
 using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Components.Button;
-using Allevik.Scoms.Shared.Components.Container.Grid;
-using Allevik.Scoms.Shared.Components.Container.ListView;
 using Allevik.Scoms.Shared.Components.DropdDownList;
 using Allevik.Scoms.Shared.Components.Grid;
 using Allevik.Scoms.Shared.Components.Spinner;
@@ -24,6 +21,8 @@ using Allevik.Scoms.Shared.Enums;
 using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Services;
+using Allevik.Scoms.Shared.Components.ListView;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Students.Components.StudentProfile
 {
@@ -104,7 +103,7 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
                 // Inactive exam types are dropped before the default is picked, so the preselected
                 // exam type is always an active one.
                 ExamTypes = [.. ExamTypes.Where(x => x.IsActive)];
-                ExamTypeId = ExamTypes.FirstOrDefault()?.ExamTypeID ?? 0;
+                ExamTypeId = (short)(ExamTypes.FirstOrDefault()?.ExamTypeId ?? 0);
                 // Must run after OfficeId, YearId and ExamTypeId are set above, because the
                 // routine request is built from those values.
                 await RefreshExamRoutineAsync().ConfigureAwait(false);
@@ -173,7 +172,7 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
             string[][] headerDetails =
             [
                 ["Year", Years?.FirstOrDefault(x => x.AyearId == YearId)?.SYear!],
-                ["Exam", ExamTypes?.FirstOrDefault(x => x.ExamTypeID == ExamTypeId)?.ExamType!],
+                ["Exam", ExamTypes?.FirstOrDefault(x => x.ExamTypeId == ExamTypeId)?.ExamType!],
                 ["Class", ClassName]
             ];
 
@@ -329,7 +328,7 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
             builder.AddComponentParameter(35, "Label", "Exam Type");
             builder.AddComponentParameter(36, "EnableFilter", true);
             builder.AddComponentParameter(37, "FloatingLabel", true);
-            builder.AddComponentParameter(38, "GetItemValue", (Func<DtoForExamType, short>)(item => item.ExamTypeID));
+            builder.AddComponentParameter(38, "GetItemValue", (Func<DtoForExamType, short>)(item => (short)item.ExamTypeId));
             builder.AddComponentParameter(39, "GetItemText", (Func<DtoForExamType, string>)(item => item.ExamType));
             builder.AddComponentParameter(40, "SelectedValue", ExamTypeId);
             builder.AddComponentParameter(41, "SelectedValueChanged", EventCallback.Factory.Create<short>(this, OnExamTypeChangedAsync));

@@ -5,21 +5,12 @@ using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Services;
 using CYRODEX.Shared.Scoms;
 using System.Security;
-using Allevik.Scoms.Students.Interface;
 using Microsoft.AspNetCore.Components.Web;
 using Allevik.Scoms.Shared.Components.Spinner;
 using Allevik.Scoms.Shared.Enums;
 using CYRODEX.UI.Components.Interface;
-using CYRODEX.Client.Extensions;
 using Microsoft.Extensions.Logging;
-using Allevik.Scoms.Shared.Scoms;
-using CYRODEX.Client.Interface.Scoms;
-using Allevik.Scoms.Ticket.Interface;
 using Allevik.Scoms.Shared.Components.Dialog;
-using Allevik.Scoms.Shared.Interface.ModifyForm;
-using Allevik.Scoms.Shared.Dtos.ModifyForm;
-using Allevik.Scoms.Shared.Components.Card;
-using Allevik.OnBoarding.Services;
 using Microsoft.AspNetCore.Components.Rendering;
 
 namespace Allevik.Scoms.Students.Components.StudentProfile

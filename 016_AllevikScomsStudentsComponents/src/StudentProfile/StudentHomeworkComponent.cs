@@ -4,7 +4,6 @@ using Microsoft.JSInterop;
 using Allevik.Scoms.Shared.Components.Chart;
 using CYRODEX.Client.Interface.General;
 using CYRODEX.Shared.Scoms;
-using CYRODEX.Shared.Models.Scoms;
 using CYRODEX.UI.Components.Interface;
 using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Components.DateRangePicker;
@@ -15,13 +14,13 @@ using CYRODEX.Shared.Dtos.Auth;
 using Allevik.Scoms.Shared.Helper;
 using NepDate.Extensions;
 using NepDate;
-using Allevik.Scoms.Shared.DefaultValues;
 using Microsoft.AspNetCore.Components.Web;
 using Allevik.Scoms.Shared.Components.Schedule;
 using Allevik.Scoms.Shared.Components.Dialog;
 using Allevik.Scoms.Shared.Components.Button;
 using Allevik.Scoms.Shared.Enums;
 using Microsoft.AspNetCore.Components.Rendering;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Students.Components.StudentProfile
 {

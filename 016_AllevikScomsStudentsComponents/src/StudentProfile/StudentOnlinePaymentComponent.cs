@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Allevik.Scoms.Shared.Components.Button;
-using Allevik.Scoms.Shared.Components.Input.NumericTextBox;
 using Allevik.Scoms.Shared.Components.Payment;
 using Allevik.Scoms.Shared.Components.Spinner;
 namespace Allevik.Scoms.Students.Components.StudentProfile
@@ -74,10 +73,10 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
                 __builder2.OpenElement(22, "div");
                 // The entered value is stored in rupees as a double. Conversion to paisa happens
                 // only at submission, so edits here never compound rounding.
-                __builder2.OpenComponent<global::Allevik.Scoms.Shared.Components.Input.NumericTextBox.ScomsNumericTextBox<double>>(23);
-                __builder2.AddComponentParameter(24, "For", "Paying Amount");
-                __builder2.AddComponentParameter(25, "IsRequired", true);
-                __builder2.AddComponentParameter(26, "IsFocus", true);
+                __builder2.OpenComponent<global::Allevik.Scoms.Shared.Components.NumericTextBox.ScomsNumericTextBox<double>>(23);
+                __builder2.AddComponentParameter(24, "Label", "Paying Amount");
+                __builder2.AddComponentParameter(25, "EnableRequiredSymbol", true);
+                __builder2.AddComponentParameter(26, "SelectNumbersOnInitialization", true);
                 __builder2.AddComponentParameter(27, "Placeholder", "Paying Amount");
                 __builder2.AddComponentParameter(28, "Value", PaymentAmount);
                 // Two-way binding writes straight to PaymentAmount. It is not re-checked against

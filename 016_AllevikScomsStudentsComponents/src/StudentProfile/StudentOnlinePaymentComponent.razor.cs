@@ -9,6 +9,7 @@ using NepDate;
 using Allevik.Scoms.Shared.Components.Payment;
 using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Interface;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Students.Components.StudentProfile;
 

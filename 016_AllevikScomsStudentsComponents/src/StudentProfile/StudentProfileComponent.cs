@@ -1,30 +1,21 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
-using Allevik.Scoms.Library.Messages.Student;
 using Allevik.Scoms.Shared.Helper;
-using Allevik.Scoms.Shared.Security;
 using CYRODEX.Shared.Scoms;
 using CYRODEX.Shared;
 using CYRODEX.Shared.Enum;
-using CYRODEX.Client.UI;
-using CYRODEX.Shared.Dtos.Request;
 using Microsoft.JSInterop;
 using CYRODEX.Shared.Dtos.Response;
 using CYRODEX.Shared.General;
-using Allevik.Scoms.Library.Extensions;
-using Allevik.Scoms.Ticket.Messages;
-using Allevik.Scoms.Students.Messages.Student;
 using Blazored.LocalStorage;
-using Allevik.Scoms.Shared.Messages.Student;
-using Allevik.Scoms.Documentation.Messages;
 using Allevik.Scoms.Shared.Interface;
-using Allevik.Scoms.Students.Client.Clients;
-using CYRODEX.Shared.Constants;
 #nullable disable
 namespace Allevik.Scoms.Students.Components.StudentProfile
 {
     public partial class StudentProfileComponent : ComponentBase, IAsyncDisposable
     {
+        public ValueTask DisposeAsync() => ValueTask.CompletedTask;
+
         async Task PrintReceipt(CYRODEX.Shared.Dtos.Response.Response response)
         {
             // The amount in words is set on the first student entry before rendering, so the PDF

@@ -22,6 +22,8 @@ using Allevik.Scoms.Shared.Interface.ScreenShare;
 using Allevik.Scoms.Shared.Services;
 using System.Net.Http.Headers;
 using System.Text.Json;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
+using IPreviewer = Allevik.Scoms.Shared.Interface.IPreviewer;
 namespace Allevik.Scoms.Students.Components.StudentProfile;
 
 public partial class StudentProfileComponent : ComponentBase, IAsyncDisposable

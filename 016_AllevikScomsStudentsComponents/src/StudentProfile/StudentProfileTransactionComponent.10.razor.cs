@@ -6,34 +6,21 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Components;
 using CYRODEX.Client.Interface.Auth;
 using CYRODEX.Shared.Dtos.Auth;
-using CYRODEX.Shared.Dtos.Setting;
 using CYRODEX.Shared.Enum;
-using CYRODEX.Shared.Models;
 using CYRODEX.Shared.Scoms;
 using CYRODEX.UI.Components;
 using CYRODEX.UI.Components.Interface;
-using Allevik.Scoms.Student.Scoms.Graduation;
-using Allevik.Scoms.Shared.Components.Common;
 using Allevik.Scoms.Shared.Components.Grid;
-using Allevik.Scoms.Shared.Configs;
 using Allevik.Scoms.Shared.Constants;
 using Allevik.Scoms.Shared.Enums;
 using Allevik.Scoms.Shared.Helper;
-using Allevik.Scoms.Shared.Interfaces.Common;
-using Allevik.Scoms.Shared.Resources;
 using Allevik.Scoms.Shared.Services;
-using Allevik.Scoms.Students.Services.States.FeeReceive;
 
 using CYRODEX.Shared.Scoms;
 using Allevik.Scoms.Shared.Helper;
-using Allevik.Scoms.Students.Services.States.FeeReceive.AccountsList;
-using Allevik.Scoms.Students.Services.States.FeeReceive.AccountSetup;
 using Group = CYRODEX.Shared.Dtos.CollegeManagement.Group;
-using Allevik.Scoms.Students.Services.States.Profile.Transactions;
 using CYRODEX.Shared.Dtos.Response;
-using CYRODEX.Shared.Dtos.Scoms.Stationary;
 using System.Linq.Expressions;
-using CYRODEX.Shared.Enum.Auth;
 
 namespace Allevik.Scoms.Students.Components.StudentProfile;
 

@@ -1,8 +1,5 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
-using CYRODEX.Client.Blazor.Services.Account;
-using CYRODEX.Client.Services.Contracts;
-using CYRODEX.Client.Services.UI;
 using CYRODEX.Shared;
 using CYRODEX.Shared.Dtos.Response;
 using CYRODEX.Shared.Scoms;
@@ -13,14 +10,9 @@ using Microsoft.AspNetCore.Components.Web;
 using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Shared.Enum;
 using NepDate;
-using Allevik.Scoms.Library.Components.MiscellaneousInvoice;
 using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Components.Button;
-using Allevik.Scoms.Shared.Components.Button.Enum;
 using Allevik.Scoms.Utilities;
-using CYRODEX.UI.Components.Dialog;
-using Allevik.Scoms.Library.Components.FeePayment;
-using Allevik.Scoms.Rxdb.Managers.Contracts;
 
 namespace Allevik.Scoms.Students.Components.StudentProfile;
 

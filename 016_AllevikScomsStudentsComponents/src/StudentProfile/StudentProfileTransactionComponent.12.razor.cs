@@ -2,11 +2,8 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using CYRODEX.Shared.Dtos.Response;
-using CYRODEX.Shared.Enums;
 using CYRODEX.Shared.Scoms;
-using CYRODEX.UI.Components.Components.Shared.DataGrid.Options;
 using NepDate;
-using Allevik.Scoms.Shared.ApplicationState;
 using Allevik.Scoms.Shared.Helper;
 
 namespace Allevik.Scoms.Students.Components.StudentProfile

@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using CYRODEX.Client.Interface.Auth;
-using CYRODEX.Shared.Dtos.ClientManagement;
 using CYRODEX.Shared.Enum;
 using CYRODEX.Shared.Scoms;
 using CYRODEX.Shared.Tenant;
@@ -9,7 +8,6 @@ using CYRODEX.UI.Components.Interface;
 using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Services;
-using Allevik.Scoms.Students.Components.Modals;
 using static CYRODEX.Shared.Scoms.StudentTransaction;
 
 namespace Allevik.Scoms.Students.Components.StudentProfile

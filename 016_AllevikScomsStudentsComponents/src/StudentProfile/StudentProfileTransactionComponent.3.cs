@@ -6,19 +6,10 @@ using CYRODEX.Shared;
 using CYRODEX.Shared.Dtos;
 using CYRODEX.Shared.Dtos.Response;
 using CYRODEX.Shared.Scoms;
-using CYRODEX.Shared.Utilities;
 using CYRODEX.UI.Components;
-using Allevik.OnBoarding.Client;
-using Allevik.Scoms.Documentation.Client;
-using Allevik.Scoms.Library.Client;
 using Allevik.Scoms.Shared;
-using Allevik.Scoms.Shared.ClientService;
 using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Interface;
-using Allevik.Scoms.Students.Shared;
-using Allevik.Scoms.Ticket.Components.Status;
-using Allevik.Scoms.Ticket.Shared;
-using static CYRODEX.Shared.Dtos.Response.UserPrivillegeResponse;
 
 namespace Allevik.Scoms.Students.Components.StudentProfile
 {

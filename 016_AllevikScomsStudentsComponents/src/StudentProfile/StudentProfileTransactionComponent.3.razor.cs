@@ -10,9 +10,7 @@ using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Components.DateRangePicker;
 using Allevik.Scoms.Shared.Dtos;
 using Allevik.Scoms.Shared.Enums;
-using Allevik.Scoms.Shared.Extensions;
 using Allevik.Scoms.Shared.Helper;
-using Allevik.Scoms.Students.Components.StudentProfile.Parent;
 using Allevik.Scoms.Utilities;
 using System.Net.Http;
 

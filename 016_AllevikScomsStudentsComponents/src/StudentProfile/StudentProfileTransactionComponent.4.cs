@@ -1,15 +1,6 @@
 using Microsoft.AspNetCore.Components;
-using CYRODEX.Client.Interface.Scoms;
 using CYRODEX.Shared;
-using CYRODEX.Shared.Constants;
-using CYRODEX.Shared.Constants.Employee;
-using CYRODEX.Shared.Constants.Scoms.Student;
-using CYRODEX.Shared.Dynamistics;
-using CYRODEX.Shared.DynamisticsScoms;
-using CYRODEX.Shared.Dynamistics.ViewModels;
 using CYRODEX.Shared.Enum;
-using CYRODEX.Shared.Enum.Scoms;
-using CYRODEX.Shared.Extensions;
 using CYRODEX.Shared.Scoms;
 using CYRODEX.Shared.Scoms.Library;
 using CYRODEX.UI.Components.Interface;
@@ -17,7 +8,6 @@ using NepDate;
 using Allevik.Scoms.Shared.Helper;
 using System.Net.Http;
 using System.Runtime.ExceptionServices;
-using static CYRODEX.Shared.Dynamistics.ViewModels.researchCentreViewViewModel;
 
 namespace Allevik.Scoms.Students.Components.StudentProfile
 {

@@ -6,14 +6,11 @@ using Microsoft.AspNetCore.Components.Web;
 using CYRODEX.Shared.Enum;
 using CYRODEX.Shared.Scoms;
 using Allevik.Scoms.Documentation;
-using Allevik.Scoms.Library.Enums;
 using Allevik.Scoms.Shared.Components.DropdDownList;
 using Allevik.Scoms.Shared.Components.NumericTextBox;
 using Allevik.Scoms.Shared.Components.Spinner;
 using Allevik.Scoms.Shared.Components.TextBox;
 using Allevik.Scoms.Shared.Enums;
-using Allevik.Scoms.Shared.Interfaces;
-using Allevik.Scoms.Students.Models.StudentProfile;
 
 namespace Allevik.Scoms.Students.Components.StudentProfile
 {

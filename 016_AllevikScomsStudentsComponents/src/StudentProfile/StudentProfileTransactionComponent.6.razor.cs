@@ -1,19 +1,11 @@
 using Microsoft.AspNetCore.Components;
-using Allevik.Scoms.Documentation.Helpers;
-using Allevik.Scoms.Library.Helpers;
-using Allevik.Scoms.Utilities.Helpers;
-using CYRODEX.Shared.Enums;
 using CYRODEX.Shared.Scoms;
-using CYRODEX.Shared.Scoms.Enums;
-using CYRODEX.Shared.Helpers;
 using CYRODEX.UI.Components;
 using Allevik.Scoms.Shared.Components.Checkbox;
-using Allevik.Scoms.Shared.Components.DateTimePicker;
 using Allevik.Scoms.Shared.Components.DropdDownList;
 using Allevik.Scoms.Shared.Components.NumericTextBox;
 using Allevik.Scoms.Shared.Components.Spinner;
 using System.Linq;
-using Allevik.Scoms.Ticket.Helpers;
 using Blazored.LocalStorage;
 using System.Net.Http.Json;
 

@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Components.Web;
 using CYRODEX.Shared.Scoms;
 using Allevik.Scoms.Shared.Components.DropdDownList;
 using Allevik.Scoms.Shared.Components.NumericTextBox;
-using Allevik.Scoms.Shared.Helpers;
 using Allevik.Scoms.Utilities;
 
 namespace Allevik.Scoms.Students.Components.StudentProfile;

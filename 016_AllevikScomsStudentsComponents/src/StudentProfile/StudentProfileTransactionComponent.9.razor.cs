@@ -5,9 +5,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
-using CYRODEX.Shared.Organizations;
 using CYRODEX.Shared.Scoms;
-using CYRODEX.Shared.SelectLists;
 using CYRODEX.Shared.Tenants;
 using CYRODEX.UI.Components;
 using NepDate;
@@ -15,14 +13,10 @@ using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Components.Button;
 using Allevik.Scoms.Shared.Components.Checkbox;
 using Allevik.Scoms.Shared.Components.DropdDownList;
-using Allevik.Scoms.Shared.Components.FileUploadButton;
-using Allevik.Scoms.Shared.Components.FormFooter;
 using Allevik.Scoms.Shared.Components.NumericTextBox;
 using Allevik.Scoms.Shared.Components.Spinner;
-using Allevik.Scoms.Shared.ConfirmDialogContent;
 using Allevik.Scoms.Shared.Dtos;
 using Allevik.Scoms.Shared.Enums;
-using Allevik.Scoms.Shared.StateContainers;
 #pragma warning disable CS4014
 
 namespace Allevik.Scoms.Students.Components.StudentProfile;

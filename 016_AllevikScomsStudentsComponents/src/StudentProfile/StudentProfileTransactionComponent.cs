@@ -1,23 +1,14 @@
 using Blazored.LocalStorage;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
-using CYRODEX.Client.Extension;
 using CYRODEX.Client.Interface.Auth;
 using CYRODEX.Client.Interface.Students;
-using CYRODEX.Shared.Extension;
 using CYRODEX.Shared.Scoms;
-using CYRODEX.Shared.Scoms.ErrorCode;
 using CYRODEX.UI.Components.Interface;
-using Allevik.Scoms.Library.Helper.Jwt;
 using Allevik.Scoms.Shared.Components.Button;
 using Allevik.Scoms.Shared.Components.DropdDownList;
-using Allevik.Scoms.Shared.Components.DropdDownList.Interface;
-using Allevik.Scoms.Shared.Component.Tag;
 using Allevik.Scoms.Shared.Helper;
-using Allevik.Scoms.Ticket.Components.Common.IssueTag;
-using Allevik.Scoms.Utilities.Interface.Common;
 using System.Net.Http;
-using static CYRODEX.Shared.Scoms.Enum.EnumComponent;
 namespace Allevik.Scoms.Students.Components.StudentProfile;
 
 public partial class StudentProfileTransactionComponent : ComponentBase

@@ -9,7 +9,6 @@ using CYRODEX.Client.Interface.Students;
 using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Shared.Dtos.Response;
 using CYRODEX.Shared.Enum;
-using CYRODEX.Shared.Helpers;
 using CYRODEX.Shared.Scoms;
 using CYRODEX.UI.Components.Interface;
 using Allevik.Scoms.Shared;
@@ -26,6 +25,7 @@ using Allevik.Scoms.Shared.Enums;
 using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Services;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Students.Components.StudentProfile;
 
@@ -246,7 +246,7 @@ public class TransportationHistoryComponent : ComponentBase
     private async Task ExportToExcelAsync()
     {
         var (headerDetails, columns, data) = PrepareExportData();
-        await ExportService.ExportToExcelAsync(columns, data, "Transportation History", worksheetName: "transportation history", headerDetails: headerDetails).ConfigureAwait(false);
+        await ExportService.ExportToExcelAsync(columns, data, "Transportation History", headerDetails: headerDetails).ConfigureAwait(false);
     }
 
     /// <summary>
@@ -385,10 +385,10 @@ public class TransportationHistoryComponent : ComponentBase
             // BusRouteId 0, ToBusStopId 7, ToRouteId 2.
             if (TransportationUsesType == TransportationUsesType.OneWay)
             {
-                StudentBusRouteStop.BusStopId = DirectionType == DirectionType.Incoming ? (SelectedBusRouteStop?.BusStopId ?? 0) : 0;
-                StudentBusRouteStop.BusRouteId = DirectionType == DirectionType.Incoming ? (SelectedBusRouteStop?.RouteId ?? 0) : 0;
-                StudentBusRouteStop.ToBusStopId = DirectionType == DirectionType.Outgoing ? (SelectedBusRouteStop?.BusStopId ?? 0) : 0;
-                StudentBusRouteStop.ToRouteId = DirectionType == DirectionType.Outgoing ? (SelectedBusRouteStop?.RouteId ?? 0) : 0;
+                StudentBusRouteStop.BusStopId = DirectionType == DirectionType.Incoming ? (short)(SelectedBusRouteStop?.BusStopId ?? 0) : (short)0;
+                StudentBusRouteStop.BusRouteId = DirectionType == DirectionType.Incoming ? (short)(SelectedBusRouteStop?.RouteId ?? 0) : (short)0;
+                StudentBusRouteStop.ToBusStopId = DirectionType == DirectionType.Outgoing ? (short)(SelectedBusRouteStop?.BusStopId ?? 0) : (short)0;
+                StudentBusRouteStop.ToRouteId = DirectionType == DirectionType.Outgoing ? (short)(SelectedBusRouteStop?.RouteId ?? 0) : (short)0;
             }
 
             // Determine the change status
@@ -804,7 +804,7 @@ public class TransportationHistoryComponent : ComponentBase
             row.OpenElement(27, "td");
             row.AddAttribute(28, "class", "col");
             // The stored time is UTC and is converted to local time for display.
-            row.AddContent(29, StringHelper.GetScomsDateTimeFormat(TimeZoneHelper.GetLocalTimeFromUtc(context.LastUpdatedDateTime)));
+            row.AddContent(29, StringHelper.GetScomsDateTimeFormat(TimeZoneHelper.GetLocalTimeFromUtc(Convert.ToDateTime(context.LastUpdatedDateTime))));
             row.CloseElement();
         }
     }

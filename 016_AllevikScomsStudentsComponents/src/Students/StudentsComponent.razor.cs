@@ -28,6 +28,7 @@ using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Services;
 using ColumnFilterType = Allevik.Scoms.Shared.Components.Grid.Enum.ColumnFilterType;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Students.Components.Students;
 

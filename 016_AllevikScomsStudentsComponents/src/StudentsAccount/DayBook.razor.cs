@@ -21,7 +21,6 @@ using Allevik.Scoms.Shared.Components.Grid;
 using Allevik.Scoms.Shared.Enums;
 using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Services;
-using static Allevik.Scoms.Shared.Enums.ExportsType;
 using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Components.DateRangePicker;
 using NepDate;
@@ -34,6 +33,7 @@ using Allevik.Scoms.Shared.Components.Dialog;
 using Allevik.Scoms.Shared.Components.Chart;
 using CYRODEX.Shared.Tenant;
 using Allevik.Scoms.Shared.Dtos;
+using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
 namespace Allevik.Scoms.Students.Components.StudentsAccount;
 
@@ -411,7 +411,7 @@ public class DayBookComponent : ComponentBase
             CYRODEX.Shared.Enum.IntimationType intimationType = Ref == Allevik.Scoms.Shared.Enums.Ref.Admission ? IntimationType.StudentAdmission
                          : Ref == Allevik.Scoms.Shared.Enums.Ref.CashReceipt ? IntimationType.CashReceipt
                          : Ref == Allevik.Scoms.Shared.Enums.Ref.OtherIntimation ? IntimationType.OtherIntimation
-                         : IntimationType.Reciept;
+                         : IntimationType.Receipt;
 
                   // masterId is passed for both of the first two arguments.
                   await PdfGenerationService.GenerateIntimationPdfAsync(masterId, masterId, intimationType, classId, officeId: officeId);
@@ -457,7 +457,7 @@ public class DayBookComponent : ComponentBase
                                                     .Select(data => new { Key = data.Key, Total = data.Sum(x => x.Total) })
                                                     .ToList();
 
-        var creditciteria = DayBookList!.Where(x => x.Ref == CYRODEX.Shared.Enum.IntimationType.Reciept.ToString()
+        var creditciteria = DayBookList!.Where(x => x.Ref == CYRODEX.Shared.Enum.IntimationType.Receipt.ToString()
                                                                   || x.Ref == CYRODEX.Shared.Enum.IntimationType.OtherIntimation.ToString())
                                                     .GroupBy(y => y.Ledger)
                                                     .Select(data => new { Key = data.Key, Total = data.Sum(x => x.Total) })
@@ -845,7 +845,7 @@ public class DayBookComponent : ComponentBase
             builder.AddAttribute(3, "disabled", isPrinting);
             builder.AddAttribute(4, "style", "border:none");
             builder.AddAttribute(5, "class", "text-base-color");
-            builder.AddAttribute(6, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => TransactionDetailsAsync(daybook!.MasterId, daybook.ClassId, daybook.OfficeId)));
+            builder.AddAttribute(6, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => TransactionDetailsAsync(daybook!.MasterId, daybook.ClassId, (short)daybook.OfficeId)));
             if (isPrinting)
             {
                 builder.OpenComponent<ScomsSpinner>(7);

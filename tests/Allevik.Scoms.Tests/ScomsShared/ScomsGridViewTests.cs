@@ -45,6 +45,9 @@ public class ScomsGridViewTests : BunitContext
         Assert.Equal(new[] { "Pupil 1", "Pupil 3", "Pupil 5" }, Names(grid));
         grid.FindAll("thead th")[1].Click();
         Assert.Equal(new[] { "Pupil 2", "Pupil 4", "Pupil 6" }, Names(grid));
+        grid.Find("button:has(i.fa-angle-left)").Click();
+        grid.Find("button:has(i.fa-angle-right)").Click();
+        Assert.Equal(new[] { "Pupil 7", "Pupil 5", "Pupil 3" }, Names(grid));
 
         grid.Find("thead input").Input("pupil 7");
         Assert.Equal(new[] { "Pupil 7" }, Names(grid));

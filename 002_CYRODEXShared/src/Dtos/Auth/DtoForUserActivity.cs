@@ -2,5 +2,5 @@ namespace CYRODEX.Shared.Dtos.Auth;
 
 public class DtoForUserActivity
 {
-    public string UserActivities { get; set; }
+    public List<UserActivity> UserActivities { get; set; }
 }

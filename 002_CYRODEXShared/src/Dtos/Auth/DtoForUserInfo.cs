@@ -8,7 +8,8 @@ public class DtoForUserInfo
     public string UserFullName { get; set; }
     public string MobileNo { get; set; }
     public UserType UserType { get; set; }
-    public string DeviceType { get; set; }
+    public DeviceTypes DeviceType { get; set; }
+    public string UserEmail { get; set; }
     public int ScomsStaffId { get; set; }
     public int ParentId { get; set; }
 }

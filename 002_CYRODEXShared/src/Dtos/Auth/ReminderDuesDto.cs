@@ -7,7 +7,7 @@ public class ReminderDuesDto
     public string ClassName { get; set; }
     public string SectionName { get; set; }
     public int RollNo { get; set; }
-    public string Dues { get; set; }
+    public double Dues { get; set; }
     public string FatherName { get; set; }
     public string Note { get; set; }
     public string CreatedDate { get; set; }

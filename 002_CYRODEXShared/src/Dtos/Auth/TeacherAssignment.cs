@@ -10,5 +10,7 @@ public class TeacherAssignment
     public int DayId { get; set; }
     public int PeriodId { get; set; }
     public bool IsClassTeacher { get; set; }
-    public string ParentCommunication { get; set; }
+    public bool ParentCommunication { get; set; }
+    public string SubjectName { get; set; }
+    public string StaffName { get; set; }
 }

@@ -11,4 +11,7 @@ public class TenantUserRolesDto
     public Guid UpdatedBy { get; set; }
     public bool IsActive { get; set; }
     public string RoleName { get; set; }
+    public string UserDisplayName { get; set; }
+    public string UserName { get; set; }
+    public string EmailAddress { get; set; }
 }

@@ -1,3 +1,5 @@
+using CYRODEX.Shared.Enum;
+
 namespace CYRODEX.Shared.HRM.Leave;
 
 public class DtoForLeaveConfiguration
@@ -13,13 +15,15 @@ public class DtoForLeaveConfiguration
     public DateTime CreatedOn { get; set; }
     public DateTime UpdatedOn { get; set; }
     public int TypeId { get; set; }
-    public string LeaveDays { get; set; }
-    public string Applicable { get; set; }
+    public int LeaveDays { get; set; }
+    public Applicable Applicable { get; set; }
     public string Department { get; set; }
-    public string Duration { get; set; }
-    public string Gender { get; set; }
-    public string MaxEmployment { get; set; }
-    public string MinEmployment { get; set; }
+    public short DepartmentId { get; set; }
+    public EmploymentDuration? Duration { get; set; }
+    public GenderTypes? Gender { get; set; }
+    public int MaxEmployment { get; set; }
+    public int MinEmployment { get; set; }
     public string Position { get; set; }
+    public short? PositionId { get; set; }
     public string TypeName { get; set; }
 }

@@ -18,4 +18,13 @@ public class DtoForLeaveRequest
     public int UpdatedBy { get; set; }
     public DateTime UpdatedDateTime { get; set; }
     public string Reasons { get; set; }
+    public string LeaveType { get; set; }
+    public string RequesterName { get; set; }
+    public string RequesterContact { get; set; }
+    public string RequesterEmail { get; set; }
+    public string RequesterProfilePicture { get; set; }
+    public string ReviewerName { get; set; }
+    public string ReviewerContact { get; set; }
+    public string ReviewerEmail { get; set; }
+    public string ReviewedRemarks { get; set; }
 }

@@ -15,5 +15,6 @@ public class DtoForLeaveType
     public bool ReviewerIsManager { get; set; }
     public int LeaveTypeId { get; set; }
     public string LeaveType { get; set; }
+    public short CategoryId { get; set; }
     public bool IsActive { get; set; }
 }

@@ -11,4 +11,5 @@ public class DtoForStaffDocument
     public DateTime LastUpdatedDateTime { get; set; }
     public string DocUrl { get; set; }
     public string Description { get; set; }
+    public bool ShowStaffProfile { get; set; }
 }

@@ -14,4 +14,6 @@ public class DtoForBookFlowDashboard
     public string DateOfFlow { get; set; }
     public string DueDate { get; set; }
     public int BookVolume { get; set; }
+    public string PlaceOfPublication { get; set; }
+    public string PublishedYear { get; set; }
 }

@@ -69,7 +69,7 @@ public class ScomsGridView<TValue> : ComponentBase, IAsyncDisposable
     [Inject] public GridColumnsStateHandler ColumnsStateHandler { get; set; } = default!;
 
     public IEnumerable<TValue> FilteredDataSource { get; private set; } = new List<TValue>();
-    public IEnumerable<TValue> SortedDataSource { get; private set; } = new List<TValue>();
+    public IEnumerable<TValue> SortedDataSource { get; set; } = new List<TValue>();
 
     private int _currentPage = 1;
     private IEnumerable<TValue> ItemList { get; set; } = new List<TValue>();
@@ -224,7 +224,7 @@ public class ScomsGridView<TValue> : ComponentBase, IAsyncDisposable
     {
         _currentPage = page;
         // Pages are 1-based: page 3 at PageSize 10 skips 20 rows and takes 10.
-        ItemList = FilteredDataSource.Skip((page - 1) * PageSize).Take(PageSize);
+        ItemList = SortedDataSource.Skip((page - 1) * PageSize).Take(PageSize);
     }
 
     private void PaginationBtnClicked(int page)

@@ -5,16 +5,9 @@ using CYRODEX.Shared;
 using Allevik.OnBoarding;
 using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Components;
-using Allevik.Scoms.Shared.Components.DropDown;
 using Allevik.Scoms.Shared.Components.Grid;
-using Allevik.Scoms.Shared.Components.TextBoxes;
 using Allevik.Scoms.Shared.Services;
 using Allevik.Scoms.Utilities;
-using Allevik.Scoms.Fees.ViewModels;
-using Allevik.Scoms.Shared.Components.Containers;
-using Allevik.Scoms.Ticket.Enums;
-using Allevik.Scoms.Ticket.ViewModels;
-using Allevik.Scoms.Ticket.Requests;
 
 
 namespace Allevik.Scoms.Students.Components.StudentProfile.StudentHomeworkComponent;

@@ -2,7 +2,7 @@ namespace CYRODEX.Shared.Dtos.Scoms.UgcReport;
 
 public class DtoForStudentEnrollment
 {
-    public string StudentSummaries { get; set; }
+    public List<DtoForStudentSummary> StudentSummaries { get; set; }
     public string Program { get; set; }
     public string ClassName { get; set; }
 }

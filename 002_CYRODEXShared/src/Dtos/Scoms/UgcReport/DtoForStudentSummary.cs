@@ -3,6 +3,6 @@ namespace CYRODEX.Shared.Dtos.Scoms.UgcReport;
 public class DtoForStudentSummary
 {
     public string Name { get; set; }
-    public string Nos { get; set; }
+    public long Nos { get; set; }
     public int TypeId { get; set; }
 }

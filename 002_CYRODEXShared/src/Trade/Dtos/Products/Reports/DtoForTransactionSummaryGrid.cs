@@ -2,7 +2,7 @@ namespace CYRODEX.Shared.Trade.Dtos.Products.Reports;
 
 public class DtoForTransactionSummaryGrid
 {
-    public int Id { get; set; }
+    public Guid Id { get; set; }
     public int TotalCount { get; set; }
     public string TransactionDate { get; set; }
     public string RefName { get; set; }

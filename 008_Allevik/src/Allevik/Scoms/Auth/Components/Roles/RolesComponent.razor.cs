@@ -19,8 +19,8 @@ using Allevik.Scoms.Shared.Components.TreeView;
 using Allevik.Scoms.Shared.Dtos;
 using Allevik.Scoms.Shared.Enums;
 using Allevik.Scoms.Shared.Helper;
-using static CYRODEX.Shared.Helpers.StringHelper;
-using static CYRODEX.Shared.Helpers.TimeZoneHelper;
+using static Allevik.Scoms.Shared.Helper.StringHelper;
+using static Allevik.Scoms.Shared.Helper.TimeZoneHelper;
 using Allevik.Scoms.Shared.Services;
 
 namespace Allevik.Scoms.Auth.Components.Roles;
@@ -1063,7 +1063,7 @@ public class RolesComponent : ComponentBase
                 content.AddComponentParameter(3, "RootNodes", TreeViewFlatDataSource.Where(item => item.ParentId == Guid.Empty).ToList());
                 content.AddComponentParameter(4, "GetChildNodes", getChildNodes);
                 content.AddComponentParameter(5, "HasChildNodes", hasChildNodes);
-                content.AddComponentParameter(6, "DataSourceType", ScomsTreeDataSourceType.Flat);
+                content.AddComponentParameter(6, "DataSourceType", ScomsTreeDataSourceType.Referential);
                 content.AddComponentParameter(7, "Id", "Id");
                 content.AddComponentParameter(8, "ParentId", "ParentId");
                 content.AddComponentParameter(9, "SelectedNodes", SelectedNodes);

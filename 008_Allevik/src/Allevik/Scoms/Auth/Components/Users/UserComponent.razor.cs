@@ -26,7 +26,7 @@ using static Allevik.Scoms.Shared.Helper.HandleException;
 using static Allevik.Scoms.Shared.Helper.StringHelper;
 using static Allevik.Scoms.Shared.Services.ActionService;
 using static Allevik.Scoms.Shared.Services.MenuService;
-using static CYRODEX.Shared.Helpers.TimeZoneHelper;
+using static Allevik.Scoms.Shared.Helper.TimeZoneHelper;
 using Microsoft.AspNetCore.Components.Authorization;
 using CYRODEX.Client.Interface;
 using Allevik.Scoms.Shared.Helper;
@@ -234,7 +234,7 @@ public class UserComponent : ComponentBase
             {
                 if (hasUnauthorizedRetry)
                 {
-                    HttpRequestException(ex, ToastService);
+                    ex.HttpRequestException(ToastService);
                     break;
                 }
 
@@ -269,7 +269,7 @@ public class UserComponent : ComponentBase
         }
         catch (HttpRequestException ex)
         {
-            HttpRequestException(ex, ToastService);
+            ex.HttpRequestException(ToastService);
         }
         catch (Exception ex)
         {
@@ -418,7 +418,7 @@ public class UserComponent : ComponentBase
         }
         catch (HttpRequestException ex)
         {
-            HttpRequestException(ex, ToastService);
+            ex.HttpRequestException(ToastService);
         }
         catch (Exception ex)
         {
@@ -447,7 +447,7 @@ public class UserComponent : ComponentBase
         }
         catch (HttpRequestException ex)
         {
-            HttpRequestException(ex, ToastService);
+            ex.HttpRequestException(ToastService);
         }
         catch (Exception ex)
         {
@@ -522,7 +522,7 @@ public class UserComponent : ComponentBase
         }
         catch (HttpRequestException ex)
         {
-            HttpRequestException(ex, ToastService);
+            ex.HttpRequestException(ToastService);
         }
         catch (Exception ex)
         {
@@ -603,7 +603,7 @@ public class UserComponent : ComponentBase
         }
         catch (HttpRequestException ex)
         {
-            HttpRequestException(ex, ToastService);
+            ex.HttpRequestException(ToastService);
         }
         catch (Exception ex)
         {
@@ -661,7 +661,7 @@ public class UserComponent : ComponentBase
         }
         catch (HttpRequestException ex)
         {
-            HttpRequestException(ex, ToastService);
+            ex.HttpRequestException(ToastService);
         }
         catch (Exception ex)
         {
@@ -705,7 +705,7 @@ public class UserComponent : ComponentBase
         }
         catch (HttpRequestException ex)
         {
-            HttpRequestException(ex, ToastService);
+            ex.HttpRequestException(ToastService);
         }
         catch (Exception ex)
         {
@@ -733,7 +733,7 @@ public class UserComponent : ComponentBase
         }
         catch (HttpRequestException ex)
         {
-            HttpRequestException(ex, ToastService);
+            ex.HttpRequestException(ToastService);
         }
         catch (Exception ex)
         {
@@ -793,7 +793,7 @@ public class UserComponent : ComponentBase
         }
         catch(HttpRequestException ex)
         {
-            HttpRequestException(ex, ToastService);
+            ex.HttpRequestException(ToastService);
         }
         catch (Exception e)
         {

@@ -6,18 +6,17 @@ using CYRODEX.Client.Interface.Auth;
 using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Shared.Dtos.Response;
 using CYRODEX.UI.Components.Interface;
-using Allevik.Welnozo.Shared.Components.Button;
-using Allevik.Welnozo.Shared.Components.Checkbox;
-using Allevik.Welnozo.Shared.Components.Dialog;
-using Allevik.Welnozo.Shared.Components.Grid;
-using Allevik.Welnozo.Shared.Components.MultiSelectDropDown;
-using Allevik.Welnozo.Shared.Components.Spinner;
-using Allevik.Welnozo.Shared.Components.TextBox;
-using Allevik.Welnozo.Shared.Enums;
-using Allevik.Welnozo.Shared.Helper;
-using Allevik.Welnozo.Shared.Models;
+using Allevik.Scoms.Shared.Components.Button;
+using Allevik.Scoms.Shared.Components.Checkbox;
+using Allevik.Scoms.Shared.Components.Dialog;
+using Allevik.Scoms.Shared.Components.Grid;
+using Allevik.Scoms.Shared.Components.MultiSelectDropDown;
+using Allevik.Scoms.Shared.Components.Spinner;
+using Allevik.Scoms.Shared.Components.TextBox;
+using Allevik.Scoms.Shared.Enums;
+using Allevik.Scoms.Shared.Helper;
 
-namespace Allevik.Welnozo.Auth.Components.Roles;
+namespace Allevik.Scoms.Auth.Components.Roles;
 
 /// <summary>
 /// Page listing the users assigned to one role in one tenant. Users can be added several at once
@@ -39,7 +38,7 @@ public class RoleUsersComponent : ComponentBase
     public DtosForOrgnAuthResponse AuthResponse { get; set; } = default!;
     public List<TenantUserRolesDto> RoleUsers { get; set; } = default!;
     public TenantUserRolesDto RoleUser { get; set; } = default!;
-    public WelnozoGridView<TenantUserRolesDto> RoleUsersGridView { get; set; } = default!;
+    public ScomsGridView<TenantUserRolesDto> RoleUsersGridView { get; set; } = default!;
     public List<DtoForUserInfo> UsersInfos { get; set; } = default!;
     public List<DtoForUserInfo> FilteredUsersInfos { get; set; } = default!;
     public bool ShowSpinner { get; set; }
@@ -284,7 +283,7 @@ public class RoleUsersComponent : ComponentBase
         // instance until the grid is captured again.
         if (ShowSpinner)
         {
-            builder.OpenComponent<WelnozoSpinner>(0);
+            builder.OpenComponent<ScomsSpinner>(0);
             builder.CloseComponent();
         }
         else
@@ -298,7 +297,7 @@ public class RoleUsersComponent : ComponentBase
             builder.AddAttribute(7, "class", "d-flex gap-1 align-items-md-center flex-column flex-md-row");
             builder.OpenElement(8, "div");
 
-            builder.OpenComponent<WelnozoButton>(9);
+            builder.OpenComponent<ScomsButton>(9);
             // The lambda discards the MouseEventArgs, because OpenEntryDialogAsync takes no
             // parameters.
             builder.AddComponentParameter(10, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => OpenEntryDialogAsync()));
@@ -311,7 +310,7 @@ public class RoleUsersComponent : ComponentBase
             builder.CloseComponent();
             builder.AddMarkupContent(15, "\n                    ");
 
-            builder.OpenComponent<WelnozoButton>(16);
+            builder.OpenComponent<ScomsButton>(16);
             builder.AddComponentParameter(17, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, RefreshRoleUsersAsync));
             builder.AddComponentParameter(18, "Title", "Refresh Users");
             builder.AddComponentParameter(19, "TooltipPosition", TooltipPosition.Bottom);
@@ -333,7 +332,7 @@ public class RoleUsersComponent : ComponentBase
 
             builder.OpenElement(28, "div");
             builder.AddAttribute(29, "class", "flex-grow-1 flex-md-grow-0");
-            builder.OpenComponent<WelnozoTextBox>(30);
+            builder.OpenComponent<ScomsTextBox>(30);
             builder.AddComponentParameter(31, "Placeholder", "Search");
             // Searching goes through the captured grid reference. This handler can only fire once
             // the grid has rendered, because the textbox and grid appear and disappear together
@@ -346,7 +345,7 @@ public class RoleUsersComponent : ComponentBase
             builder.CloseElement();
             builder.AddMarkupContent(33, "\n");
 
-            builder.OpenComponent<WelnozoGridView<TenantUserRolesDto>>(34);
+            builder.OpenComponent<ScomsGridView<TenantUserRolesDto>>(34);
             // On first render, or if loading failed, RoleUsers may be null and is passed to the
             // grid as is.
             builder.AddComponentParameter(35, "DataSource", (IEnumerable<TenantUserRolesDto>)RoleUsers);
@@ -402,7 +401,7 @@ public class RoleUsersComponent : ComponentBase
                     columns.AddAttribute(69, "Template", (RenderFragment<object>)(context => cell =>
                     {
                         TenantUserRolesDto user = (context as TenantUserRolesDto)!;
-                        cell.OpenComponent<WelnozoButton>(70);
+                        cell.OpenComponent<ScomsButton>(70);
                         cell.AddComponentParameter(71, "Title", "Delete");
                         // The row is captured per cell, so each delete button opens the
                         // confirmation for its own user.
@@ -419,13 +418,13 @@ public class RoleUsersComponent : ComponentBase
                 grid.CloseComponent();
             }));
             // Captures the grid instance so the search box can call Search on it.
-            builder.AddComponentReferenceCapture(76, value => RoleUsersGridView = (WelnozoGridView<TenantUserRolesDto>)value);
+            builder.AddComponentReferenceCapture(76, value => RoleUsersGridView = (ScomsGridView<TenantUserRolesDto>)value);
             builder.CloseComponent();
         }
 
         // Both dialogs are rendered outside the spinner branch. They are therefore always present,
         // and only their ShowDialog parameter decides visibility.
-        builder.OpenComponent<WelnozoDialog>(77);
+        builder.OpenComponent<ScomsDialog>(77);
         builder.AddComponentParameter(78, "ShowDialog", ShowDeleteConfirmationDialog);
         builder.AddComponentParameter(79, "PrimaryButtonText", DeleteConfirmatationDialogPrimaryBtnText);
         builder.AddComponentParameter(80, "DisablePrimaryButton", DisableDeleteConfirmationDialogPrimaryBtn);
@@ -441,7 +440,7 @@ public class RoleUsersComponent : ComponentBase
         builder.CloseComponent();
         builder.AddMarkupContent(86, "\n\n");
 
-        builder.OpenComponent<WelnozoDialog>(87);
+        builder.OpenComponent<ScomsDialog>(87);
         builder.AddComponentParameter(88, "ShowDialog", ShowEntryDialog);
         builder.AddComponentParameter(89, "ShowAsPanel", true);
         builder.AddComponentParameter(90, "Width", "300px");
@@ -458,13 +457,13 @@ public class RoleUsersComponent : ComponentBase
             // page-level spinner.
             if (ShowEntryDialogSpinner)
             {
-                content.OpenComponent<WelnozoSpinner>(97);
+                content.OpenComponent<ScomsSpinner>(97);
                 content.CloseComponent();
             }
             else
             {
                 content.OpenElement(98, "div");
-                content.OpenComponent<WelnozoCheckbox>(99);
+                content.OpenComponent<ScomsCheckbox>(99);
                 content.AddComponentParameter(100, "Label", "Active");
                 content.AddComponentParameter(101, "Checked", UserIsActive);
                 content.AddComponentParameter(102, "CheckedChanged", EventCallback.Factory.Create<bool>(this, (bool value) => UserIsActive = value));
@@ -474,7 +473,7 @@ public class RoleUsersComponent : ComponentBase
 
                 content.OpenElement(104, "div");
                 content.AddAttribute(105, "class", "mb-2");
-                content.OpenComponent<WelnozoMultiSelectDropdown<Guid, DtoForUserInfo>>(106);
+                content.OpenComponent<ScomsMultiSelectDropdown<Guid, DtoForUserInfo>>(106);
                 content.AddComponentParameter(107, "DataSource", (IEnumerable<DtoForUserInfo>)FilteredUsersInfos);
                 content.AddComponentParameter(108, "GetItemText", new Func<DtoForUserInfo, string>(item => item.UserFullName));
                 // Selected values are Guids parsed from the string UserId, matching the parsing

@@ -1,7 +1,7 @@
 using System;
 using Microsoft.AspNetCore.Components;
-using Allevik.Welnozo.Shared.Services;
-using Allevik.Welnozo.Ticket.Components;
+using Allevik.Scoms.Shared.Services;
+using Allevik.Scoms.Ticket.Components;
 
 namespace Allevik.Welnozo.Examination.Components.Support
 {

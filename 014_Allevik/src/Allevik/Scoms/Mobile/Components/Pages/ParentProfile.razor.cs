@@ -25,7 +25,6 @@ using Allevik.Scoms.Shared.Services;
 
 namespace Allevik.Scoms.Mobile.Components.Pages;
 
-[Route("/profile")]
 public class ParentProfile : ComponentBase
 {
     private const string ScopeAttribute = "b-kytthznltd";

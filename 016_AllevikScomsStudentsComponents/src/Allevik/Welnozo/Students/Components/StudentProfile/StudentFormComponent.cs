@@ -3,9 +3,8 @@ using CYRODEX.Shared.Dtos.Address;
 using Microsoft.AspNetCore.Components;
 using NepDate;
 using CYRODEX.UI.Components.Interface;
-using Allevik.Welnozo.Shared.Helper;
 
-namespace Allevik.Welnozo.Students.Components.StudentProfile;
+namespace Allevik.Scoms.Students.Components.StudentProfile;
 
 public partial class StudentFormComponent : ComponentBase
 {

@@ -1,0 +1,9 @@
+namespace CYRODEX.Shared.Enum;
+
+/// <summary>
+/// Country ids as the tenant office profile holds them (CountryId).
+/// </summary>
+public enum Countries
+{
+    Nepal = 152
+}

@@ -1,0 +1,189 @@
+using System.Net.Http.Json;
+using Allevik.Scoms.Shared;
+using Allevik.Scoms.Shared.Services;
+using Allevik.Scoms.Inventory.Components.Issue;
+using Allevik.Scoms.Inventory.Components.Items;
+using Allevik.Scoms.Inventory.Components.Performa;
+using Allevik.Scoms.Inventory.Components.Reports;
+using Allevik.Scoms.Inventory.Components.Sales;
+using Allevik.Scoms.Inventory.Components.Setup;
+using Allevik.Scoms.Inventory.Components.Stock;
+using Allevik.Scoms.Inventory.Components.Support;
+using Bunit;
+using CYRODEX.Shared.Dtos.Auth;
+using CYRODEX.Shared.Enum;
+using CYRODEX.Shared.ScomsInventory;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace Allevik.Scoms.Tests;
+
+public class InventoryScreenTests : SignedInScreenTest
+{
+    private static readonly Guid SubMenuId = Guid.NewGuid();
+
+    public InventoryScreenTests()
+    {
+        Services.AddScoped<JsInteropService>();
+        Services.AddScoped<DebounceService>();
+        ScomsConfig.ColorPalette ??= new ColorPalette();
+        ScomsConfig.OfficeApplicationsPermissions =
+        [
+            new OfficeApplicationsPermission
+            {
+                Application = new ApplicationDto { Url = "/inventory", Key = "inventory" },
+                ApplicationMenus = [new DtoForMainMenus { Url = "/setup", Key = "setup", IsActive = true, ShowInNavMenu = true,
+                    ApplicationSubMenus = [new DtoForSubMenus { SubMenuId = SubMenuId, IsActive = true,
+                        Actions = [new DtoForActions { Title = "Add", Function = "OnAddBtnClickedAsync", ButtonClass = "btn-add" }],
+                        OperationPermissions = [PermissionType.Read, PermissionType.Update] }] }]
+            }
+        ];
+    }
+
+    /// <summary>Opens a screen as the app's menus do: by type, with the sub-menu's parameters.</summary>
+    private IRenderedComponent<DynamicComponent> Open(Type screen) =>
+        Render<DynamicComponent>(p => p.Add(x => x.Type, screen).Add(x => x.Parameters, new Dictionary<string, object>
+            { ["SubMenuId"] = SubMenuId, ["ApplicationUrl"] = "inventory", ["MenuUrl"] = "setup" }));
+
+    private async Task<int> SeedAsync(string path, object record)
+    {
+        var answer = await Api.CreateClient().PostAsJsonAsync(path, record);
+        return (await answer.Content.ReadFromJsonAsync<Response>())!.Id;
+    }
+
+    private record Response(bool IsSuccess, int Id);
+
+    /// <summary>The number boxes of the entered line of that item (the stock list beside it has none).</summary>
+    private static AngleSharp.Dom.IElement[] Line<T>(IRenderedComponent<T> cut, string item) where T : IComponent =>
+        [.. cut.FindAll("tr").Single(r => r.TextContent.Contains(item) && r.QuerySelector("input[type=number]") is not null).QuerySelectorAll("input[type=number]")];
+
+    [Theory]
+    [InlineData(typeof(ItemsComponent), "POST /pos/api/1/Item/getitems")]
+    [InlineData(typeof(ItemsCategoryComponent), "GET /pos/api/1/ItemsCategory/getcategories")]
+    [InlineData(typeof(ItemCategoryComponent), "GET /pos/api/1/Categories/GetAllCategories")]
+    [InlineData(typeof(ItemsSubCategoryComponent), "GET /pos/api/1/ItemsSubCategory/getsubcategoriesbycategory")]
+    [InlineData(typeof(ItemsTypeComponent), "GET /pos/api/1/ItemsType/gettypes")]
+    [InlineData(typeof(UnitsComponent), "GET /pos/api/1/UnitsTable/unit")]
+    [InlineData(typeof(ItemsRateComponent), "GET /pos/api/1/ItemsRate/getrates")]
+    [InlineData(typeof(ItemsBulkRateComponent), "GET /pos/api/1/ItemsRate/getbulkrates")]
+    [InlineData(typeof(StockComponent), "GET /pos/api/1/Stock/getstockssummary?startDate=")]
+    [InlineData(typeof(PerformaComponent), "POST /pos/api/1/Performa/getperformamasters")]
+    [InlineData(typeof(IssueComponent), "GET /pos/api/1/Issue/getissuemasters?fromDate=")]
+    [InlineData(typeof(InventoryMaterializedViewReportComponent), "POST /pos/api/1/InventoryReport/getmaterializedviews")]
+    [InlineData(typeof(InventorySupportComponent), "GET /communication/api/1/IssueReports/userissues")]
+    public async Task EachScreenOpensFromItsMenuAndLoadsFromTheApi(Type screen, string request)
+    {
+        await SignInAsync("admin", "Admin@123");
+
+        var cut = Open(screen);
+
+        cut.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith(request)));
+        cut.WaitForAssertion(() => Assert.DoesNotContain("spinner", cut.Markup));
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Theory]
+    [InlineData(typeof(UnitsComponent), "Name", "POST /pos/api/1/UnitsTable/unit", "New unit added successfully")]
+    [InlineData(typeof(ItemsTypeComponent), "Type Name", "POST /pos/api/1/ItemsType/submittype", "Items type submitted successfully")]
+    public async Task SetupPanelsSaveOnlyOnceTheNameIsGiven(Type screen, string field, string request, string message)
+    {
+        await SignInAsync("admin", "Admin@123");
+        var cut = Open(screen);
+        cut.WaitForAssertion(() => cut.Find("button.btn-add").Click());
+
+        cut.WaitForAssertion(() => Assert.True(cut.Find("button.btn-primary").HasAttribute("disabled")));
+        cut.Find($"textarea[placeholder='{field}'], input[placeholder='{field}']").Input("Dozen");
+        cut.Find("button.btn-primary").Click();
+
+        cut.WaitForAssertion(() => Assert.Contains(message, Toasts.Successes));
+        Assert.Contains(request, Sent);
+        cut.WaitForAssertion(() => Assert.Contains("Dozen", cut.Markup));
+    }
+
+    [Fact]
+    public async Task IssueTotalsQuantityTimesPurchaseRateAndSavesToTheDepartment()
+    {
+        await SignInAsync("admin", "Admin@123");
+        await SeedAsync("allevikhrm/api/1/Departments/submitdepartment", new { DepartmentID = 4, DepartmentName = "Science" });
+        await SeedAsync("pos/api/1/Item/submititem", new DtoForItems { ItemsId = 9, ItemsName = "Chalk", PurchaseRate = 40, SalesRate = 50, Stock = 10 });
+        var closed = new List<bool>();
+
+        var cut = Render<CreateIssueComponent>(p => p.Add(x => x.CloseDialog, (bool saved) => closed.Add(saved)));
+        cut.WaitForAssertion(() => cut.FindAll("tr").Single(r => r.TextContent.Contains("Chalk")).Click());
+        cut.WaitForAssertion(() => Assert.Contains("Net Amount: 40", cut.Markup));
+        Line(cut, "Chalk")[0].Input("3");
+        Assert.Contains("Net Amount: 120", cut.Markup);
+        Assert.True(cut.Find("button.btn-primary").HasAttribute("disabled"));
+
+        cut.Find("input[placeholder='Department']").Click();
+        cut.FindAll("li.dropdown-li").Single(li => li.TextContent.Contains("Science")).Click();
+        cut.Find("button.btn-primary").Click();
+
+        cut.WaitForAssertion(() => Assert.Equal("", string.Join("|", Toasts.Errors.Where(e => !e.StartsWith("Returned")))));
+        cut.WaitForAssertion(() => Assert.Equal([true], closed), TimeSpan.FromSeconds(2)); 
+        Assert.Contains("Issue submitted successfully", Toasts.Successes);
+        var saved = await Api.CreateClient().GetFromJsonAsync<List<DtoForIssueMasters>>("pos/api/1/Issue/getissuemasters");
+        Assert.Contains(saved!, x => x.DepartmentId == 4 && x.Amount == 120 && x.Remarks == "Issue to Science");
+    }
+
+    [Fact]
+    public async Task ProformaTakesDiscountBeforeThirteenPercentVatAndRefusesDiscountsAboveTheAmount()
+    {
+        await SignInAsync("admin", "Admin@123");
+        await SeedAsync("pos/api/1/Item/submititem", new DtoForItems { ItemsId = 9, ItemsName = "Chalk", SalesRate = 50, IsTaxable = true });
+
+        var cut = Render<PerformaEntryComponent>();
+        cut.WaitForAssertion(() => cut.FindAll("tr").Single(r => r.TextContent.Contains("Chalk")).Click());
+        cut.WaitForAssertion(() => Assert.Contains("56.5", cut.Markup));
+        Line(cut, "Chalk")[0].Input("2");
+        Line(cut, "Chalk")[2].Input("10");
+        string Total(string label) => cut.Find($"input[placeholder='{label}']").GetAttribute("value")!;
+        Assert.Equal(("100", "10", "11.7", "101.7"), (Total("Gross Total"), Total("Discount"), Total("VAT"), Total("Net Total")));
+
+        Line(cut, "Chalk")[2].Input("150");
+        cut.WaitForAssertion(() => Assert.Contains("Discount can't be greater than sub total", Toasts.Errors));
+        cut.WaitForAssertion(() => Assert.Equal("113", Total("Net Total")));
+    }
+
+    [Fact]
+    public async Task ItemEntrySavesTheEditedItemAndNeedsAName()
+    {
+        await SignInAsync("admin", "Admin@123");
+        await SeedAsync("pos/api/1/Item/submititem", new DtoForItems { ItemsId = 9, ItemsName = "Chalk", CategoryId = 2 });
+        var closed = new List<bool>();
+
+        var cut = Render<ItemEntryComponent>(p => p.Add(x => x.ItemId, 9).Add(x => x.OnClose, (bool saved) => closed.Add(saved)));
+        cut.WaitForAssertion(() => Assert.Equal("Update", cut.Find("button.btn-primary").TextContent));
+        var name = cut.Find("input[placeholder='Item Name'], textarea[placeholder='Item Name']");
+        name.Input(" ");
+        Assert.True(cut.Find("button.btn-primary").HasAttribute("disabled"));
+        cut.Find("input[placeholder='Item Name'], textarea[placeholder='Item Name']").Input("White chalk");
+        cut.Find("button.btn-primary").Click();
+
+        cut.WaitForAssertion(() => Assert.Equal("", string.Join("|", Toasts.Errors.Where(e => !e.StartsWith("Returned")))));
+        cut.WaitForAssertion(() => Assert.Equal([true], closed), TimeSpan.FromSeconds(2)); 
+        Assert.Contains("Item updated successfully", Toasts.Successes);
+        var saved = await Api.CreateClient().GetFromJsonAsync<DtoForItems>("pos/api/1/Item/getitem?itemId=9");
+        Assert.Equal("White chalk", saved!.ItemsName);
+    }
+
+    [Fact]
+    public async Task SalesReturnCapsTheReturnedQuantityAtTheSoldQuantity()
+    {
+        await SignInAsync("admin", "Admin@123");
+        await SeedAsync("pos/api/1/Sales/submitsales", new { MasterId = 7, DetailId = 1, ItemName = "Chalk", Quantity = 5 });
+        var closed = new List<bool>();
+
+        var cut = Render<SalesReturnEntryComponent>(p => p.Add(x => x.MasterId, 7).Add(x => x.CloseDialog, (bool saved) => closed.Add(saved)));
+        cut.WaitForAssertion(() => Assert.Contains("Chalk", cut.Markup + string.Join(",", Sent) + string.Join(",", Toasts.Errors)));
+        cut.WaitForAssertion(() => Line(cut, "Chalk")[0].Input("8"));
+        cut.WaitForAssertion(() => Assert.Contains("Returned quantity can not be greater than sold quantity", Toasts.Errors));
+        Line(cut, "Chalk")[0].Input("2");
+        cut.Find("button.btn-primary").Click();
+
+        cut.WaitForAssertion(() => Assert.Equal("", string.Join("|", Toasts.Errors.Where(e => !e.StartsWith("Returned")))));
+        cut.WaitForAssertion(() => Assert.Equal([true], closed), TimeSpan.FromSeconds(2)); 
+        Assert.Contains("Sales return submitted successfully", Toasts.Successes);
+        Assert.Contains("POST /pos/api/1/Sales/salesreturn", Sent);
+    }
+}

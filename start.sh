@@ -3,6 +3,7 @@
 # Prints the app's URL; Ctrl+C stops both.
 set -e
 cd "$(dirname "$0")"
+[ -d stubs/WebViewHost/node_modules ] || npm install --prefix stubs/WebViewHost --no-audit --no-fund
 dotnet build Allevik.Scoms.sln -v q -nologo -clp:ErrorsOnly
 dotnet run --no-build --project stubs/Allevik.Api -- --urls http://127.0.0.1:5080 &
 api=$!

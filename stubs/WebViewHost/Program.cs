@@ -4,6 +4,7 @@
 // Start the API stand-in first (the app reads the client list from it at startup), then:
 // dotnet run --project stubs/WebViewHost -- --urls http://127.0.0.1:5090
 using Allevik.Scoms.Mobile;
+using Microsoft.Extensions.FileProviders;
 using WebViewHost;
 
 var builder = WebApplication.CreateBuilder(args);
@@ -31,6 +32,12 @@ app.Use((context, next) =>
     return next();
 });
 app.UseStaticFiles();
+// The styles a device's web view ships with the app (package.json, installed by start.sh), under /lib.
+var packages = Path.Combine(app.Environment.ContentRootPath, "node_modules");
+if (Directory.Exists(packages))
+{
+    app.UseStaticFiles(new StaticFileOptions { FileProvider = new PhysicalFileProvider(packages), RequestPath = "/lib" });
+}
 app.UseRouting();
 app.UseAntiforgery();
 app.MapRazorComponents<HostPage>()

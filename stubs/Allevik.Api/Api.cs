@@ -26,6 +26,10 @@ public partial class Api(RouteTable routes, Store store)
             "get" => (200, Get(route, Filters(values, body))),
             "save" => (200, Save(route, body, values)),
             "delete" => (200, Delete(route, Filters(values, body))),
+            "return" => (200, Return(route, values)),
+            "register" => (200, Register(route, body as JsonObject ?? [])),
+            "rollno" => (200, RollNo(route, values)),
+            "bill" => (200, Bill(route, body as JsonObject ?? [], values)),
             "ok" => (200, Result(true, "Done")),
             "tree" => (200, Tree(route.Shape, values)),
             _ => Auth(route, body as JsonObject ?? [], ctx.Request.Headers.Authorization.ToString(), values),
@@ -80,7 +84,7 @@ public partial class Api(RouteTable routes, Store store)
             var byId = items.Where(i => filters.Values.Contains(Store.Text(i[Store.IdName(i, route.Key)]), StringComparer.OrdinalIgnoreCase)).ToList();
             var found = (route.Op == "get" && byId.Count > 0 ? byId : items).Select(i => (JsonObject)i.DeepClone()).ToList();
             // Users are read without their secrets.
-            if (route.Key == Store.Users) found.ForEach(u => { u.Remove("password"); u.Remove("pin"); });
+            if (route.Key == Store.Users) found.ForEach(u => { u.Remove("password"); u.Remove("comparePassword"); u.Remove("pin"); });
             return found;
         }
     }
@@ -88,6 +92,16 @@ public partial class Api(RouteTable routes, Store store)
     private JsonNode? List(Route route, Dictionary<string, string> filters)
     {
         var items = Matches(route, filters);
+        if (route.Shape == "I" && items.FirstOrDefault()?.FirstOrDefault(p => p.Value is JsonArray && p.Key.EndsWith("details", StringComparison.OrdinalIgnoreCase)).Value is JsonArray details)
+        {
+            // The details the first match was saved with, numbered where they came without an id.
+            var rows = details.OfType<JsonObject>().ToList();
+            for (int i = 0; i < rows.Count; i++)
+                if (Store.IsBlank(Store.Text(rows[i]["detailId"]))) rows[i]["detailId"] = i + 1;
+            return new JsonArray([.. rows.Select(r => r.DeepClone())]);
+        }
+        // A page: the row count with the rows, named by the action ("getcertificates" gives certificates).
+        if (route.Shape == "G") return new JsonObject { ["rowCount"] = items.Count, [route.Segments[^1][3..]] = new JsonArray([.. items]) };
         if (route.Shape != "D") return new JsonArray([.. items]);
         // A dictionary of lists, grouped by the items' first field.
         var groups = new JsonObject();
@@ -157,11 +171,29 @@ public partial class Api(RouteTable routes, Store store)
             case "N": return id?.DeepClone() ?? saved.Count;
             case "S" or "X": return Store.Text(id) ?? "";
             case "B": return saved.Count > 0;
+            case "V":
+                var result = Result(saved.Count > 0, saved.Count > 0 ? "Saved successfully" : "Nothing to save", id);
+                result["Values"] = new JsonObject { ["VoucherId"] = id?.DeepClone() };
+                return result;
+            case "K": return saved.Count;
+            case "C": return new JsonObject { ["IsCreateSuccessful"] = saved.Count > 0, ["Message"] = saved.Count > 0 ? "Saved successfully" : "Nothing to save" };
             case "O" when last is not null:
                 last.TryAdd("IsSuccess", true);
                 last.TryAdd("Message", "Saved successfully");
                 return last;
             default: return Result(saved.Count > 0, saved.Count > 0 ? "Saved successfully" : "Nothing to save", id);
+        }
+    }
+
+    /// <summary>Marks the open items that the query names (no returnedDate yet) as returned today.</summary>
+    private JsonNode? Return(Route route, Dictionary<string, string> values)
+    {
+        lock (store.Gate)
+        {
+            var items = Store.Filter(store.Of(route.Key), route.Key, values, out var applied);
+            var open = applied > 0 ? items.Where(i => Store.IsBlank(Store.Text(i["returnedDate"]))).ToList() : [];
+            open.ForEach(i => i["returnedDate"] = DateTime.Today.ToString("yyyy-MM-dd"));
+            return Result(open.Count > 0, open.Count > 0 ? "Returned successfully" : "Not found");
         }
     }
 
@@ -181,4 +213,57 @@ public partial class Api(RouteTable routes, Store store)
             return Result(gone.Count > 0, gone.Count > 0 ? "Deleted successfully" : "Not found");
         }
     }
+
+    /// <summary>
+    /// A new student: its own fields and its academic details as one student row (the next student id),
+    /// its parent kept with the student's id; answers the id.
+    /// </summary>
+    private JsonNode? Register(Route route, JsonObject body)
+    {
+        lock (store.Gate)
+        {
+            var student = new JsonObject { ["studentId"] = 0 };
+            foreach (var part in new[] { "studentInfoes", "studentDetails" })
+                if (Field(body, part) is JsonObject fields)
+                    foreach (var (name, value) in fields)
+                        if (!name.Equals("studentId", StringComparison.OrdinalIgnoreCase)) student[name] = value?.DeepClone();
+            var id = store.Put(route.Key, student)["studentId"]!.DeepClone();
+            if (Field(body, "studentParent") is JsonObject parent)
+            {
+                var kept = (JsonObject)parent.DeepClone();
+                kept["studentId"] = id.DeepClone();
+                store.Put("scomsinfo/studentinfoes/parent", kept);
+            }
+            return id;
+        }
+    }
+
+    /// <summary>The next roll number and exam roll number among the class's students.</summary>
+    private JsonNode? RollNo(Route route, Dictionary<string, string> values)
+    {
+        lock (store.Gate)
+        {
+            var students = store.Of(route.Key).Where(s => Store.Text(Field(s, "classId")) == values.GetValueOrDefault("classId")).ToList();
+            int Next(string field) => students.Select(s => int.TryParse(Store.Text(Field(s, field)), out var n) ? n : 0).DefaultIfEmpty(0).Max() + 1;
+            return new JsonObject { ["twoFirstInt"] = Next("rollNo"), ["twoSecondInt"] = Next("examRollNo") };
+        }
+    }
+
+    /// <summary>
+    /// A student's bill for a month: 1 (already generated) when one of that student, year and month is kept,
+    /// else it is kept and the answer is 2 (generated).
+    /// </summary>
+    private JsonNode? Bill(Route route, JsonObject body, Dictionary<string, string> values)
+    {
+        lock (store.Gate)
+        {
+            string?[] Of(JsonObject bill) => [Store.Text(Field(bill, "studentId")), Store.Text(Field(bill, "yearId")), Store.Text(Field(bill, "monthName"))];
+            if (store.Of(route.Key).Any(b => Of(b).SequenceEqual(Of(body)))) return 1;
+            Save(route, body, values);
+            return 2;
+        }
+    }
+
+    private static JsonNode? Field(JsonObject item, string name) =>
+        item.FirstOrDefault(p => p.Key.Equals(name, StringComparison.OrdinalIgnoreCase)).Value;
 }

@@ -1,4 +1,4 @@
-// Stand-in for the NepDate package (not served): the DateTime extension this tree calls.
+// Stand-in for the NepDate package (not served): the DateTime and string extensions this tree calls.
 namespace NepDate.Extensions
 {
     public static class Extensions
@@ -7,5 +7,6 @@ namespace NepDate.Extensions
         /// The Bikram Sambat date of the given day (its time of day is ignored).
         /// </summary>
         public static NepaliDate ToNepaliDate(this DateTime englishDate) => new NepaliDate(englishDate);
+        public static NepaliDate ToNepaliDate(this string nepaliDate) => NepaliDate.Parse(nepaliDate);
     }
 }

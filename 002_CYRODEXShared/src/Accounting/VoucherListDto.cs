@@ -7,7 +7,7 @@ public class VoucherListDto
     public string Heading { get; set; }
     public decimal CrAmount { get; set; }
     public bool Posted { get; set; }
-    public string Vno { get; set; }
+    public int Vno { get; set; }
     public string SaveDate { get; set; }
     public decimal Amount { get; set; }
     public VoucherTypes VType { get; set; }

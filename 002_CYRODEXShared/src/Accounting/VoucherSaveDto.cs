@@ -13,7 +13,7 @@ public class VoucherSaveDto
     public int OfficeId { get; set; }
     public string SaveDate { get; set; }
     public VoucherTypes VType { get; set; }
-    public List<LedgerDto> Ledgers { get; set; }
+    public List<LedgerDto> Ledgers { get; set; } = new();
     public decimal Amount { get; set; }
     public string InWord { get; set; }
     public string Narration { get; set; }

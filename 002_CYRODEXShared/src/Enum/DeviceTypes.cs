@@ -1,7 +1,7 @@
 namespace CYRODEX.Shared.Enum
 {
     /// <summary>
-    /// Explicit values from 1; a default zero matches no member.
+    /// All is the default zero; the device types count from 1.
     /// </summary>
     public enum DeviceTypes
     {
@@ -12,6 +12,6 @@ namespace CYRODEX.Shared.Enum
         Mac = 5,
         Linux = 6,
         Other = 7,
-        All = 8
+        All = 0
     }
 }

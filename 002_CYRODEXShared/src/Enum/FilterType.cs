@@ -20,6 +20,7 @@ namespace CYRODEX.Shared.Enum
         DueAmountZero = 13,
         GreaterThanGPA = 14,
         None = 15,
-        TabulationGpa = 16
+        TabulationGpa = 16,
+        NoGpa = 17
     }
 }

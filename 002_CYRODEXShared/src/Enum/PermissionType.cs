@@ -22,5 +22,6 @@ public enum PermissionType
     Update = 9,
     Upload = 10,
     Write = 11,
-    AddUpdate = 12
+    AddUpdate = 12,
+    MakePayment = 13
 }

@@ -6,6 +6,8 @@ namespace CYRODEX.Shared.Enum
     public enum TransactionType
     {
         Cash = 1,
-        Credit = 2
+        Credit = 2,
+        McbwoD = 3,
+        McbWithoutDiscount = 4
     }
 }

@@ -11,7 +11,7 @@ namespace CYRODEX.Shared.Enum
         EmployeeAndParent = 4,
         Member = 5,
         ContactPerson = 6,
-        All = 7,
+        All = 0,
         EmployeeApprover = 8,
         Staff = 9,
         Teacher = 10

@@ -2,6 +2,6 @@ namespace CYRODEX.Shared.Scoms;
 
 public class DtoForBusCard
 {
-    public string PrintData { get; set; }
+    public DtoForBusCardPdf PrintData { get; set; }
     public CYRODEX.Shared.Scoms.DtoForPhotoUpdate CacheUpdates { get; set; }
 }

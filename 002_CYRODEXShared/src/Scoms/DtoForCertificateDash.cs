@@ -33,7 +33,7 @@ public class DtoForCertificateDash
     public string AdmissionYear { get; set; }
     public string PassedYear { get; set; }
     public string ClassName { get; set; }
-    public string Gender { get; set; }
+    public CYRODEX.Shared.Enum.GenderTypes Gender { get; set; }
     public string Dob { get; set; }
     public string ProfilePicture { get; set; }
     public int Id { get; set; }

@@ -6,13 +6,13 @@ public class DtoForEvaluationFilter
 {
     public int YearId { get; set; }
     public int OfficeId { get; set; }
-    public int ClassId { get; set; }
-    public int SectionId { get; set; }
+    public short? ClassId { get; set; }
+    public short? SectionId { get; set; }
     public int ExamTypeId { get; set; }
     public ResultFilter ResultFilter { get; set; }
     public PublishFilterType PublishFilter { get; set; }
-    public string GpaFilter { get; set; }
+    public GpaFilter GpaFilter { get; set; } = new GpaFilter();
     public CYRODEX.Shared.Enum.FilterType? GpaFilterType { get; set; }
     public CYRODEX.Shared.Enum.FilterType? DueFilterType { get; set; }
-    public string DueFilter { get; set; }
+    public DueFilter DueFilter { get; set; } = new DueFilter();
 }

@@ -22,6 +22,7 @@ public class DtoForIncomeType
     public int YearId { get; set; }
     public bool IsActive { get; set; }
     public bool IsTaxable { get; set; }
+    public bool IsDiscountIncome { get; set; }
     public IntimationPeriod Period { get; set; }
     public IncomeType Type { get; set; }
     public string None { get; set; }

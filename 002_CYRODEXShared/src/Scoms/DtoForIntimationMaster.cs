@@ -6,7 +6,7 @@ namespace CYRODEX.Shared.Scoms;
 public class DtoForIntimationMaster
 {
     public int MasterId { get; set; }
-    public int RefNo { get; set; }
+    public string RefNo { get; set; }
     public string SaveDate { get; set; }
     public decimal DrAmount { get; set; }
     public decimal CrAmount { get; set; }
@@ -16,6 +16,6 @@ public class DtoForIntimationMaster
     public short PCount { get; set; }
     public short ContraId { get; set; }
     public string Remarks { get; set; }
-    public string CurrentAccHead { get; set; }
+    public int CurrentAccHead { get; set; }
     public List<IntimationDetails> Details { get; set; }
 }

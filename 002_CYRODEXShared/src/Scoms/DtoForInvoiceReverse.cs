@@ -6,7 +6,8 @@ public class DtoForInvoiceReverse
     public int UserId { get; set; }
     public int OfficeId { get; set; }
     public int YearId { get; set; }
-    public int LoginUserId { get; set; }
+    public string LoginUserId { get; set; }
     public CYRODEX.Shared.Enum.IntimationType IntimationType { get; set; }
-    public List<int> DetailIds { get; set; }
+    public List<int> DetailIds { get; set; } = new();
+    public string Remarks { get; set; }
 }

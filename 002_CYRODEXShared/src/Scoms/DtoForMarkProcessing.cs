@@ -12,7 +12,11 @@ public class DtoForMarkProcessing
     public short UserId { get; set; }
     public string TemplateType { get; set; }
     public bool IsDefault { get; set; }
-    public string RequestStatus { get; set; }
+    public CYRODEX.Shared.Enum.RequestStatus RequestStatus { get; set; }
+    public decimal CompletionPercentage { get; set; }
+    public DateTime ProcessedDate { get; set; }
+    public DateTime ProcessCompletedDate { get; set; }
+    public string SectionIds { get; set; }
     public bool IsPublished { get; set; }
     public bool IsIssued { get; set; }
     public System.Guid RequestId { get; set; }

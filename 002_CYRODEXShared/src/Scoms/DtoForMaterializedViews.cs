@@ -6,7 +6,7 @@ public class DtoForMaterializedViews
     public bool IsBillPrinted { get; set; }
     public int OfficeId { get; set; }
     public string Ref { get; set; }
-    public string BillDate { get; set; }
+    public DateTime BillDate { get; set; }
     public string Key { get; set; }
     public int FiscalYear { get; set; }
     public int RefNo { get; set; }

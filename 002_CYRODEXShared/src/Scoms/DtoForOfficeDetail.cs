@@ -13,7 +13,7 @@ public class DtoForOfficeDetail
     public int IOfficeID { get; set; }
     public int vOfficeID { get; set; }
     public string PanNo { get; set; }
-    public string RebetPer { get; set; }
+    public decimal RebetPer { get; set; }
     public double Latitude { get; set; }
     public double Longitude { get; set; }
 }

@@ -71,4 +71,7 @@ public class DtoForParent
     public int GFVdcID { get; set; }
     public int GFWardNo { get; set; }
     public string GFVillage { get; set; }
+    public List<CYRODEX.Shared.Dtos.Address.DtoFoGetAddress> District { get; set; }
+    public List<CYRODEX.Shared.Dtos.Address.DtoFoGetAddress> Zone { get; set; }
+    public List<CYRODEX.Shared.Dtos.Address.DtoFoGetAddress> TZone { get; set; }
 }

@@ -69,4 +69,10 @@ public class DtoForStudentMain : ClientTenant
     public int GappId { get; set; }
     public string Image { get; set; }
     public string MiddleName { get; set; }
+    public short ScholarshipTypeId { get; set; }
+    public int OnBoardingIdentityId { get; set; }
+    public string Address { get; set; }
+    public string HouseNumber { get; set; }
+    public string SubLocation { get; set; }
+    public string Location { get; set; }
 }

@@ -2,9 +2,9 @@ namespace CYRODEX.Shared.Scoms;
 
 public class DtoForStudentRegistration
 {
-    public string StudentInfoes { get; set; }
+    public DtoForStudentInfoes StudentInfoes { get; set; }
     public CYRODEX.Shared.Scoms.DtoForStudentDetail StudentDetails { get; set; }
-    public string StudentParent { get; set; }
+    public DtoForParent StudentParent { get; set; }
     public int? BusStopId { get; set; }
     public System.Guid SubMenuId { get; set; }
     public string ApplicationUrl { get; set; }

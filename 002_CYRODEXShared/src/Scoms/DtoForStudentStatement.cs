@@ -17,4 +17,10 @@ public class DtoForStudentStatement
     public double Discount { get; set; }
     public double Balance { get; set; }
     public string? Remarks { get; set; }
+    public string? Ref { get; set; }
+    public int BilledMonthId { get; set; }
+    public string? FunctionName { get; set; }
+    public string? Function { get; set; }
+    public string? Method { get; set; }
+    public string? Icon { get; set; }
 }

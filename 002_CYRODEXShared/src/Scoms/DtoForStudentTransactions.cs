@@ -18,4 +18,14 @@ public class DtoForStudentTransactions
     public int ClassId { get; set; }
     public bool Posted { get; set; }
     public string TransactionType { get; set; }
+    public CYRODEX.Shared.Enum.IntimationType IntimationType { get; set; }
+    public string Particulars { get; set; }
+    public string TransactionTo { get; set; }
+    public decimal TransactionAmount { get; set; }
+    public bool IsMiscBill { get; set; }
+    public string FunctionName { get; set; }
+    public string Function { get; set; }
+    public string Method { get; set; }
+    public string Icon { get; set; }
+    public DtoForIntimationInfo Intimation { get; set; }
 }

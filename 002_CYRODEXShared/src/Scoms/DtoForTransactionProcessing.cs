@@ -19,14 +19,14 @@ public class DtoForTransactionProcessing
     public List<InvoiceDetail> InvoiceDetails { get; set; } = new();
     public string Shift { get; set; }
     public int SectionId { get; set; }
-    public int TenantId { get; set; }
+    public string TenantId { get; set; }
     public System.Collections.Generic.List<CYRODEX.Shared.Scoms.DtoForPaymentAccount> PaymentAccounts { get; set; } = new();
     public decimal TenderAmount { get; set; }
     public string DateTime { get; set; }
     public string PaidBy { get; set; }
     public int MasterId { get; set; }
     public TransactionType TransactionType { get; set; }
-    public int CollectionAmount { get; set; }
+    public decimal CollectionAmount { get; set; }
     public int FeeReceivedAccountId { get; set; }
     public bool IsIncludePreviousDue { get; set; }
     public System.Collections.Generic.List<CYRODEX.Shared.Scoms.DtoForUpCommingBilledMonth> UpCommingBilledMonths { get; set; }

@@ -13,4 +13,6 @@ public class IntimationDetails
     public short IncomeTypeId { get; set; }
     public decimal Discount { get; set; }
     public int SpaceTimingsId { get; set; }
+    public bool IsMiscBill { get; set; }
+    public string Year { get; set; }
 }

@@ -10,7 +10,7 @@ public class DtoForPurchaseMaster
     public decimal Tax { get; set; }
     public decimal Discount { get; set; }
     public decimal NetAmount { get; set; }
-    public List<DtoForPurchaseDetail> PurchaseDetails { get; set; }
+    public List<DtoForPurchaseDetail> PurchaseDetails { get; set; } = new List<DtoForPurchaseDetail>();
     public int CreatedBy { get; set; }
     public DateTime CreatedDateTime { get; set; }
     public int LastUpdatedBy { get; set; }

@@ -4,7 +4,7 @@ namespace CYRODEX.Shared.ScomsInventory;
 
 public class DtoForSalesMaster
 {
-    public List<DtoForSalesDetail> SalesDetails { get; set; }
+    public List<DtoForSalesDetail> SalesDetails { get; set; } = new List<DtoForSalesDetail>();
     public int PerformaId { get; set; }
     public int AccountId { get; set; }
     public string Remarks { get; set; }

@@ -6,4 +6,5 @@ public class TenantPaymentGatewayConfiguration
     public string StoreNameForQr { get; set; }
     public string AddressForQr { get; set; }
     public string PaymentStringForQr { get; set; }
+    public bool IsActive { get; set; }
 }

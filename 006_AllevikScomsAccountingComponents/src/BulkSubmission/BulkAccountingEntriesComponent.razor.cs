@@ -311,7 +311,7 @@ public class BulkAccountingEntriesComponent : ComponentBase
                         // A debit cell is locked while the same row has a credit, so each row
                         // holds an amount on one side only. The credit cell below applies the same
                         // rule in reverse.
-                        cellBuilder.AddComponentParameter(40, "IsDisabled", ledger.CrAmount > 0);
+                        cellBuilder.AddComponentParameter(40, "ReadOnly", ledger.CrAmount > 0);
                         cellBuilder.AddComponentParameter(41, "Value", ledger.DrAmount);
                         // The value is written straight onto the row object, so the totals and the
                         // submitted lines read the edited amount without further copying.
@@ -326,7 +326,7 @@ public class BulkAccountingEntriesComponent : ComponentBase
                     {
                         var ledger = context as LedgerDto;
                         cellBuilder.OpenComponent<ScomsNumericTextBox<decimal>>(47);
-                        cellBuilder.AddComponentParameter(48, "IsDisabled", ledger.DrAmount > 0);
+                        cellBuilder.AddComponentParameter(48, "ReadOnly", ledger.DrAmount > 0);
                         cellBuilder.AddComponentParameter(49, "Value", ledger.CrAmount);
                         cellBuilder.AddComponentParameter(50, "ValueChanged", EventCallback.Factory.Create<decimal>(this, value => ledger.CrAmount = value));
                         cellBuilder.CloseComponent();

@@ -225,7 +225,7 @@ public class CashClosingComponent : ComponentBase
   {
     // Dates are compared as Nepali calendar dates. A future pick is rejected, and both SaveDate
     // and the loaded data stay on the previous day.
-    if (NepaliDate.Parse(saveDate) > NepaliDate.Now)
+    if (saveDate.ToNepaliDate() > NepaliDate.Now)
     {
       ToastService.ShowError("Future date is not allowed. Please select a valid date.", true);
       return;

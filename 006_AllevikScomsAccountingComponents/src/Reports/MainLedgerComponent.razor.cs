@@ -502,7 +502,6 @@ public class MainLedgerComponent : ComponentBase
             builder.CloseElement();
             builder.CloseElement();
             builder.CloseElement();
-            builder.CloseElement();
 
             if (ShowSpinner)
             {

@@ -474,11 +474,10 @@ namespace Allevik.Scoms.Accounting.Components.Setup
         {
             builder.OpenComponent<ScomsGrid<BankInfoDto>>(0);
             builder.AddComponentParameter(1, "DataSource", FilteredBanksList);
-            builder.AddComponentParameter(2, "AllowPaging", true);
+            builder.AddComponentParameter(2, "ShowPagination", true);
             builder.AddComponentParameter(3, "PageSize", PageSize);
-            builder.AddComponentParameter(4, "AllowSorting", true);
-            builder.AddComponentParameter(5, "HeaderTemplate", (RenderFragment)RenderGridHeader);
-            builder.AddComponentParameter(6, "RowTemplate", (RenderFragment<BankInfoDto>)(bank => row => RenderGridRow(row, bank)));
+            builder.AddComponentParameter(5, "GridHeader", (RenderFragment)RenderGridHeader);
+            builder.AddComponentParameter(6, "GridRow", (RenderFragment<BankInfoDto>)(bank => row => RenderGridRow(row, bank)));
             // The grid reference is captured so the search box can call Search on it. It is set
             // only after the grid has first rendered.
             builder.AddComponentReferenceCapture(7, grid => BanksGrid = (ScomsGrid<BankInfoDto>)grid);

@@ -332,18 +332,17 @@ namespace Allevik.Scoms.Accounting.Components.Setup
         private void RenderGrid(RenderTreeBuilder builder)
         {
             builder.OpenComponent<ScomsGrid<DtoForFiscalYear>>(26);
-            builder.AddComponentParameter(27, "Items", FiscalYears);
+            builder.AddComponentParameter(27, "DataSource", FiscalYears);
             builder.AddComponentParameter(28, "PageSize", 10);
-            builder.AddComponentParameter(29, "AllowPaging", true);
-            builder.AddComponentParameter(30, "AllowSorting", true);
-            builder.AddComponentParameter(31, "NoRecordsText", "No fiscal year records available");
-            builder.AddComponentParameter(32, "Striped", true);
-            builder.AddComponentParameter(33, "HeaderContent", (RenderFragment)(header =>
+            builder.AddComponentParameter(29, "ShowPagination", true);
+            builder.AddComponentParameter(31, "EmptyMessage", "No fiscal year records available");
+            builder.AddComponentParameter(32, "StripedEnable", true);
+            builder.AddComponentParameter(33, "GridHeader", (RenderFragment)(header =>
             {
                 header.AddMarkupContent(34, "<th>Fiscal Year(B.S.)</th>\n            ");
                 header.AddMarkupContent(35, "<th>Fiscal Year(A.D.)</th>");
             }));
-            builder.AddComponentParameter(36, "RowTemplate", (RenderFragment<DtoForFiscalYear>)(fiscalYear => row =>
+            builder.AddComponentParameter(36, "GridRow", (RenderFragment<DtoForFiscalYear>)(fiscalYear => row =>
             {
                 row.OpenElement(37, "td");
                 row.AddContent(38, fiscalYear?.FBsYear);

@@ -317,8 +317,8 @@ public class VendorEntryComponent : ComponentBase
             builder.AddMarkupContent(4, "<label class=\"scoms-label\">Find By</label>");
 
             builder.OpenComponent<ScomsRadioGroup<bool>>(5);
-            builder.AddComponentParameter(6, "Value", FindByPanNo);
-            builder.AddComponentParameter(7, "ValueChanged",
+            builder.AddComponentParameter(6, "SelectedOption", FindByPanNo);
+            builder.AddComponentParameter(7, "SelectedOptionChanged",
                 EventCallback.Factory.Create<bool>(this, value => FindByPanNo = value));
             builder.AddAttribute(8, "ChildContent", (RenderFragment)(radioBuilder =>
             {

@@ -219,7 +219,7 @@ public class EvaluationReportComponent : ComponentBase
         builder.OpenComponent<ScomsDropdownList<short, DtoForExamType>>(51);
         builder.AddComponentParameter(52, "EnableFilter", true);
         builder.AddComponentParameter(53, "Label", "Exam Type");
-        builder.AddComponentParameter(54, "GetItemValue", new Func<DtoForExamType, short>(item => item.ExamTypeID));
+        builder.AddComponentParameter(54, "GetItemValue", new Func<DtoForExamType, short>(item => (short)item.ExamTypeId));
         builder.AddComponentParameter(55, "GetItemText", new Func<DtoForExamType, string>(item => item.ExamType));
         builder.AddComponentParameter(56, "SelectedValue", ExamTypeId);
         builder.AddComponentParameter(57, "SelectedValueChanged", EventCallback.Factory.Create<short>(this, OnExamTypeChangedAsync));
@@ -248,12 +248,9 @@ public class EvaluationReportComponent : ComponentBase
 
         builder.OpenComponent<ScomsGridView<StudentExamDto>>(66);
         builder.AddComponentParameter(67, "DataSource", (IEnumerable<StudentExamDto>)EvaluationReport?.Data);
-        builder.AddComponentParameter(68, "StickyHeader", true);
         builder.AddComponentParameter(69, "Height", "65vh");
-        builder.AddComponentParameter(70, "Scrollable", true);
-        builder.AddComponentParameter(71, "GridId", "EvaluationGridView");
-        builder.AddComponentParameter(72, "UseCustomRows", true);
-        builder.AddComponentParameter(73, "HeaderTemplate", (RenderFragment)BuildEvaluationGridHeader);
+        builder.AddComponentParameter(71, "Id", "EvaluationGridView");
+        builder.AddComponentParameter(73, "HeadingTemplate", (RenderFragment)BuildEvaluationGridHeader);
         builder.AddComponentParameter(85, "RowTemplate", (RenderFragment<StudentExamDto>)BuildEvaluationGridRow);
         // This reference is what the search box calls into.
         builder.AddComponentReferenceCapture(96, value => EvaluationsGridView = (ScomsGridView<StudentExamDto>)value);
@@ -396,7 +393,7 @@ public class EvaluationReportComponent : ComponentBase
             ExamTypes = ExamTypes.Where(x => x.IsActive)
                                  .ToList();
 
-            await OnExamTypeChangedAsync(ExamTypes?.FirstOrDefault()?.ExamTypeID ?? 0).ConfigureAwait(false);
+            await OnExamTypeChangedAsync((short)(ExamTypes?.FirstOrDefault()?.ExamTypeId ?? 0)).ConfigureAwait(false);
         }
         catch (HttpRequestException ex)
         {
@@ -638,7 +635,7 @@ public class EvaluationReportComponent : ComponentBase
     {
         var sectionName = Sections.FirstOrDefault(x => x.SectionID == SectionId)?.SectionName;
         var className = Classes.FirstOrDefault(x => x.ClassId == ClassId)?.ClassName;
-        var examType = ExamTypes.FirstOrDefault(x => x.ExamTypeID == ExamTypeId)?.ExamType;
+        var examType = ExamTypes.FirstOrDefault(x => x.ExamTypeId == ExamTypeId)?.ExamType;
         // For example, class "Five", section "A" and exam "Final" give
         // EvaluationReport_Five_A_Final. A name that isn't found leaves an empty segment, as in
         // EvaluationReport__A_Final.

@@ -22,7 +22,7 @@ public partial class ResultComponent : ComponentBase
 
             if (examValidationStatus)
             {
-                var examEvaluation = await EvaluationService.GetStudentEvaluationAsync(ExamTypeId, ClassId, SectionId, OfficeId, YearId, includeFullMarks: true, masterId).ConfigureAwait(false);
+                var examEvaluation = await EvaluationService.GetStudentEvaluationAsync(ExamTypeId, ClassId, SectionId, OfficeId, YearId, true, masterId).ConfigureAwait(false);
 
                 var json = JsonSerializer.Serialize(examEvaluation);
 

@@ -317,12 +317,12 @@ public partial class MarksEntryComponent : ComponentBase
                         __builder.CloseComponent();
                         __builder.CloseElement();
                         __builder.OpenComponent<ScomsListViewComponent<DtoForStudentsMark>>(113);
-                        __builder.AddComponentParameter(114, "MaxHeight", "94%");
+                        __builder.AddComponentParameter(114, "Height", "94%");
                         // The mobile list binds FilteredStudentsMarks, while the desktop grid
                         // binds StudentsMarks, so sorting on mobile goes through the filtered
                         // collection.
                         __builder.AddComponentParameter(115, "DataSource", FilteredStudentsMarks);
-                        __builder.AddComponentParameter(116, "Class", "mt-1");
+                        __builder.AddComponentParameter(116, "CssClass", "mt-1");
                         __builder.AddComponentParameter(117, "Style", "background-color: whitesmoke");
                         __builder.AddComponentParameter(118, "Template", (RenderFragment<DtoForStudentsMark>)(context => __builder2 =>
                         {
@@ -444,181 +444,49 @@ public partial class MarksEntryComponent : ComponentBase
                             __builder2.OpenComponent<GridColumns>(199);
                             __builder2.AddAttribute(200, "ChildContent", (RenderFragment)(__builder3 =>
                             {
-                                __builder3.AddMarkupContent(201, "\n                                    ");
                                 __builder3.OpenComponent<GridColumn>(202);
-                                __builder3.AddAttribute(203, "Title", "Name");
-                                __builder3.AddAttribute(204, "Style", "width: 250px; height:50px;");
-                                __builder3.AddAttribute(205, "TItem", typeof(DtoForStudentsMark));
-                                __builder3.AddAttribute(206, "ChildContent", (RenderFragment<DtoForStudentsMark>)(context => __builder4 =>
-                                {
-                                    __builder4.AddMarkupContent(207, "\n                                            ");
-                                    __builder4.OpenElement(208, "div");
-                                    __builder4.AddAttribute(209, "class", "clickable");
-                                    __builder4.AddAttribute(210, "style", "text-align:left");
-                                    __builder4.AddMarkupContent(211, "\n                                                ");
-                                    __builder4.AddMarkupContent(212, "\n                                                ");
-                                    __builder4.OpenElement(213, "div");
-                                    __builder4.AddMarkupContent(214, "\n                                                    ");
-                                    __builder4.OpenElement(215, "span");
-                                    __builder4.AddContent(216, context.StudentProfile?.FirstName);
-                                    __builder4.AddMarkupContent(217, " ");
-                                    __builder4.AddContent(218, context.StudentProfile?.MiddleName);
-                                    __builder4.CloseElement();
-                                    __builder4.AddMarkupContent(219, "\n                                                    ");
-                                    __builder4.OpenElement(220, "strong");
-                                    __builder4.AddContent(221, context.StudentProfile?.LastName);
-                                    __builder4.CloseElement();
-                                    __builder4.AddMarkupContent(222, "\n                                                ");
-                                    __builder4.CloseElement();
-                                    __builder4.AddMarkupContent(223, " ");
-                                    __builder4.OpenElement(224, "div");
-                                    __builder4.AddMarkupContent(225, "\n                                                    ");
-                                    __builder4.OpenElement(226, "span");
-                                    __builder4.AddAttribute(227, "class", "badge bg-secondary");
-                                    __builder4.AddContent(228, context.StudentProfile?.Gender);
-                                    __builder4.CloseElement();
-                                    __builder4.AddMarkupContent(229, "\n                                                    ");
-                                    __builder4.OpenElement(230, "span");
-                                    __builder4.AddAttribute(231, "class", "badge bg-danger");
-                                    __builder4.AddContent(232, context.StudentProfile?.Section);
-                                    __builder4.CloseElement();
-                                    __builder4.AddMarkupContent(233, "\n                                                    ");
-                                    __builder4.OpenElement(234, "span");
-                                    __builder4.AddAttribute(235, "class", "badge bg-primary");
-                                    __builder4.AddContent(236, context.StudentProfile?.AcademicNo);
-                                    __builder4.CloseElement();
-                                    __builder4.AddMarkupContent(237, "\n                                                ");
-                                    __builder4.CloseElement();
-                                    __builder4.AddMarkupContent(238, "\n                                            ");
-                                    __builder4.CloseElement();
-                                    __builder4.AddMarkupContent(239, "\n                                        ");
-                                }));
+                                __builder3.AddComponentParameter(203, "Heading", "Name");
+                                __builder3.AddComponentParameter(204, "Field", "StudentName");
                                 __builder3.CloseComponent();
-                                __builder3.AddMarkupContent(240, "\n                                    ");
-                                __builder3.OpenComponent<GridColumn>(241);
-                                __builder3.AddAttribute(242, "Title", "Theory");
-                                __builder3.AddAttribute(243, "TItem", typeof(DtoForStudentsMark));
-                                __builder3.AddAttribute(244, "CellElementStyle", new Dictionary<string, string>
+                                // A grade subject takes a grade per student; any other takes theory and, when it has
+                                // practical full marks, practical marks, each with its absent box.
+                                if (FindSubject(SubjectId)?.IsGrade == true)
                                 {
-                                    { "text-align", "center" }
-                                });
-                                __builder3.AddAttribute(245, "ChildContent", (RenderFragment<DtoForStudentsMark>)(context => __builder4 =>
+                                    __builder3.OpenComponent<GridColumn>(205);
+                                    __builder3.AddComponentParameter(206, "Heading", "Grade");
+                                    __builder3.AddComponentParameter(207, "Template", (RenderFragment<object>)GradeColumnTemplate);
+                                    __builder3.CloseComponent();
+                                }
+                                else
                                 {
-                                    __builder4.AddMarkupContent(246, "\n                                            ");
-                                    __builder4.OpenComponent<ScomsNumericTextBox<float>>(247);
-                                    __builder4.AddComponentParameter(248, "Label", "Theory");
-                                    // Theory and practical inputs share TabIndex 1, so tabbing
-                                    // follows document order across each row, from theory to
-                                    // practical.
-                                    __builder4.AddAttribute(249, "TabIndex", 1);
-                                    __builder4.AddComponentParameter(250, "Value", context.TheoryMark);
-                                    __builder4.AddComponentParameter(251, "ValueChanged", EventCallback.Factory.Create<float>(this, value => context.TheoryMark = value));
-                                    __builder4.CloseComponent();
-                                    __builder4.AddMarkupContent(252, "\n                                        ");
-                                }));
-                                __builder3.CloseComponent();
-                                __builder3.AddMarkupContent(253, "\n\n                                    ");
-                                __builder3.OpenComponent<GridColumn>(254);
-                                __builder3.AddAttribute(255, "Title", "Practical");
-                                __builder3.AddAttribute(256, "TItem", typeof(DtoForStudentsMark));
-                                __builder3.AddAttribute(257, "CellElementStyle", new Dictionary<string, string>
-                                {
-                                    { "text-align", "center" }
-                                });
-                                __builder3.AddAttribute(258, "ChildContent", (RenderFragment<DtoForStudentsMark>)(context => __builder4 =>
-                                {
-                                    __builder4.AddMarkupContent(259, "\n                                            ");
-                                    __builder4.OpenComponent<ScomsNumericTextBox<float>>(260);
-                                    __builder4.AddComponentParameter(261, "Label", "Practical");
-                                    __builder4.AddAttribute(262, "TabIndex", 1);
-                                    __builder4.AddComponentParameter(263, "Value", context.PracticalMark);
-                                    __builder4.AddComponentParameter(264, "ValueChanged", EventCallback.Factory.Create<float>(this, value => context.PracticalMark = value));
-                                    __builder4.CloseComponent();
-                                    __builder4.AddMarkupContent(265, "\n                                        ");
-                                }));
-                                __builder3.CloseComponent();
-                                __builder3.AddMarkupContent(266, "\n\n                                    ");
-                                __builder3.OpenComponent<GridColumn>(267);
-                                __builder3.AddAttribute(268, "Title", "Total");
-                                __builder3.AddAttribute(269, "TItem", typeof(DtoForStudentsMark));
-                                __builder3.AddAttribute(270, "CellElementStyle", new Dictionary<string, string>
-                                {
-                                    { "text-align", "center" }
-                                });
-                                __builder3.AddAttribute(271, "ChildContent", (RenderFragment<DtoForStudentsMark>)(context => __builder4 =>
-                                {
-                                    __builder4.AddMarkupContent(272, "\n                                            ");
-                                    __builder4.OpenElement(273, "span");
-                                    // Total is read from the DTO. Whether it matches theory plus
-                                    // practical after an edit depends on how that property is
-                                    // defined, not on this grid.
-                                    __builder4.AddContent(274, context.Total);
-                                    __builder4.CloseElement();
-                                    __builder4.AddMarkupContent(275, "\n                                        ");
-                                }));
-                                __builder3.CloseComponent();
-                                __builder3.AddMarkupContent(276, "\n                                    ");
-                                __builder3.OpenComponent<GridColumn>(277);
-                                __builder3.AddAttribute(278, "Title", "Marks Type");
-                                __builder3.AddAttribute(279, "TItem", typeof(DtoForStudentsMark));
-                                __builder3.AddAttribute(280, "CellElementStyle", new Dictionary<string, string>
-                                {
-                                    { "text-align", "center" }
-                                });
-                                __builder3.AddAttribute(281, "ChildContent", (RenderFragment<DtoForStudentsMark>)(context => __builder4 =>
-                                {
-                                    __builder4.AddMarkupContent(282, "\n                                            ");
-                                    __builder4.OpenElement(283, "span");
-                                    __builder4.AddContent(284, context.MarkType);
-                                    __builder4.CloseElement();
-                                    __builder4.AddMarkupContent(285, "\n                                        ");
-                                }));
-                                __builder3.CloseComponent();
-                                __builder3.AddMarkupContent(286, "\n\n                                    ");
-                                __builder3.OpenComponent<GridColumn>(287);
-                                __builder3.AddAttribute(288, "Title", "Grd Sys");
-                                __builder3.AddAttribute(289, "TItem", typeof(DtoForStudentsMark));
-                                __builder3.AddAttribute(290, "CellElementStyle", new Dictionary<string, string>
-                                {
-                                    { "text-align", "center" }
-                                });
-                                __builder3.AddAttribute(291, "ChildContent", (RenderFragment<DtoForStudentsMark>)(context => __builder4 =>
-                                {
-                                    __builder4.AddMarkupContent(292, "\n                                            ");
-                                    __builder4.OpenElement(293, "span");
-                                    __builder4.AddContent(294, context.GradeSystem);
-                                    __builder4.CloseElement();
-                                    __builder4.AddMarkupContent(295, "\n                                        ");
-                                }));
-                                __builder3.CloseComponent();
-                                __builder3.AddMarkupContent(296, "\n\n                                    ");
-                                __builder3.OpenComponent<GridColumn>(297);
-                                __builder3.AddAttribute(298, "Title", "Grade Point");
-                                __builder3.AddAttribute(299, "TItem", typeof(DtoForStudentsMark));
-                                __builder3.AddAttribute(300, "CellElementStyle", new Dictionary<string, string>
-                                {
-                                    { "text-align", "center" }
-                                });
-                                __builder3.AddAttribute(301, "ChildContent", (RenderFragment<DtoForStudentsMark>)(context => __builder4 =>
-                                {
-                                    __builder4.AddMarkupContent(302, "\n                                            ");
-                                    __builder4.OpenElement(303, "span");
-                                    __builder4.AddContent(304, context.GradePoint.ToString("N2"));
-                                    __builder4.CloseElement();
-                                    __builder4.AddMarkupContent(305, "\n                                        ");
-                                }));
-                                __builder3.CloseComponent();
-                                __builder3.AddMarkupContent(306, "\n                                    ");
+                                    __builder3.OpenComponent<GridColumn>(208);
+                                    __builder3.AddComponentParameter(209, "Heading", "Theory");
+                                    __builder3.AddComponentParameter(210, "HeadingTemplate", (RenderFragment)TheoryMarksHeader);
+                                    __builder3.AddComponentParameter(211, "Template", (RenderFragment<object>)TheoryMarksColumnTemplate);
+                                    __builder3.CloseComponent();
+                                    __builder3.OpenComponent<GridColumn>(212);
+                                    __builder3.AddComponentParameter(213, "Heading", "Th Absent");
+                                    __builder3.AddComponentParameter(214, "Template", (RenderFragment<object>)ThAbsentColumnTemplate);
+                                    __builder3.CloseComponent();
+                                    if (StudentMarkEntry?.PracticalFm > 0)
+                                    {
+                                        __builder3.OpenComponent<GridColumn>(215);
+                                        __builder3.AddComponentParameter(216, "Heading", "Practical");
+                                        __builder3.AddComponentParameter(217, "HeadingTemplate", (RenderFragment)PracticalMarksHeader);
+                                        __builder3.AddComponentParameter(218, "Template", (RenderFragment<object>)PracticalMarksColumnTemplate);
+                                        __builder3.CloseComponent();
+                                        __builder3.OpenComponent<GridColumn>(219);
+                                        __builder3.AddComponentParameter(220, "Heading", "Pr Absent");
+                                        __builder3.AddComponentParameter(221, "Template", (RenderFragment<object>)PrAbsentColumnTemplate);
+                                        __builder3.CloseComponent();
+                                    }
+                                }
                             }));
                             __builder2.CloseComponent();
                         }));
-                        // The reference is captured only when the desktop grid renders. Search and
-                        // the column chooser use it, and both are likewise rendered only on
-                        // desktop.
-                        __builder.AddComponentReferenceCapture(333, value =>
-                        {
-                            MarksEntryGridView = (ScomsGridView<DtoForStudentsMark>)value;
-                        });
+                        // The reference is captured only when the desktop grid renders. Search and the column
+                        // chooser use it, and both are likewise rendered only on desktop.
+                        __builder.AddComponentReferenceCapture(333, CaptureMarksEntryGridView);
                         __builder.CloseComponent();
                     }
                 }
@@ -806,8 +674,8 @@ public partial class MarksEntryComponent : ComponentBase
         __builder.AddAttribute(452, "ChildContent", (RenderFragment)(__builder2 =>
         {
             __builder2.OpenComponent<ScomsRadioGroup<bool>>(453);
-            __builder2.AddComponentParameter(454, "Value", WithMarks);
-            __builder2.AddComponentParameter(455, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => WithMarks = value));
+            __builder2.AddComponentParameter(454, "SelectedOption", WithMarks);
+            __builder2.AddComponentParameter(455, "SelectedOptionChanged", EventCallback.Factory.Create<bool>(this, value => WithMarks = value));
             __builder2.AddAttribute(456, "ChildContent", (RenderFragment)(__builder3 =>
             {
                 __builder3.OpenComponent<ScomsRadio<bool>>(457);

@@ -136,7 +136,7 @@ public partial class EvaluationOverviewComponent : ComponentBase
         ExamTypes = ExamTypes.Where(x => x.IsActive).ToList();
         // Only active exam types are offered. When none are active, ExamTypeId becomes 0 and the
         // refresh stops with an error toast instead of calling the service.
-        ExamTypeId = ExamTypes.FirstOrDefault()?.ExamTypeID ?? 0;
+        ExamTypeId = (short)(ExamTypes.FirstOrDefault()?.ExamTypeId ?? 0);
         // Changing level resets the class and exam type to the first match and then reloads the
         // overview once through the class handler.
         await OnClassChangedAsync(ClassId).ConfigureAwait(false);

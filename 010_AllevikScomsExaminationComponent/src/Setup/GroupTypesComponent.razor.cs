@@ -551,7 +551,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
                         content.AddComponentParameter(106, "FloatingLabel", true);
                         // The class can only be chosen for new records. Existing group types keep
                         // their class.
-                        content.AddComponentParameter(107, "Enabled", GroupType.GroupID <= 0);
+                        content.AddComponentParameter(107, "ReadOnly", GroupType.GroupID > 0);
                         content.AddComponentParameter(108, "EnableFilter", true);
                         content.AddComponentParameter(109, "GetItemText", new Func<DtoForStudentClasses, string>(item => item.ClassName));
                         content.AddComponentParameter(110, "GetItemValue", new Func<DtoForStudentClasses, short>(item => item.ClassId));

@@ -240,7 +240,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
             {
                 //Check whether Id is 0.
                 //If It's 0 then It's Add operation. Otherwise Update
-                if (house.Id <= 0)
+                if ((house.Id ?? 0) <= 0)
                 {
                     //Set Dynamic Primary button
                     PrimaryButtonText = "Add";

@@ -552,8 +552,8 @@ public class SectionComponent : ComponentBase
         // PageSize is non-null here because initialization fills it when no parameter was
         // supplied.
         builder.AddComponentParameter(78, "PageSize", PageSize.Value);
-        builder.AddComponentParameter(79, "AllowPaging", true);
-        builder.AddComponentParameter(80, "AllowSorting", true);
+        builder.AddComponentParameter(79, "EnablePagination", true);
+        builder.AddComponentParameter(80, "EnableSorting", true);
         builder.AddComponentParameter(81, "ChildContent", (RenderFragment)(gridBuilder =>
         {
             gridBuilder.OpenComponent<GridColumns>(82);

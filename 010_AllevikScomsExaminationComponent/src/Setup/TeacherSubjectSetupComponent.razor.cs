@@ -36,36 +36,12 @@ public class TeacherSubjectSetupComponent : ComponentBase
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
-        // Renders only the shared StudentTeacherSubjectComponent. The action column and its
-        // buttons are passed in as parameters, so the list component owns layout and paging.
+        // Renders only the shared StudentTeacherSubjectComponent, which shows this sub-menu's
+        // actions itself, so the list component owns layout, paging and the buttons.
         builder.OpenComponent<StudentTeacherSubjectComponent>(0);
-        // The action column shows only when the submenu grants Create. A missing submenu or null
-        // permission list hides it.
-        builder.AddComponentParameter(1, "ShowActionColumn", SubMenu?.OperationPermissions?.Contains(PermissionType.Create) ?? false);
-        builder.AddAttribute(2, "ActionTemplate", (RenderFragment)(actionBuilder =>
-        {
-            // A null submenu or null action list yields no buttons rather than an exception.
-            foreach (var action in SubMenu?.Actions ?? new List<DtoForActions>())
-            {
-                // Sequence numbers stay fixed inside the loop so Blazor diffs each button by
-                // position. Reordering configured actions changes which button instance is reused.
-                actionBuilder.OpenComponent<ScomsButton>(3);
-                actionBuilder.AddComponentParameter(4, "ButtonClass", action?.ButtonClass);
-                actionBuilder.AddComponentParameter(5, "TooltipPosition", TooltipPosition.Top);
-                actionBuilder.AddComponentParameter(6, "Title", action?.Title);
-                // The action is captured per iteration, so each button dispatches its own Function
-                // through ActionService.
-                actionBuilder.AddComponentParameter(7, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Action(() => ActionService.HandleActionClick(this, action?.Function))));
-                actionBuilder.AddComponentParameter(8, "IsDisabled", ActionService.DisableBtn(this, action?.Method));
-                actionBuilder.AddAttribute(9, "ChildContent", (RenderFragment)(contentBuilder =>
-                {
-                    contentBuilder.OpenElement(10, "i");
-                    contentBuilder.AddAttribute(11, "class", action?.Icon);
-                    contentBuilder.CloseElement();
-                }));
-                actionBuilder.CloseComponent();
-            }
-        }));
+        builder.AddComponentParameter(1, "SubMenuId", SubMenuId);
+        builder.AddComponentParameter(2, "ApplicationUrl", ApplicationUrl);
+        builder.AddComponentParameter(3, "MenuUrl", MenuUrl);
         // The reference is set only after the child renders. RefreshTeacherSubjectsAsync and the
         // add handler throw if called before the first render.
         builder.AddComponentReferenceCapture(12, value =>

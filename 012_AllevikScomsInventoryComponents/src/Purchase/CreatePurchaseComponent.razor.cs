@@ -164,7 +164,7 @@ public class CreatePurchaseComponent:ComponentBase
 
             var itemsTask = Task.Run(async () => await ItemClient.GetItemsAsync(itemsFilter).ConfigureAwait(false));
 
-            await Task.WhenAll(suppliersTask, itemsTask).ConfigureAwait(false);
+            await Task.WhenAll(suppliersTask, itemsTask);
 
             Suppliers = suppliersTask.Result;
             Items = itemsTask.Result.ToList();

@@ -90,7 +90,7 @@ public partial class SalesEntryComponent : ComponentBase
                 return customers.Where(x => x.Type == ((int)CustomerTypes.Customer).ToString()).ToList();
             });
             var items = Task.Run(async () => await ItemClient.GetSalableItemsWithStockAsync((int)ScomsConfig.VOfficeId, TransactionStockType.Sales).ConfigureAwait(false));
-            await Task.WhenAll(customersTask, items).ConfigureAwait(false); 
+            await Task.WhenAll(customersTask, items); 
             Customers = customersTask.Result;            
             IssueStocks = items.Result.ToList();
             if (MasterId > 0)

@@ -394,6 +394,14 @@ function linesExcel(fileName, heading, value) {
 window.exportEvaluationReport = (data, subjectKey, fileName, orgName, address) => linesExcel(fileName, [orgName, address], data);
 window.exportMarkLedgerToExcel = (ledgers, subjects, detail, orgName, address, fileName) => linesExcel(fileName, [orgName, address], ledgers?.markLedgers ?? ledgers);
 window.marksEntryReport = (data, fileName, orgName, address) => linesExcel(fileName, [orgName, address], data);
+// The marks ledger: a row per student, a column per class subject (marks, or the grade of a graded subject), on a landscape page.
+window.marksLedgerPdf = (ledgers, subjects, withMarks, everest, orgName, address, phone, className, examTypeName, sectionName) => {
+    const names = (subjects || []).map(s => s.subjectName ?? s.name ?? '');
+    const mark = (l, i) => { const c = l.students?.[i]; return !withMarks || !c ? '' : c.isGrade ? c.gradeOrm : c.subjectTotMarks; };
+    const rows = (ledgers || []).map(l => ({ Roll: l.rollNo, Name: l.studentName, ...Object.fromEntries(names.map((n, i) => [n, mark(l, i)])),
+        Total: withMarks ? l.totalMarks : '', GPA: withMarks ? l.aGpa : '', Result: withMarks ? l.result : '' }));
+    return tablePdf([[`Marks Ledger: ${className ?? ''} ${sectionName ?? ''} - ${examTypeName ?? ''}`]], ['Roll', 'Name', ...names, 'Total', 'GPA', 'Result'], rows, null, null, orgName, address, phone, false);
+};
 window.monthlyAttendanceExcel = (report, name, address, fileName) => linesExcel(fileName, [name, address], report);
 window.previewPdf = async streamRef => window.open(URL.createObjectURL(new Blob([await streamRef.arrayBuffer()], { type: 'application/pdf' })), '_blank');
 window.disposeScrollListener = () => { };

@@ -10,6 +10,10 @@ namespace Allevik.Scoms.Shared.Enums
         [Description("Marks Ledger")]
         MarksLedger,
         [Description("Grade Ledger")]
-        GradeLedger
+        GradeLedger,
+        Total,
+        FinalTheoryOnly,
+        Detail,
+        Everest
     }
 }

@@ -7,6 +7,7 @@ namespace Allevik.Scoms.Shared.Enums
     /// </summary>
     public enum StudentBoardNoFilter
     {
+        All = 0,
         [Description("Sym No.")]
         SymNo=1,
         [Description("Reg No.")]

@@ -25,6 +25,11 @@ public static class StringHelper
     /// <summary>
     /// True when the text holds letters and spaces only (no digits or signs).
     /// </summary>
+    /// <summary>
+    /// The text up to its first space, for example "Class Wise" gives "Class".
+    /// </summary>
+    public static string GetFirstWord(string? text) => text?.Trim().Split(' ')[0] ?? string.Empty;
+
     public static bool IsAlphabets(string? text) => string.IsNullOrEmpty(text) || text.All(c => char.IsLetter(c) || char.IsWhiteSpace(c));
 
     /// <summary>

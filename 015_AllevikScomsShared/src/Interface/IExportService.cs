@@ -38,6 +38,12 @@ namespace Allevik.Scoms.Shared.Interface
         Task ExportToExcelAsync<T>(ExportDto<T> excelExport);
         Task ExportToPdfAsync<T>(ExportDto<T> pdfExport);
 
+        /// <summary>
+        /// The report of template master masterId for one class and exam: the PDF's bytes and
+        /// RequestResult.Success, or no bytes and no result when there is nothing to print.
+        /// </summary>
+        Task<(byte[] bytes, CYRODEX.Shared.Scoms.RequestResult? result)> ExportToPdfAsync(int masterId, short yearId, short officeId, short examTypeId, short classId, short sectionId);
+
 
     }
 }

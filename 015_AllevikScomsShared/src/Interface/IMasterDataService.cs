@@ -52,5 +52,15 @@ namespace Allevik.Scoms.Shared.Interface
         Task<List<DtoForFreeTypes>> GetFreeTypesAsync();
         Task<List<DtoForHobbies>> GetHobbiesAsync();
         Task<List<DtoForMonth>> GetMonthsAsync();
+
+        /// <summary>
+        /// The blood group names for the student form, the descriptions of BloodGroupTypes.
+        /// </summary>
+        Task<List<string>> GetBloodGroupDescriptionsAsync();
+
+        /// <summary>
+        /// The next roll number (TwoFirstInt) and exam roll number (TwoSecondInt) of a class for a Nepali year.
+        /// </summary>
+        Task<CYRODEX.Shared.Scoms.DtoForRollNo> GetRollNo(short classId, short nepaliYear);
     }
 }

@@ -23,6 +23,7 @@ namespace Allevik.Scoms.Shared.Services
         private IJSRuntime jsRuntime;
         private IPreviewer previewer;
         private IToastService toastService;
+        private CYRODEX.Client.Interface.Examination.IEvaluationService evaluationService;
         
         /// <summary>
         /// Shared by both grid exports so Excel and PDF receive identically named keys.
@@ -33,8 +34,9 @@ namespace Allevik.Scoms.Shared.Services
             PropertyNamingPolicy = JsonNamingPolicy.CamelCase
         };
 
-        public ExportService(ILocalStorageService localStorageService, IJSRuntime jsRuntime, IPreviewer previewer, IToastService toastService)
+        public ExportService(ILocalStorageService localStorageService, IJSRuntime jsRuntime, IPreviewer previewer, IToastService toastService, CYRODEX.Client.Interface.Examination.IEvaluationService evaluationService)
         {
+            this.evaluationService = evaluationService;
             this.localStorageService = localStorageService;
             this.jsRuntime = jsRuntime;
             this.previewer = previewer;
@@ -210,6 +212,23 @@ namespace Allevik.Scoms.Shared.Services
             {
                 this.toastService.ShowError(ex.Message);
             }
+        }
+
+        /// <summary>
+        /// The report is rendered from the students' evaluations that the API gives for the
+        /// template master, one line of text per value, through the page's htmlStringToPdf.
+        /// </summary>
+        public async Task<(byte[] bytes, CYRODEX.Shared.Scoms.RequestResult? result)> ExportToPdfAsync(int masterId, short yearId, short officeId, short examTypeId, short classId, short sectionId)
+        {
+            object evaluation = await evaluationService.GetStudentEvaluationAsync(examTypeId, classId, sectionId, officeId, yearId, true, masterId).ConfigureAwait(false);
+            var json = JsonSerializer.Serialize(evaluation, new JsonSerializerOptions { WriteIndented = true });
+            if (evaluation is null || json is "null" or "[]" or "{}")
+            {
+                return (Array.Empty<byte>(), null);
+            }
+
+            var dataUrl = await jsRuntime.InvokeAsync<string>("htmlStringToPdf", System.Net.WebUtility.HtmlEncode(json), true).ConfigureAwait(false);
+            return (Convert.FromBase64String(dataUrl[(dataUrl.IndexOf(',') + 1)..]), CYRODEX.Shared.Scoms.RequestResult.Success);
         }
     }
 }

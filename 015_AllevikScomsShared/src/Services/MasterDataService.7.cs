@@ -84,5 +84,10 @@ namespace Allevik.Scoms.Shared.Services
 
             return years;
         }
+
+        public Task<List<string>> GetBloodGroupDescriptionsAsync() =>
+            Task.FromResult(System.Enum.GetValues<CYRODEX.Shared.Enum.BloodGroupTypes>().Select(group => CYRODEX.Shared.Enum.EnumHelper.GetDescription(group)).ToList());
+
+        public Task<DtoForRollNo> GetRollNo(short classId, short nepaliYear) => _classClient.GetRollNoAsync(classId, nepaliYear);
     }
 }

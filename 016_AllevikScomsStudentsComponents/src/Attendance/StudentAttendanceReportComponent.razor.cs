@@ -632,10 +632,10 @@ public class StudentAttendanceReportComponent : ComponentBase
                     builder.AddComponentParameter(150, "XAxisTitle", "");
                     builder.AddComponentParameter(151, "YAxisTitle", "No. of Students");
                     builder.AddComponentParameter(152, "DataSource", Matrix);
-                    builder.AddComponentParameter(153, "LabelField", "ClassName");
+                    builder.AddComponentParameter(153, "XName", "ClassName");
                     // The chart's property names must match AttendanceMatrix exactly, because the
                     // chart binds to them by name.
-                    builder.AddComponentParameter(154, "ValueFields", new List<string> { "TotalPresents", "TotalAbsents" });
+                    builder.AddComponentParameter(154, "YNames", new List<string> { "TotalPresents", "TotalAbsents" });
                     builder.AddComponentParameter(155, "ChartType", "bar");
                     builder.CloseComponent();
                     builder.CloseElement();

@@ -897,7 +897,7 @@ public class StudentAttendanceSubmissionComponent : ComponentBase
         builder.AddComponentParameter(121, "DataSource", Attendances);
         builder.AddComponentParameter(122, "CssClass", "mt-1");
         builder.AddComponentParameter(123, "Style", "background-color: whitesmoke");
-        builder.AddAttribute(124, "ItemTemplate", (RenderFragment<DtoForAttendance>)(attendance => item =>
+        builder.AddAttribute(124, "Template", (RenderFragment<DtoForAttendance>)(attendance => item =>
         {
             item.OpenElement(125, "div");
             item.AddAttribute(126, "class", "d-flex align-items-center gap-1");
@@ -949,11 +949,9 @@ public class StudentAttendanceSubmissionComponent : ComponentBase
     {
         builder.OpenComponent<ScomsGridView<DtoForAttendance>>(161);
         builder.AddComponentParameter(162, "DataSource", Attendances);
-        builder.AddComponentParameter(163, "AllowSorting", true);
-        builder.AddComponentParameter(164, "AllowResizing", true);
-        builder.AddComponentParameter(165, "RowColorProvider", new Func<DtoForAttendance, string>(RowColorProvider));
+        builder.AddComponentParameter(163, "EnableSorting", true);
+        builder.AddComponentParameter(165, "SetGridRowColor", new Func<DtoForAttendance, string>(RowColorProvider));
         builder.AddComponentParameter(166, "Height", "70vh");
-        builder.AddComponentParameter(167, "StickyHeader", true);
         builder.AddAttribute(168, "ChildContent", (RenderFragment)(grid =>
         {
             grid.OpenComponent<GridColumns>(169);

@@ -855,7 +855,6 @@ namespace Allevik.Scoms.Students.Components.Parents
             {
                 builder2.OpenElement(121, "div");
                 builder2.OpenComponent<ScomsMaskTextBox>(122);
-                builder2.AddComponentParameter(123, "TValue", "string");
                 builder2.AddComponentParameter(124, "Mask", "0000000000");
                 builder2.AddComponentParameter(125, "Placeholder", "Mobile Number");
                 builder2.AddComponentParameter(126, "Label", "Enter Mobile Number");

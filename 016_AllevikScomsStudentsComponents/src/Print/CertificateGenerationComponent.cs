@@ -238,7 +238,6 @@ namespace Allevik.Scoms.Students.Components.Print
                             columnsBuilder.AddComponentParameter(70, "OnSearchFilterChanged", EventCallback.Factory.Create<string>(this, OnStudentIdInputAsync));
                             // A StudentId or RefNo of 0 stands for "no filter", so an empty box
                             // shows as "0" after it is echoed back.
-                            columnsBuilder.AddComponentParameter(71, "FilterValue", CertificateFilter.StudentId.ToString());
                             columnsBuilder.AddComponentParameter(72, "Heading", "Student ID");
                             columnsBuilder.AddComponentParameter(73, "Field", "StudentId");
                             columnsBuilder.AddComponentReferenceCapture(74, value => StudentIdColumn = (GridColumn)value);
@@ -246,7 +245,6 @@ namespace Allevik.Scoms.Students.Components.Print
                             columnsBuilder.OpenComponent<GridColumn>(76);
                             columnsBuilder.AddComponentParameter(77, "Filterable", true);
                             columnsBuilder.AddComponentParameter(78, "OnSearchFilterChanged", EventCallback.Factory.Create<string>(this, OnFirstNameInputAsync));
-                            columnsBuilder.AddComponentParameter(79, "FilterValue", CertificateFilter.FirstName);
                             columnsBuilder.AddComponentParameter(80, "Heading", "Student's Name");
                             columnsBuilder.AddComponentParameter(81, "Field", "StudentName");
                             columnsBuilder.AddComponentReferenceCapture(82, value => FirstNameColumn = (GridColumn)value);
@@ -254,7 +252,6 @@ namespace Allevik.Scoms.Students.Components.Print
                             columnsBuilder.OpenComponent<GridColumn>(84);
                             columnsBuilder.AddComponentParameter(85, "Filterable", true);
                             columnsBuilder.AddComponentParameter(86, "OnSearchFilterChanged", EventCallback.Factory.Create<string>(this, OnRefNoInputAsync));
-                            columnsBuilder.AddComponentParameter(87, "FilterValue", CertificateFilter.RefNo.ToString());
                             columnsBuilder.AddComponentParameter(88, "Heading", "Ref No");
                             columnsBuilder.AddComponentParameter(89, "Field", "RefNo");
                             columnsBuilder.AddComponentReferenceCapture(90, value => RefNoColumn = (GridColumn)value);
@@ -762,7 +759,7 @@ namespace Allevik.Scoms.Students.Components.Print
                 Years = years.Result;
                 // OfficeDetails comes from local storage and can be null. That throws here, and
                 // the catch shows it as a toast.
-                FilteredClasses = Classes.Where(x => x.TypeId == OfficeDetails.TypeId).ToList();
+                FilteredClasses = Classes.Where(x => x.TypeId == (int)OfficeDetails.TypeId).ToList();
                 YearId = ScomsConfig.UserYear;
                 // With no classes or sections, the ids fall back to 0 and the student query is
                 // still sent with those zeros.

@@ -529,7 +529,7 @@ namespace Allevik.Scoms.Students.Components.Print
             // A null ExamTypes, for example after a failed load, passes a null data source instead
             // of throwing.
             builder.AddComponentParameter(51, "DataSource", ExamTypes?.Where(x => x.IsActive));
-            builder.AddComponentParameter(52, "GetItemValue", new Func<DtoForExamType, short>(item => item.ExamTypeId));
+            builder.AddComponentParameter(52, "GetItemValue", new Func<DtoForExamType, short>(item => (short)item.ExamTypeId));
             builder.AddComponentParameter(53, "GetItemText", new Func<DtoForExamType, string>(item => item.ExamType));
             builder.AddComponentParameter(54, "Placeholder", "Exam Type");
             builder.AddComponentParameter(55, "SelectedValue", Certificate.ExamTypeId);

@@ -233,7 +233,7 @@ public class AdvanceInvoiceReportComponent : DynamicMenuComponent
             builder.OpenComponent<ScomsGridView<DtoForAdvanceGeneratedInvoices>>(37);
             builder.AddComponentParameter(38, "DataSource", AdvanceGeneratedInvoices);
             builder.AddComponentParameter(39, "PageSize", PageSize);
-            builder.AddComponentParameter(40, "AllowPaging", true);
+            builder.AddComponentParameter(40, "EnablePagination", true);
             builder.AddComponentParameter(41, "ChildContent", (RenderFragment)(grid =>
             {
                 grid.OpenComponent<GridColumns>(42);

@@ -483,11 +483,9 @@ namespace Allevik.Scoms.Students.Components.Reports
             {
                 builder.OpenComponent<ScomsGridView<DtoForBilledMonthReset>>(70);
                 builder.AddComponentParameter(71, "DataSource", FilteredBilledMonthResetList);
-                builder.AddComponentParameter(72, "AllowPaging", true);
-                builder.AddComponentParameter(73, "AllowSorting", true);
+                builder.AddComponentParameter(72, "EnablePagination", true);
+                builder.AddComponentParameter(73, "EnableSorting", true);
                 builder.AddComponentParameter(74, "PageSize", PageSize);
-                builder.AddComponentParameter(75, "AllowResizing", true);
-                builder.AddComponentParameter(76, "AllowReordering", true);
                 builder.AddComponentParameter(77, "ChildContent", (RenderFragment)(gridBuilder =>
                 {
                     gridBuilder.OpenComponent<GridColumns>(78);

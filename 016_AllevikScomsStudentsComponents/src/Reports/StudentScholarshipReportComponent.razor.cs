@@ -431,12 +431,11 @@ public class StudentScholarshipReportComponent : ComponentBase
         {
             builder.OpenComponent<ScomsGrid<DtoForStudentWrapper>>(77);
             builder.AddComponentParameter(78, "DataSource", ScholarshipWrapper?.StudentWrappers);
-            builder.AddComponentParameter(79, "AllowPaging", true);
-            builder.AddComponentParameter(80, "AllowSorting", true);
+            builder.AddComponentParameter(79, "ShowPagination", true);
             builder.AddComponentParameter(81, "PageSize", PageSize);
-            builder.AddComponentParameter(82, "SubHeaderTemplate", new RenderFragment(RenderSummarySubHeader));
-            builder.AddComponentParameter(86, "HeaderTemplate", new RenderFragment(RenderSummaryHeader));
-            builder.AddComponentParameter(97, "RowTemplate", new RenderFragment<DtoForStudentWrapper>(RenderSummaryRow));
+            builder.AddComponentParameter(82, "AdditionalGridHeader", new RenderFragment(RenderSummarySubHeader));
+            builder.AddComponentParameter(86, "GridHeader", new RenderFragment(RenderSummaryHeader));
+            builder.AddComponentParameter(97, "GridRow", new RenderFragment<DtoForStudentWrapper>(RenderSummaryRow));
             builder.AddComponentReferenceCapture(124, reference => ScholarshipGridView = (ScomsGrid<DtoForStudentWrapper>)reference);
             builder.CloseComponent();
         }
@@ -446,12 +445,11 @@ public class StudentScholarshipReportComponent : ComponentBase
             // The detail grid lists students with any setup for the selected head, including those
             // whose discount is zero.
             builder.AddComponentParameter(126, "DataSource", ScholarshipWrapper?.StudentWrappers.Where(x => x.StudentAccountSetups.Any(y => y.IncomeTypeId == SelectedIncomeId)));
-            builder.AddComponentParameter(127, "AllowPaging", true);
-            builder.AddComponentParameter(128, "AllowSorting", true);
+            builder.AddComponentParameter(127, "ShowPagination", true);
             builder.AddComponentParameter(129, "PageSize", PageSize);
-            builder.AddComponentParameter(130, "SubHeaderTemplate", new RenderFragment(RenderDetailSubHeader));
-            builder.AddComponentParameter(135, "HeaderTemplate", new RenderFragment(RenderDetailHeader));
-            builder.AddComponentParameter(146, "RowTemplate", new RenderFragment<DtoForStudentWrapper>(RenderDetailRow));
+            builder.AddComponentParameter(130, "AdditionalGridHeader", new RenderFragment(RenderDetailSubHeader));
+            builder.AddComponentParameter(135, "GridHeader", new RenderFragment(RenderDetailHeader));
+            builder.AddComponentParameter(146, "GridRow", new RenderFragment<DtoForStudentWrapper>(RenderDetailRow));
             builder.AddComponentReferenceCapture(176, reference => ScholarshipGridView = (ScomsGrid<DtoForStudentWrapper>)reference);
             builder.CloseComponent();
         }

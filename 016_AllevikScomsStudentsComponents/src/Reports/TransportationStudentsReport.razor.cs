@@ -490,11 +490,10 @@ public class TransportationStudentsReport : ComponentBase
 
         builder.OpenComponent<ScomsGridView<DtoForTransportationStudents>>(60);
         builder.AddComponentParameter(61, "DataSource", TransportationStudentsList);
-        builder.AddComponentParameter(62, "AllowSorting", true);
-        builder.AddComponentParameter(63, "AllowPaging", true);
+        builder.AddComponentParameter(62, "EnableSorting", true);
+        builder.AddComponentParameter(63, "EnablePagination", true);
         builder.AddComponentParameter(64, "PageSize", PageSize - 4);
-        builder.AddComponentParameter(65, "AllowResizing", true);
-        builder.AddComponentParameter(66, "AllowColumnChooser", true);
+        builder.AddComponentParameter(66, "AllowColumnsSelection", true);
         builder.AddAttribute(67, "ChildContent", (RenderFragment)(grid =>
         {
             grid.OpenComponent<GridColumns>(68);

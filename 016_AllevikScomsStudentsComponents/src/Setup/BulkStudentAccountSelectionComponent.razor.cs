@@ -547,16 +547,14 @@ public class BulkStudentAccountSelectionComponent : ComponentBase
             // The student grid and the fee grid share the same Students list. Each row of one
             // matches the row at the same position in the other.
             builder.AddComponentParameter(99, "DataSource", BulkAccountSetup?.Students);
-            builder.AddComponentParameter(100, "IsSmall", true);
-            builder.AddComponentParameter(101, "IsStickyHeader", true);
-            builder.AddComponentParameter(102, "HeaderTemplate", (RenderFragment)(header =>
+            builder.AddComponentParameter(102, "GridHeader", (RenderFragment)(header =>
             {
                 header.AddMarkupContent(103, "<th>Student ID</th>");
                 header.AddMarkupContent(104, "<th>Name</th>");
                 header.AddMarkupContent(105, "<th>Type</th>");
                 header.AddMarkupContent(106, "<th>Roll No</th>");
             }));
-            builder.AddComponentParameter(107, "RowTemplate", (RenderFragment<StudentInfoForBulkAccountSetup>)(student => row =>
+            builder.AddComponentParameter(107, "GridRow", (RenderFragment<StudentInfoForBulkAccountSetup>)(student => row =>
             {
                 row.OpenElement(108, "td");
                 row.AddContent(109, student?.StudentId);
@@ -583,10 +581,8 @@ public class BulkStudentAccountSelectionComponent : ComponentBase
             {
                 builder.OpenComponent<ScomsGrid<StudentInfoForBulkAccountSetup>>(123);
                 builder.AddComponentParameter(124, "DataSource", BulkAccountSetup?.Students);
-                builder.AddComponentParameter(125, "IsSmall", true);
-                builder.AddComponentParameter(126, "NoDataMessage", "No Fee Settings Found");
-                builder.AddComponentParameter(127, "IsStickyHeader", true);
-                builder.AddComponentParameter(128, "HeaderTemplate", (RenderFragment)(header =>
+                builder.AddComponentParameter(126, "EmptyMessage", "No Fee Settings Found");
+                builder.AddComponentParameter(128, "GridHeader", (RenderFragment)(header =>
                 {
                     // Header cells follow the order of AccountHeads, while the row cells below
                     // follow each student's FeeSettings. The columns line up only when every
@@ -604,7 +600,7 @@ public class BulkStudentAccountSelectionComponent : ComponentBase
                         header.CloseElement();
                     }
                 }));
-                builder.AddComponentParameter(134, "RowTemplate", (RenderFragment<StudentInfoForBulkAccountSetup>)(student => row =>
+                builder.AddComponentParameter(134, "GridRow", (RenderFragment<StudentInfoForBulkAccountSetup>)(student => row =>
                 {
                     foreach (var feeSetting in student?.FeeSettings)
                     {

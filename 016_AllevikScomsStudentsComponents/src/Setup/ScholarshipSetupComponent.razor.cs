@@ -441,10 +441,10 @@ namespace Allevik.Scoms.Students.Components.Setup
             else
             {
                 builder.OpenComponent<ScomsGridView<DtoForScholarshipType>>(37);
-                builder.AddComponentParameter(38, "Items", ScholarshipTypes);
-                builder.AddComponentParameter(39, "Pageable", true);
+                builder.AddComponentParameter(38, "DataSource", ScholarshipTypes);
+                builder.AddComponentParameter(39, "EnablePagination", true);
                 builder.AddComponentParameter(40, "PageSize", PageSize.Value);
-                builder.AddComponentParameter(41, "Sortable", true);
+                builder.AddComponentParameter(41, "EnableSorting", true);
                 builder.AddComponentParameter(42, "ChildContent", (RenderFragment)(grid =>
                 {
                     grid.OpenComponent<GridColumns>(43);

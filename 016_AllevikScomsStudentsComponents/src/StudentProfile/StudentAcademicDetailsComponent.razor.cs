@@ -558,7 +558,7 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
                     builder.OpenComponent<ScomsListViewComponent<DtoForStudentDetail>>(24);
                     builder.AddComponentParameter(25, "Height", "94%");
                     builder.AddComponentParameter(26, "DataSource", StudentDetailsList);
-                    builder.AddComponentParameter(27, "AllowPaging", true);
+                    builder.AddComponentParameter(27, "EnablePagination", true);
                     builder.AddComponentParameter(28, "PageSize", ListViewPageSize);
                     builder.AddComponentParameter(29, "CssClass", "mt-1");
                     builder.AddComponentParameter(30, "Style", "background-color: whitesmoke");
@@ -626,9 +626,9 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
                     builder.OpenElement(71, "div");
                     builder.AddAttribute(72, "class", "maintain_table");
                     builder.OpenComponent<ScomsGrid<DtoForStudentDetail>>(73);
-                    builder.AddComponentParameter(74, "AllowPaging", true);
+                    builder.AddComponentParameter(74, "ShowPagination", true);
                     builder.AddComponentParameter(75, "DataSource", StudentDetailsList);
-                    builder.AddComponentParameter(76, "HeaderTemplate", (RenderFragment)(headerBuilder =>
+                    builder.AddComponentParameter(76, "GridHeader", (RenderFragment)(headerBuilder =>
                     {
                         if (ShowGridYear)
                             headerBuilder.AddMarkupContent(77, "<th class=\"col\">Year</th>");
@@ -651,7 +651,7 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
                         if (ShowGridAction)
                             headerBuilder.AddMarkupContent(86, "<th class=\"col\">Action</th>");
                     }));
-                    builder.AddComponentParameter(87, "RowTemplate", (RenderFragment<DtoForStudentDetail>)(context => rowBuilder =>
+                    builder.AddComponentParameter(87, "GridRow", (RenderFragment<DtoForStudentDetail>)(context => rowBuilder =>
                     {
                         if (ShowGridYear)
                         {

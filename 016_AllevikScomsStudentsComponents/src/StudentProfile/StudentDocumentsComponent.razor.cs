@@ -760,8 +760,8 @@ public class StudentDocumentsComponent : ComponentBase
             content.AddComponentParameter(132, "FloatingLabel", true);
             // The description is bound straight onto StudentDocument, so it is edited in place and
             // the panel reads it back when submitting.
-            content.AddComponentParameter(133, "value", this.StudentDocument!.Description);
-            content.AddComponentParameter(134, "valueChanged", EventCallback.Factory.Create<string>(this, (string value) => this.StudentDocument!.Description = value));
+            content.AddComponentParameter(133, "Value", this.StudentDocument!.Description);
+            content.AddComponentParameter(134, "ValueChanged", EventCallback.Factory.Create<string>(this, (string value) => this.StudentDocument!.Description = value));
             content.CloseComponent();
             content.CloseElement();
         }));

@@ -370,11 +370,11 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
             builder.AddComponentParameter(51, "Height", "94%");
             // Cards are shown ordered by BsDate, the same order as the export.
             builder.AddComponentParameter(52, "DataSource", ExamRoutines.OrderBy(x => x.BsDate));
-            builder.AddComponentParameter(53, "AllowPaging", true);
+            builder.AddComponentParameter(53, "EnablePagination", true);
             builder.AddComponentParameter(54, "PageSize", ListViewPageSize);
             builder.AddComponentParameter(55, "CssClass", "mt-1");
             builder.AddComponentParameter(56, "Style", "background-color: whitesmoke");
-            builder.AddComponentParameter(57, "ItemTemplate", itemTemplate);
+            builder.AddComponentParameter(57, "Template", itemTemplate);
             builder.CloseComponent();
         }
 
@@ -412,11 +412,9 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
             // The grid receives rows ordered by date, and sorting and filtering then apply on top
             // of that.
             builder.AddComponentParameter(78, "DataSource", ExamRoutines.OrderBy(x => x.BsDate));
-            builder.AddComponentParameter(79, "AllowPaging", true);
-            builder.AddComponentParameter(80, "AllowSorting", true);
-            builder.AddComponentParameter(81, "AllowFiltering", true);
-            builder.AddComponentParameter(82, "HeaderTemplate", headerTemplate);
-            builder.AddComponentParameter(87, "RowTemplate", rowTemplate);
+            builder.AddComponentParameter(79, "ShowPagination", true);
+            builder.AddComponentParameter(82, "GridHeader", headerTemplate);
+            builder.AddComponentParameter(87, "GridRow", rowTemplate);
             // Captures the grid instance so the search box can call Search on it. This reference
             // exists only after the desktop grid has rendered.
             builder.AddComponentReferenceCapture(99, grid => ExamRoutineGrid = (ScomsGrid<ExamRoutineDto>)grid);

@@ -45,7 +45,7 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
                     StudentDetails.ShiftId = ShiftSection?.ShiftId ?? 0;
                     StudentInfoes.StudentDetails = [StudentDetails];
                     StudentInfoes.Parent = ParentDetails;
-                    StudentInfoes.ParentId = (int)ParentDetails?.ParentID;
+                    StudentInfoes.ParentId = (int)ParentDetails?.ParentId;
                     StudentInfoes.AdmYearID = YearId;
                     StudentDetails.AYearId = YearId;
                     StudentDetails.ChangeStatus = StudentDetails.BusStopId > 0 ?
@@ -59,7 +59,7 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
                         if (OnboardingStudent != null)
                         {
                             OnboardingStudent.IsAdmitted = true;
-                            _ = Task.Run(SaveOnboardingData);
+                            _ = Task.Run(AddStudentEntry);
                         }
                         ToastService.ShowSuccess("Student Added Successfully");
                         if (response.Id > 0)

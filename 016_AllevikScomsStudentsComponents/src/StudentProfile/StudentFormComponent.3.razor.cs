@@ -67,7 +67,7 @@ public partial class StudentFormComponent : ComponentBase
                     PermanentAddresses = await AddressClient.GetAddressAsync(OnboardingStudent.Address).ConfigureAwait(false);
                     // FirstOrDefault leaves no permanent address selected when no returned address
                     // has the onboarding VDC.
-                    SelectedPermanentAddress = PermanentAddresses.FirstOrDefault(u => u.VdcId == OnboardingStudent.VdcId.Value);
+                    SelectedPermanentAddress = PermanentAddresses.FirstOrDefault(u => u.VdcId == OnboardingStudent.VdcId);
                 }
             }
 
@@ -85,31 +85,31 @@ public partial class StudentFormComponent : ComponentBase
             // fails, WhenAll rethrows and none of the results below are assigned.
             var taskList = new List<Task>();
 
-            Task<DtoForOfficeDetail> getOfficeDetailTask = Task.Run(GetOfficeDetailAsync);
+            Task<DtoForOfficeDetail> getOfficeDetailTask = Task.Run(GetOfficeDetailInfo);
             taskList.Add(getOfficeDetailTask);
 
-            Task<List<DtoForHouse>> getHouseTask = Task.Run(GetHousesAsync);
+            Task<List<DtoForHouse>> getHouseTask = Task.Run(GetHouseData);
             taskList.Add(getHouseTask);
 
-            Task<List<DtoForReligion>> getReligionTask = Task.Run(GetReligionsAsync);
+            Task<List<DtoForReligion>> getReligionTask = Task.Run(GetReligionData);
             taskList.Add(getReligionTask);
 
-            Task<List<DtoForRelation>> getRelationTask = Task.Run(GetRelationsAsync);
+            Task<List<DtoForRelation>> getRelationTask = Task.Run(GetrelationData);
             taskList.Add(getRelationTask);
 
-            Task<List<DtoForOccupation>> getOccupationTask = Task.Run(GetOccupationsAsync);
+            Task<List<DtoForOccupation>> getOccupationTask = Task.Run(GetOccupationData);
             taskList.Add(getOccupationTask);
 
-            Task<List<DtoForStudentCast>> getStudentCastTask = Task.Run(GetStudentCastsAsync);
+            Task<List<DtoForStudentCast>> getStudentCastTask = Task.Run(GetCasteData);
             taskList.Add(getStudentCastTask);
 
-            Task<List<DtoForNationality>> getNationalityTask = Task.Run(GetNationalitiesAsync);
+            Task<List<DtoForNationality>> getNationalityTask = Task.Run(GetNationalityData);
             taskList.Add(getNationalityTask);
 
-            Task<List<DtoForHobbies>> getHobbiesTask = Task.Run(GetHobbiesAsync);
+            Task<List<DtoForHobbies>> getHobbiesTask = Task.Run(GetHobbiesData);
             taskList.Add(getHobbiesTask);
 
-            Task<short> getCurrentNepaliYearTask = Task.Run(GetCurrentNepaliYear);
+            Task<short> getCurrentNepaliYearTask = Task.Run(SelectedYear);
             taskList.Add(getCurrentNepaliYearTask);
 
             Task<List<DtoForStudentClasses>> getClassesTask = null;
@@ -122,23 +122,23 @@ public partial class StudentFormComponent : ComponentBase
             // ?. on them.
             if (Id <= 0)
             {
-                getClassesTask = Task.Run(GetClassesAsync);
+                getClassesTask = Task.Run(GetClassesData);
                 taskList.Add(getClassesTask);
 
-                getFreeTypesTask = Task.Run(GetFreeTypesAsync);
+                getFreeTypesTask = Task.Run(GetFreeTypesData);
                 taskList.Add(getFreeTypesTask);
 
-                getShiftsTask = Task.Run(GetShiftsAsync);
+                getShiftsTask = Task.Run(GetShiftData);
                 taskList.Add(getShiftsTask);
 
-                getScholarshipTypeTask = Task.Run(GetScholarshipTypesAsync);
+                getScholarshipTypeTask = Task.Run(GetScholarshipType);
                 taskList.Add(getScholarshipTypeTask);
             }
 
             if (Id > 0)
             {
                 //load student main detail
-                getStudentInfoTask = Task.Run(GetStudentInfoAsync);
+                getStudentInfoTask = Task.Run(GetStudentMainInfo);
                 taskList.Add(getStudentInfoTask);
             }
 
@@ -195,7 +195,7 @@ public partial class StudentFormComponent : ComponentBase
 
                 // Defaults to the first fee type and scholarship type, or 0 when a list is empty
                 // or null.
-                StudentDetails.FreeId = FreeTypes?.FirstOrDefault()?.FreeId ?? default;
+                StudentDetails.FreeId = (short)(FreeTypes?.FirstOrDefault()?.FreeId ?? default);
                 StudentDetails.ScholarshipTypeId = (short)(ScholarshipTypes?.FirstOrDefault()?.Id ?? default);
 
                 //if studentclass have value, then that means we are editing from onboarding module
@@ -214,7 +214,7 @@ public partial class StudentFormComponent : ComponentBase
 
             // Runs for both add and edit, so even an existing student is reset to the first
             // nationality (0 when the list is empty) and to DisableTypes.No.
-            StudentInfoes.Nationality = Nationalities.FirstOrDefault()?.NationalityID ?? 0;
+            StudentInfoes.Nationality = (short)(Nationalities.FirstOrDefault()?.NationalityID ?? 0);
             StudentInfoes.DisableType = DisableTypes.No.ToString();
 
             if (EditStudentFromProfile)

@@ -264,7 +264,7 @@ public partial class StudentFormComponent : ComponentBase
         builder.OpenComponent<ScomsDropdownList<short, DtoForNationality>>(121);
         builder.AddComponentParameter(122, "Label", "Nationality");
         builder.AddComponentParameter(123, "EnableFilter", true);
-        builder.AddComponentParameter(124, "GetItemValue", new Func<DtoForNationality, short>(item => item.NationalityID));
+        builder.AddComponentParameter(124, "GetItemValue", new Func<DtoForNationality, short>(item => (short)item.NationalityID));
         builder.AddComponentParameter(125, "GetItemText", new Func<DtoForNationality, string>(item => item.NationalityName));
         builder.AddComponentParameter(126, "Placeholder", "Nationality");
         builder.AddComponentParameter(127, "DataSource", Nationalities);
@@ -410,7 +410,7 @@ public partial class StudentFormComponent : ComponentBase
         builder.OpenComponent<ScomsDropdownList<short, DtoForHobbies>>(217);
         builder.AddComponentParameter(218, "Label", "Hobby");
         builder.AddComponentParameter(219, "EnableFilter", true);
-        builder.AddComponentParameter(220, "GetItemValue", new Func<DtoForHobbies, short>(item => item.HobbyId));
+        builder.AddComponentParameter(220, "GetItemValue", new Func<DtoForHobbies, short>(item => (short)item.HobbyId));
         builder.AddComponentParameter(221, "GetItemText", new Func<DtoForHobbies, string>(item => item.Hobbies));
         builder.AddComponentParameter(222, "Placeholder", "Hobby");
         builder.AddComponentParameter(223, "DataSource", Hobbies);
@@ -547,7 +547,7 @@ public partial class StudentFormComponent : ComponentBase
         builder.OpenComponent<ScomsDropdownList<short, DtoForHouse>>(319);
         builder.AddComponentParameter(320, "Label", "House");
         builder.AddComponentParameter(321, "EnableFilter", true);
-        builder.AddComponentParameter(322, "GetItemValue", new Func<DtoForHouse, short>(item => item.Id));
+        builder.AddComponentParameter(322, "GetItemValue", new Func<DtoForHouse, short>(item => (short)item.Id));
         builder.AddComponentParameter(323, "GetItemText", new Func<DtoForHouse, string>(item => item.HouseName));
         builder.AddComponentParameter(324, "Placeholder", "House");
         builder.AddComponentParameter(325, "DataSource", Houses);

@@ -105,6 +105,17 @@ public partial class StudentFormComponent : ComponentBase
     public string? PermanentAddressValue { get; set; }
     public string? TemporaryAddressValue { get; set; }
     public DtosForOrgnAuthResponse AuthResponse { get; set; } = default!;
+    public DtoForStudentMain? StudentInfo { get; set; }
+    public short ScholarshipTypeId { get; set; }
+    public int OnBoardingIdentityId { get; set; }
+    public bool OtherScholarship { get; set; }
+    public string? ScholarshipInput { get; set; }
+    public bool TExSame { get; set; }
+    public bool IsStudentRollNoDisabled { get; set; }
+
+    private void AttributeShowSpinner() => ShowSpinner = true;
+
+    private void PermanentAddressChanged() => OnPermanentAddressChanged(SelectedPermanentAddress);
 
     /// <summary>
     /// Initializes the component asynchronously.
@@ -128,12 +139,12 @@ public partial class StudentFormComponent : ComponentBase
                     if (task.IsCompletedSuccessfully)
                         PermanentAddresses = task.Result;
                 }),
-                MasterDataService.GetShiftAccordingToOfficeAsync().ContinueWith(task =>
+                MasterDataService.GetShiftsAsync().ContinueWith(task =>
                 {
                     if (task.IsCompletedSuccessfully)
                         Shifts = task.Result;
                 }),
-                MasterDataService.GetScholarshipTypesForStudentEntranceFormAsync().ContinueWith(task =>
+                ScholarshipTypeClient.GetScholarshipsAsync().ContinueWith(task =>
                 {
                     if (task.IsCompletedSuccessfully)
                         ScholarshipTypes = task.Result;
@@ -143,7 +154,7 @@ public partial class StudentFormComponent : ComponentBase
                     if (task.IsCompletedSuccessfully)
                         FreeTypes = task.Result;
                 }),
-                MasterDataService.GetStudentClassesAsync().ContinueWith(task =>
+                MasterDataService.GetClassesAsync().ContinueWith(task =>
                 {
                     if (task.IsCompletedSuccessfully)
                         StudentClasses = task.Result;
@@ -158,7 +169,7 @@ public partial class StudentFormComponent : ComponentBase
                     if (task.IsCompletedSuccessfully)
                         Nationalities = task.Result;
                 }),
-                MasterDataService.GetStudentCastsAsync().ContinueWith(task =>
+                MasterDataService.GetCastesAsync().ContinueWith(task =>
                 {
                     if (task.IsCompletedSuccessfully)
                         StudentCasts = task.Result;
@@ -242,7 +253,7 @@ public partial class StudentFormComponent : ComponentBase
                             LoadSectionsAndGroupsByClassAsync(StudentDetails.ClassId);
                         }
                     }),
-                    ScholarshipTypeClient.GetScholarshipTypeInfoAsync(ScholarshipTypeId).ContinueWith(task =>
+                    ScholarshipTypeClient.GetScholarshipAsync(ScholarshipTypeId).ContinueWith(task =>
                     {
                         if (task.IsCompletedSuccessfully)
                             OtherScholarship = task.Result.ScholarshipType == "Others";
@@ -337,7 +348,9 @@ public partial class StudentFormComponent : ComponentBase
             // whenever the student tab is active.
             if (ActiveTabId == StudentInfoTabId)
             {
-                await FirstNameTxtBox.FocusAsync().ConfigureAwait(false);
+                await InvokeAsync(StateHasChanged).ConfigureAwait(false);
+                if (FirstNameTxtBox is not null)
+                    await FirstNameTxtBox.FocusAsync().ConfigureAwait(false);
             }
         }
     }
@@ -510,13 +523,13 @@ public partial class StudentFormComponent : ComponentBase
                     ParentsInfoPage = false;
                     // The short await yields, so the cleared page flag can render before the tab
                     // changes.
-                    await Task.Delay(10).ConfigureAwait(false);
+                    await Task.Delay(10);
                     ActiveTabId = ParentsInfoTabId;
                 }
                 else
                 {
                     StudentAcademicInfoPage = false;
-                    await Task.Delay(10).ConfigureAwait(false);
+                    await Task.Delay(10);
                     ActiveTabId = StudentAcademicInfoTabId;
                     StateHasChanged();
                     await ClassDrpdown.FocusAsync().ConfigureAwait(false);
@@ -537,7 +550,7 @@ public partial class StudentFormComponent : ComponentBase
                     return;
                 }
                 ParentsInfoPage = false;
-                await Task.Delay(10).ConfigureAwait(false);
+                await Task.Delay(10);
                 ActiveTabId = ParentsInfoTabId;
                 if (Id <= 0)
                 {
@@ -556,7 +569,7 @@ public partial class StudentFormComponent : ComponentBase
                     return;
                 }
                 ParentAddressPage = false;
-                await Task.Delay(10).ConfigureAwait(false);
+                await Task.Delay(10);
                 ActiveTabId = ParentsAddressTabId;
                 if (Id <= 0)
                 {
@@ -585,11 +598,11 @@ public partial class StudentFormComponent : ComponentBase
             // 6, or 1 when the list is null.
             if (OtherScholarship)
             {
-                var id = await ScholarshipTypeClient.InsertAsync(new DtoForScholarshipType
+                var id = (await ScholarshipTypeClient.SubmitScholarshipAsync(new DtoForScholarshipType
                 {
                     Id = (short)(ScholarshipTypes?.Count() + 1 ?? 1),
                     ScholarshipType = ScholarshipInput
-                }).ConfigureAwait(false);
+                }).ConfigureAwait(false)).Id;
                 ScholarshipTypeId = (short)id;
             }
 
@@ -615,9 +628,9 @@ public partial class StudentFormComponent : ComponentBase
                         Dob = StudentInfoes.Dob,
                         DobRoman = StudentInfoes.Dob?.ConvertNepaliDateToRoman(),
                         Gender = StudentInfoes.Gender,
-                        CastId = StudentInfoes.CastId,
+                        CastId = StudentInfoes.CastID,
                         NationalityCountryId = StudentInfoes.NationalityCountryId,
-                        ReligionId = StudentInfoes.ReligionId,
+                        ReligionId = StudentInfoes.ReligionID,
                         FreeId = StudentDetails.FreeId,
                         ScholarshipTypeId = ScholarshipTypeId,
                         BloodGroup = StudentInfoes.BloodGroup,
@@ -713,13 +726,13 @@ public partial class StudentFormComponent : ComponentBase
                 StudentDetails.OfcId = AuthResponse?.OfficeId ?? 0;
                 // A bus fee is charged only for a "Day Scholar" with a bus stop selected. Every
                 // other case stores 0.
-                StudentDetails.BusFee = BusRouteStop != null && StudentDetails.DsBr == "Day Scholar" ? BusRouteStop?.Fee : 0;
-                StudentDetails.YearID = YearId;
+                StudentDetails.BusFee = BusRouteStop != null && StudentDetails.DsBr == "Day Scholar" ? BusRouteStop?.Fee ?? 0 : 0;
+                StudentDetails.AYearId = YearId;
                 // Roll numbers come from the server for this class and the current Nepali year.
                 // TwoFirstInt becomes the roll number and TwoSecondInt the exam roll number.
                 var roll = await MasterDataService.GetRollNo(StudentDetails.ClassId, (short)(DateTime.Now.ToNepaliDate().Year));
-                StudentDetails.RollNo = roll.TwoFirstInt;
-                StudentDetails.ExamRollNo = roll.TwoSecondInt;
+                StudentDetails.RollNo = (short)roll.TwoFirstInt;
+                StudentDetails.ExamRollNo = roll.TwoSecondInt.ToString();
 
                 var id = await StudentInfoesClient.InsertAsync(new DtoForStudentRegistration
                 {
@@ -732,9 +745,9 @@ public partial class StudentFormComponent : ComponentBase
                         Dob = StudentInfoes.Dob,
                         DobRoman = StudentInfoes.Dob.ConvertNepaliDateToRoman(),
                         Gender = StudentInfoes.Gender,
-                        CastId = StudentInfoes.CastId,
+                        CastId = StudentInfoes.CastID,
                         NationalityCountryId = StudentInfoes.NationalityCountryId,
-                        ReligionId = StudentInfoes.ReligionId,
+                        ReligionId = StudentInfoes.ReligionID,
                         FreeId = StudentDetails.FreeId,
                         ScholarshipTypeId = ScholarshipTypeId,
                         BloodGroup = StudentInfoes.BloodGroup,
@@ -811,7 +824,7 @@ public partial class StudentFormComponent : ComponentBase
                     SubMenuId = SubMenuId,
                     ApplicationUrl = ApplicationUrl,
                     MenuUrl = eMenuUrl.StudentRegistration,
-                    ApplicationId = eApplicationId.Scoms,
+                    ApplicationId = (int)CYRODEX.Shared.Enum.ServiceName.Scoms,
                     OnBoardingId = OnboardingStudent?.Id
                 }).ConfigureAwait(false);
                 // A returned id above 0 means the student was registered. When the student came
@@ -1132,7 +1145,7 @@ public partial class StudentFormComponent : ComponentBase
         else
         {
             var scholarship = ScholarshipTypes.FirstOrDefault();
-            StudentDetails.ScholarshipTypeId = scholarship?.Id ?? 0;
+            StudentDetails.ScholarshipTypeId = (short)(scholarship?.Id ?? 0);
         }
     }
 

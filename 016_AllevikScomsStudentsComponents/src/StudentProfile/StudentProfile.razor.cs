@@ -222,7 +222,10 @@ public partial class StudentProfileComponent
                     // The grid lists the students already linked to the destination parent, so the
                     // user can see whose records gain children after the merge. A null
                     // StudentsProfile is passed through unchanged.
-                    __Blazor.Allevik.Scoms.Students.Components.StudentProfile.StudentProfileComponent.TypeInference.CreateScomsGridView_0<DtoForStudentsProfile>(__builder2, 575, 576, DestinationParent?.StudentsProfile, 577, true, 578, (__builder3) => {
+                    __builder2.OpenComponent<Allevik.Scoms.Shared.Components.Grid.ScomsGridView<DtoForStudentsProfile>>(575);
+                    __builder2.AddComponentParameter(576, "DataSource", (IEnumerable<DtoForStudentsProfile>?)DestinationParent?.StudentsProfile);
+                    __builder2.AddComponentParameter(577, "EnableBorder", true);
+                    __builder2.AddComponentParameter(578, "ChildContent", (RenderFragment)((__builder3) => {
                         __builder3.OpenComponent<Allevik.Scoms.Shared.Components.Grid.GridColumns>(579);
                         __builder3.AddAttribute(580, "ChildContent", (RenderFragment)((__builder4) => {
                             __builder4.OpenComponent<Allevik.Scoms.Shared.Components.Grid.GridColumn>(581);
@@ -241,7 +244,8 @@ public partial class StudentProfileComponent
                             __builder4.CloseComponent();
                         }));
                         __builder3.CloseComponent();
-                    });
+                    }));
+                    __builder2.CloseComponent();
                 }
                 __builder2.CloseElement();
             }
@@ -313,7 +317,10 @@ public partial class StudentProfileComponent
                     __builder2.AddMarkupContent(635, "\n                                ");
                     // This grid shows the students now under the parent to be deleted. Those are
                     // the rows a merge would move to the destination.
-                    __Blazor.Allevik.Scoms.Students.Components.StudentProfile.StudentProfileComponent.TypeInference.CreateScomsGridView_1<DtoForStudentsProfile>(__builder2, 636, 637, ParentToDelete?.StudentsProfile, 638, true, 639, (__builder3) => {
+                    __builder2.OpenComponent<Allevik.Scoms.Shared.Components.Grid.ScomsGridView<DtoForStudentsProfile>>(636);
+                    __builder2.AddComponentParameter(637, "DataSource", (IEnumerable<DtoForStudentsProfile>?)ParentToDelete?.StudentsProfile);
+                    __builder2.AddComponentParameter(638, "EnableBorder", true);
+                    __builder2.AddComponentParameter(639, "ChildContent", (RenderFragment)((__builder3) => {
                         __builder3.OpenComponent<Allevik.Scoms.Shared.Components.Grid.GridColumns>(640);
                         __builder3.AddAttribute(641, "ChildContent", (RenderFragment)((__builder4) => {
                             __builder4.OpenComponent<Allevik.Scoms.Shared.Components.Grid.GridColumn>(642);
@@ -332,7 +339,8 @@ public partial class StudentProfileComponent
                             __builder4.CloseComponent();
                         }));
                         __builder3.CloseComponent();
-                    });
+                    }));
+                    __builder2.CloseComponent();
                 }
                 __builder2.CloseElement();
             }

@@ -44,7 +44,7 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
             // The JS function gets the student entries, the template master and the receipt
             // template in that order, and returns the URL the previewer opens.
             var pdfUrl = await JSRuntime.InvokeAsync<string>("generateInvoicePdf", response?.IntimationInfo?.StudentInfos,response?.IntimationInfo?.TransactionTemplate?.TemplateMaster, response?.IntimationInfo?.TransactionTemplate?.ReceiptTemplate);
-            Previewer.OpenPreviewer(pdfUrl, "Receipt", async (w) =>
+            Previewer.OpenPreviewer(pdfUrl, "Receipt", async () =>
             {
 
             });

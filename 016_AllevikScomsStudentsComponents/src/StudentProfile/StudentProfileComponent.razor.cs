@@ -12,6 +12,7 @@ using CYRODEX.Shared.Dtos.Response;
 using CYRODEX.Shared.Enum;
 using CYRODEX.Shared.Scoms;
 using CYRODEX.Shared.Tenant;
+using CYRODEX.Shared.Payment.ConnectIps;
 using CYRODEX.UI.Components.Interface;
 using NepDate.Extensions;
 using Allevik.Scoms.Shared;
@@ -106,6 +107,9 @@ public partial class StudentProfileComponent : ComponentBase, IAsyncDisposable
 
     [Parameter]
     public bool IdFromLocalStorage { get; set; }
+
+    [Parameter]
+    public bool ForParentProfile { get; set; }
     #endregion - [Parameter] -
 
     #region - [Public Proporties] -
@@ -184,6 +188,16 @@ public partial class StudentProfileComponent : ComponentBase, IAsyncDisposable
 
 
     public ChangeParentComponent ChangeParentComponentRef { get; set; }
+
+    public DtoForStudentMain StudentMain { get; set; }
+    public List<DtoForStudentDetail> StudentDetails { get; set; }
+    public DtoForUpdateStudentStatus UpdateStudentStatus { get; set; }
+    public bool ShowUpdateStatusDialog { get; set; }
+    public bool ShowMenuLabel { get; set; }
+    public string ProfilePicture { get; set; }
+    public bool EnableCropping { get; set; }
+    public string BarCodeBtnText { get; set; } = "Barcode";
+    public List<string> PhoneNumbers { get; set; } = [];
 
     #region - [Lifecycle Methods] -
     protected override async Task OnInitializedAsync()
@@ -544,6 +558,96 @@ public partial class StudentProfileComponent : ComponentBase, IAsyncDisposable
         // With no photo the picture URL is an empty string, not the bare base URL.
         ProfilePicture = string.IsNullOrWhiteSpace(StudentMain.Photo) ? "" : ScomsConfig.StudentProfilePictureBaseUrl + StudentMain?.Photo;
         return ProfilePicture!;
+    }
+    private void OnBalanceAmountRefresh(double balance) => Balance = balance;
+
+    private void OpenSmsDialog(string mobileNo, string name)
+    {
+        ShowSmsEntryDialog = true;
+        PhoneNumbers.Clear();
+        PhoneNumbers.Add(mobileNo);
+        SmsDialogTitle = $"Send SMS to {name}";
+    }
+
+    private async Task GoToParentProfileAsync(int parentId)
+    {
+        await ContainerService.SetValueAsync("parentId", parentId.ToString()).ConfigureAwait(false);
+        NavigationManager.NavigateTo(MenuService.GetApplicationAndMainMenuUrl("students", "parentProfile"));
+    }
+
+    private async Task LoadDestinationParentAsync(int parentId)
+    {
+        try
+        {
+            ParentMerge.DestinationParentId = parentId;
+            ShowDestinationParentDetails = parentId > 0;
+            ShowDestinationParentSpinner = true;
+            DestinationParent = parentId > 0 ? await ParentClient.ParentWithStudentsProfileAsync(parentId).ConfigureAwait(false) : null;
+        }
+        catch (HttpRequestException ex)
+        {
+            HandleException.HttpRequestException(ex, ToastService);
+        }
+        catch (Exception ex)
+        {
+            ToastService.ShowError(ex.Message);
+        }
+        finally
+        {
+            ShowDestinationParentSpinner = false;
+        }
+    }
+
+    private async Task OnlinePaymentSubmitAsync(string transactionId)
+    {
+        try
+        {
+            ShowPaymentSpinner = true;
+            var transaction = await PaymentClient.GetPaymentTransactionAsync(transactionId).ConfigureAwait(false);
+            var response = await PaymentClient.PaymentValidationAsync(new PaymentValidationRequestDto
+            {
+                MerchantId = Convert.ToInt32(ScomsConfig.PgMerchantId),
+                AppId = ScomsConfig.PgAppId,
+                ReferenceId = transactionId,
+                TxnAmt = (int)(transaction.Amount * 100)
+            }).ConfigureAwait(false);
+            if (response.IsSuccess)
+            {
+                ToastService.ShowSuccess("Payment successful!");
+                if (response.IntimationInfo is not null)
+                {
+                    await PrintReceipt(response).ConfigureAwait(false);
+                    UpdateReceiptRePrint(response);
+                }
+            }
+            else
+                ToastService.ShowError(response.Message);
+        }
+        catch (HttpRequestException ex)
+        {
+            HandleException.HttpRequestException(ex, ToastService);
+        }
+        catch (Exception ex)
+        {
+            ToastService.ShowError(ex.Message);
+        }
+        finally
+        {
+            ShowPaymentSpinner = false;
+        }
+    }
+
+    /// <summary>
+    /// The type name is built as "type.componentName", so "A.B" with "C" resolves "A.B.C".
+    /// </summary>
+    private static Type GetType(string type, string componentName)
+    {
+        string typeName = $"{type}.{componentName}";
+        for (var name = typeName; name.Contains('.'); name = name[..name.LastIndexOf('.')])
+            try { System.Reflection.Assembly.Load(name); break; } catch (IOException) { }
+        return AppDomain.CurrentDomain.GetAssemblies()
+            .Select(assembly => assembly.GetType(typeName))
+            .FirstOrDefault(type => type != null);
     }
     #endregion - [Events] -
 }

@@ -18,7 +18,6 @@ using Allevik.Scoms.Shared.Services;
 
 using CYRODEX.Shared.Scoms;
 using Allevik.Scoms.Shared.Helper;
-using Group = CYRODEX.Shared.Dtos.CollegeManagement.Group;
 using CYRODEX.Shared.Dtos.Response;
 using System.Linq.Expressions;
 

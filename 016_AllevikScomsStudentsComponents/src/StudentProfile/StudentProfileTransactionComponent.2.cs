@@ -8,13 +8,12 @@ using CYRODEX.UI.Components.Interface;
 using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Services;
-using static CYRODEX.Shared.Scoms.StudentTransaction;
+using CYRODEX.Shared.Scoms.StudentTransaction;
 
 namespace Allevik.Scoms.Students.Components.StudentProfile
 {
 	public partial class StudentProfileTransactionComponent : ComponentBase
 	{
-		private bool GenerateIndividualInvoiceConfirmation { get; set; } = false;
 		/// <summary>
 		/// Handles the answer to the individual invoice confirmation: true builds and sends the
 		/// billing request, false only closes the confirmation.
@@ -63,12 +62,12 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
 								TransactionProcessing.InvoiceDetails.Add(new InvoiceDetail
 								{
 									Id = (int)(accountSetup?.IncomeTypeId)!,
-									Period = accountSetup?.Period.ToUpper() switch
+									Period = (accountSetup?.Period.ToUpper() switch
 									{
 										"ANNUAL" => IntimationPeriod.Annually,
 										"NONE" => IntimationPeriod.None,
 										_ => IntimationPeriod.Monthly
-									},
+									}).ToString(),
 									MonthId = (short)(UpCommingBilledMonthsForGrid.FirstOrDefault()?.MonthId)!,
 									Amount = (decimal)accountSetup?.Rate!,
 									Discount = (decimal)accountSetup?.Discount!,
@@ -78,12 +77,12 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
 							TransactionProcessing.InvoiceDetails.Add(new InvoiceDetail
 							{
 								Id = (int)(accountSetup?.IncomeTypeId)!,
-								Period = accountSetup?.Period.ToUpper() switch
+								Period = (accountSetup?.Period.ToUpper() switch
 								{
 									"ANNUAL" => IntimationPeriod.Annually,
 									"NONE" => IntimationPeriod.None,
 									_ => IntimationPeriod.Monthly
-								},
+								}).ToString(),
 								MonthId = (short)(billedMonth?.MonthId)!,
 								Amount = (decimal)accountSetup?.Rate!,
 								Discount = (decimal)accountSetup?.Discount!,

@@ -19,7 +19,6 @@ using System.Net.Http;
 using System.Net.Http.Json;
 using System.Security.Claims;
 using System.Threading.Tasks;
-using Document = Allevik.Scoms.Documentation.Models.Document;
 
 namespace Allevik.Scoms.Students.Components.StudentProfile;
 
@@ -334,7 +333,7 @@ public partial class StudentProfileTransactionComponent : ComponentBase
                 return;
             }
 
-            await HandleFeePaymentSubmitAsync(status: true).ConfigureAwait(false);
+            await HandleFeeReceiveAsync(status: true).ConfigureAwait(false);
         }
     }
 
@@ -747,13 +746,12 @@ public partial class StudentProfileTransactionComponent : ComponentBase
             : IntimationType.Receive);
 
         IntimationInfo = await TransactionClient.GetTransactionDetailsAsync(
-            StudentId,
-            OfficeId,
             masterId,
-            transactionRef!,
+            masterId,
+            transactionRef == IntimationType.Bill.ToString() ? IntimationType.Bill : IntimationType.Receive,
+            true,
             classId,
-            null,
-            intimationInfo);
+            OfficeId);
 
         // Any preview mode other than "A4" is switched to "pos".
         PreviewRef = PreviewRef == "A4" ? "A4" : "pos";

@@ -5,6 +5,7 @@ using CYRODEX.Client.Interface.Auth;
 using CYRODEX.Shared;
 using CYRODEX.Shared.Dtos;
 using CYRODEX.Shared.Dtos.Response;
+using CYRODEX.Shared.Enum;
 using CYRODEX.Shared.Scoms;
 using CYRODEX.UI.Components;
 using Allevik.Scoms.Shared;
@@ -76,7 +77,7 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
             // that also lacks a master, no receipt is rendered.
             if (feePaymentResponse?.IntimationInfo?.TransactionTemplate is null)
             {
-                var transaction = await TemplateClient.GetDefaultTemplateAsync(OfficeId, TemplateType.Transaction).ConfigureAwait(false);
+                var transaction = await TemplateClient.GetDefaultTemplateAsync(OfficeId, TemplateType.Receipt).ConfigureAwait(false);
                 feePaymentResponse.IntimationInfo.TransactionTemplate = new()
                 {
                     TemplateMaster = transaction.TemplateMaster,
@@ -104,8 +105,6 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
 
             Previewer.OpenPreviewer(htmlContent, "Receipt", () =>
             {
-
-                return Task.CompletedTask;
             });
         }
 

@@ -4,7 +4,6 @@ using CYRODEX.Shared.Scoms;
 using CYRODEX.Shared.Tenants;
 using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Components.Grid;
-using Allevik.Scoms.Shared.ScomsConfig;
 using Allevik.Scoms.Students.Components.Reports;
 
 
@@ -21,7 +20,7 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
         public bool ShowActionButtons { get; set; } = true;
 
         [Parameter]
-        public string ThemeColor { get; set; } = ColorPalette.Primary;
+        public string ThemeColor { get; set; } = ScomsConfig.ColorPalette?.Primary;
 
         /// <summary>
         /// The ShowGrid flags and display names below only affect the statements grid; the

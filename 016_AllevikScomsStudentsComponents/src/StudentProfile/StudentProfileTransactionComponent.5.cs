@@ -26,14 +26,14 @@ public partial class StudentProfileTransactionComponent : ComponentBase
 
             // Any reference text that matches none of the first three names is treated as
             // ReceiptReverse, so null or unknown values also end up in the final branch.
-            var refType = transactionRef == IntimationType.Invocie.ToString() ? IntimationType.Invocie :
+            var refType = transactionRef == IntimationType.Invoice.ToString() ? IntimationType.Invoice :
                 transactionRef == IntimationType.Receipt.ToString() ? IntimationType.Receipt :
                 transactionRef == IntimationType.InvoiceReverse.ToString() ? IntimationType.InvoiceReverse :
                 IntimationType.ReceiptReverse;
 
             // masterId is passed twice. The request uses ImIntimation false and scopes it to the
             // class and the office.
-            DtoForIntimationInfo? transactionDetails = await TransactionClient.GetTransactionDetailsAsync(masterId, masterId, refType, ImIntimation: false, classId: classId, ScomsConfig.OfficeId).ConfigureAwait(false);
+            DtoForIntimationInfo? transactionDetails = await TransactionClient.GetTransactionDetailsAsync(masterId, masterId, refType, showDetails: false, classId: classId, ScomsConfig.OfficeId).ConfigureAwait(false);
             // This stops when the details are null or hold no student entries, so every later
             // branch can assume at least one entry.
             if (transactionDetails?.StudentInfos?.Any() != true)
@@ -101,7 +101,7 @@ public partial class StudentProfileTransactionComponent : ComponentBase
             }
             else
             {
-                // This branch serves both Invocie and ReceiptReverse. Only the first student's
+                // This branch serves both Invoice and ReceiptReverse. Only the first student's
                 // words are set, and they come from TenderAmount rather than Balance.
                 var studentInfo = transactionDetails.StudentInfos.FirstOrDefault();
                 studentInfo.InWords = StringHelper.AmountToWords((long)transactionDetails.StudentInfos.FirstOrDefault()!.IntimationMaster!.TenderAmount!);

@@ -254,7 +254,7 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
                 builder.OpenComponent<ScomsTextBox>(656);
                 // The payer name can be typed only when the payer type is Other. For every other
                 // type the box is read-only.
-                builder.AddComponentParameter(657, "ReadOnly", Payer != Payer.Other);
+                builder.AddComponentParameter(657, "ReadOnly", Payer != Payer.Others);
                 builder.AddComponentParameter(658, "FloatingLabel", true);
                 builder.AddComponentParameter(659, "OnKeyDown", EventCallback.Factory.Create<KeyboardEventArgs>(this, OnPayerKeyDownAsync));
                 builder.AddComponentParameter(660, "Placeholder", "Payer");

@@ -13,6 +13,7 @@ using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Components.Button;
 using Allevik.Scoms.Shared.Components.Checkbox;
 using Allevik.Scoms.Shared.Components.DropdDownList;
+using Allevik.Scoms.Shared.Components.Grid;
 using Allevik.Scoms.Shared.Components.NumericTextBox;
 using Allevik.Scoms.Shared.Components.Spinner;
 using Allevik.Scoms.Shared.Dtos;
@@ -78,12 +79,12 @@ public partial class StudentProfileTransactionComponent : ComponentBase
                 __builder2.OpenElement(25, "div");
                 __builder2.AddAttribute(26, "style", "max-height: 250px; overflow-y: auto");
                 __builder2.OpenComponent<ScomsGrid<DtoForUpCommingBilledMonth>>(27);
-                __builder2.AddComponentParameter(28, "Data", UpCommingBilledMonthsForGrid);
-                __builder2.AddComponentParameter(29, "ChildContent", (RenderFragment)(__builder3 =>
+                __builder2.AddComponentParameter(28, "DataSource", UpCommingBilledMonthsForGrid);
+                __builder2.AddComponentParameter(29, "GridHeader", (RenderFragment)(__builder3 =>
                 {
                     __builder3.AddMarkupContent(0, "<th>Month</th>");
                 }));
-                __builder2.AddComponentParameter(30, "RowTemplate", (RenderFragment<DtoForUpCommingBilledMonth>)(context => __builder3 =>
+                __builder2.AddComponentParameter(30, "GridRow", (RenderFragment<DtoForUpCommingBilledMonth>)(context => __builder3 =>
                 {
                     __builder3.OpenElement(0, "td");
                     __builder3.AddContent(1, context.MonthName);
@@ -99,11 +100,11 @@ public partial class StudentProfileTransactionComponent : ComponentBase
             __builder2.OpenElement(33, "div");
             __builder2.AddAttribute(34, "style", "max-height: 320px; overflow-y: auto");
             __builder2.OpenComponent<ScomsGrid<DtoForStudentAccountSetup>>(35);
-            __builder2.AddComponentParameter(36, "Data", StudentAccountSetupList);
+            __builder2.AddComponentParameter(36, "DataSource", StudentAccountSetupList);
             // This message appears when StudentAccountSetupList has no rows; it tells the user
             // that the class rate entry must be set up before a bill can be made.
-            __builder2.AddComponentParameter(37, "NotFoundMessage", "Class rate entry not found. Please update rate entry.");
-            __builder2.AddComponentParameter(38, "ChildContent", (RenderFragment)(__builder3 =>
+            __builder2.AddComponentParameter(37, "EmptyMessage", "Class rate entry not found. Please update rate entry.");
+            __builder2.AddComponentParameter(38, "GridHeader", (RenderFragment)(__builder3 =>
             {
                 __builder3.OpenElement(0, "th");
                 __builder3.OpenComponent<ScomsCheckbox>(1);
@@ -119,7 +120,7 @@ public partial class StudentProfileTransactionComponent : ComponentBase
                 __builder3.AddMarkupContent(7, "<th>Dis(%)</th>");
                 __builder3.AddMarkupContent(8, "<th>Dis Amt</th>");
             }));
-            __builder2.AddComponentParameter(39, "RowTemplate", (RenderFragment<DtoForStudentAccountSetup>)(context => __builder3 =>
+            __builder2.AddComponentParameter(39, "GridRow", (RenderFragment<DtoForStudentAccountSetup>)(context => __builder3 =>
             {
                 __builder3.OpenElement(0, "td");
                 __builder3.OpenElement(1, "input");

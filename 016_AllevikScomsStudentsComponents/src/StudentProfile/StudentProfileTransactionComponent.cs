@@ -3,6 +3,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
 using CYRODEX.Client.Interface.Auth;
 using CYRODEX.Client.Interface.Students;
+using CYRODEX.Shared.Enum;
 using CYRODEX.Shared.Scoms;
 using CYRODEX.UI.Components.Interface;
 using Allevik.Scoms.Shared.Components.Button;
@@ -84,7 +85,7 @@ public partial class StudentProfileTransactionComponent : ComponentBase
             ConfirmationMessage = $"{IncomeTypeAlreadyExist} {invoiceDetail.Title} {IncomeTypeAlreadyExistVerifyMsg}";
             return;
         }
-        DtoForIncomeType incomeType = IncomeTypeDropdown.ItemSource.FirstOrDefault(x => x.Id == IncomeTypeId);
+        DtoForIncomeType incomeType = IncomeTypeDropdown.DataSource.FirstOrDefault(x => x.Id == IncomeTypeId);
         // Month-based income types also ask the server to generate invoices for the selected
         // month. The row is still added locally afterwards.
         if (incomeType.IsMonthNeed)
@@ -140,13 +141,13 @@ public partial class StudentProfileTransactionComponent : ComponentBase
                 // IsDiscountIncome. Its Id must fit in Int16, and such a type must be in
                 // IncomeTypes, or the general catch shows the error and closes the dialog.
                 InvoiceDetails.Add(new InvoiceDetail { Id = Convert.ToInt16(IncomeTypes.Find(x => x.IsDiscountIncome).Id), Title = "Discount", Amount = TotalDiscountAmount });
-                TransactionProcessing.TransactionType = TransactionType.McbwoD;
+                TransactionProcessing.TransactionType = CYRODEX.Shared.Enum.TransactionType.McbwoD;
                 TotalInvoiceAmount = totalAmt - TotalDiscountAmount;
                 TotalFeeReceiveAmount = TotalInvoiceAmount;
             }
             else
             {
-                TransactionProcessing.TransactionType = TransactionType.McbWithoutDiscount;
+                TransactionProcessing.TransactionType = CYRODEX.Shared.Enum.TransactionType.McbWithoutDiscount;
                 TotalInvoiceAmount = totalAmt;
                 TotalFeeReceiveAmount = TotalInvoiceAmount;
             }
@@ -188,21 +189,16 @@ public partial class StudentProfileTransactionComponent : ComponentBase
             // MiscBillInsertAsync.
             if (TransactionProcessing.CollectionAmount <= 0)
             {
-                var studentDueTrxDtl = $"Bill/MiscInsertWithouReceive?studentId={StudentId}&yearId={YearId}";
-                using var lsAccess = new NepsterLocalStorageAccess(ClientConfig.JWToken);
-                var jwtToken = await lsAccess.GetItemAsStringAsync(ClientConfig.JWTokenKey);
-                using var httpClient = Http.CreateCyrodexClient(ClientConfig.EPS_Self, ClientConfig.Prod_EPS_URL, jwtToken);
-                using var response = await httpClient.PostObjectAsync(studentDueTrxDtl, TransactionProcessing).ConfigureAwait(false);
-                if (response.IsSuccessStatusCode)
+                var response = await BillingClient.MiscInsertWithoutReceiveAsync(TransactionProcessing, StudentId, YearId).ConfigureAwait(false);
+                if (response.IsSuccess)
                 {
-                    // The server's response body becomes the toast text, on success and on failure
+                    // The server's message becomes the toast text, on success and on failure
                     // alike.
-                    ToastService.ShowSuccess(response.Content.ReadAsStringAsync().Result);
+                    ToastService.ShowSuccess(response.Message);
                 }
                 else
                 {
-                    string contentResult = response.Content.ReadAsStringAsync().Result;
-                    ToastService.ShowError(contentResult);
+                    ToastService.ShowError(response.Message);
                 }
                 ShowMiscBillDialog = false;
             }
@@ -410,12 +406,12 @@ public partial class StudentProfileTransactionComponent : ComponentBase
                 if (generatedInvoiceStatus == EnumIndividualBillGenerate.InvoiceAllReadyGenrated)
                 {
                     ShowIndividualBillDialog = false;
-                    ToastService.ShowWarning(generatedInvoiceStatus.GetDisplayName());
+                    ToastService.ShowWarning(generatedInvoiceStatus.GetDescription());
                 }
                 else if (generatedInvoiceStatus == EnumIndividualBillGenerate.InvoiceGenerateSuccessFully)
                 {
                     ShowIndividualBillDialog = false;
-                    ToastService.ShowSuccess(generatedInvoiceStatus.GetDisplayName());
+                    ToastService.ShowSuccess(generatedInvoiceStatus.GetDescription());
                 }
             }
             catch (HttpRequestException ex)

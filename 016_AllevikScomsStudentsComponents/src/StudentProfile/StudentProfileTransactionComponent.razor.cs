@@ -76,7 +76,6 @@ public partial class StudentProfileTransactionComponent : ComponentBase
     public short OfficeId { get; set; }
     public ScomsGridView<DtoForStudentTransactions> StudentTransactionsGridView { get; set; } = null!;
     public DtoForStudentTransaction StudentTransaction { get; set; } = null!;
-    public List<DtoForFeeReceivedAccount> FeeReceivedAccounts { get; set; } = null!;
     public DtoForOfficeDetail OfficeDetails { get; set; } = null!;
     public DtosForOrgnAuthResponse AuthResponse { get; set; } = null!;
     public List<DtoForIncomeType> IncomeTypes { get; set; } = null!;
@@ -84,18 +83,10 @@ public partial class StudentProfileTransactionComponent : ComponentBase
     public short IncomeTypeId { get; set; }
     public DtoForMonth SelectedMonthForInvoiceUpdate { get; set; } = null!;
     public decimal InvoiceAmount { get; set; }
-    public decimal DueAmount { get; set; }
     public short YearId { get; set; }
     public bool ShowSpinner { get; set; }
     public bool AccountSetupSpinner { get; set; }
-    public bool FeeReceiveSpinner { get; set; }
     public bool MiscBillSpinner { get; set; }
-    public decimal TotalPaidAmount { get; set; }
-    public decimal NetAmount { get; set; }
-    public decimal FeeReceiveDiscountAmount { get; set; }
-    public decimal TenderAmount { get; set; }
-    public decimal ReturnAmount { get; set; }
-    public decimal AdvanceAmount { get; set; }
     public string MiscBillSubmitBtnText { get; set; } = "Generate Invoice";
     public bool ShowIndividualInvoiceSpinner { get; set; }
     public DtoForUpCommingBilledMonth UpCommingBilledMonth { get; set; } = null!;
@@ -104,23 +95,17 @@ public partial class StudentProfileTransactionComponent : ComponentBase
     public DtoForSubMenus SubMenu { get; set; } = null!;
     public bool BulkIndividualInvoiceCheck { get; set; }
     public bool BulkAccountSetupCheck { get; set; }
-    public decimal FeeReceiveAmount { get; set; }
     public ScomsNumericTextBox<decimal> FeeReceiveAmountTextBox { get; set; } = null!;
-    public ScomsDropdownList<DtoForFeeReceivedAccount, DtoForFeeReceivedAccount>
-        FeeReceiveAccountDropdown { get; set; } = null!;
 
     public ScomsDropdownList<short, DtoForIncomeType> IncomeTypeDropdown { get; set; } = null!;
     public bool ShowPdfSpinner { get; set; }
-    public Payer Payer { get; set; }
     public DtoForParentShortProfile ParentShortProfile { get; set; } = null!;
-    public ScomsTextBox FeeReceiveRemarksTextBox { get; set; } = null!;
     public DtoForStudentTransactions TransactionForDelete { get; set; } = null!;
     public bool ShowDeleteTransactionConfirmation { get; set; }
     public bool DisableDeleteTransactionConfirmationPrimaryBtn { get; set; }
     public string DeleteTransactionConfirmationPrimaryBtnText { get; set; } = "Yes";
     public bool ShowMiscInvoiceEditDialog { get; set; }
     public DtoForIntimationInfo TransactionDetailsForInvoice { get; set; } = null!;
-    public bool IsFeeReceiveEdit { get; set; }
     public int MasterId { get; set; }
     public decimal DiscountForInvoiceUpdate { get; set; }
     public List<DtoForMonth> Months { get; set; } = null!;
@@ -154,6 +139,37 @@ public partial class StudentProfileTransactionComponent : ComponentBase
     public List<DtoForYear> Years { get; set; } = new();
     public string FromDate { get; set; } = null!;
     public string ToDate { get; set; } = null!;
+    public string ConfirmationMessage { get; set; } = string.Empty;
+    public DtoForUpcomingMonthInvoice UpcomingMonth { get; set; } = new();
+    public bool IsFlatDiscount { get; set; }
+    public decimal TotalDiscountAmount { get; set; }
+    public decimal TotalInvoiceAmount { get; set; }
+    public decimal TotalFeeReceiveAmount { get; set; }
+    public bool IsIncludePreviousDue { get; set; }
+    public DtoForPaymentCalculation? PaymentCalculation { get; set; }
+    public DtoForStudentPaymentInfo? LoadedStudent { get; set; }
+    public decimal Discount { get; set; }
+    public string? ChequeDate { get; set; }
+    public string? ChequeNo { get; set; }
+    public string? BranchName { get; set; }
+    public string? AdvanceRef { get; set; }
+    public DtoForIntimationInfo? IntimationInfo { get; set; }
+    public string PreviewRef { get; set; } = "pos";
+    public int MiscInvoiceEditVoucherId { get; set; }
+
+    private const string IncomeTypeAlreadyExist = "Income type";
+    private const string IncomeTypeAlreadyExistVerifyMsg = "already exists. Would you like to add the amount to the existing one ?";
+    private const string Receive_Amount_Exceeds_Invoice_Amount = "Receive amount can't be greater than invoice amount";
+    private const string Nothing_Account_Balance_Message = "No payment account has enough balance for this amount";
+    private const string Loading = "Loading...";
+    private const string InvoiceGenerateSuccessMsg = "Invoice generated successfully";
+    private const string PreInvoiceSave = "Invoice saved";
+
+    private static class ClientConfig
+    {
+        public const string Custom_post_request_success_msg = "Saved successfully";
+        public const int OriginalValueOfZero = 0;
+    }
 
     protected override async Task OnInitializedAsync()
     {
@@ -255,16 +271,16 @@ public partial class StudentProfileTransactionComponent : ComponentBase
     {
         switch (TransactionType)
         {
-            case StudentProfileTransactionType.AllTransactions:
+            case StudentProfileTransactionType.Transactions:
                 await LoadStudentTransactionsAsync().ConfigureAwait(false);
                 break;
             case StudentProfileTransactionType.Statements:
                 await LoadStudentStatementsAsync().ConfigureAwait(false);
                 break;
-            case StudentProfileTransactionType.AllDiscount:
+            case StudentProfileTransactionType.DiscountReport:
                 await LoadDiscountReportsAsync().ConfigureAwait(false);
                 break;
-            case StudentProfileTransactionType.AllOnlinePayments:
+            case StudentProfileTransactionType.OnlinePayments:
                 // These two cases go through child component references, which Blazor assigns only
                 // after the child has rendered.
                 await OnlinePaymentsComponent.RefreshPaymentTransactionsAsync().ConfigureAwait(false);
@@ -287,7 +303,7 @@ public partial class StudentProfileTransactionComponent : ComponentBase
                 .TransactionsAsync(StudentId, OfficeId, RequestType).ConfigureAwait(false);
             // A null response is shown as a zero balance. The parent is notified only when it
             // supplied a callback.
-            BalanceAmount = StudentTransaction?.Balance ?? 0;
+            BalanceAmount = (double?)StudentTransaction?.Balance ?? 0;
             if (OnBalanceAmountRefresh.HasDelegate)
                 await OnBalanceAmountRefresh.InvokeAsync(BalanceAmount.GetValueOrDefault()).ConfigureAwait(false);
         }
@@ -510,6 +526,32 @@ public partial class StudentProfileTransactionComponent : ComponentBase
     /// Sets Applicable on every row to the header checkbox state. The snapshot is not touched, so
     /// IsAccountSetupChanged picks up the toggle.
     /// </summary>
+    private void OnIndividualAccountSetupCheckChanged(DtoForStudentAccountSetup accountSetup)
+    {
+        accountSetup.Applicable = !accountSetup.Applicable;
+    }
+
+    private void OnExtraAmountInput(decimal extraAmount, DtoForStudentAccountSetup accountSetup)
+    {
+        accountSetup.ExtraPlus = extraAmount;
+    }
+
+    private void OnPeriodInput(string period, DtoForStudentAccountSetup accountSetup)
+    {
+        accountSetup.Period = period;
+    }
+
+    private Task FeeReceiptAsPdf(string depositData, bool print)
+    {
+        Previewer.OpenPreviewer(depositData, "Receipt");
+        return Task.CompletedTask;
+    }
+
+    private void RemovePdfIframe(string pdfUrl)
+    {
+        _ = JsRuntime.InvokeVoidAsync("URL.revokeObjectURL", pdfUrl);
+    }
+
     private void OnBulkBulkAccountSetupCheckChanged(bool status)
     {
         BulkAccountSetupCheck = status;

@@ -584,7 +584,7 @@ public class TransportationHistoryComponent : ComponentBase
         builder.OpenComponent<ScomsListViewComponent<DtoForStudentTransportationHistory>>(0);
         builder.AddAttribute(1, "Height", "94%");
         builder.AddAttribute(2, "DataSource", TransportationHistories);
-        builder.AddAttribute(3, "EnablePaging", true);
+        builder.AddAttribute(3, "EnablePagination", true);
         builder.AddAttribute(4, "PageSize", ListViewPageSize);
         builder.AddAttribute(5, "CssClass", "mt-1");
         builder.AddAttribute(6, "Style", "background-color: whitesmoke");

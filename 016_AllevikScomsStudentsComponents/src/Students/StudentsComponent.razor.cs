@@ -280,7 +280,8 @@ public partial class StudentsComponent : ComponentBase, IAsyncDisposable
                 // This runs on every pass, including the one that triggers a retry. It reapplies
                 // the saved column filters to the grid. StudentGridFilter may still be null if the
                 // failure came before it was assigned.
-                await StudentsGrid.FilterAsync(StudentGridFilter?.Columns).ConfigureAwait(false);
+                if (StudentsGrid is not null)
+                    await StudentsGrid.FilterAsync(StudentGridFilter?.Columns).ConfigureAwait(false);
             }
         } while (retry);
     }

@@ -377,10 +377,9 @@ public class DayBookComponent : ComponentBase
         await ExportService.ExportToPdfAsync<object>(
                         columns: columns,
                         data: data,
-                        filePath: null,
-                        reportHeader: Ref == Allevik.Scoms.Shared.Enums.Ref.Admission || Ref == Allevik.Scoms.Shared.Enums.Ref.OtherIntimation ? $"Intimation Day Book ({SelectedFromDate}-{SelectedToDate})" : $"Cash Receipt Day Book ({SelectedFromDate}-{SelectedToDate})",
-                        footerDetails:footer,
-                        allowLandscape: true);
+                        title: Ref == Allevik.Scoms.Shared.Enums.Ref.Admission || Ref == Allevik.Scoms.Shared.Enums.Ref.OtherIntimation ? $"Intimation Day Book ({SelectedFromDate}-{SelectedToDate})" : $"Cash Receipt Day Book ({SelectedFromDate}-{SelectedToDate})",
+                        note: string.Join(" ", footer[0]),
+                        landscape: true);
     }
 
     private async Task ExportToExcelAsync()
@@ -391,7 +390,6 @@ public class DayBookComponent : ComponentBase
                         columns: columns,
                         data: data,
                         fileName: $"StudentsTransactions_{SelectedFromDate}-{SelectedToDate}",
-                        reportHeader: Ref == Allevik.Scoms.Shared.Enums.Ref.Admission || Ref == Allevik.Scoms.Shared.Enums.Ref.OtherIntimation ? $"Intimation Day Book ({SelectedFromDate}-{SelectedToDate})" : $"Cash Receipt Day Book ({SelectedFromDate}-{SelectedToDate})",
                         headerDetails: headerDetails
                         );
     }
@@ -774,10 +772,9 @@ public class DayBookComponent : ComponentBase
 
         builder.OpenComponent<ScomsGridView<DtoForDayBook>>(136);
         builder.AddComponentParameter(137, "DataSource", FilteredDayBookList);
-        builder.AddComponentParameter(138, "AllowSorting", true);
-        builder.AddComponentParameter(139, "AllowFiltering", true);
+        builder.AddComponentParameter(138, "EnableSorting", true);
         builder.AddComponentParameter(140, "Height", "65vh");
-        builder.AddComponentParameter(141, "ShowRowNumber", true);
+        builder.AddComponentParameter(141, "EnableSerialNumberColumn", true);
         builder.AddAttribute(142, "ChildContent", columns);
         // The chart view captures into the same property, so exports and the total badge read
         // whichever grid is currently shown.
@@ -895,10 +892,10 @@ public class DayBookComponent : ComponentBase
         builder.AddAttribute(234, "class", "col-md-3");
         builder.OpenComponent<ScomsGridView<DtoForDayBook>>(235);
         builder.AddComponentParameter(236, "DataSource", Graph);
-        builder.AddComponentParameter(237, "AllowSorting", true);
+        builder.AddComponentParameter(237, "EnableSorting", true);
         builder.AddComponentParameter(238, "Height", "60vh");
         builder.AddComponentParameter(239, "MaxHeight", "60vh");
-        builder.AddComponentParameter(240, "ShowRowNumber", true);
+        builder.AddComponentParameter(240, "EnableSerialNumberColumn", true);
         builder.AddAttribute(241, "ChildContent", columns);
         builder.AddComponentReferenceCapture(251, component => DayBookGridView = (ScomsGridView<DtoForDayBook>)component);
         builder.CloseComponent();
@@ -909,11 +906,11 @@ public class DayBookComponent : ComponentBase
         builder.AddAttribute(255, "style", "height:65vh; position: relative");
         builder.OpenComponent<ScomsChart<DtoForDayBook>>(256);
         builder.AddComponentParameter(257, "Title", "Students Summary");
-        builder.AddComponentParameter(258, "XAxisLabel", "Date");
-        builder.AddComponentParameter(259, "YAxisLabel", "Collection");
+        builder.AddComponentParameter(258, "XAxisTitle", "Date");
+        builder.AddComponentParameter(259, "YAxisTitle", "Collection");
         builder.AddComponentParameter(260, "DataSource", Graph);
-        builder.AddComponentParameter(261, "XField", "SaveDate");
-        builder.AddComponentParameter(262, "YField", "CrAmount");
+        builder.AddComponentParameter(261, "XName", "SaveDate");
+        builder.AddComponentParameter(262, "YName", "CrAmount");
         builder.AddComponentParameter(263, "ChartType", "bar");
         builder.CloseComponent();
         builder.CloseElement();
@@ -960,7 +957,6 @@ public class DayBookComponent : ComponentBase
 
         builder.OpenComponent<ScomsGridView<DayBookSummaryDto>>(272);
         builder.AddComponentParameter(273, "DataSource", DayBookSummaries);
-        builder.AddComponentParameter(274, "ShowAggregate", true);
         builder.AddAttribute(275, "ChildContent", columns);
         builder.CloseComponent();
     }

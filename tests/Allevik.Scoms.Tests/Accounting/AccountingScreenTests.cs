@@ -1,12 +1,22 @@
 using System.Net.Http.Json;
+using Allevik.Scoms.Accounting.Components.BookKeeping;
+using Allevik.Scoms.Accounting.Components.BulkSubmission;
 using Allevik.Scoms.Accounting.Components.CashClosing;
 using Allevik.Scoms.Accounting.Components.Overview;
+using Allevik.Scoms.Accounting.Components.Reports;
 using Allevik.Scoms.Accounting.Components.Setup;
 using Allevik.Scoms.Accounting.Components.Support;
 using Allevik.Scoms.Accounting.Components.VendorProfile;
 using Allevik.Scoms.Shared;
+using Allevik.Scoms.Shared.Components.Calendar;
+using Allevik.Scoms.Shared.Components.DropdDownList;
+using Allevik.Scoms.Shared.Components.NumericTextBox;
+using Allevik.Scoms.Shared.Components.TextBox;
+using Allevik.Scoms.Shared.Dtos;
+using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Services;
 using Bunit;
+using CYRODEX.Shared.Accounting;
 using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Shared.Enum;
 using Microsoft.AspNetCore.Components;
@@ -22,7 +32,15 @@ public class AccountingScreenTests : SignedInScreenTest
     {
         Services.AddScoped<JsInteropService>();
         Services.AddScoped<StateContainerService>();
+        // Given as an instance, so the container leaves its async disposal alone.
+        Services.AddSingleton(new ShortcutService(JSInterop.JSRuntime));
+        // Overview and vendor transactions read the fiscal year through the real master data.
+        Services.AddScoped<IMasterDataService, MasterDataService>();
         ScomsConfig.ColorPalette ??= new ColorPalette();
+        ScomsConfig.FiscalYearId = 1;
+        ScomsConfig.OfficeId = ScomsConfig.VOfficeId = 0;
+        ScomsConfig.TenantIdsToAllowAlphaNumericPanNo = [];
+        ScomsConfig.DevTenantId = Guid.Empty.ToString();
         ScomsConfig.OfficeApplicationsPermissions =
         [
             new OfficeApplicationsPermission
@@ -30,31 +48,262 @@ public class AccountingScreenTests : SignedInScreenTest
                 Application = new ApplicationDto { Url = "/accounting", Key = "accounting" },
                 ApplicationMenus = [new DtoForMainMenus { Url = "/setup", Key = "setup", IsActive = true, ShowInNavMenu = true,
                     ApplicationSubMenus = [new DtoForSubMenus { SubMenuId = SubMenuId, IsActive = true,
-                        Actions = [new DtoForActions { Title = "Add", Function = "OnAddBtnClickedAsync", ButtonClass = "btn-add" }],
-                        OperationPermissions = [PermissionType.Read, PermissionType.View, PermissionType.Update] }] }]
+                        Actions = [Action("Add", "OnAddBtnClickedAsync", "btn-add"),
+                            Action("Submit", "OnBulkAccountEntriesSubmit", "btn-submit"),
+                            Action("New year", "ShowFiscalYearPanel", "btn-year"),
+                            Action("Single entry", "OpenSingleEntryVoucherDialogAsync", "btn-single")],
+                        OperationPermissions = [PermissionType.Read, PermissionType.View, PermissionType.Update, PermissionType.Print, PermissionType.Upload] }] }]
             }
         ];
     }
 
+    private static DtoForActions Action(string title, string function, string css) =>
+        new() { Title = title, Function = function, ButtonClass = css, IsActive = true, ShowInNavMenu = true, PublishMode = PublishMode.Published };
+
+    private async Task SignInAsync()
+    {
+        await SignInAsync("admin", "Admin@123");
+        Store("fiscalYears", new[] { new { FYearId = 1, FBsYear = "2082/83", FAdYear = "2025/26" } });
+        Store("officeDetails", new { OfficeId = 1, ApprovedBy = 2 });
+    }
+
+    /// <summary>The stand-in lists sub ledgers from the vouchers' store, so ledgers are saved there.</summary>
+    private async Task SeedLedgersAsync(params (int Id, string Code, string SubLedger)[] ledgers)
+    {
+        foreach (var ledger in ledgers)
+            await Api.CreateClient().PostAsJsonAsync("accounting/api/1/Vouchers/submitvoucher", new { ledger.Id, ledger.Code, ledger.SubLedger });
+    }
+
+    /// <summary>Opens a screen as the app's menus do: by type, with the sub-menu's parameters.</summary>
     private IRenderedComponent<DynamicComponent> Open(Type screen, Dictionary<string, object>? more = null) =>
         Render<DynamicComponent>(p => p.Add(x => x.Type, screen).Add(x => x.Parameters, new Dictionary<string, object>
             { ["SubMenuId"] = SubMenuId, ["ApplicationUrl"] = "accounting", ["MenuUrl"] = "setup" }.Concat(more ?? []).ToDictionary()));
 
-    [Theory]
-    [InlineData(typeof(CashClosingComponent))]
-    [InlineData(typeof(AccountingOverview))]
-    [InlineData(typeof(CustomerSuppliersComponent))]
-    [InlineData(typeof(BanksComponent))]
-    [InlineData(typeof(FiscalYearListComponent))]
-    [InlineData(typeof(VendorEntryComponent))]
-    [InlineData(typeof(VendorTransactionsComponent))]
-    [InlineData(typeof(AccountingSupport))]
-    public async Task Smoke(Type type)
-    {
-        await SignInAsync("admin", "Admin@123");
-        var screen = Open(type);
-        await Task.Delay(1500);
-        Console.WriteLine("#### " + type.Name + ": " + string.Join(", ", Sent) + " | errors: " + string.Join(";", Toasts.Errors));
+    private static Task Set<T>(IRenderedComponent<T> field, Func<T, EventCallback<string>> callback, string value) where T : IComponent =>
+        field.InvokeAsync(() => callback(field.Instance).InvokeAsync(value));
 
+    [Theory]
+    [InlineData(typeof(MainLedgerComponent), "GET /accounting/api/1/Vouchers/mainledgers")]
+    [InlineData(typeof(TrialBalanceComponent), "GET /accounting/api/1/Reports/trialbalance?")]
+    [InlineData(typeof(ProfitLossAcComponent), "GET /accounting/api/1/Reports/profitloss?")]
+    [InlineData(typeof(BalanceSheetComponent), "GET /accounting/api/1/Reports/balancesheet?")]
+    [InlineData(typeof(CustomerSuppliersComponent), "GET /accounting/api/1/Customers/customers")]
+    [InlineData(typeof(AccountingOverview), "GET /accounting/api/1/Reports/dashboardcb?fiscalYearId=1")]
+    [InlineData(typeof(AccountingSupport), "GET /communication/api/1/IssueReports/getissues")]
+    public async Task EachScreenOpensFromItsMenuAndLoadsFromTheApi(Type screen, string request)
+    {
+        await SignInAsync();
+
+        var cut = Open(screen);
+
+        cut.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith(request)));
+        cut.WaitForAssertion(() => Assert.DoesNotContain("class=\"spinner\"", cut.Markup));
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
+    public async Task VoucherFormSavesOnlyABalancedVoucherWithNarration()
+    {
+        await SignInAsync();
+        var api = Api.CreateClient();
+        await SeedLedgersAsync((11, "1001", "Cash"), (12, "4001", "Rent"), (13, "2001", "Bank"));
+        // An unposted voucher, opened for editing so the form does not wait to focus a new one; it
+        // is listed among the ledgers too, so it has a code.
+        var seeded = await api.PostAsJsonAsync("accounting/api/1/Vouchers/submitvoucher", new { MasterId = 0, Code = "J", FYearId = 1, SaveDate = "2082/05/01", Ledgers = Array.Empty<object>() });
+        var masterId = (await seeded.Content.ReadFromJsonAsync<CYRODEX.Shared.Dtos.Response.Response>())!.Id;
+        var cut = Render<VoucherFormComponent>(p => p.Add(c => c.MasterId, masterId));
+        cut.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith("GET /accounting/api/1/Vouchers/subledgers")));
+        var save = () => cut.FindAll("button").Single(b => b.TextContent.Trim() == "Update");
+
+        async Task AddLine(int ledgerId, decimal dr, decimal cr)
+        {
+            var ledger = cut.FindComponent<ScomsDropdownList<int, SubLedgerDto>>();
+            await ledger.InvokeAsync(() => ledger.Instance.SelectedValueChanged.InvokeAsync(ledgerId));
+            foreach (var (label, amount) in new[] { ("Dr Amount", dr), ("Cr Amount", cr) })
+            {
+                var box = cut.FindComponents<ScomsNumericTextBox<decimal>>().Single(b => b.Instance.Label == label);
+                await box.InvokeAsync(() => box.Instance.ValueChanged.InvokeAsync(amount));
+            }
+            cut.FindAll("button").Single(b => b.InnerHtml.Contains("fa-plus")).Click();
+        }
+
+        await AddLine(12, 500, 0);
+        cut.WaitForAssertion(() => Assert.True(save().HasAttribute("disabled")));
+        await AddLine(11, 0, 400);
+        Assert.True(save().HasAttribute("disabled"));
+        await AddLine(13, 0, 100);
+        cut.WaitForAssertion(() => Assert.False(save().HasAttribute("disabled")));
+        Assert.Contains("Five Hundred", cut.FindComponents<ScomsTextBox>().Single(b => b.Instance.Label == "In Words").Instance.Value);
+
+        save().Click();
+        cut.WaitForAssertion(() => Assert.Contains("Please enter narration.", Toasts.Errors));
+        Assert.DoesNotContain(Sent, s => s.StartsWith("POST /accounting/api/1/Vouchers/submitvoucher"));
+
+        await Set(cut.FindComponents<ScomsTextBox>().Single(b => b.Instance.Label?.StartsWith("Narration") == true), b => b.ValueChanged, "Office rent");
+        save().Click();
+
+        cut.WaitForAssertion(() => Assert.Contains("Voucher updated successfully.", Toasts.Successes));
+        var saved = await Api.CreateClient().GetFromJsonAsync<List<VoucherListDto>>("accounting/api/1/Vouchers/vouchers");
+        Assert.Contains(saved!, v => v.Narration == "Office rent" && v.Amount == 500);
+    }
+
+    [Fact]
+    public async Task VoucherListPrintsAVoucherWithTheDefaultTemplateAndOpensItsEvidence()
+    {
+        await SignInAsync();
+        var api = Api.CreateClient();
+        await api.PostAsJsonAsync("accounting/api/1/Vouchers/submitvoucher", new { MasterId = 0, Narration = "Fees", Amount = 900, Ledgers = new[] { new { SubLedger = "Cash", DrAmount = 900 } } });
+        var cut = Open(typeof(VouchersComponent));
+        cut.WaitForAssertion(() => Assert.Single(cut.FindAll("i.fa-file-pdf")));
+
+        cut.Find("i.fa-file-pdf").ParentElement!.Click();
+        cut.WaitForAssertion(() => Assert.Contains("Voucher template is missing, please design the voucher template first, or contact with service provider.", Toasts.Errors));
+
+        await api.PostAsJsonAsync("general/api/1/TemplateDesign/detailsave", new { TemplateType = "Voucher", TemplateMaster = new { MasterId = 1 }, ReceiptTemplate = new[] { new { DetailId = 1 } } });
+        cut.Find("i.fa-file-pdf").ParentElement!.Click();
+
+        cut.WaitForAssertion(() => JSInterop.VerifyInvoke("generateVoucherPdf"));
+        var pdf = JSInterop.VerifyInvoke("generateVoucherPdf");
+        Assert.Equal("Fees", ((VoucherPdfDto)pdf.Arguments[0]!).Narration);
+        Assert.Contains(Sent, s => s.StartsWith("GET /general/api/1/TemplateDesign/defaulttemplate?") && s.Contains("&templateType=Voucher"));
+
+        cut.Find("i.fa-image").ParentElement!.Click();
+        cut.WaitForAssertion(() => Assert.Contains("GET /general/api/1/Storage/fileslistwithmetadata?routeName=Vouchers", Sent));
+    }
+
+    [Theory]
+    [InlineData(VoucherTransactionType.Expenses, VoucherTypes.Payment, 12, 11)]
+    [InlineData(VoucherTransactionType.Income, VoucherTypes.Journal, 11, 12)]
+    public async Task SingleEntryVoucherDebitsAndCreditsByTransactionType(VoucherTransactionType type, VoucherTypes voucherType, int debited, int credited)
+    {
+        await SignInAsync();
+        ScomsConfig.CashAcId = 11;
+        var api = Api.CreateClient();
+        await SeedLedgersAsync((11, "1001", "Cash"), (12, "5001", "Stationery"));
+        var cut = Open(typeof(VouchersComponent));
+        cut.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith("GET /accounting/api/1/Vouchers/vouchers")));
+        cut.Find("button.btn-single").Click();
+
+        var transaction = cut.FindComponent<ScomsDropdownList<VoucherTransactionType, string>>();
+        await transaction.InvokeAsync(() => transaction.Instance.SelectedValueChanged.InvokeAsync(type));
+        var payment = cut.FindComponent<ScomsDropdownList<VoucherPaymentType, string>>();
+        await payment.InvokeAsync(() => payment.Instance.SelectedValueChanged.InvokeAsync(VoucherPaymentType.Cash));
+        var account = cut.FindComponents<ScomsDropdownList<int, SubLedgerDto>>().Single(d => d.Instance.Label == "Account");
+        await account.InvokeAsync(() => account.Instance.SelectedValueChanged.InvokeAsync(12));
+        var amount = cut.FindComponents<ScomsNumericTextBox<decimal>>().Single(b => b.Instance.Label == "Amount");
+        await amount.InvokeAsync(() => amount.Instance.ValueChanged.InvokeAsync(750m));
+        await Set(cut.FindComponents<ScomsTextBox>().Single(b => b.Instance.Label == "Narration"), b => b.ValueChanged, "Paper");
+        cut.FindAll("button").Single(b => b.TextContent.Trim() == "Create").Click();
+
+        cut.WaitForAssertion(() => Assert.Contains("Voucher saved successfully.", Toasts.Successes));
+        var saved = (await api.GetFromJsonAsync<List<VoucherSaveDto>>("accounting/api/1/Vouchers/vouchers"))!.Single(v => v.Narration == "Paper");
+        Assert.Equal(voucherType, saved.VType);
+        Assert.Equal([(debited, 750m, 0m), (credited, 0m, 750m)], saved.Ledgers.Select(l => (l.AccountId, l.DrAmount, l.CrAmount)));
+    }
+
+    [Fact]
+    public async Task BulkEntriesSubmitOnlyWhenDebitsEqualCredits()
+    {
+        await SignInAsync();
+        var api = Api.CreateClient();
+        await SeedLedgersAsync((11, "1001", "Cash"), (12, "4001", "Rent"));
+        var cut = Open(typeof(BulkAccountingEntriesComponent));
+        cut.WaitForAssertion(() => Assert.Equal(4, cut.FindComponents<ScomsNumericTextBox<decimal>>().Count));
+        var amounts = cut.FindComponents<ScomsNumericTextBox<decimal>>();
+        Task Enter(int box, decimal amount) => amounts[box].InvokeAsync(() => amounts[box].Instance.ValueChanged.InvokeAsync(amount));
+
+        await Enter(0, 300);
+        await Enter(3, 200);
+        cut.Find("button.btn-submit").Click();
+        Assert.Contains("Debit and Credit amount should be equal.", Toasts.Errors);
+
+        await Enter(3, 300);
+        cut.Find("button.btn-submit").Click();
+        cut.FindAll("button").Single(b => b.TextContent.Trim() == "Submit" && !b.ClassList.Contains("btn-submit")).Click();
+
+        cut.WaitForAssertion(() => Assert.Contains("Bulk Accounting Entries submitted successfully.", Toasts.Successes));
+        var saved = await api.GetFromJsonAsync<List<VoucherSaveDto>>("accounting/api/1/Vouchers/vouchers");
+        Assert.Contains(saved!, v => v.VType == VoucherTypes.BulkAccountingEntries && v.Amount == 300 && v.Ledgers.Count == 2);
+    }
+
+    [Fact]
+    public async Task FiscalYearsAddTheYearAfterTheLatest()
+    {
+        await SignInAsync();
+        var api = Api.CreateClient();
+        await api.PostAsJsonAsync("general/api/1/FisCalYears/submitfisccalyear", new { FYearId = 0, FBsYear = "2083/2084" });
+        var cut = Open(typeof(FiscalYearListComponent));
+        cut.WaitForAssertion(() => Assert.Contains("2083/2084", cut.Markup));
+
+        cut.Find("button.btn-year").Click();
+        cut.FindAll("button").Single(b => b.TextContent.Trim() == "Add").Click();
+
+        cut.WaitForAssertion(() => Assert.Contains("Fiscal year added successfully", Toasts.Successes));
+        var years = await api.GetFromJsonAsync<List<CYRODEX.Shared.Scoms.DtoForFiscalYear>>("general/api/1/FisCalYears/getallfiscalyears");
+        Assert.Contains(years!, y => y.FBsYear == "2084/2085");
+    }
+
+    [Fact]
+    public async Task CashClosingRejectsAFutureDate()
+    {
+        await SignInAsync();
+        var cut = Open(typeof(CashClosingComponent));
+        cut.WaitForAssertion(() => Assert.Single(Sent, s => s.StartsWith("GET /accounting/api/1/Reports/usertransactions")));
+
+        var date = cut.FindComponent<DatePickerComponent>();
+        await date.InvokeAsync(() => date.Instance.OnSelect.InvokeAsync(NepDate.NepaliDate.Now.AddDays(1).ToString()));
+
+        Assert.Contains("Future date is not allowed. Please select a valid date.", Toasts.Errors);
+        Assert.Single(Sent, s => s.StartsWith("GET /accounting/api/1/Reports/usertransactions"));
+    }
+
+    [Fact]
+    public async Task BankFormChecksTheEmailAndSavesTheBank()
+    {
+        await SignInAsync();
+        var cut = Open(typeof(BanksComponent));
+        cut.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith("GET /accounting/api/1/Banks/banks")));
+        cut.Find("button.btn-add").Click();
+        cut.WaitForAssertion(() => Assert.Contains(cut.FindComponents<ScomsTextBox>(), b => b.Instance.Label == "Bank Name"));
+
+        await Set(cut.FindComponents<ScomsTextBox>().Single(b => b.Instance.Label == "Bank Name"), b => b.ValueChanged, "Nabil Bank");
+        await Set(cut.FindComponents<ScomsTextBox>().Single(b => b.Instance.Label == "Email"), b => b.ValueChanged, "not-an-email");
+        cut.FindAll("button").Single(b => b.TextContent.Trim() == "Save").Click();
+        Assert.Contains("Invalid email address", Toasts.Errors);
+
+        await Set(cut.FindComponents<ScomsTextBox>().Single(b => b.Instance.Label == "Email"), b => b.ValueChanged, "info@nabil.test");
+        cut.FindAll("button").Single(b => b.TextContent.Trim() == "Save").Click();
+
+        cut.WaitForAssertion(() => Assert.Contains("Bank added successfully", Toasts.Successes));
+        var banks = await Api.CreateClient().GetFromJsonAsync<List<BankInfoDto>>("accounting/api/1/Banks/banks");
+        Assert.Contains(banks!, b => b.BankName == "Nabil Bank");
+    }
+
+    [Fact]
+    public async Task VendorProfileAndTransactionsLoadTheVendor()
+    {
+        await SignInAsync();
+        await Api.CreateClient().PostAsJsonAsync("accounting/api/1/Customers/submitcustomer", new { AccountId = 7, Name = "Himal Traders", Type = "3" });
+
+        var profile = Render<VendorProfileComponent>(p => p.Add(c => c.Id, 7).Add(c => c.ApplicationUrl, "accounting").Add(c => c.MenuUrl, "setup"));
+        profile.WaitForAssertion(() => Assert.Contains("Himal Traders", profile.Markup));
+
+        var transactions = Open(typeof(VendorTransactionsComponent), new() { ["VendorId"] = 7, ["CustomerType"] = CustomerTypes.Customer });
+        transactions.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith("GET /accounting/api/1/Reports/subledger?accountId=7&fromDate=2082/04/01")));
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
+    public async Task VendorEntryChecksTheEmail()
+    {
+        await SignInAsync();
+        var cut = Open(typeof(VendorEntryComponent));
+        cut.WaitForAssertion(() => Assert.Contains(cut.FindComponents<ScomsTextBox>(), b => b.Instance.Label == "Email"));
+
+        await Set(cut.FindComponents<ScomsTextBox>().Single(b => b.Instance.Label == "Email"), b => b.ValueChanged, "not-an-email");
+        cut.FindAll("button").Single(b => b.TextContent.Trim() == "Add").Click();
+
+        Assert.Contains("Invalid email address.", Toasts.Errors);
+        Assert.DoesNotContain(Sent, s => s.StartsWith("POST /accounting/api/1/Customers/submitcustomer"));
     }
 }

@@ -1,13 +1,19 @@
 using System.Net.Http.Json;
 using Allevik.Scoms.Auth.Components.Client;
 using Allevik.Scoms.Auth.Components.Roles;
+using Allevik.Scoms.Auth.Components.Overview;
 using Allevik.Scoms.Auth.Components.Support;
+using Allevik.Scoms.Auth.Components.Users;
 using Allevik.Scoms.Shared;
+using Allevik.Scoms.Shared.Services;
 using Allevik.Scoms.Shared.Interface.IssueReport;
 using Allevik.Scoms.Shared.Services.IssueReport;
 using Bunit;
 using CYRODEX.Shared.Dtos.Auth;
+using CYRODEX.Shared.Enum;
+using Microsoft.AspNetCore.Authorization;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.DependencyInjection.Extensions;
 
 namespace Allevik.Scoms.Tests;
 
@@ -15,7 +21,85 @@ public class AuthScreenTests : SignedInScreenTest
 {
     private static readonly Guid Tenant = Guid.Parse("5b0c8e0e-2f4c-4f1e-9a59-3c7d1b2a6e01");
 
-    public AuthScreenTests() => ScomsConfig.ColorPalette ??= new ColorPalette();
+    public AuthScreenTests()
+    {
+        ScomsConfig.ColorPalette ??= new ColorPalette();
+        Services.AddScoped<JsInteropService>();
+        Services.AddScoped<StateContainerService>();
+        Services.RemoveAll<IAuthorizationService>();
+        Services.AddAuthorizationCore();
+        Services.AddCascadingAuthenticationState();
+    }
+
+    [Fact]
+    public async Task UsersListsTheTenantsUsersAndRegistersTheEnteredMobileNumber()
+    {
+        await SignInAsync("admin", "Admin@123");
+
+        var subMenuId = Guid.NewGuid();
+        ScomsConfig.OfficeApplicationsPermissions =
+        [
+            new OfficeApplicationsPermission
+            {
+                Application = new ApplicationDto { Url = "/auth" },
+                ApplicationMenus = [new DtoForMainMenus { Url = "/users", ApplicationSubMenus = [new DtoForSubMenus { SubMenuId = subMenuId,
+                    Actions = [new DtoForActions { Title = "Add User", Function = "OnAddBtnClicked", ButtonClass = "btn-add" }] }] }]
+            }
+        ];
+
+        var screen = Render<UserComponent>(p => p.Add(c => c.SubMenuId, subMenuId).Add(c => c.ApplicationUrl, "auth").Add(c => c.MenuUrl, "users"));
+        screen.WaitForAssertion(() => Assert.Contains("Tara Teacher", screen.Markup));
+        Assert.Contains($"GET /authorization/api/1/Account/userinfoes?tenantId={Tenant}", Sent);
+        screen.Find("button.btn-add").Click();
+        Assert.True(screen.FindAll("button").Single(b => b.TextContent.Trim() == "Register").HasAttribute("disabled"));
+        screen.Find("input[placeholder='Mobile No.']").Input("9811111111");
+        screen.FindAll("button").Single(b => b.TextContent.Trim() == "Register").Click();
+
+        screen.WaitForAssertion(() => Assert.Contains("User registered successfully", Toasts.Successes));
+        Assert.Contains("POST /authorization/api/1/userregister/register", Sent);
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
+    public async Task UsersFilterByUserTypeAndDeviceTypeTogether()
+    {
+        await SignInAsync("admin", "Admin@123");
+
+        var screen = Render<UserComponent>();
+        screen.WaitForAssertion(() => Assert.Contains("Tara Teacher", screen.Markup));
+        screen.Find("input[placeholder='User Type']").Click();
+        screen.FindAll("li").First(li => li.TextContent.Trim() == "Parent").Click();
+        Assert.Contains("Pawan Parent", screen.Markup);
+        Assert.DoesNotContain("Tara Teacher", screen.Markup);
+
+        screen.Find("input[placeholder='Device Type']").Click();
+        screen.FindAll("li").First(li => li.TextContent.Trim() == "Android").Click();
+        Assert.DoesNotContain("Pawan Parent", screen.Markup);
+    }
+
+    [Fact]
+    public async Task UserActivityOpensTheActivityReportOfTheRowsUser()
+    {
+        await SignInAsync("admin", "Admin@123");
+
+        var screen = Render<UserComponent>(p => p.Add(c => c.ShowStaticActions, true));
+        screen.WaitForAssertion(() => screen.FindAll("tr").First(r => r.TextContent.Contains("Tara Teacher"))
+            .QuerySelectorAll("button").First(b => b.InnerHtml.Contains("fa-history")).Click());
+        screen.WaitForAssertion(() => Assert.Contains("Activity Report of Tara Teacher", screen.Markup));
+        Assert.Contains("GET /authorization/api/1/Reports/activity?userName=9800000002", Sent);
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
+    public async Task UserOverviewAsksForTheTenantsCounts()
+    {
+        await SignInAsync("admin", "Admin@123");
+
+        var screen = Render<UserOverview>();
+        screen.WaitForAssertion(() => Assert.Contains("Total Parents", screen.Markup));
+        Assert.Contains($"GET /authorization/api/1/Reports/overview?tenantId={Tenant}", Sent);
+        Assert.Empty(Toasts.Errors);
+    }
 
     [Fact]
     public async Task ClientFormStopsAtTheFirstMissingRequiredField()
@@ -80,5 +164,75 @@ public class AuthScreenTests : SignedInScreenTest
         screen.WaitForAssertion(() => Assert.Contains("User added to role successfully", Toasts.Successes));
         var saved = await Api.CreateClient().GetFromJsonAsync<List<TenantUserRolesDto>>($"authorization/api/1/TenantRoleUsers/gettenantroleusers?tenantId={Tenant}&roleId={role}");
         Assert.Equal(Guid.Parse("0f5a7c1e-1111-4a5b-9c01-000000000002"), Assert.Single(saved!).UserId);
+    }
+
+    [Fact]
+    public async Task RolesRefuseARestrictedNameAndAddTheNewRole()
+    {
+        ScomsConfig.RestrictedRoles = ["Super Admin", "Orgn Admin"];
+        await SignInAsync("admin", "Admin@123");
+
+        var screen = Render<RolesComponent>(p => p.Add(c => c.ShowStaticActions, true));
+        screen.WaitForAssertion(() => Assert.Contains($"GET /authorization/api/1/TenantRoles/gettenantroles?tenantId={Tenant}", Sent));
+        screen.FindAll("button").First(b => b.InnerHtml.Contains("fa-plus")).Click();
+        screen.Find("input[placeholder='Role Name']").Input("orgn admin");
+        screen.FindAll("button").Single(b => b.TextContent.Trim() == "Add").Click();
+        Assert.StartsWith("Unable to create default roles", Assert.Single(Toasts.Errors));
+
+        screen.Find("input[placeholder='Role Name']").Input("Accountant");
+        screen.FindAll("button").Single(b => b.TextContent.Trim() == "Add").Click();
+        screen.WaitForAssertion(() => Assert.Contains("Accountant", screen.Find("table").TextContent));
+        Assert.Contains("Role added successfully", Toasts.Successes);
+    }
+
+    [Fact]
+    public async Task RolePermissionsShowTheProductsMenusAndSaveForTheRole()
+    {
+        ScomsConfig.RestrictedRoles = ["Super Admin", "Orgn Admin"];
+        ScomsConfig.CurrentProductId = Guid.NewGuid().ToString();
+        await SignInAsync("admin", "Admin@123");
+        await Api.CreateClient().PostAsJsonAsync("authorization/api/1/TenantRoles/createtenantrole",
+            new TenantRolesDto { RoleName = "Clerk", TenantId = Tenant, IsActive = true, UpdatedDate = DateTime.UtcNow });
+
+        var screen = Render<RolesComponent>(p => p.Add(c => c.ShowStaticActions, true));
+        screen.WaitForAssertion(() => screen.FindAll("tr").First(r => r.TextContent.Contains("Clerk"))
+            .QuerySelectorAll("button").First(b => b.InnerHtml.Contains("fa-shield-alt")).Click());
+        screen.WaitForAssertion(() => Assert.Contains("Human Resource", screen.Markup));
+        screen.FindAll("button").Single(b => b.TextContent.Trim() == "Save").Click();
+
+        screen.WaitForAssertion(() => Assert.Contains("Permission updated successfully", Toasts.Successes));
+        Assert.Contains("POST /authorization/api/1/Permissions/savepermissions", Sent);
+    }
+
+    [Fact]
+    public async Task RoleUsersSetupOpensTheUsersOfTheClickedRole()
+    {
+        ScomsConfig.RestrictedRoles = ["Super Admin", "Orgn Admin"];
+        await SignInAsync("admin", "Admin@123");
+        await Api.CreateClient().PostAsJsonAsync("authorization/api/1/TenantRoles/createtenantrole",
+            new TenantRolesDto { RoleName = "Librarian", TenantId = Tenant, IsActive = true, UpdatedDate = DateTime.UtcNow });
+
+        var screen = Render<RoleUsersSetup>();
+        screen.WaitForAssertion(() => screen.FindAll("tr").First(r => r.TextContent.Contains("Librarian")).Click());
+
+        screen.WaitForAssertion(() => Assert.Contains("Users of Librarian", screen.Markup));
+        Assert.Contains(Sent, s => s.StartsWith("GET /authorization/api/1/TenantRoleUsers/gettenantroleusers?"));
+    }
+
+    [Fact]
+    public async Task TenantTransactionsListTheTenantsTransactionsWithInvoicesInBlue()
+    {
+        ScomsConfig.DevTenantId = Guid.NewGuid().ToString();
+        ScomsConfig.FiscalYearId = 1;
+        await SignInAsync("admin", "Admin@123");
+        foreach (var (no, type) in new[] { ("INV-7", TenantTransactionType.Invoice), ("RCPT-7", TenantTransactionType.Payment) })
+            await Api.CreateClient().PostAsJsonAsync("authorization/api/1/TenantTransactions/generateinvoice",
+                new DtoForClientTransaction { TenantId = Tenant, FiscalId = 1, InvoiceNo = no, TransactionType = type, DrAmount = 1000 });
+
+        var screen = Render<TenantTransactionsComponent>(p => p.Add(c => c.TenantId, Tenant));
+        screen.WaitForAssertion(() => Assert.Contains("RCPT-7", screen.Markup));
+        Assert.Contains($"GET /authorization/api/1/TenantTransactions/transactions?tenantId={Tenant}&fiscalId=1", Sent);
+        Assert.Contains("#f0f8ff", screen.FindAll("tr").Single(r => r.TextContent.Contains("INV-7")).GetAttribute("style"));
+        Assert.Contains("#E0FFE0", screen.FindAll("tr").Single(r => r.TextContent.Contains("RCPT-7")).GetAttribute("style"));
     }
 }

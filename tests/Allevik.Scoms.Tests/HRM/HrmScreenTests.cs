@@ -1,20 +1,126 @@
 using System.Net.Http.Json;
+using System.Text.Json;
+using Allevik.Scoms.HRM.Components.Attendance;
+using Allevik.Scoms.HRM.Components.LeaveApproval;
+using Allevik.Scoms.HRM.Components.LeaveRequestTracker;
+using Allevik.Scoms.HRM.Components.Overview;
+using Allevik.Scoms.HRM.Components.Print;
+using Allevik.Scoms.HRM.Components.Profile;
+using Allevik.Scoms.HRM.Components.Report;
 using Allevik.Scoms.HRM.Components.Setup;
+using Allevik.Scoms.HRM.Components.StaffFundAllowance;
+using Allevik.Scoms.HRM.Components.Support;
+using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Components.Button;
+using Allevik.Scoms.Shared.Components.Calendar;
+using Allevik.Scoms.Shared.Components.DropdDownList;
+using Allevik.Scoms.Shared.Components.Radio;
+using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Services;
 using Bunit;
+using CYRODEX.Shared.Dtos.Auth;
+using CYRODEX.Shared.Enum;
 using CYRODEX.Shared.Scoms;
+using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace Allevik.Scoms.Tests;
 
 public class HrmScreenTests : SignedInScreenTest
 {
+    private static readonly Guid SubMenuId = Guid.NewGuid();
+
     public HrmScreenTests()
     {
         Services.AddScoped<JsInteropService>();
         Services.AddScoped<StateContainerService>();
         Services.AddScoped<StaffGridStateHandler>();
+        Services.AddScoped<BarCodeService>();
+        // The leave request screen builds its client from IHttpClientHelper: here, over the API stand-in.
+        Services.AddScoped<IHttpClientHelper>(s => new StandInClients(s.GetRequiredService<HttpClient>()));
+        ScomsConfig.ColorPalette ??= new ColorPalette();
+        ScomsConfig.WeekDays = ["Sun", "Mon", "Tue", "Wed", "Thu", "Fri", "Sat"];
+        ScomsConfig.OfficeId = 1;
+        ScomsConfig.UserYear = 1;
+        ScomsConfig.VOfficeId = 1;
+        // The master data of the office (levels, departments...) comes from the API stand-in, as in the app.
+        Services.AddScoped<MasterDataService>();
+        Services.AddScoped(s => WithOneLevel.Over(s.GetRequiredService<MasterDataService>()));
+        JSInterop.Setup<IEnumerable<string>>("eval", _ => true).SetResult([]);
+        ScomsConfig.OfficeApplicationsPermissions =
+        [
+            new OfficeApplicationsPermission
+            {
+                Application = new ApplicationDto { Url = "/hr", Key = "hr" },
+                ApplicationMenus = [new DtoForMainMenus { Url = "/staffprofile", Key = "staffProfile", IsActive = true, ShowInNavMenu = true,
+                    ApplicationSubMenus = [new DtoForSubMenus { SubMenuId = SubMenuId, IsActive = true,
+                        Actions = [new DtoForActions { Title = "Request Leave", Function = "OnAddBtnClickedAsync" }],
+                        OperationPermissions = [PermissionType.Read, PermissionType.View, PermissionType.Update, PermissionType.Delete] }] }]
+            }
+        ];
+    }
+
+    private async Task SignInAsAdminAsync()
+    {
+        await SignInAsync("admin", "Admin@123");
+        // Stored as the app stores them: typed, so the nested members keep their own names.
+        Store("orgnInfo", Login.Deserialize<DtosForOrgnAuthResponse>(JsonSerializerOptions.Web));
+        Store("officeId", 1);
+        Store("userYear", 1);
+        Store("years", Login["Years"].Deserialize<List<DtoForYear>>(JsonSerializerOptions.Web));
+        Store("officeDetails", new DtoForOfficeDetail { OfficeId = 1, Name = "Main Campus", TypeId = AcademicOfficeType.School });
+        var api = Api.CreateClient();
+        Store("studentClasses", await api.GetFromJsonAsync<List<DtoForStudentClasses>>("general/api/1/StudentClasses/getclasses"));
+        Store("studentSections", await api.GetFromJsonAsync<List<DtoForStudentSection>>("general/api/1/StudentSections/getsections"));
+    }
+
+    private IRenderedComponent<DynamicComponent> Open(Type screen, Dictionary<string, object>? more = null) =>
+        Render<DynamicComponent>(p => p.Add(x => x.Type, screen).Add(x => x.Parameters, new Dictionary<string, object>
+            { ["SubMenuId"] = SubMenuId, ["ApplicationUrl"] = "hr", ["MenuUrl"] = "staffprofile" }
+            .Concat(more ?? []).Where(kv => screen.GetProperty(kv.Key)?.IsDefined(typeof(ParameterAttribute), true) == true).ToDictionary()));
+
+    /// <summary>Each screen, opened as the staff menu opens it, loads its data from the API.</summary>
+    [Theory]
+    [InlineData(typeof(EmployeeFormComponent), "GET /allevikhrm/api/1/EmployeeInfo/employeeinfobyid?employeeid=2")]
+    [InlineData(typeof(EmployeeCalendar), "GET /allevikhrm/api/1/StaffAttendance/staffattendances?staffId=2")]
+    [InlineData(typeof(EmployeeRoleComponent), "GET /authorization/api/1/Account/scomsuserroles?scomsStaffId=2")]
+    [InlineData(typeof(EmployeeGpsLocationComponent), "GET /allevikhrm/api/1/EmployeeInfo/staffbusroutes?staffId=2")]
+    [InlineData(typeof(EmployeeScheduleComponent), "GET /allevikhrm/api/1/EmployeeSchedule/getemployeeschedule?staffId=2")]
+    [InlineData(typeof(EmployeeOffices), "GET /general/api/1/UserOffice/getuseroffices?scomsUserId=2")]
+    [InlineData(typeof(EmployeeCompensationComponent), "GET /allevikhrm/api/1/Compensations/salarymain?staffId=2")]
+    [InlineData(typeof(EmployeeDocumentsComponent), "GET /allevikhrm/api/1/Documents/staffdocuments?")]
+    [InlineData(typeof(EmployeeOvertimeComponent), "GET /allevikhrm/api/1/StaffConfiguration/")]
+    [InlineData(typeof(DesignationComponent), "GET /allevikhrm/api/1/Designations/designations")]
+    [InlineData(typeof(LeaveTypeSetupComponent), "GET /general/api/1/LeaveType/leavetypes")]
+    [InlineData(typeof(LeaveConfigurationComponent), "GET /general/api/1/LeaveConfigurations/configurations?yearId=1")]
+    [InlineData(typeof(EmployeeLeaveRequestComponent), "GET /general/api/1/LeaveRequest/")]
+    [InlineData(typeof(EmployeeLeaveApprovalComponent), "GET /general/api/1/LeaveRequest/getleaverequestsbydaterangeandapprover?")]
+    [InlineData(typeof(EmployeeLeaveRecordsComponent), "GET /general/api/1/LeaveRequest/applicableleaves?userId=2&requesterType=Employee")]
+    [InlineData(typeof(LeaveRequestTrackerComponent), "GET /general/api/1/LeaveRequest/getleaverequestsbydaterange?")]
+    [InlineData(typeof(EmployeeAttendanceSubmissionComponent), "GET /allevikhrm/api/1/StaffAttendance/dailyattendance?todayDate=")]
+    [InlineData(typeof(EmployeeAttendanceReportComponent), "GET /allevikhrm/api/1/StaffAttendance/attendances?")]
+    [InlineData(typeof(BasicSalarySetupComponent), "GET /allevikhrm/api/1/Compensations/basesalaries")]
+    [InlineData(typeof(SalaryConfigurationComponent), "GET /allevikhrm/api/1/Compensations/salarylist?officeId=1")]
+    [InlineData(typeof(AllowanceComponent), "GET /allevikhrm/api/1/FundAllowances/list")]
+    [InlineData(typeof(EmployeeFundAllowanceComponent), "GET /allevikhrm/api/1/FundAllowances/getfundallowancebystaff?staffId=2")]
+    [InlineData(typeof(StaffFundAllowanceComponent), "GET /allevikhrm/api/1/FundAllowances/list")]
+    [InlineData(typeof(IncomeTaxLimitComponent), "GET /allevikhrm/api/1/StaffConfiguration/getincometaxlimit?yearId=1")]
+    [InlineData(typeof(ClassTeacherComponent), "GET /allevikhrm/api/1/Assignment/teacherassignments?yearid=1&staffid=2")]
+    [InlineData(typeof(ClassTeacherSetupComponent), "GET /allevikhrm/api/1/Assignment/teacherassignments?yearid=1&staffid=0")]
+    [InlineData(typeof(TeacherSubjectsComponent), "GET /allevikhrm/api/1/EmployeeInfo/getteachersubjects?staffId=2&officeId=1&ayearId=1")]
+    [InlineData(typeof(ExtraClassComponent), "GET /allevikhrm/api/1/StaffConfiguration/")]
+    [InlineData(typeof(StaffEnrollmentReportComponent), "GET /pos/api/1/UgcReport/getstaffenrollmentreport?officeId=1&staffSummaryType=GroupWise")]
+    [InlineData(typeof(HrmOverviewComponent), "GET /allevikhrm/api/1/Overview/overview")]
+    [InlineData(typeof(HrmSupportComponent), "GET /communication/api/1/IssueReports/getissues")]
+    public async Task ScreenLoadsItsData(Type screen, string request)
+    {
+        await SignInAsAdminAsync();
+
+        Open(screen, new() { ["EmployeeId"] = 2, ["StaffId"] = screen == typeof(EmployeeCalendar) ? "2" : 2, ["Id"] = 2, ["ShowStaticActions"] = true, ["PageSize"] = 10 });
+
+        await Task.Delay(200);
+        Assert.Contains(Sent, s => s.StartsWith(request));
+        Assert.Empty(Toasts.Errors);
     }
 
     [Fact]
@@ -24,7 +130,7 @@ public class HrmScreenTests : SignedInScreenTest
 
         var screen = Render<DepartmentComponent>(p => p.Add(c => c.ShowStaticActions, true).Add(c => c.PageSize, 10));
         screen.WaitForAssertion(() => Assert.Contains("GET /allevikhrm/api/1/Departments/departments", Sent));
-        await ClickAsync(screen, "Add Department");
+        Click(screen, "Add Department");
         screen.WaitForAssertion(() => Assert.NotEmpty(screen.FindAll("input[placeholder='Department Name']")));
         screen.Find("input[placeholder='Department Name']").Input("Science");
         screen.FindAll("button").Single(b => b.TextContent.Trim() == "Add").Click();
@@ -34,7 +140,184 @@ public class HrmScreenTests : SignedInScreenTest
         Assert.Contains(saved!, x => x.DepartmentName == "Science");
     }
 
-    /// <summary>Clicks the screen's button of that title (through its own OnClick).</summary>
-    private static Task ClickAsync(IRenderedComponent<Microsoft.AspNetCore.Components.IComponent> screen, string title) =>
-        screen.InvokeAsync(() => screen.FindComponents<ScomsButton>().First(b => b.Instance.Title == title).Instance.OnClick.InvokeAsync());
+    [Fact]
+    public async Task EmployeeFormAsksForTheFirstNameFirst()
+    {
+        await SignInAsAdminAsync();
+
+        var form = Render<EmployeeFormComponent>(p => p.Add(c => c.DialogTitle, "Add Staff"));
+        form.WaitForAssertion(() => Assert.Contains(form.FindComponents<ScomsButton>(), b => b.Instance.ChildContent != null));
+        form.FindComponents<ScomsButton>()[1].Find("button").Click();
+
+        Assert.Equal(["First Name is required"], Toasts.Errors);
+        Assert.DoesNotContain(Sent, s => s.StartsWith("POST"));
+    }
+
+    [Fact]
+    public async Task LeaveRequestKeepsItsDatesInOrderAndIsSubmittedAsPending()
+    {
+        await SignInAsAdminAsync();
+        var screen = Open(typeof(EmployeeLeaveRequestComponent), new() { ["EmployeeId"] = 2 });
+        screen.WaitForAssertion(() => Assert.NotEmpty(screen.FindComponents<ScomsButton>()));
+        Click(screen, "Request Leave");
+        screen.WaitForAssertion(() => Assert.Equal(2, screen.FindComponents<DatePickerComponent>().Count));
+        var (from, to) = (screen.FindComponents<DatePickerComponent>()[0], screen.FindComponents<DatePickerComponent>()[1]);
+        var today = NepDate.NepaliDate.Now;
+
+        await screen.InvokeAsync(() => to.Instance.OnSelect.InvokeAsync(today.AddDays(-1).ToString()));
+        Assert.Equal(["To date should be greater than or equal to From date."], Toasts.Errors);
+        await screen.InvokeAsync(() => to.Instance.OnSelect.InvokeAsync(today.AddDays(2).ToString()));
+        await screen.InvokeAsync(() => from.Instance.OnSelect.InvokeAsync(today.AddDays(3).ToString()));
+        Assert.Equal("From date should be less than or equal to To date.", Toasts.Errors[^1]);
+
+        await screen.InvokeAsync(() => screen.FindComponent<ScomsDropdownList<int, CYRODEX.Shared.HRM.Leave.DtoForLeaveType>>().Instance.SelectedValueChanged.InvokeAsync(1));
+        screen.Find("textarea").Input("Family function");
+        screen.FindAll("button").Single(b => b.TextContent.Trim() == "Submit").Click();
+
+        screen.WaitForAssertion(() => Assert.Contains("Leave request submitted successfully.", Toasts.Successes));
+        var saved = await Api.CreateClient().GetFromJsonAsync<List<CYRODEX.Shared.HRM.Leave.DtoForLeaveRequest>>("general/api/1/LeaveRequest/getleaverequests");
+        var request = Assert.Single(saved!);
+        Assert.Equal((LeaveStatus.Pending, RequesterType.Employee, 2, today.ToString(), today.AddDays(2).ToString()),
+            (request.RequestStatus, request.Requester, request.RequesterId, request.FromDate, request.ToDate));
+    }
+
+    [Fact]
+    public async Task PaySlipAddsUpTheMonthsIncomeAndTheYearToDate()
+    {
+        await SignInAsAdminAsync();
+        var api = Api.CreateClient();
+        foreach (var line in new object[]
+        {
+            new { id = 71, smId = 7, staffId = 2, yearMonth = "2082/05", accountName = "Basic Salary", drAmount = 50000, tillYear = 250000 },
+            new { id = 72, smId = 7, staffId = 2, yearMonth = "2082/05", accountName = "Dearness Allowance", drAmount = 5000, tillYear = 25000 },
+            new { id = 73, smId = 7, staffId = 2, yearMonth = "2082/05", accountName = "Provident Fund", crAmount = 5000, tillYear = 25000 },
+        })
+            await api.PostAsJsonAsync("allevikhrm/api/1/Compensations/generatesalary", line);
+        var pdf = JSInterop.Setup<string>("htmlStringToPdf", _ => true);
+        pdf.SetResult("");
+
+        // As on a phone: the month list instead of the month grid, whose row selection needs a rendered grid.
+        ScomsConfig.IsMobileDevice = true;
+        try
+        {
+            var screen = Open(typeof(EmployeeCompensationComponent), new() { ["EmployeeId"] = 2, ["ShowStaticActions"] = true });
+            screen.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith("GET /allevikhrm/api/1/Compensations/staffytdsalary?staffId=2&smId=7")));
+            Click(screen, "Export to PDF");
+        }
+        finally { ScomsConfig.IsMobileDevice = false; }
+
+        var html = Assert.Single(pdf.Invocations).Arguments[0] as string;
+        Assert.Matches(@"Gross Pay</td>\s*<td[^>]*>55000</td>", html);
+        Assert.Matches(@"<td[^>]*>275000</td>", html);
+        Assert.Matches(@"Provident Fund</td>\s*<td[^>]*>5000</td>", html);
+    }
+
+    [Fact]
+    public async Task LeaveAppliedForMoreDaysThanTheBalanceIsFlagged()
+    {
+        await SignInAsAdminAsync();
+        await Api.CreateClient().PostAsJsonAsync("general/api/1/LeaveRequest/submitleaverequest",
+            new { id = 9, typeId = 3, leaveType = "Sick Leave", balance = 2, userId = 2, requesterType = "Employee" });
+        var screen = Open(typeof(EmployeeLeaveRecordsComponent), new() { ["EmployeeId"] = 2 });
+        screen.WaitForAssertion(() => Assert.Contains("Sick Leave", screen.Markup));
+
+        screen.FindComponents<ScomsButton>()[0].Find("button").Click();
+        await screen.InvokeAsync(() => screen.FindComponent<ScomsDropdownList<int, CYRODEX.Shared.HRM.Leave.DtoForApplicableLeaves>>().Instance.SelectedValueChanged.InvokeAsync(3));
+        // From today to the day after tomorrow: three days against a balance of two.
+        await screen.InvokeAsync(() => screen.FindComponents<DatePickerComponent>()[1].Instance.OnSelect.InvokeAsync(NepDate.NepaliDate.Now.AddDays(2).ToString()));
+        screen.Find("textarea").Input("Fever");
+        screen.FindAll("button").Single(b => b.TextContent.Trim() == "Submit").Click();
+
+        screen.WaitForAssertion(() => Assert.Contains("You don't have enough leave balance. Your available leave balance is 2days.", Toasts.Errors));
+    }
+
+    [Fact]
+    public async Task ApproverApprovesAPendingLeaveWithRemarks()
+    {
+        var requestId = Guid.NewGuid();
+        await SignInAsAdminAsync();
+        var today = NepDate.NepaliDate.Now;
+        var api = Api.CreateClient();
+        await api.PostAsJsonAsync("general/api/1/LeaveRequest/submitleaverequest", new { requestId, requesterName = "Tara Teacher", requesterId = 1,
+            requestStatus = LeaveStatus.Pending, fromDate = new NepDate.NepaliDate(today.Year, today.Month, 1).ToString(), toDate = today.ToString() });
+        var screen = Open(typeof(EmployeeLeaveApprovalComponent));
+        screen.WaitForAssertion(() => Assert.Contains("Tara Teacher", screen.Markup));
+
+        Click(screen, "Update Leave Status");
+        await screen.InvokeAsync(() => screen.FindComponent<ScomsRadioGroup<LeaveStatus>>().Instance.SelectedOptionChanged.InvokeAsync(LeaveStatus.Approved));
+        screen.Find("textarea").Input("Enjoy");
+        screen.FindAll("button").Single(b => b.TextContent.Trim() == "Submit").Click();
+
+        screen.WaitForAssertion(() => Assert.Contains("Leave response submitted successfully.", Toasts.Successes));
+        var saved = await api.GetFromJsonAsync<CYRODEX.Shared.HRM.Leave.DtoForLeaveRequest>($"general/api/1/LeaveRequest/getleaverequest?requestId={requestId}");
+        Assert.Equal((LeaveStatus.Approved, "Enjoy", 2), (saved!.RequestStatus, saved.ReviewedRemarks, saved.ReviewedBy));
+    }
+
+    [Fact]
+    public async Task MonthlyAttendanceMarksEachDayByTheInitialOfItsStatus()
+    {
+        await SignInAsAdminAsync();
+        var month = ((Months)NepDate.NepaliDate.Now.Month).ToString();
+        await Api.CreateClient().PostAsJsonAsync("allevikhrm/api/1/StaffAttendance/leaverecords", new
+        {
+            id = 5, month, year = 2082, officeId = 1,
+            attendanceReport = new
+            {
+                date = new[] { "2082/08/01", "2082/08/02" },
+                attendances = new[] { new { fullName = "Asha Admin", presentDays = 1, absentDays = 1, attendanceStatus = new[]
+                {
+                    new { status = "Present", inTime = "2025-11-17T04:15:00", outTime = "2025-11-17T11:15:00", totalHours = 7.0 },
+                    new { status = "Absent", inTime = "", outTime = "", totalHours = 0.0 },
+                } } },
+            },
+        });
+
+        var screen = Open(typeof(EmployeesMonthlyAttendanceReportComponent));
+
+        screen.WaitForAssertion(() => Assert.Contains(Sent, s => s == $"GET /allevikhrm/api/1/StaffAttendance/monthlyattendance?month={month}&year=2082&officeId=1"));
+        Assert.Empty(Toasts.Errors);
+        var days = screen.FindAll("td[title]");
+        Assert.Equal([("Present", "P", ""), ("Absent", "A", "#FFEBEB")],
+            days.Select(d => (d.GetAttribute("title"), d.TextContent, d.GetAttribute("style")!.Replace("background-color:", "").Trim())));
+    }
+
+    [Fact]
+    public async Task BirthdaysAreListedByMonthAndDayOfBirth()
+    {
+        await SignInAsAdminAsync();
+        var api = Api.CreateClient();
+        await api.PostAsJsonAsync("allevikhrm/api/1/EmployeeInfo/submitemployeeinfo", new { staffId = 1, firstName = "Tara", lastName = "Teacher", displayName = "Tara Teacher", officeId = 1, dob = "2045/05/20" });
+        await api.PostAsJsonAsync("allevikhrm/api/1/EmployeeInfo/submitemployeeinfo", new { staffId = 2, firstName = "Asha", lastName = "Admin", displayName = "Asha Admin", officeId = 1, dob = "2050/05/03" });
+
+        var screen = Open(typeof(StaffBirthdayComponent));
+
+        screen.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith("GET /allevikhrm/api/1/EmployeeInfo/employeesbirthday?fromDate=")));
+        Assert.Empty(Toasts.Errors);
+        Assert.InRange(screen.Markup.IndexOf("2050/05/03"), 0, screen.Markup.IndexOf("2045/05/20"));
+    }
+
+    /// <summary>Clicks the screen's button of that title.</summary>
+    private static void Click(IRenderedComponent<IComponent> screen, string title) =>
+        screen.FindComponents<ScomsButton>().First(b => b.Instance.Title == title).Find("button").Click();
+
+    /// <summary>The stand-in's seed has no class levels: one level of the office's type, the rest from the API.</summary>
+    public class WithOneLevel : System.Reflection.DispatchProxy
+    {
+        private IMasterDataService inner = default!;
+        public static IMasterDataService Over(IMasterDataService inner)
+        {
+            var proxy = Create<IMasterDataService, WithOneLevel>();
+            ((WithOneLevel)(object)proxy).inner = inner;
+            return proxy;
+        }
+        protected override object? Invoke(System.Reflection.MethodInfo? method, object?[]? args) =>
+            method!.Name == nameof(IMasterDataService.GetLevelsAsync)
+                ? Task.FromResult(new List<DtoForLevels> { new() { LevelId = 1, LevelName = "Primary", TypeId = AcademicOfficeType.School } })
+                : method.Invoke(inner, args);
+    }
+
+    private sealed class StandInClients(HttpClient client) : IHttpClientHelper
+    {
+        public Task<HttpClient> GetHttpClient(Allevik.Scoms.Shared.Enums.Apis apis) => Task.FromResult(client);
+    }
 }

@@ -4,6 +4,7 @@ using Allevik.Scoms.Shared.Services;
 using Allevik.Scoms.Inventory.Components.Issue;
 using Allevik.Scoms.Inventory.Components.Items;
 using Allevik.Scoms.Inventory.Components.Performa;
+using Allevik.Scoms.Inventory.Components.Purchase;
 using Allevik.Scoms.Inventory.Components.Reports;
 using Allevik.Scoms.Inventory.Components.Sales;
 using Allevik.Scoms.Inventory.Components.Setup;
@@ -14,6 +15,7 @@ using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Shared.Enum;
 using CYRODEX.Shared.ScomsInventory;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace Allevik.Scoms.Tests;
@@ -45,13 +47,15 @@ public class InventoryScreenTests : SignedInScreenTest
         Render<DynamicComponent>(p => p.Add(x => x.Type, screen).Add(x => x.Parameters, new Dictionary<string, object>
             { ["SubMenuId"] = SubMenuId, ["ApplicationUrl"] = "inventory", ["MenuUrl"] = "setup" }));
 
-    private async Task<int> SeedAsync(string path, object record)
-    {
-        var answer = await Api.CreateClient().PostAsJsonAsync(path, record);
-        return (await answer.Content.ReadFromJsonAsync<Response>())!.Id;
-    }
+    private async Task SeedAsync(string path, object record) =>
+        (await Api.CreateClient().PostAsJsonAsync(path, record)).EnsureSuccessStatusCode();
 
-    private record Response(bool IsSuccess, int Id);
+    /// <summary>Clicks the item in the stock list and waits until the screen has added its line.</summary>
+    private static async Task PickAsync<T>(IRenderedComponent<T> cut, string item) where T : IComponent
+    {
+        cut.WaitForAssertion(() => Assert.Single(cut.FindAll("tr"), r => r.TextContent.Contains(item)));
+        await cut.InvokeAsync(() => cut.FindAll("tr").Single(r => r.TextContent.Contains(item)).ClickAsync(new MouseEventArgs()));
+    }
 
     /// <summary>The number boxes of the entered line of that item (the stock list beside it has none).</summary>
     private static AngleSharp.Dom.IElement[] Line<T>(IRenderedComponent<T> cut, string item) where T : IComponent =>
@@ -68,9 +72,11 @@ public class InventoryScreenTests : SignedInScreenTest
     [InlineData(typeof(ItemsBulkRateComponent), "GET /pos/api/1/ItemsRate/getbulkrates")]
     [InlineData(typeof(StockComponent), "GET /pos/api/1/Stock/getstockssummary?startDate=")]
     [InlineData(typeof(PerformaComponent), "POST /pos/api/1/Performa/getperformamasters")]
+    [InlineData(typeof(PurchaseComponent), "POST /pos/api/1/Purchase/getpurchasemasters")]
+    [InlineData(typeof(SalesComponent), "POST /pos/api/1/Sales/getsalesmasters")]
     [InlineData(typeof(IssueComponent), "GET /pos/api/1/Issue/getissuemasters?fromDate=")]
     [InlineData(typeof(InventoryMaterializedViewReportComponent), "POST /pos/api/1/InventoryReport/getmaterializedviews")]
-    [InlineData(typeof(InventorySupportComponent), "GET /communication/api/1/IssueReports/userissues")]
+    [InlineData(typeof(InventorySupportComponent), "GET /communication/api/1/IssueReports/getissues")]
     public async Task EachScreenOpensFromItsMenuAndLoadsFromTheApi(Type screen, string request)
     {
         await SignInAsync("admin", "Admin@123");
@@ -106,22 +112,19 @@ public class InventoryScreenTests : SignedInScreenTest
         await SignInAsync("admin", "Admin@123");
         await SeedAsync("allevikhrm/api/1/Departments/submitdepartment", new { DepartmentID = 4, DepartmentName = "Science" });
         await SeedAsync("pos/api/1/Item/submititem", new DtoForItems { ItemsId = 9, ItemsName = "Chalk", PurchaseRate = 40, SalesRate = 50, Stock = 10 });
-        var closed = new List<bool>();
 
-        var cut = Render<CreateIssueComponent>(p => p.Add(x => x.CloseDialog, (bool saved) => closed.Add(saved)));
-        cut.WaitForAssertion(() => cut.FindAll("tr").Single(r => r.TextContent.Contains("Chalk")).Click());
+        var cut = Render<CreateIssueComponent>();
+        await PickAsync(cut, "Chalk");
         cut.WaitForAssertion(() => Assert.Contains("Net Amount: 40", cut.Markup));
         Line(cut, "Chalk")[0].Input("3");
         Assert.Contains("Net Amount: 120", cut.Markup);
         Assert.True(cut.Find("button.btn-primary").HasAttribute("disabled"));
 
         cut.Find("input[placeholder='Department']").Click();
-        cut.FindAll("li.dropdown-li").Single(li => li.TextContent.Contains("Science")).Click();
+        cut.WaitForAssertion(() => cut.FindAll("li.dropdown-li").Single(li => li.TextContent.Contains("Science")).Click());
         cut.Find("button.btn-primary").Click();
 
-        cut.WaitForAssertion(() => Assert.Equal("", string.Join("|", Toasts.Errors.Where(e => !e.StartsWith("Returned")))));
-        cut.WaitForAssertion(() => Assert.Equal([true], closed), TimeSpan.FromSeconds(2)); 
-        Assert.Contains("Issue submitted successfully", Toasts.Successes);
+        cut.WaitForAssertion(() => Assert.Contains("Issue submitted successfully", Toasts.Successes));
         var saved = await Api.CreateClient().GetFromJsonAsync<List<DtoForIssueMasters>>("pos/api/1/Issue/getissuemasters");
         Assert.Contains(saved!, x => x.DepartmentId == 4 && x.Amount == 120 && x.Remarks == "Issue to Science");
     }
@@ -133,7 +136,7 @@ public class InventoryScreenTests : SignedInScreenTest
         await SeedAsync("pos/api/1/Item/submititem", new DtoForItems { ItemsId = 9, ItemsName = "Chalk", SalesRate = 50, IsTaxable = true });
 
         var cut = Render<PerformaEntryComponent>();
-        cut.WaitForAssertion(() => cut.FindAll("tr").Single(r => r.TextContent.Contains("Chalk")).Click());
+        await PickAsync(cut, "Chalk");
         cut.WaitForAssertion(() => Assert.Contains("56.5", cut.Markup));
         Line(cut, "Chalk")[0].Input("2");
         Line(cut, "Chalk")[2].Input("10");
@@ -160,8 +163,7 @@ public class InventoryScreenTests : SignedInScreenTest
         cut.Find("input[placeholder='Item Name'], textarea[placeholder='Item Name']").Input("White chalk");
         cut.Find("button.btn-primary").Click();
 
-        cut.WaitForAssertion(() => Assert.Equal("", string.Join("|", Toasts.Errors.Where(e => !e.StartsWith("Returned")))));
-        cut.WaitForAssertion(() => Assert.Equal([true], closed), TimeSpan.FromSeconds(2)); 
+        cut.WaitForAssertion(() => Assert.Equal([true], closed));
         Assert.Contains("Item updated successfully", Toasts.Successes);
         var saved = await Api.CreateClient().GetFromJsonAsync<DtoForItems>("pos/api/1/Item/getitem?itemId=9");
         Assert.Equal("White chalk", saved!.ItemsName);
@@ -172,18 +174,71 @@ public class InventoryScreenTests : SignedInScreenTest
     {
         await SignInAsync("admin", "Admin@123");
         await SeedAsync("pos/api/1/Sales/submitsales", new { MasterId = 7, DetailId = 1, ItemName = "Chalk", Quantity = 5 });
-        var closed = new List<bool>();
 
-        var cut = Render<SalesReturnEntryComponent>(p => p.Add(x => x.MasterId, 7).Add(x => x.CloseDialog, (bool saved) => closed.Add(saved)));
-        cut.WaitForAssertion(() => Assert.Contains("Chalk", cut.Markup + string.Join(",", Sent) + string.Join(",", Toasts.Errors)));
-        cut.WaitForAssertion(() => Line(cut, "Chalk")[0].Input("8"));
-        cut.WaitForAssertion(() => Assert.Contains("Returned quantity can not be greater than sold quantity", Toasts.Errors));
+        var cut = Render<SalesReturnEntryComponent>(p => p.Add(x => x.MasterId, 7));
+        cut.WaitForAssertion(() => Assert.NotEmpty(Line(cut, "Chalk")));
+        await Line(cut, "Chalk")[0].InputAsync(new ChangeEventArgs { Value = "8" });
+        Assert.Equal("5", Line(cut, "Chalk")[0].GetAttribute("value"));
+        Assert.Contains("Returned quantity can not be greater than sold quantity", Toasts.Errors);
         Line(cut, "Chalk")[0].Input("2");
+        Assert.True(cut.Find("button.btn-primary").HasAttribute("disabled"));
+        cut.Find("input[placeholder='Remarks'], textarea[placeholder='Remarks']").Input("Broken");
         cut.Find("button.btn-primary").Click();
 
-        cut.WaitForAssertion(() => Assert.Equal("", string.Join("|", Toasts.Errors.Where(e => !e.StartsWith("Returned")))));
-        cut.WaitForAssertion(() => Assert.Equal([true], closed), TimeSpan.FromSeconds(2)); 
-        Assert.Contains("Sales return submitted successfully", Toasts.Successes);
-        Assert.Contains("POST /pos/api/1/Sales/salesreturn", Sent);
+        cut.WaitForAssertion(() => Assert.Contains("Sales return submitted successfully", Toasts.Successes));
+        var saved = await Api.CreateClient().GetFromJsonAsync<List<DtoForSalesReturn>>("pos/api/1/Sales/getsalesmasters");
+        Assert.Contains(saved!, x => x.MasterId == 7 && x.SalesReturnDetails.Single().ReturnedQuantity == 2);
+    }
+
+    [Fact]
+    public async Task SalesAddFreightAfterVatAndRefuseMoreThanTheStock()
+    {
+        await SignInAsync("admin", "Admin@123");
+        await SeedAsync("accounting/api/1/Customers/submitcustomer", new { AccountId = 3, Name = "Ram", Address = "Kathmandu", Type = "3" });
+        await SeedAsync("pos/api/1/Item/submititem", new DtoForItems { ItemsId = 9, ItemsName = "Chalk", SalesRate = 50, IsTaxable = true, Stock = 2 });
+
+        var cut = Render<SalesEntryComponent>();
+        await PickAsync(cut, "Chalk");
+        cut.WaitForAssertion(() => Line(cut, "Chalk")[0].Input("3"));
+        Line(cut, "Chalk")[3].Input("10");
+        cut.Find("input[placeholder='Freight']").Input("20");
+        Assert.Equal("172.55", cut.Find("input[placeholder='Net Total']").GetAttribute("value"));
+        cut.Find("input[placeholder='Customer']").Click();
+        cut.WaitForAssertion(() => cut.FindAll("li.dropdown-li").Single(li => li.TextContent.Contains("Ram")).Click());
+        cut.Find("input[placeholder='Remarks'], textarea[placeholder='Remarks']").Input("Cash sale");
+
+        cut.Find("button.btn-primary:not(.scoms-button)").Click();
+        cut.WaitForAssertion(() => Assert.Contains("Insufficient stock for Chalk", Toasts.Errors));
+        Line(cut, "Chalk")[0].Input("2");
+        cut.Find("button.btn-primary:not(.scoms-button)").Click();
+
+        cut.WaitForAssertion(() => Assert.Contains("Sales submitted successfully", Toasts.Successes));
+        var saved = await Api.CreateClient().GetFromJsonAsync<List<DtoForSalesMaster>>("pos/api/1/Sales/getsalesmasters");
+        Assert.Contains(saved!, x => x.AccountId == 3 && x.NetAmount == 116.05m && x.SalesDetails.Single().Quantity == 2);
+    }
+
+    [Fact]
+    public async Task PurchaseNetIsSubtotalLessDiscountPlusVatAndFreight()
+    {
+        await SignInAsync("admin", "Admin@123");
+        await SeedAsync("accounting/api/1/Customers/submitcustomer", new { AccountId = 5, Name = "Sita Traders", Type = "4" });
+        await SeedAsync("pos/api/1/Item/submititem", new DtoForItems { ItemsId = 9, ItemsName = "Chalk", PurchaseRate = 200, IsTaxable = true });
+
+        var cut = Render<CreatePurchaseComponent>();
+        await PickAsync(cut, "Chalk");
+        cut.WaitForAssertion(() => Line(cut, "Chalk")[0].Input("5"));
+        Line(cut, "Chalk")[2].Input("100");
+        cut.Find("input[placeholder='Freight']").Input("50");
+        Assert.Equal(1067m, decimal.Parse(cut.Find("input[placeholder='Net Total']").GetAttribute("value")!));
+        cut.Find("input[placeholder='Supplier']").Click();
+        cut.WaitForAssertion(() => cut.FindAll("li.dropdown-li").Single(li => li.TextContent.Contains("Sita Traders")).Click());
+        cut.Find("input[placeholder='Purchase Bill No'], textarea[placeholder='Purchase Bill No']").Input("B-12");
+        Assert.True(cut.Find("button.btn-primary:not(.scoms-button)").HasAttribute("disabled"));
+        cut.Find("input[placeholder='Remarks'], textarea[placeholder='Remarks']").Input("Stationery");
+        cut.Find("button.btn-primary:not(.scoms-button)").Click();
+
+        cut.WaitForAssertion(() => Assert.Contains("Purchase submitted successfully", Toasts.Successes));
+        var saved = await Api.CreateClient().GetFromJsonAsync<List<DtoForPurchaseMaster>>("pos/api/1/Purchase/getpurchasemasters");
+        Assert.Contains(saved!, x => x.AccountId == 5 && x.NetAmount == 1067 && x.Tax == 117 && x.PurchaseBillNo == "B-12");
     }
 }

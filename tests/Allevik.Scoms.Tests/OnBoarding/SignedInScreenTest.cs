@@ -7,6 +7,7 @@ using Bunit;
 using CYRODEX.Client.Helpers;
 using CYRODEX.Client.Services.OnBoarding;
 using CYRODEX.UI.Components.Extensions;
+using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Services;
 using Microsoft.AspNetCore.Components.Authorization;
@@ -25,6 +26,10 @@ public abstract class SignedInScreenTest : BunitContext
     protected JsonObject Login = [];
     /// <summary>Method and path with query of each request the screen sent.</summary>
     protected readonly List<string> Sent = [];
+
+    /// <summary>The app's settings as they were before the test, put back after it.</summary>
+    private readonly Dictionary<PropertyInfo, object?> settings = typeof(ScomsConfig).GetProperties(BindingFlags.Public | BindingFlags.Static)
+        .Where(p => p.CanWrite).ToDictionary(p => p, p => p.GetValue(null));
 
     protected SignedInScreenTest()
     {
@@ -55,8 +60,9 @@ public abstract class SignedInScreenTest : BunitContext
     {
         var answer = await Api.CreateClient().PostAsJsonAsync("/authorization/api/1/Account/login", new { userName = user, password });
         Login = (await answer.Content.ReadFromJsonAsync<JsonObject>())!;
-        Store("orgnInfo", Login);
-        Store("years", Login["Years"]);
+        // Stored as the app stores them: typed, so local storage reads them back by their C# names.
+        Store("orgnInfo", Login.Deserialize<CYRODEX.Shared.Dtos.Auth.DtosForOrgnAuthResponse>(JsonSerializerOptions.Web));
+        Store("years", Login["Years"].Deserialize<List<CYRODEX.Shared.Scoms.DtoForYear>>(JsonSerializerOptions.Web));
     }
 
     protected void Store(string key, object? value) =>
@@ -65,7 +71,9 @@ public abstract class SignedInScreenTest : BunitContext
     protected override void Dispose(bool disposing)
     {
         base.Dispose(disposing);
-        if (disposing) Api.Dispose();
+        if (!disposing) return;
+        Api.Dispose();
+        foreach (var (setting, value) in settings) setting.SetValue(null, value);
     }
 
     private sealed class Recorder(List<string> sent) : DelegatingHandler

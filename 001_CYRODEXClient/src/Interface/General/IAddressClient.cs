@@ -19,4 +19,6 @@ public interface IAddressClient
     /// Runs a free-text search and returns every matching address.
     /// </summary>
     Task<List<DtoFoGetAddress>> GetAddressAsync(string searchText);
+
+    Task<List<DtoFoGetAddress>> GetAddressAsync();
 }

@@ -30,4 +30,6 @@ public interface IStorageClient
     /// </summary>
     Task<string> GetTemplateAsync(string root, string containerName, string fileName);
     Task<DownloadResponse> DownloadAsync(DownloadRequest request);
+
+    Task DeleteStudentOldImagesAsync(string fileUrl, int studentId);
 }

@@ -15,4 +15,5 @@ public interface IStudentClassClient
    Task<List<DtoForStudentClasses>> GetClassesAsync(short levelId = 0);
    Task<DtoForStudentClasses> GetClassByIdAsync( short Id );
 
+       Task<DtoForRollNo> GetRollNoAsync(short classId, short nepaliYear);
    }

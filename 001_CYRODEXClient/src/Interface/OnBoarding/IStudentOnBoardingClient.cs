@@ -32,5 +32,7 @@ namespace CYRODEX.Client.Interface.OnBoarding
         Task<Response> UpdateInstitutionAsync(DtoForInstitution institution);
         Task<DtoForInstitution> GetInstitutionAsync(int institutionId);
         Task<List<DtoForInstitution>> GetInstitutionsAsync();
+
+        Task<Response> UpdateIsApprovedAsync(int id, int status);
     }
 }

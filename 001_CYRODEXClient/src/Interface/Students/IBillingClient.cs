@@ -329,5 +329,17 @@ namespace CYRODEX.Client.Interface.Students
         /// <param name="transactionProcessing"></param>
         /// <returns></returns>
         Task<InvoiceGenerationResponse?> GenerateEstimateInvoiceAsync(DtoForTransactionProcessing transactionProcessing);
+
+        Task<Response> UpComingMonthForMiscBillInvoiceGenerateAsync(DtoForUpcomingMonthInvoice upcomingMonth);
+
+        Task<Response> MiscBillInsertAsync(DtoForTransactionProcessing transactionProcessing);
+
+        Task<Response> MiscInsertWithoutReceiveAsync(DtoForTransactionProcessing transactionProcessing, int studentId, short yearId);
+
+        Task<EnumIndividualBillGenerate> GenerateIndividualBillAsync(DtoForTransactionProcessing transactionProcessing);
+
+        Task<EnumIndividualBillGenerate> GenerateIndividualEstimatedBillAsync(DtoForTransactionProcessing transactionProcessing);
+
+        Task<EnumPaymentTransaction> PaymentBillInsertAsync(DtoForTransactionProcessing transactionProcessing);
     }
 }

@@ -40,5 +40,9 @@ namespace CYRODEX.Client.Interface.Students
         /// <param name="officeId"></param>
         /// <returns></returns>
         Task<DtoForScomsPaymentInitialization> InitializePaymentAsync(int studentId, short officeId);
+
+        Task<FeePaymentResponse> SubmitPaymentAsync(FeePaymentRequest request);
+
+        Task<FeePaymentResponse> PaymentWithPosting(FeePaymentRequest request);
     }
 }

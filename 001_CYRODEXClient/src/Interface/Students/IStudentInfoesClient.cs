@@ -353,5 +353,15 @@ namespace CYRODEX.Client.Interface.Students
         /// <param name="studentId"></param>
         /// <returns></returns>
         Task<DtoForBusRouteStopTracking> GetStudentBusRouteStopsAsync(int studentId);
+
+        Task<DtoForStudentDetail> GetStudentDetailAsync(int studentId);
+
+        Task<DtoForParent> GetStudentParentDetailAsync(int studentId);
+
+        Task<int> UpdateParentAsync(DtoForParent parent);
+
+        Task<int> InsertAsync(DtoForStudentRegistration registration);
+
+        Task<int> UpdateAsync(CYRODEX.Shared.Scoms.DtoForStudentInfoes studentInfoes);
     }
 }

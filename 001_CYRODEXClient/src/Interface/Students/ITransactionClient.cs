@@ -235,5 +235,7 @@ namespace CYRODEX.Client.Interface.Students
         /// <param name="fiscalYearId"></param>
         /// <returns></returns>
         Task<IEnumerable<DtoForAdvanceGeneratedInvoices>> GetAdvanceGeneratedInvoicesAsync(int fiscalYearId);
+
+        Task<DtoForTransactionProcessing> GetStudentTransactionDetailsAsync(short officeId, int masterId, IntimationType intimationType, int classId, bool showDetails, short? yearId);
     }
 }

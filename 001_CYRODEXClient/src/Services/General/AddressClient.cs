@@ -60,4 +60,11 @@ public class AddressClient(HttpClient httpClient) :IAddressClient
         }
     }
 
+    /// <summary>
+    /// The whole address list, without a search text.
+    /// </summary>
+    public async Task<List<DtoFoGetAddress>> GetAddressAsync()
+    {
+        return await httpClient.GetFromJsonAsync<List<DtoFoGetAddress>>("/general/api/1/Address/GetAddress").ConfigureAwait(false);
+    }
 }

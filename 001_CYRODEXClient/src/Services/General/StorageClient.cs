@@ -109,4 +109,12 @@ public class StorageClient : IStorageClient
         // Download results are parsed from the body whatever the status code.
         return JsonSerializer.Deserialize<DownloadResponse>(content, new JsonSerializerOptions() { PropertyNameCaseInsensitive = true });
     }
+
+    /// <summary>
+    /// Removes the student's earlier profile pictures, keeping fileUrl; like RemoveFileAsync, the response is discarded.
+    /// </summary>
+    public async Task DeleteStudentOldImagesAsync(string fileUrl, int studentId)
+    {
+        await httpClient.DeleteAsync($"general/api/1/Storage/deletestudentoldimages?fileUrl={fileUrl}&studentId={studentId}").ConfigureAwait(false);
+    }
 }

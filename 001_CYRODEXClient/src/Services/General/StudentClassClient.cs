@@ -38,5 +38,13 @@ namespace CYRODEX.Client.Services.General
             // Case-insensitive parsing of the body into Response, with no status check first.
             return JsonSerializer.Deserialize<Response>(context, new JsonSerializerOptions() { PropertyNameCaseInsensitive = true });
         }
+
+        /// <summary>
+        /// The next roll number and exam roll number of the class for the year.
+        /// </summary>
+        public async Task<DtoForRollNo> GetRollNoAsync(short classId, short nepaliYear)
+        {
+            return await httpClient.GetFromJsonAsync<DtoForRollNo>($"/general/api/1/StudentClasses/rollno?classId={classId}&nepaliYear={nepaliYear}").ConfigureAwait(false);
+        }
     }
 }

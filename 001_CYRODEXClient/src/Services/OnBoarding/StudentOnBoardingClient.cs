@@ -155,6 +155,15 @@ namespace CYRODEX.Client.Services.OnBoarding
             }
             
         }
+
+        /// <summary>
+        /// Sets an applicant's approval status (for example 3 once registered as a student).
+        /// </summary>
+        public async Task<Response> UpdateIsApprovedAsync(int id, int status)
+        {
+            var response = await httpClient.PutAsync($"scomsinfo/api/1/Entrance/updateisapproved?id={id}&status={status}", null).ConfigureAwait(false);
+            return await response.Content.ReadFromJsonAsync<Response>(new JsonSerializerOptions { PropertyNameCaseInsensitive = true }).ConfigureAwait(false);
+        }
     }
 
     

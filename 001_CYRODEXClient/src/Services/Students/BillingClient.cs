@@ -328,5 +328,36 @@ namespace CYRODEX.Client.Services.Students
                 throw;
             }
         }
+
+        public async Task<Response?> UpComingMonthForMiscBillInvoiceGenerateAsync(DtoForUpcomingMonthInvoice upcomingMonth) =>
+            await PostAsync<Response>("/scomsbilling/api/1/Invoice/upcomingmonthformiscbillinvoicegenerate", upcomingMonth).ConfigureAwait(false);
+
+        public async Task<Response?> MiscBillInsertAsync(DtoForTransactionProcessing transactionProcessing) =>
+            await PostAsync<Response>("/scomsbilling/api/1/Invoice/miscbillinsert", transactionProcessing).ConfigureAwait(false);
+
+        /// <summary>
+        /// A misc bill kept as due, without receiving its amount.
+        /// </summary>
+        public async Task<Response?> MiscInsertWithoutReceiveAsync(DtoForTransactionProcessing transactionProcessing, int studentId, short yearId) =>
+            await PostAsync<Response>($"/scomsbilling/api/1/Invoice/miscinsertwithoutreceive?studentId={studentId}&yearId={yearId}", transactionProcessing).ConfigureAwait(false);
+
+        public async Task<EnumIndividualBillGenerate> GenerateIndividualBillAsync(DtoForTransactionProcessing transactionProcessing) =>
+            await PostAsync<EnumIndividualBillGenerate>("/scomsbilling/api/1/Invoice/generateindividualbill", transactionProcessing).ConfigureAwait(false);
+
+        public async Task<EnumIndividualBillGenerate> GenerateIndividualEstimatedBillAsync(DtoForTransactionProcessing transactionProcessing) =>
+            await PostAsync<EnumIndividualBillGenerate>("/scomsbilling/api/1/Invoice/generateindividualestimatedbill", transactionProcessing).ConfigureAwait(false);
+
+        public async Task<EnumPaymentTransaction> PaymentBillInsertAsync(DtoForTransactionProcessing transactionProcessing) =>
+            await PostAsync<EnumPaymentTransaction>("/scomsbilling/api/1/PaymentProcessing/paymentbillinsert", transactionProcessing).ConfigureAwait(false);
+
+        /// <summary>
+        /// Like the other write calls: the status is not checked and the body is read case-insensitively.
+        /// </summary>
+        private async Task<T?> PostAsync<T>(string path, object body)
+        {
+            var response = await httpClient.PostAsJsonAsync(path, body).ConfigureAwait(false);
+            var context = await response.Content.ReadAsStringAsync();
+            return JsonSerializer.Deserialize<T>(context, new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
+        }
     }
 }

@@ -60,5 +60,20 @@ namespace CYRODEX.Client.Services.Students
             // object from a successful call.
             return response ?? new DtoForScomsPaymentInitialization();
         }
+
+        public async Task<FeePaymentResponse?> SubmitPaymentAsync(FeePaymentRequest request)
+        {
+            var response = await httpClient.PostAsJsonAsync("/scomsbilling/api/1/PaymentProcessing/submitpayment", request).ConfigureAwait(false);
+            return JsonSerializer.Deserialize<FeePaymentResponse>(await response.Content.ReadAsStringAsync(), new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
+        }
+
+        /// <summary>
+        /// The payment and its accounting voucher in one call.
+        /// </summary>
+        public async Task<FeePaymentResponse?> PaymentWithPosting(FeePaymentRequest request)
+        {
+            var response = await httpClient.PostAsJsonAsync("/scomsbilling/api/1/PaymentProcessing/paymentwithposting", request).ConfigureAwait(false);
+            return JsonSerializer.Deserialize<FeePaymentResponse>(await response.Content.ReadAsStringAsync(), new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
+        }
     }
 }

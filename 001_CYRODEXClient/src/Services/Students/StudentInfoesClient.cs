@@ -455,4 +455,42 @@ public class StudentInfoesClient : IStudentInfoesClient
         return System.Text.Json.JsonSerializer.Deserialize<Response>(context, new System.Text.Json.JsonSerializerOptions { PropertyNameCaseInsensitive = true });
      }
 
+    /// <summary>
+    /// The student's current academic detail row.
+    /// </summary>
+    public async Task<DtoForStudentDetail> GetStudentDetailAsync(int studentId) =>
+        await httpClient.GetFromJsonAsync<DtoForStudentDetail>($"/scomsinfo/api/1/studentinfoes/studentdetail?studentId={studentId}").ConfigureAwait(false);
+
+    /// <summary>
+    /// The student's parent record.
+    /// </summary>
+    public async Task<DtoForParent> GetStudentParentDetailAsync(int studentId) =>
+        await httpClient.GetFromJsonAsync<DtoForParent>($"/scomsinfo/api/1/studentinfoes/studentparentdetail?studentId={studentId}").ConfigureAwait(false);
+
+    /// <summary>
+    /// Saves the parent of a student; the server answers 1 when it is updated.
+    /// </summary>
+    public async Task<int> UpdateParentAsync(DtoForParent parent)
+    {
+        var response = await httpClient.PutAsJsonAsync("/scomsinfo/api/1/studentinfoes/updateparent", parent).ConfigureAwait(false);
+        return await response.Content.ReadFromJsonAsync<int>().ConfigureAwait(false);
+    }
+
+    /// <summary>
+    /// Registers a new student with its details and parent; the server answers the new student's id.
+    /// </summary>
+    public async Task<int> InsertAsync(DtoForStudentRegistration registration)
+    {
+        var response = await httpClient.PostAsJsonAsync("/scomsinfo/api/1/studentinfoes/insert", registration).ConfigureAwait(false);
+        return await response.Content.ReadFromJsonAsync<int>().ConfigureAwait(false);
+    }
+
+    /// <summary>
+    /// Saves a student's own details; the server answers 1 when it is updated.
+    /// </summary>
+    public async Task<int> UpdateAsync(CYRODEX.Shared.Scoms.DtoForStudentInfoes studentInfoes)
+    {
+        var response = await httpClient.PutAsJsonAsync("/scomsinfo/api/1/studentinfoes/update", studentInfoes).ConfigureAwait(false);
+        return await response.Content.ReadFromJsonAsync<int>().ConfigureAwait(false);
+    }
 }

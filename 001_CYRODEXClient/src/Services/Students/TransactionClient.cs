@@ -260,5 +260,11 @@ namespace CYRODEX.Client.Services.Students
 
             return JsonSerializer.Deserialize<FeePaymentResponse>(context, new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
         }
+
+        /// <summary>
+        /// One bill or receipt of a student, for the edit dialogs.
+        /// </summary>
+        public async Task<DtoForTransactionProcessing> GetStudentTransactionDetailsAsync(short officeId, int masterId, IntimationType intimationType, int classId, bool showDetails, short? yearId) =>
+            await httpClient.GetFromJsonAsync<DtoForTransactionProcessing>($"scomsbilling/api/1/Transactions/studenttransactiondetails?officeId={officeId}&masterId={masterId}&intimationType={intimationType}&classId={classId}&showDetails={showDetails}&yearId={yearId}").ConfigureAwait(false);
     }
 }

@@ -13,11 +13,11 @@ public class DtoFoGetAddress
     public string ClassName { get; set; }
     public int IId { get; set; }
     public string Name { get; set; }
-    public string Numbering { get; set; }
+    public bool Numbering { get; set; }
     public string DistrictName { get; set; }
     public int Id { get; set; }
     public string Number { get; set; }
     public string SubLocation { get; set; }
     public string Location { get; set; }
-    public int GeneratedNumber { get; set; }
+    public string GeneratedNumber { get; set; }
 }

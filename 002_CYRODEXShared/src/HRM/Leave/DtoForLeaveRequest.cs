@@ -4,6 +4,7 @@ namespace CYRODEX.Shared.HRM.Leave;
 
 public class DtoForLeaveRequest
 {
+    public Guid RequestId { get; set; }
     public string FromDate { get; set; }
     public string ToDate { get; set; }
     public int RequesterId { get; set; }

@@ -6,5 +6,6 @@ public class DtoForEvaluationDetails
     public int SubjectId { get; set; }
     public string SubjectName { get; set; }
     public string EvaluationName { get; set; }
-    public string FullMark { get; set; }
+    public decimal FullMark { get; set; }
+    public int EvaluationId { get; set; }
 }

@@ -10,4 +10,6 @@ public class DtoForStudentsEvaluationDetail
     public string EvaluationName { get; set; }
     public int StudentId { get; set; }
     public string FullName { get; set; }
+    public string ClassName { get; set; }
+    public string SectionName { get; set; }
 }

@@ -2,5 +2,5 @@ namespace CYRODEX.Shared.Scoms.Examinations;
 
 public class EvaluationReportDto
 {
-    public string Data { get; set; }
+    public List<StudentExamDto> Data { get; set; }
 }

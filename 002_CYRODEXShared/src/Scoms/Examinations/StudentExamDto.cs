@@ -8,6 +8,6 @@ public class StudentExamDto
     public string SectionName { get; set; }
     public string RollNo { get; set; }
     public string ExamType { get; set; }
-    public string DetailData { get; set; }
+    public List<Dictionary<string, string>> DetailData { get; set; }
     public string Data { get; set; }
 }

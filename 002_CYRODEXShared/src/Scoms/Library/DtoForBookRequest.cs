@@ -20,4 +20,5 @@ public class DtoForBookRequest
     public string CategoryName { get; set; }
     public string RequestDate { get; set; }
     public string ApprovedByName { get; set; }
+    public string PublisherName { get; set; }
 }

@@ -20,7 +20,7 @@ public class DtoForStudentEntranceForm
     public short ZoneId { get; set; }
     public short DistrictId { get; set; }
     public string Address { get; set; }
-    public string RegistrationNumber { get; set; }
+    public int RegistrationNumber { get; set; }
     public int Id { get; set; }
     public int StudentId { get; set; }
     public int FormNo { get; set; }

@@ -3,6 +3,6 @@ namespace CYRODEX.Shared.Scoms.StudentTransaction;
 public class DtoForStudentTransaction
 {
     public decimal Balance { get; set; }
-    public string Transactions { get; set; }
+    public List<CYRODEX.Shared.Scoms.DtoForStudentTransactions> Transactions { get; set; }
     public string Remarks { get; set; }
 }

@@ -36,6 +36,15 @@ public class GridColumn : ComponentBase
 
     public string? FilterValue { get; set; }
 
+    /// <summary>The column's search box, once the grid has rendered it.</summary>
+    internal ElementReference? FilterInput { get; set; }
+
+    /// <summary>Puts the cursor in the column's search box; a column without one does nothing.</summary>
+    public async Task FocusAsync()
+    {
+        if (FilterInput is { } input) await input.FocusAsync();
+    }
+
     protected override void OnInitialized()
     {
         // The grid is generic, so it is reached through its public Columns and SetColumns.

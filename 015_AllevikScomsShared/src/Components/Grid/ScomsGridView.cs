@@ -979,6 +979,7 @@ public class ScomsGridView<TValue> : ComponentBase, IAsyncDisposable
                     // when the input commits its value.
                     builder.AddAttribute(53, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, () => HandleFilterChangedAsync(column)));
                     builder.AddAttribute(54, "oninput", EventCallback.Factory.Create<ChangeEventArgs>(this, (ChangeEventArgs e) => Filter(column, e)));
+                    builder.AddElementReferenceCapture(55, input => column.FilterInput = input);
                     builder.CloseElement();
                 }
                 builder.CloseElement();

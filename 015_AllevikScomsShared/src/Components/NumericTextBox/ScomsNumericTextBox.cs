@@ -79,13 +79,13 @@ public class ScomsNumericTextBox<T> : ComponentBase
             Value = default!;
         }
 
-        // OnInput runs before ValueChanged, so its handler sees the new value before the parent's
-        // bound copy is updated.
-        if (OnInput.HasDelegate)
-            await OnInput.InvokeAsync(Value).ConfigureAwait(false);
-
+        // ValueChanged runs before OnInput, so the parent's bound copy already holds the new value
+        // when its OnInput handler reads or resets it.
         if (ValueChanged.HasDelegate)
             await ValueChanged.InvokeAsync(Value).ConfigureAwait(false);
+
+        if (OnInput.HasDelegate)
+            await OnInput.InvokeAsync(Value).ConfigureAwait(false);
 
     }
 

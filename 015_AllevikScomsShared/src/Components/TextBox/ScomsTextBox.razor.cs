@@ -84,15 +84,16 @@ public partial class ScomsTextBox : ComponentBase
             await _input.FocusAsync().ConfigureAwait(false);
         }
 
-        if (OnInput.HasDelegate)
-        {
-            await OnInput.InvokeAsync(Value).ConfigureAwait(false);
-        }
-        // ValueChanged may fire twice per input when a filter above already raised it; binders
-        // receive the same final Value both times.
+        // ValueChanged runs before OnInput, so the parent's bound copy already holds the new value
+        // when its OnInput handler reads or resets it. It may fire twice per input when a filter
+        // above already raised it; binders receive the same final Value both times.
         if (ValueChanged.HasDelegate)
         {
             await ValueChanged.InvokeAsync(Value).ConfigureAwait(false);
+        }
+        if (OnInput.HasDelegate)
+        {
+            await OnInput.InvokeAsync(Value).ConfigureAwait(false);
         }
     }
 

@@ -874,6 +874,7 @@ public class RolesComponent : ComponentBase
         builder.AddComponentParameter(3, "EnablePagination", true);
         builder.AddComponentParameter(4, "EnableSorting", true);
         builder.AddComponentParameter(5, "EnableHover", true);
+        builder.AddComponentParameter(8, "OnRowClicked", GridRowClicked);
         builder.AddAttribute(6, "ChildContent", (RenderFragment)(grid =>
         {
             grid.OpenComponent<GridColumns>(0);

@@ -1162,11 +1162,11 @@ public class UserComponent : ComponentBase
                 contentBuilder.OpenComponent<ScomsGrid<UserActivity>>(172);
                 // Only the activities of the first report entry are shown.
                 contentBuilder.AddComponentParameter(173, "DataSource", UserActivities?.FirstOrDefault()?.UserActivities);
-                contentBuilder.AddComponentParameter(174, "EnablePagination", true);
+                contentBuilder.AddComponentParameter(174, "ShowPagination", true);
                 contentBuilder.AddComponentParameter(175, "PageSize", 30);
-                contentBuilder.AddComponentParameter(176, "EnableSorting", true);
-                contentBuilder.AddComponentParameter(177, "EnableHover", true);
-                contentBuilder.AddAttribute(178, "HeaderTemplate", (RenderFragment)(headerBuilder =>
+                contentBuilder.AddComponentParameter(176, "StripedEnable", true);
+                contentBuilder.AddComponentParameter(177, "PointerEnable", true);
+                contentBuilder.AddAttribute(178, "GridHeader", (RenderFragment)(headerBuilder =>
                 {
                     headerBuilder.AddMarkupContent(179, "<th>Request Time</th>");
                     headerBuilder.AddMarkupContent(180, "<th>Device Name</th>");
@@ -1174,7 +1174,7 @@ public class UserComponent : ComponentBase
                     headerBuilder.AddMarkupContent(182, "<th>City</th>");
                     headerBuilder.AddMarkupContent(183, "<th>Timezone</th>");
                 }));
-                contentBuilder.AddAttribute(184, "RowTemplate", (RenderFragment<UserActivity>)(activity => rowBuilder =>
+                contentBuilder.AddAttribute(184, "GridRow", (RenderFragment<UserActivity>)(activity => rowBuilder =>
                 {
                     rowBuilder.OpenElement(185, "td");
                     // RequestTime is treated as UTC and shown in local time.
@@ -1340,7 +1340,7 @@ public class UserComponent : ComponentBase
             {
                 contentBuilder.OpenComponent<ScomsListViewComponent<string>>(281);
                 contentBuilder.AddComponentParameter(282, "DataSource", UserRoles);
-                contentBuilder.AddAttribute(283, "ItemTemplate",
+                contentBuilder.AddAttribute(283, "Template",
                     (RenderFragment<string>)(role => itemBuilder => itemBuilder.AddContent(284, role)));
                 contentBuilder.CloseComponent();
             }
@@ -1371,7 +1371,7 @@ public class UserComponent : ComponentBase
             {
                 contentBuilder.OpenComponent<ScomsListViewComponent<TenantUserRolesDto>>(296);
                 contentBuilder.AddComponentParameter(297, "DataSource", Roles);
-                contentBuilder.AddAttribute(298, "ItemTemplate",
+                contentBuilder.AddAttribute(298, "Template",
                     (RenderFragment<TenantUserRolesDto>)(role => itemBuilder => itemBuilder.AddContent(299, role.RoleName)));
                 contentBuilder.CloseComponent();
             }

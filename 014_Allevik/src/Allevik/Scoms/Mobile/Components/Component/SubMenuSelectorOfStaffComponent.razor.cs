@@ -110,11 +110,14 @@ public partial class SubMenuSelectorOfStaffComponent : ComponentBase
     }
 
     /// <summary>
-    /// Searches every loaded assembly and takes the first one that defines the full type name.
+    /// Loads the module assembly named by the longest namespace prefix of the type name, then
+    /// searches every loaded assembly and takes the first one that defines the full type name.
     /// Returns null when none does.
     /// </summary>
     private static Type ResolveType(string typeName)
     {
+        for (var name = typeName; name.Contains('.'); name = name[..name.LastIndexOf('.')])
+            try { Assembly.Load(name); break; } catch (IOException) { }
         var assemblies = AppDomain.CurrentDomain.GetAssemblies();
 
         return assemblies

@@ -36,10 +36,10 @@ namespace Allevik.Scoms.Mobile.Components.Pages
 
         private void ThMarksChanged(DtoForStudentsMark mark)
         {
-            // The reset is posted to the main thread and delayed briefly so it runs after the
+            // The reset is posted to the renderer's dispatcher and delayed briefly so it runs after the
             // child's own input handling, letting the zero be applied and re-rendered instead of
             // being overwritten.
-            MainThread.BeginInvokeOnMainThread(async () =>
+            InvokeAsync(async () =>
             {
                 await Task.Delay(10);
                 mark.TheoryMark = 0;
@@ -52,7 +52,7 @@ namespace Allevik.Scoms.Mobile.Components.Pages
         /// </summary>
         private void PrMarksChanged(DtoForStudentsMark mark)
         {
-            MainThread.BeginInvokeOnMainThread(async () =>
+            InvokeAsync(async () =>
             {
                 await Task.Delay(10);
                 mark.PracticalMark = 0;
@@ -65,7 +65,7 @@ namespace Allevik.Scoms.Mobile.Components.Pages
         /// </summary>
         private void GradeChanged(DtoForStudentsMark mark)
         {
-            MainThread.BeginInvokeOnMainThread(async () =>
+            InvokeAsync(async () =>
             {
                 await Task.Delay(10);
                 mark.Grade = string.Empty;

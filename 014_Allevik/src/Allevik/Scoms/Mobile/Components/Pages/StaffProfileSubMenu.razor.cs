@@ -13,7 +13,6 @@ namespace Allevik.Scoms.Mobile.Components.Pages
     /// here.
     /// </summary>
     [Authorize]
-    [Route("/submenudetailsstaff/{SubMenuId}")]
 
     public class StaffProfileSubMenu : ComponentBase
     {

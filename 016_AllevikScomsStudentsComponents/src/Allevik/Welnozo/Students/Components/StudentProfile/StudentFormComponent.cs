@@ -3,6 +3,7 @@ using CYRODEX.Shared.Dtos.Address;
 using Microsoft.AspNetCore.Components;
 using NepDate;
 using CYRODEX.UI.Components.Interface;
+using Allevik.Scoms.Shared.Helper;
 
 namespace Allevik.Scoms.Students.Components.StudentProfile;
 

@@ -1,0 +1,6 @@
+namespace CYRODEX.Shared.Scoms;
+
+public class DtoForStudentAdmissionSetup
+{
+    public int ConcessionId { get; set; }
+}

@@ -1,0 +1,7 @@
+namespace CYRODEX.Shared.Scoms;
+
+public class DtoForStudentPaymentInfo
+{
+    public string StudentName { get; set; }
+    public DtoForStudentAdmissionSetup StudentAdmissionSetup { get; set; }
+}

@@ -1,0 +1,146 @@
+using System.Net.Http.Json;
+using Allevik.Mobile.Shared.XamlPages.Scanner;
+using Allevik.Scoms.Mobile.Components.Component;
+using Allevik.Scoms.Mobile.Components.Pages;
+using Allevik.Scoms.Mobile.Config;
+using Allevik.Scoms.Mobile.Enum;
+using Allevik.Scoms.Mobile.State;
+using Allevik.Scoms.Shared;
+using Allevik.Scoms.Shared.Services;
+using Bunit;
+using CYRODEX.Shared.Dtos.Auth;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Maui.Controls;
+using ZXing.Net.Maui;
+using ZXing.Net.Maui.Controls;
+
+namespace Allevik.Scoms.Tests;
+
+/// <summary>The app's own pages, opened from the staff profile as a signed-in staff member does.</summary>
+public class AppPageTests : SignedInScreenTest
+{
+    public AppPageTests()
+    {
+        Services.AddScoped<SetTitleState>();
+        Services.AddScoped<MenuSearchState>();
+        Services.AddScoped<JsInteropService>();
+        Services.AddScoped<DebounceService>();
+        Services.AddScoped<StateContainerService>();
+        ScomsConfig.ColorPalette ??= new ColorPalette();
+        ScomsConfig.DevTenantId ??= Guid.Empty.ToString();
+        ScomsConfig.OfficeId = 1;
+        ScomsConfig.UserYear = 1;
+        ScomsMobileConfig.MobileUserType = MobileUserType.Staff;
+    }
+
+    private async Task SignInAsStaffAsync()
+    {
+        // The admin is a staff member with every application: the teacher of the seed has no students menus.
+        await SignInAsync("admin", "Admin@123");
+        Store("officeId", 1);
+        Store("officeDetails", new { OfficeId = 1, TypeId = 1, Name = "Main Campus" });
+        ScomsConfig.OfficeApplicationsPermissions = await Api.CreateClient().GetFromJsonAsync<List<OfficeApplicationsPermission>>(
+            $"authorization/api/1/Permissions/userpermissions?userId={Login["UserId"]}&tenantId={Login["OrgnId"]}&productId={Guid.Empty}&officeId=1");
+    }
+
+    private Guid SubMenuId(string app, string menu, string key) => MenuService.GetSubMenuIdFromKey(app, menu, key);
+
+    [Fact]
+    public async Task ProfileCardsOpenTheirPages()
+    {
+        await SignInAsStaffAsync();
+        var navigation = Services.GetRequiredService<NavigationManager>();
+        var profile = Render<UserProfileComponent>();
+
+        void Open(string card) => profile.WaitForElements(".card").First(c => c.TextContent.Trim() == card).Click();
+        Open("Marks Entry");
+        Assert.Equal($"http://localhost/MarksEntry/academic/submitdata/{SubMenuId("academic", "submitData", "marksEntry")}", navigation.Uri);
+        Open("Homework");
+        Assert.Equal($"http://localhost/Homework/academic/homework/{SubMenuId("academic", "homework", "homeworkComponent")}", navigation.Uri);
+        Open("Roles");
+        Assert.Equal($"http://localhost/submenudetailsstaff/{SubMenuId("hr", "staffProfile", "roles")}", navigation.Uri);
+    }
+
+    [Theory]
+    [InlineData(typeof(MarksEntry), "academic", "submitData", "marksEntry", "Marks Entry", "GET /allevikhrm/api/1/Assignment/teachersubjectsformarkentry")]
+    [InlineData(typeof(EvaluationEntry), "academic", "submitData", "evaluationEntry", "Evaluation Entry", "GET /examination/api/1/ExamTypes/examtypesbylevel")]
+    [InlineData(typeof(ExamAttendance), "academic", "submitData", "examAttendanceEntry", "Exam Attendance Entry", "GET /allevikhrm/api/1/Assignment/teacherassignedclass")]
+    [InlineData(typeof(HomeWork), "academic", "homework", "homeworkComponent", "Homework", "GET /allevikhrm/api/1/Assignment/teacherassignedclass")]
+    [InlineData(typeof(AttendanceEntry), "students", "studentAttendance", "studentSubmitAttendace", "Attendance Entry", "GET /allevikhrm/api/1/Assignment/teacherassignedclass")]
+    public async Task EachPageShowsItsScreenAndLoadsItsData(Type page, string app, string menu, string key, string title, string request)
+    {
+        await SignInAsStaffAsync();
+
+        // The profile passes the application and main menu addresses without their leading slash.
+        var cut = Render<DynamicComponent>(p => p.Add(x => x.Type, page).Add(x => x.Parameters, new Dictionary<string, object>
+            { ["ApplicationUrl"] = app, ["MainMenuUrl"] = menu.ToLower(), ["SubMenuId"] = SubMenuId(app, menu, key).ToString() }));
+
+        cut.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith(request)));
+        Assert.Equal(title, Services.GetRequiredService<SetTitleState>().GetTitle());
+    }
+
+    [Fact]
+    public async Task MarksEntryPageClearsAMarkTheScreenRefuses()
+    {
+        await SignInAsStaffAsync();
+        var page = Render<MarksEntry>(p => p.Add(x => x.ApplicationUrl, "academic").Add(x => x.MainMenuUrl, "submitdata")
+            .Add(x => x.SubMenuId, SubMenuId("academic", "submitData", "marksEntry").ToString()));
+        var screen = page.FindComponent<Allevik.Scoms.Examination.Components.MarksEntry.MarksEntryComponent>().Instance;
+        CYRODEX.Shared.Scoms.DtoForStudentsMark mark = new() { TheoryMark = 80, PracticalMark = 30, Grade = "A+" };
+
+        await page.InvokeAsync(() => screen.OnThMarksInputChanged.InvokeAsync(mark));
+        await page.InvokeAsync(() => screen.OnPrMarksInputChanged.InvokeAsync(mark));
+        await page.InvokeAsync(() => screen.OnGradeInputChanged.InvokeAsync(mark));
+
+        page.WaitForAssertion(() => Assert.Equal((0f, 0f, ""), (mark.TheoryMark, mark.PracticalMark, mark.Grade)));
+    }
+
+    // Roles is one of the selector's own cases; tickets is a module screen it opens by the type named in the menu.
+    [Theory]
+    [InlineData("roles", "GET /authorization/api/1/Account/scomsuserroles")]
+    [InlineData("tickets", "GET /communication/api/1/IssueReports/getissues")]
+    public async Task StaffMenuOpensTheScreenItNames(string key, string request)
+    {
+        await SignInAsStaffAsync();
+        Services.AddScoped<Allevik.Scoms.Shared.Interface.IHttpClientHelper>(s => new StandInClients(s.GetRequiredService<HttpClient>()));
+        var subMenu = SubMenuId("hr", "staffProfile", key);
+
+        var cut = Render<SubMenuDetailsForStaff>(p => p.Add(x => x.SubMenuId, subMenu.ToString()));
+
+        cut.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith(request)));
+        Assert.Equal(MenuService.GetSubMenu("/hr", "/staffprofile", subMenu)!.DisplayName, Services.GetRequiredService<SetTitleState>().GetTitle());
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
+    public async Task ScannedCodeRecordsTheStudentPresentAndAnEmptyCodeIsRefused()
+    {
+        await SignInAsStaffAsync();
+        _ = new Microsoft.Maui.Controls.Application { MainPage = new ContentPage() };
+        var profile = Render<UserProfileComponent>();
+
+        async Task ScanAsync(string code)
+        {
+            profile.WaitForAssertion(() => profile.FindAll(".card").First(c => c.TextContent.Contains("Scan Bar Code")).Click());
+            var modals = Microsoft.Maui.Controls.Application.Current!.MainPage!.Navigation.ModalStack;
+            var scanner = (Scanner)((NavigationPage)modals[^1]).RootPage;
+            scanner.FindByName<CameraBarcodeReaderView>("CameraBarcodeReaderView").RaiseBarcodesDetected(new BarcodeResult(code, BarcodeFormat.Ean13));
+            await Task.Delay(100);
+        }
+
+        await ScanAsync("");
+        profile.WaitForAssertion(() => Assert.Equal(["Invalid Bar code"], Toasts.Errors));
+        Assert.DoesNotContain(Sent, s => s.Contains("Attendance/studentsin"));
+
+        await ScanAsync("4006381333931");
+        profile.WaitForAssertion(() => Assert.Contains("Attendance submitted successfully", Toasts.Successes));
+        Assert.Contains("GET /scomsinfo/api/1/studentinfoes/studentinfobybarcode?uniqueidentity=4006381333931", Sent);
+        Assert.Contains("POST /scomsinfo/api/1/Attendance/studentsin", Sent);
+    }
+
+    private sealed class StandInClients(HttpClient client) : Allevik.Scoms.Shared.Interface.IHttpClientHelper
+    {
+        public Task<HttpClient> GetHttpClient(Allevik.Scoms.Shared.Enums.Apis apis) => Task.FromResult(client);
+    }
+}

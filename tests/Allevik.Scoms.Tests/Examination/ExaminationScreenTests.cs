@@ -1,0 +1,195 @@
+using System.Net.Http.Json;
+using Allevik.Scoms.Shared;
+using Allevik.Scoms.Shared.Services;
+using Allevik.Scoms.Examination.Components.AttendanceEntry;
+using Allevik.Scoms.Examination.Components.EvaluationEntry;
+using Allevik.Scoms.Examination.Components.EvaluationReports;
+using Allevik.Scoms.Examination.Components.IssueEvalutaionReports;
+using Allevik.Scoms.Examination.Components.MarksEntry;
+using Allevik.Scoms.Examination.Components.Setup;
+using Allevik.Scoms.Examination.Components.SymbolNo;
+using CYRODEX.Shared.Scoms;
+using CYRODEX.Shared.Scoms.Examinations;
+using Allevik.Welnozo.Examination.Components.Support;
+using Bunit;
+using CYRODEX.Shared.Dtos.Auth;
+using CYRODEX.Shared.Enum;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace Allevik.Scoms.Tests;
+
+public class ExaminationScreenTests : SignedInScreenTest
+{
+    private static readonly Guid SubMenuId = Guid.NewGuid();
+
+    public ExaminationScreenTests()
+    {
+        Services.AddScoped<JsInteropService>();
+        Services.AddScoped<DebounceService>();
+        Services.AddScoped<StateContainerService>();
+        // Registered by MauiProgram from the Students namespace, which the base class does not scan.
+        Services.AddScoped<CYRODEX.Client.Interface.Examination.IOverviewClient, CYRODEX.Client.Interface.Students.OverviewClient>();
+        ScomsConfig.ColorPalette ??= new ColorPalette();
+        ScomsConfig.PassedBy ??= new() { ["Subject"] = true, ["Total"] = false };
+        ScomsConfig.OfficeApplicationsPermissions =
+        [
+            new OfficeApplicationsPermission
+            {
+                Application = new ApplicationDto { Url = "/examination", Key = "examination" },
+                ApplicationMenus = [new DtoForMainMenus { Url = "/setup", Key = "setup", IsActive = true, ShowInNavMenu = true,
+                    ApplicationSubMenus = [new DtoForSubMenus { SubMenuId = SubMenuId, IsActive = true,
+                        Actions = [new DtoForActions { Title = "Add", Function = "OnAddBtnClickedAsync", ButtonClass = "btn-add" },
+                            new DtoForActions { Title = "Generate", Function = "OpenGenerateSymbolNoDialog", ButtonClass = "btn-generate" }],
+                        OperationPermissions = [PermissionType.Read, PermissionType.Create, PermissionType.Edit] }] }]
+            }
+        ];
+    }
+
+    private async Task<IRenderedComponent<DynamicComponent>> OpenAsync(Type screen)
+    {
+        await SignInAsync("admin", "Admin@123");
+        Store("officeId", 1);
+        Store("officeDetails", new { OfficeId = 1, TypeId = 1, Name = "Main Campus" });
+        return Render<DynamicComponent>(p => p.Add(x => x.Type, screen).Add(x => x.Parameters, new Dictionary<string, object>
+            { ["SubMenuId"] = SubMenuId, ["ApplicationUrl"] = "examination", ["MenuUrl"] = "setup" }));
+    }
+
+    [Theory]
+    [InlineData(typeof(YearListComponent), "GET /general/api/1/Years/GetAllYear")]
+    [InlineData(typeof(StudentClassComponent), "GET /general/api/1/StudentClasses/getclasses")]
+    [InlineData(typeof(SectionComponent), "GET /general/api/1/StudentSections/getsectionsbyclass?classId=1")]
+    [InlineData(typeof(GroupTypesComponent), "GET /general/api/1/Groups/getgroups")]
+    [InlineData(typeof(HouseListComponent), "GET /general/api/1/Houses/gethouses")]
+    [InlineData(typeof(BatchComponent), "GET /general/api/1/batch/batches")]
+    [InlineData(typeof(ClassPeriodComponent), "GET /examination/api/1/StudentClass/listclassperiod?classId=1")]
+    [InlineData(typeof(ClassSubjectsComponent), "GET /examination/api/1/ClassSubject/classwisesubects?classId=1")]
+    [InlineData(typeof(EvaluationNameSetupComponent), "GET /examination/api/1/EvaluationSubject/getevaluations")]
+    [InlineData(typeof(MarksEntryComponent), "GET /allevikhrm/api/1/Assignment/teachersubjectsformarkentry")]
+    [InlineData(typeof(BoardMarksEntryComponent), "GET /allevikhrm/api/1/Assignment/teachersubjectsformarkentry")]
+    [InlineData(typeof(EvaluationReportComponent), "GET /examination/api/1/ExamTypes/examtypesbylevel")]
+    [InlineData(typeof(ResultComponent), "GET /examination/api/1/MarkProcessing/processingrequests")]
+    [InlineData(typeof(IssueEvaluationReportComponent), "GET /examination/api/1/Evaluation/evaluationreports")]
+    [InlineData(typeof(EvaluationSupportComponent), "GET /communication/api/1/IssueReports/")]
+    public async Task EachScreenOpensFromItsMenuAndLoadsFromTheApi(Type screen, string request)
+    {
+        var cut = await OpenAsync(screen);
+
+        cut.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith(request)));
+        cut.WaitForAssertion(() => Assert.DoesNotContain("spinner", cut.Markup));
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Theory]
+    [InlineData(typeof(BatchComponent), "POST /general/api/1/batch/submit", "New batch added successfully")]
+    [InlineData(typeof(HouseListComponent), "POST /general/api/1/Houses/submithouse", "New house added successfully")]
+    public async Task SetupPanelsSaveOnlyOnceTheNameIsGiven(Type screen, string request, string message)
+    {
+        var cut = await OpenAsync(screen);
+        cut.WaitForAssertion(() => cut.Find("button.btn-add").Click());
+
+        cut.WaitForAssertion(() => Assert.True(cut.Find("button.btn-primary").HasAttribute("disabled")));
+        cut.FindAll("input").Last().Input("Everest");
+        cut.Find("button.btn-primary").Click();
+
+        cut.WaitForAssertion(() => Assert.Contains(message, Toasts.Successes));
+        Assert.Contains(request, Sent);
+        cut.WaitForAssertion(() => Assert.Contains("Everest", cut.Markup));
+    }
+
+    [Theory]
+    [InlineData(typeof(SchoolAttendanceComponent), "Mark entry examination setup is incomplete")]
+    [InlineData(typeof(EvaluationEntryComponent), "Mark entry examination setup is incomplete")]
+    [InlineData(typeof(SubjectSelectionComponent), "No subject found for the selected class")]
+    [InlineData(typeof(MarksDerivationComponent), "No exam type found for the selected class")]
+    public async Task ScreensSayWhatTheSelectedClassLacks(Type screen, string message)
+    {
+        var cut = await OpenAsync(screen);
+
+        cut.WaitForAssertion(() => Assert.Contains(Toasts.Errors, e => e.StartsWith(message)));
+    }
+
+    [Theory]
+    [InlineData(typeof(ExamTypeComponent))]
+    [InlineData(typeof(ExaminationSetupComponent))]
+    [InlineData(typeof(EvaluationClassSetupComponent))]
+    [InlineData(typeof(SubjectComponent))]
+    public async Task LevelScreensAskForTheLevelsOfTheOfficeType(Type screen)
+    {
+        var cut = await OpenAsync(screen);
+
+        cut.WaitForAssertion(() => Assert.Contains("GET /general/api/1/Levels/level?typeId=1", Sent));
+    }
+
+    [Fact]
+    public async Task SymbolNumbersRunOnFromTheStartWithTheirChLetter()
+    {
+        await SignInAsync("admin", "Admin@123");
+        await Api.CreateClient().PostAsJsonAsync("examination/api/1/SymbolNo/submitsymbolno",
+            new[] { new { StudentId = 1, FullName = "Asha" }, new { StudentId = 2, FullName = "Bikash" } });
+        var cut = await OpenAsync(typeof(SymbolNoComponent));
+        cut.WaitForAssertion(() => Assert.Contains("Bikash", cut.Markup));
+
+        cut.Find("button.btn-generate").Click();
+        cut.WaitForAssertion(() => Assert.Contains("Generate Symbol No.", cut.Markup));
+        var boxes = cut.FindAll("input[type=number]");
+        boxes[^2].Input("2081");
+        boxes[^1].Input("26");
+        cut.Find("input[type=checkbox]").Change(true);
+        cut.FindAll("button").Single(b => b.TextContent.Trim() == "Generate").Click();
+
+        var rows = cut.FindAll("tbody tr").Select(r => r.TextContent).ToList();
+        Assert.Contains(rows, r => r.Contains("Asha") && r.Contains('P'));
+        Assert.Contains(rows, r => r.Contains("Bikash") && r.Contains('Q'));
+        Assert.Equal(["20810026", "20810027"], cut.FindAll("tbody input:not([type=number])").Select(i => i.GetAttribute("value")).Where(v => v?.StartsWith("2081") == true));
+    }
+
+    [Fact]
+    public async Task EvaluationMarksAboveTheFullMarkAreRejected()
+    {
+        var project = new DtoForEvaluationDetails { EvaluationId = 1, EvaluationName = "Project", FullMark = 20 };
+        var cut = await OpenAsync(typeof(EvaluationEntryComponent));
+        cut.WaitForAssertion(() => Assert.Contains(Sent, s => s.Contains("classwiseexaminationsetup")));
+        var screen = cut.FindComponent<EvaluationEntryComponent>();
+        await cut.InvokeAsync(() => screen.Instance.Evaluations = [new DtoForStudentsEvaluationDetail { StudentId = 1, FullName = "Asha", EvaluationDetails = [project] }]);
+        screen.Render();
+        Toasts.Errors.Clear();
+
+        cut.WaitForAssertion(() => cut.Find("tbody input[type=number]").Input("20"));
+        Assert.Equal(20, project.EvalNo);
+        Assert.Empty(Toasts.Errors);
+
+        cut.Find("tbody input[type=number]").Input("21");
+        cut.WaitForAssertion(() => Assert.Equal(0, project.EvalNo));
+        Assert.Contains("Evaluation marks cannot be greater than full mark", Toasts.Errors);
+    }
+
+    [Fact]
+    public async Task ResultFilterTakesNoGpaAboveFour()
+    {
+        var cut = await OpenAsync(typeof(ResultComponent));
+        var results = cut.FindComponent<ResultComponent>();
+        cut.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith("GET /examination/api/1/MarkProcessing/processingrequests")));
+
+        cut.FindAll("div").Last(d => d.QuerySelector(":scope > span.tooltiptext")?.TextContent == "Filter Evaluation Reports").QuerySelector("button")!.Click();
+        cut.WaitForAssertion(() => cut.Find("input[placeholder='Gpa Type']").Click());
+        cut.FindAll("li.dropdown-li").First(li => li.TextContent.Contains("Greater")).Click();
+        cut.WaitForAssertion(() => cut.FindAll("input[type=number]").Last().Input("3.5"));
+        Assert.Equal(3.5m, results.Instance.EvaluationFilter.GpaFilter.FromGpa);
+        Assert.Empty(Toasts.Errors);
+
+        cut.FindAll("input[type=number]").Last().Input("4.5");
+        cut.WaitForAssertion(() => Assert.Equal(0, results.Instance.EvaluationFilter.GpaFilter.FromGpa));
+        Assert.Contains("Gpa cannot be greater than 4", Toasts.Errors);
+    }
+
+    [Fact]
+    public async Task TeacherSubjectsShowTheSubMenusActions()
+    {
+        var cut = await OpenAsync(typeof(TeacherSubjectSetupComponent));
+
+        cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindAll("button.btn-add")));
+        // The test's master data has no classes.
+        Assert.Equal(["No class found for the selected level."], Toasts.Errors);
+    }
+}

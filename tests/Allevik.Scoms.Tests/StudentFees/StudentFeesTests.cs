@@ -1,0 +1,171 @@
+using System.Net.Http.Json;
+using Allevik.Scoms.Shared;
+using Allevik.Scoms.Shared.Interface;
+using Allevik.Scoms.Shared.Services;
+using Allevik.Scoms.Students.Components.StudentProfile;
+using Bunit;
+using CYRODEX.Shared.Dtos.Auth;
+using CYRODEX.Shared.Enum;
+using CYRODEX.Shared.Scoms;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace Allevik.Scoms.Tests;
+
+/// <summary>The student's fees and billing screen, with the actions its submenu gives it.</summary>
+public class StudentFeesTests : SignedInScreenTest
+{
+    private static readonly Guid SubMenuId = Guid.NewGuid();
+    private double? refreshedBalance;
+
+    public StudentFeesTests()
+    {
+        Services.AddScoped<StateContainerService>();
+        // Answered asynchronously, as over the network: the dialogs focus their inputs once rendered.
+        Services.AddScoped(_ => Api.CreateDefaultClient(new AsyncRecorder(Sent)));
+        ScomsConfig.DevTenantId ??= Guid.NewGuid().ToString();
+        ScomsConfig.ColorPalette ??= new ColorPalette();
+        ScomsConfig.OfficeApplicationsPermissions =
+        [
+            new OfficeApplicationsPermission
+            {
+                Application = new ApplicationDto { Url = "/fees", Key = "fees" },
+                ApplicationMenus = [new DtoForMainMenus { Url = "/transactions", Key = "transactions", IsActive = true,
+                    ApplicationSubMenus = [new DtoForSubMenus { SubMenuId = SubMenuId, IsActive = true,
+                        Actions =
+                        [
+                            new DtoForActions { Key = "billBtn", DisplayName = "Bill", Function = "ShowIndividualInvoiceDialogAsync", ButtonClass = "btn-bill" },
+                            new DtoForActions { Key = "feeBtn", DisplayName = "Fee", Function = "ShowFeePaymentDialogAsync", ButtonClass = "btn-fee" },
+                            new DtoForActions { Key = "miscBtn", DisplayName = "Misc", Function = "ShowMiscInvoiceDialogAsync", ButtonClass = "btn-misc" },
+                        ],
+                        OperationPermissions = [PermissionType.Read, PermissionType.View] }] }]
+            }
+        ];
+    }
+
+    private async Task<IRenderedComponent<StudentProfileTransactionComponent>> OpenAsync(decimal balance)
+    {
+        await SignInAsync("admin", "Admin@123");
+        Store("officeId", (short)1);
+        Store("userYear", (short)2);
+        Store("officeDetails", new DtoForOfficeDetail { OfficeId = 1, vOfficeID = 1, IOfficeID = 1 });
+        // The student's ledger, as the billing API keeps it.
+        await Api.CreateClient().PutAsJsonAsync("scomsbilling/api/1/Transactions/reprintupdate", new
+        {
+            Balance = balance,
+            Transactions = new[] { new { Ref = "B", RefNo = "INV-1", MasterId = 1, DrAmount = balance, Remarks = "Baisakh fees" } }
+        });
+        var screen = Render<StudentProfileTransactionComponent>(p => p
+            .Add(c => c.StudentId, 7).Add(c => c.ParentId, 3).Add(c => c.ClassId, (short)4)
+            .Add(c => c.SubMenuId, SubMenuId).Add(c => c.ApplicationUrl, "fees").Add(c => c.MenuUrl, "transactions")
+            .Add(c => c.OnBalanceAmountRefresh, b => refreshedBalance = b));
+        screen.WaitForAssertion(() => Assert.Contains("Baisakh fees", screen.Markup));
+        return screen;
+    }
+
+    private static AngleSharp.Dom.IElement Button(IRenderedComponent<StudentProfileTransactionComponent> screen, string text)
+    {
+        AngleSharp.Dom.IElement? button = null;
+        screen.WaitForAssertion(() => button = Assert.Single(screen.FindAll("button"), b => b.TextContent.Trim() == text && !b.HasAttribute("disabled")));
+        return button!;
+    }
+
+    [Fact]
+    public async Task TransactionsAndDuesLoadForTheStudent()
+    {
+        await OpenAsync(1500);
+
+        Assert.Contains("GET /scomsbilling/api/1/Transactions/transactions?studentId=7&officeId=1&requestType=Add", Sent);
+        Assert.Equal(1500, refreshedBalance);
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
+    public async Task FeeReceiveRefusesADiscountAboveTheDueAndSavesThePayment()
+    {
+        await Api.CreateClient().PutAsJsonAsync("scomsbilling/api/1/PaymentProcessing/updatefeepayment", new { Id = 4, AccountId = 4, Name = "Cash" });
+        var screen = await OpenAsync(1500);
+
+        screen.Find("button.btn-fee").Click();
+        screen.WaitForElement("input[placeholder=Discount]").Input(100);
+        Assert.Equal("1400", screen.Find("input[placeholder='Net Amount']").GetAttribute("value"));
+        screen.Find("input[placeholder=Discount]").Input(2000);
+        Assert.Contains("Discount amount can not be greater than due amount", Toasts.Errors);
+        Assert.Equal("1500", screen.Find("input[placeholder='Net Amount']").GetAttribute("value"));
+
+        // Paying more than the net asks whether the excess is an advance; refused, it is given back.
+        screen.FindAll("input[type=number]").Last().Change(2000);
+        screen.WaitForAssertion(() => Assert.Contains("Would you like to submit Rs.500 as an advance deposit ?", screen.Markup));
+        Button(screen, "No").Click();
+        screen.WaitForAssertion(() => Assert.Equal("500", screen.Find("input[placeholder='Return Amount']").GetAttribute("value")));
+        Assert.Equal("1500", screen.Find("input[placeholder='Paid Amount']").GetAttribute("value"));
+        var previewed = new List<string>();
+        Services.GetRequiredService<IPreviewer>().OnPreviewerStateChanged += (_, _, title, _, _) => previewed.Add(title);
+        Button(screen, "Save").Click();
+
+        screen.WaitForAssertion(() => Assert.Contains("Fee payment successful", Toasts.Successes));
+        Assert.Contains("POST /scomsbilling/api/1/PaymentProcessing/paymentprocess", Sent);
+        Assert.Equal(["Receipt"], previewed);
+    }
+
+    [Fact]
+    public async Task IndividualBillIsGeneratedForTheAddedMonth()
+    {
+        await Api.CreateClient().PostAsJsonAsync("scomsbilling/api/1/Setup/setbilledmonth", new { MonthId = 5, MonthName = "Bhadra" });
+        var screen = await OpenAsync(0);
+
+        screen.Find("button.btn-bill").Click();
+        screen.WaitForElement("button.btn-primary > i.fa-plus").ParentElement!.Click();
+        Button(screen, "Generate Bill").Click();
+        Button(screen, "Yes").Click();
+
+        screen.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith("POST /scomsbilling/api/1/PaymentProcessing/paymentbillinsert")));
+    }
+
+    [Fact]
+    public async Task MiscBillNeedsAnItemThenPostsTheInvoice()
+    {
+        await Api.CreateClient().PostAsJsonAsync("scomsbilling/api/1/IncomeTypes/submit", new { Id = 3, IncomeTypeId = 3, Name = "Library Fee", AccountName = "Library Fee" });
+        var screen = await OpenAsync(0);
+
+        screen.Find("button.btn-misc").Click();
+        screen.WaitForElement("input[placeholder='Income Type']").Click();
+        Assert.True(screen.Find("button.btn-primary:not(.scoms-button)").HasAttribute("disabled"));
+        screen.WaitForElement("li.dropdown-li").Click();
+        screen.Find("input[placeholder=Amount]").Input(250);
+        screen.Find("button.scoms-button > i.fa-plus").ParentElement!.Click();
+        System.IO.File.WriteAllText("/tmp/txscratch/misc.html", screen.Markup);
+        screen.WaitForAssertion(() => Assert.Equal(["Library Fee", "250", "Total", "250"], screen.FindAll("div[style='max-height:250px;overflow-y:auto;'] td").Select(td => td.TextContent.Trim()).Where(t => t != "")));
+        screen.Find("button.btn-primary:not(.scoms-button)").Click();
+
+        screen.WaitForAssertion(() => Assert.Contains("POST /scomsbilling/api/1/Invoice/miscinsertwithoutreceive?studentId=7&yearId=2", Sent));
+    }
+
+    [Fact]
+    public async Task BillDiscountsFollowTheRateAndRefuseMoreThanIt()
+    {
+        await Api.CreateClient().PostAsJsonAsync("scomsbilling/api/1/Setup/setbilledmonth", new { IncomeTypeId = 1, AccountName = "Tuition", Period = "Monthly", Rate = 1255, MonthId = 5, MonthName = "Bhadra" });
+        var screen = await OpenAsync(0);
+
+        screen.Find("button.btn-bill").Click();
+        screen.WaitForElement("button.btn-primary > i.fa-plus");
+        var (percent, amount) = (screen.FindAll("td input[type=number]")[0], screen.FindAll("td input[type=number]")[1]);
+        percent.Input(10);
+        screen.WaitForAssertion(() => Assert.Equal("125.5", screen.FindAll("td input[type=number]")[1].GetAttribute("value")));
+        screen.FindAll("td input[type=number]")[0].Input(150);
+        Assert.Contains("Discount percent can't be greater than 100", Toasts.Errors);
+        screen.FindAll("td input[type=number]")[1].Input(100);
+        Assert.Equal("7.97", screen.FindAll("td input[type=number]")[0].GetAttribute("value"));
+        screen.FindAll("td input[type=number]")[1].Input(2000);
+        Assert.Contains("Discount amount can't be greater than rate", Toasts.Errors);
+    }
+
+    private sealed class AsyncRecorder(List<string> sent) : DelegatingHandler
+    {
+        protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+        {
+            lock (sent) sent.Add($"{request.Method} {Uri.UnescapeDataString(request.RequestUri!.PathAndQuery)}");
+            await Task.Yield();
+            return await base.SendAsync(request, cancellationToken);
+        }
+    }
+}

@@ -1,0 +1,87 @@
+using Allevik.Scoms.Shared;
+using Allevik.Scoms.Shared.Services;
+using Allevik.Scoms.Students.Components.StudentProfile;
+using Bunit;
+using CYRODEX.Shared.Scoms;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace Allevik.Scoms.Tests;
+
+/// <summary>The admission form: each step checks its fields before the next opens; Save registers the student.</summary>
+public class StudentFormComponentTests : SignedInScreenTest
+{
+    public StudentFormComponentTests()
+    {
+        Services.AddScoped<StateContainerService>();
+        ScomsConfig.ColorPalette ??= new ColorPalette();
+    }
+
+    [Fact]
+    public async Task NextShowsTheFirstMissingFieldOfTheStepAndPrevGoesBack()
+    {
+        await SignInAsync("admin", "Admin@123");
+        var form = Render<StudentFormComponent>(p => p.Add(x => x.DialogTitle, "New Student"));
+        form.WaitForAssertion(() => form.Find("input[placeholder='First Name']"));
+        Button(form, "Next").Click();
+        Assert.Equal("First Name is required", Toasts.Errors.Last());
+
+        form.Find("input[placeholder='First Name']").Input("Hari");
+        form.Find("input[placeholder='Last Name']").Input("Thapa");
+        form.Find("input[placeholder='Last Name']").Change("Thapa");
+        Button(form, "Next").Click();
+        Assert.Equal("Date of Birth is required", Toasts.Errors.Last());
+        await form.InvokeAsync(() => { form.Instance.StudentInfoes.Dob = "2070-01-01"; form.Instance.StudentInfoes.Gender = "Male"; });
+        Button(form, "Next").Click();
+        Assert.Equal("Scholarship is required", Toasts.Errors.Last());
+        form.Instance.StudentDetails.FreeId = 1;
+        Button(form, "Next").Click();
+        Assert.Equal("Phone Number is not valid", Toasts.Errors.Last());
+        form.Find("input[placeholder=\"Student's Contact No.\"]").Input("9812345678");
+        Button(form, "Next").Click();
+        form.WaitForAssertion(() => Assert.Equal("studentAcademicInfo", form.Instance.ActiveTabId));
+        Assert.Equal("Thapa", form.Instance.ParentDetails.PLastName);
+
+        Button(form, "Next").Click();
+        Assert.Equal("Class is required", Toasts.Errors.Last());
+        Button(form, "Prev").Click();
+        Assert.Equal(("studentInfo", true), (form.Instance.ActiveTabId, form.Instance.PrevButtonDisabled));
+    }
+
+    [Fact]
+    public async Task SavingTheLastStepRegistersTheStudentWithParentAndAddress()
+    {
+        await SignInAsync("admin", "Admin@123");
+        var form = Render<StudentFormComponent>(p => p.Add(x => x.DialogTitle, "New Student"));
+        form.WaitForAssertion(() => form.Find("input[placeholder='First Name']"));
+        await form.InvokeAsync(() =>
+        {
+            var f = form.Instance;
+            (f.StudentInfoes.FirstName, f.StudentInfoes.LastName, f.StudentInfoes.Dob, f.StudentInfoes.Gender, f.StudentInfoes.PhoneNo) = ("Hari", "Thapa", "2070-01-01", "Male", "9812345678");
+            (f.StudentDetails.FreeId, f.StudentDetails.ClassId, f.StudentDetails.GroupId) = (1, 1, 1);
+            f.ShiftSection = new DtoForShiftSection { ShiftId = 1, SectionId = 1 };
+        });
+        Button(form, "Next").Click();
+        form.WaitForAssertion(() => Assert.Equal("studentAcademicInfo", form.Instance.ActiveTabId));
+        Button(form, "Next").Click();
+        form.WaitForAssertion(() => Assert.Equal("parentsInfo", form.Instance.ActiveTabId));
+        Button(form, "Next").Click();
+        Assert.Equal("Father's First Name is required", Toasts.Errors.Last());
+        await form.InvokeAsync(() =>
+        {
+            var p = form.Instance.ParentDetails;
+            (p.PFirstName, p.PLastName, p.MobileNo, p.MFirstName, p.MLastName, p.MMobileNo) = ("Ram", "Thapa", "9801234567", "Sita", "Thapa", "9801234568");
+        });
+        Button(form, "Next").Click();
+        form.WaitForAssertion(() => Button(form, "Save").Click());
+        Assert.Equal("Permanent Address is required", Toasts.Errors.Last());
+        Assert.DoesNotContain(Sent, s => s.Contains("studentinfoes/insert"));
+
+        await form.InvokeAsync(() => (form.Instance.ParentDetails.ZoneID, form.Instance.ParentDetails.DistrictID, form.Instance.ParentDetails.VdcID) = ((short)1, (short)2, (short)3));
+        Button(form, "Save").Click();
+        form.WaitForAssertion(() => Assert.Contains("Student registered successfully", Toasts.Successes));
+        Assert.Contains("POST /scomsinfo/api/1/studentinfoes/insert", Sent);
+    }
+
+    private static AngleSharp.Dom.IElement Button(IRenderedComponent<StudentFormComponent> form, string text) =>
+        form.FindAll("button").First(b => b.TextContent.Trim() == text);
+}

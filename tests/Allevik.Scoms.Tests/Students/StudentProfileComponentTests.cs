@@ -1,0 +1,65 @@
+using System.Net.Http.Json;
+using Allevik.Scoms.Shared;
+using Allevik.Scoms.Shared.Services;
+using Allevik.Scoms.Students.Components.ParentProfile;
+using Allevik.Scoms.Students.Components.StudentProfile;
+using Bunit;
+using CYRODEX.Shared.Scoms;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace Allevik.Scoms.Tests;
+
+/// <summary>A student's profile and the parent profile that lists the parent's students.</summary>
+public class StudentProfileComponentTests : SignedInScreenTest
+{
+    public StudentProfileComponentTests()
+    {
+        Services.AddScoped<StateContainerService>();
+        Services.AddScoped<BarCodeService>();
+        Services.AddScoped<DynamicLayoutStateHandler>();
+        ScomsConfig.ColorPalette ??= new ColorPalette();
+        ScomsConfig.StudentStatusList ??= new() { ["Active"] = "Active" };
+    }
+
+    private async Task StoreStudentAsync() =>
+        await Api.CreateClient().PutAsJsonAsync("/scomsinfo/api/1/studentinfoes/updatestudentmain", new DtoForStudentMain
+        {
+            StudentID = 9, FirstName = "Hari", LastName = "Thapa", ParentId = 1,
+            Parent = new DtoForParent { ParentId = 1, PFirstName = "Pawan", PLastName = "Parent", MobileNo = "9800000003" },
+            StudentDetails = [new DtoForStudentDetail { StudentId = 9, ClassId = 1, ClassName = "One", SectionName = "A", AYearId = 1, IsActive = "Active" }]
+        });
+
+    [Fact]
+    public async Task TheProfileShowsTheStudentUpdatesItsStatusAndOpensTheParent()
+    {
+        await SignInAsync("admin", "Admin@123");
+        await StoreStudentAsync();
+        var profile = Render<StudentProfileComponent>(p => p.Add(x => x.Id, 9).Add(x => x.ApplicationUrl, "students").Add(x => x.MenuUrl, "studentProfile"));
+        profile.WaitForAssertion(() => Assert.Contains("Hari", profile.Find("h4").TextContent));
+        Assert.Contains("GET /scomsinfo/api/1/studentinfoes/studentinfo?studentId=9", Sent);
+
+        profile.FindAll("button").First(b => b.TextContent.Trim() == "Update Status").Click();
+        profile.WaitForAssertion(() => profile.Find("textarea, input[placeholder='Reason']").Input("Left the school"));
+        profile.FindAll("button").First(b => b.TextContent.Trim() == "Update").Click();
+        profile.WaitForAssertion(() => Assert.Contains("Status update successfully!", Toasts.Successes));
+        Assert.Contains(Sent, s => s.StartsWith("PUT /scomsinfo/api/1/StudentInfoes/updatestudentstatus"));
+
+        profile.FindAll("button").First(b => b.QuerySelector("i.fa-comment-sms") != null).Click();
+        Assert.Equal(["9800000003"], profile.Instance.PhoneNumbers);
+
+        profile.FindAll("button").First(b => b.QuerySelector("i.fa-eye") != null).Click();
+        profile.WaitForAssertion(() => Assert.Equal("1", Services.GetRequiredService<StateContainerService>().GetValueAsync("parentId").Result));
+    }
+
+    [Fact]
+    public async Task TheParentProfileListsTheParentsStudents()
+    {
+        await SignInAsync("admin", "Admin@123");
+        var parent = Render<ParentProfileComponent>(p => p.Add(x => x.Id, "1").Add(x => x.ApplicationUrl, "students").Add(x => x.MenuUrl, "parentProfile"));
+        parent.WaitForAssertion(() => { System.IO.File.WriteAllText("/tmp/scratch016/dbg.txt", string.Join("\n", Sent) + "#" + string.Join("|", Toasts.Errors) + parent.Markup); Assert.Fail(); });//DEBUG
+        parent.WaitForAssertion(() => Assert.Contains("Pawan", parent.Markup));
+        Assert.Contains(Sent, s => s.StartsWith("GET /scomsinfo/api/1/Parents/parentwithstudentsprofilebyid"));
+        Assert.Empty(Toasts.Errors);
+    }
+}

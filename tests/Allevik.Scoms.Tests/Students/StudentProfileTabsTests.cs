@@ -1,0 +1,103 @@
+using System.Net.Http.Json;
+using Allevik.Scoms.Shared;
+using Allevik.Scoms.Shared.Services;
+using Allevik.Scoms.Students.Components.Homework;
+using Allevik.Scoms.Students.Components.StudentProfile;
+using Allevik.Scoms.Students.Components.Students;
+using Bunit;
+using CYRODEX.Shared.Dtos.Auth;
+using CYRODEX.Shared.Enum;
+using CYRODEX.Shared.Scoms;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace Allevik.Scoms.Tests;
+
+/// <summary>The student profile's tabs, each opened as the profile opens it: by type, with the submenu it belongs to.</summary>
+public class StudentProfileTabsTests : SignedInScreenTest
+{
+    private static readonly Guid SubMenuId = Guid.NewGuid();
+
+    public StudentProfileTabsTests()
+    {
+        Services.AddScoped<JsInteropService>();
+        Services.AddScoped<StateContainerService>();
+        Services.AddScoped<StudentGridStateHandler>();
+        Services.AddScoped<CYRODEX.Shared.ExcelService.IExcelFileManager, CYRODEX.Shared.ExcelService.ExcelFileManager>();
+        ScomsConfig.StudentStatusList ??= new() { ["Active"] = "Active" };
+        ScomsConfig.Dsbr ??= ["Day Scholar", "Boarder"];
+        ScomsConfig.DevTenantId ??= Guid.NewGuid().ToString();
+        ScomsConfig.ColorPalette ??= new ColorPalette();
+        ScomsConfig.WeekDays = ["Sun", "Mon", "Tue", "Wed", "Thu", "Fri", "Sat"];
+        ScomsConfig.OfficeApplicationsPermissions =
+        [
+            new OfficeApplicationsPermission
+            {
+                Application = new ApplicationDto { Url = "/students", Key = "students" },
+                ApplicationMenus = [new DtoForMainMenus { Url = "/profile", Key = "profile", IsActive = true,
+                    ApplicationSubMenus = [new DtoForSubMenus { SubMenuId = SubMenuId, IsActive = true,
+                        Actions = [new DtoForActions { Title = "Add", Function = "OnAddBtnClickedAsync", ButtonClass = "btn-add" }],
+                        OperationPermissions = [PermissionType.Read, PermissionType.View, PermissionType.Create, PermissionType.Update] }] }]
+            }
+        ];
+    }
+
+    private IRenderedComponent<DynamicComponent> Open(Type tab, string key, object value)
+    {
+        var parameters = new Dictionary<string, object> { [key] = value };
+        if (tab.GetProperty("SubMenuId") != null) parameters["SubMenuId"] = SubMenuId;
+        if (tab.GetProperty("ApplicationUrl") != null) (parameters["ApplicationUrl"], parameters["MenuUrl"]) = ("students", "profile");
+        return Render<DynamicComponent>(p => p.Add(x => x.Type, tab).Add(x => x.Parameters, parameters));
+    }
+
+    [Theory]
+    [InlineData(typeof(StudentAcademicDetailsComponent), "StudentId", 7, "GET /scomsinfo/api/1/studentinfoes/academicdetails?studentId=7")]
+    [InlineData(typeof(StudentActivityComponent), "StudentId", 7, "GET /scomsinfo/api/1/Activities/getactivities?StudentId=7")]
+    [InlineData(typeof(StudentCalendar), "StudentId", "7", "GET /scomsinfo/api/1/Attendance/attendances?studentID=7")]
+    [InlineData(typeof(StudentDepositComponent), "StudentId", 7, "GET /scomsbilling/api/1/StudentDeposit/studentdeposits?studentId=7")]
+    [InlineData(typeof(StudentExamRoutineComponent), "ClassId", (short)7, "classId=7")]
+    [InlineData(typeof(StudentHomeworkComponent), "ClassId", (short)7, "GET /general/api/1/Assignments/assignmentbysection?classId=7")]
+    [InlineData(typeof(StudentInventoryComponent), "StudentId", 7, "POST /pos/api/1/Sales/getsalesmasters")]
+    [InlineData(typeof(StudentLearningComponent), "ClassId", 7, "GET /documents/api/v1/DocumentChapters/getchaptersbyclass?classId=7")]
+    [InlineData(typeof(StudentDocumentsComponent), "StudentId", 7, "GET /scomsinfo/api/1/StudentInfoes/documents")]
+    [InlineData(typeof(PreviousAcademicDetailsComponent), "StudentId", 7, "GET /scomsinfo/api/1/StudentInfoes/pastacademichistory?studentID=7")]
+    [InlineData(typeof(StudentsComponent), "MenuUrl", "profile", "POST /scomsinfo/api/1/Dashboards/studentdashboard")]
+    [InlineData(typeof(StudentLibraryComponent), "StudentId", 7, "GET /library/api/1/BookFlow/getbookflowsbymemberid?memberId=7&memberType=Student")]
+    [InlineData(typeof(StudentTeacherSubjectComponent), "ForStudentProfile", true, "GET /allevikhrm/api/1/assignment/teacherschedule?classId=0")]
+    [InlineData(typeof(HomeworkComponent), "MenuUrl", "profile", "GET /general/api/1/Levels/level?typeId=")]
+    public async Task EachTabLoadsItsDataFromTheApi(Type tab, string key, object value, string request)
+    {
+        await SignInAsync("admin", "Admin@123");
+        Store("officeDetails", new DtoForOfficeDetail { OfficeId = 1 });
+
+        var screen = Open(tab, key, value);
+
+        screen.WaitForAssertion(() => Assert.Contains(Sent, s => s.Contains(request)), TimeSpan.FromSeconds(5));
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
+    public async Task PastAcademicHistoryShowsTheFirstMissingFieldAndSavesOnceComplete()
+    {
+        await SignInAsync("admin", "Admin@123");
+        var screen = Open(typeof(PreviousAcademicDetailsComponent), "StudentId", 7);
+        screen.WaitForAssertion(() => Assert.Contains(Sent, s => s.Contains("pastacademichistory")));
+
+        screen.Find("button.btn-add").Click();
+        screen.WaitForAssertion(() => screen.Find("input[placeholder='Level']"));
+        screen.FindAll("button").Single(b => b.TextContent == "Add").Click();
+        Assert.Equal(["Alevel is required"], Toasts.Errors);
+        Assert.DoesNotContain(Sent, s => s.StartsWith("POST"));
+
+        screen.Find("input[placeholder='Level']").Input("SEE");
+        screen.Find("input[placeholder='Board']").Input("NEB");
+        screen.Find("input[placeholder='Year']").Input("2079");
+        screen.FindAll("button").Single(b => b.QuerySelector("i.fa-plus") != null).Click();
+        screen.Find("input[placeholder='Name']").Input("Shree School");
+        screen.FindAll("button").Single(b => b.TextContent == "Add").Click();
+
+        screen.WaitForAssertion(() => Assert.Contains("Academic History added successfully", Toasts.Successes));
+        var saved = await Api.CreateClient().GetFromJsonAsync<List<DtoForStudentPastAcademicHistory>>("scomsinfo/api/1/StudentInfoes/pastacademichistory?studentID=7");
+        Assert.Contains(saved!, h => h is { ALevel: "SEE", Board: "NEB", Year: "2079", StudentId: 7 });
+    }
+}

@@ -1,0 +1,126 @@
+using Allevik.Scoms.Shared;
+using Allevik.Scoms.Shared.Services;
+using Bunit;
+using CYRODEX.Shared.Dtos.Auth;
+using CYRODEX.Shared.Enum;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace Allevik.Scoms.Tests;
+
+/// <summary>The students module's setup, billing, transport, print and report screens, opened from a staff menu.</summary>
+public class StudentsSetupScreenTests : SignedInScreenTest
+{
+    private static readonly Guid SubMenuId = Guid.NewGuid();
+
+    public StudentsSetupScreenTests()
+    {
+        Services.AddScoped<JsInteropService>();
+        Services.AddScoped<DebounceService>();
+        Services.AddScoped<StateContainerService>();
+        Services.AddScoped<BarCodeService>();
+        Services.AddScoped<Allevik.Scoms.Shared.Interface.IMasterDataService, MasterDataService>();
+        ScomsConfig.ColorPalette ??= new ColorPalette();
+        ScomsConfig.StudentStatusList ??= new() { ["1"] = "Active" };
+        ScomsConfig.OfficeApplicationsPermissions =
+        [
+            new OfficeApplicationsPermission
+            {
+                Application = new ApplicationDto { Url = "/students", Key = "students" },
+                ApplicationMenus = [new DtoForMainMenus { Url = "/setup", Key = "setup", IsActive = true, ShowInNavMenu = true,
+                    ApplicationSubMenus = [new DtoForSubMenus { SubMenuId = SubMenuId, IsActive = true, Actions = [],
+                        OperationPermissions = [PermissionType.Read, PermissionType.Create, PermissionType.Edit] }] }]
+            }
+        ];
+    }
+
+    private async Task<IRenderedComponent<DynamicComponent>> OpenAsync(string screen, bool staticActions = false)
+    {
+        await SignInAsync("admin", "Admin@123");
+        Store("officeId", 1);
+        Store("userYear", 1);
+        Store("officeDetails", new { OfficeId = 1, TypeId = 1, Name = "Main Campus" });
+        var type = typeof(Allevik.Scoms.Students.Components.Setup.Relations).Assembly.GetType("Allevik.Scoms.Students.Components." + screen, true)!;
+        var parameters = new Dictionary<string, object> { ["SubMenuId"] = SubMenuId, ["ApplicationUrl"] = "students", ["MenuUrl"] = "setup" };
+        if (staticActions) parameters["ShowStaticActions"] = true;
+        return Render<DynamicComponent>(p => p.Add(x => x.Type, type).Add(x => x.Parameters, parameters));
+    }
+
+    [Theory]
+    [InlineData("Setup.Relations", "GET /general/api/1/Relations/getrelations")]
+    [InlineData("Setup.OccupationsComponent", "GET /general/api/1/Occupations/getoccupations")]
+    [InlineData("Setup.BusStopsComponent", "GET /general/api/1/BusStop/busstops")]
+    [InlineData("Setup.BusRoutesComponent", "GET /general/api/1/BusRoute/getbusroutes")]
+    [InlineData("Setup.BusRouteStopsComponent", "GET /general/api/1/BusRoute/getbusroutes")]
+    [InlineData("BusMap.BusRouteMapComponent", "GET /general/api/1/BusRoute/getbusroutes")]
+    [InlineData("Setup.CertificateDescriptionComponent", "GET /general/api/1/CertificateDescription/getcertificatedescriptions")]
+    [InlineData("Setup.ScholarshipSetupComponent", "GET /general/api/1/ScholarshipType/getscholarshiptypes")]
+    [InlineData("Setup.ClassWiseBillMonthResetComponent", "GET /scomsbilling/api/1/Setup/classesbilledmonth")]
+    [InlineData("BulkInvoice.BulkInvoiceComponent", "GET /scomsbilling/api/1/Invoice/bulkinvoicerequests")]
+    [InlineData("Reports.AdvanceInvoiceReportComponent", "GET /scomsbilling/api/1/Transactions/advanceGeneratedInvoices")]
+    [InlineData("Reports.StudentDepositReportComponent", "GET /scomsbilling/api/1/StudentDeposit/depositsummery")]
+    [InlineData("Reports.OnlinePaymentsComponent", "GET /payment/api/v1/payment/getpaymenttransactions")]
+    [InlineData("Reports.OnlinePaymentTransactionsComponent", "POST /payment/api/v1/payment/getpaymenttransactions")]
+    [InlineData("Setup.FeeHeadComponent", "GET /scomsbilling/api/1/IncomeTypes/incometypes")]
+    [InlineData("StudentsAccount.DayBookComponent", "GET /scomsbilling/api/1/transactions/daybook")]
+    [InlineData("Reports.DuesReportComponent", "GET /scomsbilling/api/1/Transactions/dueslist")]
+    [InlineData("Reports.MaterializedViewReportComponent", "GET /scomsbilling/api/1/transactions/getmaterializedviews")]
+    [InlineData("Overview.StudentsOverviewComponent", "GET /scomsinfo/api/1/Dashboards/scomsdashboard")]
+    [InlineData("Print.AdmitCardGenerationComponent", "GET /examination/api/1/ExamTypes/examtypesbylevel")]
+    [InlineData("Print.IdCardGenerationComponent", "GET /scomsinfo/api/1/StudentInfoes/getstudentinfoes?yearId=1&officeId=1")]
+    [InlineData("Setup.StudentBulkModificationComponent", "GET /scomsinfo/api/1/StudentInfoes/getstudentinfoes?yearId=1&officeId=1")]
+    [InlineData("Setup.RegistrationNoBulkModificationComponent", "GET /scomsinfo/api/1/StudentInfoes/getstudentinfoes?yearId=1&officeId=1")]
+    [InlineData("Setup.StudentsDetailsComponent", "GET /scomsinfo/api/1/StudentInfoes/getstudentinfoes?yearId=1&officeId=1")]
+    [InlineData("Reports.StudentEnrollmentReportComponent", "GET /pos/api/1/UgcReport/getstudentenrollmentreport")]
+    [InlineData("Setup.BusStopsRateComponent", "GET /scomsbilling/api/1/Rate/getbusstopsrate")]
+    [InlineData("Attendance.StudentAttendanceReportComponent", "GET /scomsinfo/api/1/Attendance/attendancematrix?yearId=1")]
+    [InlineData("Attendance.StudentAttendanceSubmissionComponent", "GET /allevikhrm/api/1/Assignment/teacherassignedclass")]
+    [InlineData("Parents.ParentsComponent", "GET /scomsinfo/api/1/Parents/dashboard?")]
+    [InlineData("Reports.StudentBilledMonthsReportComponent", "GET /scomsbilling/api/1/Setup/studentslastbilledmonth")]
+    [InlineData("Print.StudentsBirthday", "GET /scomsinfo/api/1/StudentInfoes/todaybirthdaylist")]
+    [InlineData("Attendance.ExamAttendanceReportComponent", "GET /examination/api/1/Attendance/schoolattendancefromdailyattendance")]
+    public async Task ScreenLoadsItsDataFromTheApi(string screen, string request)
+    {
+        var cut = await OpenAsync(screen);
+
+        cut.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith(request)), TimeSpan.FromSeconds(5));
+        // Screens whose master data (office levels, classes) the stand-in leaves empty say so, and nothing else.
+        Assert.All(Toasts.Errors, e => Assert.Contains(e, new[] { "Exam type not found on selected level.", "No class found for the selected level." }));
+    }
+
+    [Fact]
+    public async Task RelationIsAddedOnlyOnceNamedAndSavedTrimmed()
+    {
+        var cut = await OpenAsync("Setup.Relations", staticActions: true);
+        cut.WaitForAssertion(() => Assert.Contains("GET /general/api/1/Relations/getrelations", Sent));
+        cut.FindAll("button").Single(b => b.ParentElement!.TextContent.Contains("Add Relation")).Click();
+
+        cut.WaitForAssertion(() => Assert.True(cut.FindAll("button").Single(b => b.TextContent.Trim() == "Add").HasAttribute("disabled")));
+        cut.FindAll("input").Last().Input("Aunt ");
+        cut.FindAll("button").Single(b => b.TextContent.Trim() == "Add").Click();
+
+        cut.WaitForAssertion(() => Assert.Contains("New Relation added successfully", Toasts.Successes));
+        Assert.Contains("POST /general/api/1/Relations/submitrelation", Sent);
+        var saved = await Api.CreateClient().GetStringAsync("general/api/1/Relations/getrelations");
+        Assert.Contains("\"Aunt\"", saved);
+    }
+
+    [Fact]
+    public async Task GeneratedSymbolNumbersArePaddedBetweenPrefixAndSuffixAndSaved()
+    {
+        var cut = await OpenAsync("Setup.RegistrationNoBulkModificationComponent");
+        var screen = cut.FindComponent<Allevik.Scoms.Students.Components.Setup.StudentBulkModificationComponent>();
+        cut.WaitForAssertion(() => Assert.NotEmpty(screen.Instance.FilteredStudentInfoes));
+        screen.Instance.StudentBoardNoFilter = Allevik.Scoms.Shared.Enums.StudentBoardNoFilter.SymNo;
+        cut.FindAll("button").Single(b => b.ParentElement!.TextContent.Contains("Generate Symbol No.")).Click();
+
+        cut.WaitForAssertion(() => Assert.Equal(3, cut.FindAll(".scoms_dialog_parent input").Count));
+        cut.FindAll(".scoms_dialog_parent input")[0].Input("A");
+        cut.FindAll(".scoms_dialog_parent input")[1].Change("7");
+        cut.FindAll(".scoms_dialog_parent input")[2].Input("B");
+        cut.FindAll(".scoms_dialog_parent button").Single(b => b.TextContent.Trim() == "Generate").Click();
+
+        Assert.Equal("A-00007-B", screen.Instance.FilteredStudentInfoes[0].SymbolNo);
+        Assert.Equal(screen.Instance.FilteredStudentInfoes.Count, screen.Instance.StudentInfoesForUpdate.Count);
+    }
+}

@@ -227,12 +227,21 @@ public partial class Api(RouteTable routes, Store store)
                 if (Field(body, part) is JsonObject fields)
                     foreach (var (name, value) in fields)
                         if (!name.Equals("studentId", StringComparison.OrdinalIgnoreCase)) student[name] = value?.DeepClone();
-            var id = store.Put(route.Key, student)["studentId"]!.DeepClone();
+            var kept = store.Put(route.Key, student);
+            var id = kept["studentId"]!.DeepClone();
+            // The profile reads the details as a list and the parent beside them.
+            if (Field(body, "studentDetails") is JsonObject details)
+            {
+                var row = (JsonObject)details.DeepClone();
+                row["studentId"] = id.DeepClone();
+                kept["studentDetails"] = new JsonArray(row);
+            }
             if (Field(body, "studentParent") is JsonObject parent)
             {
-                var kept = (JsonObject)parent.DeepClone();
-                kept["studentId"] = id.DeepClone();
-                store.Put("scomsinfo/studentinfoes/parent", kept);
+                var row = (JsonObject)parent.DeepClone();
+                row["studentId"] = id.DeepClone();
+                kept["parent"] = row.DeepClone();
+                store.Put("scomsinfo/studentinfoes/parent", row);
             }
             return id;
         }

@@ -23,7 +23,7 @@ namespace Allevik.Api
         public static RouteTable Load(string file) => new(File.ReadLines(file)
             .Where(l => l.Length > 0 && l[0] != '#')
             .Select(l => l.Split(' '))
-            .Select(p => new Route(p[0], p[1].Split('/'), p[2], p[3], p[4]))
+            .Select(p => new Route(p[0], p[1].Split('/', StringSplitOptions.RemoveEmptyEntries), p[2], p[3], p[4]))
             .ToList());
 
         /// <summary>Finds the route of a request; {name} segments bind to values.</summary>

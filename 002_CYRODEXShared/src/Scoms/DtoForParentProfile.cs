@@ -9,7 +9,7 @@ public class DtoForParentProfile
     public string ZoneName { get; set; }
     public string DistrictName { get; set; }
     public string VdcName { get; set; }
-    public string WardNo { get; set; }
+    public short WardNo { get; set; }
     public string Tole { get; set; }
     public string MobileNo { get; set; }
     public string Email { get; set; }

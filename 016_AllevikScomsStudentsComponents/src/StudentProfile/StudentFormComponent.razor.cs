@@ -256,7 +256,7 @@ public partial class StudentFormComponent : ComponentBase
                     ScholarshipTypeClient.GetScholarshipAsync(ScholarshipTypeId).ContinueWith(task =>
                     {
                         if (task.IsCompletedSuccessfully)
-                            OtherScholarship = task.Result.ScholarshipType == "Others";
+                            OtherScholarship = task.Result?.ScholarshipType == "Others";
                     }),
                     StudentInfoesClient.GetStudentParentDetailAsync(Id).ContinueWith(task =>
                     {
@@ -394,7 +394,7 @@ public partial class StudentFormComponent : ComponentBase
             GroupTypes = groupTypes?.Where(x => x.ClassID == classId).ToList();
             StudentDetails.GroupId = GroupTypes?.FirstOrDefault()?.GroupID ?? 0;
             ShiftSection = ShiftSections?.FirstOrDefault();
-            StateHasChanged();
+            await InvokeAsync(StateHasChanged).ConfigureAwait(false);
 
             if (ActiveTabId == StudentAcademicInfoTabId)
             {

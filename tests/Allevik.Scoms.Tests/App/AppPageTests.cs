@@ -1,4 +1,5 @@
 using System.Net.Http.Json;
+using System.Reflection;
 using Allevik.Mobile.Shared.XamlPages.Scanner;
 using Allevik.Scoms.Mobile.Components.Component;
 using Allevik.Scoms.Mobile.Components.Pages;
@@ -31,6 +32,7 @@ public class AppPageTests : SignedInScreenTest
         ScomsConfig.DevTenantId ??= Guid.Empty.ToString();
         ScomsConfig.OfficeId = 1;
         ScomsConfig.UserYear = 1;
+        ScomsConfig.WeekDays = ["Sun", "Mon", "Tue", "Wed", "Thu", "Fri", "Sat"];
         ScomsMobileConfig.MobileUserType = MobileUserType.Staff;
     }
 
@@ -53,7 +55,7 @@ public class AppPageTests : SignedInScreenTest
         var navigation = Services.GetRequiredService<NavigationManager>();
         var profile = Render<UserProfileComponent>();
 
-        void Open(string card) => profile.WaitForElements(".card").First(c => c.TextContent.Trim() == card).Click();
+        void Open(string card) => profile.WaitForAssertion(() => profile.FindAll(".card").First(c => c.TextContent.Trim() == card).Click());
         Open("Marks Entry");
         Assert.Equal($"http://localhost/MarksEntry/academic/submitdata/{SubMenuId("academic", "submitData", "marksEntry")}", navigation.Uri);
         Open("Homework");
@@ -96,9 +98,9 @@ public class AppPageTests : SignedInScreenTest
         page.WaitForAssertion(() => Assert.Equal((0f, 0f, ""), (mark.TheoryMark, mark.PracticalMark, mark.Grade)));
     }
 
-    // Roles is one of the selector's own cases; tickets is a module screen it opens by the type named in the menu.
+    // The calendar is one of the selector's own cases; tickets is a module screen it opens by the type named in the menu.
     [Theory]
-    [InlineData("roles", "GET /authorization/api/1/Account/scomsuserroles")]
+    [InlineData("calendar", "GET /general/api/1/OfficeCalendar/officecalender")]
     [InlineData("tickets", "GET /communication/api/1/IssueReports/getissues")]
     public async Task StaffMenuOpensTheScreenItNames(string key, string request)
     {
@@ -142,5 +144,35 @@ public class AppPageTests : SignedInScreenTest
     private sealed class StandInClients(HttpClient client) : Allevik.Scoms.Shared.Interface.IHttpClientHelper
     {
         public Task<HttpClient> GetHttpClient(Allevik.Scoms.Shared.Enums.Apis apis) => Task.FromResult(client);
+    }
+
+    [Fact]
+    public async Task EveryScreenOfTheMenusResolvesAndHasItsServicesRegistered()
+    {
+        // MauiProgram reads the device's app name and network: answered here as the host stand-in answers them.
+        foreach (var (essentials, device) in new[] { (typeof(Microsoft.Maui.ApplicationModel.AppInfo), (object)DispatchProxy.Create<Microsoft.Maui.ApplicationModel.IAppInfo, Device>()),
+                     (typeof(Microsoft.Maui.Networking.Connectivity), DispatchProxy.Create<Microsoft.Maui.Networking.IConnectivity, Device>()) })
+            essentials.GetMethod("SetCurrent", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, [device]);
+        var builder = Microsoft.Extensions.Hosting.Host.CreateApplicationBuilder();
+        Allevik.Scoms.Mobile.MauiProgram.ConfigureServices(builder);
+        var registered = builder.Services.Select(d => d.ServiceType).ToHashSet();
+        var resolve = typeof(SubMenuSelectorOfStaffComponent).GetMethod("ResolveType", BindingFlags.NonPublic | BindingFlags.Static)!;
+        var menus = await Api.CreateClient().GetFromJsonAsync<List<OfficeApplicationsPermission>>("authorization/api/1/Permissions/userpermissions?officeId=1");
+
+        var missing = new List<string>();
+        foreach (var name in menus!.SelectMany(a => a.ApplicationMenus).SelectMany(m => m.ApplicationSubMenus).SelectMany(s => s.Components ?? []).Select(c => $"{c.Type}.{c.ComponentName}").Distinct())
+        {
+            if (resolve.Invoke(null, [name]) is not Type type) { missing.Add(name); continue; }
+            missing.AddRange(type.GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                .Where(p => p.IsDefined(typeof(InjectAttribute), true) && p.PropertyType.Namespace?.StartsWith("Microsoft") != true && !registered.Contains(p.PropertyType))
+                .Select(p => $"{name}: {p.PropertyType}"));
+        }
+        Assert.True(missing.Count == 0, string.Join("\n", missing));
+    }
+
+    public class Device : DispatchProxy
+    {
+        protected override object? Invoke(MethodInfo? method, object?[]? args) =>
+            method!.ReturnType == typeof(string) ? "Allevik" : method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
     }
 }

@@ -87,10 +87,11 @@ public class StudentFeesTests : SignedInScreenTest
 
         screen.Find("button.btn-fee").Click();
         screen.WaitForElement("input[placeholder=Discount]").Input(100);
-        Assert.Equal("1400", screen.Find("input[placeholder='Net Amount']").GetAttribute("value"));
+        screen.WaitForAssertion(() => Assert.Equal("1400", screen.Find("input[placeholder='Net Amount']").GetAttribute("value")));
         screen.Find("input[placeholder=Discount]").Input(2000);
         Assert.Contains("Discount amount can not be greater than due amount", Toasts.Errors);
-        Assert.Equal("1500", screen.Find("input[placeholder='Net Amount']").GetAttribute("value"));
+        await Task.Delay(100); // the refusal clears the discount again after a short delay
+        screen.WaitForAssertion(() => Assert.Equal("1500", screen.Find("input[placeholder='Net Amount']").GetAttribute("value")));
 
         // Paying more than the net asks whether the excess is an advance; refused, it is given back.
         screen.FindAll("input[type=number]").Last().Change(2000);
@@ -133,8 +134,7 @@ public class StudentFeesTests : SignedInScreenTest
         screen.WaitForElement("li.dropdown-li").Click();
         screen.Find("input[placeholder=Amount]").Input(250);
         screen.Find("button.scoms-button > i.fa-plus").ParentElement!.Click();
-        System.IO.File.WriteAllText("/tmp/txscratch/misc.html", screen.Markup);
-        screen.WaitForAssertion(() => Assert.Equal(["Library Fee", "250", "Total", "250"], screen.FindAll("div[style='max-height:250px;overflow-y:auto;'] td").Select(td => td.TextContent.Trim()).Where(t => t != "")));
+        screen.WaitForAssertion(() => Assert.Equal(["Library Fee", "250", "Total", "250"], screen.FindAll("div[style='max-height:250px;overflow-y:auto;'] td").Where(td => td.QuerySelector("button") is null).Select(td => td.TextContent.Trim()).Where(t => t != "")));
         screen.Find("button.btn-primary:not(.scoms-button)").Click();
 
         screen.WaitForAssertion(() => Assert.Contains("POST /scomsbilling/api/1/Invoice/miscinsertwithoutreceive?studentId=7&yearId=2", Sent));
@@ -148,13 +148,13 @@ public class StudentFeesTests : SignedInScreenTest
 
         screen.Find("button.btn-bill").Click();
         screen.WaitForElement("button.btn-primary > i.fa-plus");
-        var (percent, amount) = (screen.FindAll("td input[type=number]")[0], screen.FindAll("td input[type=number]")[1]);
-        percent.Input(10);
+        screen.FindAll("td input[type=number]")[0].Input(10);
         screen.WaitForAssertion(() => Assert.Equal("125.5", screen.FindAll("td input[type=number]")[1].GetAttribute("value")));
         screen.FindAll("td input[type=number]")[0].Input(150);
         Assert.Contains("Discount percent can't be greater than 100", Toasts.Errors);
+        await Task.Delay(100); // the refusal clears the row again after a short delay
         screen.FindAll("td input[type=number]")[1].Input(100);
-        Assert.Equal("7.97", screen.FindAll("td input[type=number]")[0].GetAttribute("value"));
+        screen.WaitForAssertion(() => Assert.Equal("7.97", screen.FindAll("td input[type=number]")[0].GetAttribute("value")));
         screen.FindAll("td input[type=number]")[1].Input(2000);
         Assert.Contains("Discount amount can't be greater than rate", Toasts.Errors);
     }

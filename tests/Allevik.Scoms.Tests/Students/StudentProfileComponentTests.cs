@@ -5,7 +5,6 @@ using Allevik.Scoms.Students.Components.ParentProfile;
 using Allevik.Scoms.Students.Components.StudentProfile;
 using Bunit;
 using CYRODEX.Shared.Scoms;
-using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace Allevik.Scoms.Tests;
@@ -49,7 +48,7 @@ public class StudentProfileComponentTests : SignedInScreenTest
         Assert.Equal(["9800000003"], profile.Instance.PhoneNumbers);
 
         profile.FindAll("button").First(b => b.QuerySelector("i.fa-eye") != null).Click();
-        profile.WaitForAssertion(() => Assert.Equal("1", Services.GetRequiredService<StateContainerService>().GetValueAsync("parentId").Result));
+        profile.WaitForAssertion(() => Assert.Contains(JSInterop.Invocations, i => i.Identifier == "localStorage.setItem" && Equals(i.Arguments[0], "parentId") && Equals(i.Arguments[1], "1")));
     }
 
     [Fact]
@@ -57,7 +56,6 @@ public class StudentProfileComponentTests : SignedInScreenTest
     {
         await SignInAsync("admin", "Admin@123");
         var parent = Render<ParentProfileComponent>(p => p.Add(x => x.Id, "1").Add(x => x.ApplicationUrl, "students").Add(x => x.MenuUrl, "parentProfile"));
-        parent.WaitForAssertion(() => { System.IO.File.WriteAllText("/tmp/scratch016/dbg.txt", string.Join("\n", Sent) + "#" + string.Join("|", Toasts.Errors) + parent.Markup); Assert.Fail(); });//DEBUG
         parent.WaitForAssertion(() => Assert.Contains("Pawan", parent.Markup));
         Assert.Contains(Sent, s => s.StartsWith("GET /scomsinfo/api/1/Parents/parentwithstudentsprofilebyid"));
         Assert.Empty(Toasts.Errors);

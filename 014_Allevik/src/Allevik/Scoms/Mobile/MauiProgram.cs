@@ -369,6 +369,7 @@ public static class MauiProgram
 		builder.Services.AddScoped<IExaminationSetupClient, ExaminationSetupClient>();
 		builder.Services.AddScoped<CYRODEX.Client.Interface.Examination.IOverviewClient, CYRODEX.Client.Interface.Students.OverviewClient>();
 		builder.Services.AddScoped<CYRODEX.Client.Interface.Examination.IOverviewClient, CYRODEX.Client.Interface.Students.OverviewClient>();
+		builder.Services.AddScoped<CYRODEX.Client.Interface.HRM.IOverviewClient, CYRODEX.Client.Services.HRM.OverviewClient>();
 
 		builder.Services.AddScoped<IVoucherClient, VoucherClient>();
 		builder.Services.AddScoped<IReportClient, ReportClient>();

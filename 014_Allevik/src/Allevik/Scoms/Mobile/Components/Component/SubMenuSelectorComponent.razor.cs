@@ -169,8 +169,11 @@ namespace Allevik.Scoms.Mobile.Components.Component
         /// </summary>
         private static Type? ResolveType(string typeName)
         {
-            // Searches every assembly loaded in the current AppDomain and returns the first one
+            // Loads the module assembly named by the longest namespace prefix of the name, then
+            // searches every assembly loaded in the current AppDomain and returns the first one
             // that defines the name. The result is null when no loaded assembly has it.
+            for (var name = typeName; name.Contains('.'); name = name[..name.LastIndexOf('.')])
+                try { Assembly.Load(name); break; } catch (IOException) { }
             return AppDomain.CurrentDomain.GetAssemblies()
                 .Select(assembly => assembly.GetType(typeName))
                 .FirstOrDefault(type => type != null);

@@ -466,7 +466,7 @@ public class MainLayout : LayoutComponentBase
                 // A missing ParentId is sent as 0. This reads AuthResponse.ParentId, while the
                 // popup load reads Parent.ParentId.
                 Notifications = await NotificationsClient
-                    .GetUserNotificationsAsync(AuthResponse?.ParentId.Value ?? 0,
+                    .GetUserNotificationsAsync(AuthResponse?.ParentId ?? 0,
                         AuthResponse?.EmployeeInfo?.StaffId ?? 0).ConfigureAwait(false);
             }
             catch (HttpRequestException e)
@@ -501,7 +501,7 @@ public class MainLayout : LayoutComponentBase
             try
             {
                 UnreadNotificationCount = await NotificationsClient
-                    .UserUnreadNotifcationCountAsync(AuthResponse?.ParentId.Value ?? 0,
+                    .UserUnreadNotifcationCountAsync(AuthResponse?.ParentId ?? 0,
                         AuthResponse?.EmployeeInfo?.StaffId ?? 0).ConfigureAwait(false);
 
                 if (showPopup && UnreadNotificationCount > 0)

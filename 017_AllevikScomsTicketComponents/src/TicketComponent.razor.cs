@@ -170,7 +170,7 @@ public class TicketComponent : ComponentBase
         {
             ShowSpinner = false;
 
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

@@ -84,7 +84,7 @@ public partial class TicketFormComponent : ComponentBase
         finally
         {
             ShowSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
             await TitleTextBox!.FocusAsync().ConfigureAwait(false);
         }
     }

@@ -149,7 +149,7 @@ namespace Allevik.Scoms.Accounting.Components.BookKeeping
                 // unposted vouchers. A failed load leaves Voucher null and skips this.
                 if (Voucher != null && !Voucher.Posted && MasterId <= 0)
                 {
-                    StateHasChanged();
+                    InvokeAsync(StateHasChanged);
                     await LedgerDropdown.FocusAsync().ConfigureAwait(false);
                 }
             }
@@ -172,7 +172,7 @@ namespace Allevik.Scoms.Accounting.Components.BookKeeping
             }
 
             UpdateLedgerEntry();
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
 
             await NarrationTextBox.FocusAsync().ConfigureAwait(false);
         }
@@ -327,7 +327,7 @@ namespace Allevik.Scoms.Accounting.Components.BookKeeping
                     await LedgerDropdown.FocusAsync().ConfigureAwait(false);
                     LedgerGridRowId = 0;
                     ShowLedgerDetails = false;
-                    StateHasChanged();
+                    InvokeAsync(StateHasChanged);
                 }
             }
         }

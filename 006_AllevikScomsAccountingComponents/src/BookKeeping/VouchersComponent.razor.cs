@@ -236,7 +236,7 @@ public partial class VouchersComponent : ComponentBase
             ShowSpinner = false;
             // Forces a render once the spinner flag is cleared, including when called from dialog
             // and date handlers.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
     private void VoucherTypeChanged(VoucherTypes voucherType)
@@ -459,7 +459,7 @@ public partial class VouchersComponent : ComponentBase
         finally
         {
             ShowSingleEntrySpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
     private async Task SubmitSingleEntryVoucherAsync(bool status)

@@ -143,7 +143,7 @@ public class BulkAccountingEntriesComponent : ComponentBase
             ShowSpinner = false;
             // Re-render explicitly, because this also runs after a submit, where the spinner flag
             // changes outside the first render cycle.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

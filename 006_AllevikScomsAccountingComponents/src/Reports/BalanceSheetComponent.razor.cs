@@ -135,7 +135,7 @@ namespace Allevik.Scoms.Accounting.Components.Reports
 			finally
 			{
 				ShowSpinner = false;
-				StateHasChanged();
+				InvokeAsync(StateHasChanged);
 			}
 		}
 

@@ -182,7 +182,7 @@ public class MainLedgerComponent : ComponentBase
             // StateHasChanged is called explicitly because this method runs from the initial load
             // and from event handlers alike, and after ConfigureAwait(false) the render must be
             // requested directly.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
     

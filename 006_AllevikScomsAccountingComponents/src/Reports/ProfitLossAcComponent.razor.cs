@@ -174,7 +174,7 @@ namespace Allevik.Scoms.Accounting.Components.Reports
                 // Forces a re-render once the spinner is turned off. The list and spinner are
                 // changed outside Blazor's own event handling, so without this the grid could keep
                 // showing the spinner or stale rows.
-                this.StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 

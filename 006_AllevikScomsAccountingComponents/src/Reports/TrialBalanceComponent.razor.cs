@@ -195,7 +195,7 @@ public class TrialBalanceComponent : ComponentBase
 
             // This runs in finally so the spinner is removed and the page re-renders even when the
             // request fails. The fetch is also called from event handlers.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

@@ -151,7 +151,7 @@ namespace Allevik.Scoms.Accounting.Components.Setup
                 ShowSpinner = false;
                 // The explicit re-render is needed because ConfigureAwait(false) may resume off
                 // the render context, and this method is also called after a save.
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 
@@ -249,7 +249,7 @@ namespace Allevik.Scoms.Accounting.Components.Setup
                 // previously loaded bank, or null if none was ever loaded, and the form renders
                 // from that.
                 ShowFormDialogSpinner = false;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 

@@ -142,7 +142,7 @@ public partial class CustomerSuppliersComponent : ComponentBase
             ShowSpinner = false;
             // This re-renders once loading ends so the grid replaces the spinner. It also applies
             // when the reload comes from the form dialog.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 
@@ -166,7 +166,7 @@ public partial class CustomerSuppliersComponent : ComponentBase
 
         ShowFormDialog = true;
 
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
 
     private async Task HandleFormDialogAsync(OnCloseResponse closeResponse)

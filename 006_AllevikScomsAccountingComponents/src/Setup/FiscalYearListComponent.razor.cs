@@ -126,7 +126,7 @@ namespace Allevik.Scoms.Accounting.Components.Setup
                 // StateHasChanged is needed because this method also runs from the dialog callback
                 // after an await. Without it, the refreshed list and the hidden spinner might not
                 // render until the next event.
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 

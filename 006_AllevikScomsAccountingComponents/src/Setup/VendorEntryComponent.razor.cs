@@ -114,7 +114,7 @@ public class VendorEntryComponent : ComponentBase
             // The spinner is cleared and a render is requested whether loading succeeded or
             // failed. Otherwise the form would stay stuck on the spinner.
             ShowFormSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

@@ -257,7 +257,7 @@ public partial class VendorProfileComponent : ComponentBase
     private void EditBtnClicked()
     {
         ShowFormDialog = true;
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
 
     /// <summary>

@@ -486,7 +486,7 @@ public class EvaluationReportComponent : ComponentBase
             ShowSpinner = false;
             // An explicit render is requested so the cleared spinner and the new grid appear,
             // whichever handler started the refresh.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

@@ -392,7 +392,7 @@ public partial class ResultComponent : ComponentBase
             // selection are not shown while the new data loads.
             EvaluationDashs = new List<DtoForEvaluationDash>();
             ExamTypeIds = new short[] { examTypeId };
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
 
             // Grade sheets and mark-processing notifications load concurrently. Each load has its
             // own handling, and WhenAll waits for both.
@@ -403,7 +403,7 @@ public partial class ResultComponent : ComponentBase
             // fetched. It falls back to 0 when MarkProcessings is null.
             MarkProcessingCompletedCount = MarkProcessings?.Count(x => x.RequestStatus == RequestStatus.Completed) ?? 0;
 
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
         catch (HttpRequestException httpRequestException)
         {

@@ -101,12 +101,12 @@ public partial class IssueEvaluationReportComponent : ComponentBase
         // The list is emptied and redrawn before loading, so rows from the previous selection
         // never show under the new class, section or exam.
         EvaluationDashs = [];
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
         await LoadGradeSheetsAsync().ConfigureAwait(false);
 
         // The load finished after an await, so a second render is needed to show the new rows and
         // the spinner state.
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
 
     public void ClearGrid() => EvaluationDashs = [];

@@ -68,7 +68,7 @@ public partial class BatchComponent : DynamicMenuComponent
         finally
         {
             ShowSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

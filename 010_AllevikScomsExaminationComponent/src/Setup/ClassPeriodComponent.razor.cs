@@ -182,7 +182,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 ShowSpinner = false;
                 // StateHasChanged is needed here because the method is also called after
                 // ConfigureAwait(false) continuations, outside the normal event-triggered render.
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 

@@ -227,7 +227,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
             {
                 ShowSpinner = true;
                 ClassSubjects = await ClassSubjectService.ClassWiseSubjectAsync(ClassId, YearId, OfficeId).ConfigureAwait(false);
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
             catch (HttpRequestException ex)
             {
@@ -242,7 +242,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 ShowSpinner = false;
                 // The spinner flag changes after the awaited call, so a re-render is requested
                 // explicitly.
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 
@@ -291,7 +291,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
             finally
             {
                 ShowPanelSpinner = false;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 
@@ -580,7 +580,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
             finally
             {
                 ShowMarksEntrySpinner = false;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 

@@ -196,7 +196,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 // Forces a redraw after the spinner is cleared, because the refresh is also
                 // reached through nested calls and the Refresh button, not only through a single
                 // event callback.
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
 
 

@@ -125,7 +125,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 // StateHasChanged is called explicitly because ConfigureAwait(false) above may
                 // resume off the renderer's context and the refresh button callback needs the new
                 // list shown.
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 
@@ -159,7 +159,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 ShowPanelSpinner = false;
                 // The panel opens at once with a spinner and is redrawn here after the fetch,
                 // whether it succeeded or not.
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
         private async Task OnAddBtnClickedAsync()

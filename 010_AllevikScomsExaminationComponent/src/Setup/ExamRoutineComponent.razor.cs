@@ -162,7 +162,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
             {
                 ShowSpinner = false;
                 // The page is redrawn once a load finishes, whether it succeeded or failed.
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
         private async Task OnLevelChangedAsync(short levelId)

@@ -229,7 +229,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 ExamTypes = await ExamTypeService.GetAllExamTypesAsync(LevelId).ConfigureAwait(false);
                 // The list is replaced outside a UI event handler, so a render is requested
                 // explicitly to show the new rows.
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
             catch (HttpRequestException ex)
             {

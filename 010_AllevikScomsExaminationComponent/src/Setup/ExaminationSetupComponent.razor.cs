@@ -124,7 +124,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 // Refilter so FilteredExaminationSetups matches the reloaded list and the
                 // currently selected ExamTypeId.
                 OnExaminationChanged(ExamTypeId);
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
             catch (HttpRequestException ex)
             {
@@ -137,7 +137,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
             finally
             {
                 ShowSpinner = false;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 
@@ -202,7 +202,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
             finally
             {
                 ShowPanelSpinner = false;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 

@@ -185,7 +185,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
 
                     // Re-render as soon as the data is in place. The finally block renders again
                     // after the spinner is cleared.
-                    StateHasChanged();
+                    InvokeAsync(StateHasChanged);
                 }
                 catch (HttpRequestException exception)
                 {
@@ -198,7 +198,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 finally
                 {
                     ShowSpinner = false;
-                    StateHasChanged();
+                    InvokeAsync(StateHasChanged);
                 }
             }
 

@@ -194,7 +194,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 //Store New data
                 await LocalStorageService.SetItemAsync("houses", Houses).ConfigureAwait(false);
                 //Trigger Re-render to display data
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
             catch (HttpRequestException ex)
             {
@@ -212,7 +212,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 ShowSpinner = false;
                 // A second render is needed because the spinner is cleared after the success-path
                 // render has already run.
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 

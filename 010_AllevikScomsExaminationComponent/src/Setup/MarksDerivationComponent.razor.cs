@@ -213,7 +213,7 @@ public class MarksDerivationComponent : ComponentBase
             // Called explicitly because this method runs from initialization, from several change
             // handlers and from a button. Each caller needs the grid to redraw once the detail
             // spinner turns off.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 
@@ -319,7 +319,7 @@ public class MarksDerivationComponent : ComponentBase
         {
             SubmitButtonText = "Update";
             IsSubmitButtonDisabled = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

@@ -211,7 +211,7 @@ public class SectionComponent : ComponentBase
             FilterStudentSections();
             // This is called from initialization, dropdown callbacks and after a save. Rendering
             // explicitly makes sure the new rows show before the finally block.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
         catch (HttpRequestException ex)
         {
@@ -226,7 +226,7 @@ public class SectionComponent : ComponentBase
             ShowSpinner = false;
             // A second render after the spinner flag is cleared swaps the spinner back to the
             // grid, on failure as well.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

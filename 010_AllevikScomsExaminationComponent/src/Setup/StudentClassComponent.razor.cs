@@ -166,7 +166,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 StudentClasses = await StudentClassClient.GetClassesAsync(LevelId).ConfigureAwait(false);
                 // Explicit renders are needed because the continuations run with
                 // ConfigureAwait(false).
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
             catch (HttpRequestException hrEx)
             {
@@ -179,7 +179,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
             finally
             {
                 ShowSpinner = false;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 

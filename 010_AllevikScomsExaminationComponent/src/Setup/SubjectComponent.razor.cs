@@ -122,7 +122,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
             {
                 ShowSpinner = true;
                 Subjects = await SubjectService.SubjectsAsync(LevelId).ConfigureAwait(false);
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
             catch (HttpRequestException ex)
             {
@@ -137,7 +137,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 ShowSpinner = false;
                 // The second render clears the spinner even when the load failed. In that case
                 // Subjects keeps its previous value.
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 

@@ -161,7 +161,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
             finally
             {
                 ShowSpinner = false;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 
@@ -211,7 +211,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
             finally
             {
                 GridSpinner = false;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 
@@ -362,7 +362,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 {
                     DisableSubmitBtn = false;
                     DisableSubmitBtnText = "Update";
-                    StateHasChanged();
+                    InvokeAsync(StateHasChanged);
                 }
             }
         }

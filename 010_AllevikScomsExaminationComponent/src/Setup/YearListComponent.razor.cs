@@ -109,7 +109,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 ShowSpinner = false;
                 // This re-renders once the spinner flag is cleared, both on first load and after
                 // an add.
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 
@@ -195,7 +195,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
 
                         // This render closes the panel and shows the spinner for the 2-second wait
                         // before the list reloads.
-                        StateHasChanged();
+                        InvokeAsync(StateHasChanged);
 
                         await Task.Delay(2000)
                             .ConfigureAwait(false);

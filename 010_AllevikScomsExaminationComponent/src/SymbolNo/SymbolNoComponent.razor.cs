@@ -90,12 +90,12 @@ public partial class SymbolNoComponent : ComponentBase
             // The grid is emptied and rendered before loading, so the old class's rows are not
             // shown during the request.
             SymbolNoList = [];
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
             await LoadSymbolNoAsync().ConfigureAwait(false);
             // Checked after loading, so the rows can be shown even when entry is locked, with the
             // inputs read-only.
             DisableSymNoEntry = await ExaminationSetupValidator.IsEntryDisableAsync(ScomsConfig.UserYear, classId, examTypeId).ConfigureAwait(false);
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
         catch (HttpRequestException ex)
         {
@@ -108,7 +108,7 @@ public partial class SymbolNoComponent : ComponentBase
         finally
         {
             ShowSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
     public void ClearGrid()
@@ -138,7 +138,7 @@ public partial class SymbolNoComponent : ComponentBase
         finally
         {
             ShowSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
     private async Task UpdateSymbolNoAsync()

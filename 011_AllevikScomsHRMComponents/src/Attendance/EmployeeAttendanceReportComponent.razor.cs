@@ -135,7 +135,7 @@ public partial class EmployeeAttendanceReportComponent : ComponentBase
             ShowDataSpinner = false;
             // This runs on both success and failure, so the spinner clears even when the request
             // throws.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
     private (List<string>? columns, List<object>? data) PrepareExportData()

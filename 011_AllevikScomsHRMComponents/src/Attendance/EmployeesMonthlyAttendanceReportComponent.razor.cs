@@ -146,7 +146,7 @@ namespace Allevik.Scoms.HRM.Components.Attendance
             {
                 ShowSpinner = false;
                 // Called in finally so the spinner clears even when the fetch fails.
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
         #endregion

@@ -131,7 +131,7 @@ public class EmployeesComponent : ComponentBase, IAsyncDisposable
             // This runs even after a failure, so the spinner is always cleared and the grid is
             // shown.
             ShowSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
             // The saved column filters are replayed only after StateHasChanged has rendered the
             // grid and captured EmployeesGrid; if the grid had not rendered yet, this reference
             // would still be null.
@@ -164,7 +164,7 @@ public class EmployeesComponent : ComponentBase, IAsyncDisposable
         finally
         {
             ShowSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 
@@ -371,7 +371,7 @@ public class EmployeesComponent : ComponentBase, IAsyncDisposable
         finally
         {
             ShowPdfSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

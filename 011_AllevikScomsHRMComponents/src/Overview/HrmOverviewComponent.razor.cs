@@ -41,7 +41,7 @@ public partial class HrmOverviewComponent : ComponentBase
             // StateHasChanged is needed because the awaits use ConfigureAwait(false), leaving the
             // spinner change to be re-rendered explicitly.
             ShowSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
     

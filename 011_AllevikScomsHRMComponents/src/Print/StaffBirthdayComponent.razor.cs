@@ -204,7 +204,7 @@ namespace Allevik.Scoms.HRM.Components.Print
                 // StateHasChanged is needed because the awaits use ConfigureAwait(false) and the
                 // spinner flag changes outside the normal event re-render. It runs on success and
                 // on failure alike.
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 
@@ -376,7 +376,7 @@ namespace Allevik.Scoms.HRM.Components.Print
                 // The PDF spinner is cleared even on the early return when the template is
                 // missing, because that return passes through this finally block.
                 ShowPdfSpinner = false;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 

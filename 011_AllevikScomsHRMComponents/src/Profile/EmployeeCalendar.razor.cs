@@ -774,7 +774,7 @@ namespace Allevik.Scoms.HRM.Components.Profile
 
                     // Render now so both dialogs close before the reload below, which can take a
                     // while.
-                    StateHasChanged();
+                    InvokeAsync(StateHasChanged);
 
                     // Refresh update month data
                     await OnInitializedAsync().ConfigureAwait(false);
@@ -854,7 +854,7 @@ namespace Allevik.Scoms.HRM.Components.Profile
 
                     // Render now so both dialogs close before the reload below, which can take a
                     // while.
-                    StateHasChanged();
+                    InvokeAsync(StateHasChanged);
 
                     // Refresh update month data
                     await OnInitializedAsync().ConfigureAwait(false);

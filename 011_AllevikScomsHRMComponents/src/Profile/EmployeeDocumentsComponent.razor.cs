@@ -365,7 +365,7 @@ namespace Allevik.Scoms.HRM.Components.Profile
 
                 if (response.IsSuccess)
                 {
-                    StateHasChanged();
+                    InvokeAsync(StateHasChanged);
 
                     // Only the URL is stored on the panel's Document; nothing is saved until the
                     // panel is submitted. A non-empty DocUrl is also what enables the panel's

@@ -144,7 +144,7 @@ namespace Allevik.Scoms.HRM.Components.Profile
             finally
             {
                 ShowEntryPanelSpinner = false;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 

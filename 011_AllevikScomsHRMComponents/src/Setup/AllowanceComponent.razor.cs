@@ -126,7 +126,7 @@ public class AllowanceComponent : ComponentBase
             ShowSpinner = false;
             // The render is requested here because this method also runs from a button and after a
             // save, where the spinner flag changes outside a normal render cycle.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 
@@ -190,7 +190,7 @@ public class AllowanceComponent : ComponentBase
         finally
         {
             ShowEntryDialogSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

@@ -127,7 +127,7 @@ public partial class BasicSalarySetupComponent : ComponentBase
 
             // Needed because the awaits use ConfigureAwait(false), and the spinner flag toggles
             // outside the normal render cycle; this forces the grid to redraw.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

@@ -129,7 +129,7 @@ public partial class ClassTeacherSetupComponent
             ShowSpinner = false;
             // Needed because the refresh may finish after the awaited call without a UI event
             // triggering a render.
-            this.StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 
@@ -191,7 +191,7 @@ public partial class ClassTeacherSetupComponent
         finally
         {
             this.ShowEntryPanelSpinner = false;
-            this.StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

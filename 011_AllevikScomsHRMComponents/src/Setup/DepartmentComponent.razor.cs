@@ -138,7 +138,7 @@ namespace Allevik.Scoms.HRM.Components.Setup
                 // StateHasChanged is called explicitly because this method also runs from the
                 // refresh button and after a save. Those callers do not necessarily re-render once
                 // loading finishes.
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
         #endregion

@@ -123,7 +123,7 @@ public class DesignationComponent : ComponentBase
 			// button and after a save, not only during initialisation. StateHasChanged is needed
 			// because the method runs from those callbacks after awaits.
 			ShowSpinner = false;
-			StateHasChanged();
+			InvokeAsync(StateHasChanged);
 		}
 	}
 

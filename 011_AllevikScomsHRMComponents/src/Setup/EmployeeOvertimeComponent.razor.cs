@@ -326,7 +326,7 @@ namespace Allevik.Scoms.HRM.Components.Setup
                 // This forces a re-render so the spinner is swapped back for the grid once loading
                 // ends. The reload is also reached from dropdown callbacks, which is why the
                 // re-render is requested here rather than left to those callbacks.
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 

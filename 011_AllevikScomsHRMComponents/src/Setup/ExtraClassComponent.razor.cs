@@ -124,7 +124,7 @@ namespace Allevik.Scoms.HRM.Components.Setup
             // Exception 
             catch (Exception ex) { ToastService.ShowError(ex.Message); }
             // Hide spinner
-            finally { ShowSpinner = false; StateHasChanged(); }
+            finally { ShowSpinner = false; InvokeAsync(StateHasChanged); }
         }
 
         private void OnExtraClassSubmit()

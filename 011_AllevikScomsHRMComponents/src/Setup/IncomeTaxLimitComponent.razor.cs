@@ -116,7 +116,7 @@ public class IncomeTaxLimitComponent : ComponentBase
             ShowSpinner = false;
             // This forces a re-render because the refresh is also awaited from event handlers and
             // from the import flow, where the spinner flag and grid data change mid-handler.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
     

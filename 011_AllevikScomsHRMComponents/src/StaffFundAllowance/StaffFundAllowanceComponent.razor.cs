@@ -192,7 +192,7 @@ public class StaffFundAllowanceComponent : ComponentBase
         finally
         {
             ShowGridSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
     /// <summary>
@@ -240,7 +240,7 @@ public class StaffFundAllowanceComponent : ComponentBase
     {
         AccountId = accountId;
         await RefreshFundsAllowanceAsync().ConfigureAwait(false);
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
     /// <summary>
     /// This only opens the dialog. The save itself runs in SubmitFundAllowanceConfirmationAsync

@@ -136,7 +136,7 @@ namespace Allevik.Scoms.Inventory.Components.Issue
                 ShowSpinner = false;
                 // Called explicitly because this may run after ConfigureAwait(false) or outside a
                 // UI event, where no automatic re-render follows.
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 

@@ -161,7 +161,7 @@ public class ItemsComponent : ComponentBase
         finally
         {
             ItemGridView.ShowSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 
@@ -249,7 +249,7 @@ public class ItemsComponent : ComponentBase
         finally
         {
             ShowSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

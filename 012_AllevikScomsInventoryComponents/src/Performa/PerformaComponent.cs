@@ -142,7 +142,7 @@ namespace Allevik.Scoms.Inventory.Components.Performa
                     // Runs on every pass, including the one that is about to retry, so the spinner
                     // is cleared between attempts.
                     ShowSpinner = false;
-                    StateHasChanged();
+                    InvokeAsync(StateHasChanged);
                 }
             } while (retry);
         }
@@ -173,7 +173,7 @@ namespace Allevik.Scoms.Inventory.Components.Performa
             finally
             {
                 PerformaMasterGridView.ShowSpinner = false;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 
@@ -349,7 +349,7 @@ namespace Allevik.Scoms.Inventory.Components.Performa
                 // The export spinner is cleared here, before the caller has written the file. Each
                 // caller sets it again in its own finally block.
                 ShowExportSpinner = false;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
             return ([],[]);
         }
@@ -371,7 +371,7 @@ namespace Allevik.Scoms.Inventory.Components.Performa
             finally
             {
                 ShowExportSpinner = false;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 
@@ -390,7 +390,7 @@ namespace Allevik.Scoms.Inventory.Components.Performa
             finally
             {
                 ShowExportSpinner = false;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 
@@ -410,7 +410,7 @@ namespace Allevik.Scoms.Inventory.Components.Performa
             // the exception goes back to the caller.
             await PdfGenerationService.GeneratePerformaInvoicePdfAsync(masterId, "").ConfigureAwait(false);
             ShowPrintSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
         #endregion
 

@@ -169,7 +169,7 @@ public partial class PerformaEntryComponent : ComponentBase
         finally
         {
             ShowSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
             // The short delay after re-rendering lets the inputs appear before focus is set. A new
             // proforma starts at the customer field, and an edit starts at item search.
             await Task.Delay(30);

@@ -206,7 +206,7 @@ public class CreatePurchaseComponent:ComponentBase
             // focus.
             ShowSpinner = false;
 
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
 
             // The short delay lets the render finish first, so the references used below point to
             // rendered components. The same pattern is used before every FocusAsync in this class.

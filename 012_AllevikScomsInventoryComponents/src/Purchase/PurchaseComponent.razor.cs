@@ -103,7 +103,7 @@ public class PurchaseComponent : ComponentBase
                 // This runs after every attempt, so the spinner is cleared even when a retry
                 // follows. The retry sets it again straight away.
                 ShowSpinner = false;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         } while (retry);
     }
@@ -132,7 +132,7 @@ public class PurchaseComponent : ComponentBase
         finally
         {
             PurchaseMasterGridView.ShowSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
     
@@ -324,7 +324,7 @@ public class PurchaseComponent : ComponentBase
         finally
         {
             ShowExportSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
 
         // On any failure, empty columns and data are returned after the error toast has been
@@ -347,7 +347,7 @@ public class PurchaseComponent : ComponentBase
         finally
         {
             ShowExportSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
     private async Task ExportToExcelAsync()
@@ -366,7 +366,7 @@ public class PurchaseComponent : ComponentBase
         finally
         {
             ShowExportSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
     

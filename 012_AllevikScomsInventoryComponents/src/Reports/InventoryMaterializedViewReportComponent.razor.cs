@@ -108,7 +108,7 @@ namespace Allevik.Scoms.Inventory.Components.Reports
                 MaterializedViewsGridView.ShowSpinner = false;
                 // The earlier awaits use ConfigureAwait(false), so this may run off the renderer's
                 // context. That depends on the hosting model.
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 
@@ -243,7 +243,7 @@ namespace Allevik.Scoms.Inventory.Components.Reports
             finally
             {
                 ShowExportSpinner = false;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
             // Any failure above is reported by toast and falls through here, so callers get empty
             // lists rather than an exception.
@@ -268,7 +268,7 @@ namespace Allevik.Scoms.Inventory.Components.Reports
             finally
             {
                 ShowExportSpinner = false;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 
@@ -289,7 +289,7 @@ namespace Allevik.Scoms.Inventory.Components.Reports
             finally
             {
                 ShowExportSpinner = false;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 

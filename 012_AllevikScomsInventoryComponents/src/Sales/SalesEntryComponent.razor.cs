@@ -152,7 +152,7 @@ public partial class SalesEntryComponent : ComponentBase
         finally
         {
             ShowSpinner = false;
-            StateHasChanged(); 
+            InvokeAsync(StateHasChanged); 
             // The delay gives the render triggered by StateHasChanged time to create the controls
             // before focus is set. A new sale starts on the customer field; an edit or a sale from
             // a proforma starts on the item search.
@@ -470,10 +470,10 @@ public partial class SalesEntryComponent : ComponentBase
         {
             ShowPrintConfirmation = true;
             MasterIdToPrint = masterId;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }).ConfigureAwait(false);
         ShowPdfSpinner = false; 
-        StateHasChanged();  
+        InvokeAsync(StateHasChanged);  
     }
     private void SubmitPrintConfirmation(bool status)
     {
@@ -492,7 +492,7 @@ public partial class SalesEntryComponent : ComponentBase
             });
         });
         ShowPrintConfirmation = false;
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
     private void GlobalTaxableCheckedChanged(bool isChecked)
     {

@@ -114,7 +114,7 @@ namespace Allevik.Scoms.Inventory.Components.Setup
                 // StateHasChanged is called explicitly so the hidden spinner and new rows show
                 // even when this runs outside an event handler.
                 ShowSpinner = false;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 
@@ -127,7 +127,7 @@ namespace Allevik.Scoms.Inventory.Components.Setup
             ShowConfirmation = true;
             ConfirmationBtnText = "Submit";
             DisableConfirmationBtn = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
         
         private bool DisableConfirmationSubmitBtn()

@@ -76,7 +76,7 @@ public partial class ItemsCategoryComponent : ComponentBase
         {
             ShowSpinner = false;
             // Called in finally so the spinner is cleared even when loading fails.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 
@@ -113,7 +113,7 @@ public partial class ItemsCategoryComponent : ComponentBase
         finally
         {
             ShowPanelSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

@@ -121,7 +121,7 @@ namespace Allevik.Scoms.Inventory.Components.Setup
             {
                 ShowSpinner = false;
                 // Re-rendering in finally clears the spinner after both success and failure.
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 
@@ -155,7 +155,7 @@ namespace Allevik.Scoms.Inventory.Components.Setup
                 // The panel spinner clears even when loading the category fails. The panel itself
                 // stays open in that case.
                 ShowPanelSpinner = false;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 

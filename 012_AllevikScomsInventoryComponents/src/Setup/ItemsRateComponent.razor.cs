@@ -107,7 +107,7 @@ public partial class ItemsRateComponent : ComponentBase
             ShowSpinner = false;
             // Called explicitly because this can run from a button click as well as from
             // initialisation, and the grid must redraw with the new list.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 
@@ -140,7 +140,7 @@ public partial class ItemsRateComponent : ComponentBase
         finally
         {
             ShowPanelSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

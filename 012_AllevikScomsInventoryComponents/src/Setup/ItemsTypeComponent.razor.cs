@@ -102,7 +102,7 @@ public class ItemsTypeComponent : ComponentBase
             ShowSpinner = false;
             // The explicit re-render is needed because this runs both at start-up and after a
             // submit, so the new rows or the cleared spinner show at once.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 
@@ -138,7 +138,7 @@ public class ItemsTypeComponent : ComponentBase
         finally
         {
             ShowPanelSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

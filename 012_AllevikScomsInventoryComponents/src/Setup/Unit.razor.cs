@@ -109,7 +109,7 @@ public class UnitsComponent : ComponentBase
             ShowSpinner = false;
             // Forces a re-render so the spinner is cleared and the grid receives the new list,
             // also when this is called outside a UI event.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 
@@ -143,7 +143,7 @@ public class UnitsComponent : ComponentBase
         finally
         {
             ShowPanelSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

@@ -216,7 +216,7 @@ public class StudentAttendanceReportComponent : ComponentBase
             // StateHasChanged is called explicitly because the ConfigureAwait(false) continuations
             // may not run through the component's own event handling, so no re-render would happen
             // otherwise.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

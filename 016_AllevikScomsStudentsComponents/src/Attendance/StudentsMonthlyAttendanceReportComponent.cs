@@ -500,7 +500,7 @@ namespace Allevik.Scoms.Students.Components.Attendance
                 // Forces a render of the result and the cleared spinner straight away. It also
                 // covers the case where this runs deep inside the initial load or a cascade of
                 // change handlers.
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 

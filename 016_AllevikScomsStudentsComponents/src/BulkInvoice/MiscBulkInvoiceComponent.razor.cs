@@ -159,7 +159,7 @@ public class MiscBulkInvoiceComponent : ComponentBase
                 SectionId).ConfigureAwait(false);
             // Renders the new list here as well, since this method is reached from the filter
             // cascades and after a submit, not only from a UI event.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
         catch (HttpRequestException ex)
         {
@@ -172,7 +172,7 @@ public class MiscBulkInvoiceComponent : ComponentBase
         finally
         {
             ShowSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
     #endregion

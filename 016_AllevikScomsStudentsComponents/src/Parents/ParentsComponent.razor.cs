@@ -218,7 +218,7 @@ namespace Allevik.Scoms.Students.Components.Parents
                 // StateHasChanged is required because callers await with ConfigureAwait(false). It
                 // clears the spinner and shows the new rows even when this method is not called
                 // from an event callback.
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 

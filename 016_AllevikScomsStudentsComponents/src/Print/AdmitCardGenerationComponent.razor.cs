@@ -226,7 +226,7 @@ namespace Allevik.Scoms.Students.Components.Print
                 ShowSpinner = false;
                 // Forces a render so the loaded list or the emptied grid appears when this
                 // finishes.
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 
@@ -339,7 +339,7 @@ namespace Allevik.Scoms.Students.Components.Print
             {
                 // A separate flag, so the grid stays on screen while a PDF is built.
                 ShowPdfSpinner = false;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 

@@ -533,7 +533,7 @@ namespace Allevik.Scoms.Students.Components.Print
                 // StateHasChanged is called because this method is also reached from debounce
                 // callbacks, not only from UI events, and those callbacks do not re-render on
                 // their own.
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 
@@ -573,13 +573,13 @@ namespace Allevik.Scoms.Students.Components.Print
         private async Task OnFirstNameInputAsync(string firstName)
         {
             CertificateFilter.FirstName = firstName;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
             await DebounceService.DebounceAsync(async () =>
             {
                 await RefreshCertificatesAsync().ConfigureAwait(false);
                 await FirstNameColumn.FocusAsync();
             }, 500).ConfigureAwait(false);
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
         private async Task OnStudentIdInputAsync(string studentId)
         {
@@ -779,7 +779,7 @@ namespace Allevik.Scoms.Students.Components.Print
             finally
             {
                 StudentSearchSpinner = false;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
         /// <summary>

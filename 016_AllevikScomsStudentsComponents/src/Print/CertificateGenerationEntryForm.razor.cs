@@ -192,7 +192,7 @@ namespace Allevik.Scoms.Students.Components.Print
                 // StateHasChanged re-renders after the awaits above, whose continuations were not
                 // tied to the render context.
                 ShowCertificatePanelSpinner = false;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 

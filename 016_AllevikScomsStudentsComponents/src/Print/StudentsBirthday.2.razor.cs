@@ -89,7 +89,7 @@ namespace Allevik.Scoms.Students.Components.Print
             finally
             {
                 ShowPdfSpinner = false;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
 
         }

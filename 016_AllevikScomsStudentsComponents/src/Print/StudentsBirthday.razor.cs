@@ -113,7 +113,7 @@ namespace Allevik.Scoms.Students.Components.Print
                 ShowSpinner = false;
                 // The call runs after ConfigureAwait(false), so the spinner change and the new
                 // list are only rendered once StateHasChanged is called.
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 

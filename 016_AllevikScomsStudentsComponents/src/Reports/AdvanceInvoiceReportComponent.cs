@@ -107,7 +107,7 @@ public class AdvanceInvoiceReportComponent : DynamicMenuComponent
             ShowSpinner = false;
             // This runs in finally so the spinner is cleared and the page re-rendered even when
             // loading fails. The OnFiscalYearChangedAsync path relies on it to show new data.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

@@ -246,7 +246,7 @@ public class ExternalStatementsComponent : ComponentBase
             }
             // Called directly, which means this method must resume on the renderer's context. The
             // other handlers go through InvokeAsync after awaits that use ConfigureAwait(false).
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

@@ -116,7 +116,7 @@ public partial class MaterializedViewReportComponent : ComponentBase
             // refresh is also called from event handlers, so the grid would otherwise not
             // re-render when the spinner turns off.
             ShowSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

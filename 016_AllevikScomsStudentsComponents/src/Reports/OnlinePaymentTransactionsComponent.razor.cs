@@ -120,7 +120,7 @@ namespace Allevik.Scoms.Students.Components.Reports
                 }
                 // Called from the finally block so the grid redraws even when the fetch fails and
                 // the previous rows are kept.
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 

@@ -174,7 +174,7 @@ public partial class OnlinePaymentsComponent : ComponentBase
         finally
         {
             ShowSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

@@ -193,7 +193,7 @@ namespace Allevik.Scoms.Students.Components.Reports
                 // This method is reached from initialisation, from the dropdowns and after a
                 // reset. Rendering here makes sure the spinner is replaced by the grid in every
                 // case, including on error.
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
         private void FilteredBilledMonths(string status)

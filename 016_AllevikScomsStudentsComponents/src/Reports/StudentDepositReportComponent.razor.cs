@@ -68,7 +68,7 @@ public partial class StudentDepositReportComponent : DynamicMenuComponent
             ShowSpinner = false;
             // Needed because this runs after an await with ConfigureAwait(false), where no
             // automatic re-render follows the spinner change.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

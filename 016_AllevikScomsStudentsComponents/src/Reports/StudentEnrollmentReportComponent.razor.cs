@@ -144,7 +144,7 @@ public partial class StudentEnrollmentReportComponent : DynamicMenuComponent
             ShowSpinner = false;
             // Called explicitly because ConfigureAwait(false) and handler-driven refreshes need
             // the spinner and data changes rendered.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
     #endregion

@@ -142,7 +142,7 @@ public class StudentScholarshipReportComponent : ComponentBase
             ShowSpinner = false;
             // Forces a re-render so the new data and the hidden spinner appear. This method is
             // also reached from the initialization cascade, not only from event callbacks.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

@@ -167,7 +167,7 @@ public class TransportationStudentsReport : ComponentBase
             ShowSpinner = false;
             // StateHasChanged is called explicitly because this also runs from dropdown callbacks
             // and after continuations configured with ConfigureAwait(false).
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 
@@ -318,7 +318,7 @@ public class TransportationStudentsReport : ComponentBase
             // The finally block resets the spinner even on the early return for a missing
             // template.
             ShowPdfSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
     #endregion

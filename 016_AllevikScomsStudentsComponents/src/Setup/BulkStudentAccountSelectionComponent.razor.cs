@@ -140,7 +140,7 @@ public class BulkStudentAccountSelectionComponent : ComponentBase
             // Otherwise the current BulkAccountSetup stays as it is. The year and office come from
             // ScomsConfig, not from this screen.
             if(ClassId > 0 && GroupTypeId > 0 && ShiftSection is not null)BulkAccountSetup = await BillingClient.GetBulkStudentAccountSetupAsync(ScomsConfig.UserYear, ClassId, GroupTypeId, ShiftSection.SectionId, ShiftSection.ShiftId, ScomsConfig.OfficeId).ConfigureAwait(false);
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
         catch (HttpRequestException httpEx)
         {
@@ -153,7 +153,7 @@ public class BulkStudentAccountSelectionComponent : ComponentBase
         finally
         {
             ShowSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 
@@ -331,7 +331,7 @@ public class BulkStudentAccountSelectionComponent : ComponentBase
             BulkAccountSetup.AccountHeads.Clear();
             BulkAccountSetup.Students.Clear();
             ShowSpinner = true;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
             // The wait of 2000 ms (two seconds) comes before the setup is read back from the
             // server.
             await Task.Delay(2000).ConfigureAwait(false);

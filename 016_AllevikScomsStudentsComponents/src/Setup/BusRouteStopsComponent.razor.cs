@@ -125,7 +125,7 @@ namespace Allevik.Scoms.Students.Components.Setup
                 ShowSpinner = false;
                 // Forces a re-render so the spinner clears and the new list shows. It runs on
                 // failure too, because it sits in finally.
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 
@@ -166,7 +166,7 @@ namespace Allevik.Scoms.Students.Components.Setup
             finally
             {
                 ShowPanelSpinner = false;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 

@@ -156,7 +156,7 @@ public class BusRoutesComponent : ComponentBase
                 .ConfigureAwait(false);
             await LocalStorageService.SetItemAsync("busRoutes", BusRoutes)
                 .ConfigureAwait(false);
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
         }
         catch (HttpRequestException ex)
         {
@@ -169,7 +169,7 @@ public class BusRoutesComponent : ComponentBase
         finally
         {
             ShowSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
     #endregion
@@ -233,7 +233,7 @@ public class BusRoutesComponent : ComponentBase
         finally
         {
             ShowPanelSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

@@ -99,7 +99,7 @@ namespace Allevik.Scoms.Students.Components.Setup
                 // stays.
                 await LocalStorageService.RemoveItemAsync("busStops").ConfigureAwait(false);
                 await LocalStorageService.SetItemAsync("busStops", BusStops).ConfigureAwait(false);
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
             catch (HttpRequestException ex)
             {
@@ -113,7 +113,7 @@ namespace Allevik.Scoms.Students.Components.Setup
             {
 
                 ShowSpinner = false;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
         private async Task OnBusStopAddBtnClickedAsync()

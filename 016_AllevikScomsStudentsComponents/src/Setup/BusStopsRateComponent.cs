@@ -131,7 +131,7 @@ public class BusStopsRateComponent : ComponentBase
             ShowSpinner = false;
             // This method runs both from initialisation and from the refresh button. The explicit
             // render makes the spinner swap back to the grid in either case.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

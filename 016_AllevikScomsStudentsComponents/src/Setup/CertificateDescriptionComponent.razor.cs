@@ -117,7 +117,7 @@ public partial class CertificateDescriptionComponent : ComponentBase
             ShowSpinner = false;
             // StateHasChanged is called here because this method also runs from button clicks and
             // after submit, where the new list and spinner state must be drawn at once.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

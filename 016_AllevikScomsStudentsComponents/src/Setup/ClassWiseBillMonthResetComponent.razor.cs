@@ -148,7 +148,7 @@ namespace Allevik.Scoms.Students.Components.Setup
                 ShowSpinner = false;
                 // A re-render is requested explicitly because this method is also called from the
                 // refresh button and the level change.
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 

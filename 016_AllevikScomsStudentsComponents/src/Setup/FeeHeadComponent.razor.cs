@@ -142,7 +142,7 @@ public partial class FeeHeadComponent
         {
             ShowSpinner = false;
             // The grid is re-rendered whether the load succeeded or failed.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

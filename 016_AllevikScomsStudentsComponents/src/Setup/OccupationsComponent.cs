@@ -93,7 +93,7 @@ public class OccupationsComponent : ComponentBase
             await LocalStorageService!.SetItemAsync("occupations", OccupationList).ConfigureAwait(false);
             // This re-renders while the spinner is still on, so the new list is in place before
             // the finally block hides the spinner.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
         catch (HttpRequestException ex)
         {
@@ -108,7 +108,7 @@ public class OccupationsComponent : ComponentBase
             // This runs even when the fetch fails. The spinner always goes away, and the grid
             // shows whatever list it held before.
             ShowSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
     #endregion

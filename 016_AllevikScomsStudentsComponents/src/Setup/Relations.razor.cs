@@ -80,7 +80,7 @@ public partial class Relations : ComponentBase
             // always holds the list last fetched from the server.
             await LocalStorageService.RemoveItemAsync("relations").ConfigureAwait(false);
             await LocalStorageService.SetItemAsync<List<DtoForRelation>>("relations", RelationList).ConfigureAwait(false);
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
         catch (HttpRequestException ex)
         {
@@ -93,7 +93,7 @@ public partial class Relations : ComponentBase
         finally
         {
             ShowSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

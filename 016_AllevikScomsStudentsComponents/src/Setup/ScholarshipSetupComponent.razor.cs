@@ -125,7 +125,7 @@ namespace Allevik.Scoms.Students.Components.Setup
                 ScholarshipTypes = await ScholarshipTypeClient.GetScholarshipsAsync().ConfigureAwait(false);
                 // The page re-renders as soon as the list arrives. The call in finally re-renders
                 // again so the spinner is replaced by the grid even when loading fails.
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
             catch (HttpRequestException ex)
             {
@@ -138,7 +138,7 @@ namespace Allevik.Scoms.Students.Components.Setup
             finally
             {
                 ShowSpinner = false;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 

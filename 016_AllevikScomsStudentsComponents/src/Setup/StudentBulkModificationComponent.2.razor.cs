@@ -141,7 +141,7 @@ public partial class StudentBulkModificationComponent : ComponentBase
         finally
         {
             ShowPdfSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 
@@ -229,7 +229,7 @@ public partial class StudentBulkModificationComponent : ComponentBase
         finally
         {
             ShowPdfSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 
@@ -373,7 +373,7 @@ public partial class StudentBulkModificationComponent : ComponentBase
                 // relative to the base URL, which matches how the card and download code rebuild
                 // full URLs.
                 student.ProfilePicture = response?.MediaUrl!.Replace(ScomsConfig.StudentProfilePictureBaseUrl, "");
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
                 ToastService?.ShowSuccess("Profile picture uploaded successfully!");
                 return;
             }
@@ -390,7 +390,7 @@ public partial class StudentBulkModificationComponent : ComponentBase
         finally
         {
             ShowProfilePictureSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 
@@ -432,7 +432,7 @@ public partial class StudentBulkModificationComponent : ComponentBase
                 }
                 student.ProfilePicture = response?.MediaUrl;
                 student.ProfilePicture = response?.MediaUrl!.Replace(ScomsConfig.StudentProfilePictureBaseUrl, "");
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
                 // Success path returns early; the finally block still resets the spinner.
                 ToastService?.ShowSuccess("Profile picture upload successfully!");
                 return;
@@ -450,7 +450,7 @@ public partial class StudentBulkModificationComponent : ComponentBase
         finally
         {
             ShowProfilePictureSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 
@@ -511,7 +511,7 @@ public partial class StudentBulkModificationComponent : ComponentBase
         // it.
         ShowStudentEditFormDialog = false;
         await RefreshStudentInfoesAsync().ConfigureAwait(false);
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
 
     /// <summary>

@@ -138,7 +138,7 @@ namespace Allevik.Scoms.Students.Components.Setup
                 // StateHasChanged is called explicitly because the work may resume off the render
                 // context after ConfigureAwait(false).
                 ShowPdfSpinner = false;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
     }

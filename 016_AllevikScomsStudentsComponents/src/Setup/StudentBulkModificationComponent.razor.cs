@@ -204,7 +204,7 @@ namespace Allevik.Scoms.Students.Components.Setup
                 ShowSpinner = false;
                 // Called explicitly because the awaits use ConfigureAwait(false), and the spinner
                 // change still has to be rendered.
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
         /// <summary>
@@ -329,7 +329,7 @@ namespace Allevik.Scoms.Students.Components.Setup
 
             // The update button's enabled state depends on this list, so the change is rendered
             // right away.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
         /// <summary>
         /// Opens the confirmation dialog and resets its button, because a failed earlier save can

@@ -111,7 +111,7 @@ namespace Allevik.Scoms.Students.Components.Setup
                     // Runs on every pass, including the one that triggers a retry. The spinner is
                     // switched on again at the top of the next pass.
                     ShowSpinner = false;
-                    StateHasChanged();
+                    InvokeAsync(StateHasChanged);
                 }
             }
             while (isRedirect);

@@ -67,7 +67,7 @@ public class ChangeParentComponent : ComponentBase
 
         // This method is called by the owning component rather than by one of this component's own
         // event handlers, so a re-render has to be requested explicitly.
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
 
     /// <summary>

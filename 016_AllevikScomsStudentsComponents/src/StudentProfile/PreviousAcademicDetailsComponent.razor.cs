@@ -189,7 +189,7 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
                 ShowPanelSpinner = false;
                 // Called directly here, unlike in GetPreviousAcademicDetailsAsync, which goes
                 // through InvokeAsync.
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
         /// <summary>

@@ -321,7 +321,7 @@ public class StudentDocumentsComponent : ComponentBase
     private void OpenCertificateEntryPanel()
     {
         this.ShowCertificateEntryPanel = true;
-        this.StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
 
     private async Task SubmitCertificateAsync(bool status)
@@ -475,7 +475,7 @@ public class StudentDocumentsComponent : ComponentBase
         finally
         {
             this.ShowPdfSpinner = false;
-            this.StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

@@ -252,7 +252,7 @@ public partial class StudentFormComponent : ComponentBase
             // focus moves.
             if (Id <= 0)
             {
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
                 await FirstNameTxtBox.FocusAsync().ConfigureAwait(false);
             }
         }

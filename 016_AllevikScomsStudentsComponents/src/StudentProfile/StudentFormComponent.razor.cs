@@ -531,7 +531,7 @@ public partial class StudentFormComponent : ComponentBase
                     StudentAcademicInfoPage = false;
                     await Task.Delay(10);
                     ActiveTabId = StudentAcademicInfoTabId;
-                    StateHasChanged();
+                    InvokeAsync(StateHasChanged);
                     await ClassDrpdown.FocusAsync().ConfigureAwait(false);
                 }
                 // When a parent is passed in, the button turns to Save straight after the student
@@ -554,7 +554,7 @@ public partial class StudentFormComponent : ComponentBase
                 ActiveTabId = ParentsInfoTabId;
                 if (Id <= 0)
                 {
-                    StateHasChanged();
+                    InvokeAsync(StateHasChanged);
                     await FatherFirstNameTxtBox.FocusAsync().ConfigureAwait(false);
                 }
                 break;
@@ -573,7 +573,7 @@ public partial class StudentFormComponent : ComponentBase
                 ActiveTabId = ParentsAddressTabId;
                 if (Id <= 0)
                 {
-                    StateHasChanged();
+                    InvokeAsync(StateHasChanged);
                     await PermanentAddressDropdown.FocusAsync().ConfigureAwait(false);
                 }
                 NextButtonText = "Save";

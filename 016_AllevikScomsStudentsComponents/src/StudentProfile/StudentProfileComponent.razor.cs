@@ -343,7 +343,7 @@ public partial class StudentProfileComponent : ComponentBase, IAsyncDisposable
             };
 
             ShowUpdateStatusDialog = true;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
         catch (HttpRequestException ex)
         {
@@ -455,7 +455,7 @@ public partial class StudentProfileComponent : ComponentBase, IAsyncDisposable
                 // GetProfilePictureUrl prepends the base again.
                 StudentMain.Photo = response?.MediaUrl.Replace(ScomsConfig.StudentProfilePictureBaseUrl, "");
                 GetProfilePictureUrl();
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
                 ToastService.ShowSuccess("Profile Image upload successfully!");
             }
             else
@@ -472,7 +472,7 @@ public partial class StudentProfileComponent : ComponentBase, IAsyncDisposable
         finally
         {
             ShowProfilePictureSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 
@@ -519,7 +519,7 @@ public partial class StudentProfileComponent : ComponentBase, IAsyncDisposable
                 // The stored path is made relative to the base URL, as after a file upload.
                 StudentMain.Photo = response?.MediaUrl.Replace(ScomsConfig.StudentProfilePictureBaseUrl, "");
                 GetProfilePictureUrl();
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
                 ToastService.ShowSuccess("Profile Image upload successfully!");
             }
             else
@@ -536,7 +536,7 @@ public partial class StudentProfileComponent : ComponentBase, IAsyncDisposable
         finally
         {
             ShowProfilePictureSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

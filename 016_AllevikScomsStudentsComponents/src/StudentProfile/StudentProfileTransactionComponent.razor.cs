@@ -497,7 +497,7 @@ public partial class StudentProfileTransactionComponent : ComponentBase
             context.Discount = Math.Round(context.Rate * discountPercent / 100, 2);
         }
 
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
 
     private async Task HandleDiscountAmountChangeAsync(decimal discountAmount, DtoForStudentAccountSetup context)
@@ -519,7 +519,7 @@ public partial class StudentProfileTransactionComponent : ComponentBase
             context.DiscountPercent = Math.Round(discountAmount / context.Rate * 100, 2);
         }
 
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
 
     /// <summary>

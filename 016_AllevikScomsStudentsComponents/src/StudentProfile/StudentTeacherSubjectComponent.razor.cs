@@ -198,7 +198,7 @@ public partial class StudentTeacherSubjectComponent : ComponentBase, IDisposable
         {
             ShowEntryDialogSpinner = false;
             // Runs in finally so the dialog spinner clears even when a fetch fails.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
     public async Task OnTeacherSubjectAddBtnClickedAsync()

@@ -312,7 +312,7 @@ public class TransportationHistoryComponent : ComponentBase
         finally
         {
             ShowBusStopResetDialogSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 
@@ -447,7 +447,7 @@ public class TransportationHistoryComponent : ComponentBase
             {
                 ToastService.ShowSuccess("Bus stop reset successfully!");
                 await RefreshTransportationHistoriesAsync().ConfigureAwait(false);
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
                 await RefreshStudentProfile.InvokeAsync().ConfigureAwait(false);
             }
             else

@@ -335,7 +335,7 @@ public partial class StudentsComponent : ComponentBase, IAsyncDisposable
             ShowSpinner = false;
             // Called explicitly so the spinner change renders after ConfigureAwait(false)
             // continuations.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

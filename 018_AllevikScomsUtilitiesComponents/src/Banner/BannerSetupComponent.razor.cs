@@ -107,7 +107,7 @@ namespace Allevik.Scoms.Utilities.Components.Banner
                 ShowSpinner = false;
                 // The list may change after an await inside an event handler or lifecycle method,
                 // so a re-render is requested here.
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 

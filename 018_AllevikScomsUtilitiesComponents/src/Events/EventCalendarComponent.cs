@@ -245,7 +245,7 @@ namespace Allevik.Scoms.Utilities.Components.Events
                 // set EventTextBox. The short delay lets that render land before FocusAsync. Focus
                 // is attempted only while the dialog is still open in edit mode.
                 ShowEventSpinner = false;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
                 await Task.Delay(30).ConfigureAwait(false);
                 if (ShowEventEntry && EnableEditMode)
                 {
@@ -453,7 +453,7 @@ namespace Allevik.Scoms.Utilities.Components.Events
         {
             ShowPdfSpinner = true;
             ShowPdfBtn = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
             await Task.Delay(30).ConfigureAwait(false);
             var pdfUrl = await Task.Run(async () => await JsInteropService.HtmlToPdf(_calendarContainerId).ConfigureAwait(false));
             // ShowPdfBtn is restored only when the previewer closes, so the buttons stay hidden
@@ -461,10 +461,10 @@ namespace Allevik.Scoms.Utilities.Components.Events
             Previewer.OpenPreviewer(pdfUrl, "Event Calendar", () =>
             {
                 ShowPdfBtn = true;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             });
             ShowPdfSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
         #endregion
 

@@ -127,7 +127,7 @@ public class GpsDeviceComponent : ComponentBase
         finally
         {
             ShowPanelSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 
@@ -137,7 +137,7 @@ public class GpsDeviceComponent : ComponentBase
         {
             ShowSpinner = true;
             GpsDevices = await GpsDeviceClient.GetGpsDevicesAsync().ConfigureAwait(false);
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
         catch (HttpRequestException ex)
         {
@@ -150,7 +150,7 @@ public class GpsDeviceComponent : ComponentBase
         finally
         {
             ShowSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

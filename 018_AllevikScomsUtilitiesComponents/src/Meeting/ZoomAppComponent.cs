@@ -108,7 +108,7 @@ public class ZoomAppComponent : ComponentBase
             ShowSpinner = false;
             // This is needed because the method also runs outside a UI event callback, where
             // Blazor would not re-render by itself.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

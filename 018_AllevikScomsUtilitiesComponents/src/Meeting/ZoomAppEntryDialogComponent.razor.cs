@@ -76,7 +76,7 @@ public partial class ZoomAppEntryDialogComponent : ComponentBase
             PrimaryButtonText = "Saving";
             // Forces a render so the spinner and "Saving" label show before the awaited submit
             // yields.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
             bool validation = ZoomAppEntryValidation();
             // A failed check returns early, but the finally block still clears the spinner and
             // restores the button.

@@ -86,12 +86,12 @@ public partial class StudentUpgradeComponent : ComponentBase
 
             // Renders the emptied grid and spinner before the load awaits, so stale rows never
             // show during the fetch.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
 
             // Refresh the student grid
             await LoadStudentInfoesAsync().ConfigureAwait(false);
 
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
         catch (HttpRequestException ex)
         {

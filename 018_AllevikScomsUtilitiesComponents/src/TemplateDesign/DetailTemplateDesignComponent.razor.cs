@@ -144,7 +144,7 @@ namespace Allevik.Scoms.Utilities.Components.TemplateDesign
                 TemplateDetails = await TemplateDesignClient.GetTemplateDetailByMasterIdAsync(MasterId, TenantId).ConfigureAwait(false);
                 // The grid binds to this filtered copy; TemplateDetails keeps every type.
                 FilteredTemplateDetails = TemplateDetails.Where(x => x.Type == (short)TemplateDataTypeForFilter).ToList();
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
             catch (HttpRequestException ex)
             {
@@ -318,7 +318,7 @@ namespace Allevik.Scoms.Utilities.Components.TemplateDesign
                     // Only the in-memory detail changes here. The new URL is persisted when the
                     // panel's primary button submits it.
                     TemplateDetail.ImageUrl = response?.MediaUrl;
-                    StateHasChanged();
+                    InvokeAsync(StateHasChanged);
                     ToastService.ShowSuccess("Template uploaded successfully!");
                 }
                 else
@@ -576,7 +576,7 @@ namespace Allevik.Scoms.Utilities.Components.TemplateDesign
                 ShowPdfSpinner = false;
                 // Rendering is requested explicitly so the spinner disappears even when the
                 // preview path returned early.
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 

@@ -43,7 +43,7 @@ namespace CYRODEX.UI.Components.Components.Alert
                     {
                         // This still runs after Close has already hidden the alert.
                         _show = false;
-                        StateHasChanged();
+                        InvokeAsync(StateHasChanged);
                     }).ConfigureAwait(false);
             }
         }
@@ -51,7 +51,7 @@ namespace CYRODEX.UI.Components.Components.Alert
         private void Close()
         {
             _show = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 }

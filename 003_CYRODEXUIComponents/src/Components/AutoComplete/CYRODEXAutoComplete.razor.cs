@@ -202,7 +202,7 @@ namespace CYRODEX.UI.Components.Components.AutoComplete
             ShowDropdown = false;
             // The call comes from script rather than a Blazor event, so a re-render has to be
             // asked for here. The guard above skips it when the list is already closed.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
 
         public async Task FocusAsync()

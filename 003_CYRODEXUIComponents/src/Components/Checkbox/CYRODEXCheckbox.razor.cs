@@ -45,7 +45,7 @@ public class CYRODEXCheckbox : ComponentBase
             await CheckedChanged.InvokeAsync(Checked).ConfigureAwait(false);
         }
 
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)

@@ -142,7 +142,7 @@ public class CYRODEXGradientColorPicker : ComponentBase
     public void HideColorPickerPanelMenu()
     {
         ShowColorPickerPanel = false;
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
 
     private string GetGradientStyle()

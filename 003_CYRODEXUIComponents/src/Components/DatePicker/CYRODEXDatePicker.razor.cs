@@ -104,7 +104,7 @@ namespace CYRODEX.UI.Components.Components.DatePicker
             // Called from JavaScript outside Blazor's event pipeline, so StateHasChanged is needed
             // to re-render; without it the calendar stays visible.
             ShowCalendar = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
 
         /// <summary>

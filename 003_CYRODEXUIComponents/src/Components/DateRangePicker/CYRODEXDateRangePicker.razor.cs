@@ -113,7 +113,7 @@ public class CYRODEXDateRangePicker : ComponentBase
     {
         Show = false;
         
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
 
     /// <summary>

@@ -170,7 +170,7 @@ public class CYRODEXDialog : ComponentBase
 
         await InvokeAsync(delegate
         {
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }).ConfigureAwait(false);
     }
 
@@ -183,7 +183,7 @@ public class CYRODEXDialog : ComponentBase
         
         await InvokeAsync(delegate
         {
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }).ConfigureAwait(false);
     }
 

@@ -247,7 +247,7 @@ namespace CYRODEX.UI.Components.Components.DropDownList
             ShowDropdown = false;
             // This is called from script, not from a Blazor event, so the re-render must be
             // requested here.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
 
         public async Task FocusAsync()
@@ -281,7 +281,7 @@ namespace CYRODEX.UI.Components.Components.DropDownList
             }
 
             ShowDropdown = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 }

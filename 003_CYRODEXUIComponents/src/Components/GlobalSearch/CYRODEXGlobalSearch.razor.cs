@@ -105,7 +105,7 @@ public partial class CYRODEXGlobalSearch<TItem> : ComponentBase
         ShowSearchResult = false;
         // This runs when script calls it, not from a component event, so a re-render has to be
         // requested here.
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
 
     private async Task OnListItemClickedAsync(TItem item)
@@ -117,7 +117,7 @@ public partial class CYRODEXGlobalSearch<TItem> : ComponentBase
         ShowSearchResult = false;
         SearchText = string.Empty;
 
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
 
 }

@@ -43,7 +43,7 @@ namespace CYRODEX.UI.Components.Components.Grid
             set
             {
                 _selectedRow = value;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
         [Parameter] public string TableId { get; set; }
@@ -177,7 +177,7 @@ namespace CYRODEX.UI.Components.Components.Grid
                 .Skip((currentPage - 1) * PageSize)
                 .Take(PageSize);
             curPage = currentPage;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
         #endregion
         #region Pagination
@@ -194,7 +194,7 @@ namespace CYRODEX.UI.Components.Components.Grid
                 } else {
                     endPage = totalPages;
                 }
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             } else if (direction == back && startPage > 1) {
                 endPage = startPage - 1;
                 startPage -= pagerSize;
@@ -223,7 +223,7 @@ namespace CYRODEX.UI.Components.Components.Grid
             // Highlighting only happens in SelectionMode, but OnRowSelect fires on every click.
             if (SelectionMode) {
                 _selectedRow = selectedItem;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
             if (OnRowSelect.HasDelegate) {
                 await OnRowSelect.InvokeAsync(selectedItem).ConfigureAwait(false);
@@ -315,13 +315,13 @@ namespace CYRODEX.UI.Components.Components.Grid
             endPage = Math.Min(totalPages, pagerSize);
             // curPage was just reset to 1, so the first PageSize records form the current page.
             ItemList = FilteredData.Take(PageSize);
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
 
         public void ClearColumnSearch() {
             ColumnSearchTerms.Clear();
             ApplyColumnSearch();
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 }

@@ -216,7 +216,7 @@ namespace CYRODEX.UI.Components.Components.Grid
                 ShowSpinner = false;
             }
             // A refresh always re-renders, even when there is no loader.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
 
         /// <summary>
@@ -382,7 +382,7 @@ namespace CYRODEX.UI.Components.Components.Grid
                     columnList?.All(c => Columns.Any(c1 => c1.Field == c.Field)) == true)
                 {
                     Columns = columnList;
-                    StateHasChanged();
+                    InvokeAsync(StateHasChanged);
                     return;
                 }
 
@@ -391,7 +391,7 @@ namespace CYRODEX.UI.Components.Components.Grid
                 ColumnsStateHandler?.SetColumns(Columns);
                 Columns = ColumnsStateHandler?.GetColumns();
             }
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
         private void ColumnSelectionChanged(bool visibility, string field)
         {

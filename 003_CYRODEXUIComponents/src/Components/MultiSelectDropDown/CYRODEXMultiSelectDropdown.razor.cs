@@ -266,7 +266,7 @@ namespace CYRODEX.UI.Components.Components.MultiSelectDropDown
             }
             // Needed because this is called from script, outside Blazor's event handling, so no
             // render happens on its own.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 }

@@ -88,7 +88,7 @@ namespace CYRODEX.UI.Components.Components.PasswordInput
 		public void TogglePasswordVisibility()
 		{
 			ShowPassword = !ShowPassword;
-			StateHasChanged();
+			InvokeAsync(StateHasChanged);
 		}
 
 		/// <summary>

@@ -44,7 +44,7 @@ namespace CYRODEX.UI.Components.Components.ProgressBar
             {
                 double newProgressValue = WidthPercentage();
                 ProgressValue = newProgressValue;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
 
                 // Wait for 1 seconds before updating again
                 await Task.Delay(1000);

@@ -77,7 +77,7 @@ namespace CYRODEX.UI.Components.Components.Tabs
                 Active = Pages.FirstOrDefault(x => x.Id == ActiveTabId) ?? Active;
             }
 
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
        
         /// <summary>
@@ -107,7 +107,7 @@ namespace CYRODEX.UI.Components.Components.Tabs
                 Active = Pages.FirstOrDefault();
             }
 
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
 
         /// <summary>
@@ -134,7 +134,7 @@ namespace CYRODEX.UI.Components.Components.Tabs
             ActiveTabId = page.Id;
             await ActiveTabIdChanged.InvokeAsync(ActiveTabId).ConfigureAwait(false);
             await OnSelectionChange.InvokeAsync(page.Id).ConfigureAwait(false);
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
 
         protected override void BuildRenderTree(RenderTreeBuilder __builder)

@@ -43,7 +43,7 @@ namespace Allevik.Scoms.Shared.Components.Alert
                     await Task.Delay(CollapseTime).ContinueWith(_ =>
                     {
                         _show = false;
-                        StateHasChanged();
+                        InvokeAsync(StateHasChanged);
                     }).ConfigureAwait(false);
                 }
 
@@ -53,7 +53,7 @@ namespace Allevik.Scoms.Shared.Components.Alert
         private void Close()
         {
             _show = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
 
         public async Task ShowAlertAsync(string msg)
@@ -61,14 +61,14 @@ namespace Allevik.Scoms.Shared.Components.Alert
             Enable = true;
             Message = msg;
             _show = true;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
 
             // Each call starts its own delay, and the returned task completes only once the alert
             // is hidden.
             await Task.Delay(CollapseTime).ContinueWith(_ =>
             {
                 _show = false;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }).ConfigureAwait(false);
         }
     }

@@ -240,7 +240,7 @@ namespace Allevik.Scoms.Shared.Components.AutoComplete
             ShowDropdown = false;
             // Needed because a call from script is not a Blazor UI event, so no re-render follows
             // on its own.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
 
         public async Task FocusAsync()

@@ -97,7 +97,7 @@ public partial class ScomsGradientColorPicker : ComponentBase
     public void HideColorPickerPanelMenu()
     {
         ShowColorPickerPanel = false;
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
 
     private string GetGradientStyle()

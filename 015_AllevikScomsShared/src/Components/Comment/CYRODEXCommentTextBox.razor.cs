@@ -56,7 +56,7 @@ public class CYRODEXCommentTextBox : ComponentBase
         {
             await OnInput.InvokeAsync(Value).ConfigureAwait(false);
         }
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
         // Keydown runs before input, so the two handlers combine. Take typing "@jo". The "@"
         // keydown opens the list with the previous matches, and its input finds an empty mention
         // and closes it. The "j" keydown closes it again, and its input filters to names starting
@@ -78,7 +78,7 @@ public class CYRODEXCommentTextBox : ComponentBase
     {
         Value = string.Empty;
         await JsRuntime.InvokeVoidAsync("clearEditableDiv", "editableDiv", Placeholder).ConfigureAwait(false);
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
 
     private List<MentionUser> _filteredUsers = new();
@@ -126,7 +126,7 @@ public class CYRODEXCommentTextBox : ComponentBase
                 _showMentionDropdown = e.Key == "@";
                 break;
         }
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
 
     private void DetectMention()
@@ -149,7 +149,7 @@ public class CYRODEXCommentTextBox : ComponentBase
         {
             _showMentionDropdown = false;
         }
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
 
     private async Task SelectUserMention(MentionUser user)
@@ -169,7 +169,7 @@ public class CYRODEXCommentTextBox : ComponentBase
         {
             await OnUserSelected.InvokeAsync(user).ConfigureAwait(false);
         }
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
 
     private async Task ScrollToSelectedUserAsync()

@@ -211,7 +211,7 @@ namespace Allevik.Scoms.Shared.Components.DropdDownList
                 return;
 
             ShowDropdown = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
 
         public async Task FocusAsync()
@@ -270,7 +270,7 @@ namespace Allevik.Scoms.Shared.Components.DropdDownList
                 return;
 
             ShowDropdown = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 }

@@ -89,6 +89,6 @@ public partial class ScomsGlobalSearchComponent<TItem> : ComponentBase
         ShowSearchResult = false;
         // A call from script is not a Blazor UI event, so the component would not re-render
         // without this.
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
 }

@@ -46,7 +46,7 @@ public partial class ScomsGrid<T>
         set
         {
             _selectedRow = value;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 
@@ -202,7 +202,7 @@ public partial class ScomsGrid<T>
     {
         ItemList = FilteredData.Skip((currentPage - 1) * PageSize).Take(PageSize);
         curPage = currentPage;
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
 
     /// <summary>
@@ -223,7 +223,7 @@ public partial class ScomsGrid<T>
                 endPage = totalPages;
             }
 
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
         else if (direction == back && startPage > 1)
         {
@@ -267,7 +267,7 @@ public partial class ScomsGrid<T>
             // The highlight is kept only in SelectionMode, while the callback fires on every
             // click.
             _selectedRow = selectedItem;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
 
         if (OnRowSelect.HasDelegate)
@@ -365,13 +365,13 @@ public partial class ScomsGrid<T>
         startPage = 1;
         endPage = Math.Min(totalPages, pagerSize);
         ItemList = FilteredData.Take(PageSize); // Update to show filtered data from the start
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
 
     public void ClearColumnSearch()
     {
         ColumnSearchTerms.Clear();
         ApplyColumnSearch();
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
 }

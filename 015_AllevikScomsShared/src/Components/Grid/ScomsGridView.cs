@@ -110,7 +110,7 @@ public class ScomsGridView<TValue> : ComponentBase, IAsyncDisposable
             DataSource = await GetData().ConfigureAwait(false);
             ShowSpinner = false;
         }
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
 
     protected override void OnParametersSet()
@@ -585,7 +585,7 @@ public class ScomsGridView<TValue> : ComponentBase, IAsyncDisposable
                 visibleColumns!.All(c => Columns.Any(c1 => c1.Field == c.Field)))
             {
                 Columns = visibleColumns!;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
                 return;
             }
 
@@ -593,7 +593,7 @@ public class ScomsGridView<TValue> : ComponentBase, IAsyncDisposable
             Columns = ColumnsStateHandler?.GetColumns()!;
         }
 
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
 
     /// <summary>

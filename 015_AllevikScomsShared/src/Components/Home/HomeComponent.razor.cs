@@ -89,7 +89,7 @@ public partial class HomeComponent : ComponentBase
         // SubscriptionsContainer is set by @ref only after the first render, so this must not run
         // before then.
         SubscriptionsContainer.OpenSubscriptions();
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
 
 }

@@ -190,7 +190,7 @@ namespace Allevik.Scoms.Shared.Components.JsonViewer
             if (!VisibilityStates.ContainsKey(depth)) VisibilityStates.Add(depth, false);
             VisibilityStates[depth] = !VisibilityStates[depth];
             RefreshKey = Guid.NewGuid().ToString();
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
 
         private async Task CopyJson()

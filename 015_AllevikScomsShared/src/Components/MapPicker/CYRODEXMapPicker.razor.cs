@@ -64,7 +64,7 @@ public partial class CYRODEXMapPicker
         await LongitudeChanged.InvokeAsync(lng);
 
         // A call from JavaScript does not re-render the component by itself.
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
 
     public void Dispose()

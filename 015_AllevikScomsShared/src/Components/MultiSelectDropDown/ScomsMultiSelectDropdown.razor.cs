@@ -258,7 +258,7 @@ public partial class ScomsMultiSelectDropdown<TValue,TItem>: ComponentBase{
             OnHideDropDown.InvokeAsync();
         }
 
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
 
 }

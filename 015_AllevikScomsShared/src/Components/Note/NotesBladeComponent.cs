@@ -32,7 +32,7 @@ public class NotesBladeComponent : ComponentBase
         ShowBlade = false;
         // A call from script runs outside Blazor's event handling, so no re-render happens unless
         // it is requested here.
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
 
     protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)

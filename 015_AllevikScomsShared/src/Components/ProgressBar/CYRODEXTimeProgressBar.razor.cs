@@ -69,7 +69,7 @@ namespace Allevik.Scoms.Shared.Components.ProgressBar
             {
                 double percentage = WidthPercentage();
                 ProgressValue = percentage;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
                 // This is a one-second step. The 0.3s width transition on the fill smooths each
                 // jump.
                 await Task.Delay(1000);

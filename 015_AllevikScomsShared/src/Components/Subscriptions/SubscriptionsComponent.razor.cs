@@ -199,7 +199,7 @@ public class SubscriptionsComponent : ComponentBase
         finally
         {
             ShowSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 
@@ -246,7 +246,7 @@ public class SubscriptionsComponent : ComponentBase
         finally
         {
             ShowSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 
@@ -325,7 +325,7 @@ public class SubscriptionsComponent : ComponentBase
         finally
         {
             ShowSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 
@@ -472,7 +472,7 @@ public class SubscriptionsComponent : ComponentBase
         await PdfGenerationService.GenerateSalesInvoicePdfAsync(subscriptionDetail.InvoiceId,
             ScomsConfig.AllevikTenantId).ConfigureAwait(false);
         ShowPdfSpinner = false;
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
 
 
@@ -642,7 +642,7 @@ public class SubscriptionsComponent : ComponentBase
         ShowPdfSpinner = true;
         await PdfGenerationService.GeneratePerformaInvoicePdfAsync(context.MasterId, ScomsConfig.AllevikTenantId).ConfigureAwait(false);
         ShowPdfSpinner = false;
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
 
     public int SubscriptionIdToDelete { get; set; }

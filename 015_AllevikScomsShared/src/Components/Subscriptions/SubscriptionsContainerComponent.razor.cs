@@ -60,7 +60,7 @@ public partial class SubscriptionsContainerComponent : ComponentBase
     public void OpenSubscriptions()
     {
         ShowSubscriptions = true;
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
 
     /// <summary>
@@ -71,7 +71,7 @@ public partial class SubscriptionsContainerComponent : ComponentBase
     {
         SubscriptionId = subscriptionId;
         ShowRenewPanel = true;
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
 
     private async Task GenerateBalanceConfirmationAsync()
@@ -102,7 +102,7 @@ public partial class SubscriptionsContainerComponent : ComponentBase
             // turned into the PDF.
             OriginalTemplate = balance.HtmlTemplate;
             Template = ExtractBodyContent(balance?.HtmlTemplate!);
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
         catch (System.Net.Http.HttpRequestException ex)
         {
@@ -117,7 +117,7 @@ public partial class SubscriptionsContainerComponent : ComponentBase
             // The spinner is cleared on success and on failure, so the dialog never stays stuck.
             // After a failure, Template keeps its previous value.
             ShowBalanceConfirmationPdfSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
     /// <summary>
@@ -134,7 +134,7 @@ public partial class SubscriptionsContainerComponent : ComponentBase
     private void OnRenewClose(bool status)
     {
         ShowRenewPanel = false;
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
 
     private void OpenSubscriptionDialog()
@@ -164,6 +164,6 @@ public partial class SubscriptionsContainerComponent : ComponentBase
     {
         SubscriptionForAgreement = subscriptionDetail;
         ShowServiceAgreement = true;
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
 }

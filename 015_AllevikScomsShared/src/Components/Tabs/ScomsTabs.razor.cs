@@ -57,7 +57,7 @@ public partial class ScomsTabs : ComponentBase
 
         // If the id is not among the visible tabs, the previous Active stays.
         if (!string.IsNullOrWhiteSpace(ActiveTabId)) Active = FilteredPages.FirstOrDefault(x => x.Id == ActiveTabId) ?? Active;
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
 
     internal void AddPage(ScomsTab scomsTab)
@@ -73,7 +73,7 @@ public partial class ScomsTabs : ComponentBase
         
         FilteredPages = EnablePagination ? FilteredPages = Pages.Take(Skip).ToList() : Pages;
         
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
 
     private string GetButtonClass(ScomsTab page)
@@ -88,7 +88,7 @@ public partial class ScomsTabs : ComponentBase
         // Bound ActiveTabId listeners hear of the change before OnSelectionChange does.
         await ActiveTabIdChanged.InvokeAsync(ActiveTabId).ConfigureAwait(false);
         await OnSelectionChange.InvokeAsync(page.Id).ConfigureAwait(false);
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
 
     private void LoadMore()

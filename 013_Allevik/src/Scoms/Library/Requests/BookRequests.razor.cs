@@ -142,7 +142,7 @@ namespace Allevik.Scoms.Library.Requests
                 BookRequestsGridView.ShowSpinner = false;
                 // Called in finally so the grid re-renders after errors too, with the spinner
                 // cleared.
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 
@@ -195,7 +195,7 @@ namespace Allevik.Scoms.Library.Requests
             finally
             {
                 ShowExportSpinner = false;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
 
             // Reached only after an exception has been shown as a toast. The export then receives
@@ -224,7 +224,7 @@ namespace Allevik.Scoms.Library.Requests
             finally
             {
                 ShowExportSpinner = false;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 
@@ -249,7 +249,7 @@ namespace Allevik.Scoms.Library.Requests
             finally
             {
                 ShowExportSpinner = false;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 

@@ -259,7 +259,7 @@ namespace Allevik.OnBoarding.Components.Students
                 ShowSpinner = false;
                 // Rerenders after every attempt, success or failure, so the spinner is hidden and
                 // the grid picks up the new list.
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
         private async Task OnYearChangedAsync(short yearId)

@@ -221,7 +221,7 @@ public class BookIssueDashboardComponent : ComponentBase
         {
             ShowSpinner = false;
             // Re-renders after the spinner flag is cleared, on both success and failure.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

@@ -140,7 +140,7 @@ namespace Allevik.Scoms.Library.Components.Books
                 IndividualBooksGridView.ShowSpinner = false;
                 // This re-renders after both the list and the grid spinner flag have changed, on
                 // success or failure.
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
         /// <summary>
@@ -213,7 +213,7 @@ namespace Allevik.Scoms.Library.Components.Books
                 // This clears the export spinner once preparation ends, before the caller's export
                 // call runs.
                 ShowExportSpinner = false;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
 
             // Reached only after an exception, which has already been shown as a toast. Callers
@@ -236,7 +236,7 @@ namespace Allevik.Scoms.Library.Components.Books
             finally
             {
                 ShowExportSpinner = false;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
         private async Task ExportToExcelAsync()
@@ -255,7 +255,7 @@ namespace Allevik.Scoms.Library.Components.Books
             finally
             {
                 ShowExportSpinner = false;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 

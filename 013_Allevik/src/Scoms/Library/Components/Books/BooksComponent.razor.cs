@@ -181,7 +181,7 @@ public partial class BooksComponent
             ShowSpinner = false;
             // Needed because ConfigureAwait(false) means the code may resume off the render
             // context, and the grid must redraw with the new list.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 
@@ -209,7 +209,7 @@ public partial class BooksComponent
         finally
         {
             BookDetailsGridView.ShowSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 
@@ -219,7 +219,7 @@ public partial class BooksComponent
         // from it.
         BookDetailForIndividualBooks = bookDetail;
         ShowIndividualBookDialog = true;
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
 
     private async Task OnAddBookAsync()
@@ -282,7 +282,7 @@ public partial class BooksComponent
         finally
         {
             ShowEntryPanelSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 
@@ -351,7 +351,7 @@ public partial class BooksComponent
         finally
         {
             ShowEntryPanelSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 
@@ -583,7 +583,7 @@ public partial class BooksComponent
         finally
         {
             BookDetailsGridView.ShowSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 
@@ -624,7 +624,7 @@ public partial class BooksComponent
         finally
         {
             BookDetailsGridView.ShowSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
 
         return [];

@@ -101,7 +101,7 @@ namespace Allevik.Scoms.Library.Components.Books
                 ShowSpinner = false;
                 // The awaits above use ConfigureAwait(false), so StateHasChanged is called
                 // explicitly to make sure the spinner is cleared and the grid drawn.
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 
@@ -113,7 +113,7 @@ namespace Allevik.Scoms.Library.Components.Books
                 // The list always comes from the server by DetailId, so an edit shows up only
                 // after this reload.
                 IndividualBooks = await IndividualBookClient.GetIndividualBooksByDetailIdAsync(DetailId).ConfigureAwait(false);
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
             catch (HttpRequestException ex)
             {

@@ -73,7 +73,7 @@ namespace Allevik.Scoms.Library.Components.Overview
                 ShowSpinner = false;
                 // Needed because this method is also called from initialization and a button
                 // handler, and the spinner flag change must be pushed to the UI.
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 

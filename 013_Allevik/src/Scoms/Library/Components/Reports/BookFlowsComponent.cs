@@ -115,7 +115,7 @@ public partial class BookFlowsComponent : ComponentBase
             ShowSpinner = false;
             // The load runs with ConfigureAwait(false), so the grid and spinner are re-rendered
             // here on every outcome, including a failed fetch.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

@@ -84,7 +84,7 @@ public partial class TopMembersComponent : DynamicMenuComponent
             ShowSpinner = false;
             // The fetch ends after ConfigureAwait(false), so the UI is told to re-render here once
             // the spinner is off, including when the call failed.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

@@ -105,7 +105,7 @@ public class TrendingBookCategoriesComponent : DynamicMenuComponent
             ShowSpinner = false;
             // StateHasChanged is needed because handlers await with ConfigureAwait(false), and the
             // init path does not re-render on its own before the spinner flag flips.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

@@ -93,7 +93,7 @@ public class TrendingBooksComponent : DynamicMenuComponent
             ShowSpinner = false;
             // The spinner flag and the new data only show after a re-render. This runs in finally,
             // so the spinner is cleared even when the fetch fails.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

@@ -73,7 +73,7 @@ public partial class TrendingSectorsComponent : DynamicMenuComponent
             ShowSpinner = false;
             // Called after the spinner flag clears so the markup swaps the spinner for the table
             // or chart.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

@@ -90,7 +90,7 @@ namespace Allevik.Scoms.Library.Components.Reports
                 // StateHasChanged is called explicitly because the await uses
                 // ConfigureAwait(false) and the method is also reached from the initial load, not
                 // only from event callbacks that re-render on their own.
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 

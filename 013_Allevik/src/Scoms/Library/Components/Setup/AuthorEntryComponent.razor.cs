@@ -91,7 +91,7 @@ public partial class AuthorEntryComponent : ComponentBase
         {
             ShowSpinner = false;
             // Spinner is cleared in finally so a failed load still shows the text box.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

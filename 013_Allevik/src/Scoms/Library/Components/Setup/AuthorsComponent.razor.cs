@@ -129,7 +129,7 @@ public partial class AuthorsComponent : ComponentBase
             ShowSpinner = false;
             // Needed because this also runs after the panel closes, outside the initialization
             // render cycle.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

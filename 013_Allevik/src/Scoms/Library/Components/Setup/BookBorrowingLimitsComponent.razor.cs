@@ -90,7 +90,7 @@ namespace Allevik.Scoms.Library.Components.Setup
                 // StateHasChanged is needed here because this method is also called after a dialog
                 // submit, where the spinner has to be cleared and the fresh list drawn.
                 ShowSpinner = false;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 

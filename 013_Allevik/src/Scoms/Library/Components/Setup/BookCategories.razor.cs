@@ -126,7 +126,7 @@ namespace Allevik.Scoms.Library.Components.Setup
             {
                 // The flag changed at the end of an async path, so a re-render is requested here
                 // explicitly. A failed load leaves Categories as it was.
-                ShowSpinner = false; StateHasChanged();
+                ShowSpinner = false; InvokeAsync(StateHasChanged);
             }
         }
 
@@ -163,7 +163,7 @@ namespace Allevik.Scoms.Library.Components.Setup
             {
                 // The panel spinner is cleared even when the fetch fails, so the panel never stays
                 // stuck loading.
-                ShowPanelSpinner = false; StateHasChanged();
+                ShowPanelSpinner = false; InvokeAsync(StateHasChanged);
             }
         }
 

@@ -101,7 +101,7 @@ namespace Allevik.Scoms.Library.Components.Setup
                 ShowSpinner = false;
                 // Called explicitly because this also runs after ConfigureAwait(false)
                 // continuations and outside an event handler.
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 
@@ -136,7 +136,7 @@ namespace Allevik.Scoms.Library.Components.Setup
             finally
             {
                 ShowPanelSpinner = false;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 

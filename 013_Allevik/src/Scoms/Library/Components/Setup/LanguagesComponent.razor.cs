@@ -93,7 +93,7 @@ public partial class LanguagesComponent : ComponentBase
             ShowSpinner = false;
             // Re-renders after the spinner is cleared, because this method also runs outside a UI
             // event from OnInitializedAsync.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 
@@ -125,7 +125,7 @@ public partial class LanguagesComponent : ComponentBase
         finally
         {
             ShowPanelSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

@@ -109,7 +109,7 @@ public partial class PublishersComponent : ComponentBase
             ShowSpinner = false;
             // Called here because this method is also reached from the panel close callback, where
             // nothing else triggers a re-render once the list is reloaded.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

@@ -90,7 +90,7 @@ public partial class SectorsComponent : ComponentBase
             ShowSpinner = false;
             // The state is pushed explicitly because this method runs from button handlers as well
             // as from initialization.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 
@@ -120,7 +120,7 @@ public partial class SectorsComponent : ComponentBase
         finally
         {
             ShowPanelSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

@@ -103,7 +103,7 @@ namespace Allevik.Scoms.Library.Components.Setup
                 ShowSpinner = false;
                 // The component asks for a re-render here because the list and spinner flag have
                 // changed outside a UI event.
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 
@@ -140,7 +140,7 @@ namespace Allevik.Scoms.Library.Components.Setup
             finally
             {
                 ShowPanelSpinner = false;
-                StateHasChanged();
+                InvokeAsync(StateHasChanged);
             }
         }
 

@@ -69,7 +69,7 @@ public class PublisherEntryComponent : ComponentBase
             ShowSpinner = false;
             // Runs in finally so the spinner is cleared and the form rendered even when loading
             // fails.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

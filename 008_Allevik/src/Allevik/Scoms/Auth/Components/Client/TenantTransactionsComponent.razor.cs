@@ -169,7 +169,7 @@ public class TenantTransactionsComponent : ComponentBase
             // StateHasChanged is called here rather than relying on the event callback's automatic
             // render, because this method is also awaited from OnInitializedAsync and from the
             // client-change handler.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

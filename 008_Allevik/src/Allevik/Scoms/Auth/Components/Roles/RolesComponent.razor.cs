@@ -192,7 +192,7 @@ public class RolesComponent : ComponentBase
         finally
         {
             ShowSpinner = false;
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 

@@ -280,7 +280,7 @@ public class UserComponent : ComponentBase
             ShowSpinner = false;
             // Renders in every case, so the spinner turned on above is removed even after a
             // failure.
-            StateHasChanged();
+            InvokeAsync(StateHasChanged);
         }
     }
 
@@ -759,7 +759,7 @@ public class UserComponent : ComponentBase
         ShowClearCacheConfirmation = true;
         DisableClearCachePrimaryBtn = false;
         ClearCachePrimaryBtnText = "Clear";
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
 
     /// <summary>

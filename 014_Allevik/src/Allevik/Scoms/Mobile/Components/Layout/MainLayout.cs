@@ -736,7 +736,7 @@ public class MainLayout : LayoutComponentBase
             LocationSyncService.SyncStoredLocationsAsync().ConfigureAwait(false);
         }
 
-        StateHasChanged();
+        InvokeAsync(StateHasChanged);
     }
 
     private async Task PdfExportAsync(string pdfUrl)

@@ -59,6 +59,7 @@ public class StudentProfileTabsTests : SignedInScreenTest
     [InlineData(typeof(StudentHomeworkComponent), "ClassId", (short)7, "GET /general/api/1/Assignments/assignmentbysection?classId=7")]
     [InlineData(typeof(StudentInventoryComponent), "StudentId", 7, "POST /pos/api/1/Sales/getsalesmasters")]
     [InlineData(typeof(StudentLearningComponent), "ClassId", 7, "GET /documents/api/v1/DocumentChapters/getchaptersbyclass?classId=7")]
+    [InlineData(typeof(StudentResultComponent), "StudentId", 7, "GET /examination/api/1/Evaluation/yearlyprogress?studentId=7")]
     [InlineData(typeof(StudentDocumentsComponent), "StudentId", 7, "GET /scomsinfo/api/1/StudentInfoes/documents")]
     [InlineData(typeof(PreviousAcademicDetailsComponent), "StudentId", 7, "GET /scomsinfo/api/1/StudentInfoes/pastacademichistory?studentID=7")]
     [InlineData(typeof(StudentsComponent), "MenuUrl", "profile", "POST /scomsinfo/api/1/Dashboards/studentdashboard")]

@@ -230,6 +230,9 @@ public static class MauiProgram
 		ScomsConfig.DefaultLng = builder.Configuration.GetValue<double>("DefaultLng");
 
 		ScomsConfig.ImageExtensions = builder.Configuration.GetSection("ImageExtensions").Get<List<string>>();
+		ScomsConfig.TenantIdsToAllowAlphaNumericPanNo = builder.Configuration.GetSection("TenantIdsToAllowAlphaNumericPanNo").Get<List<string>>();
+		ScomsConfig.ManageHead = builder.Configuration.GetSection("ManageHead").Get<ManageHead>();
+		ScomsConfig.CashAcId = builder.Configuration.GetValue<int>("CashAcId");
 
 		// With the dynamic background on, Background is left unset here and filled from the server
 		// record in GetClientInfo.
@@ -446,6 +449,7 @@ public static class MauiProgram
 		builder.Services.AddScoped<IExaminationSetupValidator, ExaminationSetupValidator>();
 		builder.Services.AddScoped<IMasterDataService, MasterDataService>();
 		builder.Services.AddScoped<IPaymentQrGenerator, PaymentQrGenerator>();
+		builder.Services.AddSingleton<Microsoft.AspNetCore.Components.WebAssembly.Hosting.IWebAssemblyHostEnvironment>(new AppHostEnvironment(builder.Environment.EnvironmentName));
 		builder.Services.AddScoped<IPdfGenerationService, PdfGenerationService>();
 		builder.Services.AddScoped<IFileUploadService, FileUploadService>();
 		builder.Services.AddScoped<IFiscalYearService, FiscalYearService>();

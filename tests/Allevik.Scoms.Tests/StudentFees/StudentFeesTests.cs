@@ -90,7 +90,8 @@ public class StudentFeesTests : SignedInScreenTest
         screen.WaitForAssertion(() => Assert.Equal("1400", screen.Find("input[placeholder='Net Amount']").GetAttribute("value")));
         screen.Find("input[placeholder=Discount]").Input(2000);
         Assert.Contains("Discount amount can not be greater than due amount", Toasts.Errors);
-        await Task.Delay(100); // the refusal clears the discount again after a short delay
+        // The refusal clears the discount again after a short delay.
+        screen.WaitForAssertion(() => Assert.NotEqual("2000", screen.Find("input[placeholder=Discount]").GetAttribute("value")));
         screen.WaitForAssertion(() => Assert.Equal("1500", screen.Find("input[placeholder='Net Amount']").GetAttribute("value")));
 
         // Paying more than the net asks whether the excess is an advance; refused, it is given back.
@@ -152,7 +153,8 @@ public class StudentFeesTests : SignedInScreenTest
         screen.WaitForAssertion(() => Assert.Equal("125.5", screen.FindAll("td input[type=number]")[1].GetAttribute("value")));
         screen.FindAll("td input[type=number]")[0].Input(150);
         Assert.Contains("Discount percent can't be greater than 100", Toasts.Errors);
-        await Task.Delay(100); // the refusal clears the row again after a short delay
+        // The refusal clears the row again after a short delay.
+        screen.WaitForAssertion(() => Assert.NotEqual("150", screen.FindAll("td input[type=number]")[0].GetAttribute("value")));
         screen.FindAll("td input[type=number]")[1].Input(100);
         screen.WaitForAssertion(() => Assert.Equal("7.97", screen.FindAll("td input[type=number]")[0].GetAttribute("value")));
         screen.FindAll("td input[type=number]")[1].Input(2000);

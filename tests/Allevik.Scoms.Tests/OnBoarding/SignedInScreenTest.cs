@@ -13,6 +13,7 @@ using Allevik.Scoms.Shared.Services;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.JSInterop;
 using Microsoft.Extensions.DependencyInjection.Extensions;
 
 namespace Allevik.Scoms.Tests;
@@ -35,6 +36,9 @@ public abstract class SignedInScreenTest : BunitContext
     {
         JSInterop.Mode = JSRuntimeMode.Loose;
         JSInterop.Setup<int>("calculatePageSize").SetResult(10);
+        // bunit records JS calls in a dictionary that is not thread-safe, and screens focus inputs from
+        // continuations off the renderer's thread: the focus entry is made here, before any screen runs.
+        _ = JSInterop.JSRuntime.InvokeVoidAsync("Blazor._internal.domWrapper.focus");
         Services.AddBlazoredLocalStorage();
         Services.AddNEAPESUI();
         Services.AddScoped<AlertStateHandler>();

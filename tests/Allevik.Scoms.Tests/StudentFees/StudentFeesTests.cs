@@ -89,7 +89,7 @@ public class StudentFeesTests : SignedInScreenTest
         screen.WaitForElement("input[placeholder=Discount]").Input(100);
         screen.WaitForAssertion(() => Assert.Equal("1400", screen.Find("input[placeholder='Net Amount']").GetAttribute("value")));
         screen.Find("input[placeholder=Discount]").Input(2000);
-        Assert.Contains("Discount amount can not be greater than due amount", Toasts.Errors);
+        screen.WaitForAssertion(() => Assert.Contains("Discount amount can not be greater than due amount", Toasts.Errors));
         // The refusal clears the discount again after a short delay.
         screen.WaitForAssertion(() => Assert.NotEqual("2000", screen.Find("input[placeholder=Discount]").GetAttribute("value")));
         screen.WaitForAssertion(() => Assert.Equal("1500", screen.Find("input[placeholder='Net Amount']").GetAttribute("value")));
@@ -152,13 +152,13 @@ public class StudentFeesTests : SignedInScreenTest
         screen.FindAll("td input[type=number]")[0].Input(10);
         screen.WaitForAssertion(() => Assert.Equal("125.5", screen.FindAll("td input[type=number]")[1].GetAttribute("value")));
         screen.FindAll("td input[type=number]")[0].Input(150);
-        Assert.Contains("Discount percent can't be greater than 100", Toasts.Errors);
+        screen.WaitForAssertion(() => Assert.Contains("Discount percent can't be greater than 100", Toasts.Errors));
         // The refusal clears the row again after a short delay.
         screen.WaitForAssertion(() => Assert.NotEqual("150", screen.FindAll("td input[type=number]")[0].GetAttribute("value")));
         screen.FindAll("td input[type=number]")[1].Input(100);
         screen.WaitForAssertion(() => Assert.Equal("7.97", screen.FindAll("td input[type=number]")[0].GetAttribute("value")));
         screen.FindAll("td input[type=number]")[1].Input(2000);
-        Assert.Contains("Discount amount can't be greater than rate", Toasts.Errors);
+        screen.WaitForAssertion(() => Assert.Contains("Discount amount can't be greater than rate", Toasts.Errors));
     }
 
     private sealed class AsyncRecorder(List<string> sent) : DelegatingHandler

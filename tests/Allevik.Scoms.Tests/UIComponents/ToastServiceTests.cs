@@ -38,10 +38,11 @@ public class ToastServiceTests : BunitContext
         var container = Render<CYRODEXAlertContainer>();
         var toast = Services.GetRequiredService<IToastService>();
 
+        // The service calls script in the background, so each call arrives a moment later (one at a time:
+        // bunit's record of calls is not thread-safe).
         toast.ShowSuccess("Saved");
+        Assert.True(SpinWait.SpinUntil(() => JSInterop.Invocations.Count == 1, TimeSpan.FromSeconds(5)));
         toast.ShowError("Offline", useAlertContainer: false, timeout: 2000);
-
-        // The service calls script in the background, so the calls arrive a moment later.
         Assert.True(SpinWait.SpinUntil(() => JSInterop.Invocations.Count == 2, TimeSpan.FromSeconds(5)));
         Assert.Equal(new object[] { "Saved", 5000 }, JSInterop.VerifyInvoke("showSuccess").Arguments);
         Assert.Equal(new object[] { "Offline", 2000 }, JSInterop.VerifyInvoke("showError").Arguments);

@@ -30,8 +30,6 @@ public class AccountingScreenTests : SignedInScreenTest
 
     public AccountingScreenTests()
     {
-        Services.AddScoped<JsInteropService>();
-        Services.AddScoped<StateContainerService>();
         // Given as an instance, so the container leaves its async disposal alone.
         Services.AddSingleton(new ShortcutService(JSInterop.JSRuntime));
         // Overview and vendor transactions read the fiscal year through the real master data.

@@ -25,9 +25,6 @@ public class AppPageTests : SignedInScreenTest
     {
         Services.AddScoped<SetTitleState>();
         Services.AddScoped<MenuSearchState>();
-        Services.AddScoped<JsInteropService>();
-        Services.AddScoped<DebounceService>();
-        Services.AddScoped<StateContainerService>();
         ScomsConfig.ColorPalette ??= new ColorPalette();
         ScomsConfig.DevTenantId ??= Guid.Empty.ToString();
         ScomsConfig.OfficeId = 1;

@@ -24,8 +24,6 @@ public class AuthScreenTests : SignedInScreenTest
     public AuthScreenTests()
     {
         ScomsConfig.ColorPalette ??= new ColorPalette();
-        Services.AddScoped<JsInteropService>();
-        Services.AddScoped<StateContainerService>();
         Services.RemoveAll<IAuthorizationService>();
         Services.AddAuthorizationCore();
         Services.AddCascadingAuthenticationState();

@@ -11,8 +11,6 @@ public class ExaminationRulesTests : SignedInScreenTest
 {
     public ExaminationRulesTests()
     {
-        Services.AddScoped<JsInteropService>();
-        Services.AddScoped<DebounceService>();
         ScomsConfig.ColorPalette ??= new ColorPalette();
     }
 

@@ -25,9 +25,6 @@ public class ExaminationScreenTests : SignedInScreenTest
 
     public ExaminationScreenTests()
     {
-        Services.AddScoped<JsInteropService>();
-        Services.AddScoped<DebounceService>();
-        Services.AddScoped<StateContainerService>();
         // Registered by MauiProgram from the Students namespace, which the base class does not scan.
         Services.AddScoped<CYRODEX.Client.Interface.Examination.IOverviewClient, CYRODEX.Client.Interface.Students.OverviewClient>();
         ScomsConfig.ColorPalette ??= new ColorPalette();

@@ -32,10 +32,6 @@ public class HrmScreenTests : SignedInScreenTest
 
     public HrmScreenTests()
     {
-        Services.AddScoped<JsInteropService>();
-        Services.AddScoped<StateContainerService>();
-        Services.AddScoped<StaffGridStateHandler>();
-        Services.AddScoped<BarCodeService>();
         // The leave request screen builds its client from IHttpClientHelper: here, over the API stand-in.
         Services.AddScoped<IHttpClientHelper>(s => new StandInClients(s.GetRequiredService<HttpClient>()));
         ScomsConfig.ColorPalette ??= new ColorPalette();

@@ -26,8 +26,6 @@ public class InventoryScreenTests : SignedInScreenTest
 
     public InventoryScreenTests()
     {
-        Services.AddScoped<JsInteropService>();
-        Services.AddScoped<DebounceService>();
         ScomsConfig.ColorPalette ??= new ColorPalette();
         ScomsConfig.OfficeApplicationsPermissions =
         [

@@ -17,7 +17,6 @@ public class LibraryScreenTests : SignedInScreenTest
         foreach (var type in typeof(PublisherClient).Assembly.GetTypes().Where(t => t.Namespace == typeof(PublisherClient).Namespace && t.IsClass))
             foreach (var contract in type.GetInterfaces())
                 Services.AddScoped(contract, type);
-        Services.AddScoped<JsInteropService>();
     }
 
     [Fact]

@@ -43,6 +43,14 @@ public abstract class SignedInScreenTest : BunitContext
         Services.AddNEAPESUI();
         Services.AddScoped<AlertStateHandler>();
         Services.AddScoped<GridColumnsStateHandler>();
+        // The app's own helpers that screens inject, as MauiProgram registers them.
+        Services.AddScoped<JsInteropService>();
+        Services.AddScoped<DebounceService>();
+        Services.AddScoped<StateContainerService>();
+        Services.AddScoped<StaffGridStateHandler>();
+        Services.AddScoped<StudentGridStateHandler>();
+        Services.AddScoped<BarCodeService>();
+        Services.AddScoped<CYRODEX.Shared.ExcelService.IExcelFileManager, CYRODEX.Shared.ExcelService.ExcelFileManager>();
         Services.AddScoped<CYRODEX.UI.Components.Interface.IToastService>(_ => Toasts);
         Services.AddScoped(_ => Api.CreateDefaultClient(new Recorder(Sent)));
         Services.AddScoped<AuthenticationStateProvider, AuthStateProvider>();

@@ -19,7 +19,6 @@ public class StudentFeesTests : SignedInScreenTest
 
     public StudentFeesTests()
     {
-        Services.AddScoped<StateContainerService>();
         // Answered asynchronously, as over the network: the dialogs focus their inputs once rendered.
         Services.AddScoped(_ => Api.CreateDefaultClient(new AsyncRecorder(Sent)));
         ScomsConfig.DevTenantId ??= Guid.NewGuid().ToString();

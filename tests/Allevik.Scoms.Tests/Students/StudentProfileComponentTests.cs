@@ -14,8 +14,6 @@ public class StudentProfileComponentTests : SignedInScreenTest
 {
     public StudentProfileComponentTests()
     {
-        Services.AddScoped<StateContainerService>();
-        Services.AddScoped<BarCodeService>();
         Services.AddScoped<DynamicLayoutStateHandler>();
         ScomsConfig.ColorPalette ??= new ColorPalette();
         ScomsConfig.StudentStatusList ??= new() { ["Active"] = "Active" };

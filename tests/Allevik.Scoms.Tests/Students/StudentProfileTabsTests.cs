@@ -20,10 +20,6 @@ public class StudentProfileTabsTests : SignedInScreenTest
 
     public StudentProfileTabsTests()
     {
-        Services.AddScoped<JsInteropService>();
-        Services.AddScoped<StateContainerService>();
-        Services.AddScoped<StudentGridStateHandler>();
-        Services.AddScoped<CYRODEX.Shared.ExcelService.IExcelFileManager, CYRODEX.Shared.ExcelService.ExcelFileManager>();
         ScomsConfig.StudentStatusList ??= new() { ["Active"] = "Active" };
         ScomsConfig.Dsbr ??= ["Day Scholar", "Boarder"];
         ScomsConfig.DevTenantId ??= Guid.NewGuid().ToString();

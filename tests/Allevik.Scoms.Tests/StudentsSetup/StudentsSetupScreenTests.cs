@@ -15,10 +15,6 @@ public class StudentsSetupScreenTests : SignedInScreenTest
 
     public StudentsSetupScreenTests()
     {
-        Services.AddScoped<JsInteropService>();
-        Services.AddScoped<DebounceService>();
-        Services.AddScoped<StateContainerService>();
-        Services.AddScoped<BarCodeService>();
         Services.AddScoped<Allevik.Scoms.Shared.Interface.IMasterDataService, MasterDataService>();
         ScomsConfig.ColorPalette ??= new ColorPalette();
         ScomsConfig.StudentStatusList ??= new() { ["1"] = "Active" };

@@ -12,7 +12,6 @@ public class StudentFormComponentTests : SignedInScreenTest
 {
     public StudentFormComponentTests()
     {
-        Services.AddScoped<StateContainerService>();
         ScomsConfig.ColorPalette ??= new ColorPalette();
     }
 
@@ -23,28 +22,28 @@ public class StudentFormComponentTests : SignedInScreenTest
         var form = Render<StudentFormComponent>(p => p.Add(x => x.DialogTitle, "New Student"));
         form.WaitForAssertion(() => form.Find("input[placeholder='First Name']"));
         Button(form, "Next").Click();
-        Assert.Equal("First Name is required", Toasts.Errors.Last());
+        form.WaitForAssertion(() => Assert.Equal("First Name is required", Toasts.Errors.Last()));
 
         form.Find("input[placeholder='First Name']").Input("Hari");
         form.Find("input[placeholder='Last Name']").Input("Thapa");
         form.Find("input[placeholder='Last Name']").Change("Thapa");
         Button(form, "Next").Click();
-        Assert.Equal("Date of Birth is required", Toasts.Errors.Last());
+        form.WaitForAssertion(() => Assert.Equal("Date of Birth is required", Toasts.Errors.Last()));
         await form.InvokeAsync(() => { form.Instance.StudentInfoes.Dob = "2070-01-01"; form.Instance.StudentInfoes.Gender = "Male"; });
         Button(form, "Next").Click();
-        Assert.Equal("Scholarship is required", Toasts.Errors.Last());
+        form.WaitForAssertion(() => Assert.Equal("Scholarship is required", Toasts.Errors.Last()));
         form.Instance.StudentDetails.FreeId = 1;
         Button(form, "Next").Click();
-        Assert.Equal("Phone Number is not valid", Toasts.Errors.Last());
+        form.WaitForAssertion(() => Assert.Equal("Phone Number is not valid", Toasts.Errors.Last()));
         form.Find("input[placeholder=\"Student's Contact No.\"]").Input("9812345678");
         Button(form, "Next").Click();
         form.WaitForAssertion(() => Assert.Equal("studentAcademicInfo", form.Instance.ActiveTabId));
         Assert.Equal("Thapa", form.Instance.ParentDetails.PLastName);
 
         Button(form, "Next").Click();
-        Assert.Equal("Class is required", Toasts.Errors.Last());
+        form.WaitForAssertion(() => Assert.Equal("Class is required", Toasts.Errors.Last()));
         Button(form, "Prev").Click();
-        Assert.Equal(("studentInfo", true), (form.Instance.ActiveTabId, form.Instance.PrevButtonDisabled));
+        form.WaitForAssertion(() => Assert.Equal(("studentInfo", true), (form.Instance.ActiveTabId, form.Instance.PrevButtonDisabled)));
     }
 
     [Fact]

@@ -213,7 +213,7 @@ public class AccountingScreenTests : SignedInScreenTest
         await Enter(0, 300);
         await Enter(3, 200);
         cut.Find("button.btn-submit").Click();
-        Assert.Contains("Debit and Credit amount should be equal.", Toasts.Errors);
+        cut.WaitForAssertion(() => Assert.Contains("Debit and Credit amount should be equal.", Toasts.Errors));
 
         await Enter(3, 300);
         cut.Find("button.btn-submit").Click();
@@ -267,7 +267,7 @@ public class AccountingScreenTests : SignedInScreenTest
         await Set(cut.FindComponents<ScomsTextBox>().Single(b => b.Instance.Label == "Bank Name"), b => b.ValueChanged, "Nabil Bank");
         await Set(cut.FindComponents<ScomsTextBox>().Single(b => b.Instance.Label == "Email"), b => b.ValueChanged, "not-an-email");
         cut.FindAll("button").Single(b => b.TextContent.Trim() == "Save").Click();
-        Assert.Contains("Invalid email address", Toasts.Errors);
+        cut.WaitForAssertion(() => Assert.Contains("Invalid email address", Toasts.Errors));
 
         await Set(cut.FindComponents<ScomsTextBox>().Single(b => b.Instance.Label == "Email"), b => b.ValueChanged, "info@nabil.test");
         cut.FindAll("button").Single(b => b.TextContent.Trim() == "Save").Click();
@@ -301,7 +301,7 @@ public class AccountingScreenTests : SignedInScreenTest
         await Set(cut.FindComponents<ScomsTextBox>().Single(b => b.Instance.Label == "Email"), b => b.ValueChanged, "not-an-email");
         cut.FindAll("button").Single(b => b.TextContent.Trim() == "Add").Click();
 
-        Assert.Contains("Invalid email address.", Toasts.Errors);
+        cut.WaitForAssertion(() => Assert.Contains("Invalid email address.", Toasts.Errors));
         Assert.DoesNotContain(Sent, s => s.StartsWith("POST /accounting/api/1/Customers/submitcustomer"));
     }
 }

@@ -107,12 +107,12 @@ public class AuthScreenTests : SignedInScreenTest
         var form = Render<ClientFormComponent>();
         form.WaitForAssertion(() => Assert.Contains("Organization Type", form.Markup));
         form.FindAll("button").Single(b => b.TextContent.Trim() == "Next").Click();
-        Assert.Equal(["Organization type is required"], Toasts.Errors);
+        form.WaitForAssertion(() => Assert.Equal(["Organization type is required"], Toasts.Errors));
 
         form.FindAll("input").First(i => i.GetAttribute("placeholder") == "Organization Type").Click();
         form.FindAll("li").First(li => li.TextContent.Trim() == "Academic").Click();
         form.FindAll("button").Single(b => b.TextContent.Trim() == "Next").Click();
-        Assert.Equal("Organization name is required", Toasts.Errors[^1]);
+        form.WaitForAssertion(() => Assert.Equal("Organization name is required", Toasts.Errors[^1]));
     }
 
     [Fact]
@@ -175,12 +175,12 @@ public class AuthScreenTests : SignedInScreenTest
         screen.FindAll("button").First(b => b.InnerHtml.Contains("fa-plus")).Click();
         screen.Find("input[placeholder='Role Name']").Input("orgn admin");
         screen.FindAll("button").Single(b => b.TextContent.Trim() == "Add").Click();
-        Assert.StartsWith("Unable to create default roles", Assert.Single(Toasts.Errors));
+        screen.WaitForAssertion(() => Assert.StartsWith("Unable to create default roles", Assert.Single(Toasts.Errors)));
 
         screen.Find("input[placeholder='Role Name']").Input("Accountant");
         screen.FindAll("button").Single(b => b.TextContent.Trim() == "Add").Click();
         screen.WaitForAssertion(() => Assert.Contains("Accountant", screen.Find("table").TextContent));
-        Assert.Contains("Role added successfully", Toasts.Successes);
+        screen.WaitForAssertion(() => Assert.Contains("Role added successfully", Toasts.Successes));
     }
 
     [Fact]

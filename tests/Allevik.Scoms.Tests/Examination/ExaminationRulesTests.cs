@@ -39,6 +39,6 @@ public class ExaminationRulesTests : SignedInScreenTest
 
         cut.Find("tbody input[type=number]").Input("76");
         cut.WaitForAssertion(() => Assert.Equal(0, student.TheoryMark));
-        Assert.Contains("Marks cannot be greater than full marks", Toasts.Errors);
+        cut.WaitForAssertion(() => Assert.Contains("Marks cannot be greater than full marks", Toasts.Errors));
     }
 }

@@ -158,7 +158,7 @@ public class ExaminationScreenTests : SignedInScreenTest
 
         cut.Find("tbody input[type=number]").Input("21");
         cut.WaitForAssertion(() => Assert.Equal(0, project.EvalNo));
-        Assert.Contains("Evaluation marks cannot be greater than full mark", Toasts.Errors);
+        cut.WaitForAssertion(() => Assert.Contains("Evaluation marks cannot be greater than full mark", Toasts.Errors));
     }
 
     [Fact]
@@ -177,7 +177,7 @@ public class ExaminationScreenTests : SignedInScreenTest
 
         cut.FindAll("input[type=number]").Last().Input("4.5");
         cut.WaitForAssertion(() => Assert.Equal(0, results.Instance.EvaluationFilter.GpaFilter.FromGpa));
-        Assert.Contains("Gpa cannot be greater than 4", Toasts.Errors);
+        cut.WaitForAssertion(() => Assert.Contains("Gpa cannot be greater than 4", Toasts.Errors));
     }
 
     [Fact]

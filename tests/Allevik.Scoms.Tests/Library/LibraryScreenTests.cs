@@ -31,7 +31,7 @@ public class LibraryScreenTests : SignedInScreenTest
         screen.FindAll("button").Single(b => b.TextContent.Trim() == "Add").Click();
 
         screen.WaitForAssertion(() => Assert.True(closed?.Status));
-        Assert.Contains("New publisher added successfully", Toasts.Successes);
+        screen.WaitForAssertion(() => Assert.Contains("New publisher added successfully", Toasts.Successes));
         var saved = await Api.CreateClient().GetFromJsonAsync<List<DtoForPublisher>>("library/api/1/Publisher/getpublishers");
         Assert.Contains(saved!, x => x.Name == "Ekta Books");
     }

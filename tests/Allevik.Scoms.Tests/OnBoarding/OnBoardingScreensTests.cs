@@ -18,7 +18,7 @@ public class OnBoardingScreensTests : SignedInScreenTest
         var empty = Render<OnBoardingForm>(p => p.Add(x => x.OnClose, (bool saved) => closed = saved));
         Loaded(empty);
         Save(empty);
-        Assert.Equal("First Name is required", Toasts.Errors.Single());
+        empty.WaitForAssertion(() => Assert.Equal("First Name is required", Toasts.Errors.Single()));
         Assert.Null(closed);
 
         var applicant = new DtoForStudentEntranceForm
@@ -36,7 +36,7 @@ public class OnBoardingScreensTests : SignedInScreenTest
         (applicant.ZoneId, applicant.DistrictId, applicant.VdcId) = (1, 2, 4);
         Save(filled);
         filled.WaitForAssertion(() => Assert.True(closed, string.Join(";", Toasts.Errors)));
-        Assert.Equal("Saved Successfully", Toasts.Successes.Single());
+        filled.WaitForAssertion(() => Assert.Equal("Saved Successfully", Toasts.Successes.Single()));
 
         var list = Render<OnBoardingList>(p => p.Add(x => x.HideDynamicActions, true).Add(x => x.EntranceFormFilterBy, EntranceFormFilterBy.All));
         list.WaitForAssertion(() => Assert.Contains("9800000001", list.Markup));

@@ -22,7 +22,7 @@ public class StudentFormComponentTests : SignedInScreenTest
         var form = Render<StudentFormComponent>(p => p.Add(x => x.DialogTitle, "New Student"));
         form.WaitForAssertion(() => form.Find("input[placeholder='First Name']"));
         Button(form, "Next").Click();
-        form.WaitForAssertion(() => Assert.Equal("First Name is required", Toasts.Errors.Last()));
+        form.WaitForAssertion(() => Assert.Equal("First Name is required", Toasts.Errors.LastOrDefault()));
 
         form.Find("input[placeholder='First Name']").Input("Hari");
         form.Find("input[placeholder='Last Name']").Input("Thapa");
@@ -64,7 +64,7 @@ public class StudentFormComponentTests : SignedInScreenTest
         Button(form, "Next").Click();
         form.WaitForAssertion(() => Assert.Equal("parentsInfo", form.Instance.ActiveTabId));
         Button(form, "Next").Click();
-        Assert.Equal("Father's First Name is required", Toasts.Errors.Last());
+        form.WaitForAssertion(() => Assert.Equal("Father's First Name is required", Toasts.Errors.LastOrDefault()));
         await form.InvokeAsync(() =>
         {
             var p = form.Instance.ParentDetails;
@@ -72,7 +72,7 @@ public class StudentFormComponentTests : SignedInScreenTest
         });
         Button(form, "Next").Click();
         form.WaitForAssertion(() => Button(form, "Save").Click());
-        Assert.Equal("Permanent Address is required", Toasts.Errors.Last());
+        form.WaitForAssertion(() => Assert.Equal("Permanent Address is required", Toasts.Errors.LastOrDefault()));
         Assert.DoesNotContain(Sent, s => s.Contains("studentinfoes/insert"));
 
         await form.InvokeAsync(() => (form.Instance.ParentDetails.ZoneID, form.Instance.ParentDetails.DistrictID, form.Instance.ParentDetails.VdcID) = ((short)1, (short)2, (short)3));

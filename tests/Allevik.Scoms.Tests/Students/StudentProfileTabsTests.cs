@@ -83,7 +83,7 @@ public class StudentProfileTabsTests : SignedInScreenTest
         screen.Find("button.btn-add").Click();
         screen.WaitForAssertion(() => screen.Find("input[placeholder='Level']"));
         screen.FindAll("button").Single(b => b.TextContent == "Add").Click();
-        Assert.Equal(["Alevel is required"], Toasts.Errors);
+        screen.WaitForAssertion(() => Assert.Equal(["Alevel is required"], Toasts.Errors));
         Assert.DoesNotContain(Sent, s => s.StartsWith("POST"));
 
         screen.Find("input[placeholder='Level']").Input("SEE");

@@ -1,5 +1,6 @@
 using System.Text.Json.Nodes;
 using Allevik.Scoms.Auth.Pages;
+using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Interface.ClientInfoDetector;
 using Allevik.Scoms.Shared.Services;
@@ -33,10 +34,10 @@ public class LoginPageTests : SignedInScreenTest
     [Fact]
     public void SignInStoresTheSessionAndLandsOnHome()
     {
-        SignIn("admin", "Admin@123");
+        var page = SignIn("admin", "Admin@123");
 
+        page.WaitForAssertion(() => Assert.Equal("http://localhost/", Services.GetRequiredService<NavigationManager>().Uri));
         Assert.Empty(Toasts.Errors);
-        Assert.Equal("http://localhost/", Services.GetRequiredService<NavigationManager>().Uri);
         var stored = JSInterop.Invocations["localStorage.setItem"].Single(i => (string)i.Arguments[0]! == "orgnInfo");
         var session = JsonNode.Parse((string)stored.Arguments[1]!)!;
         Assert.True((bool)session["IsAuthSuccessful"]!);
@@ -49,13 +50,38 @@ public class LoginPageTests : SignedInScreenTest
     public void WrongPasswordAndEmptyUserNameShowTheirMessages()
     {
         var page = SignIn("admin", "wrong");
-        Assert.Equal(["Invalid username or password"], Toasts.Errors);
+        page.WaitForAssertion(() => Assert.Equal(["Invalid username or password"], Toasts.Errors));
         Assert.DoesNotContain(JSInterop.Invocations, i => i.Identifier == "localStorage.setItem" && (string)i.Arguments[0]! == "orgnInfo");
 
         Toasts.Errors.Clear();
-        SignIn("", "Admin@123");
-        Assert.Equal(["Username is required"], Toasts.Errors);
+        SignIn("", "Admin@123").WaitForAssertion(() => Assert.Equal(["Username is required"], Toasts.Errors));
         Assert.Equal("http://localhost/authentication/login", Services.GetRequiredService<NavigationManager>().Uri);
         Assert.Equal("Login", page.FindAll("button").First(b => b.TextContent.Trim() is "Login" or "Processing").TextContent.Trim());
+    }
+
+    [Fact]
+    public async Task CreatePasswordRegistersTheParentsMobileNumberWhichThenSignsInAsTheParent()
+    {
+        // As MauiProgram does at start: the app's client record decides whether parents may register.
+        ScomsConfig.ClientInfo = (await Services.GetRequiredService<CYRODEX.Client.Interface.Auth.IClientService>().ScomsClientListAsync()).Single();
+        ScomsConfig.EnableParentRegistrationOnLoginPage = ScomsConfig.ClientInfo.EnableCreateUser;
+        var page = Render<Login>();
+        page.FindAll("button").Single(b => b.TextContent.Trim().StartsWith("Create")).Click();
+        var boxes = page.FindAll("input:not(.visually-hidden)");
+        boxes[0].Input("9800000003");
+        boxes[1].Input("short");
+        boxes[2].Input("short");
+        page.FindAll("button").Single(b => b.TextContent.Trim() == "Register").Click();
+        page.WaitForAssertion(() => Assert.StartsWith("Password must contain", Toasts.Errors.LastOrDefault()));
+
+        page.FindAll("input:not(.visually-hidden)")[1].Input("Parent@1234");
+        page.FindAll("input:not(.visually-hidden)")[2].Input("Parent@1234");
+        page.FindAll("button").Single(b => b.TextContent.Trim() == "Register").Click();
+        page.WaitForAssertion(() => Assert.Contains("User has been registered successfully", Toasts.Successes));
+
+        SignIn("9800000003", "Parent@1234");
+        page.WaitForAssertion(() => Assert.Equal("http://localhost/", Services.GetRequiredService<NavigationManager>().Uri));
+        var session = JSInterop.Invocations["localStorage.setItem"].Last(i => (string)i.Arguments[0]! == "orgnInfo");
+        Assert.Equal(1, (int)JsonNode.Parse((string)session.Arguments[1]!)!["ParentId"]!);
     }
 }

@@ -131,7 +131,7 @@ public class AuthScreenTests : SignedInScreenTest
 
         panel.WaitForAssertion(() => Assert.True(closed));
         Assert.Contains("POST /authorization/api/1/TenantTransactions/paymentprocessing", Sent);
-        Assert.Contains("Payment processed successfully.", Toasts.Successes);
+        panel.WaitForAssertion(() => Assert.Contains("Payment processed successfully.", Toasts.Successes));
     }
 
     [Fact]

@@ -187,6 +187,6 @@ public class ExaminationScreenTests : SignedInScreenTest
 
         cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindAll("button.btn-add")));
         // The test's master data has no classes.
-        Assert.Equal(["No class found for the selected level."], Toasts.Errors);
+        cut.WaitForAssertion(() => Assert.Equal(["No class found for the selected level."], Toasts.Errors));
     }
 }

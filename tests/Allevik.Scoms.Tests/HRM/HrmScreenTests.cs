@@ -145,7 +145,7 @@ public class HrmScreenTests : SignedInScreenTest
         form.WaitForAssertion(() => Assert.Contains(form.FindComponents<ScomsButton>(), b => b.Instance.ChildContent != null));
         form.FindComponents<ScomsButton>()[1].Find("button").Click();
 
-        Assert.Equal(["First Name is required"], Toasts.Errors);
+        form.WaitForAssertion(() => Assert.Equal(["First Name is required"], Toasts.Errors));
         Assert.DoesNotContain(Sent, s => s.StartsWith("POST"));
     }
 

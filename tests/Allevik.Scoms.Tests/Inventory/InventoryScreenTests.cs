@@ -162,7 +162,7 @@ public class InventoryScreenTests : SignedInScreenTest
         cut.Find("button.btn-primary").Click();
 
         cut.WaitForAssertion(() => Assert.Equal([true], closed));
-        Assert.Contains("Item updated successfully", Toasts.Successes);
+        cut.WaitForAssertion(() => Assert.Contains("Item updated successfully", Toasts.Successes));
         var saved = await Api.CreateClient().GetFromJsonAsync<DtoForItems>("pos/api/1/Item/getitem?itemId=9");
         Assert.Equal("White chalk", saved!.ItemsName);
     }

@@ -98,12 +98,43 @@ public class ExaminationScreenTests : SignedInScreenTest
     [InlineData(typeof(SchoolAttendanceComponent), "Mark entry examination setup is incomplete")]
     [InlineData(typeof(EvaluationEntryComponent), "Mark entry examination setup is incomplete")]
     [InlineData(typeof(SubjectSelectionComponent), "No subject found for the selected class")]
-    [InlineData(typeof(MarksDerivationComponent), "No exam type found for the selected class")]
     public async Task ScreensSayWhatTheSelectedClassLacks(Type screen, string message)
     {
         var cut = await OpenAsync(screen);
 
         cut.WaitForAssertion(() => Assert.Contains(Toasts.Errors, e => e.StartsWith(message)));
+    }
+
+    [Fact]
+    public async Task MarksDerivationSaysTheClassHasNoExamType()
+    {
+        // The seed's exam types of class One's level, put out of use.
+        foreach (var typeId in new[] { 1, 2 })
+            await Api.CreateClient().PostAsJsonAsync("examination/api/1/ExamTypes/submitexamtype", new { TypeId = typeId, IsActive = false });
+        var cut = await OpenAsync(typeof(MarksDerivationComponent));
+
+        cut.WaitForAssertion(() => Assert.Contains(Toasts.Errors, e => e.StartsWith("No exam type found for the selected class")));
+    }
+
+    [Theory]
+    [InlineData(typeof(MarksEntryComponent))]
+    [InlineData(typeof(EvaluationEntryComponent))]
+    public async Task TheTeacherEntersTheMarksOfAnExamWithItsSetup(Type screen)
+    {
+        await SignInAsync("teacher", "Teacher@123");
+        Store("officeId", 1);
+        Store("userYear", 1);
+        Store("examTypeId", 2);
+        Store("officeDetails", new { OfficeId = 1, TypeId = 1, Name = "Main Campus" });
+        ScomsConfig.UserYear = 1;
+        var cut = Render<DynamicComponent>(p => p.Add(x => x.Type, screen).Add(x => x.Parameters, new Dictionary<string, object>
+            { ["SubMenuId"] = SubMenuId, ["ApplicationUrl"] = "examination", ["MenuUrl"] = "setup" }));
+
+        cut.WaitForAssertion(() => cut.Find("input[placeholder='Subject']").Click());
+        cut.WaitForAssertion(() => cut.FindAll("li.dropdown-li").First(li => li.TextContent.Contains("English")).Click());
+
+        cut.WaitForAssertion(() => Assert.Contains("GET /examination/api/1/ExaminationSetup/classwiseexaminationsetup?yearid=1&classId=1&examTypeId=2", Sent));
+        Assert.Empty(Toasts.Errors);
     }
 
     [Theory]

@@ -23,6 +23,7 @@ public partial class Api(RouteTable routes, Store store)
         var (status, answer) = route.Op switch
         {
             "list" => (200, List(route, Filters(values, body))),
+            "roster" => (200, Roster(route, Filters(values, body))),
             "get" => (200, Get(route, Filters(values, body))),
             "save" => (200, Save(route, body, values)),
             "delete" => (200, Delete(route, Filters(values, body))),
@@ -109,6 +110,41 @@ public partial class Api(RouteTable routes, Store store)
             groups[group.Key] = new JsonArray([.. group]);
         return groups;
     }
+
+    /// <summary>
+    /// The students the query's class, section, year and office name, each with the query's other values and
+    /// the fields of the last row the route keeps for that student (of the query's date, which rows keep as bsDate).
+    /// </summary>
+    private JsonNode? Roster(Route route, Dictionary<string, string> filters)
+    {
+        lock (store.Gate)
+        {
+            if (filters.TryGetValue("date", out var date)) filters["bsDate"] = date;
+            var kept = Store.Filter(store.Of(route.Key), route.Key, filters, out _);
+            var rows = new JsonArray();
+            foreach (var student in Store.Filter(store.Of(Students), Students, filters, out _))
+            {
+                // The student's plain values, numbers as text (the lists read a roll number as text or as a number).
+                var row = new JsonObject();
+                foreach (var (name, value) in student)
+                    if (value is JsonValue v) row[name] = v.GetValueKind() == JsonValueKind.Number ? v.ToString() : v.DeepClone();
+                row.TryAdd("studentName", $"{Store.Text(Field(student, "firstName"))} {Store.Text(Field(student, "lastName"))}");
+                // Of the group, exam and date the query names.
+                foreach (var (name, value) in filters)
+                    if (Field(row, name) is null) row[name] = value;
+                var id = Store.Text(Field(student, "studentId"));
+                foreach (var (name, value) in kept.LastOrDefault(r => Store.Text(Field(r, "studentId")) == id) ?? [])
+                {
+                    row.Remove(row.Select(p => p.Key).FirstOrDefault(n => n.Equals(name, StringComparison.OrdinalIgnoreCase)) ?? name);
+                    row[name] = value?.DeepClone();
+                }
+                rows.Add(row);
+            }
+            return rows;
+        }
+    }
+
+    private const string Students = "scomsinfo/studentinfoes/studentinfo";
 
     private JsonNode? Get(Route route, Dictionary<string, string> filters)
     {

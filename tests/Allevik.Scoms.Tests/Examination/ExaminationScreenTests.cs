@@ -43,9 +43,9 @@ public class ExaminationScreenTests : SignedInScreenTest
         ];
     }
 
-    private async Task<IRenderedComponent<DynamicComponent>> OpenAsync(Type screen)
+    private async Task<IRenderedComponent<DynamicComponent>> OpenAsync(Type screen, string user = "admin", string password = "Admin@123")
     {
-        await SignInAsync("admin", "Admin@123");
+        await SignInAsync(user, password);
         Store("officeId", 1);
         Store("officeDetails", new { OfficeId = 1, TypeId = 1, Name = "Main Campus" });
         return Render<DynamicComponent>(p => p.Add(x => x.Type, screen).Add(x => x.Parameters, new Dictionary<string, object>
@@ -135,6 +135,26 @@ public class ExaminationScreenTests : SignedInScreenTest
 
         cut.WaitForAssertion(() => Assert.Contains("GET /examination/api/1/ExaminationSetup/classwiseexaminationsetup?yearid=1&classId=1&examTypeId=2", Sent));
         Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
+    public async Task ExamAttendanceListsTheTeachersClassAndKeepsTheDaysSaved()
+    {
+        ScomsConfig.OfficeApplicationsPermissions[0].ApplicationMenus[0].ApplicationSubMenus[0].Actions.Add(
+            new DtoForActions { Title = "Update", Function = "OpenUpdateConfirmationDialog", ButtonClass = "btn-update" });
+        var cut = await OpenAsync(typeof(SchoolAttendanceComponent), "teacher", "Teacher@123");
+        cut.WaitForAssertion(() => Assert.Contains("Sita Parent", cut.Markup));
+        Assert.Contains(Sent, s => s.StartsWith("GET /examination/api/1/Attendance/schoolattendance?") && s.Contains("classId=1"));
+        var screen = cut.FindComponent<SchoolAttendanceComponent>();
+        screen.Instance.AttendanceList.Single().SchoolDays = 50;
+        screen.Instance.AttendanceList.Single().PresentDays = 45;
+
+        cut.Find("button.btn-update").Click();
+        cut.FindAll("button").First(b => b.TextContent.Trim() == "Yes").Click();
+
+        cut.WaitForAssertion(() => Assert.Contains("Attendance updated successfully", Toasts.Successes));
+        cut.WaitForAssertion(() => Assert.Equal(2, Sent.Count(s => s.StartsWith("GET /examination/api/1/Attendance/schoolattendance?"))));
+        Assert.Equal(45, screen.Instance.AttendanceList.Single().PresentDays);
     }
 
     [Theory]

@@ -1,3 +1,4 @@
+using System.Net.Http.Json;
 using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Services;
 using Bunit;
@@ -30,9 +31,9 @@ public class StudentsSetupScreenTests : SignedInScreenTest
         ];
     }
 
-    private async Task<IRenderedComponent<DynamicComponent>> OpenAsync(string screen, bool staticActions = false)
+    private async Task<IRenderedComponent<DynamicComponent>> OpenAsync(string screen, bool staticActions = false, string user = "admin", string password = "Admin@123")
     {
-        await SignInAsync("admin", "Admin@123");
+        await SignInAsync(user, password);
         Store("officeId", 1);
         Store("userYear", 1);
         Store("officeDetails", new { OfficeId = 1, TypeId = 1, Name = "Main Campus" });
@@ -82,6 +83,29 @@ public class StudentsSetupScreenTests : SignedInScreenTest
         cut.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith(request)), TimeSpan.FromSeconds(5));
         // Screens whose master data (office levels, classes) the stand-in leaves empty say so, and nothing else.
         Assert.All(Toasts.Errors, e => Assert.Contains(e, new[] { "Exam type not found on selected level.", "No class found for the selected level." }));
+    }
+
+    [Fact]
+    public async Task TeacherPunchesInTheStudentsOfTheirClassForTheDay()
+    {
+        AddAuthorization().SetAuthorized("teacher");
+        ScomsConfig.OfficeApplicationsPermissions[0].ApplicationMenus[0].ApplicationSubMenus[0].Actions.Add(
+            new DtoForActions { Title = "Punch In", Function = "OnPunchIn", Method = "DisablePunchIn", ButtonClass = "btn-punch-in", IsActive = true, ShowInNavMenu = true });
+        var cut = await OpenAsync("Attendance.StudentAttendanceSubmissionComponent", user: "teacher", password: "Teacher@123");
+        cut.WaitForAssertion(() => Assert.Contains("Sita Parent", cut.Markup));
+        Assert.Contains(Sent, s => s.StartsWith("GET /scomsinfo/api/1/Attendance/dailyattendance?classId=1&"));
+        var screen = cut.FindComponent<Allevik.Scoms.Students.Components.Attendance.StudentAttendanceSubmissionComponent>();
+
+        cut.Find("button.btn-punch-in").Click();
+        cut.FindAll("button").First(b => b.TextContent.Trim() == "Yes").Click();
+
+        cut.WaitForAssertion(() => Assert.Contains("Punch In Successful", Toasts.Successes));
+        cut.WaitForAssertion(() => Assert.True(screen.Instance.Attendances.Single().AttendanceId > 0));
+        Assert.False(string.IsNullOrEmpty(screen.Instance.Attendances.Single().InTime));
+        // Another day lists the class without its times.
+        var other = await Api.CreateClient().GetFromJsonAsync<List<CYRODEX.Shared.Scoms.DtoForAttendance>>(
+            "scomsinfo/api/1/Attendance/dailyattendance?classId=1&date=2000/01/01&yearId=1&officeId=1&groupId=1&sectionId=1");
+        Assert.Null(Assert.Single(other!).InTime);
     }
 
     [Fact]

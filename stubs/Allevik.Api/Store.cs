@@ -59,6 +59,9 @@ public class Store
         return copy;
     }
 
+    /// <summary>The keys of the stores kept so far.</summary>
+    public List<string> Keys { get { lock (Gate) return [.. sets.Keys]; } }
+
     public List<JsonObject> Of(string key)
     {
         lock (Gate)

@@ -120,6 +120,20 @@ public class HrmScreenTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task OverviewCountsTheStaffByDepartmentAndPosition()
+    {
+        // A new employee names its department and position by id; the seeded ones by name.
+        await Api.CreateClient().PostAsJsonAsync("/allevikhrm/api/1/EmployeeInfo/submitemployeeinfo", new { firstName = "Hari", departmentId = 1, positionId = 1 });
+
+        var overview = await new CYRODEX.Client.Services.HRM.OverviewClient(Api.CreateClient(), null!).GetOverviewReportAsync();
+
+        Assert.Contains(overview, o => o.Caption == "Department Wise Count" && o.Name == "Academics" && o.Nos == 2);
+        Assert.Contains(overview, o => o.Caption == "Department Wise Count" && o.Name == "Administration" && o.Nos == 1);
+        Assert.Contains(overview, o => o.Caption == "Position Wise Count" && o.Name == "Teacher" && o.Nos == 2);
+        Assert.Equal(4, overview.Count);
+    }
+
+    [Fact]
     public async Task DepartmentEntrySavesTheNewDepartment()
     {
         await SignInAsync("admin", "Admin@123");

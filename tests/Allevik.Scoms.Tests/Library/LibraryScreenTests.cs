@@ -40,9 +40,14 @@ public class LibraryScreenTests : SignedInScreenTest
     public async Task OverviewLoadsFromTheApi()
     {
         await SignInAsync("admin", "Admin@123");
+        // Two copies of the seeded book are entered and one of them is lent out.
+        await Api.CreateClient().PostAsJsonAsync("library/api/1/IndividualBook/submitindividualbook", new DtoForIndividualBookSubmit { NameId = 1, NoOfCopies = 2 });
+        await Api.CreateClient().PostAsJsonAsync("library/api/1/BookFlow/issuebook", new DtoForBookFlow { BookId = 1, MemberId = 1 });
 
         var screen = Render<LibraryOverviewComponent>();
         screen.WaitForAssertion(() => Assert.Contains("GET /library/api/1/LibraryOverview/getlibraryoverview", Sent));
+        // Books, copies, issued, on loan, available, authors, publishers, languages, categories, sectors, sub sectors, editors.
+        screen.WaitForAssertion(() => Assert.Equal(["1", "2", "1", "1", "1", "1", "1", "2", "1", "0", "0", "0"], screen.FindAll("h2").Select(h => h.TextContent.Trim())));
         Assert.Empty(Toasts.Errors);
     }
 

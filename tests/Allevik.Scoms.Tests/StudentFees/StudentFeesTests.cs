@@ -35,6 +35,7 @@ public class StudentFeesTests : SignedInScreenTest
                             new DtoForActions { Key = "billBtn", DisplayName = "Bill", Function = "ShowIndividualInvoiceDialogAsync", ButtonClass = "btn-bill" },
                             new DtoForActions { Key = "feeBtn", DisplayName = "Fee", Function = "ShowFeePaymentDialogAsync", ButtonClass = "btn-fee" },
                             new DtoForActions { Key = "miscBtn", DisplayName = "Misc", Function = "ShowMiscInvoiceDialogAsync", ButtonClass = "btn-misc" },
+                            new DtoForActions { Key = "refreshBtn", DisplayName = "Refresh", Function = "RefreshTransactionAsync", ButtonClass = "btn-refresh" },
                         ],
                         OperationPermissions = [PermissionType.Read, PermissionType.View] }] }]
             }
@@ -47,11 +48,10 @@ public class StudentFeesTests : SignedInScreenTest
         Store("officeId", (short)1);
         Store("userYear", (short)2);
         Store("officeDetails", new DtoForOfficeDetail { OfficeId = 1, vOfficeID = 1, IOfficeID = 1 });
-        // The student's ledger, as the billing API keeps it.
-        await Api.CreateClient().PutAsJsonAsync("scomsbilling/api/1/Transactions/reprintupdate", new
+        // The student's ledger comes from the invoices and payments the billing API keeps for it.
+        await Api.CreateClient().PostAsJsonAsync("scomsbilling/api/1/Invoice/miscinsertwithoutreceive?studentId=7&yearId=2", new DtoForTransactionProcessing
         {
-            Balance = balance,
-            Transactions = new[] { new { Ref = "B", RefNo = "INV-1", MasterId = 1, DrAmount = balance, Remarks = "Baisakh fees" } }
+            StudentId = 7, YearId = 2, Remarks = "Baisakh fees", InvoiceDetails = [new InvoiceDetail { Id = 1, Title = "Tuition", Amount = balance }]
         });
         var screen = Render<StudentProfileTransactionComponent>(p => p
             .Add(c => c.StudentId, 7).Add(c => c.ParentId, 3).Add(c => c.ClassId, (short)4)
@@ -106,6 +106,8 @@ public class StudentFeesTests : SignedInScreenTest
         screen.WaitForAssertion(() => Assert.Contains("Fee payment successful", Toasts.Successes));
         Assert.Contains("POST /scomsbilling/api/1/PaymentProcessing/paymentprocess", Sent);
         Assert.Equal(["Receipt"], previewed);
+        // The payment is the student's receipt: the reloaded ledger owes nothing.
+        screen.WaitForAssertion(() => Assert.Equal(0, refreshedBalance));
     }
 
     [Fact]
@@ -138,6 +140,10 @@ public class StudentFeesTests : SignedInScreenTest
         screen.Find("button.btn-primary:not(.scoms-button)").Click();
 
         screen.WaitForAssertion(() => Assert.Contains("POST /scomsbilling/api/1/Invoice/miscinsertwithoutreceive?studentId=7&yearId=2", Sent));
+        // The bill is the student's new invoice.
+        screen.Find("button.btn-refresh").Click();
+        screen.WaitForAssertion(() => Assert.Equal(250, refreshedBalance));
+        screen.WaitForAssertion(() => Assert.Contains(">B-2<", screen.Markup));
     }
 
     [Fact]

@@ -1,0 +1,117 @@
+using System.Text.Json.Nodes;
+
+namespace Allevik.Api;
+
+/// <summary>
+/// Answers the real server composes from what other routes keep: a student's ledger, counts by group
+/// and a module's counts.
+/// </summary>
+public partial class Api
+{
+    /// <summary>
+    /// A student's transactions: each invoice kept in the route's first store (Dr: its details' amounts,
+    /// Discount: their discounts) and each payment the stores hold for the student (Cr: the amount paid,
+    /// Discount: its payment accounts' discounts), with the running balance Dr - Cr - Discount.
+    /// </summary>
+    private JsonNode? Ledger(Route route, Dictionary<string, string> values)
+    {
+        lock (store.Gate)
+        {
+            var keys = route.Key.Split(',');
+            var student = values.GetValueOrDefault("studentId");
+            decimal Sum(JsonObject row, string list, string field) => (Field(row, list) as JsonArray ?? []).OfType<JsonObject>()
+                .Sum(d => decimal.TryParse(Store.Text(Field(d, field)), out var n) ? n : 0);
+            var entries = new List<(string Date, JsonObject Row)>();
+            foreach (var key in keys)
+                foreach (var row in store.Of(key).Where(r => !Store.IsBlank(student) && Store.Text(Field(r, "studentId")) == student))
+                {
+                    var id = row[Store.IdName(row, key)]?.DeepClone();
+                    var date = Store.Text(Field(row, "dateTime")) ?? "";
+                    JsonObject Entry(string reference, int type, decimal dr, decimal cr, decimal discount) => new()
+                    {
+                        ["ref"] = reference, ["refNo"] = $"{reference}-{Store.Text(id)}", ["masterId"] = id?.DeepClone(), ["id"] = id?.DeepClone(),
+                        ["intimationType"] = type, ["saveDate"] = date, ["monthName"] = Store.Text(Field(row, "monthName")),
+                        ["remarks"] = Store.Text(Field(row, "remarks")), ["classId"] = Field(row, "classId")?.DeepClone() ?? 0,
+                        ["accountName"] = string.Join(", ", (Field(row, "invoiceDetails") as JsonArray ?? []).OfType<JsonObject>()
+                            .Select(d => Store.Text(Field(d, "title")) ?? Store.Text(Field(d, "accountHead"))).Where(t => !string.IsNullOrEmpty(t))),
+                        ["drAmount"] = dr, ["crAmount"] = cr, ["discount"] = discount, ["transactionAmount"] = dr + cr,
+                    };
+                    if (key == keys[0])
+                        entries.Add((date, Entry("B", 15, Sum(row, "invoiceDetails", "amount"), 0, Sum(row, "invoiceDetails", "discount"))));
+                    // Paid: the tender the payment settles (what was handed over less the change), else its accounts' amounts.
+                    var paid = decimal.TryParse(Store.Text(Field(row, "tenderAmount")), out var tender) && tender > 0 ? tender : Sum(row, "paymentAccounts", "amount");
+                    var rebate = Sum(row, "paymentAccounts", "discountAmount");
+                    if (paid != 0 || rebate != 0)
+                        entries.Add((date, Entry("P", 23, 0, paid, rebate)));
+                }
+            decimal balance = 0;
+            var transactions = new JsonArray();
+            foreach (var (_, entry) in entries.OrderBy(e => e.Date, StringComparer.Ordinal))
+            {
+                entry["particulars"] = entry["accountName"]?.DeepClone();
+                entry["accountName"] = entry["accountName"]?.GetValue<string>() is { Length: > 0 } name ? name : entry["remarks"]?.DeepClone();
+                balance += entry["drAmount"]!.GetValue<decimal>() - entry["crAmount"]!.GetValue<decimal>() - entry["discount"]!.GetValue<decimal>();
+                entry["balance"] = balance;
+                transactions.Add(entry);
+            }
+            var lastInvoice = transactions.OfType<JsonObject>().LastOrDefault(t => Store.Text(t["ref"]) == "B");
+            return new JsonObject { ["balance"] = balance, ["remarks"] = lastInvoice?["remarks"]?.DeepClone(), ["transactions"] = transactions };
+        }
+    }
+
+    /// <summary>
+    /// The route store's items counted by each field that names a row of another store of the same
+    /// module (a "{x}Name" given, or a "{x}Id" whose row there has that name): caption "{X} Wise Count".
+    /// </summary>
+    private JsonNode? Groups(Route route)
+    {
+        lock (store.Gate)
+        {
+            var module = route.Key[..(route.Key.IndexOf('/') + 1)];
+            var others = store.Keys.Where(k => k.StartsWith(module, StringComparison.OrdinalIgnoreCase) && k != route.Key).SelectMany(k => store.Of(k)).ToList();
+            var counts = new List<(string Caption, string Name)>();
+            foreach (var item in store.Of(route.Key))
+                foreach (var x in item.Select(p => p.Key).Where(k => k.EndsWith("Name", StringComparison.OrdinalIgnoreCase) || k.EndsWith("Id", StringComparison.OrdinalIgnoreCase))
+                             .Select(k => k[..^(k.EndsWith("Id", StringComparison.OrdinalIgnoreCase) ? 2 : 4)]).Where(x => x.Length > 0).Distinct(StringComparer.OrdinalIgnoreCase))
+                {
+                    var named = others.Where(o => !Store.IsBlank(Store.Text(Field(o, x + "Name")))).ToList();
+                    if (named.Count == 0) continue;
+                    var id = Store.Text(Field(item, x + "Id"));
+                    var name = Store.Text(Field(item, x + "Name"));
+                    if (Store.IsBlank(name) && !Store.IsBlank(id)) name = Store.Text(Field(named.FirstOrDefault(o => Store.Text(Field(o, x + "Id")) == id) ?? [], x + "Name"));
+                    if (!Store.IsBlank(name)) counts.Add(($"{char.ToUpperInvariant(x[0])}{x[1..]} Wise Count", name!));
+                }
+            return new JsonArray([.. counts.GroupBy(c => c).Select(g => new JsonObject { ["caption"] = g.Key.Caption, ["name"] = g.Key.Name, ["nos"] = g.Count() })]);
+        }
+    }
+
+    /// <summary>
+    /// A module's counts: "{noun}Count" for each of its stores, a row kept for several copies
+    /// ("noOfCopies") counting as many (also without a leading noun of another of its stores:
+    /// "bookeditor" gives "editorCount" too), and of the issues the route's store keeps (a return marks
+    /// them returned): issued, on loan, and copies ("individualbook") less those on loan.
+    /// </summary>
+    private JsonNode? Counts(Route route)
+    {
+        lock (store.Gate)
+        {
+            var module = route.Key[..(route.Key.IndexOf('/') + 1)];
+            var nouns = store.Keys.Where(k => k.StartsWith(module, StringComparison.OrdinalIgnoreCase) && !k[module.Length..].Contains('/'))
+                .ToDictionary(k => k[module.Length..].ToLowerInvariant(), k => store.Of(k).Sum(i => int.TryParse(Store.Text(Field(i, "noOfCopies")), out var n) && n > 0 ? n : 1));
+            var answer = new JsonObject();
+            foreach (var (noun, count) in nouns)
+            {
+                answer[noun + "Count"] = count;
+                foreach (var other in nouns.Keys.Where(o => o != noun))
+                    foreach (var prefix in new[] { other + "s", other })
+                        if (noun.Length > prefix.Length && noun.StartsWith(prefix)) { answer.TryAdd(noun[prefix.Length..] + "Count", count); break; }
+            }
+            var issues = store.Of(route.Key);
+            var onLoan = issues.Count(i => Store.IsBlank(Store.Text(i["returnedDate"])));
+            answer["bookIssuedCount"] = issues.Count;
+            answer["bookOnLoanCount"] = onLoan;
+            answer["availableBooksCount"] = Math.Max(0, nouns.GetValueOrDefault("individualbook") - onLoan);
+            return answer;
+        }
+    }
+}

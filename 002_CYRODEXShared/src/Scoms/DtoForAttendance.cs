@@ -18,7 +18,9 @@ public class DtoForAttendance
     public int LevelId { get; set; }
     public bool IsClassTeacher { get; set; }
     public int ClassId { get; set; }
+    public string ClassName { get; set; }
     public int SectionId { get; set; }
+    public string SectionName { get; set; }
     public string Heading { get; set; }
     public int GroupID { get; set; }
     public string BsDate { get; set; }

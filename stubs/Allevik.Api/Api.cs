@@ -29,6 +29,7 @@ public partial class Api(RouteTable routes, Store store)
             "groups" => (200, Groups(route)),
             "counts" => (200, Counts(route)),
             "save" => (200, Save(route, body, values)),
+            "saverows" => (200, Save(route, Rows(body), values)),
             "delete" => (200, Delete(route, Filters(values, body))),
             "return" => (200, Return(route, values)),
             "register" => (200, Register(route, body as JsonObject ?? [])),
@@ -117,12 +118,21 @@ public partial class Api(RouteTable routes, Store store)
     /// <summary>
     /// The students the query's class, section, year and office name, each with the query's other values and
     /// the fields of the last row the route keeps for that student (of the query's date, which rows keep as bsDate).
+    /// The route's words after the shape: a store (the fields of its first match join the query's values, as a
+    /// subject's full marks do), name=store (each student's list of that store's matches, each with the fields of
+    /// the student's last kept row of its ids) and, for shape O, the name the students are listed under beside the
+    /// query's values.
     /// </summary>
     private JsonNode? Roster(Route route, Dictionary<string, string> filters)
     {
         lock (store.Gate)
         {
             if (filters.TryGetValue("date", out var date)) filters["bsDate"] = date;
+            var values = new JsonObject();
+            foreach (var (name, value) in filters) values[name] = bool.TryParse(value, out var flag) ? flag : value;
+            foreach (var key in route.Words.Where(w => w.Contains('/') && !w.Contains('=')))
+                foreach (var (name, value) in Store.Filter(store.Of(key), key, filters, out _).FirstOrDefault() ?? [])
+                    if (value is JsonValue && Field(values, name) is null) values[name] = value.DeepClone();
             var kept = Store.Filter(store.Of(route.Key), route.Key, filters, out _);
             var rows = new JsonArray();
             foreach (var student in Store.Filter(store.Of(Students), Students, filters, out _))
@@ -132,19 +142,59 @@ public partial class Api(RouteTable routes, Store store)
                 foreach (var (name, value) in student)
                     if (value is JsonValue v) row[name] = v.GetValueKind() == JsonValueKind.Number ? v.ToString() : v.DeepClone();
                 row.TryAdd("studentName", $"{Store.Text(Field(student, "firstName"))} {Store.Text(Field(student, "lastName"))}");
+                row.TryAdd("fullName", row["studentName"]?.DeepClone());
                 // Of the group, exam and date the query names.
-                foreach (var (name, value) in filters)
-                    if (Field(row, name) is null) row[name] = value;
-                var id = Store.Text(Field(student, "studentId"));
-                foreach (var (name, value) in kept.LastOrDefault(r => Store.Text(Field(r, "studentId")) == id) ?? [])
-                {
-                    row.Remove(row.Select(p => p.Key).FirstOrDefault(n => n.Equals(name, StringComparison.OrdinalIgnoreCase)) ?? name);
-                    row[name] = value?.DeepClone();
-                }
+                foreach (var (name, value) in values)
+                    if (Field(row, name) is null) row[name] = value?.DeepClone();
+                Merge(row, kept, route.Key);
+                foreach (var (name, key) in route.Words.Where(w => w.Contains('=')).Select(w => (w[..w.IndexOf('=')], w[(w.IndexOf('=') + 1)..])))
+                    row[name] = new JsonArray([.. Store.Filter(store.Of(key), key, filters, out _).Select(match =>
+                    {
+                        var detail = (JsonObject)match.DeepClone();
+                        var ids = detail.Select(p => p.Key).Where(n => n.EndsWith("Id", StringComparison.Ordinal)).ToArray();
+                        foreach (var (n, value) in values)
+                            if (Field(detail, n) is null) detail[n] = value?.DeepClone();
+                        detail["studentId"] = row["studentId"]?.DeepClone();
+                        return Merge(detail, kept, route.Key, ids);
+                    })]);
                 rows.Add(row);
             }
-            return rows;
+            if (route.Shape != "O") return rows;
+            values[route.Words.First(w => !w.Contains('/'))] = rows;
+            return values;
         }
+    }
+
+    /// <summary>A row with the fields of the last kept row of its student that agrees with it on the ids named.</summary>
+    private static JsonObject Merge(JsonObject row, List<JsonObject> kept, string key, params string[] ids)
+    {
+        var id = Store.Text(Field(row, "studentId"));
+        var same = ids.ToDictionary(n => n, n => Store.Text(Field(row, n)) ?? "");
+        foreach (var (name, value) in Store.Filter(kept, key, same, out _).LastOrDefault(r => Store.Text(Field(r, "studentId")) == id) ?? [])
+        {
+            row.Remove(row.Select(p => p.Key).FirstOrDefault(n => n.Equals(name, StringComparison.OrdinalIgnoreCase)) ?? name);
+            row[name] = value?.DeepClone();
+        }
+        return row;
+    }
+
+    /// <summary>The body's items, an item that holds lists giving their entries instead, each with the item's plain values.</summary>
+    private static JsonArray Rows(JsonNode? body)
+    {
+        var rows = new JsonArray();
+        foreach (var item in body is JsonArray items ? items.OfType<JsonObject>() : body is JsonObject o ? [o] : [])
+        {
+            var lists = item.Select(p => p.Value).OfType<JsonArray>().ToList();
+            if (lists.Count == 0) rows.Add(item.DeepClone());
+            foreach (var entry in lists.SelectMany(l => l.OfType<JsonObject>()))
+            {
+                var row = (JsonObject)entry.DeepClone();
+                foreach (var (name, value) in item)
+                    if (value is JsonValue && Field(row, name) is null) row[name] = value.DeepClone();
+                rows.Add(row);
+            }
+        }
+        return rows;
     }
 
     private const string Students = "scomsinfo/studentinfoes/studentinfo";

@@ -16,14 +16,14 @@ public partial class Program { }
 
 namespace Allevik.Api
 {
-    public record Route(string Method, string[] Segments, string Key, string Op, string Shape);
+    public record Route(string Method, string[] Segments, string Key, string Op, string Shape, string[] Words);
 
     public class RouteTable(List<Route> routes)
     {
         public static RouteTable Load(string file) => new(File.ReadLines(file)
             .Where(l => l.Length > 0 && l[0] != '#')
             .Select(l => l.Split(' '))
-            .Select(p => new Route(p[0], p[1].Split('/', StringSplitOptions.RemoveEmptyEntries), p[2], p[3], p[4]))
+            .Select(p => new Route(p[0], p[1].Split('/', StringSplitOptions.RemoveEmptyEntries), p[2], p[3], p[4], p[5..]))
             .ToList());
 
         /// <summary>Finds the route of a request; {name} segments bind to values.</summary>

@@ -121,20 +121,67 @@ public class ExaminationScreenTests : SignedInScreenTest
     [InlineData(typeof(EvaluationEntryComponent))]
     public async Task TheTeacherEntersTheMarksOfAnExamWithItsSetup(Type screen)
     {
+        var cut = await OpenAsTeacherAsync(screen);
+
+        cut.WaitForAssertion(() => Assert.Contains("GET /examination/api/1/ExaminationSetup/classwiseexaminationsetup?yearid=1&classId=1&examTypeId=2", Sent));
+        cut.WaitForAssertion(() => Assert.Contains("Sita Parent", cut.Markup));
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
+    public async Task MarksEntryKeepsTheTheoryMarkSaved()
+    {
+        ScomsConfig.OfficeApplicationsPermissions[0].ApplicationMenus[0].ApplicationSubMenus[0].Actions.Add(
+            new DtoForActions { Title = "Update", Function = "UpdateStudentsMarksAsync", ButtonClass = "btn-update" });
+        var cut = await OpenAsTeacherAsync(typeof(MarksEntryComponent));
+        cut.WaitForAssertion(() => Assert.Contains("Sita Parent", cut.Markup));
+        Assert.Contains("75", cut.Markup);
+
+        cut.Find("tbody input[type=number]").Input("62");
+        cut.Find("button.btn-update").Click();
+        cut.WaitForAssertion(() => Assert.Contains("Marks updated successfully", Toasts.Successes));
+        cut.WaitForAssertion(() => cut.Find("input[placeholder='Subject']").Click());
+        cut.WaitForAssertion(() => cut.FindAll("li.dropdown-li").First(li => li.TextContent.Contains("English")).Click());
+
+        cut.WaitForAssertion(() => Assert.Equal("62", cut.Find("tbody input[type=number]").GetAttribute("value")));
+        Assert.Equal(62, cut.FindComponent<MarksEntryComponent>().Instance.StudentsMarks.Single().TheoryMark);
+    }
+
+    [Fact]
+    public async Task EvaluationEntryKeepsTheMarkSaved()
+    {
+        ScomsConfig.OfficeApplicationsPermissions[0].ApplicationMenus[0].ApplicationSubMenus[0].Actions.Add(
+            new DtoForActions { Title = "Submit", Function = "OnEvaluationSubmit", ButtonClass = "btn-submit" });
+        var cut = await OpenAsTeacherAsync(typeof(EvaluationEntryComponent));
+        cut.WaitForAssertion(() => Assert.Contains("Project Work (FM: 20)", cut.Markup));
+
+        cut.FindAll("tbody input[type=number]")[1].Input("17");
+        var reads = Sent.Count(s => s.StartsWith("GET /examination/api/1/EvaluationSubject/getevaluationdetails?"));
+        cut.Find("button.btn-submit").Click();
+        cut.FindAll("button").First(b => b.TextContent.Trim() == "Yes").Click();
+
+        cut.WaitForAssertion(() => Assert.Contains("Evaluation entries submitted successfully", Toasts.Successes));
+        cut.WaitForAssertion(() => Assert.Equal(reads + 1, Sent.Count(s => s.StartsWith("GET /examination/api/1/EvaluationSubject/getevaluationdetails?"))));
+        var student = cut.FindComponent<EvaluationEntryComponent>().Instance.Evaluations.Single();
+        Assert.Equal(("Sita Parent", "1"), (student.FullName, student.RollNo));
+        Assert.Equal([0m, 17m], student.EvaluationDetails.Select(e => e.EvalNo));
+    }
+
+    /// <summary>The screen as the teacher opens it for the Final Examination, with English picked.</summary>
+    private async Task<IRenderedComponent<DynamicComponent>> OpenAsTeacherAsync(Type screen)
+    {
         await SignInAsync("teacher", "Teacher@123");
         Store("officeId", 1);
         Store("userYear", 1);
         Store("examTypeId", 2);
         Store("officeDetails", new { OfficeId = 1, TypeId = 1, Name = "Main Campus" });
-        ScomsConfig.UserYear = 1;
+        ScomsConfig.UserYear = ScomsConfig.OfficeId = 1;
         var cut = Render<DynamicComponent>(p => p.Add(x => x.Type, screen).Add(x => x.Parameters, new Dictionary<string, object>
             { ["SubMenuId"] = SubMenuId, ["ApplicationUrl"] = "examination", ["MenuUrl"] = "setup" }));
 
         cut.WaitForAssertion(() => cut.Find("input[placeholder='Subject']").Click());
         cut.WaitForAssertion(() => cut.FindAll("li.dropdown-li").First(li => li.TextContent.Contains("English")).Click());
-
-        cut.WaitForAssertion(() => Assert.Contains("GET /examination/api/1/ExaminationSetup/classwiseexaminationsetup?yearid=1&classId=1&examTypeId=2", Sent));
-        Assert.Empty(Toasts.Errors);
+        return cut;
     }
 
     [Fact]

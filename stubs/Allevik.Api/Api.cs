@@ -55,13 +55,22 @@ public partial class Api(RouteTable routes, Store store)
         {
             var form = await request.ReadFormAsync();
             var fields = new JsonObject();
-            foreach (var (k, v) in form) fields[k] = v.ToString();
+            // A part holding a JSON object (the item sent beside its files) gives the item's fields.
+            foreach (var (k, v) in form)
+                if (Parse(v.ToString()) is JsonObject part) foreach (var (n, x) in part) fields[n] = x?.DeepClone();
+                else fields[k] = v.ToString();
             foreach (var file in form.Files) fields[file.Name] = file.FileName;
             return fields;
         }
         var text = await new StreamReader(request.Body).ReadToEndAsync();
         try { return string.IsNullOrWhiteSpace(text) ? null : JsonNode.Parse(text); }
         catch (JsonException) { return JsonValue.Create(text); }
+    }
+
+    private static JsonNode? Parse(string text)
+    {
+        try { return text.TrimStart().StartsWith('{') ? JsonNode.Parse(text) : null; }
+        catch (JsonException) { return null; }
     }
 
     /// <summary>The query values and, for reads and deletes sent with a body, its plain fields but false.</summary>
@@ -85,6 +94,10 @@ public partial class Api(RouteTable routes, Store store)
         lock (store.Gate)
         {
             var items = Store.Filter(store.Of(route.Key), route.Key, filters, out _);
+            // Items kept with their save date are asked for by a date range (Nepali dates): a range without dates holds none.
+            if (filters.TryGetValue("fromDate", out var from) | filters.TryGetValue("toDate", out var to))
+                items = items.Where(i => Store.Text(Field(i, "saveDate")) is not { } day
+                    || (!Store.IsBlank(from) && !Store.IsBlank(to) && string.CompareOrdinal(day, from) >= 0 && string.CompareOrdinal(day, to) <= 0)).ToList();
             // A value that names no field may still be the id the caller asks for.
             var byId = items.Where(i => filters.Values.Contains(Store.Text(i[Store.IdName(i, route.Key)]), StringComparer.OrdinalIgnoreCase)).ToList();
             var found = (route.Op == "get" && byId.Count > 0 ? byId : items).Select(i => (JsonObject)i.DeepClone()).ToList();
@@ -236,7 +249,13 @@ public partial class Api(RouteTable routes, Store store)
         var saved = new List<JsonObject>();
         lock (store.Gate)
         {
-            foreach (var item in items) saved.Add(store.Put(route.Key, (JsonObject)item.DeepClone()));
+            foreach (var item in items)
+            {
+                // The server records the day an item that carries a save date was saved.
+                if (item.Select(p => p.Key).FirstOrDefault(n => n.Equals("saveDate", StringComparison.OrdinalIgnoreCase)) is { } saveDate
+                    && Store.IsBlank(Store.Text(item[saveDate]))) item[saveDate] = NepDate.NepaliDate.Now.ToString();
+                saved.Add(store.Put(route.Key, (JsonObject)item.DeepClone()));
+            }
             if (items.Count == 0)
             {
                 // No body: the query names the item by an id value and sets the other fields.

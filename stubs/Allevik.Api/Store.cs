@@ -81,6 +81,8 @@ public class Store
         var names = item.Select(p => p.Key).ToList();
         return names.FirstOrDefault(n => n.Equals("id", StringComparison.OrdinalIgnoreCase))
             ?? names.FirstOrDefault(n => n.Equals(noun, StringComparison.OrdinalIgnoreCase))
+            // A plural store ("assignments") keeps items named by the singular id ("assignmentId").
+            ?? names.FirstOrDefault(n => noun.EndsWith("sid") && n.Equals(noun[..^3] + "id", StringComparison.OrdinalIgnoreCase))
             ?? names.Take(1).FirstOrDefault(n => n.EndsWith("id", StringComparison.OrdinalIgnoreCase))
             ?? "id";
     }

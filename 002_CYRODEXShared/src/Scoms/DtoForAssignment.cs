@@ -4,8 +4,8 @@ namespace CYRODEX.Shared.Scoms;
 
 public class DtoForAssignment
 {
-    public int ClassId { get; set; }
-    public int SectionId { get; set; }
+    public short ClassId { get; set; }
+    public short SectionId { get; set; }
     public int AssignmentId { get; set; }
     public int OfficeId { get; set; }
     public int YearId { get; set; }
@@ -16,7 +16,7 @@ public class DtoForAssignment
     public FileRequestFor RequestFor { get; set; }
     public FileSubRequestType SubRequestType { get; set; }
     public DateTime USd { get; set; }
-    public int SubjectId { get; set; }
+    public short SubjectId { get; set; }
     public List<string> ImageUrls { get; set; }
     public string SaveDate { get; set; }
     public int LevelId { get; set; }

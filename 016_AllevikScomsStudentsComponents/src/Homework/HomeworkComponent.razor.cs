@@ -205,7 +205,7 @@ public class HomeworkComponent : ComponentBase
         {
             try
             {
-                HomeworkSchedule.ShowSpinner = true;
+                HomeworkSchedule?.ShowSpinner = true;
 
                 Assignments = await AssignmentClient.GetAssignmentBySectionAsync(classId: ClassId, sectionId: SectionId, fromDate: FromDate, toDate: ToDate)
                     .ConfigureAwait(false);
@@ -225,7 +225,7 @@ public class HomeworkComponent : ComponentBase
             }
             finally
             {
-                HomeworkSchedule.ShowSpinner = false;
+                HomeworkSchedule?.ShowSpinner = false;
                 await InvokeAsync(StateHasChanged).ConfigureAwait(false);
             }
         }

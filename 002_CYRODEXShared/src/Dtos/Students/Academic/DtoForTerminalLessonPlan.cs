@@ -4,7 +4,7 @@ public class DtoForTerminalLessonPlan
 {
     public string TeacherName { get; set; }
     public string ApprovalStatus { get; set; }
-    public List<DtoForTerminalLessonPlan> EditDataLogs { get; set; }
+    public List<DtoForTerminalLessonPlan> EditDataLogs { get; set; } = [];
     public int LessonPlanID { get; set; }
     public int TeacherId { get; set; }
     public int OfficeId { get; set; }

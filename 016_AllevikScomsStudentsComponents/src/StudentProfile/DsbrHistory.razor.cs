@@ -32,6 +32,7 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
 
         #region Parameters
 
+        [Parameter] public Func<string, Task>? OnPdfExport { get; set; }
         [Parameter] public int StudentId { get; set; }
         [Parameter] public Shared.Dtos.StudentInfoDto? PdfStudentInfo { get; set; }
         [Parameter] public Guid SubMenuId { get; set; }

@@ -51,6 +51,7 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
         [Inject] public IStudentSectionClient StudentSectionClient { get; set; }
         [Inject] public ILocalStorageService LocalStorage { get; set; }
         [Inject] public NavigationManager NavigationManager { get; set; }
+        [Parameter] public Func<string, Task>? OnPdfExport { get; set; }
         [Parameter] public string ThemeColor { get; set; } = ScomsConfig.ColorPalette.Primary;
         [Parameter] public EventCallback RefreshStudentProfile { get; set; }
         [Parameter] public int StudentId { get; set; }

@@ -38,6 +38,8 @@ public class StudentActivityComponent : ComponentBase
     public Blazored.LocalStorage.ILocalStorageService LocalStorageService { get; set; } = default!;
 
     [Parameter]
+    public Func<string, Task>? OnPdfExport { get; set; }
+    [Parameter]
     public string ThemeColor { get; set; } = ScomsConfig.ColorPalette.Primary;
 
     [Parameter]

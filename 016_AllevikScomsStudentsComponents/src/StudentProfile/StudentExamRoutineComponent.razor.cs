@@ -54,6 +54,8 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
         [Inject]
         public IYearClient YearClient { get; set; } = default!;
         [Parameter]
+        public Func<string, Task>? OnPdfExport { get; set; }
+        [Parameter]
         public string ClassName { get; set; } = default!;
         [Parameter]
         public short ClassId { get; set; } = default!;

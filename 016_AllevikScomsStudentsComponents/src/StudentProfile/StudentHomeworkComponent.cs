@@ -42,6 +42,8 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
         public IAssignmentClient AssignmentClient { get; set; }
 
         [Parameter]
+        public bool ShowAssignmentAsPanel { get; set; }
+        [Parameter]
         public Guid SubMenuId { get; set; }
 
         [Parameter]

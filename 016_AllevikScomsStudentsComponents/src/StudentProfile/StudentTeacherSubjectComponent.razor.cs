@@ -26,6 +26,8 @@ public partial class StudentTeacherSubjectComponent : ComponentBase, IDisposable
     [Inject] public Blazored.LocalStorage.ILocalStorageService LocalStorageService { get; set; } = default!;
     [Inject] public CYRODEX.UI.Components.Interface.IToastService ToastService { get; set; } = default!;
     [Inject] public IEmployeeInfoClient EmployeeInfoClient { get; set; } = default!;
+    [Parameter] public bool EnableMobileCardView { get; set; }
+    [Parameter] public int PageSize { get; set; }
     [Parameter] public bool ShowActions { get; set; } = true;
     [Parameter] public string Height { get; set; } = "65vh";
     [Parameter] public Guid SubMenuId { get; set; } = default;

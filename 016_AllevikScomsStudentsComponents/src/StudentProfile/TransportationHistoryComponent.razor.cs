@@ -50,6 +50,8 @@ public class TransportationHistoryComponent : ComponentBase
     public ILocalStorageService LocalStorageService { get; set; }
 
     [Parameter]
+    public Func<string, Task>? OnPdfExport { get; set; }
+    [Parameter]
     public EventCallback RefreshStudentProfile { get; set; }
 
     [Parameter]

@@ -112,6 +112,24 @@ public class AppPageTests : SignedInScreenTest
         Assert.Empty(Toasts.Errors);
     }
 
+    // The selector hands each student screen the parameters it names; a name the screen lacks stops the page.
+    [Theory]
+    [InlineData("homework", typeof(Allevik.Scoms.Students.Components.StudentProfile.StudentHomeworkComponent))]
+    [InlineData("examRoutine", typeof(Allevik.Scoms.Students.Components.StudentProfile.StudentExamRoutineComponent))]
+    [InlineData("teacherSubjects", typeof(Allevik.Scoms.Students.Components.StudentProfile.StudentTeacherSubjectComponent))]
+    [InlineData("dsbrHistory", typeof(Allevik.Scoms.Students.Components.StudentProfile.DsbrHistoryComponent))]
+    public async Task StudentMenuOpensTheScreenItNamesThroughTheSelector(string key, Type screen)
+    {
+        await SignInAsStaffAsync();
+        Services.AddScoped<Allevik.Scoms.Shared.Interface.IHttpClientHelper>(s => new StandInClients(s.GetRequiredService<HttpClient>()));
+        var subMenu = SubMenuId("students", "studentProfile", key);
+
+        var cut = Render<SubMenuDetails>(p => p.Add(x => x.StudentId, "1").Add(x => x.SubMenuId, subMenu.ToString()).Add(x => x.OfficeId, "1"));
+
+        cut.WaitForAssertion(() => Assert.Contains(cut.FindComponents<IComponent>(), c => c.Instance.GetType() == screen));
+        Assert.Empty(Toasts.Errors);
+    }
+
     [Fact]
     public async Task ScannedCodeRecordsTheStudentPresentAndAnEmptyCodeIsRefused()
     {

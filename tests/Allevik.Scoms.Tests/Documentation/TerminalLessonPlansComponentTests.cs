@@ -9,6 +9,8 @@ using Blazored.LocalStorage;
 using CYRODEX.Client.Interface.Auth;
 using CYRODEX.Client.Interface.Examination;
 using CYRODEX.Client.Interface.HRM;
+using Allevik.Scoms.Shared;
+using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Shared.Dtos.Students.Academic;
 using CYRODEX.Shared.Enum;
 using CYRODEX.Shared.Scoms;
@@ -48,9 +50,20 @@ public class TerminalLessonPlansComponentTests : BunitContext
             new() { Id = 3, ClassName = "Nine", SubjectName = "Science", Lesson = "Cells", EstimatedPeriod = 6, TotalCount = 1, EditDataLogs = [] }
         });
 
-        var cut = Render<TerminalLessonPlansComponent>();
+        // The menu's row action (edit) is drawn on each plan.
+        var subMenuId = Guid.NewGuid();
+        var permissions = ScomsConfig.OfficeApplicationsPermissions;
+        ScomsConfig.OfficeApplicationsPermissions = [new OfficeApplicationsPermission
+        {
+            Application = new ApplicationDto { Url = "/academic" },
+            ApplicationMenus = [new DtoForMainMenus { Url = "/lessonplans", ApplicationSubMenus = [new DtoForSubMenus { SubMenuId = subMenuId,
+                Actions = [new DtoForActions { Title = "Edit", Function = "OnEditBtnClicked", ButtonClass = "btn-edit", Icon = "fa fa-edit", IsActive = true }] }] }]
+        }];
+        var cut = Render<TerminalLessonPlansComponent>(p => p.Add(x => x.SubMenuId, subMenuId).Add(x => x.ApplicationUrl, "academic").Add(x => x.MenuUrl, "lessonplans"));
+        ScomsConfig.OfficeApplicationsPermissions = permissions;
 
         cut.WaitForAssertion(() => Assert.Contains("Cells", cut.Markup));
+        Assert.NotNull(cut.Find("tbody button.btn-edit"));
         var filter = (TerminalLessonPlanFilter)plans.Calls.Single(c => c.Name == "GetTerminalLessonPlansAsync").Args[0]!;
         Assert.Equal((9, 4, 7, 0), (filter.ClassId, filter.SubjectId, filter.ExamTypeId, filter.TeacherId));
         Assert.Equal((short)6, examTypes.Calls.Single().Args[0]);

@@ -60,5 +60,10 @@ public class LibraryScreenTests : SignedInScreenTest
         screen.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith("GET /library/api/1/LibraryOverview/gettoptrendingbooks?top=10&")));
         Assert.Contains($"toDate={NepDate.NepaliDate.Now}", Sent.Single(s => s.Contains("gettoptrendingbooks")));
         Assert.Empty(Toasts.Errors);
+
+        // The graph view draws the same books.
+        await screen.InvokeAsync(() => screen.Instance.ViewType = Allevik.Scoms.Shared.Enums.ViewType.Graph);
+        screen.Render();
+        Assert.NotNull(screen.FindComponent<Allevik.Scoms.Shared.Components.Chart.ScomsChart<DtoForTrendingBooks>>().Instance.DataSource);
     }
 }

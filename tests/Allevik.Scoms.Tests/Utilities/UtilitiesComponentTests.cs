@@ -62,6 +62,20 @@ public class UtilitiesComponentTests : BunitContext
     }
 
     [Fact]
+    public void TemplateDesignListsTheFieldsOfEachTypeWithTheInactiveOnesInPink()
+    {
+        Services.AddBlazoredLocalStorage();
+        Services.AddSingleton(Fake.Of<CYRODEX.Client.Interface.General.ITemplateDesignClient>().Service);
+
+        var cut = Render<Allevik.Scoms.Utilities.Components.TemplateDesign.DraggableTemplateDesignComponent>(p => p
+            .Add(x => x.TemplateMaster, new CYRODEX.Shared.General.TemplateMasterDto())
+            .Add(x => x.TemplateDetails, [new() { Type = 2, DisplayName = "Student Name", IsActive = true }, new() { Type = 2, DisplayName = "Old Field" }]));
+
+        Assert.Equal(["background-color:#FFF", "background-color:#FFEBEB"],
+            cut.FindAll("[style^='background-color:#FF']").Where(e => e.TextContent.Contains("Student Name") ^ e.TextContent.Contains("Old Field")).Select(e => e.GetAttribute("style")));
+    }
+
+    [Fact]
     public void NoticeViewShowsPublishedNoticesForTheUsersAudienceOnly()
     {
         var (notices, noticeFake) = Fake.Of<INoticeService>();

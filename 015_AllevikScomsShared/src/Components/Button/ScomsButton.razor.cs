@@ -33,6 +33,9 @@ namespace Allevik.Scoms.Shared.Components.Button
         public bool IsDisabled { get; set; } = false;
 
         [Parameter]
+        public bool IsSmall { get; set; }
+
+        [Parameter]
         public bool PreventDefaultClick { get; set; } = false;
 
         [Parameter]

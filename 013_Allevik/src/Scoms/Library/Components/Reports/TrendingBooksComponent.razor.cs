@@ -332,7 +332,7 @@ public class TrendingBooksComponent : DynamicMenuComponent
             builder.AddComponentParameter(76, "Title", "Trending Books");
             builder.AddComponentParameter(77, "XAxisTitle", "Books");
             builder.AddComponentParameter(78, "YAxisTitle", "No. of Issues");
-            builder.AddComponentParameter(79, "Data", TrendingBooks);
+            builder.AddComponentParameter(79, "DataSource", TrendingBooks);
             builder.AddComponentParameter(80, "XName", nameof(DtoForTrendingBooks.BookTitle));
             builder.AddComponentParameter(81, "YName", nameof(DtoForTrendingBooks.IssueCount));
             builder.AddComponentParameter(82, "ChartType", ChartTypeName);

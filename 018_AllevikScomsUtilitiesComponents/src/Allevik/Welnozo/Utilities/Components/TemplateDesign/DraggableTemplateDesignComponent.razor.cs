@@ -566,9 +566,9 @@ public class DraggableTemplateDesignComponent : ComponentBase
         builder.AddComponentParameter(3, "ChildContent", (RenderFragment)(content =>
         {
             content.OpenComponent<ScomsListViewComponent<TemplateDetailDto>>(0);
-            content.AddComponentParameter(1, "RowColor", (Func<TemplateDetailDto, string>)SetRowColor);
+            content.AddComponentParameter(1, "SetRowColor", (Func<TemplateDetailDto, string>)SetRowColor);
             content.AddComponentParameter(2, "DataSource", items);
-            content.AddComponentParameter(3, "ItemTemplate", (RenderFragment<TemplateDetailDto>)RenderListItem);
+            content.AddComponentParameter(3, "Template", (RenderFragment<TemplateDetailDto>)RenderListItem);
             content.CloseComponent();
         }));
         builder.CloseComponent();

@@ -86,6 +86,20 @@ public class StudentsSetupScreenTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task EnrollmentReportDrawsItsSummaryAsAChart()
+    {
+        var cut = await OpenAsync("Reports.StudentEnrollmentReportComponent");
+        var report = cut.FindComponent<Allevik.Scoms.Students.Components.Reports.StudentEnrollmentReportComponent>();
+        cut.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith("GET /pos/api/1/UgcReport/getstudentenrollmentreport")));
+
+        await cut.InvokeAsync(() => report.Instance.ViewType = Allevik.Scoms.Shared.Enums.ViewType.Graph);
+        report.Render();
+
+        var chart = cut.FindComponent<Allevik.Scoms.Shared.Components.Chart.ScomsChart<CYRODEX.Shared.Dtos.Scoms.UgcReport.DtoForStudentSummary>>().Instance;
+        Assert.Equal(("Name", "Nos", "No. of Students"), (chart.XName, chart.YName, chart.YAxisTitle));
+    }
+
+    [Fact]
     public async Task TeacherPunchesInTheStudentsOfTheirClassForTheDay()
     {
         AddAuthorization().SetAuthorized("teacher");

@@ -26,6 +26,7 @@ public class ScomsGridView<TValue> : ComponentBase, IAsyncDisposable
     [Parameter] public int RowHeight { get; set; } = 30;
     [Parameter] public int PageSize { get; set; } = 10;
     [Parameter] public string Height { get; set; } = "auto";
+    [Parameter] public string Width { get; set; } = "auto";
     [Parameter] public string SpinnerContainerHeight { get; set; } = "300px";
     [Parameter] public string MaxHeight { get; set; } = "auto";
     [Parameter] public List<GridColumn> Columns { get; set; } = new();
@@ -820,7 +821,9 @@ public class ScomsGridView<TValue> : ComponentBase, IAsyncDisposable
         builder.AddContent(208, ".custom_grid_" + Id);
         builder.AddMarkupContent(209, " {\n        height: ");
         builder.AddContent(210, Height);
-        builder.AddMarkupContent(211, "!important;\n        max-height: ");
+        builder.AddMarkupContent(211, "!important;\n        width: ");
+        builder.AddContent(2111, Width);
+        builder.AddMarkupContent(2112, "!important;\n        max-height: ");
         builder.AddContent(212, MaxHeight);
         builder.AddMarkupContent(213, "!important;\n    }\n\n    .custom_grid thead tr, .custom_grid tbody tr {\n        height: ");
         builder.AddContent(214, RowHeight);

@@ -130,7 +130,8 @@ public partial class Api(RouteTable routes, Store store)
 
     /// <summary>
     /// The students the query's class, section, year and office name, each with the query's other values and
-    /// the fields of the last row the route keeps for that student (of the query's date, which rows keep as bsDate).
+    /// the fields of the last row the route keeps for that student (of the query's date, which rows keep as bsDate;
+    /// of its fromDate-toDate range, with the student's school days, present days and percentage).
     /// The route's words after the shape: a store (the fields of its first match join the query's values, as a
     /// subject's full marks do), name=store (each student's list of that store's matches, each with the fields of
     /// the student's last kept row of its ids) and, for shape O, the name the students are listed under beside the
@@ -147,6 +148,9 @@ public partial class Api(RouteTable routes, Store store)
                 foreach (var (name, value) in Store.Filter(store.Of(key), key, filters, out _).FirstOrDefault() ?? [])
                     if (value is JsonValue && Field(values, name) is null) values[name] = value.DeepClone();
             var kept = Store.Filter(store.Of(route.Key), route.Key, filters, out _);
+            // Of a date range (Nepali dates, which rows keep as bsDate): the rows of its days, counted for each student.
+            var range = filters.TryGetValue("fromDate", out var from) & filters.TryGetValue("toDate", out var to);
+            if (range) kept = kept.Where(r => Store.Text(Field(r, "bsDate")) is { } day && string.CompareOrdinal(day, from) >= 0 && string.CompareOrdinal(day, to) <= 0).ToList();
             var rows = new JsonArray();
             foreach (var student in Store.Filter(store.Of(Students), Students, filters, out _))
             {
@@ -160,6 +164,15 @@ public partial class Api(RouteTable routes, Store store)
                 foreach (var (name, value) in values)
                     if (Field(row, name) is null) row[name] = value?.DeepClone();
                 Merge(row, kept, route.Key);
+                if (range)
+                {
+                    // The school days: those the rows were kept on; the present days: the student's days with an in time.
+                    var schoolDays = kept.Select(r => Store.Text(Field(r, "bsDate"))).Distinct().Count();
+                    var presentDays = kept.Where(r => Store.Text(Field(r, "studentId")) == Store.Text(Field(row, "studentId")) && !Store.IsBlank(Store.Text(Field(r, "inTime"))))
+                        .Select(r => Store.Text(Field(r, "bsDate"))).Distinct().Count();
+                    (row["schoolDays"], row["presentDays"]) = (schoolDays, presentDays);
+                    row["percentage"] = schoolDays > 0 ? Math.Round(100m * presentDays / schoolDays, 2) : 0;
+                }
                 foreach (var (name, key) in route.Words.Where(w => w.Contains('=')).Select(w => (w[..w.IndexOf('=')], w[(w.IndexOf('=') + 1)..])))
                     row[name] = new JsonArray([.. Store.Filter(store.Of(key), key, filters, out _).Select(match =>
                     {

@@ -123,6 +123,25 @@ public class StudentsSetupScreenTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task ExamAttendanceReportCountsTheDaysOfTheDailyAttendance()
+    {
+        // Class One's student punched in today, as the attendance screen sends the day's list.
+        var client = Api.CreateClient();
+        var day = await client.GetFromJsonAsync<List<CYRODEX.Shared.Scoms.DtoForAttendance>>(
+            $"scomsinfo/api/1/Attendance/dailyattendance?classId=1&date={NepDate.NepaliDate.Now}&yearId=1&officeId=1&groupId=1&sectionId=1");
+        day!.ForEach(a => a.InTime = "08:00:00");
+        await client.PostAsJsonAsync("scomsinfo/api/1/Attendance/studentsin", day);
+
+        var cut = await OpenAsync("Attendance.ExamAttendanceReportComponent");
+
+        var report = cut.FindComponent<Allevik.Scoms.Students.Components.Attendance.ExamAttendanceReportComponent>();
+        cut.WaitForAssertion(() => Assert.Contains("100.00%", cut.Markup));
+        var student = Assert.Single((List<CYRODEX.Shared.Scoms.DtoForSchoolAttendance>)report.Instance.GetType()
+            .GetProperty("Attendances", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!.GetValue(report.Instance)!);
+        Assert.Equal(("Sita Parent", 1, 1), (student.StudentName, (int)student.SchoolDays, (int)student.PresentDays));
+    }
+
+    [Fact]
     public async Task RelationIsAddedOnlyOnceNamedAndSavedTrimmed()
     {
         var cut = await OpenAsync("Setup.Relations", staticActions: true);

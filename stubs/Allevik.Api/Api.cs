@@ -28,6 +28,7 @@ public partial class Api(RouteTable routes, Store store)
             "ledger" => (200, Ledger(route, values)),
             "groups" => (200, Groups(route)),
             "counts" => (200, Counts(route)),
+            "monthly" => (200, Monthly(route, values)),
             "save" => (200, Save(route, body, values)),
             "saverows" => (200, Save(route, Rows(body), values)),
             "delete" => (200, Delete(route, Filters(values, body))),
@@ -232,7 +233,8 @@ public partial class Api(RouteTable routes, Store store)
         var action = route.Segments[^1].ToLowerInvariant();
         return route.Shape switch
         {
-            "O" => first,
+            // Nothing kept: the object with the lists the route's words name, empty.
+            "O" => first ?? (route.Words.Length > 0 ? new JsonObject(route.Words.Select(w => KeyValuePair.Create(w, (JsonNode?)new JsonArray()))) : null),
             "R" => Result(first is not null, first is not null ? "Found" : "Not found", first?[Store.IdName(first, route.Key)]),
             "B" => first is not null,
             "S" or "X" => first?.Select(p => p.Value).OfType<JsonValue>().FirstOrDefault(v => v.GetValueKind() == JsonValueKind.String)?.DeepClone() ?? "",

@@ -114,4 +114,62 @@ public partial class Api
             return answer;
         }
     }
+
+    /// <summary>The months as the clients name them (1 to 12), the month of a monthly report being asked for by name.</summary>
+    private static readonly string[] MonthNames = ["Baishak", "Jestha", "Asar", "Sharawan", "Bhadra", "Aswin", "Kartik", "Mangsir", "Poush", "Magh", "Falgun", "Chaitra"];
+
+    /// <summary>The attendance statuses as the clients number them.</summary>
+    private static readonly string[] StatusNames = ["Present", "Absent", "Leave"];
+
+    /// <summary>
+    /// A month's staff attendance (the query's month and Nepali year): the staff of the route's word store of the
+    /// query's office, each with a status for each day of the month from their last row the route keeps of that
+    /// day (attendDate; status, officeIn and officeOut, the hours between), a day without one being a Saturday,
+    /// an office closed day (general/officecalendar) or Absent; with their present and absent days, and the
+    /// month's office days, staff count, presents, closed days and Saturdays.
+    /// </summary>
+    private JsonNode? Monthly(Route route, Dictionary<string, string> values)
+    {
+        lock (store.Gate)
+        {
+            var name = values.GetValueOrDefault("month");
+            var month = int.TryParse(name, out var m) ? m : Array.FindIndex(MonthNames, n => n.Equals(name, StringComparison.OrdinalIgnoreCase)) + 1;
+            var prefix = $"{values.GetValueOrDefault("year")}/{month:00}/";
+            var days = NepDate.NepaliDate.TryParse(prefix + "01", out var first) ? first.MonthEndDay : 0;
+            var dates = Enumerable.Range(1, days).Select(d => $"{prefix}{d:00}").ToList();
+            var saturdays = dates.Where(d => NepDate.NepaliDate.Parse(d).DayOfWeek == DayOfWeek.Saturday).ToHashSet();
+            var closed = store.Of("general/officecalendar").Where(c => Store.Text(Field(c, "isClosed")) == "true")
+                .Select(c => Store.Text(Field(c, "dateVS"))).Where(d => d is not null && dates.Contains(d) && !saturdays.Contains(d)).ToHashSet();
+            var kept = store.Of(route.Key).Where(r => Store.Text(Field(r, "attendDate"))?.StartsWith(prefix) == true).ToList();
+            var staffKey = route.Words[0];
+            var attendances = new JsonArray();
+            foreach (var staff in Store.Filter(store.Of(staffKey), staffKey, new Dictionary<string, string> { ["officeId"] = values.GetValueOrDefault("officeId") ?? "" }, out _))
+            {
+                var statuses = new JsonArray();
+                foreach (var date in dates)
+                {
+                    var row = kept.LastOrDefault(r => Store.Text(Field(r, "staffId")) == Store.Text(Field(staff, "staffId")) && Store.Text(Field(r, "attendDate")) == date);
+                    var status = Store.Text(Field(row ?? [], "status")) is { } s ? int.TryParse(s, out var n) && n >= 0 && n < StatusNames.Length ? StatusNames[n] : s
+                        : saturdays.Contains(date) ? "Saturday" : closed.Contains(date) ? "Closed" : "Absent";
+                    var (inTime, outTime) = (Store.Text(Field(row ?? [], "officeIn")) ?? "", Store.Text(Field(row ?? [], "officeOut")) ?? "");
+                    var hours = TimeSpan.TryParse(inTime, out var i) && TimeSpan.TryParse(outTime, out var o) && o > i ? Math.Round((o - i).TotalHours, 2) : 0;
+                    statuses.Add(new JsonObject { ["status"] = status, ["inTime"] = inTime, ["outTime"] = outTime, ["totalHours"] = hours });
+                }
+                int Count(string status) => statuses.Count(x => Store.Text(x!["status"]) == status);
+                attendances.Add(new JsonObject
+                {
+                    ["fullName"] = $"{Store.Text(Field(staff, "firstName"))} {Store.Text(Field(staff, "lastName"))}",
+                    ["attendanceStatus"] = statuses, ["presentDays"] = Count("Present"), ["absentDays"] = Count("Absent"),
+                });
+            }
+            // The summary values are read as text.
+            return new JsonObject
+            {
+                ["attendanceReport"] = new JsonObject { ["date"] = new JsonArray([.. dates.Select(d => JsonValue.Create(d))]), ["attendances"] = attendances },
+                ["officeDays"] = $"{days - saturdays.Count - closed.Count}", ["totalRecords"] = $"{attendances.Count}",
+                ["noOfPresent"] = $"{attendances.Sum(a => a!["presentDays"]!.GetValue<int>())}",
+                ["totalOfficeClosedDays"] = $"{closed.Count}", ["totalSaturdays"] = $"{saturdays.Count}",
+            };
+        }
+    }
 }

@@ -268,25 +268,18 @@ public class HrmScreenTests : SignedInScreenTest
     {
         await SignInAsAdminAsync();
         var month = ((Months)NepDate.NepaliDate.Now.Month).ToString();
-        await Api.CreateClient().PostAsJsonAsync("allevikhrm/api/1/StaffAttendance/leaverecords", new
-        {
-            id = 5, month, year = 2082, officeId = 1,
-            attendanceReport = new
-            {
-                date = new[] { "2082/08/01", "2082/08/02" },
-                attendances = new[] { new { fullName = "Asha Admin", presentDays = 1, absentDays = 1, attendanceStatus = new[]
-                {
-                    new { status = "Present", inTime = "2025-11-17T04:15:00", outTime = "2025-11-17T11:15:00", totalHours = 7.0 },
-                    new { status = "Absent", inTime = "", outTime = "", totalHours = 0.0 },
-                } } },
-            },
-        });
+        // Asha's punch of the month's first day and her absence of its second.
+        var api = Api.CreateClient();
+        await api.PostAsJsonAsync("allevikhrm/api/1/StaffAttendance/punchin", new DtoForStaffAttendance
+            { StaffId = 2, AttendDate = $"2082/{NepDate.NepaliDate.Now.Month:00}/01", OfficeIn = "04:15:00", OfficeOut = "11:15:00", Status = AttendanceStatusType.Present, OfficeId = 1, YearId = 1 });
+        await api.PostAsJsonAsync("allevikhrm/api/1/StaffAttendance/absentrecord", new DtoForStaffAttendance
+            { StaffId = 2, AttendDate = $"2082/{NepDate.NepaliDate.Now.Month:00}/02", Status = AttendanceStatusType.Absent, OfficeId = 1, YearId = 1 });
 
         var screen = Open(typeof(EmployeesMonthlyAttendanceReportComponent));
 
         screen.WaitForAssertion(() => Assert.Contains(Sent, s => s == $"GET /allevikhrm/api/1/StaffAttendance/monthlyattendance?month={month}&year=2082&officeId=1"));
         Assert.Empty(Toasts.Errors);
-        var days = screen.FindAll("td[title]");
+        var days = screen.FindAll("tr").Single(r => r.TextContent.Contains("Asha Admin")).QuerySelectorAll("td[title]").Take(2);
         Assert.Equal([("Present", "P", ""), ("Absent", "A", "#FFEBEB")],
             days.Select(d => (d.GetAttribute("title"), d.TextContent, d.GetAttribute("style")!.Replace("background-color:", "").Trim())));
     }
@@ -324,6 +317,29 @@ public class HrmScreenTests : SignedInScreenTest
             method!.Name == nameof(IMasterDataService.GetLevelsAsync)
                 ? Task.FromResult(new List<DtoForLevels> { new() { LevelId = 1, LevelName = "Primary", TypeId = AcademicOfficeType.School } })
                 : method.Invoke(inner, args);
+    }
+
+    [Fact]
+    public async Task MonthlyAttendanceReportShowsEachStaffsDaysWithTheirPunches()
+    {
+        await SignInAsAdminAsync();
+        // The report opens on this Nepali month of the user's year (2082).
+        var day = $"2082/{NepDate.NepaliDate.Now.Month:00}/05";
+        await Api.CreateClient().PostAsJsonAsync("allevikhrm/api/1/StaffAttendance/punchin",
+            new DtoForStaffAttendance { StaffId = 1, AttendDate = day, OfficeIn = "03:15:00", Status = AttendanceStatusType.Present, OfficeId = 1, YearId = 1 });
+
+        var screen = Open(typeof(EmployeesMonthlyAttendanceReportComponent));
+
+        var report = screen.FindComponent<EmployeesMonthlyAttendanceReportComponent>();
+        screen.WaitForAssertion(() => Assert.NotNull(report.Instance.MonthlyAttendanceReport));
+        Assert.Empty(Toasts.Errors);
+        var staff = report.Instance.MonthlyAttendanceReport!.AttendanceReport.Attendances;
+        Assert.Equal(["Tara Teacher", "Asha Admin"], staff.Select(a => a.FullName));
+        var days = report.Instance.MonthlyAttendanceReport.AttendanceReport.Date;
+        Assert.Equal(("Present", 1), (staff[0].AttendanceStatus[days.IndexOf(day)].Status, staff[0].PresentDays));
+        Assert.NotEmpty(staff[0].AttendanceStatus[days.IndexOf(day)].InTime);
+        Assert.Equal(0, staff[1].PresentDays);
+        screen.WaitForAssertion(() => Assert.Contains("Total Presents: <strong>1</strong>", screen.Markup));
     }
 
     private sealed class StandInClients(HttpClient client) : IHttpClientHelper

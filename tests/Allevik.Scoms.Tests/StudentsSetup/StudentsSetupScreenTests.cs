@@ -176,4 +176,17 @@ public class StudentsSetupScreenTests : SignedInScreenTest
         Assert.Equal("A-00007-B", screen.Instance.FilteredStudentInfoes[0].SymbolNo);
         Assert.Equal(screen.Instance.FilteredStudentInfoes.Count, screen.Instance.StudentInfoesForUpdate.Count);
     }
+
+    [Fact]
+    public async Task ScholarshipReportOpensEmptyWhenNoScholarshipIsKept()
+    {
+        var cut = await OpenAsync("Reports.StudentScholarshipReportComponent");
+
+        cut.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith("GET /scomsbilling/api/1/transactions/getscholarshipdetail?")));
+        var report = cut.FindComponent<Allevik.Scoms.Students.Components.Reports.StudentScholarshipReportComponent>();
+        cut.WaitForAssertion(() => Assert.False(report.Instance.ShowSpinner));
+        Assert.Empty(Toasts.Errors);
+        Assert.Empty(report.Instance.ScholarshipWrapper.StudentWrappers);
+        Assert.True(report.Instance.DisableExportBtn());
+    }
 }

@@ -98,7 +98,7 @@ public partial class Api(RouteTable routes, Store store)
             // Items kept with their save date are asked for by a date range (Nepali dates): a range without dates holds none.
             if (filters.TryGetValue("fromDate", out var from) | filters.TryGetValue("toDate", out var to))
                 items = items.Where(i => Store.Text(Field(i, "saveDate")) is not { } day
-                    || (!Store.IsBlank(from) && !Store.IsBlank(to) && string.CompareOrdinal(day, from) >= 0 && string.CompareOrdinal(day, to) <= 0)).ToList();
+                    || (!Store.IsBlank(from) && !Store.IsBlank(to) && Within(day, from, to))).ToList();
             // A value that names no field may still be the id the caller asks for.
             var byId = items.Where(i => filters.Values.Contains(Store.Text(i[Store.IdName(i, route.Key)]), StringComparer.OrdinalIgnoreCase)).ToList();
             var found = (route.Op == "get" && byId.Count > 0 ? byId : items).Select(i => (JsonObject)i.DeepClone()).ToList();
@@ -151,7 +151,9 @@ public partial class Api(RouteTable routes, Store store)
             var kept = Store.Filter(store.Of(route.Key), route.Key, filters, out _);
             // Of a date range (Nepali dates, which rows keep as bsDate): the rows of its days, counted for each student.
             var range = filters.TryGetValue("fromDate", out var from) & filters.TryGetValue("toDate", out var to);
-            if (range) kept = kept.Where(r => Store.Text(Field(r, "bsDate")) is { } day && string.CompareOrdinal(day, from) >= 0 && string.CompareOrdinal(day, to) <= 0).ToList();
+            if (range) kept = kept.Where(r => Within(Store.Text(Field(r, "bsDate")), from, to)).ToList();
+            // The school days: those the rows were kept on.
+            var schoolDays = range ? kept.Select(r => Store.Text(Field(r, "bsDate"))).Distinct().Count() : 0;
             var rows = new JsonArray();
             foreach (var student in Store.Filter(store.Of(Students), Students, filters, out _))
             {
@@ -167,8 +169,7 @@ public partial class Api(RouteTable routes, Store store)
                 Merge(row, kept, route.Key);
                 if (range)
                 {
-                    // The school days: those the rows were kept on; the present days: the student's days with an in time.
-                    var schoolDays = kept.Select(r => Store.Text(Field(r, "bsDate"))).Distinct().Count();
+                    // The present days: the student's days with an in time.
                     var presentDays = kept.Where(r => Store.Text(Field(r, "studentId")) == Store.Text(Field(row, "studentId")) && !Store.IsBlank(Store.Text(Field(r, "inTime"))))
                         .Select(r => Store.Text(Field(r, "bsDate"))).Distinct().Count();
                     (row["schoolDays"], row["presentDays"]) = (schoolDays, presentDays);
@@ -199,7 +200,7 @@ public partial class Api(RouteTable routes, Store store)
         var same = ids.ToDictionary(n => n, n => Store.Text(Field(row, n)) ?? "");
         foreach (var (name, value) in Store.Filter(kept, key, same, out _).LastOrDefault(r => Store.Text(Field(r, "studentId")) == id) ?? [])
         {
-            row.Remove(row.Select(p => p.Key).FirstOrDefault(n => n.Equals(name, StringComparison.OrdinalIgnoreCase)) ?? name);
+            row.Remove(Store.Key(row, name) ?? name);
             row[name] = value?.DeepClone();
         }
         return row;
@@ -225,6 +226,10 @@ public partial class Api(RouteTable routes, Store store)
     }
 
     private const string Students = "scomsinfo/studentinfoes/studentinfo";
+
+    /// <summary>Whether a Nepali date (yyyy/MM/dd, ordered as text) lies within the range.</summary>
+    private static bool Within(string? day, string? from, string? to) =>
+        day is not null && string.CompareOrdinal(day, from) >= 0 && string.CompareOrdinal(day, to) <= 0;
 
     private JsonNode? Get(Route route, Dictionary<string, string> filters)
     {
@@ -267,7 +272,7 @@ public partial class Api(RouteTable routes, Store store)
             foreach (var item in items)
             {
                 // The server records the day an item that carries a save date was saved.
-                if (item.Select(p => p.Key).FirstOrDefault(n => n.Equals("saveDate", StringComparison.OrdinalIgnoreCase)) is { } saveDate
+                if (Store.Key(item, "saveDate") is { } saveDate
                     && Store.IsBlank(Store.Text(item[saveDate]))) item[saveDate] = NepDate.NepaliDate.Now.ToString();
                 saved.Add(store.Put(route.Key, (JsonObject)item.DeepClone()));
             }
@@ -279,7 +284,7 @@ public partial class Api(RouteTable routes, Store store)
                 {
                     var idName = Store.IdName(item, route.Key);
                     foreach (var (k, v) in values)
-                        if (item.Select(p => p.Key).FirstOrDefault(n => n.Equals(k, StringComparison.OrdinalIgnoreCase)) is { } name && name != idName)
+                        if (Store.Key(item, k) is { } name && name != idName)
                             item[name] = v;
                     saved.Add(item);
                 }
@@ -396,6 +401,5 @@ public partial class Api(RouteTable routes, Store store)
         }
     }
 
-    private static JsonNode? Field(JsonObject item, string name) =>
-        item.FirstOrDefault(p => p.Key.Equals(name, StringComparison.OrdinalIgnoreCase)).Value;
+    private static JsonNode? Field(JsonObject item, string name) => Store.Key(item, name) is { } key ? item[key] : null;
 }

@@ -123,6 +123,10 @@ public class Store
         }
     }
 
+    /// <summary>The item's name of a field, matched without regard to case.</summary>
+    public static string? Key(JsonObject item, string name) =>
+        item.Select(p => p.Key).FirstOrDefault(n => n.Equals(name, StringComparison.OrdinalIgnoreCase));
+
     /// <summary>
     /// Items whose fields match the filters. A filter applies to the items having a field of its name
     /// ("id" also names the item's id); blank values filter nothing. Returns how many filters applied.
@@ -133,7 +137,7 @@ public class Store
         var result = items.Where(item => filters.All(f =>
         {
             if (IsBlank(f.Value)) return true;
-            var name = item.Select(p => p.Key).FirstOrDefault(n => n.Equals(f.Key, StringComparison.OrdinalIgnoreCase))
+            var name = Key(item, f.Key)
                 ?? (f.Key.Equals("id", StringComparison.OrdinalIgnoreCase) ? IdName(item, key) : null);
             if (name is null || !item.ContainsKey(name)) return true;
             hits++;

@@ -25,6 +25,7 @@ public class AppPageTests : SignedInScreenTest
     {
         Services.AddScoped<SetTitleState>();
         Services.AddScoped<MenuSearchState>();
+        Services.AddScoped<Allevik.Scoms.Shared.Interface.IHttpClientHelper>(s => new StandInClients(s.GetRequiredService<HttpClient>()));
         ScomsConfig.ColorPalette ??= new ColorPalette();
         ScomsConfig.DevTenantId ??= Guid.Empty.ToString();
         ScomsConfig.OfficeId = 1;
@@ -102,7 +103,6 @@ public class AppPageTests : SignedInScreenTest
     public async Task StaffMenuOpensTheScreenItNames(string key, string request)
     {
         await SignInAsStaffAsync();
-        Services.AddScoped<Allevik.Scoms.Shared.Interface.IHttpClientHelper>(s => new StandInClients(s.GetRequiredService<HttpClient>()));
         var subMenu = SubMenuId("hr", "staffProfile", key);
 
         var cut = Render<SubMenuDetailsForStaff>(p => p.Add(x => x.SubMenuId, subMenu.ToString()));
@@ -121,7 +121,6 @@ public class AppPageTests : SignedInScreenTest
     public async Task StudentMenuOpensTheScreenItNamesThroughTheSelector(string key, Type screen)
     {
         await SignInAsStaffAsync();
-        Services.AddScoped<Allevik.Scoms.Shared.Interface.IHttpClientHelper>(s => new StandInClients(s.GetRequiredService<HttpClient>()));
         var subMenu = SubMenuId("students", "studentProfile", key);
 
         var cut = Render<SubMenuDetails>(p => p.Add(x => x.StudentId, "1").Add(x => x.SubMenuId, subMenu.ToString()).Add(x => x.OfficeId, "1"));

@@ -27,6 +27,8 @@ public abstract class SignedInScreenTest : BunitContext
     protected JsonObject Login = [];
     /// <summary>Method and path with query of each request the screen sent.</summary>
     protected readonly List<string> Sent = [];
+    /// <summary>Set by a test: answers arrive later, off the renderer's thread, as over a network on a device.</summary>
+    protected bool AnswerLater { get; set; }
 
     /// <summary>The app's settings as they were before the test, put back after it.</summary>
     private readonly Dictionary<PropertyInfo, object?> settings = typeof(ScomsConfig).GetProperties(BindingFlags.Public | BindingFlags.Static)
@@ -52,7 +54,7 @@ public abstract class SignedInScreenTest : BunitContext
         Services.AddScoped<BarCodeService>();
         Services.AddScoped<CYRODEX.Shared.ExcelService.IExcelFileManager, CYRODEX.Shared.ExcelService.ExcelFileManager>();
         Services.AddScoped<CYRODEX.UI.Components.Interface.IToastService>(_ => Toasts);
-        Services.AddScoped(_ => Api.CreateDefaultClient(new Recorder(Sent)));
+        Services.AddScoped(_ => Api.CreateDefaultClient(new Recorder(Sent, () => AnswerLater)));
         Services.AddScoped<AuthenticationStateProvider, AuthStateProvider>();
         foreach (var type in typeof(StudentOnBoardingClient).Assembly.GetTypes().Where(t => t is { IsClass: true, IsAbstract: false, Namespace: not null } && t.Namespace.StartsWith("CYRODEX.Client.Services")))
             foreach (var contract in type.GetInterfaces().Where(i => i.Namespace?.StartsWith("CYRODEX.Client.Interface") == true))
@@ -88,11 +90,16 @@ public abstract class SignedInScreenTest : BunitContext
         foreach (var (setting, value) in settings) setting.SetValue(null, value);
     }
 
-    private sealed class Recorder(List<string> sent) : DelegatingHandler
+    private sealed class Recorder(List<string> sent, Func<bool> later) : DelegatingHandler
     {
         protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {
             lock (sent) sent.Add($"{request.Method} {Uri.UnescapeDataString(request.RequestUri!.PathAndQuery)}");
+            if (later()) return Task.Run(async () =>
+            {
+                await Task.Delay(20, cancellationToken);
+                return await base.SendAsync(request, cancellationToken);
+            }, cancellationToken);
             // Answered before returning, so the screens' ConfigureAwait(false) continuations stay on the renderer's thread.
             var response = Task.Run(async () =>
             {

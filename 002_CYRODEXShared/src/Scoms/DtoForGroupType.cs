@@ -4,7 +4,7 @@ public class DtoForGroupType
 {
     public short GroupID { get; set; }
     public string GroupType { get; set; }
-    public int ClassID { get; set; }
+    public short ClassID { get; set; }
     public int OfficeId { get; set; }
     public bool IsActive { get; set; }
 }

@@ -1,6 +1,8 @@
 using System.Net.Http.Json;
 using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Services;
+using Allevik.Scoms.Shared.Components.Calendar;
+using Allevik.Scoms.Shared.Components.Checkbox;
 using Allevik.Scoms.Examination.Components.AttendanceEntry;
 using Allevik.Scoms.Examination.Components.EvaluationEntry;
 using Allevik.Scoms.Examination.Components.EvaluationReports;
@@ -80,6 +82,7 @@ public class ExaminationScreenTests : SignedInScreenTest
     [Theory]
     [InlineData(typeof(BatchComponent), "POST /general/api/1/batch/submit", "New batch added successfully")]
     [InlineData(typeof(HouseListComponent), "POST /general/api/1/Houses/submithouse", "New house added successfully")]
+    [InlineData(typeof(GroupTypesComponent), "POST /general/api/1/Groups/submitgroup", "New group type added successfully")]
     public async Task SetupPanelsSaveOnlyOnceTheNameIsGiven(Type screen, string request, string message)
     {
         var cut = await OpenAsync(screen);
@@ -92,6 +95,25 @@ public class ExaminationScreenTests : SignedInScreenTest
         cut.WaitForAssertion(() => Assert.Contains(message, Toasts.Successes));
         Assert.Contains(request, Sent);
         cut.WaitForAssertion(() => Assert.Contains("Everest", cut.Markup));
+    }
+
+    [Fact]
+    public async Task ExaminationSetupIsAddedForTheExamTypeShown()
+    {
+        ScomsConfig.UserYear = ScomsConfig.OfficeId = 1;
+        var cut = await OpenAsync(typeof(ExaminationSetupComponent));
+        cut.WaitForAssertion(() => cut.Find("button.btn-add").Click());
+
+        cut.WaitForAssertion(() => Assert.Contains("Add Exam Setup", cut.Markup));
+        var dates = cut.FindComponents<DatePickerComponent>();
+        foreach (var (picker, date) in dates.Zip(["2082/05/01", "2082/05/10", "2082/05/20"]))
+            await picker.InvokeAsync(() => picker.Instance.OnSelect.InvokeAsync(date));
+        var allClasses = cut.FindComponents<ScomsCheckbox>().Single(c => c.Instance.Label == "All Classes");
+        await allClasses.InvokeAsync(() => allClasses.Instance.CheckedChanged.InvokeAsync(true));
+        cut.FindAll("button").Single(b => b.TextContent.Trim() == "Add").Click();
+
+        cut.WaitForAssertion(() => Assert.Contains("Examination setup submitted successfully", Toasts.Successes));
+        cut.WaitForAssertion(() => Assert.Contains("2082/05/20", cut.Markup));
     }
 
     [Theory]

@@ -6,7 +6,7 @@ public class DtoForExaminationSetup
     public string ReviewEndDate { get; set; }
     public string PublishedDate { get; set; }
     public bool IsActive { get; set; }
-    public int ExamTypeId { get; set; }
+    public short ExamTypeId { get; set; }
     public int ClassId { get; set; }
     public int Id { get; set; }
     public List<int> ClassIds { get; set; }

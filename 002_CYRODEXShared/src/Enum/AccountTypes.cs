@@ -2,7 +2,7 @@ namespace CYRODEX.Shared.Enum
 {
     public enum AccountTypes
     {
-        Saving,
-        Current
+        Saving = 1,
+        Current = 2
     }
 }

@@ -278,6 +278,29 @@ public class AccountingScreenTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task ASavingBankIsSaved()
+    {
+        await SignInAsync();
+        var cut = Open(typeof(BanksComponent));
+        cut.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith("GET /accounting/api/1/Banks/banks")));
+        cut.Find("button.btn-add").Click();
+        cut.WaitForAssertion(() => cut.Find("input[placeholder='Bank Category']").Click());
+        cut.FindAll("li.dropdown-li").Single(li => li.TextContent.Trim() == "Commercial Banks").Click();
+        cut.Find("input[placeholder='Account Type']").Click();
+        cut.FindAll("li.dropdown-li").Single(li => li.TextContent.Trim() == "Saving").Click();
+        foreach (var (label, value) in new[] { ("Bank Name", "Nabil Bank"), ("Account No.", "0101"), ("Address", "Kathmandu") })
+            await Set(cut.FindComponents<ScomsTextBox>().Single(b => b.Instance.Label == label), b => b.ValueChanged, value);
+
+        var save = cut.FindAll("button").Single(b => b.TextContent.Trim() == "Save");
+        Assert.False(save.HasAttribute("disabled"));
+        save.Click();
+
+        cut.WaitForAssertion(() => Assert.Contains("Bank added successfully", Toasts.Successes));
+        var banks = await Api.CreateClient().GetFromJsonAsync<List<BankInfoDto>>("accounting/api/1/Banks/banks");
+        Assert.Equal((short)AccountTypes.Saving, banks!.Single(b => b.BankName == "Nabil Bank").AcTypeId);
+    }
+
+    [Fact]
     public async Task VendorProfileAndTransactionsLoadTheVendor()
     {
         await SignInAsync();

@@ -116,6 +116,28 @@ public class ExaminationScreenTests : SignedInScreenTest
         cut.WaitForAssertion(() => Assert.Contains("2082/05/20", cut.Markup));
     }
 
+    [Fact]
+    public async Task EvaluationClassSetupListsAndSavesTheEvaluationsByName()
+    {
+        ScomsConfig.UserYear = ScomsConfig.OfficeId = 1;
+        ScomsConfig.OfficeApplicationsPermissions[0].ApplicationMenus[0].ApplicationSubMenus[0].Actions.Add(
+            new DtoForActions { Title = "Submit", Function = "OnEvaluationSubmit", ButtonClass = "btn-submit" });
+        var cut = await OpenAsync(typeof(EvaluationClassSetupComponent));
+        cut.WaitForAssertion(() => cut.Find("input[placeholder='Exam Types']").Click());
+        cut.FindAll("li.dropdown-li").First(li => li.TextContent.Contains("Final Examination")).Click();
+        cut.WaitForAssertion(() => Assert.Contains("Project Work", cut.Markup));
+
+        cut.FindAll("tbody input[type=number]")[1].Input("25");
+        cut.Find("button.btn-submit").Click();
+        cut.FindAll("button").First(b => b.TextContent.Trim() == "Yes").Click();
+
+        cut.WaitForAssertion(() => Assert.Contains("Evaluation entries submitted successfully", Toasts.Successes));
+        cut.WaitForAssertion(() => Assert.Equal(2, Sent.Count(s => s.StartsWith("GET /examination/api/1/EvaluationSubject/getevaluationsubjectclas/getevaluationsubjectclass?examTypeId=2"))));
+        var rows = cut.FindComponent<EvaluationClassSetupComponent>().Instance.Evaluations!;
+        Assert.Equal([("Class Test", 10m), ("Project Work", 25m)], rows.Select(r => (r.EvaluationName, r.FullMark)));
+        Assert.Contains("Project Work", cut.Markup);
+    }
+
     [Theory]
     [InlineData(typeof(SchoolAttendanceComponent), "Mark entry examination setup is incomplete")]
     [InlineData(typeof(EvaluationEntryComponent), "Mark entry examination setup is incomplete")]

@@ -201,7 +201,7 @@ namespace Allevik.Scoms.Inventory.Components.Issue
 
                 // The dialog closes only after a successful save and PDF generation; any exception
                 // leaves it open with the entered lines intact.
-                await CloseDialog.InvokeAsync(true).ConfigureAwait(false);
+                await InvokeAsync(() => CloseDialog.InvokeAsync(true)).ConfigureAwait(false);
             }
             catch (HttpRequestException ex)
             {

@@ -379,7 +379,7 @@ public class CreatePurchaseComponent:ComponentBase
 
             // The dialog is closed before the voucher PDF is made, so the parent sees success even
             // if the PDF export fails afterwards.
-            await CloseDialog.InvokeAsync(true).ConfigureAwait(false);
+            await InvokeAsync(() => CloseDialog.InvokeAsync(true)).ConfigureAwait(false);
 
             // The export uses the voucher id returned by the server, not MasterId.
             await VoucherExportToPdfAsync(response.Values.VoucherId).ConfigureAwait(false);

@@ -146,7 +146,7 @@ namespace Allevik.Scoms.Inventory.Components.Purchase
                 // The voucher preview runs before the dialog closes. Its own errors are caught
                 // inside it, so a failed preview still closes the dialog as successful.
                 await VoucherExportToPdfAsync(response.Values.VoucherId).ConfigureAwait(false);
-                await CloseDialog.InvokeAsync(true).ConfigureAwait(false);
+                await InvokeAsync(() => CloseDialog.InvokeAsync(true)).ConfigureAwait(false);
             }
             catch (HttpRequestException ex)
             {

@@ -303,7 +303,7 @@ public partial class SalesEntryComponent : ComponentBase
                 ToastService.ShowSuccess("Sales submitted successfully");
                 // The dialog is closed before the invoice PDF is generated, and the confirmation
                 // callback then shows the print prompt for the new id.
-                await CloseDialog.InvokeAsync(true).ConfigureAwait(false);
+                await InvokeAsync(() => CloseDialog.InvokeAsync(true)).ConfigureAwait(false);
                 await PrintSalesAsync(response.Id).ConfigureAwait(false);
                 arrangedSalesDetails = null;
                 response = null;  

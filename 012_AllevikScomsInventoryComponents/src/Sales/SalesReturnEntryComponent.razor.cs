@@ -159,7 +159,7 @@ public class SalesReturnEntryComponent : ComponentBase
             await VoucherExportToPdfAsync(response.Values.VoucherId).ConfigureAwait(false);
 
 
-            await CloseDialog.InvokeAsync(true).ConfigureAwait(false);
+            await InvokeAsync(() => CloseDialog.InvokeAsync(true)).ConfigureAwait(false);
         }
         catch (HttpRequestException httpRequestException)
         {

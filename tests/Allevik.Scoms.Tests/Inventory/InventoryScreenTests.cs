@@ -34,7 +34,8 @@ public class InventoryScreenTests : SignedInScreenTest
                 Application = new ApplicationDto { Url = "/inventory", Key = "inventory" },
                 ApplicationMenus = [new DtoForMainMenus { Url = "/setup", Key = "setup", IsActive = true, ShowInNavMenu = true,
                     ApplicationSubMenus = [new DtoForSubMenus { SubMenuId = SubMenuId, IsActive = true,
-                        Actions = [new DtoForActions { Title = "Add", Function = "OnAddBtnClickedAsync", ButtonClass = "btn-add" }],
+                        Actions = [new DtoForActions { Title = "Add", Function = "OnAddBtnClickedAsync", ButtonClass = "btn-add" },
+                            new DtoForActions { Title = "New", Function = "OnAddBtnClicked", ButtonClass = "btn-new" }],
                         OperationPermissions = [PermissionType.Read, PermissionType.Update] }] }]
             }
         ];
@@ -238,5 +239,28 @@ public class InventoryScreenTests : SignedInScreenTest
         cut.WaitForAssertion(() => Assert.Contains("Purchase submitted successfully", Toasts.Successes));
         var saved = await Api.CreateClient().GetFromJsonAsync<List<DtoForPurchaseMaster>>("pos/api/1/Purchase/getpurchasemasters");
         Assert.Contains(saved!, x => x.AccountId == 5 && x.NetAmount == 1067 && x.Tax == 117 && x.PurchaseBillNo == "B-12");
+    }
+
+    [Fact]
+    public async Task APurchaseSavedFromPurchasesClosesItsDialogAndIsListedWhenTheAnswerComesLater()
+    {
+        AnswerLater = true;
+        await SignInAsync("admin", "Admin@123");
+        await SeedAsync("accounting/api/1/Customers/submitcustomer", new { AccountId = 5, Name = "Sita Traders", Type = "4" });
+        await SeedAsync("pos/api/1/Item/submititem", new DtoForItems { ItemsId = 9, ItemsName = "Chalk", PurchaseRate = 200 });
+
+        var cut = Open(typeof(PurchaseComponent));
+        cut.WaitForAssertion(() => cut.Find("button.btn-new").Click());
+        await PickAsync(cut, "Chalk");
+        cut.WaitForAssertion(() => cut.Find("input[placeholder='Supplier']").Click());
+        cut.WaitForAssertion(() => cut.FindAll("li.dropdown-li").Single(li => li.TextContent.Contains("Sita Traders")).Click());
+        cut.Find("input[placeholder='Purchase Bill No'], textarea[placeholder='Purchase Bill No']").Input("B-12");
+        cut.Find("input[placeholder='Remarks'], textarea[placeholder='Remarks']").Input("Stationery");
+        cut.Find("button.btn-primary:not(.scoms-button)").Click();
+
+        cut.WaitForAssertion(() => Assert.Contains("Purchase submitted successfully", Toasts.Successes));
+        cut.WaitForAssertion(() => Assert.DoesNotContain("Create Purchase", cut.Markup));
+        cut.WaitForAssertion(() => Assert.Single(cut.FindAll("tr"), r => r.TextContent.Contains("B-12")));
+        Assert.Empty(Toasts.Errors);
     }
 }

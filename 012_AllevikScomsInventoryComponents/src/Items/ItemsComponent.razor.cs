@@ -94,7 +94,7 @@ public class ItemsComponent : ComponentBase
 
                 SubMenu = MenuService.GetSubMenu("/" + ApplicationUrl, "/" + MenuUrl, SubMenuId);
                 // The page size comes from the browser-side calculatePageSize function.
-                PageSize = await JsRuntime.InvokeAsync<int>("calculatePageSize").ConfigureAwait(false);
+                ItemsFilter.PageSize = await JsRuntime.InvokeAsync<int>("calculatePageSize").ConfigureAwait(false);
                 // The two requests run in parallel. Awaiting Task.WhenAll first means the later
                 // .Result reads never block. If either request faults, the Exception catches below
                 // handle it.

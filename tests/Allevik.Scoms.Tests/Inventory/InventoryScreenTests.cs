@@ -263,4 +263,16 @@ public class InventoryScreenTests : SignedInScreenTest
         cut.WaitForAssertion(() => Assert.Single(cut.FindAll("tr"), r => r.TextContent.Contains("B-12")));
         Assert.Empty(Toasts.Errors);
     }
+
+    [Fact]
+    public async Task ItemsListTheSavedItemsOnEveryVisit()
+    {
+        await SignInAsync("admin", "Admin@123");
+        await SeedAsync("pos/api/1/Item/submititem", new DtoForItems { ItemsId = 9, ItemsName = "Chalk" });
+
+        var cut = Open(typeof(ItemsComponent));
+
+        cut.WaitForAssertion(() => Assert.Single(cut.FindAll("tr"), r => r.TextContent.Contains("Chalk")));
+        Assert.Empty(Toasts.Errors);
+    }
 }

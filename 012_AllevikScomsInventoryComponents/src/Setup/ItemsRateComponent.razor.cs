@@ -67,6 +67,7 @@ public partial class ItemsRateComponent : ComponentBase
             SubMenu = MenuService.GetSubMenu($"/{ApplicationUrl}", $"/{MenuUrl}", SubMenuId);
             AuthResponse = await LocalStorageService.GetItemAsync<DtosForOrgnAuthResponse>("orgnInfo").ConfigureAwait(false);
             PageSize = await JsInteropService.GetDynamicPageSize().ConfigureAwait(false);
+            Items = await ItemClient.GetItemsAsync(new ItemsFilter() { OfficeId = ScomsConfig.VOfficeId }).ConfigureAwait(false);
 
             await RefreshItemsRatesAsync().ConfigureAwait(continueOnCapturedContext: false);
         }

@@ -275,4 +275,23 @@ public class InventoryScreenTests : SignedInScreenTest
         cut.WaitForAssertion(() => Assert.Single(cut.FindAll("tr"), r => r.TextContent.Contains("Chalk")));
         Assert.Empty(Toasts.Errors);
     }
+
+    [Fact]
+    public async Task RatesOfferTheSavedItemsAndSaveARateForTheOneChosen()
+    {
+        await SignInAsync("admin", "Admin@123");
+        await SeedAsync("pos/api/1/Item/submititem", new DtoForItems { ItemsId = 9, ItemsName = "Chalk" });
+
+        var cut = Open(typeof(ItemsRateComponent));
+        cut.WaitForAssertion(() => cut.Find("button.btn-add").Click());
+        cut.WaitForAssertion(() => cut.Find("input[placeholder='Item']").Click());
+        cut.WaitForAssertion(() => cut.FindAll("li.dropdown-li").Single(li => li.TextContent.Contains("Chalk")).Click());
+        cut.Find("input[placeholder='Purchase Rate']").Input("40");
+        cut.Find("input[placeholder='Sales Rate']").Input("50");
+        cut.Find("button.btn-primary").Click();
+
+        cut.WaitForAssertion(() => Assert.Contains("Items rate submitted successfully", Toasts.Successes));
+        var saved = await Api.CreateClient().GetFromJsonAsync<List<DtoForItemsRate>>("pos/api/1/ItemsRate/getrates");
+        Assert.Contains(saved!, x => x.ItemsId == 9 && x.PurchaseRate == 40 && x.SalesRate == 50);
+    }
 }

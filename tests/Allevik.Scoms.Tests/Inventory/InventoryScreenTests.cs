@@ -106,6 +106,19 @@ public class InventoryScreenTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task StockReloadsForTheRangeAppliedInItsDatePicker()
+    {
+        await SignInAsync("admin", "Admin@123");
+        var cut = Open(typeof(StockComponent));
+
+        cut.WaitForAssertion(() => cut.Find(".datepicker input").Click());
+        cut.FindAll("button").Single(b => b.TextContent.Trim() == "Apply").Click();
+
+        cut.WaitForAssertion(() => Assert.Equal(2, Sent.Count(s => s.StartsWith("GET /pos/api/1/Stock/getstockssummary?startDate="))));
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
     public async Task IssueTotalsQuantityTimesPurchaseRateAndSavesToTheDepartment()
     {
         await SignInAsync("admin", "Admin@123");

@@ -73,7 +73,8 @@ function onOutsideClick(dotnet, method, selector) {
     });
 }
 window.registerDropdownComponent = dotnet => onOutsideClick(dotnet, 'HideDropdown', '.dropdownContainer, [id="input_focus_move"], .clear-icon');
-window.registerMultiDropdownComponent = dotnet => onOutsideClick(dotnet, 'HideDropdown', '.multiDropdownContainer, [id="input_focus_move"]');
+// The "+" toggle (a round span holding the plus icon) opens the list, so its click is no outside click.
+window.registerMultiDropdownComponent = dotnet => onOutsideClick(dotnet, 'HideDropdown', '.multiDropdownContainer, [id="input_focus_move"], .rounded-circle:has(> .fa-plus)');
 window.registerDatePickerComponent = dotnet => onOutsideClick(dotnet, 'HideCalendar', '.datepicker-container, .input-group');
 window.registerDateRangePickerComponent = dotnet => onOutsideClick(dotnet, 'CancelDateRange', '.date-range-picker-container, .input-group');
 window.registerDateComponent = window.registerDatePickerComponent;

@@ -295,10 +295,11 @@ function toLines(value, indent = '') {
     if (typeof value === 'object') return Object.entries(value).flatMap(([k, v]) => v !== null && typeof v === 'object' ? [indent + k + ':', ...toLines(v, indent + '  ')] : [`${indent}${k}: ${v ?? ''}`]);
     return String(value).split('\n').map(l => indent + l);
 }
-// Table exports: columns are a list of names or a { key: header } map; data rows are objects.
+// Table exports: columns are a list of headings, paired with each row's values by position (the callers
+// build rows in the columns' order), or a { key: header } map whose keys name the rows' fields.
 function tableRows(headerDetails, columns, data, totalRow) {
-    const cols = Array.isArray(columns) ? columns.map(c => [c, c]) : Object.entries(columns || {});
-    const cell = (row, key) => { if (!row) return ''; const k = Object.keys(row).find(x => x.toLowerCase() === String(key).toLowerCase()); const v = k ? row[k] : ''; return v == null ? '' : typeof v === 'object' ? JSON.stringify(v) : v; };
+    const byPosition = Array.isArray(columns), cols = byPosition ? columns.map((c, i) => [i, c]) : Object.entries(columns || {});
+    const cell = (row, key) => { if (!row) return ''; const k = byPosition ? Object.keys(row)[key] : Object.keys(row).find(x => x.toLowerCase() === String(key).toLowerCase()); const v = k != null ? row[k] : ''; return v == null ? '' : typeof v === 'object' ? JSON.stringify(v) : v; };
     const head = Array.isArray(headerDetails) ? headerDetails.map(r => [].concat(r).join(' ')) : Object.entries(headerDetails || {}).map(([k, v]) => `${k}: ${v ?? ''}`);
     return { head, header: cols.map(c => c[1]), rows: (data || []).map(r => cols.map(c => cell(r, c[0]))), total: totalRow ? cols.map(c => cell(totalRow, c[0])) : null };
 }
@@ -390,7 +391,7 @@ window.receiveScreenShare = () => { if (sharedStream) showStream(); };
 function linesExcel(fileName, heading, value) {
     const rows = (Array.isArray(value) ? value : [value]).filter(r => r != null);
     const keys = [...new Set(rows.flatMap(r => typeof r === 'object' ? Object.keys(r) : []))];
-    tableExcel(null, keys, rows, null, null, heading[0], heading[1], null, fileName);
+    tableExcel(null, Object.fromEntries(keys.map(k => [k, k])), rows, null, null, heading[0], heading[1], null, fileName);
 }
 window.exportEvaluationReport = (data, subjectKey, fileName, orgName, address) => linesExcel(fileName, [orgName, address], data);
 window.exportMarkLedgerToExcel = (ledgers, subjects, detail, orgName, address, fileName) => linesExcel(fileName, [orgName, address], ledgers?.markLedgers ?? ledgers);

@@ -191,6 +191,49 @@ window.convertImageToBase64 = async url => {
     return await new Promise(resolve => { const r = new FileReader(); r.onload = () => resolve(r.result); r.readAsDataURL(blob); });
 };
 
+// Barcodes (BarCodeService): the value drawn as CODE128 (code set B) or CODE39 bars on a canvas, the text under
+// it when displayValue is set (customText in place of the value), answered as a PNG data URL for an <img>.
+const code128 = ('212222 222122 222221 121223 121322 131222 122213 122312 132212 221213 221312 231212 112232 122132 122231 113222 '
+    + '123122 123221 223211 221132 221231 213212 223112 312131 311222 321122 321221 312212 322112 322211 212123 212321 232121 111323 '
+    + '131123 131321 112313 132113 132311 211313 231113 231311 112133 112331 132131 113123 113321 133121 313121 211331 231131 213113 '
+    + '213311 213131 311123 311321 331121 312113 312311 332111 314111 221411 431111 111224 111422 121124 121421 141122 141221 112214 '
+    + '112412 122114 122411 142112 142211 241211 221114 413111 241112 134111 111242 121142 121241 114212 124112 124211 411212 421112 '
+    + '421211 212141 214121 412121 111143 111341 131141 114113 114311 411113 411311 113141 114131 311141 411131 211412 211214 211232').split(' ');
+const code39 = { '0': '000110100', '1': '100100001', '2': '001100001', '3': '101100000', '4': '000110001', '5': '100110000', '6': '001110000',
+    '7': '000100101', '8': '100100100', '9': '001100100', 'A': '100001001', 'B': '001001001', 'C': '101001000', 'D': '000011001', 'E': '100011000',
+    'F': '001011000', 'G': '000001101', 'H': '100001100', 'I': '001001100', 'J': '000011100', 'K': '100000011', 'L': '001000011', 'M': '101000010',
+    'N': '000010011', 'O': '100010010', 'P': '001010010', 'Q': '000000111', 'R': '100000110', 'S': '001000110', 'T': '000010110', 'U': '110000001',
+    'V': '011000001', 'W': '111000000', 'X': '010010001', 'Y': '110010000', 'Z': '011010000', '-': '010000101', '.': '110000100', ' ': '011000100',
+    '*': '010010100', '$': '010101000', '/': '010100010', '+': '010001010', '%': '000101010' };
+// Module widths of the bars and spaces in turn, starting with a bar.
+function barWidths(value, format) {
+    if (format === 'CODE128') {
+        const codes = [...value].map(c => c.charCodeAt(0) - 32);
+        if (!codes.length || codes.some(c => c < 0 || c > 95)) throw new Error('CODE128 (B) takes printable ASCII only');
+        const check = codes.reduce((sum, c, i) => sum + c * (i + 1), 104) % 103;
+        return [104, ...codes, check].map(c => code128[c]).join('') + '2331112';
+    }
+    if (format === 'CODE39') {
+        const chars = ['*', ...value.toUpperCase(), '*'];
+        if (value.includes('*') || chars.some(c => !code39[c])) throw new Error('CODE39 takes 0-9, A-Z and - . $ / + % space only');
+        return chars.map(c => [...code39[c]].map(w => w === '1' ? 3 : 1).join('')).join('1');
+    }
+    throw new Error('Barcode format not supported: ' + format);
+}
+window.generateBarCode = (value, format, lineColor, width, height, displayValue, customText) => {
+    const widths = [...barWidths(String(value ?? ''), format)].map(Number), module = width || 2, margin = 10;
+    const text = displayValue ? (customText ?? String(value)) : '', canvas = document.createElement('canvas');
+    canvas.width = (widths.reduce((a, b) => a + b, 0) + 20) * module + 2 * margin;
+    canvas.height = (height || 100) + 2 * margin + (text ? 24 : 0);
+    const ctx = canvas.getContext('2d');
+    ctx.fillStyle = '#fff'; ctx.fillRect(0, 0, canvas.width, canvas.height);
+    ctx.fillStyle = lineColor || '#000000';
+    let x = margin + 10 * module;
+    widths.forEach((w, i) => { if (i % 2 === 0) ctx.fillRect(x, margin, w * module, height || 100); x += w * module; });
+    if (text) { ctx.font = '20px monospace'; ctx.textAlign = 'center'; ctx.fillText(text, canvas.width / 2, canvas.height - margin); }
+    return canvas.toDataURL('image/png');
+};
+
 // Comment box: a content-editable div that shows its placeholder while empty.
 window.setPlaceholder = (id, placeholder) => { const e = document.getElementById(id); if (e && !e.innerText.trim()) { e.innerText = placeholder; e.classList.add('placeholder-text'); } };
 window.removePlaceholder = (id, placeholder) => { const e = document.getElementById(id); if (e && e.innerText === placeholder) { e.innerText = ''; e.classList.remove('placeholder-text'); } };

@@ -1,5 +1,6 @@
 using System.Net.Http.Json;
 using System.Reflection;
+using System.Text.Json;
 using Allevik.Mobile.Shared.XamlPages.Scanner;
 using Allevik.Scoms.Mobile.Components.Component;
 using Allevik.Scoms.Mobile.Components.Pages;
@@ -34,10 +35,10 @@ public class AppPageTests : SignedInScreenTest
         ScomsMobileConfig.MobileUserType = MobileUserType.Staff;
     }
 
-    private async Task SignInAsStaffAsync()
+    // The admin is a staff member with every application: the teacher of the seed has no students menus.
+    private async Task SignInAsStaffAsync(string user = "admin", string password = "Admin@123")
     {
-        // The admin is a staff member with every application: the teacher of the seed has no students menus.
-        await SignInAsync("admin", "Admin@123");
+        await SignInAsync(user, password);
         Store("officeId", 1);
         Store("officeDetails", new { OfficeId = 1, TypeId = 1, Name = "Main Campus" });
         ScomsConfig.OfficeApplicationsPermissions = await Api.CreateClient().GetFromJsonAsync<List<OfficeApplicationsPermission>>(
@@ -45,6 +46,18 @@ public class AppPageTests : SignedInScreenTest
     }
 
     private Guid SubMenuId(string app, string menu, string key) => MenuService.GetSubMenuIdFromKey(app, menu, key);
+
+    /// <summary>The app's own start (MauiProgram), which fills ScomsConfig from the embedded settings; the device's app
+    /// name and network answered as the host stand-in answers them.</summary>
+    private static IServiceCollection StartApp()
+    {
+        foreach (var (essentials, device) in new[] { (typeof(Microsoft.Maui.ApplicationModel.AppInfo), (object)DispatchProxy.Create<Microsoft.Maui.ApplicationModel.IAppInfo, Device>()),
+                     (typeof(Microsoft.Maui.Networking.Connectivity), DispatchProxy.Create<Microsoft.Maui.Networking.IConnectivity, Device>()) })
+            essentials.GetMethod("SetCurrent", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, [device]);
+        var builder = Microsoft.Extensions.Hosting.Host.CreateApplicationBuilder();
+        Allevik.Scoms.Mobile.MauiProgram.ConfigureServices(builder);
+        return builder.Services;
+    }
 
     [Fact]
     public async Task ProfileCardsOpenTheirPages()
@@ -112,6 +125,63 @@ public class AppPageTests : SignedInScreenTest
         Assert.Empty(Toasts.Errors);
     }
 
+    // The embedded settings hold what the screens read: a purchase's currency, a term's school days, the SMS gateway.
+    [Fact]
+    public async Task BookPurchaseStartsInTheFirstCurrencyOfTheSettings()
+    {
+        StartApp();
+        await SignInAsStaffAsync();
+        var cut = Render<DynamicComponent>(p => p.Add(x => x.Type, typeof(Allevik.Scoms.Library.Components.Books.BooksComponent)).Add(x => x.Parameters,
+            new Dictionary<string, object> { ["SubMenuId"] = SubMenuId("hr", "staffProfile", "books"), ["ApplicationUrl"] = "hr", ["MenuUrl"] = "staffprofile" }));
+
+        cut.WaitForAssertion(() => cut.Find("i.fa-chevron-right").ParentElement!.Click());
+        cut.WaitForAssertion(() => cut.FindAll("button").First(b => b.TextContent.Trim() == "Add Purchase").Click());
+
+        cut.WaitForAssertion(() => Assert.Equal("Rs.", cut.FindComponent<Allevik.Scoms.Library.Components.Books.BooksComponent>().Instance.BookDetail?.CurSymbol));
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
+    public async Task ExamAttendanceTakesATermsSchoolDays()
+    {
+        StartApp();
+        await SignInAsStaffAsync("teacher", "Teacher@123");
+        var cut = Render<ExamAttendance>(p => p.Add(x => x.ApplicationUrl, "academic").Add(x => x.MainMenuUrl, "submitdata")
+            .Add(x => x.SubMenuId, SubMenuId("academic", "submitData", "examAttendanceEntry").ToString()));
+        cut.WaitForAssertion(() => Assert.Contains("Sita Parent", cut.Markup));
+
+        cut.Find("input[placeholder='School Days']").Change("80");
+        cut.Find("input[placeholder='School Days']").KeyUp("Enter");
+
+        var screen = cut.FindComponent<Allevik.Scoms.Examination.Components.AttendanceEntry.SchoolAttendanceComponent>().Instance;
+        cut.WaitForAssertion(() => Assert.Equal(80, screen.AttendanceList.Single().SchoolDays));
+        Assert.DoesNotContain(Toasts.Errors, e => e.StartsWith("School days"));
+    }
+
+    [Fact]
+    public async Task SmsGoesToTheGatewayOfTheSettings()
+    {
+        StartApp();
+        await SignInAsStaffAsync();
+        var asked = new List<Uri>();
+        var sms = new SmsService(new HttpClient(new Gateway(asked)), Services.GetRequiredService<Blazored.LocalStorage.ILocalStorageService>(),
+            Services.GetRequiredService<CYRODEX.Client.Interface.Auth.IClientService>());
+
+        await sms.SendSmsAsync(["9800000003"], "School opens at ten.");
+        await sms.SmsCreditCheckAsync();
+
+        Assert.Equal(["http://127.0.0.1:5070/v3/send/", "http://127.0.0.1:5070/v1/credit"], asked.Select(u => u.ToString()));
+    }
+
+    private sealed class Gateway(List<Uri> asked) : HttpMessageHandler
+    {
+        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+        {
+            asked.Add(request.RequestUri!);
+            return Task.FromResult(new HttpResponseMessage(System.Net.HttpStatusCode.OK) { Content = JsonContent.Create(new { }) });
+        }
+    }
+
     // The selector hands each student screen the parameters it names; a name the screen lacks stops the page.
     [Theory]
     [InlineData("homework", typeof(Allevik.Scoms.Students.Components.StudentProfile.StudentHomeworkComponent))]
@@ -163,13 +233,7 @@ public class AppPageTests : SignedInScreenTest
     [Fact]
     public async Task EveryScreenOfTheMenusResolvesAndHasItsServicesRegistered()
     {
-        // MauiProgram reads the device's app name and network: answered here as the host stand-in answers them.
-        foreach (var (essentials, device) in new[] { (typeof(Microsoft.Maui.ApplicationModel.AppInfo), (object)DispatchProxy.Create<Microsoft.Maui.ApplicationModel.IAppInfo, Device>()),
-                     (typeof(Microsoft.Maui.Networking.Connectivity), DispatchProxy.Create<Microsoft.Maui.Networking.IConnectivity, Device>()) })
-            essentials.GetMethod("SetCurrent", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, [device]);
-        var builder = Microsoft.Extensions.Hosting.Host.CreateApplicationBuilder();
-        Allevik.Scoms.Mobile.MauiProgram.ConfigureServices(builder);
-        var registered = builder.Services.Select(d => d.ServiceType).ToHashSet();
+        var registered = StartApp().Select(d => d.ServiceType).ToHashSet();
         var resolve = typeof(SubMenuSelectorOfStaffComponent).GetMethod("ResolveType", BindingFlags.NonPublic | BindingFlags.Static)!;
         var menus = await Api.CreateClient().GetFromJsonAsync<List<OfficeApplicationsPermission>>("authorization/api/1/Permissions/userpermissions?officeId=1");
 

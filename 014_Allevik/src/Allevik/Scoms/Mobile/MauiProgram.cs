@@ -230,6 +230,8 @@ public static class MauiProgram
 		ScomsConfig.DefaultLng = builder.Configuration.GetValue<double>("DefaultLng");
 
 		ScomsConfig.ImageExtensions = builder.Configuration.GetSection("ImageExtensions").Get<List<string>>();
+		ScomsConfig.CurrencySymbols = builder.Configuration.GetSection("CurrencySymbols").Get<List<string>>();
+		ScomsConfig.SmsBaseUrl = builder.Configuration.GetSection("SmsBaseUrl").Get<string>();
 		ScomsConfig.TenantIdsToAllowAlphaNumericPanNo = builder.Configuration.GetSection("TenantIdsToAllowAlphaNumericPanNo").Get<List<string>>();
 		ScomsConfig.ManageHead = builder.Configuration.GetSection("ManageHead").Get<ManageHead>();
 		ScomsConfig.CashAcId = builder.Configuration.GetValue<int>("CashAcId");

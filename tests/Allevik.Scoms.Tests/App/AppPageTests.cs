@@ -125,6 +125,25 @@ public class AppPageTests : SignedInScreenTest
         Assert.Empty(Toasts.Errors);
     }
 
+    [Fact]
+    public async Task OrganisationAdminGetsTheOperationsTheScreensCheck()
+    {
+        await SignInAsStaffAsync();
+        ScomsConfig.CurrentProductId = Guid.Empty.ToString();
+        var layout = new Allevik.Scoms.Mobile.Components.Layout.MainLayout
+        {
+            Roles = ["Orgn Admin"], AuthResponse = Login.Deserialize<DtosForOrgnAuthResponse>(JsonSerializerOptions.Web),
+            ProductClient = Services.GetRequiredService<CYRODEX.Client.Interface.Auth.IProductClient>(), NavigationManager = Services.GetRequiredService<NavigationManager>()
+        };
+        await (Task)typeof(Allevik.Scoms.Mobile.Components.Layout.MainLayout).GetMethod("LoadDynamicMenusAsync", BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(layout, null)!;
+
+        // House List shows a row's edit button to those who may update.
+        var cut = Render<DynamicComponent>(p => p.Add(x => x.Type, typeof(Allevik.Scoms.Examination.Components.Setup.HouseListComponent)).Add(x => x.Parameters,
+            new Dictionary<string, object> { ["SubMenuId"] = SubMenuId("hr", "staffProfile", "houseList"), ["ApplicationUrl"] = "hr", ["MenuUrl"] = "staffprofile" }));
+
+        cut.WaitForAssertion(() => Assert.Equal(2, cut.FindAll("i.fa-edit").Count));
+    }
+
     // The embedded settings hold what the screens read: a purchase's currency, a term's school days, the SMS gateway.
     [Fact]
     public async Task BookPurchaseStartsInTheFirstCurrencyOfTheSettings()

@@ -343,8 +343,8 @@ public class MainLayout : LayoutComponentBase
     {
         try
         {
-            // Org admins are not limited by per-user permissions. Every submenu gets Add, Edit,
-            // Delete and View.
+            // Org admins are not limited by per-user permissions. Every submenu gets each operation
+            // that the screens check.
             if (Roles?.Contains("Orgn Admin") ?? false)
             {
                 var product = await ProductClient
@@ -407,7 +407,14 @@ public class MainLayout : LayoutComponentBase
                                     PermissionType.Create,
                                     PermissionType.Edit,
                                     PermissionType.Delete,
-                                    PermissionType.View
+                                    PermissionType.View,
+                                    PermissionType.Read,
+                                    PermissionType.Update,
+                                    PermissionType.AddUpdate,
+                                    PermissionType.Print,
+                                    PermissionType.Upload,
+                                    PermissionType.Write,
+                                    PermissionType.MakePayment
                                 ],
                                 Actions = subMenu.Actions.Select(action => new DtoForActions
                                 {

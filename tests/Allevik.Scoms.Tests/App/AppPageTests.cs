@@ -125,6 +125,20 @@ public class AppPageTests : SignedInScreenTest
         Assert.Empty(Toasts.Errors);
     }
 
+    // The staff menu hands the profile's screens the signed-in staff member and the actions they show.
+    [Theory]
+    [InlineData("meetings", typeof(Allevik.Scoms.Utilities.Components.Meeting.MeetingComponent), "ShowActions", true)]
+    [InlineData("conversation", typeof(Allevik.Scoms.Utilities.Components.Conversation.ConversationComponent), "StaffId", 2)]
+    [InlineData("leaveRecords", typeof(Allevik.Scoms.HRM.Components.Profile.EmployeeLeaveRecordsComponent), "ShowStaticActionsOnly", false)]
+    public async Task StaffMenuHandsTheScreenWhatItNeeds(string key, Type screen, string parameter, object value)
+    {
+        await SignInAsStaffAsync();
+
+        var cut = Render<SubMenuDetailsForStaff>(p => p.Add(x => x.SubMenuId, SubMenuId("hr", "staffProfile", key).ToString()));
+
+        cut.WaitForAssertion(() => Assert.Equal(value, screen.GetProperty(parameter)!.GetValue(cut.FindComponents<IComponent>().Single(c => c.Instance.GetType() == screen).Instance)));
+    }
+
     [Fact]
     public async Task OrganisationAdminGetsTheOperationsTheScreensCheck()
     {
@@ -253,7 +267,7 @@ public class AppPageTests : SignedInScreenTest
     public async Task EveryScreenOfTheMenusResolvesAndHasItsServicesRegistered()
     {
         var registered = StartApp().Select(d => d.ServiceType).ToHashSet();
-        var resolve = typeof(SubMenuSelectorOfStaffComponent).GetMethod("ResolveType", BindingFlags.NonPublic | BindingFlags.Static)!;
+        var resolve = typeof(StaffSubMenuComponent).GetMethod("ResolveType", BindingFlags.NonPublic | BindingFlags.Static)!;
         var menus = await Api.CreateClient().GetFromJsonAsync<List<OfficeApplicationsPermission>>("authorization/api/1/Permissions/userpermissions?officeId=1");
 
         var missing = new List<string>();

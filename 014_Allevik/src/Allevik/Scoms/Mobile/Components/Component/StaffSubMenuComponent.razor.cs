@@ -96,12 +96,22 @@ namespace Allevik.Scoms.Mobile.Components.Component
 
 		private static Type? ResolveType(string typeName)
 		{
+			// The module assembly is named by the longest namespace prefix of the type name; it is
+			// loaded first, since a module whose types nothing has used yet is not loaded.
+			for (var name = typeName; name.Contains('.'); name = name[..name.LastIndexOf('.')])
+				try { Assembly.Load(name); break; } catch (IOException) { }
 			Assembly[] getAssemblies = AppDomain.CurrentDomain.GetAssemblies();
 
 			// Assemblies are searched in load order and the first match is returned. If no loaded
 			// assembly defines the name, the result is null.
 			return getAssemblies.Select(assembly => assembly.GetType(typeName)).FirstOrDefault(type => type != null);
 		}
+
+		/// <summary>
+		/// Keeps the parameters that the resolved type declares.
+		/// </summary>
+		private static Dictionary<string, object?> DeclaredParameters(Type? type, Dictionary<string, object?> parameters)
+			=> parameters.Where(p => type?.GetProperties().Any(x => x.Name == p.Key && x.IsDefined(typeof(ParameterAttribute))) == true).ToDictionary(p => p.Key, p => p.Value);
 
 		private async Task PdfExportAsync(string pdfUrl)
 		{

@@ -77,7 +77,7 @@ namespace Allevik.Scoms.Mobile.Components.Pages
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
-            builder.OpenComponent<SubMenuSelectorOfStaffComponent>(0);
+            builder.OpenComponent<StaffSubMenuComponent>(0);
             // Only the submenu id is forwarded; staff pages carry no student or office parameters.
             builder.AddComponentParameter(1, "SubMenuId", SubMenuId);
             builder.CloseComponent();

@@ -22,7 +22,7 @@ public class ScriptFunctionsTests
 
         var invoked = new SortedSet<string>();
         foreach (var file in root.EnumerateFiles("*.*", SearchOption.AllDirectories).Where(f => f.Extension is ".cs" or ".razor"
-                     && !Regex.IsMatch(f.FullName, @"[\\/](bin|obj|tests|node_modules)[\\/]")))
+                     && !Regex.IsMatch(Path.GetRelativePath(root.FullName, f.FullName), @"(^|[\\/])(bin|obj|tests|node_modules)[\\/]")))
         {
             var code = File.ReadAllText(file.FullName);
             foreach (Match m in Call.Matches(code))

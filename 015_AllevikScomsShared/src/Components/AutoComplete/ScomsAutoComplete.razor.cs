@@ -94,7 +94,7 @@ namespace Allevik.Scoms.Shared.Components.AutoComplete
         {
             SelectedValue = GetItemValue(selectedItem);
             if (SelectedValueChanged.HasDelegate) await SelectedValueChanged.InvokeAsync(SelectedValue).ConfigureAwait(false);
-            GetSelectedText();
+            await InvokeAsync(GetSelectedText).ConfigureAwait(false);
             
             ShowDropdown = false;
         }
@@ -149,7 +149,7 @@ namespace Allevik.Scoms.Shared.Components.AutoComplete
 
                 if (OnKeyDown.HasDelegate)
                 {
-                    await OnKeyDown.InvokeAsync(e).ConfigureAwait(false);
+                    await InvokeAsync(() => OnKeyDown.InvokeAsync(e)).ConfigureAwait(false);
                 }
                 
                 if(MoveNextOnEnter)
@@ -157,7 +157,7 @@ namespace Allevik.Scoms.Shared.Components.AutoComplete
 
                 // Runs after the callbacks and the focus move, so the shown text follows the value
                 // set above.
-                GetSelectedText();
+                await InvokeAsync(GetSelectedText).ConfigureAwait(false);
             }
 
             if (e.Key == "ArrowDown")
@@ -259,7 +259,7 @@ namespace Allevik.Scoms.Shared.Components.AutoComplete
            
             if (SelectedValueChanged.HasDelegate) await SelectedValueChanged.InvokeAsync(SelectedValue).ConfigureAwait(false);
             
-            GetSelectedText();
+            await InvokeAsync(GetSelectedText).ConfigureAwait(false);
         }
 
         private async Task HandleInputAsync(ChangeEventArgs args)

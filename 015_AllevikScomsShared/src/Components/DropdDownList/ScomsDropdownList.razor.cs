@@ -150,7 +150,7 @@ namespace Allevik.Scoms.Shared.Components.DropdDownList
 
                 if (OnKeyDown.HasDelegate)
                 {
-                    await OnKeyDown.InvokeAsync(e).ConfigureAwait(false);
+                    await InvokeAsync(() => OnKeyDown.InvokeAsync(e)).ConfigureAwait(false);
                 }
 
                 if (MoveNextOnEnter)

@@ -118,7 +118,7 @@ public partial class ScomsFileUpload<T> : ComponentBase
 				await FilesChanged.InvokeAsync(Files).ConfigureAwait(false);
 
 			if (OnFilesChanged.HasDelegate)
-				await OnFilesChanged.InvokeAsync(e).ConfigureAwait(false);
+				await InvokeAsync(() => OnFilesChanged.InvokeAsync(e)).ConfigureAwait(false);
 		}
 	}
 

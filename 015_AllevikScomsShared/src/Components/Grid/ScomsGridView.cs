@@ -653,7 +653,7 @@ public class ScomsGridView<TValue> : ComponentBase, IAsyncDisposable
 
         foreach (var col in columns)
         {
-            await Filter(col, new ChangeEventArgs { Value = col.FilterValue }).ConfigureAwait(false);
+            await InvokeAsync(() => Filter(col, new ChangeEventArgs { Value = col.FilterValue })).ConfigureAwait(false);
         }
     }
 

@@ -82,7 +82,7 @@ public class ScomsMediaLibrary : ComponentBase
             await OnInsertMedias.InvokeAsync(SelectedMedias).ConfigureAwait(false);
         }
 
-        await VisibilityChanged.InvokeAsync(false).ConfigureAwait(false);
+        await InvokeAsync(() => VisibilityChanged.InvokeAsync(false)).ConfigureAwait(false);
         SelectedMedias.Clear();
     }
 

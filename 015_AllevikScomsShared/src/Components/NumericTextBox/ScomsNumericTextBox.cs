@@ -85,7 +85,7 @@ public class ScomsNumericTextBox<T> : ComponentBase
             await ValueChanged.InvokeAsync(Value).ConfigureAwait(false);
 
         if (OnInput.HasDelegate)
-            await OnInput.InvokeAsync(Value).ConfigureAwait(false);
+            await InvokeAsync(() => OnInput.InvokeAsync(Value)).ConfigureAwait(false);
 
     }
 
@@ -108,7 +108,7 @@ public class ScomsNumericTextBox<T> : ComponentBase
             await OnChanged.InvokeAsync(Value).ConfigureAwait(false);
 
         if (ValueChanged.HasDelegate)
-            await ValueChanged.InvokeAsync(Value).ConfigureAwait(false);
+            await InvokeAsync(() => ValueChanged.InvokeAsync(Value)).ConfigureAwait(false);
     }
 
     /// <summary>
@@ -131,7 +131,7 @@ public class ScomsNumericTextBox<T> : ComponentBase
 
         if ( OnKeyDown.HasDelegate )
         {
-            await OnKeyDown.InvokeAsync(e).ConfigureAwait(false);
+            await InvokeAsync(() => OnKeyDown.InvokeAsync(e)).ConfigureAwait(false);
         }
         // Runs after OnKeyDown, so a caller's Enter handling happens before focus moves.
         if (e.Key == "Enter" && MoveNextOnEnter)

@@ -115,7 +115,7 @@ public partial class ServiceAgreementComponent : ComponentBase
             Previewer.OpenPreviewer(pdfUrl, "Service Agreement");
         }
 
-        await OnClose.InvokeAsync().ConfigureAwait(false);
+        await InvokeAsync(() => OnClose.InvokeAsync()).ConfigureAwait(false);
         PrimaryBtnText = "Print";
         DisablePrimaryBtn = false;
     }

@@ -87,7 +87,7 @@ public partial class ScomsTabs : ComponentBase
         ActiveTabId = page.Id;
         // Bound ActiveTabId listeners hear of the change before OnSelectionChange does.
         await ActiveTabIdChanged.InvokeAsync(ActiveTabId).ConfigureAwait(false);
-        await OnSelectionChange.InvokeAsync(page.Id).ConfigureAwait(false);
+        await InvokeAsync(() => OnSelectionChange.InvokeAsync(page.Id)).ConfigureAwait(false);
         InvokeAsync(StateHasChanged);
     }
 

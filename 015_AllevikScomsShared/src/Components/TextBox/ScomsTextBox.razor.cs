@@ -56,14 +56,14 @@ public partial class ScomsTextBox : ComponentBase
         if (AlphabetWithDot && e.Value?.ToString()?.Length > 0 && !char.IsLetter(e.Value.ToString()[e.Value.ToString().Length - 1]) && e.Value.ToString()[e.Value.ToString().Length - 1] != ' ' && e.Value.ToString()[e.Value.ToString().Length - 1] != '.' && e.Value.ToString()[e.Value.ToString().Length - 1] != '(' && e.Value.ToString()[e.Value.ToString().Length - 1] != ')')
         {
             Value = e.Value?.ToString()?[..(e.Value.ToString().Length - 1)];
-            await ValueChanged.InvokeAsync(Value).ConfigureAwait(false);
+            await InvokeAsync(() => ValueChanged.InvokeAsync(Value)).ConfigureAwait(false);
             await JSRuntime.InvokeVoidAsync("setInputValue", _input, Value).ConfigureAwait(false);
         }
 
         if (BlockNumericCharacter && e.Value?.ToString()?.Length > 0 && char.IsDigit(e.Value.ToString()[e.Value.ToString().Length - 1]))
         {
             Value = e.Value?.ToString()?[..(e.Value.ToString().Length - 1)];
-            await ValueChanged.InvokeAsync(Value).ConfigureAwait(false);
+            await InvokeAsync(() => ValueChanged.InvokeAsync(Value)).ConfigureAwait(false);
             await JSRuntime.InvokeVoidAsync("setInputValue", _input, Value).ConfigureAwait(false);
         }
 
@@ -79,7 +79,7 @@ public partial class ScomsTextBox : ComponentBase
         // goes to the hidden input and back, so the field is focused again after clearing.
         if (IsClearable && Value == string.Empty)
         {
-            await OnChanged.InvokeAsync(Value).ConfigureAwait(false);
+            await InvokeAsync(() => OnChanged.InvokeAsync(Value)).ConfigureAwait(false);
             await _hiddenInput.FocusAsync().ConfigureAwait(false);
             await _input.FocusAsync().ConfigureAwait(false);
         }
@@ -89,11 +89,11 @@ public partial class ScomsTextBox : ComponentBase
         // above already raised it; binders receive the same final Value both times.
         if (ValueChanged.HasDelegate)
         {
-            await ValueChanged.InvokeAsync(Value).ConfigureAwait(false);
+            await InvokeAsync(() => ValueChanged.InvokeAsync(Value)).ConfigureAwait(false);
         }
         if (OnInput.HasDelegate)
         {
-            await OnInput.InvokeAsync(Value).ConfigureAwait(false);
+            await InvokeAsync(() => OnInput.InvokeAsync(Value)).ConfigureAwait(false);
         }
     }
 

@@ -269,7 +269,7 @@ public partial class ScomsTreeView<TNode>
         }
         
         if (SelectedNodesChanged.HasDelegate)
-            await SelectedNodesChanged.InvokeAsync(SelectedNodes).ConfigureAwait(false);
+            await InvokeAsync(() => SelectedNodesChanged.InvokeAsync(SelectedNodes)).ConfigureAwait(false);
     }
     
     private void ExpandAllRecursive(IEnumerable<TNode> nodes)

@@ -177,11 +177,11 @@ namespace Allevik.Scoms.Shared.Components.AutoComplete
                 }
                 if (OnKeyDown.HasDelegate)
                 {
-                    await OnKeyDown.InvokeAsync(e).ConfigureAwait(false);
+                    await InvokeAsync(() => OnKeyDown.InvokeAsync(e)).ConfigureAwait(false);
                 }
                 if(MoveNextOnEnter)
                     await MoveToNextInputAsync().ConfigureAwait(false);
-                GetSelectedText();
+                await InvokeAsync(GetSelectedText).ConfigureAwait(false);
             }
 
             if (e.Key == "ArrowDown")
@@ -249,7 +249,7 @@ namespace Allevik.Scoms.Shared.Components.AutoComplete
             SelectedValue = default;
             if (SelectedValueChanged.HasDelegate)
                 await SelectedValueChanged.InvokeAsync(SelectedValue).ConfigureAwait(false);
-            GetSelectedText();
+            await InvokeAsync(GetSelectedText).ConfigureAwait(false);
         }
 
         private async Task HandleInputAsync(ChangeEventArgs arg)

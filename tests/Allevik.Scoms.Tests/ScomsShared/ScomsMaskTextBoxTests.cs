@@ -23,4 +23,19 @@ public class ScomsMaskTextBoxTests : BunitContext
         Assert.Equal("987-6", changed!.Value);
         Assert.Equal("9876", changed.UnMaskedValue);
     }
+
+    [Fact]
+    public void TakesTheTValueItsCallersPassAndBindsTheValueBeforeOnInput()
+    {
+        JSInterop.Mode = JSRuntimeMode.Loose;
+        string? bound = null, boundAtOnInput = null;
+        var box = Render<ScomsMaskTextBox>(p => p
+            .Add(x => x.TValue, "string")
+            .Add(x => x.Mask, "0000000000")
+            .Add(x => x.ValueChanged, (string value) => bound = value)
+            .Add(x => x.OnInput, (string _) => boundAtOnInput = bound));
+
+        box.Find("input").Input("9841000000");
+        Assert.Equal("9841000000", boundAtOnInput);
+    }
 }

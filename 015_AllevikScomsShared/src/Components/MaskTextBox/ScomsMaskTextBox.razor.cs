@@ -16,6 +16,10 @@ public partial class ScomsMaskTextBox : ComponentBase
     [Parameter] public string? Value { get; set; }
     [Parameter] public EventCallback<string> ValueChanged { get; set; }
     [Parameter] public Expression<Func<string>>? ValueExpression { get; set; }
+    /// <summary>
+    /// The bound value's type as callers name it (TValue="string"); the box always holds text.
+    /// </summary>
+    [Parameter] public string? TValue { get; set; }
     [Parameter] public string? Placeholder { get; set; }
     [Parameter] public string? Label { get; set; }
     [Parameter] public bool EnableRequiredSymbol { get; set; }
@@ -53,13 +57,15 @@ public partial class ScomsMaskTextBox : ComponentBase
         {
             await JSRuntime.InvokeVoidAsync("setInputValue", _input, Value).ConfigureAwait(false);
         }
-        if (OnInput.HasDelegate)
-        {
-            await OnInput.InvokeAsync(Value).ConfigureAwait(false);
-        }
+        // ValueChanged runs before OnInput, so the parent's bound copy already holds the new value
+        // when its OnInput handler reads it.
         if (ValueChanged.HasDelegate)
         {
-            await ValueChanged.InvokeAsync(Value).ConfigureAwait(false);
+            await InvokeAsync(() => ValueChanged.InvokeAsync(Value)).ConfigureAwait(false);
+        }
+        if (OnInput.HasDelegate)
+        {
+            await InvokeAsync(() => OnInput.InvokeAsync(Value)).ConfigureAwait(false);
         }
     }
 

@@ -88,9 +88,9 @@ namespace Allevik.Scoms.Shared.Services
 
         public async Task<List<DtoForFiscalYear>> GetFiscalYearsAsync()
         {
-            // The local storage key "FiscalYears" is shared with anything else reading or clearing
+            // The local storage key "fiscalYears" is shared with anything else reading or clearing
             // this cache; renaming it leaves old entries behind and forces a refetch.
-            var years = await _localStorageService.GetItemAsync<List<DtoForFiscalYear>>("FiscalYears").ConfigureAwait(false);
+            var years = await _localStorageService.GetItemAsync<List<DtoForFiscalYear>>("fiscalYears").ConfigureAwait(false);
             // An empty stored list is treated the same as a missing one, so a server that
             // genuinely has no fiscal years is asked again on every call.
             if (years is null || !years.Any())
@@ -99,10 +99,10 @@ namespace Allevik.Scoms.Shared.Services
                 years = response;
                 // Whatever the client returned is stored as-is, including an empty list; if the
                 // response is null, the stored value is null and the next call fetches again.
-                await _localStorageService.SetItemAsync("FiscalYears", years).ConfigureAwait(false);
+                await _localStorageService.SetItemAsync("fiscalYears", years).ConfigureAwait(false);
             }
             // Cached fiscal years are never refreshed here, so entries added on the server stay
-            // invisible until the "FiscalYears" key is removed. No IsActive filter is applied,
+            // invisible until the "fiscalYears" key is removed. No IsActive filter is applied,
             // unlike most other lists.
             return years;
         }

@@ -1,3 +1,4 @@
+using Allevik.Scoms.Shared.Constants;
 using Allevik.Scoms.Shared.Services;
 using Blazored.LocalStorage;
 using Bunit;
@@ -24,22 +25,24 @@ public class MasterDataServiceTests : BunitContext
     }
 
     [Fact]
-    public async Task FiscalYearsComeFromTheStoreAndAreFetchedAndStoredOnlyWhenItIsEmpty()
+    public async Task FiscalYearsComeFromTheStoreTheVoucherFormReadsAndAreFetchedAndStoredThereOnlyWhenItIsEmpty()
     {
         Services.AddBlazoredLocalStorage();
         var client = new FiscalYears();
         var service = new MasterDataService(null!, null!, null!, null!, null!, null!, null!, client, null!, null!, null!, null!, null!,
             null!, null!, null!, null!, null!, null!, null!, null!, null!, Services.GetRequiredService<ILocalStorageService>());
 
-        JSInterop.Setup<string>("localStorage.getItem", "FiscalYears").SetResult(JsonSerializer.Serialize(new[] { new DtoForFiscalYear { FYearId = 1, FBsYear = "2080/81" } }));
+        JSInterop.Setup<string>("localStorage.getItem", LocalStorageConstant.FiscalYears).SetResult(JsonSerializer.Serialize(new[] { new DtoForFiscalYear { FYearId = 1, FBsYear = "2080/81" } }));
         Assert.Equal(1, Assert.Single(await service.GetFiscalYearsAsync()).FYearId);
         Assert.Equal(0, client.Calls);
 
-        JSInterop.Setup<string>("localStorage.getItem", "FiscalYears").SetResult("[]");
+        JSInterop.Setup<string>("localStorage.getItem", LocalStorageConstant.FiscalYears).SetResult("[]");
         var stored = JSInterop.SetupVoid("localStorage.setItem", _ => true);
         stored.SetVoidResult();
         Assert.Equal("2081/82", Assert.Single(await service.GetFiscalYearsAsync()).FBsYear);
         Assert.Equal(1, client.Calls);
-        Assert.Contains("2081/82", (string)Assert.Single(stored.Invocations).Arguments[1]!);
+        var store = Assert.Single(stored.Invocations);
+        Assert.Equal(LocalStorageConstant.FiscalYears, store.Arguments[0]);
+        Assert.Contains("2081/82", (string)store.Arguments[1]!);
     }
 }

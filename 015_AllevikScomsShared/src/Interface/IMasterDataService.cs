@@ -1,3 +1,6 @@
+using Blazored.LocalStorage;
+using CYRODEX.Client.Interface.General;
+using CYRODEX.Client.Interface.HRM;
 using CYRODEX.Shared.Dtos.Address;
 using CYRODEX.Shared.Scoms;
 using Allevik.Scoms.Shared.Dtos;
@@ -32,6 +35,13 @@ namespace Allevik.Scoms.Shared.Interface
         Task<List<DtoForStudentSection>> GetSectionsAsync();
         Task<List<DtoForShift>> GetShiftsAsync();
         Task<List<DtoForGroupType>> GetGroupTypesAsync();
+        /// <summary>
+        /// The active classes and sections kept in local storage under "studentClasses" and
+        /// "studentSections" (read there by Class Teacher Setup and the section and result
+        /// screens), fetched and stored when missing. The section method's clients go unused.
+        /// </summary>
+        Task<List<DtoForStudentClasses>> GetClassFromCacheAsync();
+        Task<List<DtoForStudentSection>?> StudentSectionsAsync(IOccupationClient occupationClient = null!, IAddressClient addressClient = null!, ILevelsClient levelsClient = null!, IStudentClassClient classClient = null!, IMonthClient monthClient = null!, IStudentSectionClient sectionClient = null!, IYearClient yearClient = null!, IFiscalYearClient fiscalYearClient = null!, IOfficeClient officeClient = null!, IUserOfficeClient userOfficeClient = null!, IHouseClient houseClient = null!, IReligionClient religionClient = null!, IRelationClient relationClient = null!, IStudentCastClient castClient = null!, INationalityClient nationalityClient = null!, IFreeTypeClient freeTypeClient = null!, IHobbiesClient hobbiesClient = null!, IGroupTypeClient groupTypeClient = null!, IGroupClient groupClient = null!, IDesignationClient designationClient = null!, IShiftClient shiftClient = null!, IDepartmentClient departmentClient = null!, ILocalStorageService localStorageService = null!);
 
         /// <summary>
         /// Staff organization lists.

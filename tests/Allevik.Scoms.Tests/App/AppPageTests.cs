@@ -158,6 +158,26 @@ public class AppPageTests : SignedInScreenTest
         cut.WaitForAssertion(() => Assert.Equal(2, cut.FindAll("i.fa-edit").Count));
     }
 
+    // Class Teacher Setup reads the classes and sections from local storage: the staff sign-in stores them.
+    [Fact]
+    public async Task StaffSignInStoresTheClassesAndSectionsThatClassTeacherSetupReads()
+    {
+        await SignInAsStaffAsync();
+        Services.AddScoped<Allevik.Scoms.Shared.Interface.IMasterDataService, MasterDataService>();
+        var stored = JSInterop.SetupVoid("localStorage.setItem", _ => true);
+        stored.SetVoidResult();
+        var layout = new Allevik.Scoms.Mobile.Components.Layout.MainLayout
+        {
+            AuthResponse = Login.Deserialize<DtosForOrgnAuthResponse>(JsonSerializerOptions.Web),
+            MasterDataService = Services.GetRequiredService<Allevik.Scoms.Shared.Interface.IMasterDataService>(),
+            LocalStorageService = Services.GetRequiredService<Blazored.LocalStorage.ILocalStorageService>(), ToastService = Toasts,
+        };
+        await (Task)typeof(Allevik.Scoms.Mobile.Components.Layout.MainLayout).GetMethod("LoadUserYearOfficeFiscalYearAsync", BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(layout, null)!;
+
+        Assert.Contains(stored.Invocations, i => Equals(i.Arguments[0], "studentClasses") && i.Arguments[1]!.ToString()!.Contains("One"));
+        Assert.Contains(stored.Invocations, i => Equals(i.Arguments[0], "studentSections"));
+    }
+
     // The embedded settings hold what the screens read: a purchase's currency, a term's school days, the SMS gateway.
     [Fact]
     public async Task BookPurchaseStartsInTheFirstCurrencyOfTheSettings()

@@ -619,8 +619,11 @@ public class MainLayout : LayoutComponentBase
             var userOffice = AuthResponse?.EmployeeInfo?.LastLoginOffice ?? new DtoForScomsUserOffice();
             var fiscalYearsTask = Task.Run(async () => await MasterDataService.GetFiscalYearsAsync());
             var yearsTask = Task.Run(async () => await MasterDataService.GetYearsAsync());
+            // Class Teacher Setup and the section and result screens read these from local storage.
+            var classesTask = Task.Run(async () => await MasterDataService.GetClassFromCacheAsync());
+            var sectionsTask = Task.Run(async () => await MasterDataService.StudentSectionsAsync());
 
-            await Task.WhenAll(fiscalYearsTask, yearsTask).ConfigureAwait(false);
+            await Task.WhenAll(fiscalYearsTask, yearsTask, classesTask, sectionsTask).ConfigureAwait(false);
 
             var fiscalYears = fiscalYearsTask.Result;
             Years = yearsTask.Result;

@@ -5,18 +5,53 @@ using Allevik.Scoms.Library.Components.Setup;
 using Allevik.Scoms.Shared.Services;
 using CYRODEX.Shared.Scoms.Library;
 using Allevik.Scoms.Shared.Services.Library;
+using Allevik.Scoms.Shared;
 using Bunit;
+using CYRODEX.Shared.Dtos.Auth;
+using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace Allevik.Scoms.Tests;
 
 public class LibraryScreenTests : SignedInScreenTest
 {
+    private static readonly Guid SubMenuId = Guid.NewGuid();
+
     public LibraryScreenTests()
     {
         foreach (var type in typeof(PublisherClient).Assembly.GetTypes().Where(t => t.Namespace == typeof(PublisherClient).Namespace && t.IsClass))
             foreach (var contract in type.GetInterfaces())
                 Services.AddScoped(contract, type);
+        ScomsConfig.OfficeApplicationsPermissions =
+        [
+            new OfficeApplicationsPermission
+            {
+                Application = new ApplicationDto { Url = "/library", Key = "library" },
+                ApplicationMenus = [new DtoForMainMenus { Url = "/setup", Key = "setup", IsActive = true, ShowInNavMenu = true,
+                    ApplicationSubMenus = [new DtoForSubMenus { SubMenuId = SubMenuId, IsActive = true,
+                        Actions = [new DtoForActions { Title = "Add", Function = "OnAddBtnClicked", ButtonClass = "btn-add" }] }] }]
+            }
+        ];
+    }
+
+    private IRenderedComponent<DynamicComponent> Open(Type screen) =>
+        Render<DynamicComponent>(p => p.Add(x => x.Type, screen).Add(x => x.Parameters, new Dictionary<string, object>
+            { ["SubMenuId"] = SubMenuId, ["ApplicationUrl"] = "library", ["MenuUrl"] = "setup" }));
+
+    [Theory]
+    [InlineData(typeof(TopMembersComponent), "gettopmembers")]
+    [InlineData(typeof(TrendingSectorsComponent), "gettoptrendingsectors")]
+    public async Task TheReportsGraphViewDrawsAChart(Type report, string request)
+    {
+        await SignInAsync("admin", "Admin@123");
+
+        var cut = Open(report);
+        cut.WaitForAssertion(() => Assert.Contains(Sent, s => s.Contains(request)));
+        cut.WaitForAssertion(() => cut.Find("input[placeholder='View Type']").Click());
+        cut.WaitForAssertion(() => cut.FindAll("li.dropdown-li").First(li => li.TextContent.Contains("Graph")).Click());
+
+        cut.WaitForAssertion(() => Assert.Single(cut.FindAll("canvas")));
+        Assert.Empty(Toasts.Errors);
     }
 
     [Fact]

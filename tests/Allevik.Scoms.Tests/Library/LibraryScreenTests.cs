@@ -39,6 +39,30 @@ public class LibraryScreenTests : SignedInScreenTest
             { ["SubMenuId"] = SubMenuId, ["ApplicationUrl"] = "library", ["MenuUrl"] = "setup" }));
 
     [Theory]
+    [InlineData(typeof(AuthorsComponent), "Munamadan Prakashan")]
+    [InlineData(typeof(PublishersComponent), "Ekta Books")]
+    public async Task AddingFromTheSetupScreenSavesClosesThePanelAndListsTheNewName(Type screen, string name)
+    {
+        await SignInAsync("admin", "Admin@123");
+        // Answers arrive off the renderer's thread, as on a device.
+        AnswerLater = true;
+
+        var cut = Open(screen);
+        cut.WaitForAssertion(() => cut.Find("button.btn-add").Click());
+        const string nameBox = "input[placeholder='Author'], input[placeholder='Name']";
+        cut.WaitForAssertion(() => cut.Find(nameBox).Input(name));
+        cut.FindAll("button").Single(b => b.TextContent.Trim() == "Add").Click();
+
+        // The panel closes and the list shows the new name, with no toast of an exception on the way.
+        cut.WaitForAssertion(() =>
+        {
+            Assert.Empty(cut.FindAll(nameBox));
+            Assert.Contains(cut.FindAll("td"), td => td.TextContent.Trim() == name);
+        });
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Theory]
     [InlineData(typeof(TopMembersComponent), "gettopmembers")]
     [InlineData(typeof(TrendingSectorsComponent), "gettoptrendingsectors")]
     public async Task TheReportsGraphViewDrawsAChart(Type report, string request)

@@ -133,7 +133,7 @@ public partial class AuthorEntryComponent : ComponentBase
                 };
                 // The parent is told before the toast, and it hides the panel and reloads the grid
                 // when Status is true.
-                await OnClose.InvokeAsync(result).ConfigureAwait(false);
+                await InvokeAsync(() => OnClose.InvokeAsync(result)).ConfigureAwait(false);
                 ToastService.ShowSuccess(Author.AuthorId > 0 ? "Author updated successfully" : "New author added successfully");
             }
             catch (HttpRequestException ex)

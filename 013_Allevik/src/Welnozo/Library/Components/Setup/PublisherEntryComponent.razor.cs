@@ -108,7 +108,7 @@ public class PublisherEntryComponent : ComponentBase
                 Status = true,
                 PublisherId = response.Id
             };
-            await OnClose.InvokeAsync(publisherDialog).ConfigureAwait(false);
+            await InvokeAsync(() => OnClose.InvokeAsync(publisherDialog)).ConfigureAwait(false);
             // Publisher.PublisherId is not updated from the response, so an add still shows the
             // "added" message here.
             ToastService.ShowSuccess(Publisher.PublisherId > 0 ? $"Publisher updated successfully" : $"New publisher added successfully");

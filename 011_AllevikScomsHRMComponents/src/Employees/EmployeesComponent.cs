@@ -131,7 +131,7 @@ public class EmployeesComponent : ComponentBase, IAsyncDisposable
             // This runs even after a failure, so the spinner is always cleared and the grid is
             // shown.
             ShowSpinner = false;
-            InvokeAsync(StateHasChanged);
+            await InvokeAsync(StateHasChanged);
             // The saved column filters are replayed only after StateHasChanged has rendered the
             // grid and captured EmployeesGrid; if the grid had not rendered yet, this reference
             // would still be null.
@@ -180,7 +180,7 @@ public class EmployeesComponent : ComponentBase, IAsyncDisposable
         // shared handler then keeps the new office for later visits.
         StaffGridFilter!.Columns = [];
         StaffGridFilter.OfficeId = officeId;
-        StaffGridStateHandler.SetStudentGridFilter(StaffGridFilter);
+        await InvokeAsync(() => StaffGridStateHandler.SetStudentGridFilter(StaffGridFilter));
     }
 
     private async Task HandleRowSelectAsync(DtoForEmployeeDashboard employeeInfo)
@@ -270,7 +270,7 @@ public class EmployeesComponent : ComponentBase, IAsyncDisposable
         await RefreshEmployeesAsync().ConfigureAwait(false);
         StaffGridFilter!.Columns = [];
         StaffGridFilter.JobStatus = (JobStatus)statusId;
-        StaffGridStateHandler.SetStudentGridFilter(StaffGridFilter);
+        await InvokeAsync(() => StaffGridStateHandler.SetStudentGridFilter(StaffGridFilter));
     }
 
     public async Task GenerateIdCardsAsync()

@@ -568,7 +568,7 @@ public partial class EmployeeFormComponent : ComponentBase
             {
                 ToastService.ShowSuccess("Staff Saved Successfully");
                 // The finally block still runs after this return.
-                await DialogClose.InvokeAsync(true).ConfigureAwait(false);
+                await InvokeAsync(() => DialogClose.InvokeAsync(true)).ConfigureAwait(false);
                 return;
             }
             NextButtonDisabled = false;

@@ -66,7 +66,7 @@ namespace Allevik.Scoms.HRM.Components.Profile
                 if (response.IsSuccessStatusCode)
                 {
                     ToastService.ShowSuccess("Role Added Successfully");
-                    await CloseDialog.InvokeAsync(true).ConfigureAwait(false);
+                    await InvokeAsync(() => CloseDialog.InvokeAsync(true)).ConfigureAwait(false);
                 }
                 else
                 {

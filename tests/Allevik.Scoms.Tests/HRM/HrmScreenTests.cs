@@ -1,6 +1,7 @@
 using System.Net.Http.Json;
 using System.Text.Json;
 using Allevik.Scoms.HRM.Components.Attendance;
+using Allevik.Scoms.HRM.Components.Employees;
 using Allevik.Scoms.HRM.Components.LeaveApproval;
 using Allevik.Scoms.HRM.Components.LeaveRequestTracker;
 using Allevik.Scoms.HRM.Components.Overview;
@@ -11,17 +12,22 @@ using Allevik.Scoms.HRM.Components.Setup;
 using Allevik.Scoms.HRM.Components.StaffFundAllowance;
 using Allevik.Scoms.HRM.Components.Support;
 using Allevik.Scoms.Shared;
+using Allevik.Scoms.Shared.Components.AutoComplete;
 using Allevik.Scoms.Shared.Components.Button;
 using Allevik.Scoms.Shared.Components.Calendar;
 using Allevik.Scoms.Shared.Components.DropdDownList;
+using Allevik.Scoms.Shared.Components.MaskTextBox;
+using Allevik.Scoms.Shared.Components.Persona;
 using Allevik.Scoms.Shared.Components.Radio;
 using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Services;
 using Bunit;
+using CYRODEX.Shared.Dtos.Address;
 using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Shared.Enum;
 using CYRODEX.Shared.Scoms;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace Allevik.Scoms.Tests;
@@ -252,6 +258,8 @@ public class HrmScreenTests : SignedInScreenTest
             requestStatus = LeaveStatus.Pending, fromDate = new NepDate.NepaliDate(today.Year, today.Month, 1).ToString(), toDate = today.ToString() });
         var screen = Open(typeof(EmployeeLeaveApprovalComponent));
         screen.WaitForAssertion(() => Assert.Contains("Tara Teacher", screen.Markup));
+        // A requester without a picture is shown by the initial.
+        Assert.Equal("T", screen.FindComponent<ScomsPersona>().Instance.Initials);
 
         Click(screen, "Update Leave Status");
         await screen.InvokeAsync(() => screen.FindComponent<ScomsRadioGroup<LeaveStatus>>().Instance.SelectedOptionChanged.InvokeAsync(LeaveStatus.Approved));
@@ -297,6 +305,87 @@ public class HrmScreenTests : SignedInScreenTest
         screen.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith("GET /allevikhrm/api/1/EmployeeInfo/employeesbirthday?fromDate=")));
         Assert.Empty(Toasts.Errors);
         Assert.InRange(screen.Markup.IndexOf("2050/05/03"), 0, screen.Markup.IndexOf("2045/05/20"));
+    }
+
+    /// <summary>Answers arriving off the renderer's thread, as on a device: the staff list follows the job status
+    /// chosen and keeps it for the next visit.</summary>
+    [Fact]
+    public async Task EmployeesFollowTheJobStatusChosen()
+    {
+        await SignInAsAdminAsync();
+        AnswerLater = true;
+        var screen = Open(typeof(EmployeesComponent), new() { ["ShowStaticActions"] = true, ["PageSize"] = 10 });
+        screen.WaitForAssertion(() => Assert.Contains("Asha", screen.Markup));
+
+        await screen.InvokeAsync(() => screen.FindComponent<ScomsDropdownList<int, string>>().Instance.SelectedValueChanged.InvokeAsync((int)JobStatus.Leave));
+
+        Assert.Contains("GET /allevikhrm/api/1/EmployeeInfo/employeeinfoes?officeId=1&statusId=2", Sent);
+        Assert.Equal(JobStatus.Leave, Services.GetRequiredService<StaffGridStateHandler>().StaffGridFilter.JobStatus);
+    }
+
+    /// <summary>A staff member found by mobile number is edited in the form and saved; the form closes, with the
+    /// API's answers arriving off the renderer's thread.</summary>
+    [Fact]
+    public async Task StaffFoundByMobileNumberIsSavedFromTheForm()
+    {
+        await SignInAsAdminAsync();
+        await Api.CreateClient().PostAsJsonAsync("allevikhrm/api/1/EmployeeInfo/submitemployeeinfo", new
+        {
+            staffId = 1, firstName = "Tara", lastName = "Teacher", fFirstName = "Hari", fLastName = "Teacher", maritalStatus = 1, gender = 2,
+            bloodGroup = "A+", dob = "2045/05/12", citizenshipNo = "12-34", cDistrictId = 1, wardNo = "3",
+            mobileNo = "9800000002", email = "teacher@allevik.test", joinDate = "2075/01/01", departmentId = 1, positionId = 1, officeId = 1,
+            selOffice = 1, groupId = 1, statusId = 1,
+        });
+        AnswerLater = true;
+        var screen = Open(typeof(EmployeesComponent), new() { ["ShowStaticActions"] = true, ["PageSize"] = 10 });
+        screen.WaitForAssertion(() => Assert.Contains("Asha", screen.Markup));
+        Click(screen, "Add Staff");
+        var phone = screen.FindComponent<ScomsMaskTextBox>().Instance;
+        await screen.InvokeAsync(() => phone.ValueChanged.InvokeAsync("9800000002"));
+        await screen.InvokeAsync(() => phone.OnInput.InvokeAsync("9800000002"));
+        await screen.InvokeAsync(() => phone.OnKeyDown.InvokeAsync(new KeyboardEventArgs { Key = "Enter" }));
+
+        screen.WaitForAssertion(() => Assert.Equal(1, screen.FindComponent<EmployeeFormComponent>().Instance.EmployeeInfo.StaffId));
+        void Press(string step)
+        {
+            screen.WaitForAssertion(() => Assert.Contains(screen.FindAll("button"), b => b.TextContent.Trim() == step && !b.HasAttribute("disabled")));
+            screen.FindAll("button").First(b => b.TextContent.Trim() == step).Click();
+        }
+        Press("Next");
+        // The address as picked from the address search (the stand-in keeps no address list).
+        var address = screen.WaitForComponent<ScomsAutoComplete<DtoFoGetAddress, DtoFoGetAddress>>().Instance;
+        await screen.InvokeAsync(() => address.SelectedValueChanged.InvokeAsync(new() { ZoneId = 3, DistrictId = 27, VdcId = 1, Address = "Kathmandu" }));
+        Press("Next");
+        Press("Save");
+
+        screen.WaitForAssertion(() => Assert.Contains("Staff Saved Successfully", Toasts.Successes));
+        screen.WaitForAssertion(() => Assert.Empty(screen.FindComponents<EmployeeFormComponent>()));
+        Assert.Empty(Toasts.Errors);
+    }
+
+    /// <summary>A role added on the staff profile closes its dialog and the roles are read again, with the API's
+    /// answers arriving off the renderer's thread.</summary>
+    [Fact]
+    public async Task RoleAddedToAStaffMemberClosesItsDialog()
+    {
+        await SignInAsAdminAsync();
+        AddAuthorization().SetAuthorized("admin").SetRoles("Orgn Admin");
+        // Tara's user, registered with her mobile number as the Users screen registers users.
+        await Api.CreateClient().PostAsJsonAsync("authorization/api/1/userregister/register", new { userName = "9800000002", password = "Tara@1234" });
+        ScomsConfig.OfficeApplicationsPermissions[0].ApplicationMenus[0].ApplicationSubMenus[0].Actions.Add(new DtoForActions { Title = "Add Role", Function = "ShowAddEmployeeRoleForm" });
+        AnswerLater = true;
+        var screen = Open(typeof(EmployeeRoleComponent), new() { ["EmployeeId"] = 1 });
+        screen.WaitForAssertion(() => Assert.Contains(screen.FindComponents<ScomsButton>(), b => b.Instance.Title == "Add Role"));
+
+        Click(screen, "Add Role");
+        var roles = screen.WaitForComponent<ScomsDropdownList<RolesOfUser, string>>().Instance;
+        await screen.InvokeAsync(() => roles.SelectedValueChanged.InvokeAsync(RolesOfUser.Teacher));
+        screen.FindAll("button").Single(b => b.TextContent.Trim() == "Add").Click();
+
+        screen.WaitForAssertion(() => Assert.Equal(2, Sent.Count(s => s.StartsWith("GET /authorization/api/1/Account/scomsuserroles?scomsStaffId=1"))));
+        screen.WaitForAssertion(() => Assert.Empty(screen.FindComponents<EmployeeRoleEntryComponent>()));
+        Assert.Equal(["Role Added Successfully"], Toasts.Successes);
+        Assert.Empty(Toasts.Errors);
     }
 
     /// <summary>Clicks the screen's button of that title.</summary>

@@ -25,6 +25,7 @@ using Bunit;
 using CYRODEX.Shared.Dtos.Address;
 using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Shared.Enum;
+using CYRODEX.Shared.HRM;
 using CYRODEX.Shared.Scoms;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
@@ -386,6 +387,31 @@ public class HrmScreenTests : SignedInScreenTest
         screen.WaitForAssertion(() => Assert.Empty(screen.FindComponents<EmployeeRoleEntryComponent>()));
         Assert.Equal(["Role Added Successfully"], Toasts.Successes);
         Assert.Empty(Toasts.Errors);
+    }
+
+    /// <summary>Class Teacher Setup: + offers the office's classes with the chosen class's sections, and the teacher
+    /// assigned is saved and listed.</summary>
+    [Fact]
+    public async Task ClassTeacherIsAssignedToASectionOfTheChosenClass()
+    {
+        await SignInAsAdminAsync();
+        ScomsConfig.OfficeApplicationsPermissions[0].ApplicationMenus[0].ApplicationSubMenus[0].Actions.Add(new DtoForActions { Title = "Add", Function = "OnAddBtnClickedAsync" });
+        AnswerLater = true;
+        var screen = Open(typeof(ClassTeacherSetupComponent));
+        screen.WaitForAssertion(() => Assert.Contains("<td>One</td>", screen.Markup));
+
+        Click(screen, "Add");
+        var teachers = screen.WaitForComponent<ScomsDropdownList<short, DtoForEmployeeDashboard>>().Instance;
+        screen.WaitForAssertion(() => Assert.NotNull(teachers.DataSource));
+        await screen.InvokeAsync(() => screen.FindComponent<ScomsDropdownList<short, DtoForStudentClasses>>().Instance.SelectedValueChanged.InvokeAsync(2));
+        Assert.Equal([(short)2], screen.FindComponent<ScomsDropdownList<short, DtoForStudentSection>>().Instance.DataSource.Select(s => s.SectionID));
+        await screen.InvokeAsync(() => teachers.SelectedValueChanged.InvokeAsync(2));
+        screen.FindAll("button").Single(b => b.TextContent.Trim() == "Save").Click();
+
+        screen.WaitForAssertion(() => Assert.Contains("Teacher assigned successfully", Toasts.Successes));
+        Assert.Empty(Toasts.Errors);
+        var saved = await Api.CreateClient().GetFromJsonAsync<List<DtoForClassTeacherInfo>>("allevikhrm/api/1/Assignment/teacherassignments?yearid=1&staffid=2");
+        Assert.Contains(saved!, a => (a.StaffId, a.ClassId, a.SectionId) == (2, 2, 2));
     }
 
     /// <summary>Clicks the screen's button of that title.</summary>

@@ -58,7 +58,7 @@ namespace Allevik.Scoms.HRM.Components.Report
                 // The office detail is read from local storage here but is not used elsewhere in
                 // this component.
                 OfficeDetail = await LocalStorageService.GetItemAsync<DtoForOfficeDetail>("officeDetails");
-                UserOffices = await MasterDataService.GetUserOffices();
+                UserOffices = await MasterDataService.GetUserOfficesAsync();
                 await RefreshStaffEnrollmentReportAsync();
             }
             catch (HttpRequestException httpEx)

@@ -19,6 +19,7 @@ namespace Allevik.Scoms.Shared.Interface
         Task<List<DtoForFiscalYear>> GetFiscalYearsAsync();
         Task<List<DtoForOfficeDetail>> GetOffices();
         Task<List<DtoForUserOffice>> GetUserOffices();
+        Task<List<DtoForUserOffice>> GetUserOfficesAsync();
         /// <summary>
         /// Address hierarchy: states, districts and municipalities.
         /// </summary>

@@ -230,6 +230,15 @@ public class HrmScreenTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task StaffEnrollmentReportOffersTheUsersOffices()
+    {
+        await SignInAsAdminAsync();
+        await Api.CreateClient().PostAsJsonAsync("general/api/1/UserOffice/adduseroffice", new { scomsUserId = 2, officeId = 1, officeName = "Main Campus" });
+        var screen = Open(typeof(StaffEnrollmentReportComponent));
+        screen.WaitForAssertion(() => Assert.Equal(["Main Campus"], screen.FindComponent<ScomsDropdownList<short, DtoForUserOffice>>().Instance.DataSource.Select(o => o.OfficeName)));
+    }
+
+    [Fact]
     public async Task LeaveAppliedForMoreDaysThanTheBalanceIsFlagged()
     {
         await SignInAsAdminAsync();
@@ -239,6 +248,8 @@ public class HrmScreenTests : SignedInScreenTest
         screen.WaitForAssertion(() => Assert.Contains("Sick Leave", screen.Markup));
 
         screen.FindComponents<ScomsButton>()[0].Find("button").Click();
+        // The date pickers open on the request's dates (today), not on the text of their names.
+        Assert.All(screen.FindComponents<DatePickerComponent>(), d => Assert.Equal(NepDate.NepaliDate.Now.ToString(), d.Instance.SelectedDate));
         await screen.InvokeAsync(() => screen.FindComponent<ScomsDropdownList<int, CYRODEX.Shared.HRM.Leave.DtoForApplicableLeaves>>().Instance.SelectedValueChanged.InvokeAsync(3));
         // From today to the day after tomorrow: three days against a balance of two.
         await screen.InvokeAsync(() => screen.FindComponents<DatePickerComponent>()[1].Instance.OnSelect.InvokeAsync(NepDate.NepaliDate.Now.AddDays(2).ToString()));

@@ -5,7 +5,10 @@
 // dotnet run --project stubs/WebViewHost -- --urls http://127.0.0.1:5090
 using Allevik.Scoms.Mobile;
 using Microsoft.Extensions.FileProviders;
+using Microsoft.Maui;
 using WebViewHost;
+using ZXing.Net.Maui;
+using ZXing.Net.Maui.Controls;
 
 var builder = WebApplication.CreateBuilder(args);
 // The app's wwwroot and the libraries' _content folders, in any environment.
@@ -19,6 +22,8 @@ MauiProgram.ConfigureServices(builder);
 // Authorization runs in the browser, in Routes' AuthorizeRouteView, as in the web view; the server
 // endpoints only hand out the host page.
 builder.Services.Configure<RouteOptions>(o => o.SuppressCheckForUnhandledSecurityMetadata = true);
+// The app's Application and its window, as a device's MAUI host creates them (after the settings MainPage reads).
+((IApplication)new App()).CreateWindow(null);
 
 var app = builder.Build();
 // The web view serves the app's wwwroot at the root of the page's address: css/app.css and the like.
@@ -43,4 +48,7 @@ app.UseAntiforgery();
 app.MapRazorComponents<HostPage>()
     .AddInteractiveServerRenderMode()
     .AddAdditionalAssemblies(typeof(MauiProgram).Assembly, typeof(Allevik.Scoms.Auth.Pages.Login).Assembly);
+// The device's camera: the code a tester shows it goes to the scanner page open on top of the app's window.
+app.MapPost("/camera/barcode", (string code, BarcodeFormat format = BarcodeFormat.Code128) =>
+    Camera.Show(new BarcodeResult(code, format)) ? Results.Accepted() : Results.NotFound("No scanner is open."));
 app.Run();

@@ -151,7 +151,7 @@ namespace CYRODEX.UI.Components.Components.DropDownList
                 // reported.
                 if (OnKeyDown.HasDelegate)
                 {
-                    await OnKeyDown.InvokeAsync(e).ConfigureAwait(false);
+                    await InvokeAsync(() => OnKeyDown.InvokeAsync(e)).ConfigureAwait(false);
                 }
 
                 // Focus moves on only after the host has handled the key.

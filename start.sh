@@ -7,7 +7,9 @@ cd "$(dirname "$0")"
 dotnet build Allevik.Scoms.sln -v q -nologo -clp:ErrorsOnly
 dotnet run --no-build --project stubs/Allevik.Api -- --urls http://127.0.0.1:5080 &
 api=$!
-trap 'kill $api $host 2>/dev/null' EXIT
+dotnet run --no-build --project stubs/SmsGateway -- --urls http://127.0.0.1:5070 &
+sms=$!
+trap 'kill $api $sms $host 2>/dev/null' EXIT
 until curl -s -o /dev/null http://127.0.0.1:5080/; do sleep 1; done
 dotnet run --no-build --project stubs/WebViewHost -- --urls http://127.0.0.1:5090 &
 host=$!

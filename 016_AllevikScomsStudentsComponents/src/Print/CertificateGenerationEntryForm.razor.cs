@@ -231,7 +231,7 @@ namespace Allevik.Scoms.Students.Components.Print
                     // The dialog closes with true even if building the PDF failed.
                     // GenerateCertificateAsync reports its own errors in toasts and does not
                     // rethrow them.
-                    await OnDialogClose.InvokeAsync(true).ConfigureAwait(false);
+                    await InvokeAsync(() => OnDialogClose.InvokeAsync(true)).ConfigureAwait(false);
                     return;
                 }
                 // The service reported failure, so the dialog stays open and the user can correct

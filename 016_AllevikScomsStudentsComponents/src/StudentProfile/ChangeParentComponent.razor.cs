@@ -183,7 +183,7 @@ public class ChangeParentComponent : ComponentBase
             // notified only after the parent was saved.
             ShowParentPreview = false;
             ToastService.ShowSuccess("Parent updated on student profile successfully.");
-            await OnSubmit.InvokeAsync().ConfigureAwait(false);
+            await InvokeAsync(() => OnSubmit.InvokeAsync()).ConfigureAwait(false);
         }
         catch (HttpRequestException e)
         {

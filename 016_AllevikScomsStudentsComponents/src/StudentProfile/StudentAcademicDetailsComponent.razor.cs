@@ -286,7 +286,7 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
                     // refreshed last.
                     await LoadStudentDetailsAsync().ConfigureAwait(false);
                     ShowEditDetailsForm = false;
-                    await RefreshStudentProfile.InvokeAsync().ConfigureAwait(false);
+                    await InvokeAsync(() => RefreshStudentProfile.InvokeAsync()).ConfigureAwait(false);
                 }
                 else
                 {

@@ -199,7 +199,7 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
                 ShowFeeRecieveDialog = false;
 
                 // close fee receive dialog
-                if (OnBillDialogClose.HasDelegate) await OnBillDialogClose.InvokeAsync().ConfigureAwait(false);
+                if (OnBillDialogClose.HasDelegate) await InvokeAsync(() => OnBillDialogClose.InvokeAsync()).ConfigureAwait(false);
             }
             catch (HttpRequestException httpRequestException)
             {

@@ -114,7 +114,7 @@ public partial class StudentProfileTransactionComponent : ComponentBase
         try
         {
             // The parent is notified before any dialog state changes.
-            if (OnBillDialogOpen.HasDelegate) await OnBillDialogOpen.InvokeAsync().ConfigureAwait(false);
+            if (OnBillDialogOpen.HasDelegate) await InvokeAsync(() => OnBillDialogOpen.InvokeAsync()).ConfigureAwait(false);
 
             IsFeeReceiveEdit = false;
 
@@ -466,7 +466,7 @@ public partial class StudentProfileTransactionComponent : ComponentBase
                     await RefreshTransactionAsync().ConfigureAwait(false);
                     ShowFeeRecieveDialog = false;
 
-                    if (OnBillDialogClose.HasDelegate) await OnBillDialogClose.InvokeAsync().ConfigureAwait(false);
+                    if (OnBillDialogClose.HasDelegate) await InvokeAsync(() => OnBillDialogClose.InvokeAsync()).ConfigureAwait(false);
                 }
                 else
                 {
@@ -906,7 +906,7 @@ public partial class StudentProfileTransactionComponent : ComponentBase
                         .ConfigureAwait(false);
                     await RefreshTransactionAsync().ConfigureAwait(false);
                     ShowMiscInvoiceEditDialog = false;
-                    if (OnBillDialogClose.HasDelegate) await OnBillDialogClose.InvokeAsync().ConfigureAwait(false);
+                    if (OnBillDialogClose.HasDelegate) await InvokeAsync(() => OnBillDialogClose.InvokeAsync()).ConfigureAwait(false);
                 }
                 else
                 {

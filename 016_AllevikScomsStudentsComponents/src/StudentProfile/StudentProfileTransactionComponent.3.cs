@@ -221,7 +221,7 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
 
                     ShowMiscBillDialog = false;
 
-                    if(OnBillDialogClose.HasDelegate) await OnBillDialogClose.InvokeAsync().ConfigureAwait(false);
+                    if(OnBillDialogClose.HasDelegate) await InvokeAsync(() => OnBillDialogClose.InvokeAsync()).ConfigureAwait(false);
                 }
                 else
                 {

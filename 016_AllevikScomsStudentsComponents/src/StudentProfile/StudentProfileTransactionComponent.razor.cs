@@ -305,7 +305,7 @@ public partial class StudentProfileTransactionComponent : ComponentBase
             // supplied a callback.
             BalanceAmount = (double?)StudentTransaction?.Balance ?? 0;
             if (OnBalanceAmountRefresh.HasDelegate)
-                await OnBalanceAmountRefresh.InvokeAsync(BalanceAmount.GetValueOrDefault()).ConfigureAwait(false);
+                await InvokeAsync(() => OnBalanceAmountRefresh.InvokeAsync(BalanceAmount.GetValueOrDefault())).ConfigureAwait(false);
         }
         catch (HttpRequestException ex)
         {

@@ -450,7 +450,7 @@ public class TransportationHistoryComponent : ComponentBase
                 ToastService.ShowSuccess("Bus stop reset successfully!");
                 await RefreshTransportationHistoriesAsync().ConfigureAwait(false);
                 InvokeAsync(StateHasChanged);
-                await RefreshStudentProfile.InvokeAsync().ConfigureAwait(false);
+                await InvokeAsync(() => RefreshStudentProfile.InvokeAsync()).ConfigureAwait(false);
             }
             else
             {

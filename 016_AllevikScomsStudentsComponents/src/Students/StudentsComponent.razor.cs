@@ -206,7 +206,7 @@ public partial class StudentsComponent : ComponentBase, IAsyncDisposable
                     .ConfigureAwait(false);
 
                 // Subscribe to state changes
-                StudentGridStateHandler.OnChange += StateHasChanged;
+                StudentGridStateHandler.OnChange += OnStudentGridFilterChanged;
                 // Student Grid Filter
                 StudentGridFilter = StudentGridStateHandler.StudentGridFilter;
                 // An empty saved status falls back to the first key of StudentStatusList, so the
@@ -733,6 +733,9 @@ public partial class StudentsComponent : ComponentBase, IAsyncDisposable
         StudentGridStateHandler.SetStudentGridFilter(StudentGridFilter);
     }
 
+    // The filter handlers raise OnChange after awaits that leave the renderer's context.
+    private void OnStudentGridFilterChanged() => InvokeAsync(StateHasChanged);
+
     #endregion
 
     #region Dispose
@@ -744,7 +747,7 @@ public partial class StudentsComponent : ComponentBase, IAsyncDisposable
     public ValueTask DisposeAsync()
     {
         // Unsubscribe from state changes to prevent memory leaks
-        StudentGridStateHandler.OnChange -= StateHasChanged;
+        StudentGridStateHandler.OnChange -= OnStudentGridFilterChanged;
         return ValueTask.CompletedTask;
     }
 

@@ -50,6 +50,30 @@ public class StudentProfileComponentTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task TheTransactionsTabHandsTheBalanceToTheProfileWhenAnswersArriveLater()
+    {
+        await SignInAsync("admin", "Admin@123");
+        await StoreStudentAsync();
+        Store("officeId", (short)1);
+        Store("userYear", (short)1);
+        Store("officeDetails", new DtoForOfficeDetail { OfficeId = 1, vOfficeID = 1, IOfficeID = 1 });
+        await Api.CreateClient().PostAsJsonAsync("scomsbilling/api/1/Invoice/miscinsertwithoutreceive?studentId=9&yearId=1", new DtoForTransactionProcessing
+        {
+            StudentId = 9, YearId = 1, Remarks = "Baisakh fees", InvoiceDetails = [new InvoiceDetail { Id = 1, Title = "Tuition", Amount = 1500 }]
+        });
+        ScomsConfig.OfficeApplicationsPermissions = await Api.CreateClient().GetFromJsonAsync<List<CYRODEX.Shared.Dtos.Auth.OfficeApplicationsPermission>>(
+            $"authorization/api/1/Permissions/userpermissions?userId={Login["UserId"]}&tenantId={Login["OrgnId"]}&productId={Guid.Empty}&officeId=1");
+        ScomsConfig.DevTenantId ??= Guid.NewGuid().ToString();
+        AnswerLater = true;
+
+        var profile = Render<StudentProfileComponent>(p => p.Add(x => x.Id, 9).Add(x => x.ApplicationUrl, "students").Add(x => x.MenuUrl, "studentprofile"));
+
+        profile.WaitForAssertion(() => Assert.Contains("Baisakh fees", profile.Markup));
+        profile.WaitForAssertion(() => Assert.Contains("Balance: 1500", profile.Markup));
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
     public async Task TheParentProfileListsTheParentsStudents()
     {
         await SignInAsync("admin", "Admin@123");

@@ -252,8 +252,9 @@ public partial class StudentFormComponent : ComponentBase
             // focus moves.
             if (Id <= 0)
             {
-                InvokeAsync(StateHasChanged);
-                await FirstNameTxtBox.FocusAsync().ConfigureAwait(false);
+                await InvokeAsync(StateHasChanged).ConfigureAwait(false);
+                if (FirstNameTxtBox is not null)
+                    await FirstNameTxtBox.FocusAsync().ConfigureAwait(false);
             }
         }
     }

@@ -308,6 +308,7 @@ public partial class StudentFormComponent : ComponentBase
                 // Edit mode ends here, so the steps below run only when Id is zero or less.
                 return;
             }
+            await LoadDropDownsForNewAsync().ConfigureAwait(false);
 
             // With no parent passed in, the student's email is copied to the parent. The temporary
             // address is marked the same as the permanent one when both the ward and the village
@@ -328,8 +329,8 @@ public partial class StudentFormComponent : ComponentBase
                 PermanentAddressChanged();
                 BusStopVisibility = false;
                 StudentDetails.DsBr = "Day Scholar";
-                if (StudentInfoes.Email is not null)
-                    ParentDetails.Email = StudentInfoes.Email;
+                if (StudentInfoes.EmailAddress is not null)
+                    ParentDetails.Email = StudentInfoes.EmailAddress;
             }
             ShowSpinner = false;
         }
@@ -636,7 +637,7 @@ public partial class StudentFormComponent : ComponentBase
                         BloodGroup = StudentInfoes.BloodGroup,
                         PappId = StudentInfoes.PappId,
                         GappId = StudentInfoes.GappId,
-                        Email = StudentInfoes.Email,
+                        Email = StudentInfoes.EmailAddress,
                         PhoneNo = StudentInfoes.PhoneNo,
                         Image = StudentInfoes.Image,
                     }),
@@ -667,6 +668,7 @@ public partial class StudentFormComponent : ComponentBase
                         POccupationID = ParentDetails.POccupationID,
                         OccupationName = ParentDetails.OccupationName,
                         PQualification = ParentDetails.PQualification,
+                        MobileNo = ParentDetails.MobileNo,
                         PMobileNo = ParentDetails.PMobileNo,
                         MobilePno = ParentDetails.MobilePno,
                         FHobby = ParentDetails.FHobby,
@@ -728,6 +730,8 @@ public partial class StudentFormComponent : ComponentBase
                 // other case stores 0.
                 StudentDetails.BusFee = BusRouteStop != null && StudentDetails.DsBr == "Day Scholar" ? BusRouteStop?.Fee ?? 0 : 0;
                 StudentDetails.AYearId = YearId;
+                StudentDetails.SectionId = ShiftSection?.SectionId ?? 0;
+                StudentDetails.ShiftId = ShiftSection?.ShiftId ?? 0;
                 // Roll numbers come from the server for this class and the current Nepali year.
                 // TwoFirstInt becomes the roll number and TwoSecondInt the exam roll number.
                 var roll = await MasterDataService.GetRollNo(StudentDetails.ClassId, (short)(DateTime.Now.ToNepaliDate().Year));
@@ -753,7 +757,7 @@ public partial class StudentFormComponent : ComponentBase
                         BloodGroup = StudentInfoes.BloodGroup,
                         PappId = StudentInfoes.PappId,
                         GappId = StudentInfoes.GappId,
-                        Email = StudentInfoes.Email,
+                        Email = StudentInfoes.EmailAddress,
                         PhoneNo = StudentInfoes.PhoneNo,
                         Image = StudentInfoes.Image,
                         RegYear = YearId,
@@ -786,6 +790,7 @@ public partial class StudentFormComponent : ComponentBase
                         POccupationID = ParentDetails.POccupationID,
                         OccupationName = ParentDetails.OccupationName,
                         PQualification = ParentDetails.PQualification,
+                        MobileNo = ParentDetails.MobileNo,
                         PMobileNo = ParentDetails.PMobileNo,
                         MobilePno = ParentDetails.MobilePno,
                         FHobby = ParentDetails.FHobby,

@@ -136,8 +136,8 @@ public class HomeworkComponent : ComponentBase
 
         #endregion
 
-        public string? FromDate { get; set; }
-        public string? ToDate { get; set; }
+        public string? FromDate { get; set; } = NepDate.NepaliDate.Now.ToString();
+        public string? ToDate { get; set; } = NepDate.NepaliDate.Now.ToString();
         public bool ShowImagePreviewDialog { get; set; }
         public string? PreviewImageUrl { get; set; }
         public CYRODEXSchedule<DtoForAssignment> HomeworkSchedule { get; set; } = null!;

@@ -97,8 +97,8 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
 
         public List<DtoForYear> Years { get; set; }
 
-        public string FromDate { get; set; }
-        public string ToDate { get; set; }
+        public string FromDate { get; set; } = NepaliDate.Now.ToString();
+        public string ToDate { get; set; } = NepaliDate.Now.ToString();
 
         public bool ShowImagePreviewDialog { get; set; }
         public string PreviewImageUrl { get; set; }

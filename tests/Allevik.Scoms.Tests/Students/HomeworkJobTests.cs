@@ -24,8 +24,10 @@ public class HomeworkJobTests : SignedInScreenTest
             $"authorization/api/1/Permissions/userpermissions?userId={Login["UserId"]}&tenantId={Login["OrgnId"]}&productId={Guid.Empty}&officeId=1");
         var subMenuId = MenuService.GetSubMenuIdFromKey("academic", "homework", "homeworkComponent");
 
+        // Both lists open on today's homework.
+        var today = NepDate.NepaliDate.Now.ToString();
         var screen = Render<HomeworkComponent>(p => p.Add(x => x.ApplicationUrl, "academic").Add(x => x.MenuUrl, "homework").Add(x => x.SubMenuId, subMenuId));
-        screen.WaitForAssertion(() => Assert.Contains("GET /general/api/1/Assignments/assignmentbysection?classId=1&sectionId=1&fromDate=&toDate=", Sent));
+        screen.WaitForAssertion(() => Assert.Contains($"GET /general/api/1/Assignments/assignmentbysection?classId=1&sectionId=1&fromDate={today}&toDate={today}", Sent));
         Assert.Empty(Toasts.Errors);
 
         // The Add action of the menu opens the form on the teacher's class with the subjects they teach in it.
@@ -35,12 +37,11 @@ public class HomeworkJobTests : SignedInScreenTest
         screen.WaitForAssertion(() => Assert.Contains("Assignment saved successfully", Toasts.Successes));
         Assert.Empty(Toasts.Errors);
 
-        // The pupil's homework tab (class One, section A) lists it for today.
-        var today = NepDate.NepaliDate.Now.ToString();
+        // Opened again, the teacher's list and the pupil's homework tab (class One, section A) show it at once.
+        var reopened = Render<HomeworkComponent>(p => p.Add(x => x.ApplicationUrl, "academic").Add(x => x.MenuUrl, "homework").Add(x => x.SubMenuId, subMenuId));
         var tab = Render<StudentHomeworkComponent>(p => p.Add(x => x.ClassId, (short)1).Add(x => x.SectionId, (short)1));
-        tab.WaitForAssertion(() => tab.FindAll("button").First(b => b.TextContent.Trim() == "Today").Click());
-        tab.WaitForAssertion(() => Assert.Contains($"GET /general/api/1/Assignments/assignmentbysection?classId=1&sectionId=1&fromDate={today}&toDate={today}", Sent));
-        tab.WaitForAssertion(() => Assert.DoesNotContain("No homework available!", tab.Markup));
+        reopened.WaitForAssertion(() => reopened.Find("span.badge.bg-success"));
+        tab.WaitForAssertion(() => tab.Find("span.badge.bg-success"));
         Assert.Empty(Toasts.Errors);
     }
 }

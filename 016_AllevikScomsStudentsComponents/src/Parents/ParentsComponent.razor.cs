@@ -1163,7 +1163,6 @@ namespace Allevik.Scoms.Students.Components.Parents
                 builder2.CloseElement();
                 builder2.CloseElement();
                 builder2.CloseElement();
-                builder2.CloseElement();
             }));
             builder.CloseComponent();
         }

@@ -178,6 +178,52 @@ public class StudentsSetupScreenTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task CertificateDescriptionIsAddedFromItsAddButton()
+    {
+        var cut = await OpenAsync("Setup.CertificateDescriptionComponent", staticActions: true);
+        cut.WaitForAssertion(() => Assert.Contains("GET /general/api/1/CertificateDescription/getcertificatedescriptions", Sent));
+        cut.FindAll("button").Single(b => b.ParentElement!.TextContent.Contains("Add Certificate Description")).Click();
+
+        cut.WaitForElement("input[placeholder='Board Type']").Click();
+        cut.WaitForAssertion(() => cut.FindAll("li.dropdown-li").First().Click());
+        cut.Find("textarea[placeholder=Description]").Input("Distinction");
+        cut.FindAll("button").Single(b => b.TextContent.Trim() == "Add").Click();
+
+        cut.WaitForAssertion(() => Assert.Contains("Certificate description added successfully", Toasts.Successes));
+        Assert.Contains(Sent, s => s.StartsWith("POST /general/api/1/CertificateDescription/"));
+    }
+
+    [Fact]
+    public async Task DuesReportAsksForTheDuesOfThePickedDueDate()
+    {
+        var cut = await OpenAsync("Reports.DuesReportComponent");
+        cut.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith("GET /scomsbilling/api/1/Transactions/dueslist")));
+
+        var picker = cut.FindComponent<Allevik.Scoms.Shared.Components.Calendar.DatePickerComponent>();
+        await cut.InvokeAsync(() => picker.Instance.OnSelect.InvokeAsync("2082/01/15"));
+
+        cut.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith("GET /scomsbilling/api/1/Transactions/dueslist") && s.EndsWith("dueDate=2082/01/15")));
+    }
+
+    [Fact]
+    public async Task ParentIsAddedForANewMobileNumber()
+    {
+        ScomsConfig.OfficeApplicationsPermissions[0].ApplicationMenus[0].ApplicationSubMenus[0].Actions.Add(
+            new DtoForActions { Title = "Mobile Form", Function = "OpenMobileConfirmationForm", ButtonClass = "btn-mobile-form", IsActive = true, ShowInNavMenu = true });
+        var cut = await OpenAsync("Parents.ParentsComponent");
+        cut.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith("GET /scomsinfo/api/1/Parents/dashboard?")));
+
+        cut.Find("button.btn-mobile-form").Click();
+        cut.WaitForElement("input[placeholder='Mobile Number']").Input("9822222222");
+        cut.WaitForAssertion(() => cut.FindAll("button").Single(b => b.TextContent.Trim() == "Search" && !b.HasAttribute("disabled")).Click());
+
+        cut.WaitForElement("input[placeholder=\"Father's First Name\"]").Input("Ram");
+        cut.FindAll("button").Single(b => b.TextContent.Trim() == "Add Parent").Click();
+        cut.WaitForAssertion(() => Assert.Contains("Parent added successfully.", Toasts.Successes));
+        Assert.Contains("POST /scomsinfo/api/1/parents/addparent", Sent);
+    }
+
+    [Fact]
     public async Task ScholarshipReportOpensEmptyWhenNoScholarshipIsKept()
     {
         var cut = await OpenAsync("Reports.StudentScholarshipReportComponent");

@@ -105,7 +105,7 @@ public class StudentFeesTests : SignedInScreenTest
 
         screen.WaitForAssertion(() => Assert.Contains("Fee payment successful", Toasts.Successes));
         Assert.Contains("POST /scomsbilling/api/1/PaymentProcessing/paymentprocess", Sent);
-        Assert.Equal(["Receipt"], previewed);
+        screen.WaitForAssertion(() => Assert.Equal(["Receipt"], previewed));
         // The payment is the student's receipt: the reloaded ledger owes nothing.
         screen.WaitForAssertion(() => Assert.Equal(0, refreshedBalance));
     }

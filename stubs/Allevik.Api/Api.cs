@@ -94,14 +94,19 @@ public partial class Api(RouteTable routes, Store store)
     {
         lock (store.Gate)
         {
-            var items = Store.Filter(store.Of(route.Key), route.Key, filters, out _);
+            var items = store.Filter(store.Of(route.Key), route.Key, filters, out _);
             // Items kept with their save date are asked for by a date range (Nepali dates): a range without dates holds none.
             if (filters.TryGetValue("fromDate", out var from) | filters.TryGetValue("toDate", out var to))
                 items = items.Where(i => Store.Text(Field(i, "saveDate")) is not { } day
                     || (!Store.IsBlank(from) && !Store.IsBlank(to) && Within(day, from, to))).ToList();
+            // Items kept with their time stamp are asked for by a range of English date-times.
+            if (DateTime.TryParse(from, out var start) && DateTime.TryParse(to, out var end))
+                items = items.Where(i => !DateTime.TryParse(Store.Text(Field(i, "timeStamp")), out var at) || (at >= start && at <= end)).ToList();
+            // Rows marked deleted leave the lists.
+            items = items.Where(i => Store.Text(Field(i, "isDeleted")) != "true").ToList();
             // A value that names no field may still be the id the caller asks for.
-            var byId = items.Where(i => filters.Values.Contains(Store.Text(i[Store.IdName(i, route.Key)]), StringComparer.OrdinalIgnoreCase)).ToList();
-            var found = (route.Op == "get" && byId.Count > 0 ? byId : items).Select(i => (JsonObject)i.DeepClone()).ToList();
+            var byId = items.Where(i => filters.Values.Contains(Store.Text(i[store.IdName(i, route.Key)]), StringComparer.OrdinalIgnoreCase)).ToList();
+            var found = (route.Op == "get" && byId.Count > 0 ? byId : items).Select(i => Fill((JsonObject)i.DeepClone(), route)).ToList();
             // Users are read without their secrets.
             if (route.Key == Store.Users) found.ForEach(u => { u.Remove("password"); u.Remove("comparePassword"); u.Remove("pin"); });
             return found;
@@ -118,6 +123,13 @@ public partial class Api(RouteTable routes, Store store)
             for (int i = 0; i < rows.Count; i++)
                 if (Store.IsBlank(Store.Text(rows[i]["detailId"]))) rows[i]["detailId"] = i + 1;
             return new JsonArray([.. rows.Select(r => r.DeepClone())]);
+        }
+        // Rows that carry the count of all matches (paged lists): the count, and the page the query asks for.
+        if (items.FirstOrDefault() is { } row && Store.Key(row, "totalCount") is { } total)
+        {
+            items.ForEach(i => i[total] = items.Count);
+            if (int.TryParse(filters.GetValueOrDefault("pageSize"), out var size) && size > 0 && int.TryParse(filters.GetValueOrDefault("pageNumber"), out var page) && page > 0)
+                items = items.Skip((page - 1) * size).Take(size).ToList();
         }
         // A page: the row count with the rows, named by the action ("getcertificates" gives certificates).
         if (route.Shape == "G") return new JsonObject { ["rowCount"] = items.Count, [route.Segments[^1][3..]] = new JsonArray([.. items]) };
@@ -146,16 +158,16 @@ public partial class Api(RouteTable routes, Store store)
             var values = new JsonObject();
             foreach (var (name, value) in filters) values[name] = bool.TryParse(value, out var flag) ? flag : value;
             foreach (var key in route.Words.Where(w => w.Contains('/') && !w.Contains('=')))
-                foreach (var (name, value) in Store.Filter(store.Of(key), key, filters, out _).FirstOrDefault() ?? [])
+                foreach (var (name, value) in store.Filter(store.Of(key), key, filters, out _).FirstOrDefault() ?? [])
                     if (value is JsonValue && Field(values, name) is null) values[name] = value.DeepClone();
-            var kept = Store.Filter(store.Of(route.Key), route.Key, filters, out _);
+            var kept = store.Filter(store.Of(route.Key), route.Key, filters, out _);
             // Of a date range (Nepali dates, which rows keep as bsDate): the rows of its days, counted for each student.
             var range = filters.TryGetValue("fromDate", out var from) & filters.TryGetValue("toDate", out var to);
             if (range) kept = kept.Where(r => Within(Store.Text(Field(r, "bsDate")), from, to)).ToList();
             // The school days: those the rows were kept on.
             var schoolDays = range ? kept.Select(r => Store.Text(Field(r, "bsDate"))).Distinct().Count() : 0;
             var rows = new JsonArray();
-            foreach (var student in Store.Filter(store.Of(Students), Students, filters, out _))
+            foreach (var student in store.Filter(store.Of(Students), Students, filters, out _))
             {
                 // The student's plain values, numbers as text (the lists read a roll number as text or as a number).
                 var row = new JsonObject();
@@ -176,7 +188,7 @@ public partial class Api(RouteTable routes, Store store)
                     row["percentage"] = schoolDays > 0 ? Math.Round(100m * presentDays / schoolDays, 2) : 0;
                 }
                 foreach (var (name, key) in route.Words.Where(w => w.Contains('=')).Select(w => (w[..w.IndexOf('=')], w[(w.IndexOf('=') + 1)..])))
-                    row[name] = new JsonArray([.. Store.Filter(store.Of(key), key, filters, out _).Select(match =>
+                    row[name] = new JsonArray([.. store.Filter(store.Of(key), key, filters, out _).Select(match =>
                     {
                         var detail = (JsonObject)match.DeepClone();
                         var ids = detail.Select(p => p.Key).Where(n => n.EndsWith("Id", StringComparison.Ordinal)).ToArray();
@@ -194,11 +206,11 @@ public partial class Api(RouteTable routes, Store store)
     }
 
     /// <summary>A row with the fields of the last kept row of its student that agrees with it on the ids named.</summary>
-    private static JsonObject Merge(JsonObject row, List<JsonObject> kept, string key, params string[] ids)
+    private JsonObject Merge(JsonObject row, List<JsonObject> kept, string key, params string[] ids)
     {
         var id = Store.Text(Field(row, "studentId"));
         var same = ids.ToDictionary(n => n, n => Store.Text(Field(row, n)) ?? "");
-        foreach (var (name, value) in Store.Filter(kept, key, same, out _).LastOrDefault(r => Store.Text(Field(r, "studentId")) == id) ?? [])
+        foreach (var (name, value) in store.Filter(kept, key, same, out _).LastOrDefault(r => Store.Text(Field(r, "studentId")) == id) ?? [])
         {
             row.Remove(Store.Key(row, name) ?? name);
             row[name] = value?.DeepClone();
@@ -240,11 +252,11 @@ public partial class Api(RouteTable routes, Store store)
         {
             // Nothing kept: the object with the lists the route's words name, empty.
             "O" => first ?? (route.Words.Length > 0 ? new JsonObject(route.Words.Select(w => KeyValuePair.Create(w, (JsonNode?)new JsonArray()))) : null),
-            "R" => Result(first is not null, first is not null ? "Found" : "Not found", first?[Store.IdName(first, route.Key)]),
+            "R" => Result(first is not null, first is not null ? "Found" : "Not found", first?[store.IdName(first, route.Key)]),
             "B" => first is not null,
             "S" or "X" => first?.Select(p => p.Value).OfType<JsonValue>().FirstOrDefault(v => v.GetValueKind() == JsonValueKind.String)?.DeepClone() ?? "",
             // A number: an id where the action names one, a sum where the items hold the named amount, else a count.
-            _ when action.EndsWith("id") => first?[Store.IdName(first, route.Key)]?.DeepClone() ?? 0,
+            _ when action.EndsWith("id") => first?[store.IdName(first, route.Key)]?.DeepClone() ?? 0,
             _ => Sum(items, action),
         };
     }
@@ -274,15 +286,23 @@ public partial class Api(RouteTable routes, Store store)
                 // The server records the day an item that carries a save date was saved.
                 if (Store.Key(item, "saveDate") is { } saveDate
                     && Store.IsBlank(Store.Text(item[saveDate]))) item[saveDate] = NepDate.NepaliDate.Now.ToString();
+                // The values the server gives a new item (the route's words name=value): now, the next number
+                // among the items agreeing on the fields after "next:", or the value written.
+                foreach (var (name, value) in route.Words.Where(w => w.Contains('=')).Select(w => (w[..w.IndexOf('=')], w[(w.IndexOf('=') + 1)..])))
+                    if (Field(item, name) is not JsonValue held || Store.IsBlank(Store.Text(held)))
+                        item[Store.Key(item, name) ?? name] = value == "now" ? (JsonNode)DateTime.Now.ToString("s")
+                            : value.StartsWith("next") ? store.Of(route.Key).Where(i => value[4..].TrimStart(':').Split('+', StringSplitOptions.RemoveEmptyEntries).All(f => Store.Text(Field(i, f)) == Store.Text(Field(item, f))))
+                                .Select(i => long.TryParse(Store.Text(Field(i, name)), out var n) ? n : 0).DefaultIfEmpty(0).Max() + 1
+                            : long.TryParse(value, out var number) ? number : (JsonNode)value;
                 saved.Add(store.Put(route.Key, (JsonObject)item.DeepClone()));
             }
             if (items.Count == 0)
             {
                 // No body: the query names the item by an id value and sets the other fields.
                 foreach (var item in store.Of(route.Key).Where(i => values.Any(v => v.Key.EndsWith("id", StringComparison.OrdinalIgnoreCase)
-                             && string.Equals(Store.Text(i[Store.IdName(i, route.Key)]), v.Value, StringComparison.OrdinalIgnoreCase))))
+                             && string.Equals(Store.Text(i[store.IdName(i, route.Key)]), v.Value, StringComparison.OrdinalIgnoreCase))))
                 {
-                    var idName = Store.IdName(item, route.Key);
+                    var idName = store.IdName(item, route.Key);
                     foreach (var (k, v) in values)
                         if (Store.Key(item, k) is { } name && name != idName)
                             item[name] = v;
@@ -292,7 +312,7 @@ public partial class Api(RouteTable routes, Store store)
             saved = saved.Select(i => (JsonObject)i.DeepClone()).ToList();
         }
         var last = saved.LastOrDefault();
-        var id = last?[Store.IdName(last, route.Key)];
+        var id = last?[store.IdName(last, route.Key)];
         switch (route.Shape)
         {
             case "L": return new JsonArray([.. saved]);
@@ -318,7 +338,7 @@ public partial class Api(RouteTable routes, Store store)
     {
         lock (store.Gate)
         {
-            var items = Store.Filter(store.Of(route.Key), route.Key, values, out var applied);
+            var items = store.Filter(store.Of(route.Key), route.Key, values, out var applied);
             var open = applied > 0 ? items.Where(i => Store.IsBlank(Store.Text(i["returnedDate"]))).ToList() : [];
             open.ForEach(i => i["returnedDate"] = DateTime.Today.ToString("yyyy-MM-dd"));
             return Result(open.Count > 0, open.Count > 0 ? "Returned successfully" : "Not found");
@@ -334,8 +354,8 @@ public partial class Api(RouteTable routes, Store store)
         lock (store.Gate)
         {
             var list = store.Of(route.Key);
-            var items = Store.Filter(list, route.Key, filters, out var applied);
-            var byId = items.Where(i => filters.Values.Contains(Store.Text(i[Store.IdName(i, route.Key)]), StringComparer.OrdinalIgnoreCase)).ToList();
+            var items = store.Filter(list, route.Key, filters, out var applied);
+            var byId = items.Where(i => filters.Values.Contains(Store.Text(i[store.IdName(i, route.Key)]), StringComparer.OrdinalIgnoreCase)).ToList();
             var gone = byId.Count > 0 ? byId : applied > 0 ? items : [];
             list.RemoveAll(gone.Contains);
             return Result(gone.Count > 0, gone.Count > 0 ? "Deleted successfully" : "Not found");
@@ -399,6 +419,38 @@ public partial class Api(RouteTable routes, Store store)
             Save(route, body, values);
             return 2;
         }
+    }
+
+    /// <summary>
+    /// The item with the fields the route's words name (name=source) filled where they hold no plain value: from the
+    /// item's own fields (a path a.b; several joined by '+' with a space between), or where the source names a store
+    /// (idField:store.field, idField by default the name of the store's ids; field * the whole row), from the row of
+    /// that store whose id the item holds in idField.
+    /// </summary>
+    private JsonObject Fill(JsonObject item, Route route)
+    {
+        if (route.Op is not ("list" or "get")) return item;
+        foreach (var word in route.Words.Where(w => w.Contains('=')))
+        {
+            var (name, source) = (word[..word.IndexOf('=')], word[(word.IndexOf('=') + 1)..]);
+            if (Field(item, name) is JsonValue held && !Store.IsBlank(Store.Text(held))) continue;
+            var from = item;
+            if (source.Contains('/'))
+            {
+                var (table, colon) = (source[..source.LastIndexOf('.')], source.IndexOf(':'));
+                var key = table[(colon + 1)..];
+                var idField = colon > 0 ? table[..colon] : store.Of(key).Select(r => store.IdName(r, key)).FirstOrDefault() ?? "";
+                var id = Store.Text(Field(item, idField));
+                from = store.Of(key).FirstOrDefault(r => !Store.IsBlank(id) && Store.Text(r[store.IdName(r, key)]) == id);
+                source = source[(source.LastIndexOf('.') + 1)..];
+                // The whole row.
+                if (source == "*" && from is not null) { item[Store.Key(item, name) ?? name] = from.DeepClone(); continue; }
+            }
+            var parts = source.Split('+').Select(path => Store.Text(path.Split('.').Aggregate((JsonNode?)from, (node, part) => node is JsonObject o ? Field(o, part) : null)))
+                .Where(t => !string.IsNullOrEmpty(t)).ToList();
+            if (from is not null && parts.Count > 0) item[Store.Key(item, name) ?? name] = string.Join(' ', parts);
+        }
+        return item;
     }
 
     private static JsonNode? Field(JsonObject item, string name) => Store.Key(item, name) is { } key ? item[key] : null;

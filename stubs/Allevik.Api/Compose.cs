@@ -25,7 +25,7 @@ public partial class Api
             foreach (var key in keys)
                 foreach (var row in store.Of(key).Where(r => !Store.IsBlank(student) && Store.Text(Field(r, "studentId")) == student))
                 {
-                    var id = row[Store.IdName(row, key)]?.DeepClone();
+                    var id = row[store.IdName(row, key)]?.DeepClone();
                     var date = Store.Text(Field(row, "dateTime")) ?? "";
                     JsonObject Entry(string reference, int type, decimal dr, decimal cr, decimal discount) => new()
                     {
@@ -143,7 +143,7 @@ public partial class Api
             var kept = store.Of(route.Key).Where(r => Store.Text(Field(r, "attendDate"))?.StartsWith(prefix) == true).ToList();
             var staffKey = route.Words[0];
             var attendances = new JsonArray();
-            foreach (var staff in Store.Filter(store.Of(staffKey), staffKey, new Dictionary<string, string> { ["officeId"] = values.GetValueOrDefault("officeId") ?? "" }, out _))
+            foreach (var staff in store.Filter(store.Of(staffKey), staffKey, new Dictionary<string, string> { ["officeId"] = values.GetValueOrDefault("officeId") ?? "" }, out _))
             {
                 var statuses = new JsonArray();
                 foreach (var date in dates)

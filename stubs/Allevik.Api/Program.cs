@@ -7,7 +7,7 @@ using Allevik.Api;
 var builder = WebApplication.CreateBuilder(args);
 var app = builder.Build();
 var routes = RouteTable.Load(Path.Combine(AppContext.BaseDirectory, "api-routes.txt"));
-var store = Store.Load(Path.Combine(AppContext.BaseDirectory, "api-seed.json"));
+var store = Store.Load(Path.Combine(AppContext.BaseDirectory, "api-seed.json"), routes.Ids);
 var api = new Api(routes, store);
 app.Run(api.HandleAsync);
 app.Run();
@@ -18,13 +18,20 @@ namespace Allevik.Api
 {
     public record Route(string Method, string[] Segments, string Key, string Op, string Shape, string[] Words);
 
-    public class RouteTable(List<Route> routes)
+    public class RouteTable(List<Route> routes, Dictionary<string, string> ids)
     {
-        public static RouteTable Load(string file) => new(File.ReadLines(file)
-            .Where(l => l.Length > 0 && l[0] != '#')
-            .Select(l => l.Split(' '))
-            .Select(p => new Route(p[0], p[1].Split('/', StringSplitOptions.RemoveEmptyEntries), p[2], p[3], p[4], p[5..]))
-            .ToList());
+        public static RouteTable Load(string file)
+        {
+            var lines = File.ReadLines(file).Where(l => l.Length > 0 && l[0] != '#').Select(l => l.Split(' ')).ToList();
+            return new(lines.Where(p => p[0] != "ID")
+                .Select(p => new Route(p[0], p[1].Split('/', StringSplitOptions.RemoveEmptyEntries), p[2], p[3], p[4], p[5..]))
+                .ToList(), lines.Where(p => p[0] == "ID").ToDictionary(p => p[1], p => string.Join(' ', p[2..]), StringComparer.OrdinalIgnoreCase));
+        }
+
+        public IReadOnlyList<Route> All => routes;
+
+        /// <summary>The id field of each store that names one (ID lines: store key, field, "text" where the id is a string).</summary>
+        public Dictionary<string, string> Ids => ids;
 
         /// <summary>Finds the route of a request; {name} segments bind to values.</summary>
         public Route? Match(string method, string path, Dictionary<string, string> bound)

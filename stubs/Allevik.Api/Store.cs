@@ -15,12 +15,15 @@ public class Store
         SubMenus = "authorization/applications/submenu", Actions = "authorization/applications/action",
         Users = "authorization/account";
 
-    private Store(JsonObject seed) => Seed = seed;
+    /// <summary>The id field of the stores whose items no rule of <see cref="IdName"/> names ("field" or "field text").</summary>
+    private readonly Dictionary<string, string> ids;
 
-    public static Store Load(string file)
+    private Store(JsonObject seed, Dictionary<string, string> ids) => (Seed, this.ids) = (seed, ids);
+
+    public static Store Load(string file, Dictionary<string, string>? ids = null)
     {
         var seed = JsonNode.Parse(File.ReadAllText(file))!.AsObject();
-        var store = new Store(seed);
+        var store = new Store(seed, ids ?? []);
         foreach (var user in seed["users"]?.AsArray().OfType<JsonObject>() ?? [])
             store.Put(Users, (JsonObject)user.DeepClone());
         foreach (var (key, items) in seed["collections"]?.AsObject() ?? [])
@@ -72,11 +75,12 @@ public class Store
     }
 
     /// <summary>
-    /// The id of an item: "id", else "{noun}Id" of the store key, else its first property if it ends in "Id",
-    /// else an "id" the stand-in adds.
+    /// The id of an item: the field the route table names for its store, else "id", else "{noun}Id" of the store key,
+    /// else its first property if it ends in "Id", else an "id" the stand-in adds.
     /// </summary>
-    public static string IdName(JsonObject item, string key)
+    public string IdName(JsonObject item, string key)
     {
+        if (ids.TryGetValue(key, out var named)) return Key(item, named.Split(' ')[0]) ?? named.Split(' ')[0];
         var noun = key[(key.LastIndexOf('/') + 1)..] + "id";
         var names = item.Select(p => p.Key).ToList();
         return names.FirstOrDefault(n => n.Equals("id", StringComparison.OrdinalIgnoreCase))
@@ -89,13 +93,13 @@ public class Store
 
     public static string? Text(JsonNode? node) => node is JsonValue v ? v.ToString() : null;
 
-    /// <summary>An absent value: null, empty, 0 or the empty GUID.</summary>
+    /// <summary>An absent value: null, empty, 0, the empty GUID or the least date.</summary>
     public static bool IsBlank(string? text) =>
-        string.IsNullOrEmpty(text) || text == "0" || text == Guid.Empty.ToString();
+        string.IsNullOrEmpty(text) || text == "0" || text == Guid.Empty.ToString() || text.StartsWith("0001-01-01");
 
     /// <summary>
-    /// Stores an item: an empty id is filled (a new GUID where the id is a string, else the next number);
-    /// an item whose id is already stored updates that item.
+    /// Stores an item: an empty id is filled (a new GUID where the id is a string or its store's ID line says
+    /// "text", else the next number); an item whose id is already stored updates that item.
     /// </summary>
     public JsonObject Put(string key, JsonObject item)
     {
@@ -105,6 +109,7 @@ public class Store
             var idName = IdName(item, key);
             if (IsBlank(Text(item[idName])))
                 item[idName] = item[idName] is JsonValue v && v.GetValueKind() == System.Text.Json.JsonValueKind.String
+                    || ids.GetValueOrDefault(key)?.EndsWith(" text") == true
                     ? Guid.NewGuid().ToString()
                     : list.Select(i => long.TryParse(Text(i[IdName(i, key)]), out var n) ? n : 0).DefaultIfEmpty(0).Max() + 1;
             var id = Text(item[idName]);
@@ -129,16 +134,15 @@ public class Store
 
     /// <summary>
     /// Items whose fields match the filters. A filter applies to the items having a field of its name
-    /// ("id" also names the item's id); blank values filter nothing. Returns how many filters applied.
+    /// ("id" names the item's id); blank values filter nothing. Returns how many filters applied.
     /// </summary>
-    public static List<JsonObject> Filter(IEnumerable<JsonObject> items, string key, IDictionary<string, string> filters, out int applied)
+    public List<JsonObject> Filter(IEnumerable<JsonObject> items, string key, IDictionary<string, string> filters, out int applied)
     {
         var hits = 0;
         var result = items.Where(item => filters.All(f =>
         {
             if (IsBlank(f.Value)) return true;
-            var name = Key(item, f.Key)
-                ?? (f.Key.Equals("id", StringComparison.OrdinalIgnoreCase) ? IdName(item, key) : null);
+            var name = f.Key.Equals("id", StringComparison.OrdinalIgnoreCase) ? IdName(item, key) : Key(item, f.Key);
             if (name is null || !item.ContainsKey(name)) return true;
             hits++;
             var field = item[name];

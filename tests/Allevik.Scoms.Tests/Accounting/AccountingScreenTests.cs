@@ -194,7 +194,7 @@ public class AccountingScreenTests : SignedInScreenTest
         cut.FindAll("button").Single(b => b.TextContent.Trim() == "Create").Click();
 
         cut.WaitForAssertion(() => Assert.Contains("Voucher saved successfully.", Toasts.Successes));
-        var saved = (await api.GetFromJsonAsync<List<VoucherSaveDto>>("accounting/api/1/Vouchers/vouchers"))!.Single(v => v.Narration == "Paper");
+        var saved = (await api.GetFromJsonAsync<List<VoucherListDto>>("accounting/api/1/Vouchers/vouchers"))!.Single(v => v.Narration == "Paper");
         Assert.Equal(voucherType, saved.VType);
         Assert.Equal([(debited, 750m, 0m), (credited, 0m, 750m)], saved.Ledgers.Select(l => (l.AccountId, l.DrAmount, l.CrAmount)));
     }
@@ -220,7 +220,7 @@ public class AccountingScreenTests : SignedInScreenTest
         cut.FindAll("button").Single(b => b.TextContent.Trim() == "Submit" && !b.ClassList.Contains("btn-submit")).Click();
 
         cut.WaitForAssertion(() => Assert.Contains("Bulk Accounting Entries submitted successfully.", Toasts.Successes));
-        var saved = await api.GetFromJsonAsync<List<VoucherSaveDto>>("accounting/api/1/Vouchers/vouchers");
+        var saved = await api.GetFromJsonAsync<List<VoucherListDto>>("accounting/api/1/Vouchers/vouchers");
         Assert.Contains(saved!, v => v.VType == VoucherTypes.BulkAccountingEntries && v.Amount == 300 && v.Ledgers.Count == 2);
     }
 

@@ -1,0 +1,162 @@
+using System.Net.Http.Json;
+using System.Text.Json.Nodes;
+using Allevik.Scoms.Shared.Services.Documentation;
+using Allevik.Scoms.Shared.Services.Library;
+using Allevik.Scoms.Shared.Services.Meeting;
+using CYRODEX.Client.Services.Accounting;
+using CYRODEX.Client.Services.Auth;
+using CYRODEX.Client.Services.Examination;
+using CYRODEX.Client.Services.HRM;
+using CYRODEX.Client.Services.Notification;
+using CYRODEX.Client.Services.Students;
+using CYRODEX.Shared.Accounting;
+using CYRODEX.Shared.Enum;
+using CYRODEX.Shared.Dtos.Auth;
+using CYRODEX.Shared.Dtos.Students.Academic;
+using CYRODEX.Shared.Meeting;
+using CYRODEX.Shared.Scoms;
+using CYRODEX.Shared.Scoms.Library;
+using Microsoft.AspNetCore.Mvc.Testing;
+
+namespace Allevik.Scoms.Tests;
+
+/// <summary>The API stand-in's stores through the app's clients: ids, deleted rows, names and answer shapes.</summary>
+public class ApiStoreTests : IDisposable
+{
+    private readonly WebApplicationFactory<Program> factory = new();
+    private HttpClient Http => factory.CreateClient();
+
+    public void Dispose() => factory.Dispose();
+
+    [Fact]
+    public async Task ItemsGetTheIdTheAppKeysOnAndOpenByIt()
+    {
+        var heads = new IncomeTypeClient(Http);
+        await heads.SubmitIncomeTypeAsync(new DtoForIncomeType { Name = "Tuition" });
+        await heads.SubmitIncomeTypeAsync(new DtoForIncomeType { Name = "Exam" });
+        var ids = (await heads.GetIncomeTypesAsync()).Select(h => h.IncomeTypeId).ToList();
+        Assert.Equal(2, ids.Distinct().Count(id => id > 0));
+        Assert.Equal("Exam", (await heads.GetIncomeTypeAsync(ids[1])).Name);
+
+        var banks = new BankClient(Http);
+        await banks.SubmitBankAsync(new BankInfoDto { CategoryId = 1, BankName = "Nabil" });
+        await banks.SubmitBankAsync(new BankInfoDto { CategoryId = 1, BankName = "Sanima" });
+        Assert.Equal(2, (await banks.GetBankInfoesAsync(0)).Select(b => b.AccountId).Distinct().Count(id => id > 0));
+
+        var customers = new CustomersClient(Http);
+        await customers.SubmitCusSupAsync(new CustomersDto { Name = "Ram Stores" });
+        Assert.True(Assert.Single(await customers.GetCusSupListAsync()).AccountId > 0);
+
+        var subjects = new SubjectService(Http);
+        await subjects.SubmitSubjectAsync(new DtoForSubject { SubjectName = "Nepali" });
+        var subject = (await subjects.SubjectsAsync())!.Single(s => s.SubjectName == "Nepali");
+        Assert.Equal("Nepali", (await subjects.SubjectAsync((short)subject.SubjectId))!.SubjectName);
+
+        var zoom = new ZoomAppService(Http);
+        await zoom.SubmitZoomAppAsync(new DtoForZoomApp { StaffId = 1, AppName = "Class" });
+        await zoom.SubmitZoomAppAsync(new DtoForZoomApp { StaffId = 1, AppName = "Staff" });
+        Assert.Equal(2, (await zoom.GetZoomAppsAsync()).Select(a => a.AppId).Distinct().Count());
+    }
+
+    [Fact]
+    public async Task RolesAreKeyedByTheirGuidAndListTheirUsersByName()
+    {
+        var roles = new TenantRoleClient(Http);
+        await roles.CreateTenantRoleAsync(new TenantRolesDto { RoleName = "Accountant" });
+        var role = Assert.Single((await roles.GetTenantRolesAsync(Guid.Empty))!);
+        Assert.NotEqual(Guid.Empty, role.RoleId);
+
+        var users = new TenantRolesUserClient(Http);
+        var (admin, teacher) = (Guid.Parse("0f5a7c1e-1111-4a5b-9c01-000000000001"), Guid.Parse("0f5a7c1e-1111-4a5b-9c01-000000000002"));
+        await users.AddUserToRoleAsync([new TenantUserRolesDto { RoleId = role.RoleId, UserId = admin }]);
+        await users.AddUserToRoleAsync([new TenantUserRolesDto { RoleId = role.RoleId, UserId = teacher }]);
+        var members = (await users.GetTenantRoleUsersAsync(Guid.Empty, role.RoleId))!;
+        Assert.Equal(["Asha Admin", "Tara Teacher"], members.Select(m => m.UserDisplayName));
+        Assert.Equal("teacher@allevik.test", members[1].EmailAddress);
+        Assert.Equal("Accountant", members[1].RoleName);
+
+        Assert.True((await users.RemoveUserFromRoleAsync(admin, role.RoleId)).IsSuccess);
+        Assert.Single((await users.GetTenantRoleUsersAsync(Guid.Empty, role.RoleId))!);
+        Assert.True((await roles.DeleteTenantRoleAsync(role.RoleId)).IsSuccess);
+    }
+
+    [Fact]
+    public async Task RowsMarkedDeletedLeaveTheLists()
+    {
+        var scholarships = new ScholarshipTypeClient(Http);
+        await scholarships.SubmitScholarshipAsync(new DtoForScholarshipType { Type = "Merit" });
+        await scholarships.SubmitScholarshipAsync(new DtoForScholarshipType { Type = "Sports" });
+        var merit = (await scholarships.GetScholarshipsAsync()).Single(s => s.Type == "Merit");
+        merit.IsDeleted = true;
+        await scholarships.SubmitScholarshipAsync(merit);
+        Assert.Equal("Sports", Assert.Single(await scholarships.GetScholarshipsAsync()).Type);
+    }
+
+    [Fact]
+    public async Task TicketsAreListedInTheDashboardShapeWithTheirIdStatusAndDate()
+    {
+        var tickets = new IssueReportClient(Http);
+        foreach (var title in new[] { "Printer", "Login" })
+            await tickets.CreateIssueAsync(new DtoForIssueReport { IssueTitle = title, IssueReporter = new() { Id = "u1", Name = "Asha Admin" } });
+
+        var listed = await tickets.GetIssueReportsAsync();
+        Assert.Equal(2, listed.Select(t => t.IssueId).Distinct().Count(id => !string.IsNullOrEmpty(id)));
+        Assert.All(listed, t => Assert.Equal(("Asha Admin", CYRODEX.Shared.Enum.IssueStatus.Submitted), (t.IssueReporter, t.IssueStatus)));
+        Assert.Equal(DateTime.Today, listed[0].IssueCreatedDate.Date);
+        Assert.Equal("Login", (await tickets.GetIssueReportAsync(listed[1].IssueId))!.IssueTitle);
+    }
+
+    [Fact]
+    public async Task ListsCarryTheNamesOfTheIdsSavedAndTheirTotalCount()
+    {
+        var books = new BookClient(Http);
+        await books.SubmitBookAsync(new DtoForBook { Title = "Palpasa Cafe", CategoryId = 1, LanguageId = 1 });
+        var book = (await books.GetBooksAsync()).Single(b => b.Title == "Palpasa Cafe");
+        Assert.Equal(("Literature", "Nepali"), (book.CategoryName, book.LanguageName));
+
+        var plans = new LessonPlanClient(Http);
+        foreach (var lesson in new[] { "Nouns", "Verbs", "Tenses" })
+            await plans.SubmitYearlyLessonPlanAsync(new DtoForYearlyLessonPlan { Lesson = lesson, ClassId = 1, SectionId = 1, SubjectId = 1, TeacherId = 1 });
+        var page = (await plans.GetYearlyLessonPlansAsync(new YearlyLessonPlanFilter { PageNumber = 2, PageSize = 2 })).ToList();
+        var plan = Assert.Single(page);
+        Assert.Equal(("Tenses", 3), (plan.Lesson, plan.TotalCount));
+        Assert.Equal(("One", "A", "English", "Tara Teacher"), (plan.ClassName, plan.SectionName, plan.SubjectName, plan.TeacherName));
+    }
+
+    [Fact]
+    public async Task StaffBusRoutesParentsAndActivitiesAnswerWhatTheScreensRead()
+    {
+        await new CYRODEX.Client.Services.General.BusRouteClient(Http).SubmitBusRouteAsync(new DtoForBusRoute { RouteName = "Ring Road", StaffId = 1 });
+        Assert.Equal("Ring Road", Assert.Single((await new EmployeeInfoClient(Http).GetStaffBusRoutesAsync(1))!).RouteName);
+
+        var parents = new ParentClient(Http);
+        await parents.AddParentAsync(new DtoForParent { PFirstName = "Hari", PLastName = "Rai", MFirstName = "Gita", MLastName = "Rai", MobileNo = "9800000009" });
+        var parent = (await parents.ParentDashboardAsync("", 0, 0)).Single(p => p.MobileNo == "9800000009");
+        Assert.Equal(("Hari Rai", "Gita Rai"), (parent.FatherName, parent.MotherName));
+
+        var activities = new UserActivityClient(Http);
+        Assert.Empty(await activities.AuditTrialDashAsync(Guid.Empty, Guid.Empty, DateTime.UtcNow.AddHours(-1), DateTime.UtcNow));
+        Assert.Single(await activities.AuditTrialDashAsync(Guid.Empty, Guid.Empty, new DateTime(2025, 11, 30), new DateTime(2025, 12, 2)));
+    }
+
+    [Fact]
+    public async Task VouchersAreNumberedPerTypeAndFiscalYearWithTheirMaker()
+    {
+        var vouchers = new VoucherClient(Http);
+        foreach (var type in new[] { VoucherTypes.Journal, VoucherTypes.Payment, VoucherTypes.Journal })
+            await vouchers.SubmitVoucherSaveAsync(new VoucherSaveDto { VType = type, FYearId = 2, CUserId = 2, Narration = $"{type}" });
+
+        var listed = await vouchers.GetVouchersListAsync("2000/01/01", "2200/12/30", 0);
+        Assert.Equal([1, 1, 2], listed.Select(v => v.Vno));
+        Assert.All(listed, v => Assert.Equal("Asha Admin", v.CreatedBy));
+        Assert.Equal("Principal", (await vouchers.GetVoucherByIdAsync(listed[2].MasterId, 0))!.CreatedBy.PositionName);
+    }
+
+    [Fact]
+    public async Task RolesOfAUserAreNotThoseOfAUserWithoutEmail()
+    {
+        await Http.PostAsJsonAsync("authorization/api/1/userregister/register", new { userName = "9800000011", mobileNo = "9800000011", password = "Pass@123" });
+        var roles = await Http.GetFromJsonAsync<JsonArray>("authorization/api/1/Account/scomsuserroles?scomsStaffId=2");
+        Assert.Equal("Orgn Admin", (string?)Assert.Single(roles!));
+    }
+}

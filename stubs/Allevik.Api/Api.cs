@@ -31,6 +31,7 @@ public partial class Api(RouteTable routes, Store store)
             "monthly" => (200, Monthly(route, values)),
             "save" => (200, Save(route, body, values)),
             "saverows" => (200, Save(route, Rows(body), values)),
+            "copies" => (200, Copies(route, body as JsonObject ?? [])),
             "delete" => (200, Delete(route, Filters(values, body))),
             "return" => (200, Return(route, values)),
             "register" => (200, Register(route, body as JsonObject ?? [])),
@@ -94,18 +95,24 @@ public partial class Api(RouteTable routes, Store store)
     {
         lock (store.Gate)
         {
-            var items = store.Filter(store.Of(route.Key), route.Key, filters, out _);
-            // Items kept with their save date are asked for by a date range (Nepali dates): a range without dates holds none.
+            // A date range is no field to match: items kept with their save date are asked for by it (Nepali dates;
+            // a range without dates holds none), items kept for a period of their own by the periods it overlaps.
+            var range = new[] { "fromDate", "toDate" };
+            var items = store.Filter(store.Of(route.Key), route.Key, filters.Where(f => !range.Contains(f.Key, StringComparer.OrdinalIgnoreCase)).ToDictionary(), out _);
             if (filters.TryGetValue("fromDate", out var from) | filters.TryGetValue("toDate", out var to))
                 items = items.Where(i => Store.Text(Field(i, "saveDate")) is not { } day
                     || (!Store.IsBlank(from) && !Store.IsBlank(to) && Within(day, from, to))).ToList();
+            if (!Store.IsBlank(from) && !Store.IsBlank(to))
+                items = items.Where(i => Store.Text(Field(i, "fromDate")) is not { } start || Store.Text(Field(i, "toDate")) is not { } end
+                    || (string.CompareOrdinal(start, to) <= 0 && string.CompareOrdinal(end, from) >= 0)).ToList();
             // Items kept with their time stamp are asked for by a range of English date-times.
             if (DateTime.TryParse(from, out var start) && DateTime.TryParse(to, out var end))
                 items = items.Where(i => !DateTime.TryParse(Store.Text(Field(i, "timeStamp")), out var at) || (at >= start && at <= end)).ToList();
             // Rows marked deleted leave the lists.
             items = items.Where(i => Store.Text(Field(i, "isDeleted")) != "true").ToList();
-            // A value that names no field may still be the id the caller asks for.
-            var byId = items.Where(i => filters.Values.Contains(Store.Text(i[store.IdName(i, route.Key)]), StringComparer.OrdinalIgnoreCase)).ToList();
+            // A value that names no field may still be the id or the barcode the caller asks for.
+            var byId = items.Where(i => filters.Values.Contains(Store.Text(i[store.IdName(i, route.Key)]), StringComparer.OrdinalIgnoreCase)
+                || filters.Values.Contains(Store.Text(Field(i, "barCode")), StringComparer.OrdinalIgnoreCase)).ToList();
             var found = (route.Op == "get" && byId.Count > 0 ? byId : items).Select(i => Fill((JsonObject)i.DeepClone(), route)).ToList();
             // Users are read without their secrets.
             if (route.Key == Store.Users) found.ForEach(u => { u.Remove("password"); u.Remove("comparePassword"); u.Remove("pin"); });
@@ -251,7 +258,7 @@ public partial class Api(RouteTable routes, Store store)
         return route.Shape switch
         {
             // Nothing kept: the object with the lists the route's words name, empty.
-            "O" => first ?? (route.Words.Length > 0 ? new JsonObject(route.Words.Select(w => KeyValuePair.Create(w, (JsonNode?)new JsonArray()))) : null),
+            "O" => first ?? (route.Words.Any(w => !w.Contains('=')) ? new JsonObject(route.Words.Where(w => !w.Contains('=')).Select(w => KeyValuePair.Create(w, (JsonNode?)new JsonArray()))) : null),
             "R" => Result(first is not null, first is not null ? "Found" : "Not found", first?[store.IdName(first, route.Key)]),
             "B" => first is not null,
             "S" or "X" => first?.Select(p => p.Value).OfType<JsonValue>().FirstOrDefault(v => v.GetValueKind() == JsonValueKind.String)?.DeepClone() ?? "",
@@ -363,8 +370,10 @@ public partial class Api(RouteTable routes, Store store)
     }
 
     /// <summary>
-    /// A new student: its own fields and its academic details as one student row (the next student id),
-    /// its parent kept with the student's id; answers the id.
+    /// A new student: its own fields and its academic details as one student row (the next student id; a blank
+    /// detail does not replace a field the student has, the year is the academic year of the details), with the
+    /// names of its class and section and the academic history of that class; its parent kept with the student's
+    /// id, a parent not yet kept added to the parents, and the student linked to it; answers the id.
     /// </summary>
     private JsonNode? Register(Route route, JsonObject body)
     {
@@ -374,9 +383,19 @@ public partial class Api(RouteTable routes, Store store)
             foreach (var part in new[] { "studentInfoes", "studentDetails" })
                 if (Field(body, part) is JsonObject fields)
                     foreach (var (name, value) in fields)
-                        if (!name.Equals("studentId", StringComparison.OrdinalIgnoreCase)) student[name] = value?.DeepClone();
+                        if (!name.Equals("studentId", StringComparison.OrdinalIgnoreCase) && (Field(student, name) is null || !Store.IsBlank(Store.Text(value))))
+                            student[Store.Key(student, name) ?? name] = value?.DeepClone();
+            if (Store.IsBlank(Store.Text(Field(student, "yearId")))) student["yearId"] = Field(student, "aYearId")?.DeepClone();
+            JsonObject? Row(string key, string idName) => store.Of(key).FirstOrDefault(r => Store.Text(Field(r, idName)) == Store.Text(Field(student, idName)));
+            (student["className"], student["sectionName"]) = (Row("general/studentclasses", "classId")?["className"]?.DeepClone(), Row("general/studentsections", "sectionId")?["sectionName"]?.DeepClone());
+            student["academicHistories"] = new JsonArray(new JsonObject
+            {
+                ["aYearId"] = student["yearId"]?.DeepClone(), ["classID"] = Field(student, "classId")?.DeepClone(), ["officeId"] = Field(student, "officeId")?.DeepClone(),
+                ["className"] = student["className"]?.DeepClone(), ["sectionName"] = student["sectionName"]?.DeepClone(), ["isActive"] = "C",
+            });
             var kept = store.Put(route.Key, student);
             var id = kept["studentId"]!.DeepClone();
+            kept["academicHistories"]![0]!["studentID"] = id.DeepClone();
             // The profile reads the details as a list and the parent beside them.
             if (Field(body, "studentDetails") is JsonObject details)
             {
@@ -386,12 +405,36 @@ public partial class Api(RouteTable routes, Store store)
             }
             if (Field(body, "studentParent") is JsonObject parent)
             {
+                var parentId = Store.Text(Field(parent, "parentId"));
+                if (Store.IsBlank(parentId)) parentId = Store.Text(store.Put("scomsinfo/parents", (JsonObject)parent.DeepClone())["parentId"]);
+                kept["parentId"] = int.Parse(parentId!);
                 var row = (JsonObject)parent.DeepClone();
-                row["studentId"] = id.DeepClone();
+                (row["studentId"], row["parentId"]) = (id.DeepClone(), kept["parentId"]!.DeepClone());
                 kept["parent"] = row.DeepClone();
                 store.Put("scomsinfo/studentinfoes/parent", row);
             }
             return id;
+        }
+    }
+
+    /// <summary>
+    /// New copies of a book: as many items as the request names (noOfCopies), each numbered by the store's id and
+    /// kept with a barcode of its number, the status Available (4) and the day it was entered, as the copy lists and
+    /// the lookup read them.
+    /// </summary>
+    private JsonNode? Copies(Route route, JsonObject request)
+    {
+        lock (store.Gate)
+        {
+            var count = int.TryParse(Store.Text(Field(request, "noOfCopies")), out var n) && n > 1 ? n : 1;
+            (request["bookStatus"], request["saveDate"]) = (4, NepDate.NepaliDate.Now.ToString());
+            request.Remove(Store.Key(request, "noOfCopies") ?? "");
+            for (var i = 0; i < count; i++)
+            {
+                var copy = store.Put(route.Key, (JsonObject)request.DeepClone());
+                copy["barCode"] = $"B{Store.Text(copy[store.IdName(copy, route.Key)])?.PadLeft(7, '0')}";
+            }
+            return Result(true, count > 1 ? $"{count} copies saved" : "Saved successfully");
         }
     }
 
@@ -425,32 +468,51 @@ public partial class Api(RouteTable routes, Store store)
     /// The item with the fields the route's words name (name=source) filled where they hold no plain value: from the
     /// item's own fields (a path a.b; several joined by '+' with a space between), or where the source names a store
     /// (idField:store.field, idField by default the name of the store's ids; field * the whole row), from the row of
-    /// that store whose id the item holds in idField.
+    /// that store whose id the item holds in idField; #idField:store (.field=value) counts the store's rows holding the
+    /// item's idField (and that value), @idField:store lists them. A name list.name fills each entry of the item's list.
     /// </summary>
     private JsonObject Fill(JsonObject item, Route route)
     {
         if (route.Op is not ("list" or "get")) return item;
         foreach (var word in route.Words.Where(w => w.Contains('=')))
-        {
-            var (name, source) = (word[..word.IndexOf('=')], word[(word.IndexOf('=') + 1)..]);
-            if (Field(item, name) is JsonValue held && !Store.IsBlank(Store.Text(held))) continue;
-            var from = item;
-            if (source.Contains('/'))
-            {
-                var (table, colon) = (source[..source.LastIndexOf('.')], source.IndexOf(':'));
-                var key = table[(colon + 1)..];
-                var idField = colon > 0 ? table[..colon] : store.Of(key).Select(r => store.IdName(r, key)).FirstOrDefault() ?? "";
-                var id = Store.Text(Field(item, idField));
-                from = store.Of(key).FirstOrDefault(r => !Store.IsBlank(id) && Store.Text(r[store.IdName(r, key)]) == id);
-                source = source[(source.LastIndexOf('.') + 1)..];
-                // The whole row.
-                if (source == "*" && from is not null) { item[Store.Key(item, name) ?? name] = from.DeepClone(); continue; }
-            }
-            var parts = source.Split('+').Select(path => Store.Text(path.Split('.').Aggregate((JsonNode?)from, (node, part) => node is JsonObject o ? Field(o, part) : null)))
-                .Where(t => !string.IsNullOrEmpty(t)).ToList();
-            if (from is not null && parts.Count > 0) item[Store.Key(item, name) ?? name] = string.Join(' ', parts);
-        }
+            Fill(item, word[..word.IndexOf('=')], word[(word.IndexOf('=') + 1)..]);
         return item;
+    }
+
+    private void Fill(JsonObject item, string name, string source)
+    {
+        if (name.Contains('.'))
+        {
+            foreach (var entry in (Field(item, name[..name.IndexOf('.')]) as JsonArray ?? []).OfType<JsonObject>())
+                Fill(entry, name[(name.IndexOf('.') + 1)..], source);
+            return;
+        }
+        if (Field(item, name) is JsonValue held && !Store.IsBlank(Store.Text(held))) return;
+        var target = Store.Key(item, name) ?? name;
+        JsonObject? from = item;
+        if (source.Contains('/'))
+        {
+            var (mark, colon, dot) = (source[0], source.IndexOf(':'), source.IndexOf('.', source.LastIndexOf('/')));
+            var key = source[(colon + 1)..(dot < 0 ? source.Length : dot)].TrimStart('#', '@');
+            var idField = colon > 0 ? source[..colon].TrimStart('#', '@') : store.Of(key).Select(r => store.IdName(r, key)).FirstOrDefault() ?? "";
+            var id = Store.Text(Field(item, idField));
+            source = dot < 0 ? "" : source[(dot + 1)..];
+            if (mark is '#' or '@')
+            {
+                var (field, value) = source.Contains('=') ? (source[..source.IndexOf('=')], source[(source.IndexOf('=') + 1)..]) : ("", "");
+                var rows = store.Of(key).Where(r => !Store.IsBlank(id) && Store.Text(Field(r, idField)) == id && (field == "" || Store.Text(Field(r, field)) == value)).ToList();
+                item[target] = mark == '#' ? rows.Count : new JsonArray([.. rows.Select(r => r.DeepClone())]);
+                return;
+            }
+            from = store.Of(key).FirstOrDefault(r => !Store.IsBlank(id) && Store.Text(r[store.IdName(r, key)]) == id);
+            // The whole row.
+            if (source == "*" && from is not null) { item[target] = from.DeepClone(); return; }
+        }
+        if (from is null) return;
+        var nodes = source.Split('+').Select(path => path.Split('.').Aggregate((JsonNode?)from, (node, part) => node is JsonObject o ? Field(o, part) : null)).ToList();
+        // One value is kept as it is (a number, a list); several are joined as text.
+        if (nodes is [{ } node] && (node is not JsonValue || !string.IsNullOrEmpty(Store.Text(node)))) item[target] = node.DeepClone();
+        else if (nodes.Select(Store.Text).Where(t => !string.IsNullOrEmpty(t)).ToList() is { Count: > 0 } parts) item[target] = string.Join(' ', parts);
     }
 
     private static JsonNode? Field(JsonObject item, string name) => Store.Key(item, name) is { } key ? item[key] : null;

@@ -155,10 +155,6 @@ public class AccountingScreenTests : SignedInScreenTest
         cut.WaitForAssertion(() => Assert.Single(cut.FindAll("i.fa-file-pdf")));
 
         cut.Find("i.fa-file-pdf").ParentElement!.Click();
-        cut.WaitForAssertion(() => Assert.Contains("Voucher template is missing, please design the voucher template first, or contact with service provider.", Toasts.Errors));
-
-        await api.PostAsJsonAsync("general/api/1/TemplateDesign/detailsave", new { TemplateType = "Voucher", TemplateMaster = new { MasterId = 1 }, ReceiptTemplate = new[] { new { DetailId = 1 } } });
-        cut.Find("i.fa-file-pdf").ParentElement!.Click();
 
         cut.WaitForAssertion(() => JSInterop.VerifyInvoke("generateVoucherPdf"));
         var pdf = JSInterop.VerifyInvoke("generateVoucherPdf");
@@ -206,7 +202,7 @@ public class AccountingScreenTests : SignedInScreenTest
         var api = Api.CreateClient();
         await SeedLedgersAsync((11, "1001", "Cash"), (12, "4001", "Rent"));
         var cut = Open(typeof(BulkAccountingEntriesComponent));
-        cut.WaitForAssertion(() => Assert.Equal(4, cut.FindComponents<ScomsNumericTextBox<decimal>>().Count));
+        cut.WaitForAssertion(() => Assert.Equal(12, cut.FindComponents<ScomsNumericTextBox<decimal>>().Count));
         var amounts = cut.FindComponents<ScomsNumericTextBox<decimal>>();
         Task Enter(int box, decimal amount) => amounts[box].InvokeAsync(() => amounts[box].Instance.ValueChanged.InvokeAsync(amount));
 

@@ -32,11 +32,12 @@ public class ApiStoreTests : IDisposable
     public async Task ItemsGetTheIdTheAppKeysOnAndOpenByIt()
     {
         var heads = new IncomeTypeClient(Http);
-        await heads.SubmitIncomeTypeAsync(new DtoForIncomeType { Name = "Tuition" });
-        await heads.SubmitIncomeTypeAsync(new DtoForIncomeType { Name = "Exam" });
-        var ids = (await heads.GetIncomeTypesAsync()).Select(h => h.IncomeTypeId).ToList();
-        Assert.Equal(2, ids.Distinct().Count(id => id > 0));
-        Assert.Equal("Exam", (await heads.GetIncomeTypeAsync(ids[1])).Name);
+        await heads.SubmitIncomeTypeAsync(new DtoForIncomeType { Name = "Library" });
+        await heads.SubmitIncomeTypeAsync(new DtoForIncomeType { Name = "Sports" });
+        var added = (await heads.GetIncomeTypesAsync()).Where(h => h.Name is "Library" or "Sports").ToList();
+        Assert.Equal(2, added.Select(h => h.IncomeTypeId).Distinct().Count(id => id > 0));
+        Assert.All(added, h => Assert.Equal(h.Id, h.IncomeTypeId));
+        Assert.Equal("Sports", (await heads.GetIncomeTypeAsync(added[1].IncomeTypeId)).Name);
 
         var banks = new BankClient(Http);
         await banks.SubmitBankAsync(new BankInfoDto { CategoryId = 1, BankName = "Nabil" });
@@ -150,6 +151,70 @@ public class ApiStoreTests : IDisposable
         Assert.Equal([1, 1, 2], listed.Select(v => v.Vno));
         Assert.All(listed, v => Assert.Equal("Asha Admin", v.CreatedBy));
         Assert.Equal("Principal", (await vouchers.GetVoucherByIdAsync(listed[2].MasterId, 0))!.CreatedBy.PositionName);
+    }
+
+    [Fact]
+    public async Task CopiesAreNumberedAndFoundByNumberOrBarcodeAndCountedOnTheirPurchase()
+    {
+        var purchases = new BookDetailClient(Http);
+        await purchases.SubmitBookDetailAsync(new DtoForBookDetail { NameId = 1, PublisherId = 1, Authors = [new() { AuthorId = 1 }], BillNo = "SP-202" });
+        var purchase = (await purchases.GetBookDetailsAsync(1)).Single(p => p.BillNo == "SP-202");
+        var copies = new IndividualBookClient(Http);
+        await copies.SubmitIndividualBookAsync(new DtoForIndividualBookSubmit { NameId = 1, DetailId = purchase.DetailId, NoOfCopies = 2, BookStatus = CYRODEX.Shared.Enum.BookStatus.VIRTUAL });
+
+        var made = (await copies.GetIndividualBooksByDetailIdAsync(purchase.DetailId))!;
+        Assert.Equal([3, 4], made.Select(c => c.BookId));
+        Assert.All(made, c => Assert.Equal((CYRODEX.Shared.Enum.BookStatus.Available, "Muna Madan", "SP-202"), (c.BookStatus, c.BookTitle, c.BillNo)));
+        Assert.Equal(4, (await copies.GetIndividualBookAsync(made[1].BarCode))!.BookId);
+        Assert.Equal(made[0].BarCode, (await copies.GetIndividualBookAsync("3"))!.BarCode);
+
+        purchase = (await purchases.GetBookDetailsAsync(1)).Single(p => p.BillNo == "SP-202");
+        Assert.Equal(("Sajha Prakashan", "Laxmi Prasad Devkota", 2, 2), (purchase.PublisherName, purchase.Authors.Single().AuthorName, purchase.NoOfCopies, purchase.NoOfAvailableCopies));
+        Assert.Equal(4, (await new BookClient(Http).GetBookAsync(1)).TotalCopies);
+    }
+
+    [Fact]
+    public async Task AUserRegisteredOnUsersSignsInAsTheStaffMemberOfItsMobileNumber()
+    {
+        var auth = new AuthService(Http, null!, null!, null!);
+        Assert.True((await auth.UserRegisterAsync(new DtoForUserRegister { UserName = "9800000002", MobileNo = "9800000002", Password = "Tara@123" })).IsSuccessStatusCode);
+
+        var login = await (await Http.PostAsJsonAsync("authorization/api/1/Account/login", new { userName = "9800000002", password = "Tara@123" })).Content.ReadFromJsonAsync<DtosForOrgnAuthResponse>();
+        Assert.Equal(("Tara", "Teacher", 1), (login!.FirstName, login.LastName, login.EmployeeInfo!.StaffId));
+    }
+
+    [Fact]
+    public async Task ARegisteredStudentKeepsItsYearAndJoinsItsParentWithItsClassHistory()
+    {
+        var students = new StudentInfoesClient(Http);
+        await students.InsertAsync(new DtoForStudentRegistration
+        {
+            StudentInfoes = new() { FirstName = "Ram", LastName = "Parent", OfficeId = 1, Email = "ram@allevik.test" },
+            StudentDetails = new() { ClassId = 1, SectionId = 1, ShiftId = 1, AYearId = 1 },
+            StudentParent = new() { ParentId = 1, PFirstName = "Pawan", MobileNo = "9800000003" },
+        });
+        await students.InsertAsync(new DtoForStudentRegistration
+        {
+            StudentInfoes = new() { FirstName = "Gita", LastName = "Rai", OfficeId = 1 },
+            StudentDetails = new() { ClassId = 1, SectionId = 1, ShiftId = 1, AYearId = 1 },
+            StudentParent = new() { PFirstName = "Hari", PLastName = "Rai", MobileNo = "9800000009" },
+        });
+
+        var ram = (await students.GetStudentInfoListAsync(1, 1, 1, 0)).Single(s => s.FirstName == "Ram");
+        Assert.Equal("One", ram.ClassName);
+        var family = await new ParentClient(Http).ParentWithStudentsProfileAsync(1);
+        Assert.Equal(["Sita", "Ram"], family.StudentsProfile.Select(s => s.FirstName));
+        Assert.Equal("One", family.StudentsProfile[1].AcademicHistories.Single().ClassName);
+        Assert.Equal(["Gita"], (await new ParentClient(Http).ParentWithStudentsProfileAsync("9800000009")).StudentsProfile.Select(s => s.FirstName));
+    }
+
+    [Fact]
+    public async Task PeriodsAreFoundByTheDateRangesTheyOverlap()
+    {
+        var leaves = new CYRODEX.Client.Services.General.LeaveRequestClient(Http);
+        await leaves.SubmitLeaveRequestAsync(new CYRODEX.Shared.HRM.Leave.DtoForLeaveRequest { RequesterId = 2, FromDate = "2083/09/01", ToDate = "2083/09/05" });
+        Assert.Single(await leaves.GetLeaveRequestsByDateRangeAsync("2083/09/03", "2083/09/10"), l => l.RequesterId == 2);
+        Assert.DoesNotContain(await leaves.GetLeaveRequestsByDateRangeAsync("2083/09/06", "2083/09/10"), l => l.RequesterId == 2);
     }
 
     [Fact]

@@ -128,9 +128,9 @@ public class HrmScreenTests : SignedInScreenTest
         var overview = await new CYRODEX.Client.Services.HRM.OverviewClient(Api.CreateClient(), null!).GetOverviewReportAsync();
 
         Assert.Contains(overview, o => o.Caption == "Department Wise Count" && o.Name == "Academics" && o.Nos == 2);
-        Assert.Contains(overview, o => o.Caption == "Department Wise Count" && o.Name == "Administration" && o.Nos == 1);
+        Assert.Contains(overview, o => o.Caption == "Department Wise Count" && o.Name == "Administration" && o.Nos == 2);
         Assert.Contains(overview, o => o.Caption == "Position Wise Count" && o.Name == "Teacher" && o.Nos == 2);
-        Assert.Equal(4, overview.Count);
+        Assert.Equal(6, overview.Count);
     }
 
     [Fact]
@@ -186,7 +186,7 @@ public class HrmScreenTests : SignedInScreenTest
 
         screen.WaitForAssertion(() => Assert.Contains("Leave request submitted successfully.", Toasts.Successes));
         var saved = await Api.CreateClient().GetFromJsonAsync<List<CYRODEX.Shared.HRM.Leave.DtoForLeaveRequest>>("general/api/1/LeaveRequest/getleaverequests");
-        var request = Assert.Single(saved!);
+        var request = saved!.Single(r => r.RequesterId == 2);
         Assert.Equal((LeaveStatus.Pending, RequesterType.Employee, 2, today.ToString(), today.AddDays(2).ToString()),
             (request.RequestStatus, request.Requester, request.RequesterId, request.FromDate, request.ToDate));
     }
@@ -253,7 +253,7 @@ public class HrmScreenTests : SignedInScreenTest
         var screen = Open(typeof(EmployeeLeaveApprovalComponent));
         screen.WaitForAssertion(() => Assert.Contains("Tara Teacher", screen.Markup));
 
-        Click(screen, "Update Leave Status");
+        screen.FindComponents<ScomsButton>().Last(b => b.Instance.Title == "Update Leave Status").Find("button").Click();
         await screen.InvokeAsync(() => screen.FindComponent<ScomsRadioGroup<LeaveStatus>>().Instance.SelectedOptionChanged.InvokeAsync(LeaveStatus.Approved));
         screen.Find("textarea").Input("Enjoy");
         screen.FindAll("button").Single(b => b.TextContent.Trim() == "Submit").Click();
@@ -271,13 +271,13 @@ public class HrmScreenTests : SignedInScreenTest
         // Asha's punch of the month's first day and her absence of its second.
         var api = Api.CreateClient();
         await api.PostAsJsonAsync("allevikhrm/api/1/StaffAttendance/punchin", new DtoForStaffAttendance
-            { StaffId = 2, AttendDate = $"2082/{NepDate.NepaliDate.Now.Month:00}/01", OfficeIn = "04:15:00", OfficeOut = "11:15:00", Status = AttendanceStatusType.Present, OfficeId = 1, YearId = 1 });
+            { StaffId = 2, AttendDate = $"2083/{NepDate.NepaliDate.Now.Month:00}/01", OfficeIn = "04:15:00", OfficeOut = "11:15:00", Status = AttendanceStatusType.Present, OfficeId = 1, YearId = 1 });
         await api.PostAsJsonAsync("allevikhrm/api/1/StaffAttendance/absentrecord", new DtoForStaffAttendance
-            { StaffId = 2, AttendDate = $"2082/{NepDate.NepaliDate.Now.Month:00}/02", Status = AttendanceStatusType.Absent, OfficeId = 1, YearId = 1 });
+            { StaffId = 2, AttendDate = $"2083/{NepDate.NepaliDate.Now.Month:00}/02", Status = AttendanceStatusType.Absent, OfficeId = 1, YearId = 1 });
 
         var screen = Open(typeof(EmployeesMonthlyAttendanceReportComponent));
 
-        screen.WaitForAssertion(() => Assert.Contains(Sent, s => s == $"GET /allevikhrm/api/1/StaffAttendance/monthlyattendance?month={month}&year=2082&officeId=1"));
+        screen.WaitForAssertion(() => Assert.Contains(Sent, s => s == $"GET /allevikhrm/api/1/StaffAttendance/monthlyattendance?month={month}&year=2083&officeId=1"));
         Assert.Empty(Toasts.Errors);
         var days = screen.FindAll("tr").Single(r => r.TextContent.Contains("Asha Admin")).QuerySelectorAll("td[title]").Take(2);
         Assert.Equal([("Present", "P", ""), ("Absent", "A", "#FFEBEB")],
@@ -323,8 +323,8 @@ public class HrmScreenTests : SignedInScreenTest
     public async Task MonthlyAttendanceReportShowsEachStaffsDaysWithTheirPunches()
     {
         await SignInAsAdminAsync();
-        // The report opens on this Nepali month of the user's year (2082).
-        var day = $"2082/{NepDate.NepaliDate.Now.Month:00}/05";
+        // The report opens on this Nepali month of the user's year (2083).
+        var day = $"2083/{NepDate.NepaliDate.Now.Month:00}/05";
         await Api.CreateClient().PostAsJsonAsync("allevikhrm/api/1/StaffAttendance/punchin",
             new DtoForStaffAttendance { StaffId = 1, AttendDate = day, OfficeIn = "03:15:00", Status = AttendanceStatusType.Present, OfficeId = 1, YearId = 1 });
 
@@ -334,7 +334,7 @@ public class HrmScreenTests : SignedInScreenTest
         screen.WaitForAssertion(() => Assert.NotNull(report.Instance.MonthlyAttendanceReport));
         Assert.Empty(Toasts.Errors);
         var staff = report.Instance.MonthlyAttendanceReport!.AttendanceReport.Attendances;
-        Assert.Equal(["Tara Teacher", "Asha Admin"], staff.Select(a => a.FullName));
+        Assert.Equal(["Tara Teacher", "Asha Admin", "Dipak Driver"], staff.Select(a => a.FullName));
         var days = report.Instance.MonthlyAttendanceReport.AttendanceReport.Date;
         Assert.Equal(("Present", 1), (staff[0].AttendanceStatus[days.IndexOf(day)].Status, staff[0].PresentDays));
         Assert.NotEmpty(staff[0].AttendanceStatus[days.IndexOf(day)].InTime);

@@ -40,8 +40,7 @@ public class LibraryScreenTests : SignedInScreenTest
     public async Task OverviewLoadsFromTheApi()
     {
         await SignInAsync("admin", "Admin@123");
-        // Two copies of the seeded book are entered and one of them is lent out.
-        await Api.CreateClient().PostAsJsonAsync("library/api/1/IndividualBook/submitindividualbook", new DtoForIndividualBookSubmit { NameId = 1, NoOfCopies = 2 });
+        // One of the seeded book's two copies is lent out.
         await Api.CreateClient().PostAsJsonAsync("library/api/1/BookFlow/issuebook", new DtoForBookFlow { BookId = 1, MemberId = 1 });
 
         var screen = Render<LibraryOverviewComponent>();

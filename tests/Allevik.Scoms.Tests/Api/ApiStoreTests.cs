@@ -28,6 +28,55 @@ public class ApiStoreTests : IDisposable
 
     public void Dispose() => factory.Dispose();
 
+    /// <summary>
+    /// The read routes whose store no write route and no seed entry fills and that no compose op answers: each
+    /// awaits its composition from what other routes keep (the issue named). The list only shrinks.
+    /// </summary>
+    private static readonly string[] AwaitingComposition =
+    [
+        // #25: the accounting reports
+        "GET accounting/api/1/Reports/balancesheet", "GET accounting/api/1/Reports/dashboardcb", "GET accounting/api/1/Reports/dashboardfees",
+        "GET accounting/api/1/Reports/dashboardplbl", "GET accounting/api/1/Reports/mainledger", "GET accounting/api/1/Reports/profitloss",
+        "GET accounting/api/1/Reports/subledger", "GET accounting/api/1/Reports/trialbalance", "GET accounting/api/1/Reports/usertransactions",
+        // #29: the teacher's timetable from the teacher subjects
+        "GET allevikhrm/api/1/assignment/teacherchedule", "GET allevikhrm/api/1/assignment/teacherschedule",
+        // #25: the staff hierarchy from the employees
+        "GET allevikhrm/api/1/Manager/employeehierarchy", "GET allevikhrm/api/1/Manager/employeeswithmanager", "GET allevikhrm/api/1/Manager/employeewithmanager",
+        "GET allevikhrm/api/1/Manager/headofmanager", "GET allevikhrm/api/1/Manager/managerprofile",
+        // #25: the user overview and activity from the users and roles
+        "GET authorization/api/1/Reports/activity", "GET authorization/api/1/Reports/overview",
+        // #25: a staff member's Zoom authorization from the staff's Zoom app
+        "GET communication/api/1/zoom/connectzoomaccount", "GET communication/api/1/zoom/gettoken",
+        // #29: the evaluation overview from the processed results
+        "GET examination/api/1/Overview/overview",
+        // #25: the master data the signed-in user's office starts from
+        "GET general/api/1/MasterData/getmasterdata",
+        // #25: the library reports from the purchases, issues and returns
+        "GET library/api/1/LibraryOverview/gettopmembers", "GET library/api/1/LibraryOverview/gettoptrendingbookcategories",
+        "GET library/api/1/LibraryOverview/gettoptrendingbooks", "GET library/api/1/LibraryOverview/gettoptrendingsectors",
+        "GET library/api/1/LibraryOverview/gettoptrendingsubsectors",
+        // #25: a vendor's transactions, balance confirmation, the inventory report and stock
+        "GET pms/api/1/TransactionSummary/gettransactionsummarybyvendorid", "POST pos/api/1/BalanceConfirmation/getbalanceconfirmation",
+        "POST pos/api/1/InventoryReport/getmaterializedviews", "GET pos/api/1/Stock/getstockssummary",
+        // #25: the class's scholarships from the students and fee heads
+        "GET scomsbilling/api/1/transactions/getscholarshipdetail",
+        // #25: the students list, the dashboards and the search from the students and their transactions
+        "POST scomsinfo/api/1/Dashboards/collectionhistorymatrix", "GET scomsinfo/api/1/Dashboards/matrix", "GET scomsinfo/api/1/Dashboards/scomsdashboard",
+        "POST scomsinfo/api/1/Dashboards/studentdashboard", "GET scomsinfo/api/1/Dashboards/totalstudents", "GET scomsinfo/api/1/Dashboards/totalstudentsbyyear",
+        "GET scomsinfo/api/1/Search/globalsearch",
+    ];
+
+    [Fact]
+    public void EveryReadRoutesStoreIsFilledOrItsAnswerAwaitsItsComposition()
+    {
+        var routes = Allevik.Api.RouteTable.Load(Path.Combine(AppContext.BaseDirectory, "api-routes.txt"));
+        var seeded = Allevik.Api.Store.Load(Path.Combine(AppContext.BaseDirectory, "api-seed.json"), routes.Ids).Keys;
+        string[] writes = ["save", "saverows", "register", "copies", "bill", "signup", "userroles", "pin", "reset", "change"];
+        var filled = routes.All.Where(r => writes.Contains(r.Op)).Select(r => r.Key).Concat(seeded).ToHashSet(StringComparer.OrdinalIgnoreCase);
+
+        Assert.Equal(AwaitingComposition, routes.All.Where(r => r.Op is "list" or "get" && !filled.Contains(r.Key)).Select(r => $"{r.Method} {string.Join('/', r.Segments)}"));
+    }
+
     [Fact]
     public async Task ItemsGetTheIdTheAppKeysOnAndOpenByIt()
     {
@@ -122,6 +171,11 @@ public class ApiStoreTests : IDisposable
         var plan = Assert.Single(page);
         Assert.Equal(("Tenses", 3), (plan.Lesson, plan.TotalCount));
         Assert.Equal(("One", "A", "English", "Tara Teacher"), (plan.ClassName, plan.SectionName, plan.SubjectName, plan.TeacherName));
+
+        await Http.PostAsJsonAsync("general/api/1/LeaveConfigurations/submit", new { typeId = 2, leaveDays = 10, yearId = 1 });
+        Assert.Equal("Casual Leave", (string?)(await Http.GetFromJsonAsync<JsonArray>("general/api/1/LeaveConfigurations/configurations?yearId=1"))![0]!["typeName"]);
+        await Http.PostAsJsonAsync("pos/api/1/Issue/submitissuedetail", new { masterId = 0, departmentId = 1, saveDate = "2083/08/02" });
+        Assert.Equal("Academics", (string?)(await Http.GetFromJsonAsync<JsonArray>("pos/api/1/Issue/getissuemasters?fromDate=2083/08/01&toDate=2083/08/30"))![0]!["name"]);
     }
 
     [Fact]

@@ -103,8 +103,8 @@ public partial class Api(RouteTable routes, Store store)
                 items = items.Where(i => Store.Text(Field(i, "saveDate")) is not { } day
                     || (!Store.IsBlank(from) && !Store.IsBlank(to) && Within(day, from, to))).ToList();
             if (!Store.IsBlank(from) && !Store.IsBlank(to))
-                items = items.Where(i => Store.Text(Field(i, "fromDate")) is not { } start || Store.Text(Field(i, "toDate")) is not { } end
-                    || (string.CompareOrdinal(start, to) <= 0 && string.CompareOrdinal(end, from) >= 0)).ToList();
+                items = items.Where(i => Store.Text(Field(i, "fromDate")) is not { } first || Store.Text(Field(i, "toDate")) is not { } last
+                    || (string.CompareOrdinal(first, to) <= 0 && string.CompareOrdinal(last, from) >= 0)).ToList();
             // Items kept with their time stamp are asked for by a range of English date-times.
             if (DateTime.TryParse(from, out var start) && DateTime.TryParse(to, out var end))
                 items = items.Where(i => !DateTime.TryParse(Store.Text(Field(i, "timeStamp")), out var at) || (at >= start && at <= end)).ToList();

@@ -1,0 +1,281 @@
+using System.Net.Http.Json;
+using System.Text.Json.Nodes;
+using Allevik.Scoms.Shared.Services.Documentation;
+using Allevik.Scoms.Shared.Services.Library;
+using Allevik.Scoms.Shared.Services.Meeting;
+using CYRODEX.Client.Services.Accounting;
+using CYRODEX.Client.Services.Auth;
+using CYRODEX.Client.Services.Examination;
+using CYRODEX.Client.Services.HRM;
+using CYRODEX.Client.Services.Notification;
+using CYRODEX.Client.Services.Students;
+using CYRODEX.Shared.Accounting;
+using CYRODEX.Shared.Enum;
+using CYRODEX.Shared.Dtos.Auth;
+using CYRODEX.Shared.Dtos.Students.Academic;
+using CYRODEX.Shared.Meeting;
+using CYRODEX.Shared.Scoms;
+using CYRODEX.Shared.Scoms.Library;
+using Microsoft.AspNetCore.Mvc.Testing;
+
+namespace Allevik.Scoms.Tests;
+
+/// <summary>The API stand-in's stores through the app's clients: ids, deleted rows, names and answer shapes.</summary>
+public class ApiStoreTests : IDisposable
+{
+    private readonly WebApplicationFactory<Program> factory = new();
+    private HttpClient Http => factory.CreateClient();
+
+    public void Dispose() => factory.Dispose();
+
+    /// <summary>
+    /// The read routes whose store no write route and no seed entry fills and that no compose op answers: each
+    /// awaits its composition from what other routes keep (the issue named). The list only shrinks.
+    /// </summary>
+    private static readonly string[] AwaitingComposition =
+    [
+        // #25: the accounting reports
+        "GET accounting/api/1/Reports/balancesheet", "GET accounting/api/1/Reports/dashboardcb", "GET accounting/api/1/Reports/dashboardfees",
+        "GET accounting/api/1/Reports/dashboardplbl", "GET accounting/api/1/Reports/mainledger", "GET accounting/api/1/Reports/profitloss",
+        "GET accounting/api/1/Reports/subledger", "GET accounting/api/1/Reports/trialbalance", "GET accounting/api/1/Reports/usertransactions",
+        // #29: the teacher's timetable from the teacher subjects
+        "GET allevikhrm/api/1/assignment/teacherchedule", "GET allevikhrm/api/1/assignment/teacherschedule",
+        // #25: the staff hierarchy from the employees
+        "GET allevikhrm/api/1/Manager/employeehierarchy", "GET allevikhrm/api/1/Manager/employeeswithmanager", "GET allevikhrm/api/1/Manager/employeewithmanager",
+        "GET allevikhrm/api/1/Manager/headofmanager", "GET allevikhrm/api/1/Manager/managerprofile",
+        // #25: the user overview and activity from the users and roles
+        "GET authorization/api/1/Reports/activity", "GET authorization/api/1/Reports/overview",
+        // #25: a staff member's Zoom authorization from the staff's Zoom app
+        "GET communication/api/1/zoom/connectzoomaccount", "GET communication/api/1/zoom/gettoken",
+        // #29: the evaluation overview from the processed results
+        "GET examination/api/1/Overview/overview",
+        // #25: the master data the signed-in user's office starts from
+        "GET general/api/1/MasterData/getmasterdata",
+        // #25: the library reports from the purchases, issues and returns
+        "GET library/api/1/LibraryOverview/gettopmembers", "GET library/api/1/LibraryOverview/gettoptrendingbookcategories",
+        "GET library/api/1/LibraryOverview/gettoptrendingbooks", "GET library/api/1/LibraryOverview/gettoptrendingsectors",
+        "GET library/api/1/LibraryOverview/gettoptrendingsubsectors",
+        // #25: a vendor's transactions, balance confirmation, the inventory report and stock
+        "GET pms/api/1/TransactionSummary/gettransactionsummarybyvendorid", "POST pos/api/1/BalanceConfirmation/getbalanceconfirmation",
+        "POST pos/api/1/InventoryReport/getmaterializedviews", "GET pos/api/1/Stock/getstockssummary",
+        // #25: the class's scholarships from the students and fee heads
+        "GET scomsbilling/api/1/transactions/getscholarshipdetail",
+        // #25: the students list, the dashboards and the search from the students and their transactions
+        "POST scomsinfo/api/1/Dashboards/collectionhistorymatrix", "GET scomsinfo/api/1/Dashboards/matrix", "GET scomsinfo/api/1/Dashboards/scomsdashboard",
+        "POST scomsinfo/api/1/Dashboards/studentdashboard", "GET scomsinfo/api/1/Dashboards/totalstudents", "GET scomsinfo/api/1/Dashboards/totalstudentsbyyear",
+        "GET scomsinfo/api/1/Search/globalsearch",
+    ];
+
+    [Fact]
+    public void EveryReadRoutesStoreIsFilledOrItsAnswerAwaitsItsComposition()
+    {
+        var routes = Allevik.Api.RouteTable.Load(Path.Combine(AppContext.BaseDirectory, "api-routes.txt"));
+        var seeded = Allevik.Api.Store.Load(Path.Combine(AppContext.BaseDirectory, "api-seed.json"), routes.Ids).Keys;
+        string[] writes = ["save", "saverows", "register", "copies", "bill", "signup", "userroles", "pin", "reset", "change"];
+        var filled = routes.All.Where(r => writes.Contains(r.Op)).Select(r => r.Key).Concat(seeded).ToHashSet(StringComparer.OrdinalIgnoreCase);
+
+        Assert.Equal(AwaitingComposition, routes.All.Where(r => r.Op is "list" or "get" && !filled.Contains(r.Key)).Select(r => $"{r.Method} {string.Join('/', r.Segments)}"));
+    }
+
+    [Fact]
+    public async Task ItemsGetTheIdTheAppKeysOnAndOpenByIt()
+    {
+        var heads = new IncomeTypeClient(Http);
+        await heads.SubmitIncomeTypeAsync(new DtoForIncomeType { Name = "Library" });
+        await heads.SubmitIncomeTypeAsync(new DtoForIncomeType { Name = "Sports" });
+        var added = (await heads.GetIncomeTypesAsync()).Where(h => h.Name is "Library" or "Sports").ToList();
+        Assert.Equal(2, added.Select(h => h.IncomeTypeId).Distinct().Count(id => id > 0));
+        Assert.All(added, h => Assert.Equal(h.Id, h.IncomeTypeId));
+        Assert.Equal("Sports", (await heads.GetIncomeTypeAsync(added[1].IncomeTypeId)).Name);
+
+        var banks = new BankClient(Http);
+        await banks.SubmitBankAsync(new BankInfoDto { CategoryId = 1, BankName = "Nabil" });
+        await banks.SubmitBankAsync(new BankInfoDto { CategoryId = 1, BankName = "Sanima" });
+        Assert.Equal(2, (await banks.GetBankInfoesAsync(0)).Select(b => b.AccountId).Distinct().Count(id => id > 0));
+
+        var customers = new CustomersClient(Http);
+        await customers.SubmitCusSupAsync(new CustomersDto { Name = "Ram Stores" });
+        Assert.True(Assert.Single(await customers.GetCusSupListAsync()).AccountId > 0);
+
+        var subjects = new SubjectService(Http);
+        await subjects.SubmitSubjectAsync(new DtoForSubject { SubjectName = "Nepali" });
+        var subject = (await subjects.SubjectsAsync())!.Single(s => s.SubjectName == "Nepali");
+        Assert.Equal("Nepali", (await subjects.SubjectAsync((short)subject.SubjectId))!.SubjectName);
+
+        var zoom = new ZoomAppService(Http);
+        await zoom.SubmitZoomAppAsync(new DtoForZoomApp { StaffId = 1, AppName = "Class" });
+        await zoom.SubmitZoomAppAsync(new DtoForZoomApp { StaffId = 1, AppName = "Staff" });
+        Assert.Equal(2, (await zoom.GetZoomAppsAsync()).Select(a => a.AppId).Distinct().Count());
+    }
+
+    [Fact]
+    public async Task RolesAreKeyedByTheirGuidAndListTheirUsersByName()
+    {
+        var roles = new TenantRoleClient(Http);
+        await roles.CreateTenantRoleAsync(new TenantRolesDto { RoleName = "Accountant" });
+        var role = Assert.Single((await roles.GetTenantRolesAsync(Guid.Empty))!);
+        Assert.NotEqual(Guid.Empty, role.RoleId);
+
+        var users = new TenantRolesUserClient(Http);
+        var (admin, teacher) = (Guid.Parse("0f5a7c1e-1111-4a5b-9c01-000000000001"), Guid.Parse("0f5a7c1e-1111-4a5b-9c01-000000000002"));
+        await users.AddUserToRoleAsync([new TenantUserRolesDto { RoleId = role.RoleId, UserId = admin }]);
+        await users.AddUserToRoleAsync([new TenantUserRolesDto { RoleId = role.RoleId, UserId = teacher }]);
+        var members = (await users.GetTenantRoleUsersAsync(Guid.Empty, role.RoleId))!;
+        Assert.Equal(["Asha Admin", "Tara Teacher"], members.Select(m => m.UserDisplayName));
+        Assert.Equal("teacher@allevik.test", members[1].EmailAddress);
+        Assert.Equal("Accountant", members[1].RoleName);
+
+        Assert.True((await users.RemoveUserFromRoleAsync(admin, role.RoleId)).IsSuccess);
+        Assert.Single((await users.GetTenantRoleUsersAsync(Guid.Empty, role.RoleId))!);
+        Assert.True((await roles.DeleteTenantRoleAsync(role.RoleId)).IsSuccess);
+    }
+
+    [Fact]
+    public async Task RowsMarkedDeletedLeaveTheLists()
+    {
+        var scholarships = new ScholarshipTypeClient(Http);
+        await scholarships.SubmitScholarshipAsync(new DtoForScholarshipType { Type = "Merit" });
+        await scholarships.SubmitScholarshipAsync(new DtoForScholarshipType { Type = "Sports" });
+        var merit = (await scholarships.GetScholarshipsAsync()).Single(s => s.Type == "Merit");
+        merit.IsDeleted = true;
+        await scholarships.SubmitScholarshipAsync(merit);
+        Assert.Equal("Sports", Assert.Single(await scholarships.GetScholarshipsAsync()).Type);
+    }
+
+    [Fact]
+    public async Task TicketsAreListedInTheDashboardShapeWithTheirIdStatusAndDate()
+    {
+        var tickets = new IssueReportClient(Http);
+        foreach (var title in new[] { "Printer", "Login" })
+            await tickets.CreateIssueAsync(new DtoForIssueReport { IssueTitle = title, IssueReporter = new() { Id = "u1", Name = "Asha Admin" } });
+
+        var listed = await tickets.GetIssueReportsAsync();
+        Assert.Equal(2, listed.Select(t => t.IssueId).Distinct().Count(id => !string.IsNullOrEmpty(id)));
+        Assert.All(listed, t => Assert.Equal(("Asha Admin", CYRODEX.Shared.Enum.IssueStatus.Submitted), (t.IssueReporter, t.IssueStatus)));
+        Assert.Equal(DateTime.Today, listed[0].IssueCreatedDate.Date);
+        Assert.Equal("Login", (await tickets.GetIssueReportAsync(listed[1].IssueId))!.IssueTitle);
+    }
+
+    [Fact]
+    public async Task ListsCarryTheNamesOfTheIdsSavedAndTheirTotalCount()
+    {
+        var books = new BookClient(Http);
+        await books.SubmitBookAsync(new DtoForBook { Title = "Palpasa Cafe", CategoryId = 1, LanguageId = 1 });
+        var book = (await books.GetBooksAsync()).Single(b => b.Title == "Palpasa Cafe");
+        Assert.Equal(("Literature", "Nepali"), (book.CategoryName, book.LanguageName));
+
+        var plans = new LessonPlanClient(Http);
+        foreach (var lesson in new[] { "Nouns", "Verbs", "Tenses" })
+            await plans.SubmitYearlyLessonPlanAsync(new DtoForYearlyLessonPlan { Lesson = lesson, ClassId = 1, SectionId = 1, SubjectId = 1, TeacherId = 1 });
+        var page = (await plans.GetYearlyLessonPlansAsync(new YearlyLessonPlanFilter { PageNumber = 2, PageSize = 2 })).ToList();
+        var plan = Assert.Single(page);
+        Assert.Equal(("Tenses", 3), (plan.Lesson, plan.TotalCount));
+        Assert.Equal(("One", "A", "English", "Tara Teacher"), (plan.ClassName, plan.SectionName, plan.SubjectName, plan.TeacherName));
+
+        await Http.PostAsJsonAsync("general/api/1/LeaveConfigurations/submit", new { typeId = 2, leaveDays = 10, yearId = 1 });
+        Assert.Equal("Casual Leave", (string?)(await Http.GetFromJsonAsync<JsonArray>("general/api/1/LeaveConfigurations/configurations?yearId=1"))![0]!["typeName"]);
+        await Http.PostAsJsonAsync("pos/api/1/Issue/submitissuedetail", new { masterId = 0, departmentId = 1, saveDate = "2083/08/02" });
+        Assert.Equal("Academics", (string?)(await Http.GetFromJsonAsync<JsonArray>("pos/api/1/Issue/getissuemasters?fromDate=2083/08/01&toDate=2083/08/30"))![0]!["name"]);
+    }
+
+    [Fact]
+    public async Task StaffBusRoutesParentsAndActivitiesAnswerWhatTheScreensRead()
+    {
+        await new CYRODEX.Client.Services.General.BusRouteClient(Http).SubmitBusRouteAsync(new DtoForBusRoute { RouteName = "Ring Road", StaffId = 1 });
+        Assert.Equal("Ring Road", Assert.Single((await new EmployeeInfoClient(Http).GetStaffBusRoutesAsync(1))!).RouteName);
+
+        var parents = new ParentClient(Http);
+        await parents.AddParentAsync(new DtoForParent { PFirstName = "Hari", PLastName = "Rai", MFirstName = "Gita", MLastName = "Rai", MobileNo = "9800000009" });
+        var parent = (await parents.ParentDashboardAsync("", 0, 0)).Single(p => p.MobileNo == "9800000009");
+        Assert.Equal(("Hari Rai", "Gita Rai"), (parent.FatherName, parent.MotherName));
+
+        var activities = new UserActivityClient(Http);
+        Assert.Empty(await activities.AuditTrialDashAsync(Guid.Empty, Guid.Empty, DateTime.UtcNow.AddHours(-1), DateTime.UtcNow));
+        Assert.Single(await activities.AuditTrialDashAsync(Guid.Empty, Guid.Empty, new DateTime(2025, 11, 30), new DateTime(2025, 12, 2)));
+    }
+
+    [Fact]
+    public async Task VouchersAreNumberedPerTypeAndFiscalYearWithTheirMaker()
+    {
+        var vouchers = new VoucherClient(Http);
+        foreach (var type in new[] { VoucherTypes.Journal, VoucherTypes.Payment, VoucherTypes.Journal })
+            await vouchers.SubmitVoucherSaveAsync(new VoucherSaveDto { VType = type, FYearId = 2, CUserId = 2, Narration = $"{type}" });
+
+        var listed = await vouchers.GetVouchersListAsync("2000/01/01", "2200/12/30", 0);
+        Assert.Equal([1, 1, 2], listed.Select(v => v.Vno));
+        Assert.All(listed, v => Assert.Equal("Asha Admin", v.CreatedBy));
+        Assert.Equal("Principal", (await vouchers.GetVoucherByIdAsync(listed[2].MasterId, 0))!.CreatedBy.PositionName);
+    }
+
+    [Fact]
+    public async Task CopiesAreNumberedAndFoundByNumberOrBarcodeAndCountedOnTheirPurchase()
+    {
+        var purchases = new BookDetailClient(Http);
+        await purchases.SubmitBookDetailAsync(new DtoForBookDetail { NameId = 1, PublisherId = 1, Authors = [new() { AuthorId = 1 }], BillNo = "SP-202" });
+        var purchase = (await purchases.GetBookDetailsAsync(1)).Single(p => p.BillNo == "SP-202");
+        var copies = new IndividualBookClient(Http);
+        await copies.SubmitIndividualBookAsync(new DtoForIndividualBookSubmit { NameId = 1, DetailId = purchase.DetailId, NoOfCopies = 2, BookStatus = CYRODEX.Shared.Enum.BookStatus.VIRTUAL });
+
+        var made = (await copies.GetIndividualBooksByDetailIdAsync(purchase.DetailId))!;
+        Assert.Equal([3, 4], made.Select(c => c.BookId));
+        Assert.All(made, c => Assert.Equal((CYRODEX.Shared.Enum.BookStatus.Available, "Muna Madan", "SP-202"), (c.BookStatus, c.BookTitle, c.BillNo)));
+        Assert.Equal(4, (await copies.GetIndividualBookAsync(made[1].BarCode))!.BookId);
+        Assert.Equal(made[0].BarCode, (await copies.GetIndividualBookAsync("3"))!.BarCode);
+
+        purchase = (await purchases.GetBookDetailsAsync(1)).Single(p => p.BillNo == "SP-202");
+        Assert.Equal(("Sajha Prakashan", "Laxmi Prasad Devkota", 2, 2), (purchase.PublisherName, purchase.Authors.Single().AuthorName, purchase.NoOfCopies, purchase.NoOfAvailableCopies));
+        Assert.Equal(4, (await new BookClient(Http).GetBookAsync(1)).TotalCopies);
+    }
+
+    [Fact]
+    public async Task AUserRegisteredOnUsersSignsInAsTheStaffMemberOfItsMobileNumber()
+    {
+        var auth = new AuthService(Http, null!, null!, null!);
+        Assert.True((await auth.UserRegisterAsync(new DtoForUserRegister { UserName = "9800000002", MobileNo = "9800000002", Password = "Tara@123" })).IsSuccessStatusCode);
+
+        var login = await (await Http.PostAsJsonAsync("authorization/api/1/Account/login", new { userName = "9800000002", password = "Tara@123" })).Content.ReadFromJsonAsync<DtosForOrgnAuthResponse>();
+        Assert.Equal(("Tara", "Teacher", 1), (login!.FirstName, login.LastName, login.EmployeeInfo!.StaffId));
+    }
+
+    [Fact]
+    public async Task ARegisteredStudentKeepsItsYearAndJoinsItsParentWithItsClassHistory()
+    {
+        var students = new StudentInfoesClient(Http);
+        await students.InsertAsync(new DtoForStudentRegistration
+        {
+            StudentInfoes = new() { FirstName = "Ram", LastName = "Parent", OfficeId = 1, Email = "ram@allevik.test" },
+            StudentDetails = new() { ClassId = 1, SectionId = 1, ShiftId = 1, AYearId = 1 },
+            StudentParent = new() { ParentId = 1, PFirstName = "Pawan", MobileNo = "9800000003" },
+        });
+        await students.InsertAsync(new DtoForStudentRegistration
+        {
+            StudentInfoes = new() { FirstName = "Gita", LastName = "Rai", OfficeId = 1 },
+            StudentDetails = new() { ClassId = 1, SectionId = 1, ShiftId = 1, AYearId = 1 },
+            StudentParent = new() { PFirstName = "Hari", PLastName = "Rai", MobileNo = "9800000009" },
+        });
+
+        var ram = (await students.GetStudentInfoListAsync(1, 1, 1, 0)).Single(s => s.FirstName == "Ram");
+        Assert.Equal("One", ram.ClassName);
+        var family = await new ParentClient(Http).ParentWithStudentsProfileAsync(1);
+        Assert.Equal(["Sita", "Ram"], family.StudentsProfile.Select(s => s.FirstName));
+        Assert.Equal("One", family.StudentsProfile[1].AcademicHistories.Single().ClassName);
+        Assert.Equal(["Gita"], (await new ParentClient(Http).ParentWithStudentsProfileAsync("9800000009")).StudentsProfile.Select(s => s.FirstName));
+    }
+
+    [Fact]
+    public async Task PeriodsAreFoundByTheDateRangesTheyOverlap()
+    {
+        var leaves = new CYRODEX.Client.Services.General.LeaveRequestClient(Http);
+        await leaves.SubmitLeaveRequestAsync(new CYRODEX.Shared.HRM.Leave.DtoForLeaveRequest { RequesterId = 2, FromDate = "2083/09/01", ToDate = "2083/09/05" });
+        Assert.Single(await leaves.GetLeaveRequestsByDateRangeAsync("2083/09/03", "2083/09/10"), l => l.RequesterId == 2);
+        Assert.DoesNotContain(await leaves.GetLeaveRequestsByDateRangeAsync("2083/09/06", "2083/09/10"), l => l.RequesterId == 2);
+    }
+
+    [Fact]
+    public async Task RolesOfAUserAreNotThoseOfAUserWithoutEmail()
+    {
+        await Http.PostAsJsonAsync("authorization/api/1/userregister/register", new { userName = "9800000011", mobileNo = "9800000011", password = "Pass@123" });
+        var roles = await Http.GetFromJsonAsync<JsonArray>("authorization/api/1/Account/scomsuserroles?scomsStaffId=2");
+        Assert.Equal("Orgn Admin", (string?)Assert.Single(roles!));
+    }
+}

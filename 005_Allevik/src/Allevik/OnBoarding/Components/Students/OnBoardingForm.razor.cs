@@ -164,7 +164,7 @@ namespace Allevik.OnBoarding.Components.Students
                 ToastService.ShowSuccess("Saved Successfully");
                 // The parent is told true only after a successful save; a failed response or
                 // exception keeps the dialog open for another try.
-                await OnClose.InvokeAsync(true).ConfigureAwait(false);
+                await InvokeAsync(() => OnClose.InvokeAsync(true)).ConfigureAwait(false);
             }
             catch (HttpRequestException httpEx)
             {

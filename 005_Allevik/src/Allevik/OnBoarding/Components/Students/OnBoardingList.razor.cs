@@ -334,7 +334,7 @@ namespace Allevik.OnBoarding.Components.Students
                 TenantWiseStudentProfile = await AuthService.StudentsProfileByTenantAsync(MobileNo, Dob).ConfigureAwait(false);
 
                 //If Student not available
-                if (TenantWiseStudentProfile == null || TenantWiseStudentProfile?.StudentEntranceForms?.Any() == false)
+                if (TenantWiseStudentProfile == null || TenantWiseStudentProfile?.StudentEntranceForms?.Any() != true)
                 {
                     ShowStudentNotFoundDialog = true;
                     return;

@@ -47,10 +47,9 @@ namespace Allevik.Scoms.Utilities.Components.Notices
                 // Organisation and staff ids come from the "orgnInfo" entry in local storage, not
                 // from the server.
                 AuthResponse=await LocalStorageService.GetItemAsync<DtosForOrgnAuthResponse>("orgnInfo").ConfigureAwait(false);
-                // The casts unbox the nullable ids, so a missing stored auth response or staff
-                // info throws InvalidOperationException here, which the general catch shows as a
-                // toast.
-                Notifications = await NotificationsClient.GetUserNotificationsAsync((int)AuthResponse?.ParentId,(int)AuthResponse?.EmployeeInfo?.StaffId).ConfigureAwait(false);
+                // A parent has no staff id and a staff member no parent id: the missing one is
+                // sent as 0.
+                Notifications = await NotificationsClient.GetUserNotificationsAsync(AuthResponse?.ParentId ?? 0,AuthResponse?.EmployeeInfo?.StaffId ?? 0).ConfigureAwait(false);
             }
             catch (HttpRequestException ex)
             {

@@ -79,7 +79,7 @@ namespace Allevik.Scoms.Utilities.Components.SmsPortal
                 {
                     ToastService.ShowSuccess(response.Message);
                     // The parent is told true only after a successful send.
-                    await OnClose.InvokeAsync(true).ConfigureAwait(false);
+                    await InvokeAsync(() => OnClose.InvokeAsync(true)).ConfigureAwait(false);
                     return;
                 }
             }

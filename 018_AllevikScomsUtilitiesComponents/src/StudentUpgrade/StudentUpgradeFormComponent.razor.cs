@@ -360,7 +360,7 @@ public class StudentUpgradeFormComponent : ComponentBase
             }
 
             // The dialog is closed with true before the success toast is shown.
-            await OnDialogClose.InvokeAsync(true).ConfigureAwait(false);
+            await InvokeAsync(() => OnDialogClose.InvokeAsync(true)).ConfigureAwait(false);
 
             ToastService.ShowSuccess("Student(s) upgraded successfully.");
         }

@@ -118,24 +118,30 @@ public class UtilitiesComponentTests : BunitContext
     {
         var (sms, smsFake) = Fake.Of<ISmsService>();
         var replies = new Queue<SmsResponseDto>([new() { Error = true, Message = "No credit left" }, new() { Error = false, Message = "Sent" }]);
-        smsFake.Answer = (_, _) => Task.FromResult(replies.Dequeue());
+        // Answered later, off the renderer's thread, as over a network.
+        smsFake.Answer = (_, _) => Task.Run(async () => { await Task.Delay(20); return replies.Dequeue(); });
         Services.AddSingleton(sms);
         var closed = new List<bool>();
+        // The screen that opened the dialog re-renders when told it closed, as the profiles do.
+        var opener = Render<Opener>();
 
         var empty = Render<SmsEntryComponent>(p => p.Add(x => x.PhoneNumbers, []).Add(x => x.Message, "Hello"));
         Assert.True(empty.Find("button.btn-primary").HasAttribute("disabled"));
 
-        var cut = Render<SmsEntryComponent>(p => p.Add(x => x.PhoneNumbers, ["9800000001"]).Add(x => x.Message, "Hello").Add(x => x.OnClose, (bool sent) => closed.Add(sent)));
+        var cut = Render<SmsEntryComponent>(p => p.Add(x => x.PhoneNumbers, ["9800000001"]).Add(x => x.Message, "Hello").Add(x => x.OnClose, EventCallback.Factory.Create<bool>(opener.Instance, (bool sent) => closed.Add(sent))));
         cut.Find("button.btn-primary").Click();
         cut.WaitForAssertion(() => Assert.Contains("ShowError: No credit left", _toast.Calls));
+        cut.WaitForAssertion(() => Assert.Equal("Send", cut.Find("button.btn-primary").TextContent));
         Assert.Empty(closed);
-        Assert.Equal("Send", cut.Find("button.btn-primary").TextContent);
 
         cut.Find("button.btn-primary").Click();
         cut.WaitForAssertion(() => Assert.Equal([true], closed));
         Assert.Contains("ShowSuccess: Sent", _toast.Calls);
+        Assert.Single(_toast.Calls, c => c.StartsWith("ShowError"));
         Assert.Equal(2, smsFake.Calls.Count(c => c == "SendSmsAsync"));
     }
+
+    private class Opener : ComponentBase;
 
     [Fact]
     public void ZoomAppEntryWarnsAtTheFirstEmptyFieldAndSavesWhenComplete()

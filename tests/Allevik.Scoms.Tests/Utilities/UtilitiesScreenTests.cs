@@ -75,4 +75,48 @@ public class UtilitiesScreenTests : SignedInScreenTest
         parent.WaitForAssertion(() => Assert.DoesNotContain("spinner", parent.Markup));
         Assert.Empty(Toasts.Errors);
     }
+
+    [Fact]
+    public async Task TheUpgradeOfTheTickedStudentsIsSentAndTheFormCloses()
+    {
+        await SignInAsAdminAsync();
+        Services.AddScoped(s => WithOffices.Over(s.GetRequiredService<MasterDataService>()));
+        AnswerLater = true;
+
+        var screen = Open(typeof(StudentUpgradeComponent));
+        screen.WaitForAssertion(() => Assert.Contains("Sita", screen.Markup));
+        screen.FindAll("td input[type=checkbox]")[0].Change(true);
+        Click(screen, "Upgrade");
+        var form = screen.FindComponent<StudentUpgradeFormComponent>();
+        form.WaitForAssertion(() => Assert.NotEmpty(form.FindComponent<ScomsDropdownList<short, DtoForLevels>>().Instance.DataSource!));
+        await form.InvokeAsync(() => form.FindComponent<ScomsDropdownList<short, DtoForLevels>>().Instance.SelectedValueChanged.InvokeAsync(1));
+        await form.InvokeAsync(() => form.FindComponent<ScomsDropdownList<short, DtoForStudentClasses>>().Instance.SelectedValueChanged.InvokeAsync(1));
+        var sections = form.FindComponent<ScomsDropdownList<DtoForShiftSection, DtoForShiftSection>>();
+        form.WaitForAssertion(() => Assert.NotEmpty(sections.Instance.DataSource!));
+        await form.InvokeAsync(() => sections.Instance.SelectedValueChanged.InvokeAsync(sections.Instance.DataSource!.First()));
+        await form.InvokeAsync(() => form.FindComponent<ScomsDropdownList<short, DtoForGroupType>>().Instance.SelectedValueChanged.InvokeAsync(1));
+        await form.InvokeAsync(() => form.FindComponent<ScomsDropdownList<short, DtoForYear>>().Instance.SelectedValueChanged.InvokeAsync(1));
+        form.FindAll("button").Single(b => b.TextContent.Trim() == "Upgrade").Click();
+
+        screen.WaitForAssertion(() => Assert.Empty(screen.FindComponents<StudentUpgradeFormComponent>()));
+        Assert.Contains("PUT /scomsinfo/api/1/StudentInfoes/upgradestudents", Sent);
+        Assert.Empty(Toasts.Errors);
+    }
+
+    /// <summary>The master data of the API stand-in, with the office list (#28.5: the form asks for offices by a
+    /// name that answers none).</summary>
+    public class WithOffices : System.Reflection.DispatchProxy
+    {
+        private IMasterDataService inner = default!;
+        public static IMasterDataService Over(IMasterDataService inner)
+        {
+            var proxy = Create<IMasterDataService, WithOffices>();
+            ((WithOffices)(object)proxy).inner = inner;
+            return proxy;
+        }
+        protected override object? Invoke(System.Reflection.MethodInfo? method, object?[]? args) =>
+            method!.Name == nameof(IMasterDataService.GetOffices)
+                ? Task.FromResult(new List<DtoForOfficeDetail> { new() { OfficeId = 1, Name = "Main Campus", TypeId = AcademicOfficeType.School } })
+                : method.Invoke(inner, args);
+    }
 }

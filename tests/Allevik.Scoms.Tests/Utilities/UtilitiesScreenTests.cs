@@ -63,6 +63,32 @@ public class UtilitiesScreenTests : SignedInScreenTest
         cut.FindComponents<ScomsButton>().Single(b => b.Instance.Title == title).Find("button").Click();
 
     [Fact]
+    public async Task AMeetingIsCreatedAndListed()
+    {
+        await SignInAsAdminAsync();
+        AnswerLater = true;
+
+        var screen = Open(typeof(MeetingComponent), new() { ["StaffId"] = 2, ["ShowActions"] = true, ["ShowMeetingActions"] = true });
+        screen.WaitForAssertion(() => Assert.Contains("No meeting available", screen.Markup));
+        Click(screen, "Create Meeting");
+        screen.WaitForAssertion(() => Assert.NotEmpty(screen.FindComponent<MeetingEntryDialogComponent>().FindAll("input")));
+        var dialog = screen.FindComponent<MeetingEntryDialogComponent>();
+        dialog.Find("input[placeholder='Enter your topic']").Input("Parents' day");
+        var classes = dialog.FindComponent<ScomsDropdownList<short, DtoForStudentClasses>>();
+        dialog.WaitForAssertion(() => Assert.NotEmpty(classes.Instance.DataSource!));
+        await dialog.InvokeAsync(() => classes.Instance.SelectedValueChanged.InvokeAsync(1));
+        dialog.WaitForAssertion(() => Assert.NotEmpty(dialog.FindComponent<ScomsDropdownList<short, DtoForSubject>>().Instance.DataSource!));
+        await dialog.InvokeAsync(() => dialog.FindComponent<ScomsDropdownList<short, DtoForStudentSection>>().Instance.SelectedValueChanged.InvokeAsync(1));
+        await dialog.InvokeAsync(() => dialog.FindComponent<ScomsDropdownList<short, DtoForSubject>>().Instance.SelectedValueChanged.InvokeAsync(1));
+        dialog.FindAll("button").Single(b => b.TextContent.Trim() == "Save").Click();
+
+        screen.WaitForAssertion(() => Assert.Empty(screen.FindComponents<MeetingEntryDialogComponent>()));
+        screen.WaitForAssertion(() => Assert.Contains("Parents' day", screen.Find("p[title]").TextContent));
+        Assert.Contains("Meeting submitted", Toasts.Successes);
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
     public async Task TheFeedOpensForStaffAndForParents()
     {
         await SignInAsAdminAsync();
@@ -73,6 +99,59 @@ public class UtilitiesScreenTests : SignedInScreenTest
         var parent = Open(typeof(FeedComponent));
         parent.WaitForAssertion(() => Assert.Contains("GET /general/api/1/notifications/usernotifications?parentId=1&staffId=0", Sent));
         parent.WaitForAssertion(() => Assert.DoesNotContain("spinner", parent.Markup));
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
+    public async Task AMessageIsSentInTheOpenConversation()
+    {
+        await SignInAsAdminAsync();
+        JSInterop.Setup<int>("getScreenWidth").SetResult(1200);
+        // A conversation of this staff member with a parent, as the server answers it.
+        await Api.CreateClient().PostAsJsonAsync("communication/api/1/conversation/submitconversation", new CYRODEX.Shared.Conversation.DtoForConversation
+        {
+            ConversationId = 1, SenderId = 2, SenderType = UserType.Staff, ReceiverId = 1, ReceiverType = UserType.Parent, ReferenceId = 1,
+            Name = "Pawan Parent", ReferenceName = "Sita Parent", LastMessageAt = DateTime.UtcNow, ConversationMessages = new() { Messages = [], TotalRows = 0 },
+        });
+        AnswerLater = true;
+
+        var screen = Open(typeof(ConversationComponent), new() { ["StaffId"] = 2 });
+        screen.WaitForAssertion(() => Assert.Contains("Sita Parent", screen.Markup));
+        screen.Find("input[placeholder='Type your message...']").Input("Hello from school");
+        screen.FindComponents<ScomsButton>().Single(b => b.Instance.ButtonClass == "btn-primary" && b.Instance.Title is null).Find("button").Click();
+
+        screen.WaitForAssertion(() => Assert.Contains("Hello from school", screen.Find("#chatbox").TextContent));
+        screen.WaitForAssertion(() => Assert.DoesNotContain("Sending...", screen.Find("#chatbox").TextContent));
+        Assert.DoesNotContain("Not delivered", screen.Markup);
+        Assert.Contains("POST /communication/api/1/Conversation/submitmessage", Sent);
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
+    public async Task AnSmsToAllIsSentToTheParentsAndTheStaffAndListedOnThePortal()
+    {
+        await SignInAsAdminAsync();
+        ScomsConfig.DevTenantId = Guid.NewGuid().ToString();
+        var gateway = RecordingStub.Add<ISmsService>(Services);
+        gateway.Results["SendSmsAsync"] = new SmsResponseDto { Message = "1 SMS sent" };
+        AnswerLater = true;
+
+        var sender = Open(typeof(SmsSenderComponent));
+        sender.WaitForAssertion(() => Assert.NotEmpty(sender.FindAll("textarea")));
+        sender.Find("textarea").Input("School opens at ten tomorrow");
+        sender.FindComponents<ScomsButton>().Single(b => b.Instance.Title == "Send").Find("button").Click();
+
+        sender.WaitForAssertion(() => Assert.Contains("1 SMS sent", Toasts.Successes));
+        var (_, args) = Assert.Single(gateway.Calls, c => c.Name == "SendSmsAsync");
+        // One number per parent of the year's students, then the office's staff.
+        Assert.Equal(3, ((List<string>)args[0]!).Count);
+        Assert.Equal(["9800000002", "9800000001"], ((List<string>)args[0]!).Skip(1));
+        Assert.Equal("School opens at ten tomorrow", args[1]);
+        Assert.Empty(Toasts.Errors);
+
+        gateway.Results["GetSmsReportAsync"] = new SmsReportDto { TotalPage = 1, Data = [new() { Receiver = "9800000003", Message = "School opens at ten tomorrow", Network = "NTC" }] };
+        var portal = Open(typeof(SmsPortalComponent));
+        portal.WaitForAssertion(() => Assert.Contains("9800000003", portal.Find("table").TextContent));
         Assert.Empty(Toasts.Errors);
     }
 
@@ -100,6 +179,22 @@ public class UtilitiesScreenTests : SignedInScreenTest
 
         screen.WaitForAssertion(() => Assert.Empty(screen.FindComponents<StudentUpgradeFormComponent>()));
         Assert.Contains("PUT /scomsinfo/api/1/StudentInfoes/upgradestudents", Sent);
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact(Skip = "#28.5: needs IMasterDataService.GetOfficesListAsync (015), called by the form in place of GetOffices()")]
+    public async Task TheUpgradeFormOffersTheOfficesAndTheLevelsOfTheChosenOffice()
+    {
+        await SignInAsAdminAsync();
+
+        var screen = Open(typeof(StudentUpgradeComponent));
+        screen.WaitForAssertion(() => Assert.Contains("Sita", screen.Markup));
+        screen.FindAll("td input[type=checkbox]")[0].Change(true);
+        Click(screen, "Upgrade");
+        var form = screen.FindComponent<StudentUpgradeFormComponent>();
+
+        form.WaitForAssertion(() => Assert.Equal(["Main Campus"], form.FindComponent<ScomsDropdownList<short, DtoForOfficeDetail>>().Instance.DataSource!.Select(o => o.Name)));
+        Assert.Equal(["Primary"], form.FindComponent<ScomsDropdownList<short, DtoForLevels>>().Instance.DataSource!.Select(l => l.LevelName));
         Assert.Empty(Toasts.Errors);
     }
 

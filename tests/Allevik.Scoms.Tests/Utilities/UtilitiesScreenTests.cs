@@ -1,0 +1,217 @@
+using System.Net.Http.Json;
+using Allevik.Scoms.Shared;
+using Allevik.Scoms.Shared.Components.Button;
+using Allevik.Scoms.Shared.Components.DropdDownList;
+using Allevik.Scoms.Shared.Interface;
+using Allevik.Scoms.Shared.Services;
+using Allevik.Scoms.Utilities.Components.Conversation;
+using Allevik.Scoms.Utilities.Components.Meeting;
+using Allevik.Scoms.Utilities.Components.Notices;
+using Allevik.Scoms.Utilities.Components.SmsPortal;
+using Allevik.Scoms.Shared.Dtos;
+using Allevik.Scoms.Utilities.Components.StudentUpgrade;
+using Bunit;
+using CYRODEX.Shared.Dtos.Auth;
+using CYRODEX.Shared.Enum;
+using CYRODEX.Shared.Scoms;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace Allevik.Scoms.Tests;
+
+public class UtilitiesScreenTests : SignedInScreenTest
+{
+    private static readonly Guid SubMenuId = Guid.NewGuid();
+
+    public UtilitiesScreenTests()
+    {
+        ScomsConfig.ColorPalette ??= new ColorPalette();
+        ScomsConfig.OfficeId = 1;
+        ScomsConfig.UserYear = 1;
+        ScomsConfig.MeetingDurationList = new() { ["30 minutes"] = 30, ["1 hour"] = 60 };
+        // The master data of the office comes from the API stand-in, as in the app.
+        Services.AddScoped<MasterDataService>();
+        Services.AddScoped<IMasterDataService>(s => s.GetRequiredService<MasterDataService>());
+        ScomsConfig.OfficeApplicationsPermissions =
+        [
+            new OfficeApplicationsPermission
+            {
+                Application = new ApplicationDto { Url = "/utilities", Key = "utilities" },
+                ApplicationMenus = [new DtoForMainMenus { Url = "/tools", Key = "tools", IsActive = true, ShowInNavMenu = true,
+                    ApplicationSubMenus = [new DtoForSubMenus { SubMenuId = SubMenuId, IsActive = true,
+                        Actions = [new DtoForActions { Title = "Upgrade", Function = "OpenUpgradeDialog" }],
+                        OperationPermissions = [PermissionType.Read, PermissionType.Create, PermissionType.Update, PermissionType.Delete] }] }]
+            }
+        ];
+    }
+
+    private async Task SignInAsAdminAsync()
+    {
+        await SignInAsync("admin", "Admin@123");
+        Store("authToken", Login["Token"]!.GetValue<string>());
+        Store("officeId", 1);
+        Store("userYear", 1);
+        Store("officeDetails", new DtoForOfficeDetail { OfficeId = 1, Name = "Main Campus", TypeId = AcademicOfficeType.School });
+    }
+
+    private IRenderedComponent<DynamicComponent> Open(Type screen, Dictionary<string, object>? more = null) =>
+        Render<DynamicComponent>(p => p.Add(x => x.Type, screen).Add(x => x.Parameters, new Dictionary<string, object>
+            { ["SubMenuId"] = SubMenuId, ["ApplicationUrl"] = "utilities", ["MenuUrl"] = "tools" }
+            .Concat(more ?? []).Where(kv => screen.GetProperty(kv.Key)?.IsDefined(typeof(ParameterAttribute), true) == true).ToDictionary()));
+
+    private static void Click<T>(IRenderedComponent<T> cut, string title) where T : class, IComponent =>
+        cut.FindComponents<ScomsButton>().Single(b => b.Instance.Title == title).Find("button").Click();
+
+    [Fact]
+    public async Task AMeetingIsCreatedAndListed()
+    {
+        await SignInAsAdminAsync();
+        AnswerLater = true;
+
+        var screen = Open(typeof(MeetingComponent), new() { ["StaffId"] = 2, ["ShowActions"] = true, ["ShowMeetingActions"] = true });
+        screen.WaitForAssertion(() => Assert.Contains("No meeting available", screen.Markup));
+        Click(screen, "Create Meeting");
+        screen.WaitForAssertion(() => Assert.NotEmpty(screen.FindComponent<MeetingEntryDialogComponent>().FindAll("input")));
+        var dialog = screen.FindComponent<MeetingEntryDialogComponent>();
+        dialog.Find("input[placeholder='Enter your topic']").Input("Parents' day");
+        var classes = dialog.FindComponent<ScomsDropdownList<short, DtoForStudentClasses>>();
+        dialog.WaitForAssertion(() => Assert.NotEmpty(classes.Instance.DataSource!));
+        await dialog.InvokeAsync(() => classes.Instance.SelectedValueChanged.InvokeAsync(1));
+        dialog.WaitForAssertion(() => Assert.NotEmpty(dialog.FindComponent<ScomsDropdownList<short, DtoForSubject>>().Instance.DataSource!));
+        await dialog.InvokeAsync(() => dialog.FindComponent<ScomsDropdownList<short, DtoForStudentSection>>().Instance.SelectedValueChanged.InvokeAsync(1));
+        await dialog.InvokeAsync(() => dialog.FindComponent<ScomsDropdownList<short, DtoForSubject>>().Instance.SelectedValueChanged.InvokeAsync(1));
+        dialog.FindAll("button").Single(b => b.TextContent.Trim() == "Save").Click();
+
+        screen.WaitForAssertion(() => Assert.Empty(screen.FindComponents<MeetingEntryDialogComponent>()));
+        screen.WaitForAssertion(() => Assert.Contains("Parents' day", screen.Find("p[title]").TextContent));
+        Assert.Contains("Meeting submitted", Toasts.Successes);
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
+    public async Task TheFeedOpensForStaffAndForParents()
+    {
+        await SignInAsAdminAsync();
+        var staff = Open(typeof(FeedComponent));
+        staff.WaitForAssertion(() => Assert.Contains("GET /general/api/1/notifications/usernotifications?parentId=0&staffId=2", Sent));
+
+        await SignInAsync("parent", "Parent@123");
+        var parent = Open(typeof(FeedComponent));
+        parent.WaitForAssertion(() => Assert.Contains("GET /general/api/1/notifications/usernotifications?parentId=1&staffId=0", Sent));
+        parent.WaitForAssertion(() => Assert.DoesNotContain("spinner", parent.Markup));
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
+    public async Task AMessageIsSentInTheOpenConversation()
+    {
+        await SignInAsAdminAsync();
+        JSInterop.Setup<int>("getScreenWidth").SetResult(1200);
+        // A conversation of this staff member with a parent, as the server answers it.
+        await Api.CreateClient().PostAsJsonAsync("communication/api/1/conversation/submitconversation", new CYRODEX.Shared.Conversation.DtoForConversation
+        {
+            ConversationId = 1, SenderId = 2, SenderType = UserType.Staff, ReceiverId = 1, ReceiverType = UserType.Parent, ReferenceId = 1,
+            Name = "Pawan Parent", ReferenceName = "Sita Parent", LastMessageAt = DateTime.UtcNow, ConversationMessages = new() { Messages = [], TotalRows = 0 },
+        });
+        AnswerLater = true;
+
+        var screen = Open(typeof(ConversationComponent), new() { ["StaffId"] = 2 });
+        screen.WaitForAssertion(() => Assert.Contains("Sita Parent", screen.Markup));
+        screen.Find("input[placeholder='Type your message...']").Input("Hello from school");
+        screen.FindComponents<ScomsButton>().Single(b => b.Instance.ButtonClass == "btn-primary" && b.Instance.Title is null).Find("button").Click();
+
+        screen.WaitForAssertion(() => Assert.Contains("Hello from school", screen.Find("#chatbox").TextContent));
+        screen.WaitForAssertion(() => Assert.DoesNotContain("Sending...", screen.Find("#chatbox").TextContent));
+        Assert.DoesNotContain("Not delivered", screen.Markup);
+        Assert.Contains("POST /communication/api/1/Conversation/submitmessage", Sent);
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
+    public async Task AnSmsToAllIsSentToTheParentsAndTheStaffAndListedOnThePortal()
+    {
+        await SignInAsAdminAsync();
+        ScomsConfig.DevTenantId = Guid.NewGuid().ToString();
+        var gateway = RecordingStub.Add<ISmsService>(Services);
+        gateway.Results["SendSmsAsync"] = new SmsResponseDto { Message = "1 SMS sent" };
+        AnswerLater = true;
+
+        var sender = Open(typeof(SmsSenderComponent));
+        sender.WaitForAssertion(() => Assert.NotEmpty(sender.FindAll("textarea")));
+        sender.Find("textarea").Input("School opens at ten tomorrow");
+        sender.FindComponents<ScomsButton>().Single(b => b.Instance.Title == "Send").Find("button").Click();
+
+        sender.WaitForAssertion(() => Assert.Contains("1 SMS sent", Toasts.Successes));
+        var (_, args) = Assert.Single(gateway.Calls, c => c.Name == "SendSmsAsync");
+        // One number per parent of the year's students, then the office's staff.
+        Assert.Equal(3, ((List<string>)args[0]!).Count);
+        Assert.Equal(["9800000002", "9800000001"], ((List<string>)args[0]!).Skip(1));
+        Assert.Equal("School opens at ten tomorrow", args[1]);
+        Assert.Empty(Toasts.Errors);
+
+        gateway.Results["GetSmsReportAsync"] = new SmsReportDto { TotalPage = 1, Data = [new() { Receiver = "9800000003", Message = "School opens at ten tomorrow", Network = "NTC" }] };
+        var portal = Open(typeof(SmsPortalComponent));
+        portal.WaitForAssertion(() => Assert.Contains("9800000003", portal.Find("table").TextContent));
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
+    public async Task TheUpgradeOfTheTickedStudentsIsSentAndTheFormCloses()
+    {
+        await SignInAsAdminAsync();
+        Services.AddScoped(s => WithOffices.Over(s.GetRequiredService<MasterDataService>()));
+        AnswerLater = true;
+
+        var screen = Open(typeof(StudentUpgradeComponent));
+        screen.WaitForAssertion(() => Assert.Contains("Sita", screen.Markup));
+        screen.FindAll("td input[type=checkbox]")[0].Change(true);
+        Click(screen, "Upgrade");
+        var form = screen.FindComponent<StudentUpgradeFormComponent>();
+        form.WaitForAssertion(() => Assert.NotEmpty(form.FindComponent<ScomsDropdownList<short, DtoForLevels>>().Instance.DataSource!));
+        await form.InvokeAsync(() => form.FindComponent<ScomsDropdownList<short, DtoForLevels>>().Instance.SelectedValueChanged.InvokeAsync(1));
+        await form.InvokeAsync(() => form.FindComponent<ScomsDropdownList<short, DtoForStudentClasses>>().Instance.SelectedValueChanged.InvokeAsync(1));
+        var sections = form.FindComponent<ScomsDropdownList<DtoForShiftSection, DtoForShiftSection>>();
+        form.WaitForAssertion(() => Assert.NotEmpty(sections.Instance.DataSource!));
+        await form.InvokeAsync(() => sections.Instance.SelectedValueChanged.InvokeAsync(sections.Instance.DataSource!.First()));
+        await form.InvokeAsync(() => form.FindComponent<ScomsDropdownList<short, DtoForGroupType>>().Instance.SelectedValueChanged.InvokeAsync(1));
+        await form.InvokeAsync(() => form.FindComponent<ScomsDropdownList<short, DtoForYear>>().Instance.SelectedValueChanged.InvokeAsync(1));
+        form.FindAll("button").Single(b => b.TextContent.Trim() == "Upgrade").Click();
+
+        screen.WaitForAssertion(() => Assert.Empty(screen.FindComponents<StudentUpgradeFormComponent>()));
+        Assert.Contains("PUT /scomsinfo/api/1/StudentInfoes/upgradestudents", Sent);
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact(Skip = "#28.5: needs IMasterDataService.GetOfficesListAsync (015), called by the form in place of GetOffices()")]
+    public async Task TheUpgradeFormOffersTheOfficesAndTheLevelsOfTheChosenOffice()
+    {
+        await SignInAsAdminAsync();
+
+        var screen = Open(typeof(StudentUpgradeComponent));
+        screen.WaitForAssertion(() => Assert.Contains("Sita", screen.Markup));
+        screen.FindAll("td input[type=checkbox]")[0].Change(true);
+        Click(screen, "Upgrade");
+        var form = screen.FindComponent<StudentUpgradeFormComponent>();
+
+        form.WaitForAssertion(() => Assert.Equal(["Main Campus"], form.FindComponent<ScomsDropdownList<short, DtoForOfficeDetail>>().Instance.DataSource!.Select(o => o.Name)));
+        Assert.Equal(["Primary"], form.FindComponent<ScomsDropdownList<short, DtoForLevels>>().Instance.DataSource!.Select(l => l.LevelName));
+        Assert.Empty(Toasts.Errors);
+    }
+
+    /// <summary>The master data of the API stand-in, with the office list (#28.5: the form asks for offices by a
+    /// name that answers none).</summary>
+    public class WithOffices : System.Reflection.DispatchProxy
+    {
+        private IMasterDataService inner = default!;
+        public static IMasterDataService Over(IMasterDataService inner)
+        {
+            var proxy = Create<IMasterDataService, WithOffices>();
+            ((WithOffices)(object)proxy).inner = inner;
+            return proxy;
+        }
+        protected override object? Invoke(System.Reflection.MethodInfo? method, object?[]? args) =>
+            method!.Name == nameof(IMasterDataService.GetOffices)
+                ? Task.FromResult(new List<DtoForOfficeDetail> { new() { OfficeId = 1, Name = "Main Campus", TypeId = AcademicOfficeType.School } })
+                : method.Invoke(inner, args);
+    }
+}

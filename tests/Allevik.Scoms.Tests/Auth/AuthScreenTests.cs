@@ -147,24 +147,6 @@ public class AuthScreenTests : SignedInScreenTest
     }
 
     [Fact]
-    public async Task RoleUsersAddsTheChosenUserToTheRole()
-    {
-        await SignInAsync("admin", "Admin@123");
-        var role = Guid.NewGuid();
-
-        var screen = Render<RoleUsersComponent>(p => p.Add(c => c.TenantId, Tenant).Add(c => c.RoleId, role).Add(c => c.Title, "Users of Accountant"));
-        screen.WaitForAssertion(() => Assert.Contains("Users of Accountant", screen.Markup));
-        screen.FindAll("button").First(b => b.InnerHtml.Contains("fa-plus")).Click();
-        screen.WaitForAssertion(() => screen.Find("span.rounded-circle").Click());
-        screen.FindAll("li").First(li => li.TextContent.Trim() == "Tara Teacher").Click();
-        screen.FindAll("button").Single(b => b.TextContent.Trim() == "Add").Click();
-
-        screen.WaitForAssertion(() => Assert.Contains("User added to role successfully", Toasts.Successes));
-        var saved = await Api.CreateClient().GetFromJsonAsync<List<TenantUserRolesDto>>($"authorization/api/1/TenantRoleUsers/gettenantroleusers?tenantId={Tenant}&roleId={role}");
-        Assert.Equal(Guid.Parse("0f5a7c1e-1111-4a5b-9c01-000000000002"), Assert.Single(saved!).UserId);
-    }
-
-    [Fact]
     public async Task RolesRefuseARestrictedNameAndAddTheNewRole()
     {
         ScomsConfig.RestrictedRoles = ["Super Admin", "Orgn Admin"];
@@ -203,18 +185,30 @@ public class AuthScreenTests : SignedInScreenTest
     }
 
     [Fact]
-    public async Task RoleUsersSetupOpensTheUsersOfTheClickedRole()
+    public async Task RoleUsersSetupListsAndAddsTheUsersOfTheClickedRoleInTheSignedInTenant()
     {
         ScomsConfig.RestrictedRoles = ["Super Admin", "Orgn Admin"];
         await SignInAsync("admin", "Admin@123");
+        var role = Guid.NewGuid();
         await Api.CreateClient().PostAsJsonAsync("authorization/api/1/TenantRoles/createtenantrole",
-            new TenantRolesDto { RoleName = "Librarian", TenantId = Tenant, IsActive = true, UpdatedDate = DateTime.UtcNow });
+            new TenantRolesDto { RoleId = role, RoleName = "Librarian", TenantId = Tenant, IsActive = true, UpdatedDate = DateTime.UtcNow });
+        AnswerLater = true;
 
         var screen = Render<RoleUsersSetup>();
         screen.WaitForAssertion(() => screen.FindAll("tr").First(r => r.TextContent.Contains("Librarian")).Click());
-
         screen.WaitForAssertion(() => Assert.Contains("Users of Librarian", screen.Markup));
-        Assert.Contains(Sent, s => s.StartsWith("GET /authorization/api/1/TenantRoleUsers/gettenantroleusers?"));
+        Assert.Contains($"GET /authorization/api/1/TenantRoleUsers/gettenantroleusers?tenantId={Tenant}&roleId={role}", Sent);
+        screen.WaitForAssertion(() => screen.FindAll("button").First(b => b.InnerHtml.Contains("fa-plus")).Click());
+        screen.WaitForAssertion(() => screen.Find("span.rounded-circle").Click());
+        screen.FindAll("li").First(li => li.TextContent.Trim() == "Tara Teacher").Click();
+        screen.FindAll("button").Single(b => b.TextContent.Trim() == "Add").Click();
+
+        screen.WaitForAssertion(() => Assert.Contains("User added to role successfully", Toasts.Successes));
+        Assert.Contains($"GET /authorization/api/1/Account/userinfoes?tenantId={Tenant}", Sent);
+        var saved = await Api.CreateClient().GetFromJsonAsync<List<TenantUserRolesDto>>($"authorization/api/1/TenantRoleUsers/gettenantroleusers?tenantId={Tenant}&roleId={role}");
+        var added = Assert.Single(saved!);
+        Assert.Equal((Guid.Parse("0f5a7c1e-1111-4a5b-9c01-000000000002"), Tenant), (added.UserId, added.TenantId));
+        Assert.Empty(Toasts.Errors);
     }
 
     [Fact]

@@ -11,7 +11,10 @@ using Allevik.Scoms.Shared.Services.IssueReport;
 using Bunit;
 using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Shared.Enum;
+using CYRODEX.Shared.Scoms;
 using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
 
@@ -119,19 +122,45 @@ public class AuthScreenTests : SignedInScreenTest
     public async Task ProcessPaymentNeedsAnAmountAndDescriptionThenPostsTheTenantsPayment()
     {
         await SignInAsync("admin", "Admin@123");
-        bool? closed = null;
+        // Answers arrive off the renderer's thread, as on a device.
+        AnswerLater = true;
 
-        var panel = Render<ProcessTenantPaymentEntryComponent>(p => p
-            .Add(c => c.TenantId, Tenant).Add(c => c.Balance, 1200m).Add(c => c.OnClose, r => closed = r));
-        Assert.True(panel.FindAll("button").Single(b => b.TextContent.Trim() == "Process Payment").HasAttribute("disabled"));
-        panel.FindAll("input[type=number]")[1].Change("500");
-        Assert.True(panel.FindAll("button").Single(b => b.TextContent.Trim() == "Process Payment").HasAttribute("disabled"));
-        panel.Find("textarea").Input("Baishakh fee");
-        panel.FindAll("button").Single(b => b.TextContent.Trim() == "Process Payment").Click();
+        var screen = Render<Opener<ProcessTenantPaymentEntryComponent>>(p => p.Add(c => c.Callback, "OnClose")
+            .Add(c => c.Parameters, new() { ["TenantId"] = Tenant, ["Balance"] = 1200m }));
+        Assert.True(screen.FindAll("button").Single(b => b.TextContent.Trim() == "Process Payment").HasAttribute("disabled"));
+        screen.FindAll("input[type=number]")[1].Change("500");
+        Assert.True(screen.FindAll("button").Single(b => b.TextContent.Trim() == "Process Payment").HasAttribute("disabled"));
+        screen.Find("textarea").Input("Baishakh fee");
+        screen.FindAll("button").Single(b => b.TextContent.Trim() == "Process Payment").Click();
 
-        panel.WaitForAssertion(() => Assert.True(closed));
+        // The opening screen hears the payment on the renderer's thread and shows it.
+        screen.WaitForAssertion(() => Assert.Contains("Answer: True", screen.Markup));
         Assert.Contains("POST /authorization/api/1/TenantTransactions/paymentprocessing", Sent);
-        panel.WaitForAssertion(() => Assert.Contains("Payment processed successfully.", Toasts.Successes));
+        Assert.Contains("Payment processed successfully.", Toasts.Successes);
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
+    public async Task OrganizationProfileUpdateSavesTheClientAndTellsTheOpeningScreen()
+    {
+        var client = Guid.NewGuid();
+        await SignInAsync("admin", "Admin@123");
+        await Api.CreateClient().PostAsJsonAsync("authorization/api/1/client/scomsclientregister", new DtoForScomsClientRegister
+        {
+            OrgnId = client, OrgnType = OrgnTypes.Academic, OrgnName = "Allevik Demo School", StateId = 3, DistrictId = 27, CityName = "Kathmandu",
+            Email = "office@allevik.test", ContactPerson = "Asha Admin", CPMobileNo = "9800000001", ParentModifyDate = DateTime.Today,
+        });
+        AnswerLater = true;
+
+        var screen = Render<Opener<ClientFormComponent>>(p => p.Add(c => c.Callback, "OnSubmit")
+            .Add(c => c.Parameters, new() { ["Id"] = client, ["OrganizationUpdateProfile"] = true }));
+        screen.WaitForAssertion(() => Assert.Equal("Allevik Demo School", screen.Find("input[placeholder='Organization Name']").GetAttribute("value")));
+        screen.FindAll("button").Single(b => b.TextContent.Trim() == "Update").Click();
+
+        screen.WaitForAssertion(() => Assert.Contains("Answer: True", screen.Markup));
+        Assert.Contains("PUT /authorization/api/1/client/updateclientinfo", Sent);
+        Assert.Contains("Client updated successfully", Toasts.Successes);
+        Assert.Empty(Toasts.Errors);
     }
 
     [Fact]
@@ -226,5 +255,22 @@ public class AuthScreenTests : SignedInScreenTest
         Assert.Contains($"GET /authorization/api/1/TenantTransactions/transactions?tenantId={Tenant}&fiscalId=1", Sent);
         Assert.Contains("#f0f8ff", screen.FindAll("tr").Single(r => r.TextContent.Contains("INV-7")).GetAttribute("style"));
         Assert.Contains("#E0FFE0", screen.FindAll("tr").Single(r => r.TextContent.Contains("RCPT-7")).GetAttribute("style"));
+    }
+
+    /// <summary>The screen that opens a panel: it shows the panel's answer, rendering again as a parent does.</summary>
+    private sealed class Opener<TPanel> : ComponentBase where TPanel : IComponent
+    {
+        [Parameter] public string Callback { get; set; } = "";
+        [Parameter] public Dictionary<string, object> Parameters { get; set; } = [];
+        private bool? answer;
+
+        protected override void BuildRenderTree(RenderTreeBuilder builder)
+        {
+            builder.AddMarkupContent(0, $"<p>Answer: {answer}</p>");
+            builder.OpenComponent<TPanel>(1);
+            foreach (var (name, value) in Parameters) builder.AddComponentParameter(2, name, value);
+            builder.AddComponentParameter(3, Callback, EventCallback.Factory.Create<bool>(this, value => answer = value));
+            builder.CloseComponent();
+        }
     }
 }

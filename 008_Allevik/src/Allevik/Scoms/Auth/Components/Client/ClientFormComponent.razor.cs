@@ -188,7 +188,7 @@ public partial class ClientFormComponent : ComponentBase
                 }
             }
             ToastService.ShowSuccess(Id == Guid.Empty ? "Client created successfully" : "Client updated successfully");
-            await OnSubmit.InvokeAsync(true).ConfigureAwait(false);
+            await InvokeAsync(() => OnSubmit.InvokeAsync(true)).ConfigureAwait(false);
         }
         catch (HttpRequestException ex)
         {

@@ -124,7 +124,7 @@ public partial class ProcessTenantPaymentEntryComponent : ComponentBase
             {
                 ToastService.ShowSuccess("Payment processed successfully.");
                 // Only a successful response reports true to the caller.
-                await OnClose.InvokeAsync(true).ConfigureAwait(false);
+                await InvokeAsync(() => OnClose.InvokeAsync(true)).ConfigureAwait(false);
             }
         }
         catch (HttpRequestException hex)

@@ -20,6 +20,7 @@ namespace Allevik.Scoms.Shared.Interface
         Task<List<DtoForOfficeDetail>> GetOffices();
         Task<List<DtoForUserOffice>> GetUserOffices();
         Task<List<DtoForUserOffice>> GetUserOfficesAsync();
+        Task<List<DtoForOfficeDetail>> GetOfficesListAsync(IOccupationClient occupationClient = null!, IAddressClient addressClient = null!, ILevelsClient levelsClient = null!, IStudentClassClient classClient = null!, IMonthClient monthClient = null!, IStudentSectionClient sectionClient = null!, IYearClient yearClient = null!, IFiscalYearClient fiscalYearClient = null!, IOfficeClient officeClient = null!, IUserOfficeClient userOfficeClient = null!, IHouseClient houseClient = null!, IReligionClient religionClient = null!, IRelationClient relationClient = null!, IStudentCastClient castClient = null!, INationalityClient nationalityClient = null!, IFreeTypeClient freeTypeClient = null!, IHobbiesClient hobbiesClient = null!, IGroupTypeClient groupTypeClient = null!, IGroupClient groupClient = null!, IDesignationClient designationClient = null!, IShiftClient shiftClient = null!, IDepartmentClient departmentClient = null!, ILocalStorageService localStorageService = null!);
         /// <summary>
         /// Address hierarchy: states, districts and municipalities.
         /// </summary>

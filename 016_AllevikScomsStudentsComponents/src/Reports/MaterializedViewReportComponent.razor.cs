@@ -63,7 +63,7 @@ public partial class MaterializedViewReportComponent : ComponentBase
             ShowSpinner = true;
             SubMenu = MenuService.GetSubMenu($"/{ApplicationUrl}", $"/{MenuUrl}", SubMenuId);
             AuthResponse = await LocalStorageService.GetItemAsync<DtosForOrgnAuthResponse>("orgnInfo").ConfigureAwait(false);
-            Offices = await MasterDataService.GetUserOffices().ConfigureAwait(false);
+            Offices = await MasterDataService.GetUserOfficesAsync().ConfigureAwait(false);
             // The office starts as the configured office and can be changed later from the Office
             // dropdown, which triggers a refetch.
             OfficeId = ScomsConfig.OfficeId;

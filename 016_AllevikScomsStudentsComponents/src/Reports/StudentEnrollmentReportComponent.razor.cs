@@ -60,7 +60,7 @@ public partial class StudentEnrollmentReportComponent : DynamicMenuComponent
             // "officeDetails" is present in local storage, otherwise the exception is shown as a
             // toast.
             StudentClasses = classes.Where(x => x.TypeId == (int)OfficeDetail.TypeId).ToList();
-            UserOffices = await MasterDataService.GetUserOffices().ConfigureAwait(false);
+            UserOffices = await MasterDataService.GetUserOfficesAsync().ConfigureAwait(false);
             await RefreshStudentEnrollmentReportAsync().ConfigureAwait(false);
         }
         catch (HttpRequestException ex)

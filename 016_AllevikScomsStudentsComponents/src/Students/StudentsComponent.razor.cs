@@ -959,7 +959,7 @@ public partial class StudentsComponent : ComponentBase, IAsyncDisposable
             
             // Get data
             var yearsTask = MasterDataService.GetYearsAsync();
-            var officesTask = MasterDataService.GetOffices();
+            var officesTask = MasterDataService.GetOfficesListAsync();
             var classesTask = MasterDataService.GetClassesAsync();
             var sectionsTask = MasterDataService.GetSectionsAsync();
             var busRouteStopsTask = BusRouteStopClient.BusRouteStopsAsync();

@@ -118,7 +118,7 @@ public class StudentUpgradeFormComponent : ComponentBase
             // catch below reports it and no list is assigned.
             var fromOfficeIdTask = Task.Run(async () => await LocalStorageService.GetItemAsync<short>("officeId").ConfigureAwait(false));
 
-            var officesTask = Task.Run(async () => await MasterDataService.GetOffices().ConfigureAwait(false));
+            var officesTask = Task.Run(async () => await MasterDataService.GetOfficesListAsync().ConfigureAwait(false));
 
             var levelsTask = Task.Run(async () => await MasterDataService.GetLevelsAsync().ConfigureAwait(false));
 

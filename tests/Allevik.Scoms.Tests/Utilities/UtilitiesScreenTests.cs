@@ -144,8 +144,8 @@ public class UtilitiesScreenTests : SignedInScreenTest
         sender.WaitForAssertion(() => Assert.Contains("1 SMS sent", Toasts.Successes));
         var (_, args) = Assert.Single(gateway.Calls, c => c.Name == "SendSmsAsync");
         // One number per parent of the year's students, then the office's staff.
-        Assert.Equal(3, ((List<string>)args[0]!).Count);
-        Assert.Equal(["9800000002", "9800000001"], ((List<string>)args[0]!).Skip(1));
+        Assert.Equal(4, ((List<string>)args[0]!).Count);
+        Assert.Equal(["9800000002", "9800000001", "9800000004"], ((List<string>)args[0]!).Skip(1));
         Assert.Equal("School opens at ten tomorrow", args[1]);
         Assert.Empty(Toasts.Errors);
 
@@ -182,7 +182,7 @@ public class UtilitiesScreenTests : SignedInScreenTest
         Assert.Empty(Toasts.Errors);
     }
 
-    [Fact(Skip = "#28.5: needs IMasterDataService.GetOfficesListAsync (015), called by the form in place of GetOffices()")]
+    [Fact]
     public async Task TheUpgradeFormOffersTheOfficesAndTheLevelsOfTheChosenOffice()
     {
         await SignInAsAdminAsync();

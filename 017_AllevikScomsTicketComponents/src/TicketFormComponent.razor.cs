@@ -84,7 +84,7 @@ public partial class TicketFormComponent : ComponentBase
         finally
         {
             ShowSpinner = false;
-            InvokeAsync(StateHasChanged);
+            await InvokeAsync(StateHasChanged);
             await TitleTextBox!.FocusAsync().ConfigureAwait(false);
         }
     }
@@ -125,7 +125,7 @@ public partial class TicketFormComponent : ComponentBase
             }
             // success message
             ToastService.ShowSuccess(string.IsNullOrWhiteSpace(IssueReport?.Id) ? "Ticket created successfully" : "Ticket updated successfully");
-            await OnClose.InvokeAsync(status).ConfigureAwait(false);
+            await InvokeAsync(() => OnClose.InvokeAsync(status));
 
         }
         catch (HttpRequestException hex)

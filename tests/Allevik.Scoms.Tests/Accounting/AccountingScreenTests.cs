@@ -49,7 +49,8 @@ public class AccountingScreenTests : SignedInScreenTest
                         Actions = [Action("Add", "OnAddBtnClickedAsync", "btn-add"),
                             Action("Submit", "OnBulkAccountEntriesSubmit", "btn-submit"),
                             Action("New year", "ShowFiscalYearPanel", "btn-year"),
-                            Action("Single entry", "OpenSingleEntryVoucherDialogAsync", "btn-single")],
+                            Action("Single entry", "OpenSingleEntryVoucherDialogAsync", "btn-single"),
+                            Action("New voucher", "OnAddBtnClicked", "btn-voucher")],
                         OperationPermissions = [PermissionType.Read, PermissionType.View, PermissionType.Update, PermissionType.Print, PermissionType.Upload] }] }]
             }
         ];
@@ -167,6 +168,42 @@ public class AccountingScreenTests : SignedInScreenTest
 
         cut.Find("i.fa-image").ParentElement!.Click();
         cut.WaitForAssertion(() => Assert.Contains("GET /general/api/1/Storage/fileslistwithmetadata?routeName=Vouchers", Sent));
+    }
+
+    [Fact]
+    public async Task AJournalVoucherAddedOnVouchersIsSavedPrintedAndListedWithAnswersArrivingLate()
+    {
+        AnswerLater = true;
+        await SignInAsync();
+        var api = Api.CreateClient();
+        await SeedLedgersAsync((11, "1001", "Cash"), (13, "1002", "Bank"));
+        await api.PostAsJsonAsync("general/api/1/TemplateDesign/save", new { MasterId = 1, TemplateType = TemplateType.Voucher, IsDefault = true });
+        var cut = Open(typeof(VouchersComponent));
+        cut.WaitForAssertion(() => cut.Find("button.btn-voucher").Click());
+
+        cut.WaitForAssertion(() => Assert.Contains(cut.FindComponents<ScomsDropdownList<int, SubLedgerDto>>(), d => d.Instance.Label == "Ledger"));
+        foreach (var (ledgerId, dr, cr) in new[] { (13, 5000m, 0m), (11, 0m, 5000m) })
+        {
+            var ledger = cut.FindComponents<ScomsDropdownList<int, SubLedgerDto>>().Single(d => d.Instance.Label == "Ledger");
+            await ledger.InvokeAsync(() => ledger.Instance.SelectedValueChanged.InvokeAsync(ledgerId));
+            foreach (var (label, amount) in new[] { ("Dr Amount", dr), ("Cr Amount", cr) })
+            {
+                var box = cut.FindComponents<ScomsNumericTextBox<decimal>>().Single(b => b.Instance.Label == label);
+                await box.InvokeAsync(() => box.Instance.ValueChanged.InvokeAsync(amount));
+            }
+            cut.FindAll("button").Single(b => b.InnerHtml.Contains("fa-plus") && !b.ClassList.Contains("btn-voucher")).Click();
+        }
+        await Set(cut.FindComponents<ScomsTextBox>().Single(b => b.Instance.Label?.StartsWith("Narration") == true), b => b.ValueChanged, "Cash deposited");
+        cut.FindAll("button").Single(b => b.TextContent.Trim() == "Save").Click();
+
+        cut.WaitForAssertion(() => Assert.Empty(cut.FindComponents<VoucherFormComponent>()));
+        Assert.Empty(Toasts.Errors);
+        Assert.Contains("Voucher saved successfully.", Toasts.Successes);
+        Assert.Equal("Cash deposited", ((VoucherPdfDto)JSInterop.VerifyInvoke("generateVoucherPdf").Arguments[0]!).Narration);
+        cut.WaitForAssertion(() => Assert.Contains("Cash deposited", cut.Markup));
+        var saved = (await api.GetFromJsonAsync<List<VoucherSaveDto>>("accounting/api/1/Vouchers/vouchers"))!.Single(v => v.Narration == "Cash deposited");
+        Assert.Equal((VoucherTypes.Journal, 5000m, (short)2), (saved.VType, saved.Amount, saved.AUserId));
+        Assert.Equal([(13, 5000m, 0m), (11, 0m, 5000m)], saved.Ledgers.Select(l => (l.AccountId, l.DrAmount, l.CrAmount)));
     }
 
     [Theory]

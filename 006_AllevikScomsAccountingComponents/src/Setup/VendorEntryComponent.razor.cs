@@ -168,7 +168,7 @@ public class VendorEntryComponent : ComponentBase
 
             // The parent receives Status true only after a successful save, together with the id
             // the server returned.
-            await OnFormClosed.InvokeAsync(new OnCloseResponse { Status = true, Id = response.Id })
+            await InvokeAsync(() => OnFormClosed.InvokeAsync(new OnCloseResponse { Status = true, Id = response.Id }))
                 .ConfigureAwait(false);
         }
         catch (HttpRequestException httpEx)

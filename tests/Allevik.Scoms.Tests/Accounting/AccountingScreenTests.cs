@@ -10,6 +10,7 @@ using Allevik.Scoms.Accounting.Components.VendorProfile;
 using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Components.Calendar;
 using Allevik.Scoms.Shared.Components.DropdDownList;
+using Allevik.Scoms.Shared.Components.MaskTextBox;
 using Allevik.Scoms.Shared.Components.NumericTextBox;
 using Allevik.Scoms.Shared.Components.TextBox;
 using Allevik.Scoms.Shared.Dtos;
@@ -349,6 +350,36 @@ public class AccountingScreenTests : SignedInScreenTest
         var transactions = Open(typeof(VendorTransactionsComponent), new() { ["VendorId"] = 7, ["CustomerType"] = CustomerTypes.Customer });
         transactions.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith("GET /accounting/api/1/Reports/subledger?accountId=7&fromDate=2082/04/01")));
         Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
+    public async Task ASupplierAddedOnCustomersSuppliersIsListedAndKeptForPurchasesWithAnswersArrivingLate()
+    {
+        AnswerLater = true;
+        ScomsConfig.ManageHead = new ManageHead { Customer = "Sundry Debtors", Supplier = "Sundry Creditors" };
+        await SignInAsync();
+        var cut = Open(typeof(CustomerSuppliersComponent));
+        cut.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith("GET /accounting/api/1/Customers/customers")));
+        var type = cut.FindComponent<ScomsDropdownList<CustomerTypes, string>>();
+        await type.InvokeAsync(() => type.Instance.SelectedValueChanged.InvokeAsync(CustomerTypes.Suppliers));
+        cut.WaitForAssertion(() => cut.Find("button.btn-add").Click());
+        cut.WaitForAssertion(() => Assert.Contains(cut.FindComponents<ScomsTextBox>(), b => b.Instance.Label == "Contact Person"));
+        Assert.Contains("Add Supplier", cut.Markup);
+
+        foreach (var (label, value) in new[] { ("Name", "Himal Stationers"), ("Address", "Pokhara"), ("Contact Person", "Hari") })
+            await Set(cut.FindComponents<ScomsTextBox>().Single(b => b.Instance.Label == label), b => b.ValueChanged, value);
+        foreach (var (label, value) in new[] { ("Contact No", "9800000001") })
+            await Set(cut.FindComponents<ScomsMaskTextBox>().Single(b => b.Instance.Label == label), b => b.ValueChanged, value);
+        await Set(cut.FindComponents<ScomsMaskTextBox>().Single(b => b.Instance.Label is "Pan No." or "TIN"), b => b.ValueChanged, "123456789");
+        cut.FindAll("button").Single(b => b.TextContent.Trim() == "Add").Click();
+
+        cut.WaitForAssertion(() => Assert.Empty(cut.FindComponents<VendorEntryComponent>()));
+        Assert.Empty(Toasts.Errors);
+        Assert.Contains("Customer/Supplier added successfully.", Toasts.Successes);
+        cut.WaitForAssertion(() => Assert.Contains("Himal Stationers", cut.Markup));
+        var saved = await Api.CreateClient().GetFromJsonAsync<List<CustomersDto>>("accounting/api/1/Customers/customers");
+        // Purchases list the suppliers of this type, and book them under the suppliers' head.
+        Assert.Equal((((int)CustomerTypes.Suppliers).ToString(), 4), saved!.Single(c => c.Name == "Himal Stationers") is var c ? (c.Type, c.TypeId) : default);
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using System.Net.Http.Json;
+using System.Text.Json;
 using Allevik.Scoms.Accounting.Components.BookKeeping;
 using Allevik.Scoms.Accounting.Components.BulkSubmission;
 using Allevik.Scoms.Accounting.Components.CashClosing;
@@ -9,6 +10,7 @@ using Allevik.Scoms.Accounting.Components.Support;
 using Allevik.Scoms.Accounting.Components.VendorProfile;
 using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Components.Calendar;
+using Allevik.Scoms.Shared.Components.DateRangePicker;
 using Allevik.Scoms.Shared.Components.DropdDownList;
 using Allevik.Scoms.Shared.Components.MaskTextBox;
 using Allevik.Scoms.Shared.Components.NumericTextBox;
@@ -52,7 +54,7 @@ public class AccountingScreenTests : SignedInScreenTest
                             Action("New year", "ShowFiscalYearPanel", "btn-year"),
                             Action("Single entry", "OpenSingleEntryVoucherDialogAsync", "btn-single"),
                             Action("New voucher", "OnAddBtnClicked", "btn-voucher")],
-                        OperationPermissions = [PermissionType.Read, PermissionType.View, PermissionType.Update, PermissionType.Print, PermissionType.Upload] }] }]
+                        OperationPermissions = [PermissionType.Read, PermissionType.View, PermissionType.Edit, PermissionType.Update, PermissionType.Print, PermissionType.Upload] }] }]
             }
         ];
     }
@@ -98,6 +100,28 @@ public class AccountingScreenTests : SignedInScreenTest
 
         cut.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith(request)));
         cut.WaitForAssertion(() => Assert.DoesNotContain("class=\"spinner\"", cut.Markup));
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Theory]
+    [InlineData(typeof(TrialBalanceComponent), "trialbalance?")]
+    [InlineData(typeof(ProfitLossAcComponent), "profitloss?")]
+    [InlineData(typeof(BalanceSheetComponent), "balancesheet?")]
+    [InlineData(typeof(MainLedgerComponent), "mainledger?mainLedgerId=1&")]
+    public async Task EachReportOfANepaliSchoolAsksForTheRangeItShows(Type screen, string report)
+    {
+        await SignInAsync();
+        var org = Login.Deserialize<DtosForOrgnAuthResponse>(JsonSerializerOptions.Web)!;
+        org.TenantOfficesProfile.CountryId = (int)Countries.Nepal;
+        Store("orgnInfo", org);
+        Store("acFromDate", "2082/04/01");
+        Store("acToDate", "2082/04/31");
+
+        var cut = Open(screen);
+
+        cut.WaitForAssertion(() => Assert.Contains($"GET /accounting/api/1/Reports/{report}fromDate=2082/04/01&toDate=2082/04/31&officeId=0&isOpening=False", Sent));
+        var range = cut.FindComponent<CYRODEXDateRangePicker>().Instance;
+        Assert.Equal(("2082/04/01", "2082/04/31"), (range.FromDate, range.ToDate));
         Assert.Empty(Toasts.Errors);
     }
 
@@ -202,8 +226,9 @@ public class AccountingScreenTests : SignedInScreenTest
         Assert.Contains("Voucher saved successfully.", Toasts.Successes);
         Assert.Equal("Cash deposited", ((VoucherPdfDto)JSInterop.VerifyInvoke("generateVoucherPdf").Arguments[0]!).Narration);
         cut.WaitForAssertion(() => Assert.Contains("Cash deposited", cut.Markup));
-        var saved = (await api.GetFromJsonAsync<List<VoucherSaveDto>>("accounting/api/1/Vouchers/vouchers"))!.Single(v => v.Narration == "Cash deposited");
-        Assert.Equal((VoucherTypes.Journal, 5000m, (short)2), (saved.VType, saved.Amount, saved.AUserId));
+        var listed = (await api.GetFromJsonAsync<List<VoucherListDto>>("accounting/api/1/Vouchers/vouchers"))!.Single(v => v.Narration == "Cash deposited");
+        var saved = await api.GetFromJsonAsync<VoucherSaveDto>($"accounting/api/1/Vouchers/voucher?masterId={listed.MasterId}&officeId=0");
+        Assert.Equal((VoucherTypes.Journal, 5000m, (short)2), (saved!.VType, saved.Amount, saved.AUserId));
         Assert.Equal([(13, 5000m, 0m), (11, 0m, 5000m)], saved.Ledgers.Select(l => (l.AccountId, l.DrAmount, l.CrAmount)));
     }
 

@@ -118,7 +118,7 @@ public class StudentUpgradeFormComponent : ComponentBase
             // catch below reports it and no list is assigned.
             var fromOfficeIdTask = Task.Run(async () => await LocalStorageService.GetItemAsync<short>("officeId").ConfigureAwait(false));
 
-            var officesTask = Task.Run(async () => await MasterDataService.GetOffices().ConfigureAwait(false));
+            var officesTask = Task.Run(async () => await MasterDataService.GetOfficesListAsync().ConfigureAwait(false));
 
             var levelsTask = Task.Run(async () => await MasterDataService.GetLevelsAsync().ConfigureAwait(false));
 
@@ -360,7 +360,7 @@ public class StudentUpgradeFormComponent : ComponentBase
             }
 
             // The dialog is closed with true before the success toast is shown.
-            await OnDialogClose.InvokeAsync(true).ConfigureAwait(false);
+            await InvokeAsync(() => OnDialogClose.InvokeAsync(true)).ConfigureAwait(false);
 
             ToastService.ShowSuccess("Student(s) upgraded successfully.");
         }

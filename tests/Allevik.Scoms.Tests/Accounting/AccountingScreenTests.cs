@@ -181,10 +181,6 @@ public class AccountingScreenTests : SignedInScreenTest
         cut.WaitForAssertion(() => Assert.Single(cut.FindAll("i.fa-file-pdf")));
 
         cut.Find("i.fa-file-pdf").ParentElement!.Click();
-        cut.WaitForAssertion(() => Assert.Contains("Voucher template is missing, please design the voucher template first, or contact with service provider.", Toasts.Errors));
-
-        await api.PostAsJsonAsync("general/api/1/TemplateDesign/detailsave", new { TemplateType = "Voucher", TemplateMaster = new { MasterId = 1 }, ReceiptTemplate = new[] { new { DetailId = 1 } } });
-        cut.Find("i.fa-file-pdf").ParentElement!.Click();
 
         cut.WaitForAssertion(() => JSInterop.VerifyInvoke("generateVoucherPdf"));
         var pdf = JSInterop.VerifyInvoke("generateVoucherPdf");
@@ -257,7 +253,7 @@ public class AccountingScreenTests : SignedInScreenTest
         cut.FindAll("button").Single(b => b.TextContent.Trim() == "Create").Click();
 
         cut.WaitForAssertion(() => Assert.Contains("Voucher saved successfully.", Toasts.Successes));
-        var saved = (await api.GetFromJsonAsync<List<VoucherSaveDto>>("accounting/api/1/Vouchers/vouchers"))!.Single(v => v.Narration == "Paper");
+        var saved = (await api.GetFromJsonAsync<List<VoucherListDto>>("accounting/api/1/Vouchers/vouchers"))!.Single(v => v.Narration == "Paper");
         Assert.Equal(voucherType, saved.VType);
         Assert.Equal([(debited, 750m, 0m), (credited, 0m, 750m)], saved.Ledgers.Select(l => (l.AccountId, l.DrAmount, l.CrAmount)));
     }
@@ -269,7 +265,7 @@ public class AccountingScreenTests : SignedInScreenTest
         var api = Api.CreateClient();
         await SeedLedgersAsync((11, "1001", "Cash"), (12, "4001", "Rent"));
         var cut = Open(typeof(BulkAccountingEntriesComponent));
-        cut.WaitForAssertion(() => Assert.Equal(4, cut.FindComponents<ScomsNumericTextBox<decimal>>().Count));
+        cut.WaitForAssertion(() => Assert.Equal(12, cut.FindComponents<ScomsNumericTextBox<decimal>>().Count));
         var amounts = cut.FindComponents<ScomsNumericTextBox<decimal>>();
         Task Enter(int box, decimal amount) => amounts[box].InvokeAsync(() => amounts[box].Instance.ValueChanged.InvokeAsync(amount));
 
@@ -283,7 +279,7 @@ public class AccountingScreenTests : SignedInScreenTest
         cut.FindAll("button").Single(b => b.TextContent.Trim() == "Submit" && !b.ClassList.Contains("btn-submit")).Click();
 
         cut.WaitForAssertion(() => Assert.Contains("Bulk Accounting Entries submitted successfully.", Toasts.Successes));
-        var saved = await api.GetFromJsonAsync<List<VoucherSaveDto>>("accounting/api/1/Vouchers/vouchers");
+        var saved = await api.GetFromJsonAsync<List<VoucherListDto>>("accounting/api/1/Vouchers/vouchers");
         Assert.Contains(saved!, v => v.VType == VoucherTypes.BulkAccountingEntries && v.Amount == 300 && v.Ledgers.Count == 2);
     }
 

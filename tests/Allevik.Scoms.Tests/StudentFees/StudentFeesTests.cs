@@ -105,7 +105,7 @@ public class StudentFeesTests : SignedInScreenTest
 
         screen.WaitForAssertion(() => Assert.Contains("Fee payment successful", Toasts.Successes));
         Assert.Contains("POST /scomsbilling/api/1/PaymentProcessing/paymentprocess", Sent);
-        Assert.Equal(["Receipt"], previewed);
+        screen.WaitForAssertion(() => Assert.Equal(["Receipt"], previewed));
         // The payment is the student's receipt: the reloaded ledger owes nothing.
         screen.WaitForAssertion(() => Assert.Equal(0, refreshedBalance));
     }
@@ -133,7 +133,8 @@ public class StudentFeesTests : SignedInScreenTest
         screen.Find("button.btn-misc").Click();
         screen.WaitForElement("input[placeholder='Income Type']").Click();
         Assert.True(screen.Find("button.btn-primary:not(.scoms-button)").HasAttribute("disabled"));
-        screen.WaitForElement("li.dropdown-li").Click();
+        screen.WaitForElement("li.dropdown-li");
+        screen.FindAll("li.dropdown-li").First(li => li.TextContent.Contains("Library Fee")).Click();
         screen.Find("input[placeholder=Amount]").Input(250);
         screen.Find("button.scoms-button > i.fa-plus").ParentElement!.Click();
         screen.WaitForAssertion(() => Assert.Equal(["Library Fee", "250", "Total", "250"], screen.FindAll("div[style='max-height:250px;overflow-y:auto;'] td").Where(td => td.QuerySelector("button") is null).Select(td => td.TextContent.Trim()).Where(t => t != "")));

@@ -66,7 +66,8 @@ public class AccountingScreenTests : SignedInScreenTest
     {
         await SignInAsync("admin", "Admin@123");
         Store("fiscalYears", new[] { new { FYearId = 1, FBsYear = "2082/83", FAdYear = "2025/26" } });
-        Store("officeDetails", new { OfficeId = 1, ApprovedBy = 2 });
+        // The signed-in office, as the app's layout stores it: the vouchers' approver comes from it.
+        Store("officeDetails", Login["TenantOfficesProfile"]!["UserOfficeDetails"]![0].Deserialize<CYRODEX.Shared.Scoms.DtoForOfficeDetail>(JsonSerializerOptions.Web));
     }
 
     /// <summary>The stand-in lists sub ledgers from the vouchers' store, so ledgers are saved there.</summary>
@@ -198,7 +199,6 @@ public class AccountingScreenTests : SignedInScreenTest
         await SignInAsync();
         var api = Api.CreateClient();
         await SeedLedgersAsync((11, "1001", "Cash"), (13, "1002", "Bank"));
-        await api.PostAsJsonAsync("general/api/1/TemplateDesign/save", new { MasterId = 1, TemplateType = TemplateType.Voucher, IsDefault = true });
         var cut = Open(typeof(VouchersComponent));
         cut.WaitForAssertion(() => cut.Find("button.btn-voucher").Click());
 
@@ -220,7 +220,8 @@ public class AccountingScreenTests : SignedInScreenTest
         cut.WaitForAssertion(() => Assert.Empty(cut.FindComponents<VoucherFormComponent>()));
         Assert.Empty(Toasts.Errors);
         Assert.Contains("Voucher saved successfully.", Toasts.Successes);
-        Assert.Equal("Cash deposited", ((VoucherPdfDto)JSInterop.VerifyInvoke("generateVoucherPdf").Arguments[0]!).Narration);
+        var pdf = (VoucherPdfDto)JSInterop.VerifyInvoke("generateVoucherPdf").Arguments[0]!;
+        Assert.True(pdf is { Narration: "Cash deposited", Vno: > 0, CStaffName.Length: > 0 }, $"{pdf.Vno} {pdf.CStaffName}");
         cut.WaitForAssertion(() => Assert.Contains("Cash deposited", cut.Markup));
         var listed = (await api.GetFromJsonAsync<List<VoucherListDto>>("accounting/api/1/Vouchers/vouchers"))!.Single(v => v.Narration == "Cash deposited");
         var saved = await api.GetFromJsonAsync<VoucherSaveDto>($"accounting/api/1/Vouchers/voucher?masterId={listed.MasterId}&officeId=0");
@@ -357,6 +358,39 @@ public class AccountingScreenTests : SignedInScreenTest
         cut.WaitForAssertion(() => Assert.Contains("Bank added successfully", Toasts.Successes));
         var banks = await Api.CreateClient().GetFromJsonAsync<List<BankInfoDto>>("accounting/api/1/Banks/banks");
         Assert.Equal((short)AccountTypes.Saving, banks!.Single(b => b.BankName == "Nabil Bank").AcTypeId);
+    }
+
+    [Fact]
+    public async Task ABankIsEditedAndASecondAddedWithAnswersArrivingLate()
+    {
+        AnswerLater = true;
+        await SignInAsync();
+        var api = Api.CreateClient();
+        await api.PostAsJsonAsync("accounting/api/1/Banks/submitbank", new { AccountId = 0, CategoryId = 1, AcTypeId = (short)AccountTypes.Saving, BankName = "Nabil Bank", AccountNo = "0101", Address = "Kathmandu" });
+        var cut = Open(typeof(BanksComponent));
+        cut.WaitForAssertion(() => cut.Find("i.fa-edit").ParentElement!.Click());
+        cut.WaitForAssertion(() => Assert.Equal("0101", cut.FindComponents<ScomsTextBox>().Single(b => b.Instance.Label == "Account No.").Instance.Value));
+
+        await Set(cut.FindComponents<ScomsTextBox>().Single(b => b.Instance.Label == "Account No."), b => b.ValueChanged, "0102");
+        cut.FindAll("button").Single(b => b.TextContent.Trim() == "Update").Click();
+        cut.WaitForAssertion(() => Assert.Contains("Bank updated successfully", Toasts.Successes));
+        cut.WaitForAssertion(() => Assert.Contains("0102", cut.Markup));
+
+        cut.Find("button.btn-add").Click();
+        cut.WaitForAssertion(() => Assert.Null(cut.FindComponents<ScomsTextBox>().Single(b => b.Instance.Label == "Account No.").Instance.Value));
+        var category = cut.FindComponents<ScomsDropdownList<short, AccountTreeDto>>().Single();
+        await category.InvokeAsync(() => category.Instance.SelectedValueChanged.InvokeAsync((short)1));
+        var type = cut.FindComponents<ScomsDropdownList<short, string>>().Single();
+        await type.InvokeAsync(() => type.Instance.SelectedValueChanged.InvokeAsync((short)AccountTypes.Current));
+        foreach (var (label, value) in new[] { ("Bank Name", "Himalayan Bank"), ("Account No.", "0201"), ("Address", "Lalitpur") })
+            await Set(cut.FindComponents<ScomsTextBox>().Single(b => b.Instance.Label == label), b => b.ValueChanged, value);
+        cut.FindAll("button").Single(b => b.TextContent.Trim() == "Save").Click();
+
+        cut.WaitForAssertion(() => Assert.Contains("Bank added successfully", Toasts.Successes));
+        cut.WaitForAssertion(() => Assert.Contains("Himalayan Bank", cut.Markup));
+        Assert.Empty(Toasts.Errors);
+        var banks = await api.GetFromJsonAsync<List<BankInfoDto>>("accounting/api/1/Banks/banks");
+        Assert.Equal(["0102", "0201"], banks!.Select(b => b.AccountNo).Order());
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using System.Net.Http.Json;
+using System.Text.Json;
 using Allevik.Scoms.Accounting.Components.BookKeeping;
 using Allevik.Scoms.Accounting.Components.BulkSubmission;
 using Allevik.Scoms.Accounting.Components.CashClosing;
@@ -9,7 +10,9 @@ using Allevik.Scoms.Accounting.Components.Support;
 using Allevik.Scoms.Accounting.Components.VendorProfile;
 using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Components.Calendar;
+using Allevik.Scoms.Shared.Components.DateRangePicker;
 using Allevik.Scoms.Shared.Components.DropdDownList;
+using Allevik.Scoms.Shared.Components.MaskTextBox;
 using Allevik.Scoms.Shared.Components.NumericTextBox;
 using Allevik.Scoms.Shared.Components.TextBox;
 using Allevik.Scoms.Shared.Dtos;
@@ -49,8 +52,9 @@ public class AccountingScreenTests : SignedInScreenTest
                         Actions = [Action("Add", "OnAddBtnClickedAsync", "btn-add"),
                             Action("Submit", "OnBulkAccountEntriesSubmit", "btn-submit"),
                             Action("New year", "ShowFiscalYearPanel", "btn-year"),
-                            Action("Single entry", "OpenSingleEntryVoucherDialogAsync", "btn-single")],
-                        OperationPermissions = [PermissionType.Read, PermissionType.View, PermissionType.Update, PermissionType.Print, PermissionType.Upload] }] }]
+                            Action("Single entry", "OpenSingleEntryVoucherDialogAsync", "btn-single"),
+                            Action("New voucher", "OnAddBtnClicked", "btn-voucher")],
+                        OperationPermissions = [PermissionType.Read, PermissionType.View, PermissionType.Edit, PermissionType.Update, PermissionType.Print, PermissionType.Upload] }] }]
             }
         ];
     }
@@ -62,7 +66,8 @@ public class AccountingScreenTests : SignedInScreenTest
     {
         await SignInAsync("admin", "Admin@123");
         Store("fiscalYears", new[] { new { FYearId = 1, FBsYear = "2082/83", FAdYear = "2025/26" } });
-        Store("officeDetails", new { OfficeId = 1, ApprovedBy = 2 });
+        // The signed-in office, as the app's layout stores it: the vouchers' approver comes from it.
+        Store("officeDetails", Login["TenantOfficesProfile"]!["UserOfficeDetails"]![0].Deserialize<CYRODEX.Shared.Scoms.DtoForOfficeDetail>(JsonSerializerOptions.Web));
     }
 
     /// <summary>The stand-in lists sub ledgers from the vouchers' store, so ledgers are saved there.</summary>
@@ -96,6 +101,28 @@ public class AccountingScreenTests : SignedInScreenTest
 
         cut.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith(request)));
         cut.WaitForAssertion(() => Assert.DoesNotContain("class=\"spinner\"", cut.Markup));
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Theory]
+    [InlineData(typeof(TrialBalanceComponent), "trialbalance?")]
+    [InlineData(typeof(ProfitLossAcComponent), "profitloss?")]
+    [InlineData(typeof(BalanceSheetComponent), "balancesheet?")]
+    [InlineData(typeof(MainLedgerComponent), "mainledger?mainLedgerId=1&")]
+    public async Task EachReportOfANepaliSchoolAsksForTheRangeItShows(Type screen, string report)
+    {
+        await SignInAsync();
+        var org = Login.Deserialize<DtosForOrgnAuthResponse>(JsonSerializerOptions.Web)!;
+        org.TenantOfficesProfile.CountryId = (int)Countries.Nepal;
+        Store("orgnInfo", org);
+        Store("acFromDate", "2082/04/01");
+        Store("acToDate", "2082/04/31");
+
+        var cut = Open(screen);
+
+        cut.WaitForAssertion(() => Assert.Contains($"GET /accounting/api/1/Reports/{report}fromDate=2082/04/01&toDate=2082/04/31&officeId=0&isOpening=False", Sent));
+        var range = cut.FindComponent<CYRODEXDateRangePicker>().Instance;
+        Assert.Equal(("2082/04/01", "2082/04/31"), (range.FromDate, range.ToDate));
         Assert.Empty(Toasts.Errors);
     }
 
@@ -163,6 +190,43 @@ public class AccountingScreenTests : SignedInScreenTest
 
         cut.Find("i.fa-image").ParentElement!.Click();
         cut.WaitForAssertion(() => Assert.Contains("GET /general/api/1/Storage/fileslistwithmetadata?routeName=Vouchers", Sent));
+    }
+
+    [Fact]
+    public async Task AJournalVoucherAddedOnVouchersIsSavedPrintedAndListedWithAnswersArrivingLate()
+    {
+        AnswerLater = true;
+        await SignInAsync();
+        var api = Api.CreateClient();
+        await SeedLedgersAsync((11, "1001", "Cash"), (13, "1002", "Bank"));
+        var cut = Open(typeof(VouchersComponent));
+        cut.WaitForAssertion(() => cut.Find("button.btn-voucher").Click());
+
+        cut.WaitForAssertion(() => Assert.Contains(cut.FindComponents<ScomsDropdownList<int, SubLedgerDto>>(), d => d.Instance.Label == "Ledger"));
+        foreach (var (ledgerId, dr, cr) in new[] { (13, 5000m, 0m), (11, 0m, 5000m) })
+        {
+            var ledger = cut.FindComponents<ScomsDropdownList<int, SubLedgerDto>>().Single(d => d.Instance.Label == "Ledger");
+            await ledger.InvokeAsync(() => ledger.Instance.SelectedValueChanged.InvokeAsync(ledgerId));
+            foreach (var (label, amount) in new[] { ("Dr Amount", dr), ("Cr Amount", cr) })
+            {
+                var box = cut.FindComponents<ScomsNumericTextBox<decimal>>().Single(b => b.Instance.Label == label);
+                await box.InvokeAsync(() => box.Instance.ValueChanged.InvokeAsync(amount));
+            }
+            cut.FindAll("button").Single(b => b.InnerHtml.Contains("fa-plus") && !b.ClassList.Contains("btn-voucher")).Click();
+        }
+        await Set(cut.FindComponents<ScomsTextBox>().Single(b => b.Instance.Label?.StartsWith("Narration") == true), b => b.ValueChanged, "Cash deposited");
+        cut.FindAll("button").Single(b => b.TextContent.Trim() == "Save").Click();
+
+        cut.WaitForAssertion(() => Assert.Empty(cut.FindComponents<VoucherFormComponent>()));
+        Assert.Empty(Toasts.Errors);
+        Assert.Contains("Voucher saved successfully.", Toasts.Successes);
+        var pdf = (VoucherPdfDto)JSInterop.VerifyInvoke("generateVoucherPdf").Arguments[0]!;
+        Assert.True(pdf is { Narration: "Cash deposited", Vno: > 0, CStaffName.Length: > 0 }, $"{pdf.Vno} {pdf.CStaffName}");
+        cut.WaitForAssertion(() => Assert.Contains("Cash deposited", cut.Markup));
+        var listed = (await api.GetFromJsonAsync<List<VoucherListDto>>("accounting/api/1/Vouchers/vouchers"))!.Single(v => v.Narration == "Cash deposited");
+        var saved = await api.GetFromJsonAsync<VoucherSaveDto>($"accounting/api/1/Vouchers/voucher?masterId={listed.MasterId}&officeId=0");
+        Assert.Equal((VoucherTypes.Journal, 5000m, (short)2), (saved!.VType, saved.Amount, saved.AUserId));
+        Assert.Equal([(13, 5000m, 0m), (11, 0m, 5000m)], saved.Ledgers.Select(l => (l.AccountId, l.DrAmount, l.CrAmount)));
     }
 
     [Theory]
@@ -297,6 +361,39 @@ public class AccountingScreenTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task ABankIsEditedAndASecondAddedWithAnswersArrivingLate()
+    {
+        AnswerLater = true;
+        await SignInAsync();
+        var api = Api.CreateClient();
+        await api.PostAsJsonAsync("accounting/api/1/Banks/submitbank", new { AccountId = 0, CategoryId = 1, AcTypeId = (short)AccountTypes.Saving, BankName = "Nabil Bank", AccountNo = "0101", Address = "Kathmandu" });
+        var cut = Open(typeof(BanksComponent));
+        cut.WaitForAssertion(() => cut.Find("i.fa-edit").ParentElement!.Click());
+        cut.WaitForAssertion(() => Assert.Equal("0101", cut.FindComponents<ScomsTextBox>().Single(b => b.Instance.Label == "Account No.").Instance.Value));
+
+        await Set(cut.FindComponents<ScomsTextBox>().Single(b => b.Instance.Label == "Account No."), b => b.ValueChanged, "0102");
+        cut.FindAll("button").Single(b => b.TextContent.Trim() == "Update").Click();
+        cut.WaitForAssertion(() => Assert.Contains("Bank updated successfully", Toasts.Successes));
+        cut.WaitForAssertion(() => Assert.Contains("0102", cut.Markup));
+
+        cut.Find("button.btn-add").Click();
+        cut.WaitForAssertion(() => Assert.Null(cut.FindComponents<ScomsTextBox>().Single(b => b.Instance.Label == "Account No.").Instance.Value));
+        var category = cut.FindComponents<ScomsDropdownList<short, AccountTreeDto>>().Single();
+        await category.InvokeAsync(() => category.Instance.SelectedValueChanged.InvokeAsync((short)1));
+        var type = cut.FindComponents<ScomsDropdownList<short, string>>().Single();
+        await type.InvokeAsync(() => type.Instance.SelectedValueChanged.InvokeAsync((short)AccountTypes.Current));
+        foreach (var (label, value) in new[] { ("Bank Name", "Himalayan Bank"), ("Account No.", "0201"), ("Address", "Lalitpur") })
+            await Set(cut.FindComponents<ScomsTextBox>().Single(b => b.Instance.Label == label), b => b.ValueChanged, value);
+        cut.FindAll("button").Single(b => b.TextContent.Trim() == "Save").Click();
+
+        cut.WaitForAssertion(() => Assert.Contains("Bank added successfully", Toasts.Successes));
+        cut.WaitForAssertion(() => Assert.Contains("Himalayan Bank", cut.Markup));
+        Assert.Empty(Toasts.Errors);
+        var banks = await api.GetFromJsonAsync<List<BankInfoDto>>("accounting/api/1/Banks/banks");
+        Assert.Equal(["0102", "0201"], banks!.Select(b => b.AccountNo).Order());
+    }
+
+    [Fact]
     public async Task VendorProfileAndTransactionsLoadTheVendor()
     {
         await SignInAsync();
@@ -308,6 +405,36 @@ public class AccountingScreenTests : SignedInScreenTest
         var transactions = Open(typeof(VendorTransactionsComponent), new() { ["VendorId"] = 7, ["CustomerType"] = CustomerTypes.Customer });
         transactions.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith("GET /accounting/api/1/Reports/subledger?accountId=7&fromDate=2082/04/01")));
         Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
+    public async Task ASupplierAddedOnCustomersSuppliersIsListedAndKeptForPurchasesWithAnswersArrivingLate()
+    {
+        AnswerLater = true;
+        ScomsConfig.ManageHead = new ManageHead { Customer = "Sundry Debtors", Supplier = "Sundry Creditors" };
+        await SignInAsync();
+        var cut = Open(typeof(CustomerSuppliersComponent));
+        cut.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith("GET /accounting/api/1/Customers/customers")));
+        var type = cut.FindComponent<ScomsDropdownList<CustomerTypes, string>>();
+        await type.InvokeAsync(() => type.Instance.SelectedValueChanged.InvokeAsync(CustomerTypes.Suppliers));
+        cut.WaitForAssertion(() => cut.Find("button.btn-add").Click());
+        cut.WaitForAssertion(() => Assert.Contains(cut.FindComponents<ScomsTextBox>(), b => b.Instance.Label == "Contact Person"));
+        Assert.Contains("Add Supplier", cut.Markup);
+
+        foreach (var (label, value) in new[] { ("Name", "Himal Stationers"), ("Address", "Pokhara"), ("Contact Person", "Hari") })
+            await Set(cut.FindComponents<ScomsTextBox>().Single(b => b.Instance.Label == label), b => b.ValueChanged, value);
+        foreach (var (label, value) in new[] { ("Contact No", "9800000001") })
+            await Set(cut.FindComponents<ScomsMaskTextBox>().Single(b => b.Instance.Label == label), b => b.ValueChanged, value);
+        await Set(cut.FindComponents<ScomsMaskTextBox>().Single(b => b.Instance.Label is "Pan No." or "TIN"), b => b.ValueChanged, "123456789");
+        cut.FindAll("button").Single(b => b.TextContent.Trim() == "Add").Click();
+
+        cut.WaitForAssertion(() => Assert.Empty(cut.FindComponents<VendorEntryComponent>()));
+        Assert.Empty(Toasts.Errors);
+        Assert.Contains("Customer/Supplier added successfully.", Toasts.Successes);
+        cut.WaitForAssertion(() => Assert.Contains("Himal Stationers", cut.Markup));
+        var saved = await Api.CreateClient().GetFromJsonAsync<List<CustomersDto>>("accounting/api/1/Customers/customers");
+        // Purchases list the suppliers of this type, and book them under the suppliers' head.
+        Assert.Equal((((int)CustomerTypes.Suppliers).ToString(), 4), saved!.Single(c => c.Name == "Himal Stationers") is var c ? (c.Type, c.TypeId) : default);
     }
 
     [Fact]

@@ -2,6 +2,8 @@ namespace CYRODEX.Shared.Accounting;
 
 public class RepSubLedgerDto
 {
+    public int Vno { get; set; }
+    public string Narration { get; set; }
     public int MasterId { get; set; }
     public string Heading { get; set; }
     public decimal DrAmount { get; set; }

@@ -4,6 +4,7 @@ namespace CYRODEX.Shared.ScomsInventory;
 
 public class DtoForPurchaseMaster
 {
+    public string RefNo { get; set; }
     public PurchaseType PurchaseType { get; set; }
     public string PurchaseDate { get; set; }
     public decimal SubTotal { get; set; }

@@ -4,6 +4,7 @@ namespace CYRODEX.Shared.ScomsInventory;
 
 public class DtoForSalesMaster
 {
+    public string CreatedByDisplayName { get; set; }
     public List<DtoForSalesDetail> SalesDetails { get; set; } = new List<DtoForSalesDetail>();
     public int PerformaId { get; set; }
     public int AccountId { get; set; }

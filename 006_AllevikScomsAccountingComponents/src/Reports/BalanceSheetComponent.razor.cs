@@ -78,7 +78,7 @@ namespace Allevik.Scoms.Accounting.Components.Reports
 				// context; StateHasChanged is called at the end of GetBalanceSheetListAsync to
 				// repaint afterwards.
 				AuthResponse = await LocalStorageService.GetItemAsync<CYRODEX.Shared.Dtos.Auth.DtosForOrgnAuthResponse>("orgnInfo").ConfigureAwait(false);
-				UserOffices = await MasterDataService.GetUserOffices().ConfigureAwait(false);
+				UserOffices = await MasterDataService.GetUserOfficesAsync().ConfigureAwait(false);
 				// Stored range keys are shared with other accounting pages through local storage,
 				// so a range chosen elsewhere carries over here. When nothing is stored, the range
 				// defaults to the first of the current Nepali month through today.

@@ -110,7 +110,7 @@ public class MainLedgerComponent : ComponentBase
                 // user later picks, so changing the office does not reload this list.
                 MainLedgersForDropdown = await VoucherClient.GetMainLedgerListAsync(OfficeId).ConfigureAwait(false);
                 AuthResponse = await LocalStorageService.GetItemAsync<DtosForOrgnAuthResponse>("orgnInfo").ConfigureAwait(false);
-                UserOffices = await MasterDataService.GetUserOffices().ConfigureAwait(false);
+                UserOffices = await MasterDataService.GetUserOfficesAsync().ConfigureAwait(false);
                 
                 // The first main ledger is selected by default; 0 means none, which stops
                 // GetMainLedgersAsync from requesting the report.

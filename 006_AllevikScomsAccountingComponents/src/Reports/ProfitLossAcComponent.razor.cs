@@ -114,7 +114,7 @@ namespace Allevik.Scoms.Accounting.Components.Reports
                 // there and the choice of picker in BuildRenderTree read this value.
                 AuthResponse = await LocalStorageService.GetItemAsync<DtosForOrgnAuthResponse>("orgnInfo").ConfigureAwait(false);
 
-                UserOffices = await MasterDataService.GetUserOffices().ConfigureAwait(false);
+                UserOffices = await MasterDataService.GetUserOfficesAsync().ConfigureAwait(false);
 
                 // The range is shared through the "acFromDate" and "acToDate" keys, which
                 // OnDateRangeChangedAsync writes. When nothing is stored, the range starts on the

@@ -115,7 +115,7 @@ public class TrialBalanceComponent : ComponentBase
             AuthResponse = await LocalStorageService.GetItemAsync<DtosForOrgnAuthResponse>("orgnInfo").ConfigureAwait(false);
 
             // Fetch list of offices
-            UserOffices = await MasterDataService.GetUserOffices().ConfigureAwait(false);
+            UserOffices = await MasterDataService.GetUserOfficesAsync().ConfigureAwait(false);
 
 
             // Load date range from local storage

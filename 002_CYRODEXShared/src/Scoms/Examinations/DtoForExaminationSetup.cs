@@ -2,6 +2,8 @@ namespace CYRODEX.Shared.Scoms.Examinations;
 
 public class DtoForExaminationSetup
 {
+    public string ClassName { get; set; }
+    public string ExaminationType { get; set; }
     public string ReviewStartDate { get; set; }
     public string ReviewEndDate { get; set; }
     public string PublishedDate { get; set; }

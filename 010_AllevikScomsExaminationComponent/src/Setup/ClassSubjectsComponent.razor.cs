@@ -257,14 +257,14 @@ namespace Allevik.Scoms.Examination.Components.Setup
             {
                 ShowPanel = true;
                 ShowPanelSpinner = true;
-                // An Id of 0 or less marks a new record, which decides the panel title, the button
+                // A CsId of 0 or less marks a new record, which decides the panel title, the button
                 // text and whether a stored record is fetched.
-                PanelTitle = classSubject.Id <= 0 ? "Add Class Subject" : "Edit Class Subject";
-                PrimaryButtonText = classSubject.Id <= 0 ? "Add" : "Update";
+                PanelTitle = classSubject.CsId <= 0 ? "Add Class Subject" : "Edit Class Subject";
+                PrimaryButtonText = classSubject.CsId <= 0 ? "Add" : "Update";
 
                 Subjects = await SubjectService.SubjectsAsync(LevelId).ConfigureAwait(false);
 
-                if (classSubject.Id <= 0)
+                if (classSubject.CsId <= 0)
                 {
                     ClassSubject = new();
                 }
@@ -272,7 +272,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 {
                     // For an existing record the panel edits a freshly fetched copy, not the grid
                     // row itself.
-                    ClassSubject = await ClassSubjectService.ClassSubjectInfoAsync((short)classSubject.Id).ConfigureAwait(false);
+                    ClassSubject = await ClassSubjectService.ClassSubjectInfoAsync((short)classSubject.CsId).ConfigureAwait(false);
                     // This snapshot of the stored grade flag is what HandlePanelSubmitAsync
                     // compares against once the checkbox has been edited.
                     IsGrade = ClassSubject.IsGrade;
@@ -322,7 +322,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 }
 
                 DisablePrimaryButton = true;
-                PrimaryButtonText = ClassSubject.Id > 0 ? "Updating..." : "Adding...";
+                PrimaryButtonText = ClassSubject.CsId > 0 ? "Updating..." : "Adding...";
 
                 // Existing records keep their stored office and year. Only new ones, which arrive
                 // with 0, take the session values.
@@ -371,7 +371,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
 
                 ShowPanel = false;
                 await RefreshClassSubjectsAsync().ConfigureAwait(false);
-                ToastService.ShowSuccess(ClassSubject.Id > 0 ? "Class Subject updated successfully" : "Subject assigned to class successfully");
+                ToastService.ShowSuccess(ClassSubject.CsId > 0 ? "Class Subject updated successfully" : "Subject assigned to class successfully");
                 // As in the grade path, a successful save is followed by the prompt to apply the
                 // change to all examinations.
                 ShowUpdateConfirmationDialog = true;
@@ -422,7 +422,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 }
 
                 DisablePrimaryButton = true;
-                PrimaryButtonText = ClassSubject.Id > 0 ? "Updating..." : "Adding...";
+                PrimaryButtonText = ClassSubject.CsId > 0 ? "Updating..." : "Adding...";
 
                 DisableUpdaceConfirmationDialogPrimaryBtn = true;
                 UpdateConfirmationDialogPrimaryBtnText = "Updating...";
@@ -452,7 +452,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 ShowPanel = false;
                 ShowUpdateConfirmationDialog = false;
                 await RefreshClassSubjectsAsync().ConfigureAwait(false);
-                ToastService.ShowSuccess(ClassSubject.Id > 0 ? "Class Subject updated successfully" : "Subject assigned to class successfully");
+                ToastService.ShowSuccess(ClassSubject.CsId > 0 ? "Class Subject updated successfully" : "Subject assigned to class successfully");
 
             }
             catch (HttpRequestException ex)
@@ -720,10 +720,10 @@ namespace Allevik.Scoms.Examination.Components.Setup
             if (ClassSubject.SubjectId <= 0)
                 errors.Add("Subject is required");
 
-            // The record being edited is left out by Id, so saving an existing subject never
+            // The record being edited is left out by CsId, so saving an existing subject never
             // reports itself as a duplicate. If the subject name is not in Subjects, the message
             // shows a blank name.
-            bool subjectExists = ClassSubjects.Where(x => x.Id != ClassSubject.Id).Any(x => x.SubjectId == ClassSubject.SubjectId);
+            bool subjectExists = ClassSubjects.Where(x => x.CsId != ClassSubject.CsId).Any(x => x.SubjectId == ClassSubject.SubjectId);
             if (subjectExists)
                 errors.Add("Subject " + Subjects?.FirstOrDefault(x => x.SubjectId == ClassSubject.SubjectId)?.SubjectName + " already exists");
 
@@ -734,7 +734,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
         {
             ClassSubject.SubjectId = subjectId;
 
-            if (ClassSubject.Id <= 0)
+            if (ClassSubject.CsId <= 0)
             {
                 // The theory code is prefilled from the subject only for new records, so editing
                 // keeps the stored code.

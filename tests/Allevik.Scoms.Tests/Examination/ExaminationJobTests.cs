@@ -1,0 +1,76 @@
+using System.Net.Http.Json;
+using Allevik.Scoms.Examination.Components.Setup;
+using Allevik.Scoms.Shared;
+using Allevik.Scoms.Shared.Components.Calendar;
+using Allevik.Scoms.Shared.Services;
+using Bunit;
+using CYRODEX.Shared.Dtos.Auth;
+using CYRODEX.Shared.Enum;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace Allevik.Scoms.Tests;
+
+/// <summary>The examination setup jobs as the admin does them, with the school's master data from the API and its answers
+/// arriving off the renderer's thread, as on a device.</summary>
+public class ExaminationJobTests : SignedInScreenTest
+{
+    private static readonly Guid SubMenuId = Guid.NewGuid();
+
+    public ExaminationJobTests()
+    {
+        Services.AddScoped<Allevik.Scoms.Shared.Interface.IMasterDataService, MasterDataService>();
+        ScomsConfig.ColorPalette ??= new ColorPalette();
+    }
+
+    /// <summary>The screen opened from a submenu whose actions call the named methods (button class "btn-" + name).</summary>
+    private async Task<IRenderedComponent<DynamicComponent>> OpenAsync(Type screen, params string[] actions)
+    {
+        ScomsConfig.OfficeApplicationsPermissions =
+        [
+            new OfficeApplicationsPermission
+            {
+                Application = new ApplicationDto { Url = "/examination", Key = "examination" },
+                ApplicationMenus = [new DtoForMainMenus { Url = "/setup", Key = "setup", IsActive = true, ShowInNavMenu = true,
+                    ApplicationSubMenus = [new DtoForSubMenus { SubMenuId = SubMenuId, IsActive = true,
+                        Actions = [.. actions.Select(a => new DtoForActions { Title = a, Function = a, ButtonClass = "btn-" + a })],
+                        OperationPermissions = [PermissionType.Read, PermissionType.Create, PermissionType.Edit, PermissionType.Delete] }] }]
+            }
+        ];
+        await SignInAsync("admin", "Admin@123");
+        Store("authToken", Login["Token"]!.GetValue<string>());
+        Store("officeId", 1);
+        Store("userYear", 1);
+        Store("officeDetails", new { OfficeId = 1, TypeId = 1, Name = "Main Campus" });
+        ScomsConfig.UserYear = ScomsConfig.OfficeId = 1;
+        AnswerLater = true;
+        return Render<DynamicComponent>(p => p.Add(x => x.Type, screen).Add(x => x.Parameters, new Dictionary<string, object>
+            { ["SubMenuId"] = SubMenuId, ["ApplicationUrl"] = "examination", ["MenuUrl"] = "setup" }));
+    }
+
+    private bool WasSent(string request)
+    {
+        lock (Sent) return Sent.Any(s => s.StartsWith(request));
+    }
+
+    [Fact]
+    public async Task AClassSubjectIsEditedByItsCsIdAndDeleted()
+    {
+        await Api.CreateClient().PostAsJsonAsync("examination/api/1/ClassSubject/submitclasssubject",
+            new { csId = 7, subjectId = 1, subjectName = "English", sCode = "ENG", classId = 1, yearId = 1, officeId = 1 });
+        var cut = await OpenAsync(typeof(ClassSubjectsComponent));
+
+        cut.WaitForAssertion(() => cut.Find("button[title=Edit]").Click());
+        cut.WaitForAssertion(() => Assert.Contains("Edit Class Subject", cut.Markup));
+        cut.WaitForAssertion(() => Assert.True(WasSent("GET /examination/api/1/ClassSubject/classsubjectinfo?id=7")));
+        cut.WaitForAssertion(() => cut.FindAll("button").Single(b => b.TextContent.Trim() == "Update").Click());
+        cut.WaitForAssertion(() => Assert.Contains("Class Subject updated successfully", Toasts.Successes));
+        cut.WaitForAssertion(() => cut.FindAll("button").First(b => b.TextContent.Trim() == "No").Click());
+
+        cut.WaitForAssertion(() => cut.FindAll("button[title=Delete]").First().Click());
+        cut.WaitForAssertion(() => cut.FindAll("button").First(b => b.TextContent.Trim() == "Delete").Click());
+        cut.WaitForAssertion(() => Assert.Contains("Subject English deleted successfully", Toasts.Successes));
+        cut.WaitForAssertion(() => Assert.DoesNotContain("ENG", cut.Markup));
+        Assert.Empty(Toasts.Errors);
+    }
+}

@@ -73,4 +73,26 @@ public class ExaminationJobTests : SignedInScreenTest
         cut.WaitForAssertion(() => Assert.DoesNotContain("ENG", cut.Markup));
         Assert.Empty(Toasts.Errors);
     }
+
+    [Fact]
+    public async Task TheExamRoutineIsMadeForAClassWithoutGroups()
+    {
+        // Class Two has English and no group type.
+        var api = Api.CreateClient();
+        await api.PostAsJsonAsync("examination/api/1/ClassSubject/submitclasssubject", new { subjectId = 1, subjectName = "English", classId = 2, yearId = 1, officeId = 1 });
+        await api.PostAsJsonAsync("examination/api/1/ExamRoutine/submit",
+            new[] { new { subjectId = 1, subjectName = "English", classId = 2, examTypeId = 1, officeId = 1, ayearId = 1, groupId = 0 } });
+        var cut = await OpenAsync(typeof(ExamRoutineComponent), "OpenUpdateConfirmationDialog");
+
+        cut.WaitForAssertion(() => cut.Find("input[placeholder='Class']").Click());
+        cut.WaitForAssertion(() => cut.FindAll("li.dropdown-li").First(li => li.TextContent.Contains("Two")).Click());
+        cut.WaitForAssertion(() => Assert.True(WasSent("GET /examination/api/1/ExamRoutine/list?officeId=1&yearId=1&examTypeId=1&classId=2&groupId=0")));
+        var picker = cut.WaitForComponent<DatePickerComponent>();
+        await picker.InvokeAsync(() => picker.Instance.OnSelect.InvokeAsync("2082/09/10"));
+        cut.Find("button.btn-OpenUpdateConfirmationDialog").Click();
+        cut.WaitForAssertion(() => cut.FindAll("button").First(b => b.TextContent.Trim() == "Yes").Click());
+
+        cut.WaitForAssertion(() => Assert.Contains("Exam routine updated successfully", Toasts.Successes));
+        Assert.Empty(Toasts.Errors);
+    }
 }

@@ -288,7 +288,9 @@ public class MarksDerivationComponent : ComponentBase
                 markDerivation.YearId = YearId;
 
                 // With All Classes ticked, each row is sent with every loaded class of the current
-                // level. Otherwise it is sent with only the selected class.
+                // level. Otherwise it is sent with only the selected class. A row added in the grid
+                // comes without a class list.
+                markDerivation.ClassIds ??= [];
                 if (!IsAllClass)
                     markDerivation.ClassIds.Add(ClassId);
                 else

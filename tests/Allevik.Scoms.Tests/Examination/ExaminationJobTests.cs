@@ -95,4 +95,23 @@ public class ExaminationJobTests : SignedInScreenTest
         cut.WaitForAssertion(() => Assert.Contains("Exam routine updated successfully", Toasts.Successes));
         Assert.Empty(Toasts.Errors);
     }
+
+    [Fact]
+    public async Task AMarksDerivationAddedInTheGridIsSavedForTheClass()
+    {
+        var cut = await OpenAsync(typeof(MarksDerivationComponent), "UpdateMarksDerivationAsync");
+
+        cut.WaitForAssertion(() => cut.Find("input[placeholder='Derived Exam Type']").Click());
+        cut.WaitForAssertion(() => cut.FindAll("li.dropdown-li").First(li => li.TextContent.Contains("First Terminal")).Click());
+        cut.WaitForAssertion(() => cut.Find("input[placeholder='Th']").Input("40"));
+        cut.Find("input[placeholder='Th']").Change("40");
+        cut.WaitForAssertion(() => cut.FindAll("button").Single(b => b.InnerHtml.Contains("fa-plus") && !b.HasAttribute("disabled")).Click());
+        cut.WaitForAssertion(() => cut.Find("button.btn-UpdateMarksDerivationAsync").Click());
+
+        cut.WaitForAssertion(() => Assert.Contains("Marks derivation updated successfully", Toasts.Successes));
+        var saved = await Api.CreateClient().GetFromJsonAsync<List<CYRODEX.Shared.Scoms.DtoForMarkDerivation>>(
+            "examination/api/1/MarkDerivation/derivations?classId=1&examTypeId=1&officeId=1");
+        Assert.Equal([(short)1], saved!.Single().ClassIds);
+        Assert.Empty(Toasts.Errors);
+    }
 }

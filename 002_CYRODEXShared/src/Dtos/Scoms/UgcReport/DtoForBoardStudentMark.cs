@@ -11,4 +11,7 @@ public class DtoForBoardStudentMark
     public string RollNo { get; set; }
     public int StudentId { get; set; }
     public int SubjectId { get; set; }
+    public string StudentName { get; set; }
+    public string BoardSymbolNo { get; set; }
+    public string BoardRegNo { get; set; }
 }

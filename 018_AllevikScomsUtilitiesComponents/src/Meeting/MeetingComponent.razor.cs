@@ -80,7 +80,7 @@ namespace Allevik.Scoms.Utilities.Components.Meeting
         bool ShowMeetingEntryDialog { get; set; }
         bool ShowDeleteMeetingConfirmationDialog { get; set; }
         bool IsDisableDeleteBtn { get; set; }
-        string DeletePrimaryBtnText { get; set; } = null!;
+        string DeletePrimaryBtnText { get; set; } = "Delete";
         bool IsSubscribedZoomAcc { get; set; } = false;
         bool ViewParticipantDialog { get; set; } = false;
         IEnumerable<DtoForMeetingParticipant> MeetingParticipants { get; set; } = [];
@@ -244,6 +244,7 @@ namespace Allevik.Scoms.Utilities.Components.Meeting
                     return;
                 }
 
+                ShowDeleteMeetingConfirmationDialog = false;
                 await RefreshMeetingListAsync().ConfigureAwait(false);
             }
             catch (Exception ex)

@@ -86,6 +86,13 @@ public class UtilitiesScreenTests : SignedInScreenTest
         screen.WaitForAssertion(() => Assert.Contains("Parents' day", screen.Find("p[title]").TextContent));
         Assert.Contains("Meeting submitted", Toasts.Successes);
         Assert.Empty(Toasts.Errors);
+
+        // Deleted from its card: the confirmation names its button and closes once the meeting is gone.
+        screen.Find("i.fa-trash").ParentElement!.Click();
+        screen.FindAll("button").Single(b => b.TextContent.Trim() == "Delete").Click();
+        screen.WaitForAssertion(() => Assert.Contains("No meeting available", screen.Markup));
+        Assert.DoesNotContain(screen.FindAll("button"), b => b.TextContent.Trim() is "Delete" or "Deleting...");
+        Assert.Empty(Toasts.Errors);
     }
 
     [Fact]

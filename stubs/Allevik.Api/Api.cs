@@ -29,6 +29,7 @@ public partial class Api(RouteTable routes, Store store)
             "groups" => (200, Groups(route)),
             "counts" => (200, Counts(route)),
             "monthly" => (200, Monthly(route, values)),
+            "compose" => (200, Compose(route, Filters(values, body), body)),
             "save" => (200, Save(route, body, values)),
             "saverows" => (200, Save(route, Rows(body), values)),
             "copies" => (200, Copies(route, body as JsonObject ?? [])),
@@ -293,11 +294,11 @@ public partial class Api(RouteTable routes, Store store)
                 // The server records the day an item that carries a save date was saved.
                 if (Store.Key(item, "saveDate") is { } saveDate
                     && Store.IsBlank(Store.Text(item[saveDate]))) item[saveDate] = NepDate.NepaliDate.Now.ToString();
-                // The values the server gives a new item (the route's words name=value): now, the next number
+                // The values the server gives a new item (the route's words name=value): now, today (its Nepali date), the next number
                 // among the items agreeing on the fields after "next:", or the value written.
                 foreach (var (name, value) in route.Words.Where(w => w.Contains('=')).Select(w => (w[..w.IndexOf('=')], w[(w.IndexOf('=') + 1)..])))
                     if (Field(item, name) is not JsonValue held || Store.IsBlank(Store.Text(held)))
-                        item[Store.Key(item, name) ?? name] = value == "now" ? (JsonNode)DateTime.Now.ToString("s")
+                        item[Store.Key(item, name) ?? name] = value == "now" ? (JsonNode)DateTime.Now.ToString("s") : value == "today" ? NepDate.NepaliDate.Now.ToString()
                             : value.StartsWith("next") ? store.Of(route.Key).Where(i => value[4..].TrimStart(':').Split('+', StringSplitOptions.RemoveEmptyEntries).All(f => Store.Text(Field(i, f)) == Store.Text(Field(item, f))))
                                 .Select(i => long.TryParse(Store.Text(Field(i, name)), out var n) ? n : 0).DefaultIfEmpty(0).Max() + 1
                             : long.TryParse(value, out var number) ? number : (JsonNode)value;

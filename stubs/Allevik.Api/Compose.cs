@@ -8,6 +8,41 @@ namespace Allevik.Api;
 /// </summary>
 public partial class Api
 {
+    /// <summary>The answers composed from other stores, named by the route's first word.</summary>
+    private JsonNode? Compose(Route route, Dictionary<string, string> q, JsonNode? body)
+    {
+        lock (store.Gate)
+            return route.Words[0] switch
+            {
+                "trialbalance" => LedgerRows(q, _ => true),
+                "profitloss" => LedgerRows(q, s => IsIncomeOrExpense(Store.Text(Field(s, "code")))),
+                "balancesheet" => LedgerRows(q, s => !IsIncomeOrExpense(Store.Text(Field(s, "code")))),
+                "mainledger" => LedgerRows(q, s => Store.Text(Field(s, "mainLedgerId")) == q.GetValueOrDefault("mainLedgerId"), all: true),
+                "subledger" => SubLedgerStatement(q),
+                "usertransactions" => CashOfDay(q),
+                "dashboardcb" => CashAndBankByMonth(q),
+                "dashboardplbl" => ProfitLossAndBalanceByMonth(q),
+                "dashboardfees" => FeesByMonth(q),
+                "feeaccounts" => FeeAccounts(q),
+                "billsettings" => BillSettings(q),
+                "upcomingmonths" => UpcomingMonths(q),
+                "bulkinvoice" => BulkInvoice(body as JsonObject ?? []),
+                "bulkinvoicerequests" => BulkInvoiceRequests(q),
+                "lastbilledmonths" => LastBilledMonths(q),
+                "bulkbillsettings" => BulkBillSettings(q),
+                "keepbulkbillsettings" => KeepBulkBillSettings(body as JsonObject ?? []),
+                "dues" => DuesList(q),
+                "daybook" => DayBook(q, false),
+                "intimationdaybook" => DayBook(q, true),
+                "feecollection" => FeeCollection(q),
+                "deposits" => DepositSummary(),
+                "advanceinvoices" => AdvanceInvoices(q),
+                "studentdashboard" => StudentDashboard(q),
+                "studentsmatrix" => StudentsMatrix(q),
+                _ => null,
+            };
+    }
+
     /// <summary>
     /// A student's transactions: each invoice kept in the route's first store (Dr: its details' amounts,
     /// Discount: their discounts) and each payment the stores hold for the student (Cr: the amount paid,
@@ -38,8 +73,7 @@ public partial class Api
                     };
                     if (key == keys[0])
                         entries.Add((date, Entry("B", 15, Sum(row, "invoiceDetails", "amount"), 0, Sum(row, "invoiceDetails", "discount"))));
-                    // Paid: the tender the payment settles (what was handed over less the change), else its accounts' amounts.
-                    var paid = decimal.TryParse(Store.Text(Field(row, "tenderAmount")), out var tender) && tender > 0 ? tender : Sum(row, "paymentAccounts", "amount");
+                    var paid = Paid(row);
                     var rebate = Sum(row, "paymentAccounts", "discountAmount");
                     if (paid != 0 || rebate != 0)
                         entries.Add((date, Entry("P", 23, 0, paid, rebate)));

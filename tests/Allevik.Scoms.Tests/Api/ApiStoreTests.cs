@@ -34,10 +34,6 @@ public class ApiStoreTests : IDisposable
     /// </summary>
     private static readonly string[] AwaitingComposition =
     [
-        // #25: the accounting reports
-        "GET accounting/api/1/Reports/balancesheet", "GET accounting/api/1/Reports/dashboardcb", "GET accounting/api/1/Reports/dashboardfees",
-        "GET accounting/api/1/Reports/dashboardplbl", "GET accounting/api/1/Reports/mainledger", "GET accounting/api/1/Reports/profitloss",
-        "GET accounting/api/1/Reports/subledger", "GET accounting/api/1/Reports/trialbalance", "GET accounting/api/1/Reports/usertransactions",
         // #29: the teacher's timetable from the teacher subjects
         "GET allevikhrm/api/1/assignment/teacherchedule", "GET allevikhrm/api/1/assignment/teacherschedule",
         // #25: the staff hierarchy from the employees
@@ -61,8 +57,8 @@ public class ApiStoreTests : IDisposable
         // #25: the class's scholarships from the students and fee heads
         "GET scomsbilling/api/1/transactions/getscholarshipdetail",
         // #25: the students list, the dashboards and the search from the students and their transactions
-        "POST scomsinfo/api/1/Dashboards/collectionhistorymatrix", "GET scomsinfo/api/1/Dashboards/matrix", "GET scomsinfo/api/1/Dashboards/scomsdashboard",
-        "POST scomsinfo/api/1/Dashboards/studentdashboard", "GET scomsinfo/api/1/Dashboards/totalstudents", "GET scomsinfo/api/1/Dashboards/totalstudentsbyyear",
+        "POST scomsinfo/api/1/Dashboards/collectionhistorymatrix", "GET scomsinfo/api/1/Dashboards/scomsdashboard",
+        "GET scomsinfo/api/1/Dashboards/totalstudents", "GET scomsinfo/api/1/Dashboards/totalstudentsbyyear",
         "GET scomsinfo/api/1/Search/globalsearch",
     ];
 

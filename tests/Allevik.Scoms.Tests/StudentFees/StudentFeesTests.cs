@@ -113,7 +113,8 @@ public class StudentFeesTests : SignedInScreenTest
     [Fact]
     public async Task IndividualBillIsGeneratedForTheAddedMonth()
     {
-        await Api.CreateClient().PostAsJsonAsync("scomsbilling/api/1/Setup/setbilledmonth", new { MonthId = 5, MonthName = "Bhadra" });
+        // A fee head kept as not applicable to the student: the bill is made of the months added.
+        await Api.CreateClient().PostAsJsonAsync("scomsbilling/api/1/Setup/submitsettings", new[] { new { StudentId = 7, IncomeTypeId = 1, Applicable = false } });
         var screen = await OpenAsync(0);
 
         screen.Find("button.btn-bill").Click();

@@ -1,0 +1,327 @@
+using System.Text.Json.Nodes;
+
+namespace Allevik.Api;
+
+/// <summary>
+/// Students' fees as the real server composes them: the class's fee rates and heads give a student's bill settings,
+/// the months of the level not yet billed are offered, a bulk invoice bills the class's students, and the reports
+/// read the invoices and payments kept for them.
+/// </summary>
+public partial class Api
+{
+    private const string Invoices = "scomsbilling/invoice", Payments = "scomsbilling/paymentprocessing", FeeRates = "scomsbilling/rate/classrate",
+        FeeHeads = "scomsbilling/incometypes", BillSetups = "scomsbilling/setup", Deposits = "scomsbilling/studentdeposit";
+
+    /// <summary>What a payment settles: the tender (what was handed over less the change), else its accounts' amounts.</summary>
+    private static decimal Paid(JsonObject payment) => Num(Field(payment, "tenderAmount")) is > 0 and var tender ? tender
+        : (Field(payment, "paymentAccounts") as JsonArray ?? []).OfType<JsonObject>().Sum(a => Num(Field(a, "amount")));
+
+    private JsonObject? StudentOf(string? studentId) => store.Of(Students).FirstOrDefault(s => Store.Text(Field(s, "studentId")) == studentId);
+
+    private string? StudentName(string? studentId) => StudentOf(studentId) is { } s ? $"{Store.Text(Field(s, "firstName"))} {Store.Text(Field(s, "lastName"))}" : null;
+
+    /// <summary>A student's balance: what the ledger of its invoices and payments leaves owed.</summary>
+    private decimal Due(string? studentId) =>
+        Num(Ledger(new Route("GET", [], $"{Invoices},{Payments}", "ledger", "O", []), new() { ["studentId"] = studentId ?? "" })?["balance"]);
+
+    /// <summary>
+    /// A student as the lists read it: its plain values, its name, the names of its class, section, group and shift,
+    /// its status (its details' isActive, C for current) and its parent's names and numbers.
+    /// </summary>
+    private JsonObject StudentRow(JsonObject student)
+    {
+        var row = new JsonObject();
+        foreach (var (field, value) in student)
+            if (value is JsonValue) row[field] = value.DeepClone();
+        string? Named(string key, string id, string name) => Store.Text(Field(store.Of(key).FirstOrDefault(r => Store.Text(Field(r, id)) == Store.Text(Field(student, id))) ?? [], name));
+        var name = $"{Store.Text(Field(student, "firstName"))} {Store.Text(Field(student, "lastName"))}";
+        (row["studentName"], row["name"]) = (name, name);
+        row["className"] ??= Named("general/studentclasses", "classId", "className");
+        row["sectionName"] ??= Named("general/studentsections", "sectionId", "sectionName");
+        var group = Named("general/groups", "groupId", "groupType");
+        (row["groupType"], row["groupName"]) = (group, group);
+        row["shiftName"] = Named("general/shifts", "shiftId", "shiftName");
+        var detail = (Field(student, "studentDetails") as JsonArray ?? []).OfType<JsonObject>().LastOrDefault();
+        row[Store.Key(row, "isActive") ?? "isActive"] = Store.Text(Field(student, "isActive")) ?? Store.Text(Field(detail ?? [], "isActive")) ?? "C";
+        var parent = store.Of("scomsinfo/parents").FirstOrDefault(p => Store.Text(Field(p, "parentId")) == Store.Text(Field(student, "parentId"))) ?? Field(student, "parent") as JsonObject ?? [];
+        (row["fatherFirstName"], row["fatherLastName"], row["fatherMobileNo"]) = (Store.Text(Field(parent, "pFirstName")), Store.Text(Field(parent, "pLastName")), Store.Text(Field(parent, "mobileNo")));
+        (row["motherFirstName"], row["motherLastName"], row["motherMobileNo"]) = (Store.Text(Field(parent, "mFirstName")), Store.Text(Field(parent, "mLastName")), Store.Text(Field(parent, "mMobileNo")));
+        var father = $"{Store.Text(Field(parent, "pFirstName"))} {Store.Text(Field(parent, "pLastName"))}".Trim();
+        var mobile = Store.Text(Field(parent, "mobileNo"));
+        (row["fatherName"], row["parentName"], row["parentPhoneNo"], row["primaryContactNum"]) = (father, father, mobile, mobile);
+        return row;
+    }
+
+    /// <summary>The students the values name (their year, office, class, section, group, shift: the fields a student holds).</summary>
+    private List<JsonObject> StudentsOf(Dictionary<string, string> q, params string[] fields) =>
+        store.Filter(store.Of(Students), Students, fields.Where(q.ContainsKey).ToDictionary(f => f, f => q[f]), out _);
+
+    private static readonly string[] PeriodNames = ["None", "Monthly", "Annual", "Annually"];
+
+    /// <summary>
+    /// The bill settings of a class (or of one student in it): a row per fee rate of the class, named by its fee head
+    /// and period, applicable unless the student's kept setting of that head says otherwise; then the student's kept
+    /// settings of heads the class has no rate for.
+    /// </summary>
+    private JsonArray BillSettings(Dictionary<string, string> q)
+    {
+        var student = q.GetValueOrDefault("studentId");
+        var kept = Store.IsBlank(student) ? [] : store.Filter(store.Of(BillSetups), BillSetups, q, out _).Where(k => Field(k, "incomeTypeId") is not null).ToList();
+        var rates = store.Filter(store.Of(FeeRates), FeeRates, new[] { "classId", "groupId", "shiftId", "officeId" }.Where(q.ContainsKey).ToDictionary(f => f, f => q[f]), out _);
+        var rows = new JsonArray();
+        foreach (var rate in rates)
+        {
+            var head = store.Of(FeeHeads).FirstOrDefault(h => Store.Text(Field(h, "incomeTypeId")) == Store.Text(Field(rate, "incomeTypeId"))) ?? [];
+            var period = (int)Num(Field(head, "period"));
+            var row = new JsonObject
+            {
+                ["id"] = 0, ["studentId"] = int.TryParse(student, out var s) ? s : 0, ["incomeTypeId"] = Field(rate, "incomeTypeId")?.DeepClone(),
+                ["ayearId"] = Field(rate, "ayearId")?.DeepClone(), ["officeId"] = Field(rate, "officeId")?.DeepClone(),
+                ["accountName"] = Store.Text(Field(head, "name")) ?? Store.Text(Field(rate, "heading")), ["period"] = PeriodNames[period is >= 0 and < 4 ? period : 0],
+                ["rate"] = Num(Field(rate, "rate")), ["applicable"] = true, ["discount"] = 0, ["discountPercent"] = 0,
+            };
+            foreach (var (name, value) in kept.LastOrDefault(k => Store.Text(Field(k, "incomeTypeId")) == Store.Text(row["incomeTypeId"])) ?? [])
+                if (value is JsonValue && !Store.IsBlank(Store.Text(value)) || name.Equals("applicable", StringComparison.OrdinalIgnoreCase)) row[Store.Key(row, name) ?? name] = value?.DeepClone();
+            rows.Add(row);
+        }
+        foreach (var k in kept.Where(k => !rates.Any(r => Store.Text(Field(r, "incomeTypeId")) == Store.Text(Field(k, "incomeTypeId")))))
+            rows.Add(k.DeepClone());
+        return rows;
+    }
+
+    /// <summary>
+    /// The months billed to the students named: those of their invoices' details and, where a last billed month
+    /// was set for them (maxMonth), those up to it.
+    /// </summary>
+    private HashSet<string?> BilledMonths(Func<JsonObject, bool> whose)
+    {
+        var last = store.Of(BillSetups).Where(whose).Select(k => Num(Field(k, "maxMonth"))).DefaultIfEmpty(0).Max();
+        return [.. store.Of(Invoices).Where(whose).SelectMany(i => (Field(i, "invoiceDetails") as JsonArray ?? []).OfType<JsonObject>()).Select(d => Store.Text(Field(d, "monthId"))),
+            .. Enumerable.Range(1, (int)last).Select(m => $"{m}")];
+    }
+
+    /// <summary>The months of the level not yet billed (to the student, or to the class's students), in their order, each with the year's name.</summary>
+    private JsonArray UpcomingMonths(Dictionary<string, string> q)
+    {
+        var student = q.GetValueOrDefault("studentId");
+        var billed = !Store.IsBlank(student) ? BilledMonths(i => Store.Text(Field(i, "studentId")) == student)
+            : BilledMonths(i => Store.Text(Field(i, "classId")) == q.GetValueOrDefault("classId"));
+        var year = Store.Text(Field(store.Of("general/years").FirstOrDefault(y => Store.Text(Field(y, "ayearId")) == q.GetValueOrDefault("yearId")) ?? store.Of("general/years").LastOrDefault() ?? [], "sYear"));
+        var months = store.Filter(store.Of("general/months"), "general/months", new Dictionary<string, string> { ["levelId"] = q.GetValueOrDefault("levelId") ?? "" }, out _)
+            .Where(m => !billed.Contains(Store.Text(Field(m, "monthID")))).OrderBy(m => Num(Field(m, "monthID")));
+        return new JsonArray([.. months.Select(m => new JsonObject
+        {
+            ["monthId"] = Field(m, "monthID")?.DeepClone(), ["monthName"] = Store.Text(Field(m, "monthName")), ["name"] = Store.Text(Field(m, "monthName")), ["year"] = year,
+        })]);
+    }
+
+    /// <summary>
+    /// A bulk invoice: an invoice for each student of the class (of its year, group and shift), holding the request's
+    /// details of the fee heads applicable to the student, each named by its head and month; the invoices carry the
+    /// request's number, time and status, by which the requests are listed.
+    /// </summary>
+    private JsonNode BulkInvoice(JsonObject request)
+    {
+        var values = request.Where(p => p.Value is JsonValue).ToDictionary(p => p.Key, p => Store.Text(p.Value) ?? "", StringComparer.OrdinalIgnoreCase);
+        var students = StudentsOf(values, "classId", "yearId", "groupId", "shiftId", "officeId");
+        var requestId = store.Of(Invoices).Select(i => (int)Num(Field(i, "requestId"))).DefaultIfEmpty(0).Max() + 1;
+        foreach (var student in students)
+        {
+            var id = Store.Text(Field(student, "studentId"));
+            var refused = store.Of(BillSetups).Where(s => Store.Text(Field(s, "studentId")) == id && Store.Text(Field(s, "applicable")) == "false").Select(s => Store.Text(Field(s, "incomeTypeId"))).ToHashSet();
+            var invoice = (JsonObject)request.DeepClone();
+            var details = (Field(request, "invoiceDetails") as JsonArray ?? []).OfType<JsonObject>().Where(d => !refused.Contains(Store.Text(Field(d, "id")))).Select(d =>
+            {
+                var detail = (JsonObject)d.DeepClone();
+                var head = store.Of(FeeHeads).FirstOrDefault(h => Store.Text(Field(h, "incomeTypeId")) == Store.Text(Field(d, "id"))) ?? [];
+                (detail["title"], detail["accountHead"], detail["incomeTypeId"]) = (Store.Text(Field(head, "name")), Store.Text(Field(head, "name")), Field(d, "id")?.DeepClone());
+                detail["monthName"] = Store.Text(Field(store.Of("general/months").FirstOrDefault(m => Store.Text(Field(m, "monthID")) == Store.Text(Field(d, "monthId"))) ?? [], "monthName"));
+                return (JsonNode)detail;
+            }).ToList();
+            invoice[Store.Key(invoice, "invoiceDetails") ?? "invoiceDetails"] = new JsonArray([.. details]);
+            invoice[Store.Key(invoice, "studentId") ?? "studentId"] = Field(student, "studentId")?.DeepClone();
+            invoice[Store.Key(invoice, "sectionId") ?? "sectionId"] = Field(student, "sectionId")?.DeepClone();
+            (invoice["requestId"], invoice["requestedDateTime"], invoice["saveDate"]) = (requestId, DateTime.Now.ToString("s"), NepDate.NepaliDate.Now.ToString());
+            (invoice["invoiceStatus"], invoice["rate"]) = (3, $"{details.Sum(d => Num(Field((JsonObject)d, "amount")) - Num(Field((JsonObject)d, "discount")))}");
+            // The request's details list the student as the bulk invoice screen reads it (the roll number as text).
+            (invoice["firstName"], invoice["lastName"], invoice["className"], invoice["rollNo"]) =
+                (Store.Text(Field(student, "firstName")), Store.Text(Field(student, "lastName")), Store.Text(Field(student, "className")), Store.Text(Field(student, "rollNo")));
+            invoice.Remove(Store.Key(invoice, "masterId") ?? "");
+            var kept = store.Put(Invoices, invoice);
+            kept["masterId"] = kept[store.IdName(kept, Invoices)]?.DeepClone();
+        }
+        return Result(students.Count > 0, students.Count > 0 ? $"{students.Count} invoices generated" : "No student in this class");
+    }
+
+    /// <summary>The bulk invoice requests of the office: the invoices grouped by their request, each complete.</summary>
+    private JsonArray BulkInvoiceRequests(Dictionary<string, string> q) =>
+        new([.. store.Filter(store.Of(Invoices), Invoices, new Dictionary<string, string> { ["officeId"] = q.GetValueOrDefault("officeId") ?? "" }, out _)
+            .Where(i => Num(Field(i, "requestId")) > 0).GroupBy(i => Store.Text(Field(i, "requestId"))).Select(g => new JsonObject
+            {
+                ["requestId"] = Field(g.First(), "requestId")?.DeepClone(), ["requestedDateTime"] = Store.Text(Field(g.First(), "requestedDateTime")),
+                ["classId"] = Field(g.First(), "classId")?.DeepClone(), ["shiftId"] = Field(g.First(), "shiftId")?.DeepClone(),
+                ["className"] = Store.Text(Field(store.Of("general/studentclasses").FirstOrDefault(c => Store.Text(Field(c, "classId")) == Store.Text(Field(g.First(), "classId"))) ?? [], "className")),
+                ["applicable"] = Store.Text(Field(g.First(), "monthName")), ["status"] = 3, ["invoiceStatus"] = 3, ["completionPercentage"] = 100,
+            })]);
+
+    /// <summary>Each student of the class (and section) with the last month billed to it this year.</summary>
+    private JsonArray LastBilledMonths(Dictionary<string, string> q) =>
+        new([.. StudentsOf(q, "yearId", "classId", "sectionId").Select(s =>
+        {
+            var id = Store.Text(Field(s, "studentId"));
+            var billed = BilledMonths(i => Store.Text(Field(i, "studentId")) == id);
+            var last = store.Of("general/months").Where(m => billed.Contains(Store.Text(Field(m, "monthID"))))
+                .OrderBy(m => Num(Field(m, "monthID"))).LastOrDefault();
+            return (JsonNode)new JsonObject
+            {
+                ["studentId"] = Field(s, "studentId")?.DeepClone(), ["classId"] = Field(s, "classId")?.DeepClone(), ["sectionID"] = Field(s, "sectionId")?.DeepClone(),
+                ["levelId"] = Field(s, "levelId")?.DeepClone(), ["heading"] = StudentName(id), ["status"] = last is null ? "Not billed" : "Billed",
+                ["monthID"] = Field(last ?? [], "monthID")?.DeepClone() ?? 0, ["monthName"] = Store.Text(Field(last ?? [], "monthName")),
+            };
+        })]);
+
+    /// <summary>The fee heads of the class's rates and its students (of the section), each with its kept settings per head.</summary>
+    private JsonObject BulkBillSettings(Dictionary<string, string> q)
+    {
+        var heads = BillSettings(q).OfType<JsonObject>().Select(r => new JsonObject { ["incomeTypeId"] = r["incomeTypeId"]?.DeepClone(), ["accountName"] = r["accountName"]?.DeepClone() }).ToList();
+        var students = StudentsOf(q, "yearId", "classId", "sectionId", "groupId", "shiftId").Select(s =>
+        {
+            var row = StudentRow(s);
+            var id = Store.Text(Field(s, "studentId"));
+            row["feeSettings"] = new JsonArray([.. heads.Select(h => store.Of(BillSetups).LastOrDefault(k => Store.Text(Field(k, "studentId")) == id && Store.Text(Field(k, "incomeTypeId")) == Store.Text(h["incomeTypeId"]))?.DeepClone()
+                ?? new JsonObject { ["id"] = 0, ["incomeTypeId"] = h["incomeTypeId"]?.DeepClone(), ["applicable"] = true, ["studentId"] = Field(s, "studentId")?.DeepClone() })]);
+            return (JsonNode)row;
+        });
+        return new JsonObject { ["accountHeads"] = new JsonArray([.. heads]), ["students"] = new JsonArray([.. students]) };
+    }
+
+    /// <summary>The students' settings of a bulk account selection, kept as a setting per student and head.</summary>
+    private JsonNode KeepBulkBillSettings(JsonObject batch)
+    {
+        var settings = (Field(batch, "studentBulkAccountSetups") as JsonArray ?? []).OfType<JsonObject>().SelectMany(s => (Field(s, "feeSettings") as JsonArray ?? []).OfType<JsonObject>()
+            .Select(f => new JsonObject { ["id"] = 0, ["studentId"] = Field(s, "studentId")?.DeepClone(), ["incomeTypeId"] = Field(f, "incomeTypeId")?.DeepClone(), ["applicable"] = Field(f, "applicable")?.DeepClone() })).ToList();
+        foreach (var setting in settings)
+        {
+            store.Of(BillSetups).RemoveAll(k => Store.Text(Field(k, "studentId")) == Store.Text(setting["studentId"]) && Store.Text(Field(k, "incomeTypeId")) == Store.Text(setting["incomeTypeId"]));
+            store.Put(BillSetups, setting);
+        }
+        return Result(settings.Count > 0, settings.Count > 0 ? "Saved successfully" : "Nothing to save");
+    }
+
+    /// <summary>The students (of the year, office, class, section and group) with what they owe and whether they owe it.</summary>
+    private JsonArray DuesList(Dictionary<string, string> q) =>
+        new([.. StudentsOf(q, "yearId", "officeId", "classId", "sectionId", "groupId").Select(s =>
+        {
+            var row = StudentRow(s);
+            var due = Due(Store.Text(Field(s, "studentId")));
+            row["balance"] = due;
+            row["status"] = due > 0 ? "Dues" : due < 0 ? "Advance" : store.Of(Invoices).Any(i => Store.Text(Field(i, "studentId")) == Store.Text(Field(s, "studentId"))) ? "Nil" : "UnPaid";
+            return (JsonNode)row;
+        })]);
+
+    /// <summary>
+    /// The day book of a date range: each payment kept in it (CashReceipt: what it settled, its discount, the account
+    /// received into) or, for the intimations, each invoice (OtherIntimation: its amount and discount), with who entered it.
+    /// </summary>
+    private JsonArray DayBook(Dictionary<string, string> q, bool intimations)
+    {
+        var (from, to) = (q.GetValueOrDefault("fromDate") ?? "", q.GetValueOrDefault("toDate") ?? "");
+        var key = intimations ? Invoices : Payments;
+        decimal Sum(JsonObject row, string list, string field) => (Field(row, list) as JsonArray ?? []).OfType<JsonObject>().Sum(d => Num(Field(d, field)));
+        return new([.. store.Of(key).Where(r => Within(Store.Text(Field(r, "saveDate")), from, to)).Select(r =>
+        {
+            var amount = intimations ? Sum(r, "invoiceDetails", "amount") : Paid(r);
+            var discount = intimations ? Sum(r, "invoiceDetails", "discount") : Sum(r, "paymentAccounts", "discountAmount");
+            var account = (Field(r, "paymentAccounts") as JsonArray ?? []).OfType<JsonObject>().Select(a => Store.Text(Field(a, "accountId"))).FirstOrDefault();
+            var id = r[store.IdName(r, key)]?.DeepClone();
+            return (JsonNode)new JsonObject
+            {
+                ["saveDate"] = Store.Text(Field(r, "saveDate")), ["ref"] = intimations ? "OtherIntimation" : "CashReceipt", ["refNo"] = $"{(intimations ? "B" : "P")}-{Store.Text(id)}",
+                ["masterId"] = id, ["studentId"] = Field(r, "studentId")?.DeepClone(), ["classId"] = Field(r, "classId")?.DeepClone(), ["officeId"] = Field(r, "officeId")?.DeepClone(),
+                ["heading"] = StudentName(Store.Text(Field(r, "studentId"))), ["key"] = Store.Text(Field(r, "remarks")),
+                ["drAmount"] = intimations ? amount : 0, ["crAmount"] = intimations ? 0 : amount, ["discount"] = discount, ["total"] = amount - discount,
+                ["userId"] = Field(r, "userId")?.DeepClone() ?? 0, ["userName"] = StaffName(Store.Text(Field(r, "userId"))),
+                ["ledger"] = intimations ? "Fees" : Store.Text(Field(store.Of(SubLedgers).FirstOrDefault(s => Store.Text(Field(s, "id")) == account) ?? [], "subLedger")) ?? "Cash",
+            };
+        })]);
+    }
+
+    /// <summary>The fee collection of a date range: each payment as a real-time bill of the student, with its amount and discount.</summary>
+    private JsonArray FeeCollection(Dictionary<string, string> q) =>
+        new([.. DayBook(q, false).OfType<JsonObject>().Select(d => (JsonNode)new JsonObject
+        {
+            ["ref"] = "RealTime", ["isRealTime"] = true, ["isBillActive"] = true, ["officeId"] = d["officeId"]?.DeepClone() ?? 0,
+            ["billDate"] = NepDate.NepaliDate.TryParse(Store.Text(d["saveDate"]), out var day) ? day.EnglishDate.ToString("s") : null,
+            ["refNo"] = d["masterId"]?.DeepClone(), ["transactionId"] = d["masterId"]?.DeepClone(), ["customerName"] = d["heading"]?.DeepClone(),
+            ["amount"] = d["crAmount"]?.DeepClone(), ["discount"] = d["discount"]?.DeepClone(), ["nonTaxableAmount"] = d["total"]?.DeepClone(),
+            ["totalAmount"] = d["total"]?.DeepClone(), ["enteredBy"] = d["userName"]?.DeepClone(), ["paymentType"] = d["ledger"]?.DeepClone(),
+        })]);
+
+    /// <summary>The students with deposits: what was deposited (Cr), returned (Dr) and is left.</summary>
+    private JsonArray DepositSummary() =>
+        new([.. store.Of(Deposits).GroupBy(d => Store.Text(Field(d, "studentId"))).Select(g =>
+        {
+            var row = StudentOf(g.Key) is { } s ? StudentRow(s) : new JsonObject();
+            var (cr, dr) = (g.Sum(d => Num(Field(d, "crAmount"))), g.Sum(d => Num(Field(d, "drAmount"))));
+            return (JsonNode)new JsonObject
+            {
+                ["studentName"] = row["studentName"]?.DeepClone(), ["parentName"] = row["parentName"]?.DeepClone(), ["parentMobileNo"] = row["parentPhoneNo"]?.DeepClone(),
+                ["depositAmount"] = cr, ["withdrawAmount"] = dr, ["balance"] = cr - dr,
+            };
+        })]);
+
+    /// <summary>The invoice lines of the fiscal year billed for a month still to come (after today's month), one row each.</summary>
+    private JsonArray AdvanceInvoices(Dictionary<string, string> q)
+    {
+        var months = FiscalMonths(q.GetValueOrDefault("fiscalYearId"));
+        var now = NepDate.NepaliDate.Now.Month;
+        return new([.. store.Of(Invoices).Where(i => months.Any(m => Store.Text(Field(i, "saveDate"))?.StartsWith(m) == true))
+            .SelectMany(i => (Field(i, "invoiceDetails") as JsonArray ?? []).OfType<JsonObject>().Where(d => Num(Field(d, "monthId")) > now).Select(d => (JsonNode)new JsonObject
+            {
+                ["saveDate"] = Store.Text(Field(i, "saveDate")), ["studentName"] = StudentName(Store.Text(Field(i, "studentId"))),
+                ["className"] = Store.Text(Field(StudentOf(Store.Text(Field(i, "studentId"))) ?? [], "className")),
+                ["monthName"] = Store.Text(Field(d, "monthName")), ["accountName"] = Store.Text(Field(d, "title")) ?? Store.Text(Field(d, "accountHead")),
+                ["drAmount"] = Num(Field(d, "amount")), ["crAmount"] = 0, ["discount"] = Num(Field(d, "discount")), ["fine"] = 0,
+            }))]);
+    }
+
+    /// <summary>The fees billed (invoices) and received (payments) in each month of the academic year named.</summary>
+    private JsonArray FeesByMonth(Dictionary<string, string> q)
+    {
+        var year = q.GetValueOrDefault("year");
+        decimal Sum(string key, string month, Func<JsonObject, decimal> amount) => store.Of(key).Where(r => Store.Text(Field(r, "saveDate"))?.StartsWith(month) == true).Sum(amount);
+        return new([.. Enumerable.Range(1, 12).Select(m => (JsonNode)new JsonObject
+        {
+            ["month"] = MonthNames[m - 1],
+            ["invoice"] = Sum(Invoices, $"{year}/{m:00}/", i => (Field(i, "invoiceDetails") as JsonArray ?? []).OfType<JsonObject>().Sum(d => Num(Field(d, "amount")) - Num(Field(d, "discount")))),
+            ["receipt"] = Sum(Payments, $"{year}/{m:00}/", Paid),
+        })]);
+    }
+
+    /// <summary>The students of the search's year and office with the status, scholar type and bus stop it names.</summary>
+    private JsonArray StudentDashboard(Dictionary<string, string> q) =>
+        new([.. StudentsOf(q, "yearId", "officeId", "dsBr", "busStopId").Select(StudentRow)
+            .Where(r => Store.IsBlank(q.GetValueOrDefault("status")) || Store.Text(Field(r, "isActive")) == q["status"])
+            .Where(r => Store.IsBlank(q.GetValueOrDefault("busStop")) || Store.Text(Field(r, "busStopId")) == q["busStop"])]);
+
+    /// <summary>The year's counts: its students (current, dropped out, present today), the staff (present today), what was billed and collected.</summary>
+    private JsonObject StudentsMatrix(Dictionary<string, string> q)
+    {
+        var students = StudentsOf(q, "yearId", "officeId").Select(StudentRow).ToList();
+        var today = NepDate.NepaliDate.Now.ToString();
+        var present = store.Of("scomsinfo/attendance").Where(a => Store.Text(Field(a, "bsDate")) == today && !Store.IsBlank(Store.Text(Field(a, "inTime")))).Select(a => Store.Text(Field(a, "studentId"))).ToHashSet();
+        var staff = store.Filter(store.Of("allevikhrm/employeeinfo/employeeinfo"), "staff", new Dictionary<string, string> { ["officeId"] = q.GetValueOrDefault("officeId") ?? "" }, out _);
+        var punched = store.Of("allevikhrm/staffattendance").Where(a => Store.Text(Field(a, "attendDate")) == today).Select(a => Store.Text(Field(a, "staffId"))).ToHashSet();
+        var ids = students.Select(s => Store.Text(Field(s, "studentId"))).ToHashSet();
+        return new JsonObject
+        {
+            ["totalStudents"] = students.Count, ["totalActiveStudents"] = students.Count(s => Store.Text(Field(s, "isActive")) == "C"),
+            ["totalDropOutStudents"] = students.Count(s => Store.Text(Field(s, "isActive")) != "C"),
+            ["totalPresentStudents"] = ids.Count(present.Contains), ["totalAbsentStudents"] = ids.Count(i => !present.Contains(i)),
+            ["totalStaff"] = staff.Count, ["totalPresentStaff"] = staff.Count(s => punched.Contains(Store.Text(Field(s, "staffId")))),
+            ["totalAbsentStaff"] = staff.Count(s => !punched.Contains(Store.Text(Field(s, "staffId")))),
+            ["totalBillAmount"] = store.Of(Invoices).Where(i => ids.Contains(Store.Text(Field(i, "studentId")))).Sum(i => (Field(i, "invoiceDetails") as JsonArray ?? []).OfType<JsonObject>().Sum(d => Num(Field(d, "amount")))),
+            ["totalCollection"] = store.Of(Payments).Where(p => ids.Contains(Store.Text(Field(p, "studentId")))).Sum(Paid),
+        };
+    }
+}

@@ -1,0 +1,115 @@
+using System.Net.Http.Json;
+using System.Text.Json.Nodes;
+using CYRODEX.Client.Services.Accounting;
+using CYRODEX.Client.Services.Dashboard;
+using CYRODEX.Client.Services.Students;
+using CYRODEX.Shared.Accounting;
+using CYRODEX.Shared.Enum;
+using CYRODEX.Shared.Scoms;
+using CYRODEX.Shared.Scoms.StudentTransaction;
+using Microsoft.AspNetCore.Mvc.Testing;
+using NepDate;
+
+namespace Allevik.Scoms.Tests;
+
+/// <summary>The answers the API stand-in composes from what the app saved elsewhere, through the app's clients.</summary>
+public class ApiComposeTests : IDisposable
+{
+    private readonly WebApplicationFactory<Program> factory = new();
+    private HttpClient Http => factory.CreateClient();
+    private static readonly string Today = NepaliDate.Now.ToString(), MonthStart = Today[..8] + "01";
+
+    public void Dispose() => factory.Dispose();
+
+    [Fact]
+    public async Task VouchersMakeTheTrialBalanceLedgersCashAndOverview()
+    {
+        var vouchers = new VoucherClient(Http);
+        // Seeded sub ledgers: 1 Cash in Hand, 2 Nabil Bank, 6 Stationery Expense.
+        await vouchers.SubmitVoucherSaveAsync(new VoucherSaveDto { VType = VoucherTypes.Journal, FYearId = 2, OfficeId = 1, CUserId = 2, SaveDate = Today, Narration = "Cash to bank",
+            Ledgers = [new() { AccountId = 1, DrAmount = 5000 }, new() { AccountId = 2, CrAmount = 5000 }] });
+        await vouchers.SubmitVoucherSaveAsync(new VoucherSaveDto { VType = VoucherTypes.Payment, FYearId = 2, OfficeId = 1, CUserId = 2, SaveDate = Today, Narration = "Pens",
+            Ledgers = [new() { AccountId = 6, DrAmount = 300 }, new() { AccountId = 1, CrAmount = 300 }] });
+
+        var reports = new ReportClient(Http);
+        var trial = await reports.GetTrialBalanceReportsAsync(MonthStart, Today, 1, false);
+        Assert.Equal([("Cash in Hand", 5000m, 300m, 4700m), ("Nabil Bank", 0m, 5000m, -5000m), ("Stationery Expense", 300m, 0m, 300m)],
+            trial.Select(r => (r.SubLedger, r.DrAmount, r.CrAmount, r.Closing)));
+        Assert.Equal("Cash & Bank", trial[0].MainLedger);
+        Assert.Equal(["Stationery Expense"], (await reports.GetBProfitLossReportsAsync(MonthStart, Today, 1, false)).Select(r => r.SubLedger));
+        Assert.Equal(["Cash in Hand", "Nabil Bank"], (await reports.GetBalanceSheetReportsAsync(MonthStart, Today, 1, false)).Select(r => r.SubLedger));
+        Assert.Empty(await reports.GetTrialBalanceReportsAsync("2000/01/01", "2000/01/30", 1, false));
+        Assert.Equal([4700m, -5000m], (await reports.GetMainLedgerReportsAsync(1, MonthStart, Today, 1, false)).Select(r => r.Closing));
+
+        var cash = await reports.GetSubLedgerReportsAsync(1, MonthStart, Today, 1);
+        Assert.Equal([("Cash to bank", 5000m, 0m), ("Pens", 0m, 300m), ("Closing Balance", 4700m, 0m)], cash.Select(r => (r.Heading, r.DrAmount, r.CrAmount)));
+        var day = await reports.GetUserTransactionAsync(Today, 0, 1);
+        Assert.Equal([(CashClosingReferenceType.OpeningCashClosing, 0m, 0m), (CashClosingReferenceType.Voucher, 5000m, 0m), (CashClosingReferenceType.Voucher, 0m, 300m),
+            (CashClosingReferenceType.CashClosing, 5000m, 300m), (CashClosingReferenceType.Total, 4700m, 0m)], day.Select(r => (r.CashClosingReferenceType, r.DrAmount, r.CrAmount)));
+        await vouchers.SubmitUserTransactionSaveAsync(new UserTransactionsDto { UserId = 2, SaveDate = Today, UserTransactions = day.Where(r => r.CashClosingReferenceType == CashClosingReferenceType.CashClosing) });
+        Assert.DoesNotContain(await reports.GetUserTransactionAsync(Today, 0, 1), r => r.CashClosingReferenceType == CashClosingReferenceType.CashClosing);
+
+        var month = NepaliDate.Now.Month;
+        var overview = await Http.GetFromJsonAsync<JsonArray>("accounting/api/1/Reports/dashboardcb?fiscalYearId=2&officeId=1");
+        Assert.Equal((4700m, -5000m), ((decimal)overview![(month + 8) % 12]!["cash"]!, (decimal)overview[(month + 8) % 12]!["bank"]!));
+        Assert.Equal(300m, (decimal)(await Http.GetFromJsonAsync<JsonArray>("accounting/api/1/Reports/dashboardplbl?fiscalYearId=2&officeId=1"))![(month + 8) % 12]!["expenses"]!);
+        Assert.Equal([("Cash in Hand", 4700m), ("Nabil Bank", -5000m)], (await new FeePaymentClient(Http).GetAccountsAsync(1)).Select(a => (a.Name, a.Balance)));
+    }
+
+    [Fact]
+    public async Task ABulkInvoiceBillsTheClassByItsRatesAndTheFeeReportsFollowThePayment()
+    {
+        var billing = new BillingClient(Http);
+        var heads = await billing.AccountSetupForClassAsync(1, 1, 1, 1, 1);
+        Assert.Equal([("Tuition Fee", "Monthly", 2500m), ("Exam Fee", "Annual", 800m)], heads!.Select(h => (h.AccountName, h.Period, h.Rate)));
+        var months = (await billing.GetUpCommingBilledMonthsAsync(1, 1, 1, 1, 1))!;
+        Assert.Equal(("Baishakh", 12), (months[0].MonthName, months.Count));
+
+        // Baishakh and Jestha's tuition and the annual exam fee, as the Bulk Invoice screen sends them.
+        var bill = new DtoForTransactionProcessing { StudentId = 1, ClassId = 1, YearId = 1, GroupId = 1, ShiftId = 1, OfficeId = 1, UserId = 2, MonthName = "Up to Jestha",
+            InvoiceDetails = [new() { Id = 1, MonthId = 1, Amount = 2500 }, new() { Id = 1, MonthId = 2, Amount = 2500 }, new() { Id = 2, MonthId = 1, Amount = 800 }] };
+        Assert.True((await billing.BulkInvoiceAsync(bill, ""))!.IsSuccess);
+        var request = Assert.Single((await billing.GetBulkInvoiceRequestsAsync(1, 1))!);
+        Assert.Equal(("One", RequestStatus.Completed), (request.ClassName, request.Status));
+        var detail = Assert.Single((await billing.GetBulkInvoiceRequestDetailsAsync($"{request.RequestId}"))!);
+        Assert.Equal(("Sita", "One", "5800"), (detail.FirstName, detail.ClassName, detail.Rate));
+        Assert.Equal("Jestha", Assert.Single((await billing.GetStudentsLastBilledMonthAsync(1, 1, 1))!).MonthName);
+        Assert.Equal("Asar", (await billing.GetUpCommingBilledMonthsAsync(1, 1, 1, 1, 1))![0].MonthName);
+
+        var transactions = new TransactionClient(Http);
+        Assert.Equal(("Dues", 5800d), (await transactions.GetDuesListAsync(1, 1, 1)).Select(d => (d.Status, d.Balance)).Single());
+        await Http.PostAsJsonAsync("scomsbilling/api/1/PaymentProcessing/paymentprocess", new DtoForTransactionProcessing
+            { StudentId = 1, OfficeId = 1, UserId = 2, TenderAmount = 5800, PaymentAccounts = [new() { AccountId = 1, Amount = 5800 }] });
+        Assert.Equal(("Nil", 0d), (await transactions.GetDuesListAsync(1, 1, 1)).Select(d => (d.Status, d.Balance)).Single());
+        var receipt = Assert.Single(await transactions.DayBookAsync(Today, Today, 1));
+        Assert.Equal(("CashReceipt", 5800m, "Sita Parent", "Cash in Hand", "Asha Admin"), (receipt.Ref, receipt.CrAmount, receipt.Heading, receipt.Ledger, receipt.UserName));
+        Assert.Equal(5800m, Assert.Single(await transactions.IntimationsInfoAsync(Today, Today, 1)).DrAmount);
+        Assert.Equal(("Sita Parent", 5800m), (await transactions.GetMaterializedViewsAsync(1, Today, Today)).Select(v => (v.CustomerName, v.Amount)).Single());
+        Assert.Equal((5800d, 5800d), await new DashboardClient(Http).GetDashMatrixAsync(1, 1) is { } matrix ? (matrix.TotalBillAmount, matrix.TotalCollection) : default);
+        Assert.Contains(await Http.GetFromJsonAsync<JsonArray>($"accounting/api/1/Reports/dashboardfees?year={Today[..4]}&officeId=1")!, m => (decimal)m!["receipt"]! == 5800);
+
+        // A month still to come billed in advance, and a deposit.
+        await Http.PostAsJsonAsync("scomsbilling/api/1/Invoice/miscinsertwithoutreceive?studentId=1&yearId=1", new DtoForTransactionProcessing
+            { StudentId = 1, InvoiceDetails = [new() { Id = 1, MonthId = 12, MonthName = "Chaitra", Title = "Tuition Fee", Amount = 2500 }] });
+        Assert.Equal(("Sita Parent", "Chaitra", 2500m), (await Http.GetFromJsonAsync<JsonArray>("scomsbilling/api/1/Transactions/advanceGeneratedInvoices?fiscalYearId=2"))!
+            .Select(a => ((string?)a!["studentName"], (string?)a["monthName"], (decimal)a["drAmount"]!)).Single());
+        await new StudentDepositClient(Http).AddTransactionAsync(new DtoForStudentDeposit { StudentId = 1, CrAmount = 500 });
+        Assert.Equal(("Sita Parent", "Pawan Parent", 500m), (await new StudentDepositClient(Http).GetDepositSummaryAsync()).Select(d => (d.StudentName, d.ParentName, d.Balance)).Single());
+    }
+
+    [Fact]
+    public async Task StudentsListTheYearsStudentsWithTheirNamesAndBulkSettingsKeepWhatIsUnticked()
+    {
+        var listed = Assert.Single((await new DashboardClient(Http).StudentListForDashboardAsync(new StudentSearchModel { YearId = 1, OfficeId = 1, Status = "C" }))!);
+        Assert.Equal(("Sita", "One", "A", "Pawan", "9800000003"), (listed.FirstName, listed.ClassName, listed.SectionName, listed.FatherFirstName, listed.FatherMobileNo));
+        Assert.Empty((await new DashboardClient(Http).StudentListForDashboardAsync(new StudentSearchModel { YearId = 1, OfficeId = 1, Status = "L" }))!);
+
+        var billing = new BillingClient(Http);
+        var setup = (await billing.GetBulkStudentAccountSetupAsync(1, 1, 1, 1, 1, 1))!;
+        Assert.Equal(["Tuition Fee", "Exam Fee"], setup.AccountHeads.Select(h => h.AccountName));
+        var sita = Assert.Single(setup.Students);
+        sita.FeeSettings.Single(f => f.IncomeTypeId == 2).Applicable = false;
+        await billing.SubmitBulkStudentAccountSetupAsync(new BatchRequestForStudentsAccountSetup { StudentBulkAccountSetups = [sita] });
+        Assert.Equal([true, false], (await billing.AccountSetupAsync(1, 1, 1, 1, 1, 1))!.Select(s => s.Applicable));
+    }
+}

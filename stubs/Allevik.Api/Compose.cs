@@ -39,6 +39,13 @@ public partial class Api
                 "advanceinvoices" => AdvanceInvoices(q),
                 "studentdashboard" => StudentDashboard(q),
                 "studentsmatrix" => StudentsMatrix(q),
+                "itemswithstock" => ItemsWithStock(),
+                "stocksummary" => StockSummary(q),
+                "bulkrates" => BulkRates(),
+                "keepbulkrates" => KeepBulkRates(body),
+                "salesbills" => SalesBills(q),
+                "vendortransactions" => VendorTransactions(q),
+                "balanceconfirmation" => BalanceConfirmation(q),
                 _ => null,
             };
     }

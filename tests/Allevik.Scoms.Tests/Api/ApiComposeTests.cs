@@ -7,6 +7,8 @@ using CYRODEX.Shared.Accounting;
 using CYRODEX.Shared.Enum;
 using CYRODEX.Shared.Scoms;
 using CYRODEX.Shared.Scoms.StudentTransaction;
+using CYRODEX.Shared.ScomsInventory;
+using Allevik.Scoms.Shared.Services.Pos;
 using Microsoft.AspNetCore.Mvc.Testing;
 using NepDate;
 
@@ -111,5 +113,32 @@ public class ApiComposeTests : IDisposable
         sita.FeeSettings.Single(f => f.IncomeTypeId == 2).Applicable = false;
         await billing.SubmitBulkStudentAccountSetupAsync(new BatchRequestForStudentsAccountSetup { StudentBulkAccountSetups = [sita] });
         Assert.Equal([true, false], (await billing.AccountSetupAsync(1, 1, 1, 1, 1, 1))!.Select(s => s.Applicable));
+    }
+
+    [Fact]
+    public async Task StockMovesWithPurchasesSalesIssuesAndReturnsAndRatesWithTheBulkRates()
+    {
+        await new ItemClient(Http).SubmitItemAsync(new DtoForItems { ItemsName = "Chalk", ItemsCode = "CH", CategoryId = 1, PurchaseRate = 40, SalesRate = 50 });
+        await Http.PostAsJsonAsync("pos/api/1/Purchase/submitpurchase", new DtoForPurchaseMaster { PurchaseDate = Today, AccountId = 5, NetAmount = 400,
+            PurchaseDetails = [new() { ItemsId = 1, Quantity = 10, Rate = 40 }] });
+        await Http.PostAsJsonAsync("pos/api/1/Sales/submitsales", new DtoForSalesMaster { SaveDate = Today, AccountName = "Ram", SubTotal = 150, NetAmount = 150,
+            SalesDetails = [new() { ItemsId = 1, Quantity = 3, Rate = 50 }] });
+        await Http.PostAsJsonAsync("pos/api/1/Issue/submitissuedetail", new DtoForIssueEntry { SaveDate = Today, DepartmentId = 1, IssueDetails = [new() { ItemsId = 1, Quantity = 2, Rate = 40 }] });
+        // One of the sold three comes back, as the return screen sends it (the detail's place in the bill).
+        await Http.PostAsJsonAsync("pos/api/1/Sales/salesreturn", new DtoForSalesReturn { MasterId = 1, SalesReturnDetails = [new() { DetailId = 1, ReturnedQuantity = 1 }] });
+
+        var item = Assert.Single((await new ItemClient(Http).GetSalableItemsWithStockAsync(1, TransactionStockType.Sales))!);
+        Assert.Equal((6m, "Stationery"), (item.Stock, item.CategoryName));
+        var summary = Assert.Single((await Http.GetFromJsonAsync<JsonArray>($"pos/api/1/Stock/getstockssummary?startDate={MonthStart}&endDate={Today}&officeId=1"))!)!;
+        Assert.Equal((10m, 2m, 2m, 6m, 240m), ((decimal)summary["purchaseQty"]!, (decimal)summary["issueQty"]!, (decimal)summary["salesQty"]!, (decimal)summary["netStock"]!, (decimal)summary["netValue"]!));
+        Assert.Equal(("Ram", 150m), (await new InventoryReportClient(Http).GetMaterializedViewsAsync(new MaterializedViewsFilter { FromDate = MonthStart, ToDate = Today }))!
+            .Select(v => (v.CustomerName, v.TotalAmount)).Single());
+
+        var rates = new ItemsRateClient(Http);
+        var rate = Assert.Single(await rates.GetBulkRatesAsync(1));
+        Assert.Equal(("Chalk", 50f), (rate.ItemsName, rate.SalesRate));
+        rate.NewSalesRate = 60;
+        await rates.SubmitBulkRateAsync([rate]);
+        Assert.Equal(60f, Assert.Single((await new ItemClient(Http).GetSalableItemsWithStockAsync(1, TransactionStockType.Sales))!).SalesRate);
     }
 }

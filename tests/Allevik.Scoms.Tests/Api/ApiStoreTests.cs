@@ -51,9 +51,6 @@ public class ApiStoreTests : IDisposable
         "GET library/api/1/LibraryOverview/gettopmembers", "GET library/api/1/LibraryOverview/gettoptrendingbookcategories",
         "GET library/api/1/LibraryOverview/gettoptrendingbooks", "GET library/api/1/LibraryOverview/gettoptrendingsectors",
         "GET library/api/1/LibraryOverview/gettoptrendingsubsectors",
-        // #25: a vendor's transactions, balance confirmation, the inventory report and stock
-        "GET pms/api/1/TransactionSummary/gettransactionsummarybyvendorid", "POST pos/api/1/BalanceConfirmation/getbalanceconfirmation",
-        "POST pos/api/1/InventoryReport/getmaterializedviews", "GET pos/api/1/Stock/getstockssummary",
         // #25: the class's scholarships from the students and fee heads
         "GET scomsbilling/api/1/transactions/getscholarshipdetail",
         // #25: the students list, the dashboards and the search from the students and their transactions

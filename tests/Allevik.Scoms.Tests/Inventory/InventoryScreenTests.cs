@@ -123,7 +123,8 @@ public class InventoryScreenTests : SignedInScreenTest
     {
         await SignInAsync("admin", "Admin@123");
         await SeedAsync("allevikhrm/api/1/Departments/submitdepartment", new { DepartmentID = 4, DepartmentName = "Science" });
-        await SeedAsync("pos/api/1/Item/submititem", new DtoForItems { ItemsId = 9, ItemsName = "Chalk", PurchaseRate = 40, SalesRate = 50, Stock = 10 });
+        await SeedAsync("pos/api/1/Item/submititem", new DtoForItems { ItemsId = 9, ItemsName = "Chalk", PurchaseRate = 40, SalesRate = 50 });
+        await SeedAsync("pos/api/1/Purchase/submitpurchase", new { PurchaseType = 3, PurchaseDetails = new[] { new { ItemsId = 9, Quantity = 10, Rate = 40 } } });
 
         var cut = Render<CreateIssueComponent>();
         await PickAsync(cut, "Chalk");
@@ -207,7 +208,8 @@ public class InventoryScreenTests : SignedInScreenTest
     {
         await SignInAsync("admin", "Admin@123");
         await SeedAsync("accounting/api/1/Customers/submitcustomer", new { AccountId = 3, Name = "Ram", Address = "Kathmandu", Type = "3" });
-        await SeedAsync("pos/api/1/Item/submititem", new DtoForItems { ItemsId = 9, ItemsName = "Chalk", SalesRate = 50, IsTaxable = true, Stock = 2 });
+        await SeedAsync("pos/api/1/Item/submititem", new DtoForItems { ItemsId = 9, ItemsName = "Chalk", SalesRate = 50, IsTaxable = true });
+        await SeedAsync("pos/api/1/Purchase/submitpurchase", new { PurchaseType = 3, PurchaseDetails = new[] { new { ItemsId = 9, Quantity = 2, Rate = 40 } } });
 
         var cut = Render<SalesEntryComponent>();
         await PickAsync(cut, "Chalk");

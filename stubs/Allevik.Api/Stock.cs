@@ -1,0 +1,187 @@
+using System.Text.Json.Nodes;
+
+namespace Allevik.Api;
+
+/// <summary>
+/// Inventory as the real server composes it: an item's stock moves with the purchases (less what was returned of
+/// them), the sales (less their returns) and the issues kept; its rates are the latest saved for it.
+/// </summary>
+public partial class Api
+{
+    private const string Items = "pos/item", ItemRates = "pos/itemsrate/rate", Purchases = "pos/purchase/master", Sales = "pos/sales/master", Issues = "pos/issue/master";
+
+    /// <summary>A line of stock: its day, item, quantity in (+) or out (-), amount and kind (Purchase, Sales, Issue).</summary>
+    private record Movement(string Date, string? Item, decimal Quantity, decimal Amount, string Kind);
+
+    /// <summary>
+    /// The lines of the purchases, sales and issues: each detail's quantity less what a return of its detail id
+    /// (its own, else its place in the list from 1) took back, at its rate.
+    /// </summary>
+    private List<Movement> Movements()
+    {
+        var lines = new List<Movement>();
+        foreach (var (key, list, returns, kind, sign) in new[] { (Purchases, "purchaseDetails", "purchaseReturnDetails", "Purchase", 1), (Sales, "salesDetails", "salesReturnDetails", "Sales", -1), (Issues, "issueDetails", "", "Issue", -1) })
+            foreach (var master in store.Of(key).Where(m => Store.Text(Field(m, "isDeleted")) != "true"))
+            {
+                var date = Store.Text(Field(master, "purchaseDate")) is { Length: > 0 } d ? d : Store.Text(Field(master, "saveDate")) ?? "";
+                var details = (Field(master, list) as JsonArray ?? []).OfType<JsonObject>().ToList();
+                for (var i = 0; i < details.Count; i++)
+                {
+                    var id = Store.IsBlank(Store.Text(Field(details[i], "detailId"))) ? $"{i + 1}" : Store.Text(Field(details[i], "detailId"));
+                    var returned = (Field(master, returns) as JsonArray ?? []).OfType<JsonObject>().Where(r => Store.Text(Field(r, "detailId")) == id).Sum(r => Num(Field(r, "returnedQuantity")));
+                    var quantity = Num(Field(details[i], "quantity")) - returned;
+                    lines.Add(new(date, Store.Text(Field(details[i], "itemsId")), sign * quantity, quantity * Num(Field(details[i], "rate")), kind));
+                }
+            }
+        return lines;
+    }
+
+    /// <summary>The item's latest rate saved up to today (its own rates where none is).</summary>
+    private JsonObject RateOf(JsonObject item)
+    {
+        var today = NepDate.NepaliDate.Now.ToString();
+        return store.Of(ItemRates).Where(r => Store.Text(Field(r, "itemsId")) == Store.Text(Field(item, "itemsId")) && string.CompareOrdinal(Store.Text(Field(r, "applicableDate")) ?? "", today) <= 0)
+            .OrderBy(r => Store.Text(Field(r, "applicableDate")), StringComparer.Ordinal).LastOrDefault() ?? item;
+    }
+
+    /// <summary>An item as the lists read it: its fields, the names of its category, sub category and unit, its rates and stock.</summary>
+    private JsonObject ItemRow(JsonObject item, List<Movement> moves)
+    {
+        var row = (JsonObject)item.DeepClone();
+        string? Named(string key, string id, string name) => Store.Text(Field(store.Of(key).FirstOrDefault(r => Store.Text(Field(r, id)) == Store.Text(Field(item, id))) ?? [], name));
+        row["categoryName"] = Named("pos/itemscategory", "categoryId", "categoryName");
+        row["subCategoryName"] = Named("pos/itemssubcategory", "subCategoryId", "subCategoryName");
+        row["unitName"] = Named("pos/unitstable", "unitId", "unitName");
+        var rate = RateOf(item);
+        (row["purchaseRate"], row["salesRate"]) = (Num(Field(rate, "purchaseRate")), Num(Field(rate, "salesRate")));
+        row["stock"] = moves.Where(m => m.Item == Store.Text(Field(item, "itemsId"))).Sum(m => m.Quantity);
+        return row;
+    }
+
+    private List<JsonObject> ItemsKept() => [.. store.Of(Items).Where(i => Store.Text(Field(i, "isDeleted")) != "true")];
+
+    /// <summary>The items with their stock and current rates.</summary>
+    private JsonArray ItemsWithStock()
+    {
+        var moves = Movements();
+        return new([.. ItemsKept().Select(i => (JsonNode)ItemRow(i, moves))]);
+    }
+
+    /// <summary>
+    /// The stock of a date range (startDate-endDate): per item moved, its stock before the range, the range's purchases,
+    /// issues and sales, and the stock after, valued at its purchase rate.
+    /// </summary>
+    private JsonArray StockSummary(Dictionary<string, string> q)
+    {
+        var (from, to) = (q.GetValueOrDefault("startDate") ?? "", q.GetValueOrDefault("endDate") ?? "");
+        var moves = Movements();
+        var rows = new JsonArray();
+        foreach (var item in ItemsKept())
+        {
+            var mine = moves.Where(m => m.Item == Store.Text(Field(item, "itemsId"))).ToList();
+            if (mine.Count == 0) continue;
+            var rate = Num(Field(RateOf(item), "purchaseRate"));
+            var opening = mine.Where(m => string.CompareOrdinal(m.Date, from) < 0).Sum(m => m.Quantity);
+            var within = mine.Where(m => Within(m.Date, from, to)).ToList();
+            decimal Qty(string kind) => Math.Abs(within.Where(m => m.Kind == kind).Sum(m => m.Quantity));
+            decimal Amt(string kind) => within.Where(m => m.Kind == kind).Sum(m => m.Amount);
+            var net = opening + within.Sum(m => m.Quantity);
+            rows.Add(new JsonObject
+            {
+                ["itemsId"] = Field(item, "itemsId")?.DeepClone(), ["code"] = Store.Text(Field(item, "itemsCode")), ["items"] = Store.Text(Field(item, "itemsName")),
+                ["openingStock"] = opening, ["openingValue"] = opening * rate, ["purchaseQty"] = Qty("Purchase"), ["purchaseAmt"] = Amt("Purchase"),
+                ["issueQty"] = Qty("Issue"), ["issueAmt"] = Amt("Issue"), ["salesQty"] = Qty("Sales"), ["salesAmt"] = Amt("Sales"),
+                ["netStock"] = net, ["netValue"] = net * rate,
+            });
+        }
+        return rows;
+    }
+
+    /// <summary>Every item with its current rates, as the bulk rate screen edits them.</summary>
+    private JsonArray BulkRates()
+    {
+        var moves = Movements();
+        return new([.. ItemsKept().Select(i =>
+        {
+            var row = ItemRow(i, moves);
+            var rate = RateOf(i);
+            return (JsonNode)new JsonObject
+            {
+                ["rateId"] = rate == i ? 0 : Field(rate, "rateId")?.DeepClone(), ["itemsId"] = Field(i, "itemsId")?.DeepClone(), ["applicableDate"] = Store.Text(Field(rate, "applicableDate")),
+                ["itemsName"] = Store.Text(Field(i, "itemsName")), ["itemsCode"] = Store.Text(Field(i, "itemsCode")),
+                ["categoryName"] = row["categoryName"]?.DeepClone(), ["subCategoryName"] = row["subCategoryName"]?.DeepClone(),
+                ["salesRate"] = row["salesRate"]?.DeepClone(), ["purchaseRate"] = row["purchaseRate"]?.DeepClone(),
+                ["newSalesRate"] = row["salesRate"]?.DeepClone(), ["newPurchaseRate"] = row["purchaseRate"]?.DeepClone(),
+            };
+        })]);
+    }
+
+    /// <summary>The bulk rates sent kept as each item's new rates, applicable from their date (today where none).</summary>
+    private JsonNode KeepBulkRates(JsonNode? body)
+    {
+        var rates = (body as JsonArray ?? []).OfType<JsonObject>().ToList();
+        foreach (var rate in rates)
+            store.Put(ItemRates, new JsonObject
+            {
+                ["rateId"] = 0, ["itemsId"] = Field(rate, "itemsId")?.DeepClone(),
+                ["applicableDate"] = Store.Text(Field(rate, "applicableDate")) is { Length: > 0 } day ? day : NepDate.NepaliDate.Now.ToString(),
+                ["purchaseRate"] = Field(rate, "newPurchaseRate")?.DeepClone(), ["salesRate"] = Field(rate, "newSalesRate")?.DeepClone(), ["itemsName"] = Store.Text(Field(rate, "itemsName")),
+            });
+        return Result(rates.Count > 0, rates.Count > 0 ? "Rates updated successfully" : "Nothing to save");
+    }
+
+    /// <summary>The sales bills of a date range (a page of them where asked), as the inventory report lists them.</summary>
+    private JsonArray SalesBills(Dictionary<string, string> q)
+    {
+        var bills = store.Of(Sales).Where(s => Store.Text(Field(s, "isDeleted")) != "true" && Within(Store.Text(Field(s, "saveDate")), q.GetValueOrDefault("fromDate"), q.GetValueOrDefault("toDate")))
+            .Select(s => new JsonObject
+            {
+                ["ref"] = "Sales", ["refNo"] = Field(s, "masterId")?.DeepClone(), ["transactionId"] = Field(s, "masterId")?.DeepClone(), ["isBillActive"] = true,
+                ["billDate"] = NepDate.NepaliDate.TryParse(Store.Text(Field(s, "saveDate")), out var day) ? day.EnglishDate.ToString("s") : null,
+                ["customerName"] = Store.Text(Field(s, "accountName")) ?? Store.Text(Field(store.Of("accounting/customers").FirstOrDefault(c => Store.Text(Field(c, "accountId")) == Store.Text(Field(s, "accountId"))) ?? [], "name")),
+                ["customerPan"] = Store.Text(Field(s, "customerPanNo")), ["amount"] = Num(Field(s, "subTotal")), ["discount"] = Num(Field(s, "discount")),
+                ["taxableAmount"] = Num(Field(s, "taxableAmount")), ["nonTaxableAmount"] = Num(Field(s, "nonTaxableAmount")), ["taxAmount"] = Num(Field(s, "tax")),
+                ["totalAmount"] = Num(Field(s, "netAmount")), ["enteredBy"] = StaffName(Store.Text(Field(s, "createdBy"))),
+                ["paymentType"] = Store.Text(Field(s, "salesType")) == "2" ? "Credit" : "Cash", ["officeId"] = Field(s, "officeId")?.DeepClone() ?? 0,
+            }).ToList();
+        bills.ForEach(b => b["totalCount"] = bills.Count);
+        if (int.TryParse(q.GetValueOrDefault("pageSize"), out var size) && size > 0 && int.TryParse(q.GetValueOrDefault("pageNumber"), out var page) && page > 0)
+            bills = [.. bills.Skip((page - 1) * size).Take(size)];
+        return new([.. bills]);
+    }
+
+    /// <summary>A vendor's purchases and sales (of the account), newest first, each named by its kind and bill.</summary>
+    private JsonArray VendorTransactions(Dictionary<string, string> q)
+    {
+        var rows = new[] { (Purchases, "Purchase", 1), (Sales, "Sales", 2) }.SelectMany(k => store.Of(k.Item1).Where(m => Store.Text(Field(m, "accountId")) == q.GetValueOrDefault("vendorId"))
+            .Select(m => new JsonObject
+            {
+                ["id"] = new Guid((int)Num(Field(m, "masterId")), (short)k.Item3, 0, new byte[8]).ToString(),
+                ["transactionDate"] = Store.Text(Field(m, "purchaseDate")) is { Length: > 0 } d ? d : Store.Text(Field(m, "saveDate")),
+                ["refName"] = $"{k.Item2} {Store.Text(Field(m, "purchaseBillNo")) ?? Store.Text(Field(m, "masterId"))}",
+            })).OrderByDescending(r => Store.Text(r["transactionDate"]), StringComparer.Ordinal).ToList();
+        rows.ForEach(r => r["totalCount"] = rows.Count);
+        return new([.. rows]);
+    }
+
+    /// <summary>An account's sales, proformas and purchases of a date range, and its balance before (opening) and after it.</summary>
+    private JsonObject BalanceConfirmation(Dictionary<string, string> q)
+    {
+        var (from, to, account) = (q.GetValueOrDefault("fromDate") ?? "", q.GetValueOrDefault("toDate") ?? "", q.GetValueOrDefault("accountId"));
+        List<JsonObject> Of(string key, Func<string, bool> when) => [.. store.Of(key).Where(m => Store.Text(Field(m, "accountId")) == account
+            && when(Store.Text(Field(m, "purchaseDate")) is { Length: > 0 } d ? d : Store.Text(Field(m, "saveDate")) ?? ""))];
+        decimal Sum(List<JsonObject> rows, string field) => rows.Sum(r => Num(Field(r, field)));
+        var (sales, proformas, purchases) = (Of(Sales, d => Within(d, from, to)), Of("pos/performa/master", d => Within(d, from, to)), Of(Purchases, d => Within(d, from, to)));
+        var opening = Sum(Of(Sales, d => string.CompareOrdinal(d, from) < 0), "netAmount") - Sum(Of(Purchases, d => string.CompareOrdinal(d, from) < 0), "netAmount");
+        return new JsonObject
+        {
+            ["salesSubTotal"] = Sum(sales, "subTotal"), ["salesDiscount"] = Sum(sales, "discount"), ["salesTax"] = Sum(sales, "tax"),
+            ["taxableSalesAmount"] = Sum(sales, "taxableAmount"), ["salesNetAmount"] = Sum(sales, "netAmount"),
+            ["proformaSubTotal"] = Sum(proformas, "subTotal"), ["proformaDiscount"] = Sum(proformas, "discount"), ["proformaTax"] = Sum(proformas, "tax"),
+            ["taxableProformaAmount"] = Sum(proformas, "taxableAmount"), ["proformaNetAmount"] = Sum(proformas, "netAmount"),
+            ["purchaseSubTotal"] = Sum(purchases, "subTotal"), ["purchaseDiscount"] = Sum(purchases, "discount"), ["purchaseTax"] = Sum(purchases, "tax"),
+            ["purchaseNetAmount"] = Sum(purchases, "netAmount"), ["openingBalance"] = opening,
+            ["ledgerBalance"] = opening + Sum(sales, "netAmount") - Sum(purchases, "netAmount"),
+        };
+    }
+}

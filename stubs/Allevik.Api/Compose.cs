@@ -46,6 +46,11 @@ public partial class Api
                 "salesbills" => SalesBills(q),
                 "vendortransactions" => VendorTransactions(q),
                 "balanceconfirmation" => BalanceConfirmation(q),
+                "issuebook" => IssueBook(body as JsonObject ?? []),
+                "returnbook" => ReturnBook(route, q),
+                "bookflows" => BookFlowRows(q, route.Words.Contains("open")),
+                "bookflowofcopy" => BookFlowOfCopy(q),
+                "trending" => Trending(q, route.Words[1]),
                 _ => null,
             };
     }

@@ -8,7 +8,9 @@ using CYRODEX.Shared.Enum;
 using CYRODEX.Shared.Scoms;
 using CYRODEX.Shared.Scoms.StudentTransaction;
 using CYRODEX.Shared.ScomsInventory;
+using Allevik.Scoms.Shared.Services.Library;
 using Allevik.Scoms.Shared.Services.Pos;
+using CYRODEX.Shared.Scoms.Library;
 using Microsoft.AspNetCore.Mvc.Testing;
 using NepDate;
 
@@ -140,5 +142,31 @@ public class ApiComposeTests : IDisposable
         rate.NewSalesRate = 60;
         await rates.SubmitBulkRateAsync([rate]);
         Assert.Equal(60f, Assert.Single((await new ItemClient(Http).GetSalableItemsWithStockAsync(1, TransactionStockType.Sales))!).SalesRate);
+    }
+
+    [Fact]
+    public async Task AnIssueLendsTheCopyAndTheLibraryReportsCountItsFlows()
+    {
+        var flows = new BookFlowClient(Http);
+        Assert.True((await flows.IssueBookAsync(new DtoForBookFlow { BookId = 1, MemberId = 1, MemberType = MemberType.Student, DaysLeft = 7 })).IsSuccess);
+        await flows.IssueBookAsync(new DtoForBookFlow { BookId = 2, MemberId = 1, MemberType = MemberType.Staff });
+
+        var copies = new IndividualBookClient(Http);
+        Assert.Equal(BookStatus.Loan, (await copies.GetIndividualBookAsync("1"))!.BookStatus);
+        Assert.Equal(0, (await new BookDetailClient(Http).GetBookDetailsAsync(1)).Single(d => d.BillNo == "SP-101").NoOfAvailableCopies);
+        var lent = (await flows.GetBookIssuesByMemberIdAsync(1, MemberType.Student))!;
+        Assert.Equal(("Muna Madan", "Student", "Sita", Today), lent.Select(f => (f.BookTitle, f.MemberType, f.MemberFirstName, f.DateOfFlow)).Single());
+        Assert.Equal(("Sita", 7), ((await flows.GetBookIssueByBookIdAsync(1))!.MemberFirstName, (await flows.GetBookIssueByBookIdAsync(1))!.DaysLeft));
+
+        var overview = new LibraryOverviewClient(Http);
+        Assert.Equal(["Sita Parent", "Tara Teacher"], (await overview.GetTopMembersAsync(10, MonthStart, Today)).Select(m => m.MemberName).Order());
+        Assert.Equal(("Muna Madan", 2, "Sajha Prakashan"), (await overview.GetTopTrendingBooksAsync(10, MonthStart, Today)).Select(b => (b.BookTitle, b.IssueCount, b.PublisherName)).Single());
+        Assert.Equal(("Literature", 2), (await Http.GetFromJsonAsync<JsonArray>($"library/api/1/LibraryOverview/gettoptrendingbookcategories?top=5&fromDate={MonthStart}&toDate={Today}"))!
+            .Select(c => ((string?)c!["categoryName"], (int)c["issueCount"]!)).Single());
+
+        Assert.True((await flows.ReturnBookAsync(1)).IsSuccess);
+        Assert.Equal(BookStatus.Available, (await copies.GetIndividualBookAsync("1"))!.BookStatus);
+        Assert.Empty((await flows.GetBookIssuesByMemberIdAsync(1, MemberType.Student))!);
+        Assert.Equal(2, (await flows.GetBookFlowsAsync(MonthStart, Today))!.Count);
     }
 }

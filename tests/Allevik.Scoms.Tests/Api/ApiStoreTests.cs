@@ -47,10 +47,6 @@ public class ApiStoreTests : IDisposable
         "GET examination/api/1/Overview/overview",
         // #25: the master data the signed-in user's office starts from
         "GET general/api/1/MasterData/getmasterdata",
-        // #25: the library reports from the purchases, issues and returns
-        "GET library/api/1/LibraryOverview/gettopmembers", "GET library/api/1/LibraryOverview/gettoptrendingbookcategories",
-        "GET library/api/1/LibraryOverview/gettoptrendingbooks", "GET library/api/1/LibraryOverview/gettoptrendingsectors",
-        "GET library/api/1/LibraryOverview/gettoptrendingsubsectors",
         // #25: the class's scholarships from the students and fee heads
         "GET scomsbilling/api/1/transactions/getscholarshipdetail",
         // #25: the students list, the dashboards and the search from the students and their transactions

@@ -51,6 +51,13 @@ public partial class Api
                 "bookflows" => BookFlowRows(q, route.Words.Contains("open")),
                 "bookflowofcopy" => BookFlowOfCopy(q),
                 "trending" => Trending(q, route.Words[1]),
+                "useroverview" => UserOverview(),
+                "useractivity" => UserActivity(q),
+                "lists" => Lists(route),
+                "globalsearch" => GlobalSearch(q),
+                "studentsbygroup" => StudentsByGroup(q),
+                "totalstudents" => TotalStudents(q),
+                "scholarshipdetail" => ScholarshipDetail(q),
                 _ => null,
             };
     }

@@ -1,6 +1,9 @@
 using System.Net.Http.Json;
 using System.Text.Json.Nodes;
 using CYRODEX.Client.Services.Accounting;
+using CYRODEX.Client.Services.Auth;
+using CYRODEX.Client.Services.Search;
+using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Client.Services.Dashboard;
 using CYRODEX.Client.Services.Students;
 using CYRODEX.Shared.Accounting;
@@ -168,5 +171,25 @@ public class ApiComposeTests : IDisposable
         Assert.Equal(BookStatus.Available, (await copies.GetIndividualBookAsync("1"))!.BookStatus);
         Assert.Empty((await flows.GetBookIssuesByMemberIdAsync(1, MemberType.Student))!);
         Assert.Equal(2, (await flows.GetBookFlowsAsync(MonthStart, Today))!.Count);
+    }
+
+    [Fact]
+    public async Task OverviewsCountTheUsersStudentsAndSignInsAndTheSearchFindsPeople()
+    {
+        var auth = new AuthService(Http, null!, null!, null!);
+        await auth.UserRegisterAsync(new DtoForUserRegister { UserName = "9800000003", MobileNo = "9800000003", Password = "Parent@1", IsFather = true });
+        await auth.UpdateFirebaseTokeAsync(new DtoForUpdateToken { UserId = "0f5a7c1e-1111-4a5b-9c01-000000000002", DeviceType = DeviceTypes.Android });
+        await Http.PostAsJsonAsync("authorization/api/1/Account/login", new { userName = "teacher", password = "Teacher@123" });
+
+        var report = await new ReportService(Http).GenerateReportAsync("");
+        Assert.Equal((2, 2, 1, 4, 1, 1), (report.NoOfParents, report.NoOfStaffs, report.NoOfStudents, report.NoOfUsers, report.NewOnboardedUsers, report.AndroidUsers));
+        Assert.Single(Assert.Single(await new ReportService(Http).GetUserActivityReportAsync("9800000002")).UserActivities);
+
+        Assert.Equal(["Sita Parent"], (await new SearchClient(Http).GlobalSearchAsync("sit", 1, 1)).OfType<StaffSearchResponse>().Select(r => r.FullName));
+        Assert.Contains(new DashboardClient(Http).ScomsDashboardAsync(1, 1).Result!, g => (g.Caption, g.Name, g.Nos) == ("Class Wise Count", "One", 1));
+        Assert.Equal(1, await new DashboardClient(Http).GetTotalNoOfStudentsByYearAsync(1));
+        var scholarships = await new TransactionClient(Http).GetStudentScholarshipDetailsAsync(1, 1, 1, 1);
+        Assert.Equal(["Tuition Fee", "Exam Fee"], scholarships.IncomeHeads.Select(h => h.AccountName));
+        Assert.Equal(("Sita Parent", "1", 2), scholarships.StudentWrappers.Select(w => (w.Name, w.RollNo, w.StudentAccountSetups.Count)).Single());
     }
 }

@@ -39,20 +39,12 @@ public class ApiStoreTests : IDisposable
         // #25: the staff hierarchy from the employees
         "GET allevikhrm/api/1/Manager/employeehierarchy", "GET allevikhrm/api/1/Manager/employeeswithmanager", "GET allevikhrm/api/1/Manager/employeewithmanager",
         "GET allevikhrm/api/1/Manager/headofmanager", "GET allevikhrm/api/1/Manager/managerprofile",
-        // #25: the user overview and activity from the users and roles
-        "GET authorization/api/1/Reports/activity", "GET authorization/api/1/Reports/overview",
         // #25: a staff member's Zoom authorization from the staff's Zoom app
         "GET communication/api/1/zoom/connectzoomaccount", "GET communication/api/1/zoom/gettoken",
         // #29: the evaluation overview from the processed results
         "GET examination/api/1/Overview/overview",
-        // #25: the master data the signed-in user's office starts from
-        "GET general/api/1/MasterData/getmasterdata",
-        // #25: the class's scholarships from the students and fee heads
-        "GET scomsbilling/api/1/transactions/getscholarshipdetail",
-        // #25: the students list, the dashboards and the search from the students and their transactions
-        "POST scomsinfo/api/1/Dashboards/collectionhistorymatrix", "GET scomsinfo/api/1/Dashboards/scomsdashboard",
-        "GET scomsinfo/api/1/Dashboards/totalstudents", "GET scomsinfo/api/1/Dashboards/totalstudentsbyyear",
-        "GET scomsinfo/api/1/Search/globalsearch",
+        // #25: the collection history (no screen reads it; its request and answer hold no fields)
+        "POST scomsinfo/api/1/Dashboards/collectionhistorymatrix",
     ];
 
     [Fact]

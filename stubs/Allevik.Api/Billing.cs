@@ -66,7 +66,7 @@ public partial class Api
     private JsonArray BillSettings(Dictionary<string, string> q)
     {
         var student = q.GetValueOrDefault("studentId");
-        var kept = Store.IsBlank(student) ? [] : store.Filter(store.Of(BillSetups), BillSetups, q, out _).Where(k => Field(k, "incomeTypeId") is not null).ToList();
+        var kept = Store.IsBlank(student) ? [] : store.Filter(store.Of(BillSetups), BillSetups, new Dictionary<string, string> { ["studentId"] = student! }, out _).Where(k => Field(k, "incomeTypeId") is not null).ToList();
         var rates = store.Filter(store.Of(FeeRates), FeeRates, new[] { "classId", "groupId", "shiftId", "officeId" }.Where(q.ContainsKey).ToDictionary(f => f, f => q[f]), out _);
         var rows = new JsonArray();
         foreach (var rate in rates)

@@ -58,6 +58,11 @@ public partial class Api
                 "studentsbygroup" => StudentsByGroup(q),
                 "totalstudents" => TotalStudents(q),
                 "scholarshipdetail" => ScholarshipDetail(q),
+                "staffroster" => StaffRoster(route, q),
+                "staffenrollment" => StaffEnrollment(q),
+                "studentenrollment" => StudentEnrollment(q),
+                "birthdays" => Birthdays(route, q),
+                "attendancematrix" => AttendanceMatrix(q),
                 _ => null,
             };
     }
@@ -175,11 +180,12 @@ public partial class Api
     private static readonly string[] StatusNames = ["Present", "Absent", "Leave"];
 
     /// <summary>
-    /// A month's staff attendance (the query's month and Nepali year): the staff of the route's word store of the
-    /// query's office, each with a status for each day of the month from their last row the route keeps of that
-    /// day (attendDate; status, officeIn and officeOut, the hours between), a day without one being a Saturday,
-    /// an office closed day (general/officecalendar) or Absent; with their present and absent days, and the
-    /// month's office days, staff count, presents, closed days and Saturdays.
+    /// A month's attendance (the query's month and Nepali year): the people of the route's word store (staff, or
+    /// students) the query's other values name (office; class, section), each with a status for each day of the month
+    /// from their last row the route keeps of that day (the words name the person's id, the day, in and out fields;
+    /// its status, Present where it has only an in time, the hours between), a day without one being a Saturday, an
+    /// office closed day (general/officecalendar) or Absent; with their present and absent days, and the month's
+    /// office days, people count, presents, closed days and Saturdays.
     /// </summary>
     private JsonNode? Monthly(Route route, Dictionary<string, string> values)
     {
@@ -193,18 +199,20 @@ public partial class Api
             var saturdays = dates.Where(d => NepDate.NepaliDate.Parse(d).DayOfWeek == DayOfWeek.Saturday).ToHashSet();
             var closed = store.Of("general/officecalendar").Where(c => Store.Text(Field(c, "isClosed")) == "true")
                 .Select(c => Store.Text(Field(c, "dateVS"))).Where(d => d is not null && dates.Contains(d) && !saturdays.Contains(d)).ToHashSet();
-            var kept = store.Of(route.Key).Where(r => Store.Text(Field(r, "attendDate"))?.StartsWith(prefix) == true).ToList();
-            var staffKey = route.Words[0];
+            var (peopleKey, idField, dayField, inField, outField) = (route.Words[0], route.Words[1], route.Words[2], route.Words[3], route.Words[4]);
+            var kept = store.Of(route.Key).Where(r => Store.Text(Field(r, dayField))?.StartsWith(prefix) == true).ToList();
             var attendances = new JsonArray();
-            foreach (var staff in store.Filter(store.Of(staffKey), staffKey, new Dictionary<string, string> { ["officeId"] = values.GetValueOrDefault("officeId") ?? "" }, out _))
+            var people = store.Filter(store.Of(peopleKey), peopleKey, values.Where(v => v.Key is not ("month" or "year")).ToDictionary(), out _);
+            foreach (var staff in people)
             {
                 var statuses = new JsonArray();
                 foreach (var date in dates)
                 {
-                    var row = kept.LastOrDefault(r => Store.Text(Field(r, "staffId")) == Store.Text(Field(staff, "staffId")) && Store.Text(Field(r, "attendDate")) == date);
+                    var row = kept.LastOrDefault(r => Store.Text(Field(r, idField)) == Store.Text(Field(staff, idField)) && Store.Text(Field(r, dayField)) == date);
                     var status = Store.Text(Field(row ?? [], "status")) is { } s ? int.TryParse(s, out var n) && n >= 0 && n < StatusNames.Length ? StatusNames[n] : s
+                        : row is not null && !Store.IsBlank(Store.Text(Field(row, inField))) ? "Present"
                         : saturdays.Contains(date) ? "Saturday" : closed.Contains(date) ? "Closed" : "Absent";
-                    var (inTime, outTime) = (Store.Text(Field(row ?? [], "officeIn")) ?? "", Store.Text(Field(row ?? [], "officeOut")) ?? "");
+                    var (inTime, outTime) = (Store.Text(Field(row ?? [], inField)) ?? "", Store.Text(Field(row ?? [], outField)) ?? "");
                     var hours = TimeSpan.TryParse(inTime, out var i) && TimeSpan.TryParse(outTime, out var o) && o > i ? Math.Round((o - i).TotalHours, 2) : 0;
                     statuses.Add(new JsonObject { ["status"] = status, ["inTime"] = inTime, ["outTime"] = outTime, ["totalHours"] = hours });
                 }

@@ -66,11 +66,12 @@ public partial class Api
             ["noOfStudents"] = StudentsOf(new() { ["yearId"] = Store.Text(Field(y, "ayearId")) ?? "" }, "yearId").Count,
         })]);
 
-    /// <summary>A class's fee heads and its students (of the section), each with its bill settings and scholarship.</summary>
+    /// <summary>A class's fee heads and its students (of the section) holding a scholarship or a discount, each with its bill settings and scholarship.</summary>
     private JsonObject ScholarshipDetail(Dictionary<string, string> q)
     {
         var heads = BillSettings(new(q) { ["studentId"] = "" }).OfType<JsonObject>().Select(r => (JsonNode)new JsonObject { ["incomeTypeId"] = r["incomeTypeId"]?.DeepClone(), ["accountName"] = r["accountName"]?.DeepClone() });
-        var students = StudentsOf(q, "yearId", "officeId", "classId", "sectionId").Select(s =>
+        var students = StudentsOf(q, "yearId", "officeId", "classId", "sectionId").Where(s => Num(Field(s, "scholarshipTypeId")) > 0
+            || BillSettings(new(q) { ["studentId"] = Store.Text(Field(s, "studentId")) ?? "" }).OfType<JsonObject>().Any(r => Num(r["discount"]) > 0 || Num(r["discountPercent"]) > 0)).Select(s =>
         {
             var row = StudentRow(s);
             var id = Store.Text(Field(s, "studentId"))!;

@@ -5,6 +5,9 @@ using CYRODEX.Client.Services.Auth;
 using CYRODEX.Client.Services.Search;
 using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Client.Services.Dashboard;
+using CYRODEX.Client.Services.HRM;
+using Allevik.Scoms.Shared.Services.UgcReport;
+using CYRODEX.Shared.Dtos.Scoms.UgcReport;
 using CYRODEX.Client.Services.Students;
 using CYRODEX.Shared.Accounting;
 using CYRODEX.Shared.Enum;
@@ -188,8 +191,52 @@ public class ApiComposeTests : IDisposable
         Assert.Equal(["Sita Parent"], (await new SearchClient(Http).GlobalSearchAsync("sit", 1, 1)).OfType<StaffSearchResponse>().Select(r => r.FullName));
         Assert.Contains(new DashboardClient(Http).ScomsDashboardAsync(1, 1).Result!, g => (g.Caption, g.Name, g.Nos) == ("Class Wise Count", "One", 1));
         Assert.Equal(1, await new DashboardClient(Http).GetTotalNoOfStudentsByYearAsync(1));
+        Assert.Empty((await new TransactionClient(Http).GetStudentScholarshipDetailsAsync(1, 1, 1, 1)).StudentWrappers);
+        await Http.PostAsJsonAsync("scomsbilling/api/1/Setup/submitsettings", new[] { new DtoForStudentAccountSetup { StudentId = 1, IncomeTypeId = 1, Applicable = true, Discount = 500 } });
         var scholarships = await new TransactionClient(Http).GetStudentScholarshipDetailsAsync(1, 1, 1, 1);
         Assert.Equal(["Tuition Fee", "Exam Fee"], scholarships.IncomeHeads.Select(h => h.AccountName));
         Assert.Equal(("Sita Parent", "1", 2), scholarships.StudentWrappers.Select(w => (w.Name, w.RollNo, w.StudentAccountSetups.Count)).Single());
+    }
+
+    [Fact]
+    public async Task StaffPunchedInAndAStudentPresentShowInTheRostersReportsAndTheMonth()
+    {
+        var staff = new EmployeeAttendanceClient(Http);
+        var roster = await staff.DailyAttendanceReportAsync(Today);
+        Assert.Equal([("Tara", 0), ("Asha", 0), ("Dipak", 0)], roster.Select(r => (r.FirstName, r.Id)));
+        // Employee Attendance Submission: Tara ticked present and punched in, the others absent.
+        roster.ForEach(r => (r.Status, r.OfficeIn, r.AttendDate) = (r.FirstName == "Tara" ? AttendanceStatusType.Present : AttendanceStatusType.Absent, r.FirstName == "Tara" ? "09:00:00" : null!, Today));
+        Assert.True((await staff.PunchInsAsync(roster)).IsSuccess);
+        Assert.Equal([("Tara", AttendanceStatusType.Present, "09:00:00"), ("Asha", AttendanceStatusType.Absent, null), ("Dipak", AttendanceStatusType.Absent, null)],
+            (await staff.GetAttendancesAsync(Today, Today, 1)).Select(r => (r.FirstName, r.Status, r.OfficeIn)));
+        Assert.All(await staff.DailyAttendanceReportAsync(Today), r => Assert.True(r.Id > 0));
+        var month = await staff.MonthlyAttendanceAsync((Months)NepaliDate.Now.Month, NepaliDate.Now.Year, 1);
+        Assert.Equal("Present", month.AttendanceReport.Attendances[0].AttendanceStatus[NepaliDate.Now.Day - 1].Status);
+
+        var students = new AttendanceClient(Http);
+        await students.StudentsInAttendance([new DtoForAttendance { StudentID = 1, BsDate = Today, Status = AttendanceStatusType.Present, InTime = "08:45", ClassId = 1, SectionId = 1 }]);
+        var matrix = await students.StudentAttendanceMatrixAsync(1, Today, 1);
+        Assert.Equal(("Sita Parent", AttendanceStatusType.Present, "08:45"), matrix.StudentInfoes!.Select(s => (s.StudentName, s.Status, s.InTime)).Single());
+        Assert.Equal((1, 0), matrix.Matrix!.Select(m => (m.TotalPresents, m.TotalAbsents)).Single());
+        var sita = (await students.MonthlyAttendanceAsync((Months)NepaliDate.Now.Month, NepaliDate.Now.Year, 1, 1, 0, 1, 1))!.AttendanceReport.Attendances.Single();
+        Assert.Equal(("Sita Parent", "Present", 1), (sita.FullName, sita.AttendanceStatus[NepaliDate.Now.Day - 1].Status, sita.PresentDays));
+    }
+
+    [Fact]
+    public async Task StaffRostersCarryWhatWasSavedForThemAndTheEnrollmentReportsCountThem()
+    {
+        await Http.PutAsJsonAsync("allevikhrm/api/1/Compensations/updatebasesalaries", new[] { new { StaffId = 1, BasicSalary = 30000 } });
+        var salaries = await Http.GetFromJsonAsync<JsonArray>("allevikhrm/api/1/Compensations/basesalaries");
+        Assert.Equal([("Tara Teacher", 30000m), ("Asha Admin", 0m), ("Dipak Driver", 0m)], salaries!.Select(s => ((string?)s!["displayName"], (decimal?)s["basicSalary"] ?? 0)));
+        await Http.PostAsJsonAsync("allevikhrm/api/1/StaffConfiguration/submitovertime", new[] { new { StaffId = 3, YearMonth = "2083/08", Hours = 6 } });
+        var overtime = await Http.GetFromJsonAsync<JsonArray>("allevikhrm/api/1/StaffConfiguration/getovertime?levelId=1&officeId=1&yearMonth=2083/08");
+        Assert.Equal(6, (int)overtime!.Single(o => (int)o!["staffId"]! == 3)!["hours"]!);
+        Assert.Empty((await Http.GetFromJsonAsync<JsonArray>("allevikhrm/api/1/StaffConfiguration/getovertime?levelId=1&officeId=1&yearMonth=2083/09"))!.Where(o => o!["hours"] is not null));
+
+        var enrollment = await new UgcReportClient(Http).GetStaffEnrollmentReportAsync(1, StaffSummaryType.GroupWise);
+        Assert.Equal(("Driver", "Driver", "Administration", 1), enrollment.Select(e => (e.GroupName, e.PositionName, e.StaffSummaries[0].Name, e.StaffSummaries[0].Nos)).Single(e => e.Item1 == "Driver"));
+        Assert.Equal(("One", "Female", 1L), (await new UgcReportClient(Http).GetStudentEnrollmentReportAsync(1, 1)).Select(e => (e.ClassName, e.StudentSummaries[0].Name, e.StudentSummaries[0].Nos)).Single());
+        Assert.Equal(["Sita"], (await Http.GetFromJsonAsync<JsonArray>("scomsinfo/api/1/StudentInfoes/todaybirthdaylist?yearId=1&officeId=1&fromDate=2083/05/01&toDate=2083/05/15"))!.Select(s => (string?)s!["firstName"]));
+        Assert.Equal(["Tara"], (await new EmployeeInfoClient(Http).EmployeesBirthdayAsync("2083/05/10", "2083/05/20"))!.Select(s => s.FirstName));
     }
 }

@@ -309,14 +309,17 @@ public class HrmScreenTests : SignedInScreenTest
     {
         await SignInAsAdminAsync();
         var api = Api.CreateClient();
-        await api.PostAsJsonAsync("allevikhrm/api/1/EmployeeInfo/submitemployeeinfo", new { staffId = 1, firstName = "Tara", lastName = "Teacher", displayName = "Tara Teacher", officeId = 1, dob = "2045/05/20" });
-        await api.PostAsJsonAsync("allevikhrm/api/1/EmployeeInfo/submitemployeeinfo", new { staffId = 2, firstName = "Asha", lastName = "Admin", displayName = "Asha Admin", officeId = 1, dob = "2050/05/03" });
+        // The screen opens on today's birthdays: Asha's falls today, Tara's the day before.
+        var (today, yesterday) = (NepDate.NepaliDate.Now.ToString()[4..], new NepDate.NepaliDate(DateTime.Today.AddDays(-1)).ToString()[4..]);
+        await api.PostAsJsonAsync("allevikhrm/api/1/EmployeeInfo/submitemployeeinfo", new { staffId = 1, firstName = "Tara", lastName = "Teacher", displayName = "Tara Teacher", officeId = 1, dob = "2045" + yesterday });
+        await api.PostAsJsonAsync("allevikhrm/api/1/EmployeeInfo/submitemployeeinfo", new { staffId = 2, firstName = "Asha", lastName = "Admin", displayName = "Asha Admin", officeId = 1, dob = "2050" + today });
 
         var screen = Open(typeof(StaffBirthdayComponent));
 
         screen.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith("GET /allevikhrm/api/1/EmployeeInfo/employeesbirthday?fromDate=")));
         Assert.Empty(Toasts.Errors);
-        Assert.InRange(screen.Markup.IndexOf("2050/05/03"), 0, screen.Markup.IndexOf("2045/05/20"));
+        screen.WaitForAssertion(() => Assert.Contains("2050" + today, screen.Markup));
+        Assert.DoesNotContain("2045" + yesterday, screen.Markup);
     }
 
     /// <summary>Answers arriving off the renderer's thread, as on a device: the staff list follows the job status

@@ -9,8 +9,19 @@ namespace Allevik.Api;
 /// </summary>
 public partial class Api(RouteTable routes, Store store)
 {
+    /// <summary>The files uploaded, by the path they are served under (files/{number}/{name}).</summary>
+    private readonly Dictionary<string, (byte[] Content, string Type)> files = [];
+
     public async Task HandleAsync(HttpContext ctx)
     {
+        if (ctx.Request.Method == "GET" && ctx.Request.Path.Value?.StartsWith("/files/") == true)
+        {
+            lock (files)
+                if (!files.TryGetValue(ctx.Request.Path.Value[1..], out var file)) ctx.Response.StatusCode = 404;
+                else (ctx.Response.ContentType, ctx.Response.ContentLength) = (file.Type, file.Content.Length);
+            if (ctx.Response.StatusCode != 404) await ctx.Response.Body.WriteAsync(files[ctx.Request.Path.Value[1..]].Content);
+            return;
+        }
         var values = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         var route = routes.Match(ctx.Request.Method, ctx.Request.Path.Value ?? "", values);
         if (route is null)
@@ -52,7 +63,7 @@ public partial class Api(RouteTable routes, Store store)
         await ctx.Response.WriteAsync(plain ? Store.Text(answer) ?? "" : answer?.ToJsonString() ?? "null");
     }
 
-    private static async Task<JsonNode?> ReadBodyAsync(HttpRequest request)
+    private async Task<JsonNode?> ReadBodyAsync(HttpRequest request)
     {
         if (request.HasFormContentType)
         {
@@ -62,7 +73,19 @@ public partial class Api(RouteTable routes, Store store)
             foreach (var (k, v) in form)
                 if (Parse(v.ToString()) is JsonObject part) foreach (var (n, x) in part) fields[n] = x?.DeepClone();
                 else fields[k] = v.ToString();
-            foreach (var file in form.Files) fields[file.Name] = file.FileName;
+            // A file is kept and served back: the item holds its name and the address it is served at.
+            foreach (var file in form.Files)
+            {
+                fields[file.Name] = file.FileName;
+                using var content = new MemoryStream();
+                await file.CopyToAsync(content);
+                lock (files)
+                {
+                    var path = $"files/{files.Count + 1}/{Uri.EscapeDataString(file.FileName)}";
+                    files[path] = (content.ToArray(), file.ContentType ?? "application/octet-stream");
+                    fields["fileUrl"] = $"{request.Scheme}://{request.Host}/{path}";
+                }
+            }
             return fields;
         }
         var text = await new StreamReader(request.Body).ReadToEndAsync();

@@ -63,6 +63,15 @@ public partial class Api
                 "studentenrollment" => StudentEnrollment(q),
                 "birthdays" => Birthdays(route, q),
                 "attendancematrix" => AttendanceMatrix(q),
+                "conversations" => ConversationsOf(q),
+                "messages" => ConversationMessages(q),
+                "chapters" => ChaptersOf(q),
+                "filelist" => FileList(q),
+                "gpsoverview" => GpsOverview(),
+                "parentswithstudents" => ParentsWithStudents(q),
+                "feerates" => ClassFeeRates(q),
+                "busstoprates" => BusStopRates(q),
+                "timetable" => Timetable(route, q),
                 _ => null,
             };
     }

@@ -118,4 +118,30 @@ public partial class Api
             })]),
         };
     }
+
+    private static readonly string[] DayNames = ["", "sun", "mon", "tue", "wed", "thu", "fri", "sat"];
+
+    /// <summary>
+    /// The timetable of the teacher subjects kept (of the class and section, or of a teacher): a row per period with,
+    /// for each day, the subjects taught then, named with their subject and teacher.
+    /// </summary>
+    private JsonArray Timetable(Route route, Dictionary<string, string> q)
+    {
+        var subjects = store.Filter(store.Of(route.Key), route.Key, new[] { "classId", "sectionId", "officeId", "staffId", "yearId" }.Where(q.ContainsKey).ToDictionary(f => f, f => q[f]), out _)
+            .Where(s => Num(Field(s, "periodId")) > 0 && Num(Field(s, "dayId")) is > 0 and < 8).ToList();
+        return new([.. subjects.GroupBy(s => (int)Num(Field(s, "periodId"))).OrderBy(g => g.Key).Select(g =>
+        {
+            var row = new JsonObject { ["period"] = $"Period {g.Key}", ["periodId"] = g.Key };
+            for (var day = 1; day < 8; day++)
+                row[DayNames[day]] = new JsonArray([.. g.Where(s => (int)Num(Field(s, "dayId")) == day).Select(s => (JsonNode)new JsonObject
+                {
+                    ["id"] = Field(s, "id")?.DeepClone(), ["subjectId"] = Field(s, "subjectId")?.DeepClone(), ["staffId"] = Field(s, "staffId")?.DeepClone(),
+                    ["fromTime"] = Store.Text(Field(s, "fromTime")), ["toTime"] = Store.Text(Field(s, "toTime")), ["dayId"] = day, ["periodId"] = g.Key,
+                    ["isClassTeacher"] = Field(s, "isClassTeacher")?.DeepClone() ?? false, ["parentCommunication"] = Field(s, "parentCommunication")?.DeepClone() ?? false,
+                    ["subjectName"] = Store.Text(Field(s, "subjectName")) ?? Store.Text(Field(store.Of("examination/subjects").FirstOrDefault(x => Store.Text(Field(x, "subjectId")) == Store.Text(Field(s, "subjectId"))) ?? [], "subjectName")),
+                    ["staffName"] = StaffName(Store.Text(Field(s, "staffId"))),
+                })]);
+            return (JsonNode)row;
+        })]);
+    }
 }

@@ -5,6 +5,7 @@ using CYRODEX.Client.Services.Auth;
 using CYRODEX.Client.Services.Search;
 using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Client.Services.Dashboard;
+using CYRODEX.Client.Services.Examination;
 using CYRODEX.Client.Services.HRM;
 using Allevik.Scoms.Shared.Services.UgcReport;
 using CYRODEX.Shared.Dtos.Scoms.UgcReport;
@@ -14,7 +15,13 @@ using CYRODEX.Shared.Enum;
 using CYRODEX.Shared.Scoms;
 using CYRODEX.Shared.Scoms.StudentTransaction;
 using CYRODEX.Shared.ScomsInventory;
+using Allevik.Scoms.Shared.Services;
+using Allevik.Scoms.Shared.Services.BusTracker;
+using Allevik.Scoms.Shared.Services.Conversation;
 using Allevik.Scoms.Shared.Services.Library;
+using CYRODEX.Client.Services.General;
+using CYRODEX.Shared.Conversation;
+using CYRODEX.Shared.GPS;
 using Allevik.Scoms.Shared.Services.Pos;
 using CYRODEX.Shared.Scoms.Library;
 using Microsoft.AspNetCore.Mvc.Testing;
@@ -238,5 +245,75 @@ public class ApiComposeTests : IDisposable
         Assert.Equal(("One", "Female", 1L), (await new UgcReportClient(Http).GetStudentEnrollmentReportAsync(1, 1)).Select(e => (e.ClassName, e.StudentSummaries[0].Name, e.StudentSummaries[0].Nos)).Single());
         Assert.Equal(["Sita"], (await Http.GetFromJsonAsync<JsonArray>("scomsinfo/api/1/StudentInfoes/todaybirthdaylist?yearId=1&officeId=1&fromDate=2083/05/01&toDate=2083/05/15"))!.Select(s => (string?)s!["firstName"]));
         Assert.Equal(["Tara"], (await new EmployeeInfoClient(Http).EmployeesBirthdayAsync("2083/05/10", "2083/05/20"))!.Select(s => s.FirstName));
+    }
+
+    [Fact]
+    public async Task AConversationOpenedCarriesItsMessagesABannerUploadedIsServedAndChaptersNest()
+    {
+        var conversations = new ConversationService(Http);
+        // The teacher (staff 1) writes to Sita's father about her.
+        var opened = await conversations.SubmitConversationAsync(new DtoForConversation { SenderId = 1, SenderType = UserType.Staff, ReceiverId = 1, ReceiverType = UserType.Parent, ReferenceId = 1 });
+        Assert.True((await conversations.SubmitMessageAsync(new DtoForMessage { ConversationId = opened.Id, MsgSenderId = 1, MsgSenderType = UserType.Staff, Content = "Sita did well", SentAt = DateTime.UtcNow })).IsSuccess);
+        var mine = Assert.Single(await conversations.GetConversationsAsync(1, UserType.Parent, ConversationStatus.Active));
+        Assert.Equal(("Tara Teacher", "Sita Parent", "Sita did well", 1), (mine.Name, mine.ReferenceName, mine.LastContent, mine.ConversationMessages.TotalRows));
+        Assert.Equal("Tara Teacher", Assert.Single((await conversations.GetMessagesByConversationIdAsync(opened.Id, 1, UserType.Parent, 0, 20)).Messages).MsgSenderName);
+        Assert.Empty(await conversations.GetConversationsAsync(2, UserType.Staff, ConversationStatus.Active));
+
+        // Banner Setup's upload: the file beside its request.
+        var form = new MultipartFormDataContent { { new ByteArrayContent([1, 2, 3]), "\"files\"", "banner.png" },
+            { new StringContent(System.Text.Json.JsonSerializer.Serialize(new DtoForFileUpload { RequestFor = FileRequestFor.Banner, Value = "b1" })), "uploadRequest" } };
+        Assert.True((await new StorageClient(Http).UploadFileAsync(form)).IsSuccess);
+        var banner = Assert.Single(await new StorageClient(Http).FetchFilesAsync("Banner"));
+        Assert.Equal([1, 2, 3], await Http.GetByteArrayAsync(banner));
+        Assert.Empty(await new StorageClient(Http).FetchFilesAsync("Logo"));
+
+        var documents = new DocumentClient(Http);
+        var chapter = Guid.NewGuid();
+        await documents.SubmitDocumentChapterAsync(new Allevik.Scoms.Shared.Dtos.DocumentChapterDto { Id = chapter, ChapterName = "Nouns", ClassId = 1, IsLms = true });
+        await documents.SubmitDocumentChapterAsync(new Allevik.Scoms.Shared.Dtos.DocumentChapterDto { Id = Guid.NewGuid(), ParentChapterId = chapter, ChapterName = "Proper nouns", ClassId = 1, IsLms = true });
+        var lms = await documents.GetDocumentChaptersByClassAsync(1, true);
+        Assert.Equal(["Nouns", "English: Alphabet"], lms.Select(c => c.ChapterName));
+        Assert.Equal("Proper nouns", lms[0].Chapter.Single().ChapterName);
+
+        await Http.PostAsJsonAsync("bustracker/api/1/GpsDevice/submitgpsdevice", new GpsDeviceDto { DeviceId = "G1", DeviceName = "Bus 1", Date = Today, Speed = "40" });
+        await Http.PostAsJsonAsync("bustracker/api/1/GpsDevice/submitgpsdevice", new GpsDeviceDto { DeviceId = "G2", DeviceName = "Bus 2" });
+        var gps = await new BusTrackerService(Http).GetGpsOverviewAsync();
+        Assert.Equal((1, 1, 1, 0), (gps!.ActiveDevices, gps.InActiveDevices, gps.RunningDevices, gps.StoppedDevices));
+    }
+
+    [Fact]
+    public async Task ParentsAreListedPerStudentBusStopsWithTheirRatesAndStudentDetailsUpdateTheirStudent()
+    {
+        var parents = await new ParentClient(Http).GetParentsWithStudentsAsync(1, 1, 1, 1);
+        Assert.Equal(("Sita Parent", "9800000003", "9800000005", PrimaryContact.Father), parents!.Select(p => (p.StudentName, p.FatherMobileNo, p.MotherMobileNo, p.PrimaryContact)).Single());
+
+        await Http.PostAsJsonAsync("general/api/1/BusStop/submitbusstop", new { BusStopID = 0, BusStopName = "Main Gate" });
+        var billing = new BillingClient(Http);
+        var stop = Assert.Single((await billing.GetBusStopsRateAsync(1, 1))!);
+        Assert.Equal(("Main Gate", 0m), (stop.Heading, stop.Rate));
+        stop.Rate = 1200;
+        await billing.SubmitFeeRateAsync([stop]);
+        Assert.Equal(1200m, Assert.Single((await billing.GetBusStopsRateAsync(1, 1))!).Rate);
+        Assert.Equal(["Tuition Fee", "Exam Fee"], (await billing.GetFeeRatesAsync(1, 1, 1, 1, 1))!.Select(r => r.Heading));
+
+        var students = new StudentInfoesClient(Http);
+        await students.UpdateStudentsDetailAsync([new DtoForStudentDetail { StudentId = 1, ClassId = 1, SectionId = 1, RegNo = "R-7", SymbolNo = "S-1" }]);
+        var sita = Assert.Single((await Http.GetFromJsonAsync<JsonArray>("scomsinfo/api/1/StudentInfoes/studentinfolist"))!);
+        Assert.Equal(("Sita", "R-7"), ((string?)sita!["firstName"], (string?)sita["regNo"]));
+    }
+
+    [Fact]
+    public async Task TeacherSubjectsSavedMakeTheTimetableAndThePayrollOffersItsAccounts()
+    {
+        await new ClassSubjectService(Http).SubmitTeacherSubjectsAsync(new DtoForTeacherSubject
+            { SubjectId = 1, StaffId = 1, ClassId = 1, SectionId = 1, OfficeId = 1, YearId = 1, DayId = Days.Monday, PeriodId = ClassPeriods.Period2, FromTime = "10:00 AM", ToTime = "10:45 AM" });
+
+        var assignments = new CYRODEX.Client.Services.HRM.AssignmentClient(Http);
+        var period = Assert.Single(await assignments.GetTeacherScheduleAsync(1, 1, 1, 1));
+        Assert.Equal(("Period 2", "English", "Tara Teacher"), (period.Period, period.Mon.Single().SubjectName, period.Mon.Single().StaffName));
+        Assert.Empty(period.Sun);
+        Assert.Equal("10:00 AM", Assert.Single(await assignments.GetTeacherScheduleAsync(1, 1, 0)).Mon.Single().FromTime);
+
+        Assert.Equal(["Dearness Allowance", "Transport Allowance"], (await new SalarySetUpClient(Http).GetFundAllowAcListAsync()).Where(a => a.Type == "A").Select(a => a.Name));
     }
 }

@@ -101,4 +101,21 @@ public class ApiSeedTests : IDisposable
         var master = (await templates.GetTemplateDesignListAsync(1)).Single(m => m.TemplateType == (short)(int)type && m.IsDefault);
         Assert.NotEmpty(await templates.GetTemplateDetailByMasterIdAsync(master.MasterId));
     }
+
+    [Fact]
+    public async Task StaffGroupsOfficesTaxSlabsPayrollAccountsAndTheSmsTokenAreSetUpAndMenusCarryTheSubmitActions()
+    {
+        var staff = await new CYRODEX.Client.Services.HRM.EmployeeInfoClient(Http).EmployeeInfoesAsync(1);
+        Assert.Equal(["Tara"], staff.Where(s => s.GroupId == 2).Select(s => s.FirstName));
+        Assert.Equal("Main Campus", Assert.Single(await new UserOfficeClient(Http).GetUserOfficesAsync(1)).OfficeName);
+        Assert.Equal(6, (await new CYRODEX.Client.Services.HRM.StaffConfigurationClient(Http).GetIncomeTaxLimitListAsync(1)).Count(t => t.FYearId == 2));
+        Assert.Equal(["F", "F", "A", "A"], (await new CYRODEX.Client.Services.HRM.SalarySetUpClient(Http).GetFundAllowAcListAsync()).Select(a => a.Type));
+        Assert.Equal("allevik-demo-sms-token", (string?)(await Http.GetFromJsonAsync<System.Text.Json.Nodes.JsonObject>("authorization/api/1/client/clientinfo"))!["smsToken"]);
+
+        var admin = await SignInAsync("admin", "Admin@123");
+        var subMenus = (await new CYRODEX.Client.Services.Auth.PermissionClient(Http).GetUserPermissionsAsync(admin.UserId!, "", Guid.Empty))
+            .SelectMany(a => a.ApplicationMenus).SelectMany(m => m.ApplicationSubMenus).ToList();
+        foreach (var (key, function) in new[] { ("subjectSelection", "SubmitStudentSubjectAsync"), ("evaluationClassSetup", "OnEvaluationSubmit"), ("marksDerivation", "UpdateMarksDerivationAsync") })
+            Assert.Contains(subMenus.Single(s => s.Key == key).Actions, a => a.Function == function);
+    }
 }

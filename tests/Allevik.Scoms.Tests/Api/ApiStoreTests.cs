@@ -34,8 +34,6 @@ public class ApiStoreTests : IDisposable
     /// </summary>
     private static readonly string[] AwaitingComposition =
     [
-        // #29: the teacher's timetable from the teacher subjects
-        "GET allevikhrm/api/1/assignment/teacherchedule", "GET allevikhrm/api/1/assignment/teacherschedule",
         // #25: the staff hierarchy from the employees
         "GET allevikhrm/api/1/Manager/employeehierarchy", "GET allevikhrm/api/1/Manager/employeeswithmanager", "GET allevikhrm/api/1/Manager/employeewithmanager",
         "GET allevikhrm/api/1/Manager/headofmanager", "GET allevikhrm/api/1/Manager/managerprofile",

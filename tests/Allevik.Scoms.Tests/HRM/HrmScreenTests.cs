@@ -137,7 +137,8 @@ public class HrmScreenTests : SignedInScreenTest
         Assert.Contains(overview, o => o.Caption == "Department Wise Count" && o.Name == "Academics" && o.Nos == 2);
         Assert.Contains(overview, o => o.Caption == "Department Wise Count" && o.Name == "Administration" && o.Nos == 2);
         Assert.Contains(overview, o => o.Caption == "Position Wise Count" && o.Name == "Teacher" && o.Nos == 2);
-        Assert.Equal(6, overview.Count);
+        Assert.Contains(overview, o => o.Caption == "Group Wise Count" && o.Name == "Teacher" && o.Nos == 1);
+        Assert.Equal(8, overview.Count);
     }
 
     [Fact]

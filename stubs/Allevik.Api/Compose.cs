@@ -72,6 +72,17 @@ public partial class Api
                 "feerates" => ClassFeeRates(q),
                 "busstoprates" => BusStopRates(q),
                 "timetable" => Timetable(route, q),
+                "subjectsbymarkentry" => SubjectsByMarkEntry(q),
+                "deletebyfields" => DeleteByFields(route, q),
+                "examroutines" => ExamRoutines(q),
+                "admitcards" => AdmitCards(q),
+                "symbolnumbers" => SymbolNumbers(q),
+                "studentselection" => StudentSelection(q),
+                "processmarks" => ProcessMarks(route, body as JsonObject ?? []),
+                "studentevaluation" => StudentEvaluation(q),
+                "shortevaluation" => ShortEvaluation(q),
+                "evaluationoverview" => EvaluationOverview(q),
+                "publish" => MarkResults(route, body as JsonObject ?? [], route.Words[1]),
                 _ => null,
             };
     }

@@ -316,4 +316,60 @@ public class ApiComposeTests : IDisposable
 
         Assert.Equal(["Dearness Allowance", "Transport Allowance"], (await new SalarySetUpClient(Http).GetFundAllowAcListAsync()).Where(a => a.Type == "A").Select(a => a.Name));
     }
+
+    [Fact]
+    public async Task SitasEnglishMarksProcessedMakeHerResultGradeSheetAndTheOverview()
+    {
+        var marks = new MarkProcessingClient(Http);
+        await marks.SubmitMarkAsync(new DtoForStudentMarkEntry { ClassId = 1, SectionId = 1, SubjectId = 1, ExamTypeId = 2, TheoryFm = 75, TheoryPm = 30, PracticalFm = 25, PracticalPm = 10,
+            StudentsMarks = [new() { StudentId = 1, TheoryMark = 60, PracticalMark = 20 }] });
+        Assert.True((await marks.MarkProcessingAsync(new DtoForMarkProcessing { OfficeId = 1, ClassId = 1, SectionId = 1, ExamTypeId = 2, AyearId = 1 })).IsSuccess);
+
+        var evaluations = new EvaluationService(Http);
+        var result = Assert.Single(await evaluations.GetEvaluationDashAsync(1, 1, 2, 1, 1));
+        Assert.Equal(("Sita Parent", 80m, 80m, 3.6m, "Pass", 1), (result.StudentName, result.TotalMarks, result.Percentage, result.AGpa, result.Result, result.RankClass));
+        Assert.Equal(RequestStatus.Completed, Assert.Single(await marks.MarkProcessingRequestsAsync(1, 1, 2)).RequestStatus);
+        var sheet = JsonNode.Parse(System.Text.Json.JsonSerializer.Serialize(await evaluations.GetStudentEvaluationAsync(2, 1, 1, 1, 1, true, result.MasterId)))![0]!["ResultData"]!.GetValue<string>();
+        var english = JsonNode.Parse(sheet)!["data"]![0]!["DetailData"]![0]!;
+        Assert.Equal(("English", 60m, 20m, "A"), ((string?)english["SubjectName"], (decimal)english["Th_1"]!, (decimal)english["Pr_1"]!, (string?)english["TG"]));
+
+        var overview = await new CYRODEX.Client.Interface.Students.OverviewClient(Http).GetOverviewAsync(1, 1, 2, 1);
+        Assert.Contains(overview.AcademicReports, r => (r.Type, r.Remarks, r.Nos) == ("Pass-Fail Ratio", "Pass", 1));
+        Assert.Contains(overview.AcademicReports, r => (r.Type, r.SubjectName, r.Remarks, r.Nos) == ("Grade", "English", "A", 1));
+        await new PublishedClient(Http).PublishResultAsync(new DtoForResultPublish { YearId = 1, OfficeId = 1, ClassId = 1, ExamTypeId = 2, MasterIds = [result.MasterId], IsPublished = true });
+        Assert.True(Assert.Single(await evaluations.GetEvaluationDashAsync(1, 1, 2, 1, 1)).IsPublished);
+    }
+
+    [Fact]
+    public async Task ClassSubjectsMakeTheRoutineMarkEntryAndAdmitCardsAndStudentsGetSymbolNumbersAndOptionalSubjects()
+    {
+        var classSubjects = new ClassSubjectService(Http);
+        await classSubjects.SubmitClassSubjectAsync(new DtoForClassSubject { SubjectId = 1, ClassId = 1, YearId = 1, OfficeId = 1, TheoryFm = 80, TheoryPm = 32, PracticalFm = 20, PracticalPm = 8 });
+        await classSubjects.SubmitClassSubjectAsync(new DtoForClassSubject { SubjectId = 3, ClassId = 1, YearId = 1, OfficeId = 1, TheoryFm = 100, TheoryPm = 40 });
+        Assert.Equal(["English", "Science"], (await classSubjects.ClassSubjectsAsync(1, 1)).Select(c => c.SubjectName));
+        Assert.Equal([(80f, 20f), (100f, 0f)], (await new SubjectService(Http).SubjectsForMarkEntryAsync(1, 2, 1)).Select(s => (s.TheoryFm, s.PracticalFm)));
+        Assert.True((await classSubjects.DeleteClassSubjectAsync(1, 3, 1, 1, 0))!.IsSuccess);
+        Assert.Equal(["English"], (await classSubjects.ClassSubjectsAsync(1, 1)).Select(c => c.SubjectName));
+
+        var routines = new ExamRoutineService(Http);
+        var routine = Assert.Single(await routines.ExamRoutineListAsync(1, 1, 2, 1));
+        routine.BsDate = "2084/01/05";
+        await routines.SubmitRuotineAsync([routine]);
+        Assert.Equal("2084/01/05", Assert.Single(await routines.ExamRoutineListAsync(1, 1, 2, 1)).BsDate);
+
+        var symbols = new SymbolNoClient(Http);
+        var sita = Assert.Single((await symbols.GetSymbolNoAsync(1, 1, 2, 1, 1))!);
+        sita.SymbolNo = "FE-001";
+        await symbols.SubmitSymbolNoAsync([sita]);
+        Assert.Equal(("Sita Parent", "FE-001"), (await symbols.GetSymbolNoAsync(1, 1, 2, 1, 1))!.Select(s => (s.FullName, s.SymbolNo)).Single());
+        Assert.Equal(("Sita Parent", "English", "2084/01/05", "FE-001"), (await routines.AdmitCardsAsync(1, 1, 2, 1, 1)).Select(a => (a.StudentName, a.SubjectName, a.BsDate, a.SymbolNo)).Single());
+
+        var selections = new SubjectSelectionClient(Http);
+        var selection = (await selections.GetStudentSubjectAsync(1, 1, 1, 3))!;
+        Assert.False(Assert.Single(selection.StudentsInfo!).IsOptional);
+        selection.StudentsInfo![0].IsOptional = true;
+        await selections.SubmitSubjectSelectionAsync(selection);
+        Assert.True(Assert.Single((await selections.GetStudentSubjectAsync(1, 1, 1, 3))!.StudentsInfo!).IsOptional);
+        Assert.Equal("Science", Assert.Single(Assert.Single((await selections.GetStudentSubjectAsync(1, 1, 1, 2))!.StudentsInfo!).ExistingOptionalSubjects!).SubjectName);
+    }
 }

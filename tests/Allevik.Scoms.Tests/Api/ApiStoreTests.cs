@@ -39,8 +39,6 @@ public class ApiStoreTests : IDisposable
         "GET allevikhrm/api/1/Manager/headofmanager", "GET allevikhrm/api/1/Manager/managerprofile",
         // #25: a staff member's Zoom authorization from the staff's Zoom app
         "GET communication/api/1/zoom/connectzoomaccount", "GET communication/api/1/zoom/gettoken",
-        // #29: the evaluation overview from the processed results
-        "GET examination/api/1/Overview/overview",
         // #25: the collection history (no screen reads it; its request and answer hold no fields)
         "POST scomsinfo/api/1/Dashboards/collectionhistorymatrix",
     ];

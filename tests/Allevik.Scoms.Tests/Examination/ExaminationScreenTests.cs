@@ -264,8 +264,9 @@ public class ExaminationScreenTests : SignedInScreenTest
     public async Task SymbolNumbersRunOnFromTheStartWithTheirChLetter()
     {
         await SignInAsync("admin", "Admin@123");
-        await Api.CreateClient().PostAsJsonAsync("examination/api/1/SymbolNo/submitsymbolno",
-            new[] { new { StudentId = 1, FullName = "Asha" }, new { StudentId = 2, FullName = "Bikash" } });
+        // The symbol numbers are listed for the class's students: the seeded Sita and Bikash.
+        await Api.CreateClient().PostAsJsonAsync("scomsinfo/api/1/studentinfoes/insert",
+            new { StudentInfoes = new { FirstName = "Bikash", LastName = "Rai", OfficeId = 1 }, StudentDetails = new { ClassId = 1, SectionId = 1, AYearId = 1, RollNo = 2 } });
         var cut = await OpenAsync(typeof(SymbolNoComponent));
         cut.WaitForAssertion(() => Assert.Contains("Bikash", cut.Markup));
 
@@ -278,7 +279,7 @@ public class ExaminationScreenTests : SignedInScreenTest
         cut.FindAll("button").Single(b => b.TextContent.Trim() == "Generate").Click();
 
         var rows = cut.FindAll("tbody tr").Select(r => r.TextContent).ToList();
-        Assert.Contains(rows, r => r.Contains("Asha") && r.Contains('P'));
+        Assert.Contains(rows, r => r.Contains("Sita") && r.Contains('P'));
         Assert.Contains(rows, r => r.Contains("Bikash") && r.Contains('Q'));
         Assert.Equal(["20810026", "20810027"], cut.FindAll("tbody input:not([type=number])").Select(i => i.GetAttribute("value")).Where(v => v?.StartsWith("2081") == true));
     }

@@ -83,6 +83,8 @@ public partial class Api
                 "shortevaluation" => ShortEvaluation(q),
                 "evaluationoverview" => EvaluationOverview(q),
                 "publish" => MarkResults(route, body as JsonObject ?? [], route.Words[1]),
+                "leaverequests" => LeaveRequestRows(q),
+                "applicableleaves" => ApplicableLeaves(q),
                 _ => null,
             };
     }

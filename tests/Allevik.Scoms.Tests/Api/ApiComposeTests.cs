@@ -372,4 +372,29 @@ public class ApiComposeTests : IDisposable
         Assert.True(Assert.Single((await selections.GetStudentSubjectAsync(1, 1, 1, 3))!.StudentsInfo!).IsOptional);
         Assert.Equal("Science", Assert.Single(Assert.Single((await selections.GetStudentSubjectAsync(1, 1, 1, 2))!.StudentsInfo!).ExistingOptionalSubjects!).SubjectName);
     }
+
+    [Fact]
+    public async Task ALeaveRequestedGoesToTheOfficesApproverAndLeavesTheBalanceOfTheConfiguredDays()
+    {
+        await Http.PostAsJsonAsync("general/api/1/LeaveConfigurations/submit", new { typeId = 2, leaveDays = 10, yearId = 1, officeId = 1, isActive = true });
+        var leaves = new LeaveRequestClient(Http);
+        await leaves.SubmitLeaveRequestAsync(new CYRODEX.Shared.HRM.Leave.DtoForLeaveRequest { RequesterId = 1, Requester = RequesterType.Staff, LeaveTypeId = 2, FromDate = "2083/09/01", ToDate = "2083/09/03", RequestStatus = LeaveStatus.Pending });
+
+        // The teacher's own request and the seeded one, both awaiting the office's approver (Asha, staff 2).
+        var pending = await leaves.GetLeaveRequestsByApproverAsync(2);
+        Assert.Equal(2, pending.Count);
+        Assert.All(pending, r => Assert.Equal(("Casual Leave", "Tara Teacher"), (r.LeaveType, r.RequesterName)));
+        Assert.Empty(await leaves.GetLeaveRequestsByApproverAsync(1));
+        Assert.Equal(2, (await leaves.GetLeaveRequestsByStatusAsync(LeaveStatus.Pending)).Count);
+        Assert.Equal(("Casual Leave", 10, 5, 5), (await leaves.GetApplicableLeavesAsync(1, RequesterType.Staff)).Select(l => (l.LeaveType, l.ApplicableDays, l.UsedDays, l.Balance)).Single());
+
+        var mine = (await leaves.GetLeaveRequestsByRequesterAsync(1, RequesterType.Staff)).Single();
+        mine.RequestStatus = LeaveStatus.Approved;
+        await leaves.RequestStatusUpdateAsync(mine);
+        Assert.Single(await leaves.GetLeaveRequestsByStatusAsync(LeaveStatus.Approved));
+
+        var auth = new AuthService(Http, null!, null!, null!);
+        Assert.True((await auth.AddUserRolesAsync(new DtoForUserRoles { UserName = "9800000002", UserRoles = [RolesOfUser.Principal] })).IsSuccessStatusCode);
+        Assert.Contains("Principal", (await Http.GetFromJsonAsync<List<string>>("authorization/api/1/Account/userroles?userName=teacher"))!);
+    }
 }

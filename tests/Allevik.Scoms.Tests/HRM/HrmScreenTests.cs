@@ -243,15 +243,15 @@ public class HrmScreenTests : SignedInScreenTest
     public async Task LeaveAppliedForMoreDaysThanTheBalanceIsFlagged()
     {
         await SignInAsAdminAsync();
-        await Api.CreateClient().PostAsJsonAsync("general/api/1/LeaveRequest/submitleaverequest",
-            new { id = 9, typeId = 3, leaveType = "Sick Leave", balance = 2, userId = 2, requesterType = "Employee" });
+        // Two days of sick leave (leave type 1) configured for the office's staff this year.
+        await Api.CreateClient().PostAsJsonAsync("general/api/1/LeaveConfigurations/submit", new { typeId = 1, leaveDays = 2, yearId = 1, officeId = 1 });
         var screen = Open(typeof(EmployeeLeaveRecordsComponent), new() { ["EmployeeId"] = 2 });
         screen.WaitForAssertion(() => Assert.Contains("Sick Leave", screen.Markup));
 
         screen.FindComponents<ScomsButton>()[0].Find("button").Click();
         // The date pickers open on the request's dates (today), not on the text of their names.
         Assert.All(screen.FindComponents<DatePickerComponent>(), d => Assert.Equal(NepDate.NepaliDate.Now.ToString(), d.Instance.SelectedDate));
-        await screen.InvokeAsync(() => screen.FindComponent<ScomsDropdownList<int, CYRODEX.Shared.HRM.Leave.DtoForApplicableLeaves>>().Instance.SelectedValueChanged.InvokeAsync(3));
+        await screen.InvokeAsync(() => screen.FindComponent<ScomsDropdownList<int, CYRODEX.Shared.HRM.Leave.DtoForApplicableLeaves>>().Instance.SelectedValueChanged.InvokeAsync(1));
         // From today to the day after tomorrow: three days against a balance of two.
         await screen.InvokeAsync(() => screen.FindComponents<DatePickerComponent>()[1].Instance.OnSelect.InvokeAsync(NepDate.NepaliDate.Now.AddDays(2).ToString()));
         screen.Find("textarea").Input("Fever");

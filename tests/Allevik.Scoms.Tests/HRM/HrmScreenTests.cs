@@ -356,7 +356,7 @@ public class HrmScreenTests : SignedInScreenTest
         var screen = Open(typeof(EmployeesComponent), new() { ["ShowStaticActions"] = true, ["PageSize"] = 10 });
         screen.WaitForAssertion(() => Assert.Contains("Asha", screen.Markup));
         Click(screen, "Add Staff");
-        var phone = screen.FindComponent<ScomsMaskTextBox>().Instance;
+        var phone = screen.WaitForComponent<ScomsMaskTextBox>().Instance;
         await screen.InvokeAsync(() => phone.ValueChanged.InvokeAsync("9800000002"));
         await screen.InvokeAsync(() => phone.OnInput.InvokeAsync("9800000002"));
         await screen.InvokeAsync(() => phone.OnKeyDown.InvokeAsync(new KeyboardEventArgs { Key = "Enter" }));

@@ -85,6 +85,13 @@ public partial class Api
                 "publish" => MarkResults(route, body as JsonObject ?? [], route.Words[1]),
                 "leaverequests" => LeaveRequestRows(q),
                 "applicableleaves" => ApplicableLeaves(q),
+                "addresses" => Addresses(q),
+                "keepentrance" => KeepEntrance(route, body as JsonObject ?? []),
+                "entranceforms" => EntranceForms(q),
+                "entrance" => EntranceOf(q),
+                "approveentrance" => ApproveEntrance(q),
+                "entranceoverview" => EntranceOverview(q),
+                "applicantforms" => EntranceFormsOfApplicant(q),
                 _ => null,
             };
     }

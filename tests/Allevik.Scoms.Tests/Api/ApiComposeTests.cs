@@ -7,6 +7,8 @@ using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Client.Services.Dashboard;
 using CYRODEX.Client.Services.Examination;
 using CYRODEX.Client.Services.HRM;
+using CYRODEX.Client.Services.OnBoarding;
+using CYRODEX.Shared.Scoms.StudentEntrance;
 using Allevik.Scoms.Shared.Services.UgcReport;
 using CYRODEX.Shared.Dtos.Scoms.UgcReport;
 using CYRODEX.Client.Services.Students;
@@ -396,5 +398,25 @@ public class ApiComposeTests : IDisposable
         var auth = new AuthService(Http, null!, null!, null!);
         Assert.True((await auth.AddUserRolesAsync(new DtoForUserRoles { UserName = "9800000002", UserRoles = [RolesOfUser.Principal] })).IsSuccessStatusCode);
         Assert.Contains("Principal", (await Http.GetFromJsonAsync<List<string>>("authorization/api/1/Account/userroles?userName=teacher"))!);
+    }
+
+    [Fact]
+    public async Task AnApplicantsFormIsNumberedFoundByItsNumberAndBirthdayAdmittedAndCounted()
+    {
+        var address = Assert.Single((await Http.GetFromJsonAsync<JsonArray>("general/api/1/Address/GetAddress?searchText=lalitpur"))!)!;
+        var onboarding = new StudentOnBoardingClient(Http);
+        var saved = await onboarding.CreateEntranceFormAsync(new DtoForStudentEntranceForm { FirstName = "Anu", LastName = "Shah", Dob = "2075/02/10", ContactNo = "9811111111",
+            ClassId = 1, InstitutionId = 1, AYearId = 1, VdcId = (short)(int)address["vdcId"]!, DistrictId = 25, ZoneId = 3 });
+
+        var form = await onboarding.GetEntranceFormAsync(saved.Id);
+        Assert.Equal((saved.Id, 1, Today, "One", "Shree Janata Secondary School", "Lalitpur"), (form.StudentId, form.FormNo, form.AdmDate, form.ClassName, form.InstitutionName, form.DistrictName));
+        var found = await new AuthService(Http, null!, null!, null!).StudentsProfileByTenantAsync("9811111111", "2075/02/10");
+        Assert.Equal("Shree Janata Secondary School", Assert.Single(found.StudentEntranceForms).Institution.Name);
+
+        await onboarding.UpdateIsApprovedAsync(saved.Id, 3);
+        Assert.Empty(await onboarding.GetEntranceFormsAsync(1, EntranceFormFilterBy.Student));
+        var overview = await onboarding.GetEntranceOverviewAsync(1);
+        Assert.Equal((1, 1, 0), (overview.TotalRequest, overview.Admitted, overview.Pending));
+        Assert.Equal("Shree Janata Secondary School", Assert.Single(overview.InstitutionWiseEntranceOverviews).InstitutionName);
     }
 }

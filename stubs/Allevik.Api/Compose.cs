@@ -92,6 +92,7 @@ public partial class Api
                 "approveentrance" => ApproveEntrance(q),
                 "entranceoverview" => EntranceOverview(q),
                 "applicantforms" => EntranceFormsOfApplicant(q),
+                "zoomauthorization" => ZoomAuthorization(q),
                 _ => null,
             };
     }

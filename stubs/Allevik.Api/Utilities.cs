@@ -140,4 +140,10 @@ public partial class Api
                 ["yearId"] = int.TryParse(q.GetValueOrDefault("yearId"), out var y) ? y : 0, ["officeId"] = Field(stop, "officeId")?.DeepClone() ?? 0,
             };
         })]);
+
+    /// <summary>The address at which the staff member authorizes its Zoom app (the app's client id and redirect address), empty without an app.</summary>
+    private JsonNode ZoomAuthorization(Dictionary<string, string> q) =>
+        store.Of("communication/zoom/zoomapp").LastOrDefault(a => Store.Text(Field(a, "staffId")) == q.GetValueOrDefault("staffId")) is { } app
+            ? $"https://zoom.us/oauth/authorize?response_type=code&client_id={Uri.EscapeDataString(Store.Text(Field(app, "clientId")) ?? "")}&redirect_uri={Uri.EscapeDataString(Store.Text(Field(app, "redirectUri")) ?? "")}"
+            : "";
 }

@@ -281,6 +281,9 @@ public class ApiComposeTests : IDisposable
         await Http.PostAsJsonAsync("bustracker/api/1/GpsDevice/submitgpsdevice", new GpsDeviceDto { DeviceId = "G2", DeviceName = "Bus 2" });
         var gps = await new BusTrackerService(Http).GetGpsOverviewAsync();
         Assert.Equal((1, 1, 1, 0), (gps!.ActiveDevices, gps.InActiveDevices, gps.RunningDevices, gps.StoppedDevices));
+
+        await new Allevik.Scoms.Shared.Services.Meeting.ZoomAppService(Http).SubmitZoomAppAsync(new CYRODEX.Shared.Meeting.DtoForZoomApp { StaffId = 1, AppName = "Class", ClientId = "abc", RedirectUri = "http://localhost/meetings" });
+        Assert.Contains("client_id=abc&redirect_uri=http%3A%2F%2Flocalhost%2Fmeetings", await new Allevik.Scoms.Shared.Services.Meeting.TokenService(Http).ConnectZoomAccountAsync(1));
     }
 
     [Fact]

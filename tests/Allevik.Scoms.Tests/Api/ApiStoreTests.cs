@@ -34,11 +34,11 @@ public class ApiStoreTests : IDisposable
     /// </summary>
     private static readonly string[] AwaitingComposition =
     [
-        // #25: the staff hierarchy from the employees
+        // #25: the staff hierarchy (no screen reads it; its answers hold no fields)
         "GET allevikhrm/api/1/Manager/employeehierarchy", "GET allevikhrm/api/1/Manager/employeeswithmanager", "GET allevikhrm/api/1/Manager/employeewithmanager",
         "GET allevikhrm/api/1/Manager/headofmanager", "GET allevikhrm/api/1/Manager/managerprofile",
-        // #25: a staff member's Zoom authorization from the staff's Zoom app
-        "GET communication/api/1/zoom/connectzoomaccount", "GET communication/api/1/zoom/gettoken",
+        // #25: a staff member's Zoom tokens: exchanging the authorization code needs Zoom's own OAuth server
+        "GET communication/api/1/zoom/gettoken",
         // #25: the collection history (no screen reads it; its request and answer hold no fields)
         "POST scomsinfo/api/1/Dashboards/collectionhistorymatrix",
     ];

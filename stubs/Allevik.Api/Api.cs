@@ -9,8 +9,19 @@ namespace Allevik.Api;
 /// </summary>
 public partial class Api(RouteTable routes, Store store)
 {
+    /// <summary>The files uploaded, by the path they are served under (files/{number}/{name}).</summary>
+    private readonly Dictionary<string, (byte[] Content, string Type)> files = [];
+
     public async Task HandleAsync(HttpContext ctx)
     {
+        if (ctx.Request.Method == "GET" && ctx.Request.Path.Value?.StartsWith("/files/") == true)
+        {
+            lock (files)
+                if (!files.TryGetValue(ctx.Request.Path.Value[1..], out var file)) ctx.Response.StatusCode = 404;
+                else (ctx.Response.ContentType, ctx.Response.ContentLength) = (file.Type, file.Content.Length);
+            if (ctx.Response.StatusCode != 404) await ctx.Response.Body.WriteAsync(files[ctx.Request.Path.Value[1..]].Content);
+            return;
+        }
         var values = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         var route = routes.Match(ctx.Request.Method, ctx.Request.Path.Value ?? "", values);
         if (route is null)
@@ -29,6 +40,7 @@ public partial class Api(RouteTable routes, Store store)
             "groups" => (200, Groups(route)),
             "counts" => (200, Counts(route)),
             "monthly" => (200, Monthly(route, values)),
+            "compose" => (200, Compose(route, Filters(values, body), body)),
             "save" => (200, Save(route, body, values)),
             "saverows" => (200, Save(route, Rows(body), values)),
             "copies" => (200, Copies(route, body as JsonObject ?? [])),
@@ -51,7 +63,7 @@ public partial class Api(RouteTable routes, Store store)
         await ctx.Response.WriteAsync(plain ? Store.Text(answer) ?? "" : answer?.ToJsonString() ?? "null");
     }
 
-    private static async Task<JsonNode?> ReadBodyAsync(HttpRequest request)
+    private async Task<JsonNode?> ReadBodyAsync(HttpRequest request)
     {
         if (request.HasFormContentType)
         {
@@ -61,7 +73,19 @@ public partial class Api(RouteTable routes, Store store)
             foreach (var (k, v) in form)
                 if (Parse(v.ToString()) is JsonObject part) foreach (var (n, x) in part) fields[n] = x?.DeepClone();
                 else fields[k] = v.ToString();
-            foreach (var file in form.Files) fields[file.Name] = file.FileName;
+            // A file is kept and served back: the item holds its name and the address it is served at.
+            foreach (var file in form.Files)
+            {
+                fields[file.Name] = file.FileName;
+                using var content = new MemoryStream();
+                await file.CopyToAsync(content);
+                lock (files)
+                {
+                    var path = $"files/{files.Count + 1}/{Uri.EscapeDataString(file.FileName)}";
+                    files[path] = (content.ToArray(), file.ContentType ?? "application/octet-stream");
+                    fields["fileUrl"] = $"{request.Scheme}://{request.Host}/{path}";
+                }
+            }
             return fields;
         }
         var text = await new StreamReader(request.Body).ReadToEndAsync();
@@ -293,11 +317,11 @@ public partial class Api(RouteTable routes, Store store)
                 // The server records the day an item that carries a save date was saved.
                 if (Store.Key(item, "saveDate") is { } saveDate
                     && Store.IsBlank(Store.Text(item[saveDate]))) item[saveDate] = NepDate.NepaliDate.Now.ToString();
-                // The values the server gives a new item (the route's words name=value): now, the next number
+                // The values the server gives a new item (the route's words name=value): now, today (its Nepali date), the next number
                 // among the items agreeing on the fields after "next:", or the value written.
                 foreach (var (name, value) in route.Words.Where(w => w.Contains('=')).Select(w => (w[..w.IndexOf('=')], w[(w.IndexOf('=') + 1)..])))
                     if (Field(item, name) is not JsonValue held || Store.IsBlank(Store.Text(held)))
-                        item[Store.Key(item, name) ?? name] = value == "now" ? (JsonNode)DateTime.Now.ToString("s")
+                        item[Store.Key(item, name) ?? name] = value == "now" ? (JsonNode)DateTime.Now.ToString("s") : value == "today" ? NepDate.NepaliDate.Now.ToString()
                             : value.StartsWith("next") ? store.Of(route.Key).Where(i => value[4..].TrimStart(':').Split('+', StringSplitOptions.RemoveEmptyEntries).All(f => Store.Text(Field(i, f)) == Store.Text(Field(item, f))))
                                 .Select(i => long.TryParse(Store.Text(Field(i, name)), out var n) ? n : 0).DefaultIfEmpty(0).Max() + 1
                             : long.TryParse(value, out var number) ? number : (JsonNode)value;

@@ -8,6 +8,95 @@ namespace Allevik.Api;
 /// </summary>
 public partial class Api
 {
+    /// <summary>The answers composed from other stores, named by the route's first word.</summary>
+    private JsonNode? Compose(Route route, Dictionary<string, string> q, JsonNode? body)
+    {
+        lock (store.Gate)
+            return route.Words[0] switch
+            {
+                "trialbalance" => LedgerRows(q, _ => true),
+                "profitloss" => LedgerRows(q, s => IsIncomeOrExpense(Store.Text(Field(s, "code")))),
+                "balancesheet" => LedgerRows(q, s => !IsIncomeOrExpense(Store.Text(Field(s, "code")))),
+                "mainledger" => LedgerRows(q, s => Store.Text(Field(s, "mainLedgerId")) == q.GetValueOrDefault("mainLedgerId"), all: true),
+                "subledger" => SubLedgerStatement(q),
+                "usertransactions" => CashOfDay(q),
+                "dashboardcb" => CashAndBankByMonth(q),
+                "dashboardplbl" => ProfitLossAndBalanceByMonth(q),
+                "dashboardfees" => FeesByMonth(q),
+                "feeaccounts" => FeeAccounts(q),
+                "billsettings" => BillSettings(q),
+                "upcomingmonths" => UpcomingMonths(q),
+                "bulkinvoice" => BulkInvoice(body as JsonObject ?? []),
+                "bulkinvoicerequests" => BulkInvoiceRequests(q),
+                "lastbilledmonths" => LastBilledMonths(q),
+                "bulkbillsettings" => BulkBillSettings(q),
+                "keepbulkbillsettings" => KeepBulkBillSettings(body as JsonObject ?? []),
+                "dues" => DuesList(q),
+                "daybook" => DayBook(q, false),
+                "intimationdaybook" => DayBook(q, true),
+                "feecollection" => FeeCollection(q),
+                "deposits" => DepositSummary(),
+                "advanceinvoices" => AdvanceInvoices(q),
+                "studentdashboard" => StudentDashboard(q),
+                "studentsmatrix" => StudentsMatrix(q),
+                "itemswithstock" => ItemsWithStock(),
+                "stocksummary" => StockSummary(q),
+                "bulkrates" => BulkRates(),
+                "keepbulkrates" => KeepBulkRates(body),
+                "salesbills" => SalesBills(q),
+                "vendortransactions" => VendorTransactions(q),
+                "balanceconfirmation" => BalanceConfirmation(q),
+                "issuebook" => IssueBook(body as JsonObject ?? []),
+                "returnbook" => ReturnBook(route, q),
+                "bookflows" => BookFlowRows(q, route.Words.Contains("open")),
+                "bookflowofcopy" => BookFlowOfCopy(q),
+                "trending" => Trending(q, route.Words[1]),
+                "useroverview" => UserOverview(),
+                "useractivity" => UserActivity(q),
+                "lists" => Lists(route),
+                "globalsearch" => GlobalSearch(q),
+                "studentsbygroup" => StudentsByGroup(q),
+                "totalstudents" => TotalStudents(q),
+                "scholarshipdetail" => ScholarshipDetail(q),
+                "staffroster" => StaffRoster(route, q),
+                "staffenrollment" => StaffEnrollment(q),
+                "studentenrollment" => StudentEnrollment(q),
+                "birthdays" => Birthdays(route, q),
+                "attendancematrix" => AttendanceMatrix(q),
+                "conversations" => ConversationsOf(q),
+                "messages" => ConversationMessages(q),
+                "chapters" => ChaptersOf(q),
+                "filelist" => FileList(q),
+                "gpsoverview" => GpsOverview(),
+                "parentswithstudents" => ParentsWithStudents(q),
+                "feerates" => ClassFeeRates(q),
+                "busstoprates" => BusStopRates(q),
+                "timetable" => Timetable(route, q),
+                "subjectsbymarkentry" => SubjectsByMarkEntry(q),
+                "deletebyfields" => DeleteByFields(route, q),
+                "examroutines" => ExamRoutines(q),
+                "admitcards" => AdmitCards(q),
+                "symbolnumbers" => SymbolNumbers(q),
+                "studentselection" => StudentSelection(q),
+                "processmarks" => ProcessMarks(route, body as JsonObject ?? []),
+                "studentevaluation" => StudentEvaluation(q),
+                "shortevaluation" => ShortEvaluation(q),
+                "evaluationoverview" => EvaluationOverview(q),
+                "publish" => MarkResults(route, body as JsonObject ?? [], route.Words[1]),
+                "leaverequests" => LeaveRequestRows(q),
+                "applicableleaves" => ApplicableLeaves(q),
+                "addresses" => Addresses(q),
+                "keepentrance" => KeepEntrance(route, body as JsonObject ?? []),
+                "entranceforms" => EntranceForms(q),
+                "entrance" => EntranceOf(q),
+                "approveentrance" => ApproveEntrance(q),
+                "entranceoverview" => EntranceOverview(q),
+                "applicantforms" => EntranceFormsOfApplicant(q),
+                "zoomauthorization" => ZoomAuthorization(q),
+                _ => null,
+            };
+    }
+
     /// <summary>
     /// A student's transactions: each invoice kept in the route's first store (Dr: its details' amounts,
     /// Discount: their discounts) and each payment the stores hold for the student (Cr: the amount paid,
@@ -38,8 +127,7 @@ public partial class Api
                     };
                     if (key == keys[0])
                         entries.Add((date, Entry("B", 15, Sum(row, "invoiceDetails", "amount"), 0, Sum(row, "invoiceDetails", "discount"))));
-                    // Paid: the tender the payment settles (what was handed over less the change), else its accounts' amounts.
-                    var paid = decimal.TryParse(Store.Text(Field(row, "tenderAmount")), out var tender) && tender > 0 ? tender : Sum(row, "paymentAccounts", "amount");
+                    var paid = Paid(row);
                     var rebate = Sum(row, "paymentAccounts", "discountAmount");
                     if (paid != 0 || rebate != 0)
                         entries.Add((date, Entry("P", 23, 0, paid, rebate)));
@@ -122,11 +210,12 @@ public partial class Api
     private static readonly string[] StatusNames = ["Present", "Absent", "Leave"];
 
     /// <summary>
-    /// A month's staff attendance (the query's month and Nepali year): the staff of the route's word store of the
-    /// query's office, each with a status for each day of the month from their last row the route keeps of that
-    /// day (attendDate; status, officeIn and officeOut, the hours between), a day without one being a Saturday,
-    /// an office closed day (general/officecalendar) or Absent; with their present and absent days, and the
-    /// month's office days, staff count, presents, closed days and Saturdays.
+    /// A month's attendance (the query's month and Nepali year): the people of the route's word store (staff, or
+    /// students) the query's other values name (office; class, section), each with a status for each day of the month
+    /// from their last row the route keeps of that day (the words name the person's id, the day, in and out fields;
+    /// its status, Present where it has only an in time, the hours between), a day without one being a Saturday, an
+    /// office closed day (general/officecalendar) or Absent; with their present and absent days, and the month's
+    /// office days, people count, presents, closed days and Saturdays.
     /// </summary>
     private JsonNode? Monthly(Route route, Dictionary<string, string> values)
     {
@@ -140,18 +229,20 @@ public partial class Api
             var saturdays = dates.Where(d => NepDate.NepaliDate.Parse(d).DayOfWeek == DayOfWeek.Saturday).ToHashSet();
             var closed = store.Of("general/officecalendar").Where(c => Store.Text(Field(c, "isClosed")) == "true")
                 .Select(c => Store.Text(Field(c, "dateVS"))).Where(d => d is not null && dates.Contains(d) && !saturdays.Contains(d)).ToHashSet();
-            var kept = store.Of(route.Key).Where(r => Store.Text(Field(r, "attendDate"))?.StartsWith(prefix) == true).ToList();
-            var staffKey = route.Words[0];
+            var (peopleKey, idField, dayField, inField, outField) = (route.Words[0], route.Words[1], route.Words[2], route.Words[3], route.Words[4]);
+            var kept = store.Of(route.Key).Where(r => Store.Text(Field(r, dayField))?.StartsWith(prefix) == true).ToList();
             var attendances = new JsonArray();
-            foreach (var staff in store.Filter(store.Of(staffKey), staffKey, new Dictionary<string, string> { ["officeId"] = values.GetValueOrDefault("officeId") ?? "" }, out _))
+            var people = store.Filter(store.Of(peopleKey), peopleKey, values.Where(v => v.Key is not ("month" or "year")).ToDictionary(), out _);
+            foreach (var staff in people)
             {
                 var statuses = new JsonArray();
                 foreach (var date in dates)
                 {
-                    var row = kept.LastOrDefault(r => Store.Text(Field(r, "staffId")) == Store.Text(Field(staff, "staffId")) && Store.Text(Field(r, "attendDate")) == date);
+                    var row = kept.LastOrDefault(r => Store.Text(Field(r, idField)) == Store.Text(Field(staff, idField)) && Store.Text(Field(r, dayField)) == date);
                     var status = Store.Text(Field(row ?? [], "status")) is { } s ? int.TryParse(s, out var n) && n >= 0 && n < StatusNames.Length ? StatusNames[n] : s
+                        : row is not null && !Store.IsBlank(Store.Text(Field(row, inField))) ? "Present"
                         : saturdays.Contains(date) ? "Saturday" : closed.Contains(date) ? "Closed" : "Absent";
-                    var (inTime, outTime) = (Store.Text(Field(row ?? [], "officeIn")) ?? "", Store.Text(Field(row ?? [], "officeOut")) ?? "");
+                    var (inTime, outTime) = (Store.Text(Field(row ?? [], inField)) ?? "", Store.Text(Field(row ?? [], outField)) ?? "");
                     var hours = TimeSpan.TryParse(inTime, out var i) && TimeSpan.TryParse(outTime, out var o) && o > i ? Math.Round((o - i).TotalHours, 2) : 0;
                     statuses.Add(new JsonObject { ["status"] = status, ["inTime"] = inTime, ["outTime"] = outTime, ["totalHours"] = hours });
                 }

@@ -34,36 +34,13 @@ public class ApiStoreTests : IDisposable
     /// </summary>
     private static readonly string[] AwaitingComposition =
     [
-        // #25: the accounting reports
-        "GET accounting/api/1/Reports/balancesheet", "GET accounting/api/1/Reports/dashboardcb", "GET accounting/api/1/Reports/dashboardfees",
-        "GET accounting/api/1/Reports/dashboardplbl", "GET accounting/api/1/Reports/mainledger", "GET accounting/api/1/Reports/profitloss",
-        "GET accounting/api/1/Reports/subledger", "GET accounting/api/1/Reports/trialbalance", "GET accounting/api/1/Reports/usertransactions",
-        // #29: the teacher's timetable from the teacher subjects
-        "GET allevikhrm/api/1/assignment/teacherchedule", "GET allevikhrm/api/1/assignment/teacherschedule",
-        // #25: the staff hierarchy from the employees
+        // #25: the staff hierarchy (no screen reads it; its answers hold no fields)
         "GET allevikhrm/api/1/Manager/employeehierarchy", "GET allevikhrm/api/1/Manager/employeeswithmanager", "GET allevikhrm/api/1/Manager/employeewithmanager",
         "GET allevikhrm/api/1/Manager/headofmanager", "GET allevikhrm/api/1/Manager/managerprofile",
-        // #25: the user overview and activity from the users and roles
-        "GET authorization/api/1/Reports/activity", "GET authorization/api/1/Reports/overview",
-        // #25: a staff member's Zoom authorization from the staff's Zoom app
-        "GET communication/api/1/zoom/connectzoomaccount", "GET communication/api/1/zoom/gettoken",
-        // #29: the evaluation overview from the processed results
-        "GET examination/api/1/Overview/overview",
-        // #25: the master data the signed-in user's office starts from
-        "GET general/api/1/MasterData/getmasterdata",
-        // #25: the library reports from the purchases, issues and returns
-        "GET library/api/1/LibraryOverview/gettopmembers", "GET library/api/1/LibraryOverview/gettoptrendingbookcategories",
-        "GET library/api/1/LibraryOverview/gettoptrendingbooks", "GET library/api/1/LibraryOverview/gettoptrendingsectors",
-        "GET library/api/1/LibraryOverview/gettoptrendingsubsectors",
-        // #25: a vendor's transactions, balance confirmation, the inventory report and stock
-        "GET pms/api/1/TransactionSummary/gettransactionsummarybyvendorid", "POST pos/api/1/BalanceConfirmation/getbalanceconfirmation",
-        "POST pos/api/1/InventoryReport/getmaterializedviews", "GET pos/api/1/Stock/getstockssummary",
-        // #25: the class's scholarships from the students and fee heads
-        "GET scomsbilling/api/1/transactions/getscholarshipdetail",
-        // #25: the students list, the dashboards and the search from the students and their transactions
-        "POST scomsinfo/api/1/Dashboards/collectionhistorymatrix", "GET scomsinfo/api/1/Dashboards/matrix", "GET scomsinfo/api/1/Dashboards/scomsdashboard",
-        "POST scomsinfo/api/1/Dashboards/studentdashboard", "GET scomsinfo/api/1/Dashboards/totalstudents", "GET scomsinfo/api/1/Dashboards/totalstudentsbyyear",
-        "GET scomsinfo/api/1/Search/globalsearch",
+        // #25: a staff member's Zoom tokens: exchanging the authorization code needs Zoom's own OAuth server
+        "GET communication/api/1/zoom/gettoken",
+        // #25: the collection history (no screen reads it; its request and answer hold no fields)
+        "POST scomsinfo/api/1/Dashboards/collectionhistorymatrix",
     ];
 
     [Fact]

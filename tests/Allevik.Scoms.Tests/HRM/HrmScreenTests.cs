@@ -137,7 +137,8 @@ public class HrmScreenTests : SignedInScreenTest
         Assert.Contains(overview, o => o.Caption == "Department Wise Count" && o.Name == "Academics" && o.Nos == 2);
         Assert.Contains(overview, o => o.Caption == "Department Wise Count" && o.Name == "Administration" && o.Nos == 2);
         Assert.Contains(overview, o => o.Caption == "Position Wise Count" && o.Name == "Teacher" && o.Nos == 2);
-        Assert.Equal(6, overview.Count);
+        Assert.Contains(overview, o => o.Caption == "Group Wise Count" && o.Name == "Teacher" && o.Nos == 1);
+        Assert.Equal(8, overview.Count);
     }
 
     [Fact]
@@ -242,15 +243,15 @@ public class HrmScreenTests : SignedInScreenTest
     public async Task LeaveAppliedForMoreDaysThanTheBalanceIsFlagged()
     {
         await SignInAsAdminAsync();
-        await Api.CreateClient().PostAsJsonAsync("general/api/1/LeaveRequest/submitleaverequest",
-            new { id = 9, typeId = 3, leaveType = "Sick Leave", balance = 2, userId = 2, requesterType = "Employee" });
+        // Two days of sick leave (leave type 1) configured for the office's staff this year.
+        await Api.CreateClient().PostAsJsonAsync("general/api/1/LeaveConfigurations/submit", new { typeId = 1, leaveDays = 2, yearId = 1, officeId = 1 });
         var screen = Open(typeof(EmployeeLeaveRecordsComponent), new() { ["EmployeeId"] = 2 });
         screen.WaitForAssertion(() => Assert.Contains("Sick Leave", screen.Markup));
 
         screen.FindComponents<ScomsButton>()[0].Find("button").Click();
         // The date pickers open on the request's dates (today), not on the text of their names.
         Assert.All(screen.FindComponents<DatePickerComponent>(), d => Assert.Equal(NepDate.NepaliDate.Now.ToString(), d.Instance.SelectedDate));
-        await screen.InvokeAsync(() => screen.FindComponent<ScomsDropdownList<int, CYRODEX.Shared.HRM.Leave.DtoForApplicableLeaves>>().Instance.SelectedValueChanged.InvokeAsync(3));
+        await screen.InvokeAsync(() => screen.FindComponent<ScomsDropdownList<int, CYRODEX.Shared.HRM.Leave.DtoForApplicableLeaves>>().Instance.SelectedValueChanged.InvokeAsync(1));
         // From today to the day after tomorrow: three days against a balance of two.
         await screen.InvokeAsync(() => screen.FindComponents<DatePickerComponent>()[1].Instance.OnSelect.InvokeAsync(NepDate.NepaliDate.Now.AddDays(2).ToString()));
         screen.Find("textarea").Input("Fever");
@@ -309,14 +310,17 @@ public class HrmScreenTests : SignedInScreenTest
     {
         await SignInAsAdminAsync();
         var api = Api.CreateClient();
-        await api.PostAsJsonAsync("allevikhrm/api/1/EmployeeInfo/submitemployeeinfo", new { staffId = 1, firstName = "Tara", lastName = "Teacher", displayName = "Tara Teacher", officeId = 1, dob = "2045/05/20" });
-        await api.PostAsJsonAsync("allevikhrm/api/1/EmployeeInfo/submitemployeeinfo", new { staffId = 2, firstName = "Asha", lastName = "Admin", displayName = "Asha Admin", officeId = 1, dob = "2050/05/03" });
+        // The screen opens on today's birthdays: Asha's falls today, Tara's the day before.
+        var (today, yesterday) = (NepDate.NepaliDate.Now.ToString()[4..], new NepDate.NepaliDate(DateTime.Today.AddDays(-1)).ToString()[4..]);
+        await api.PostAsJsonAsync("allevikhrm/api/1/EmployeeInfo/submitemployeeinfo", new { staffId = 1, firstName = "Tara", lastName = "Teacher", displayName = "Tara Teacher", officeId = 1, dob = "2045" + yesterday });
+        await api.PostAsJsonAsync("allevikhrm/api/1/EmployeeInfo/submitemployeeinfo", new { staffId = 2, firstName = "Asha", lastName = "Admin", displayName = "Asha Admin", officeId = 1, dob = "2050" + today });
 
         var screen = Open(typeof(StaffBirthdayComponent));
 
         screen.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith("GET /allevikhrm/api/1/EmployeeInfo/employeesbirthday?fromDate=")));
         Assert.Empty(Toasts.Errors);
-        Assert.InRange(screen.Markup.IndexOf("2050/05/03"), 0, screen.Markup.IndexOf("2045/05/20"));
+        screen.WaitForAssertion(() => Assert.Contains("2050" + today, screen.Markup));
+        Assert.DoesNotContain("2045" + yesterday, screen.Markup);
     }
 
     /// <summary>Answers arriving off the renderer's thread, as on a device: the staff list follows the job status
@@ -352,7 +356,7 @@ public class HrmScreenTests : SignedInScreenTest
         var screen = Open(typeof(EmployeesComponent), new() { ["ShowStaticActions"] = true, ["PageSize"] = 10 });
         screen.WaitForAssertion(() => Assert.Contains("Asha", screen.Markup));
         Click(screen, "Add Staff");
-        var phone = screen.FindComponent<ScomsMaskTextBox>().Instance;
+        var phone = screen.WaitForComponent<ScomsMaskTextBox>().Instance;
         await screen.InvokeAsync(() => phone.ValueChanged.InvokeAsync("9800000002"));
         await screen.InvokeAsync(() => phone.OnInput.InvokeAsync("9800000002"));
         await screen.InvokeAsync(() => phone.OnKeyDown.InvokeAsync(new KeyboardEventArgs { Key = "Enter" }));

@@ -1,0 +1,425 @@
+using System.Net.Http.Json;
+using System.Text.Json.Nodes;
+using CYRODEX.Client.Services.Accounting;
+using CYRODEX.Client.Services.Auth;
+using CYRODEX.Client.Services.Search;
+using CYRODEX.Shared.Dtos.Auth;
+using CYRODEX.Client.Services.Dashboard;
+using CYRODEX.Client.Services.Examination;
+using CYRODEX.Client.Services.HRM;
+using CYRODEX.Client.Services.OnBoarding;
+using CYRODEX.Shared.Scoms.StudentEntrance;
+using Allevik.Scoms.Shared.Services.UgcReport;
+using CYRODEX.Shared.Dtos.Scoms.UgcReport;
+using CYRODEX.Client.Services.Students;
+using CYRODEX.Shared.Accounting;
+using CYRODEX.Shared.Enum;
+using CYRODEX.Shared.Scoms;
+using CYRODEX.Shared.Scoms.StudentTransaction;
+using CYRODEX.Shared.ScomsInventory;
+using Allevik.Scoms.Shared.Services;
+using Allevik.Scoms.Shared.Services.BusTracker;
+using Allevik.Scoms.Shared.Services.Conversation;
+using Allevik.Scoms.Shared.Services.Library;
+using CYRODEX.Client.Services.General;
+using CYRODEX.Shared.Conversation;
+using CYRODEX.Shared.GPS;
+using Allevik.Scoms.Shared.Services.Pos;
+using CYRODEX.Shared.Scoms.Library;
+using Microsoft.AspNetCore.Mvc.Testing;
+using NepDate;
+
+namespace Allevik.Scoms.Tests;
+
+/// <summary>The answers the API stand-in composes from what the app saved elsewhere, through the app's clients.</summary>
+public class ApiComposeTests : IDisposable
+{
+    private readonly WebApplicationFactory<Program> factory = new();
+    private HttpClient Http => factory.CreateClient();
+    private static readonly string Today = NepaliDate.Now.ToString(), MonthStart = Today[..8] + "01";
+
+    public void Dispose() => factory.Dispose();
+
+    [Fact]
+    public async Task VouchersMakeTheTrialBalanceLedgersCashAndOverview()
+    {
+        var vouchers = new VoucherClient(Http);
+        // Seeded sub ledgers: 1 Cash in Hand, 2 Nabil Bank, 6 Stationery Expense.
+        await vouchers.SubmitVoucherSaveAsync(new VoucherSaveDto { VType = VoucherTypes.Journal, FYearId = 2, OfficeId = 1, CUserId = 2, SaveDate = Today, Narration = "Cash to bank",
+            Ledgers = [new() { AccountId = 1, DrAmount = 5000 }, new() { AccountId = 2, CrAmount = 5000 }] });
+        await vouchers.SubmitVoucherSaveAsync(new VoucherSaveDto { VType = VoucherTypes.Payment, FYearId = 2, OfficeId = 1, CUserId = 2, SaveDate = Today, Narration = "Pens",
+            Ledgers = [new() { AccountId = 6, DrAmount = 300 }, new() { AccountId = 1, CrAmount = 300 }] });
+
+        var reports = new ReportClient(Http);
+        var trial = await reports.GetTrialBalanceReportsAsync(MonthStart, Today, 1, false);
+        Assert.Equal([("Cash in Hand", 5000m, 300m, 4700m), ("Nabil Bank", 0m, 5000m, -5000m), ("Stationery Expense", 300m, 0m, 300m)],
+            trial.Select(r => (r.SubLedger, r.DrAmount, r.CrAmount, r.Closing)));
+        Assert.Equal("Cash & Bank", trial[0].MainLedger);
+        Assert.Equal(["Stationery Expense"], (await reports.GetBProfitLossReportsAsync(MonthStart, Today, 1, false)).Select(r => r.SubLedger));
+        Assert.Equal(["Cash in Hand", "Nabil Bank"], (await reports.GetBalanceSheetReportsAsync(MonthStart, Today, 1, false)).Select(r => r.SubLedger));
+        Assert.Empty(await reports.GetTrialBalanceReportsAsync("2000/01/01", "2000/01/30", 1, false));
+        Assert.Equal([4700m, -5000m], (await reports.GetMainLedgerReportsAsync(1, MonthStart, Today, 1, false)).Select(r => r.Closing));
+
+        var cash = await reports.GetSubLedgerReportsAsync(1, MonthStart, Today, 1);
+        Assert.Equal([("Cash to bank", 5000m, 0m), ("Pens", 0m, 300m), ("Closing Balance", 4700m, 0m)], cash.Select(r => (r.Heading, r.DrAmount, r.CrAmount)));
+        var day = await reports.GetUserTransactionAsync(Today, 0, 1);
+        Assert.Equal([(CashClosingReferenceType.OpeningCashClosing, 0m, 0m), (CashClosingReferenceType.Voucher, 5000m, 0m), (CashClosingReferenceType.Voucher, 0m, 300m),
+            (CashClosingReferenceType.CashClosing, 5000m, 300m), (CashClosingReferenceType.Total, 4700m, 0m)], day.Select(r => (r.CashClosingReferenceType, r.DrAmount, r.CrAmount)));
+        await vouchers.SubmitUserTransactionSaveAsync(new UserTransactionsDto { UserId = 2, SaveDate = Today, UserTransactions = day.Where(r => r.CashClosingReferenceType == CashClosingReferenceType.CashClosing) });
+        Assert.DoesNotContain(await reports.GetUserTransactionAsync(Today, 0, 1), r => r.CashClosingReferenceType == CashClosingReferenceType.CashClosing);
+
+        var month = NepaliDate.Now.Month;
+        var overview = await Http.GetFromJsonAsync<JsonArray>("accounting/api/1/Reports/dashboardcb?fiscalYearId=2&officeId=1");
+        Assert.Equal((4700m, -5000m), ((decimal)overview![(month + 8) % 12]!["cash"]!, (decimal)overview[(month + 8) % 12]!["bank"]!));
+        Assert.Equal(300m, (decimal)(await Http.GetFromJsonAsync<JsonArray>("accounting/api/1/Reports/dashboardplbl?fiscalYearId=2&officeId=1"))![(month + 8) % 12]!["expenses"]!);
+        Assert.Equal([("Cash in Hand", 4700m), ("Nabil Bank", -5000m)], (await new FeePaymentClient(Http).GetAccountsAsync(1)).Select(a => (a.Name, a.Balance)));
+    }
+
+    [Fact]
+    public async Task ABulkInvoiceBillsTheClassByItsRatesAndTheFeeReportsFollowThePayment()
+    {
+        var billing = new BillingClient(Http);
+        var heads = await billing.AccountSetupForClassAsync(1, 1, 1, 1, 1);
+        Assert.Equal([("Tuition Fee", "Monthly", 2500m), ("Exam Fee", "Annual", 800m)], heads!.Select(h => (h.AccountName, h.Period, h.Rate)));
+        var months = (await billing.GetUpCommingBilledMonthsAsync(1, 1, 1, 1, 1))!;
+        Assert.Equal(("Baishakh", 12), (months[0].MonthName, months.Count));
+
+        // Baishakh and Jestha's tuition and the annual exam fee, as the Bulk Invoice screen sends them.
+        var bill = new DtoForTransactionProcessing { StudentId = 1, ClassId = 1, YearId = 1, GroupId = 1, ShiftId = 1, OfficeId = 1, UserId = 2, MonthName = "Up to Jestha",
+            InvoiceDetails = [new() { Id = 1, MonthId = 1, Amount = 2500 }, new() { Id = 1, MonthId = 2, Amount = 2500 }, new() { Id = 2, MonthId = 1, Amount = 800 }] };
+        Assert.True((await billing.BulkInvoiceAsync(bill, ""))!.IsSuccess);
+        var request = Assert.Single((await billing.GetBulkInvoiceRequestsAsync(1, 1))!);
+        Assert.Equal(("One", RequestStatus.Completed), (request.ClassName, request.Status));
+        var detail = Assert.Single((await billing.GetBulkInvoiceRequestDetailsAsync($"{request.RequestId}"))!);
+        Assert.Equal(("Sita", "One", "5800"), (detail.FirstName, detail.ClassName, detail.Rate));
+        Assert.Equal("Jestha", Assert.Single((await billing.GetStudentsLastBilledMonthAsync(1, 1, 1))!).MonthName);
+        Assert.Equal("Asar", (await billing.GetUpCommingBilledMonthsAsync(1, 1, 1, 1, 1))![0].MonthName);
+
+        var transactions = new TransactionClient(Http);
+        Assert.Equal(("Dues", 5800d), (await transactions.GetDuesListAsync(1, 1, 1)).Select(d => (d.Status, d.Balance)).Single());
+        await Http.PostAsJsonAsync("scomsbilling/api/1/PaymentProcessing/paymentprocess", new DtoForTransactionProcessing
+            { StudentId = 1, OfficeId = 1, UserId = 2, TenderAmount = 5800, PaymentAccounts = [new() { AccountId = 1, Amount = 5800 }] });
+        Assert.Equal(("Nil", 0d), (await transactions.GetDuesListAsync(1, 1, 1)).Select(d => (d.Status, d.Balance)).Single());
+        var receipt = Assert.Single(await transactions.DayBookAsync(Today, Today, 1));
+        Assert.Equal(("CashReceipt", 5800m, "Sita Parent", "Cash in Hand", "Asha Admin"), (receipt.Ref, receipt.CrAmount, receipt.Heading, receipt.Ledger, receipt.UserName));
+        Assert.Equal(5800m, Assert.Single(await transactions.IntimationsInfoAsync(Today, Today, 1)).DrAmount);
+        Assert.Equal(("Sita Parent", 5800m), (await transactions.GetMaterializedViewsAsync(1, Today, Today)).Select(v => (v.CustomerName, v.Amount)).Single());
+        Assert.Equal((5800d, 5800d), await new DashboardClient(Http).GetDashMatrixAsync(1, 1) is { } matrix ? (matrix.TotalBillAmount, matrix.TotalCollection) : default);
+        Assert.Contains(await Http.GetFromJsonAsync<JsonArray>($"accounting/api/1/Reports/dashboardfees?year={Today[..4]}&officeId=1")!, m => (decimal)m!["receipt"]! == 5800);
+
+        // A month still to come billed in advance, and a deposit.
+        await Http.PostAsJsonAsync("scomsbilling/api/1/Invoice/miscinsertwithoutreceive?studentId=1&yearId=1", new DtoForTransactionProcessing
+            { StudentId = 1, InvoiceDetails = [new() { Id = 1, MonthId = 12, MonthName = "Chaitra", Title = "Tuition Fee", Amount = 2500 }] });
+        Assert.Equal(("Sita Parent", "Chaitra", 2500m), (await Http.GetFromJsonAsync<JsonArray>("scomsbilling/api/1/Transactions/advanceGeneratedInvoices?fiscalYearId=2"))!
+            .Select(a => ((string?)a!["studentName"], (string?)a["monthName"], (decimal)a["drAmount"]!)).Single());
+        await new StudentDepositClient(Http).AddTransactionAsync(new DtoForStudentDeposit { StudentId = 1, CrAmount = 500 });
+        Assert.Equal(("Sita Parent", "Pawan Parent", 500m), (await new StudentDepositClient(Http).GetDepositSummaryAsync()).Select(d => (d.StudentName, d.ParentName, d.Balance)).Single());
+    }
+
+    [Fact]
+    public async Task StudentsListTheYearsStudentsWithTheirNamesAndBulkSettingsKeepWhatIsUnticked()
+    {
+        var listed = Assert.Single((await new DashboardClient(Http).StudentListForDashboardAsync(new StudentSearchModel { YearId = 1, OfficeId = 1, Status = "C" }))!);
+        Assert.Equal(("Sita", "One", "A", "Pawan", "9800000003"), (listed.FirstName, listed.ClassName, listed.SectionName, listed.FatherFirstName, listed.FatherMobileNo));
+        Assert.Empty((await new DashboardClient(Http).StudentListForDashboardAsync(new StudentSearchModel { YearId = 1, OfficeId = 1, Status = "L" }))!);
+
+        var billing = new BillingClient(Http);
+        var setup = (await billing.GetBulkStudentAccountSetupAsync(1, 1, 1, 1, 1, 1))!;
+        Assert.Equal(["Tuition Fee", "Exam Fee"], setup.AccountHeads.Select(h => h.AccountName));
+        var sita = Assert.Single(setup.Students);
+        sita.FeeSettings.Single(f => f.IncomeTypeId == 2).Applicable = false;
+        await billing.SubmitBulkStudentAccountSetupAsync(new BatchRequestForStudentsAccountSetup { StudentBulkAccountSetups = [sita] });
+        Assert.Equal([true, false], (await billing.AccountSetupAsync(1, 1, 1, 1, 1, 1))!.Select(s => s.Applicable));
+    }
+
+    [Fact]
+    public async Task StockMovesWithPurchasesSalesIssuesAndReturnsAndRatesWithTheBulkRates()
+    {
+        await new ItemClient(Http).SubmitItemAsync(new DtoForItems { ItemsName = "Chalk", ItemsCode = "CH", CategoryId = 1, PurchaseRate = 40, SalesRate = 50 });
+        await Http.PostAsJsonAsync("pos/api/1/Purchase/submitpurchase", new DtoForPurchaseMaster { PurchaseDate = Today, AccountId = 5, NetAmount = 400,
+            PurchaseDetails = [new() { ItemsId = 1, Quantity = 10, Rate = 40 }] });
+        await Http.PostAsJsonAsync("pos/api/1/Sales/submitsales", new DtoForSalesMaster { SaveDate = Today, AccountName = "Ram", SubTotal = 150, NetAmount = 150,
+            SalesDetails = [new() { ItemsId = 1, Quantity = 3, Rate = 50 }] });
+        await Http.PostAsJsonAsync("pos/api/1/Issue/submitissuedetail", new DtoForIssueEntry { SaveDate = Today, DepartmentId = 1, IssueDetails = [new() { ItemsId = 1, Quantity = 2, Rate = 40 }] });
+        // One of the sold three comes back, as the return screen sends it (the detail's place in the bill).
+        await Http.PostAsJsonAsync("pos/api/1/Sales/salesreturn", new DtoForSalesReturn { MasterId = 1, SalesReturnDetails = [new() { DetailId = 1, ReturnedQuantity = 1 }] });
+
+        var item = Assert.Single((await new ItemClient(Http).GetSalableItemsWithStockAsync(1, TransactionStockType.Sales))!);
+        Assert.Equal((6m, "Stationery"), (item.Stock, item.CategoryName));
+        var summary = Assert.Single((await Http.GetFromJsonAsync<JsonArray>($"pos/api/1/Stock/getstockssummary?startDate={MonthStart}&endDate={Today}&officeId=1"))!)!;
+        Assert.Equal((10m, 2m, 2m, 6m, 240m), ((decimal)summary["purchaseQty"]!, (decimal)summary["issueQty"]!, (decimal)summary["salesQty"]!, (decimal)summary["netStock"]!, (decimal)summary["netValue"]!));
+        Assert.Equal(("Ram", 150m), (await new InventoryReportClient(Http).GetMaterializedViewsAsync(new MaterializedViewsFilter { FromDate = MonthStart, ToDate = Today }))!
+            .Select(v => (v.CustomerName, v.TotalAmount)).Single());
+
+        var rates = new ItemsRateClient(Http);
+        var rate = Assert.Single(await rates.GetBulkRatesAsync(1));
+        Assert.Equal(("Chalk", 50f), (rate.ItemsName, rate.SalesRate));
+        rate.NewSalesRate = 60;
+        await rates.SubmitBulkRateAsync([rate]);
+        Assert.Equal(60f, Assert.Single((await new ItemClient(Http).GetSalableItemsWithStockAsync(1, TransactionStockType.Sales))!).SalesRate);
+    }
+
+    [Fact]
+    public async Task AnIssueLendsTheCopyAndTheLibraryReportsCountItsFlows()
+    {
+        var flows = new BookFlowClient(Http);
+        Assert.True((await flows.IssueBookAsync(new DtoForBookFlow { BookId = 1, MemberId = 1, MemberType = MemberType.Student, DaysLeft = 7 })).IsSuccess);
+        await flows.IssueBookAsync(new DtoForBookFlow { BookId = 2, MemberId = 1, MemberType = MemberType.Staff });
+
+        var copies = new IndividualBookClient(Http);
+        Assert.Equal(BookStatus.Loan, (await copies.GetIndividualBookAsync("1"))!.BookStatus);
+        Assert.Equal(0, (await new BookDetailClient(Http).GetBookDetailsAsync(1)).Single(d => d.BillNo == "SP-101").NoOfAvailableCopies);
+        var lent = (await flows.GetBookIssuesByMemberIdAsync(1, MemberType.Student))!;
+        Assert.Equal(("Muna Madan", "Student", "Sita", Today), lent.Select(f => (f.BookTitle, f.MemberType, f.MemberFirstName, f.DateOfFlow)).Single());
+        Assert.Equal(("Sita", 7), ((await flows.GetBookIssueByBookIdAsync(1))!.MemberFirstName, (await flows.GetBookIssueByBookIdAsync(1))!.DaysLeft));
+
+        var overview = new LibraryOverviewClient(Http);
+        Assert.Equal(["Sita Parent", "Tara Teacher"], (await overview.GetTopMembersAsync(10, MonthStart, Today)).Select(m => m.MemberName).Order());
+        Assert.Equal(("Muna Madan", 2, "Sajha Prakashan"), (await overview.GetTopTrendingBooksAsync(10, MonthStart, Today)).Select(b => (b.BookTitle, b.IssueCount, b.PublisherName)).Single());
+        Assert.Equal(("Literature", 2), (await Http.GetFromJsonAsync<JsonArray>($"library/api/1/LibraryOverview/gettoptrendingbookcategories?top=5&fromDate={MonthStart}&toDate={Today}"))!
+            .Select(c => ((string?)c!["categoryName"], (int)c["issueCount"]!)).Single());
+
+        Assert.True((await flows.ReturnBookAsync(1)).IsSuccess);
+        Assert.Equal(BookStatus.Available, (await copies.GetIndividualBookAsync("1"))!.BookStatus);
+        Assert.Empty((await flows.GetBookIssuesByMemberIdAsync(1, MemberType.Student))!);
+        Assert.Equal(2, (await flows.GetBookFlowsAsync(MonthStart, Today))!.Count);
+    }
+
+    [Fact]
+    public async Task OverviewsCountTheUsersStudentsAndSignInsAndTheSearchFindsPeople()
+    {
+        var auth = new AuthService(Http, null!, null!, null!);
+        await auth.UserRegisterAsync(new DtoForUserRegister { UserName = "9800000003", MobileNo = "9800000003", Password = "Parent@1", IsFather = true });
+        await auth.UpdateFirebaseTokeAsync(new DtoForUpdateToken { UserId = "0f5a7c1e-1111-4a5b-9c01-000000000002", DeviceType = DeviceTypes.Android });
+        await Http.PostAsJsonAsync("authorization/api/1/Account/login", new { userName = "teacher", password = "Teacher@123" });
+
+        var report = await new ReportService(Http).GenerateReportAsync("");
+        Assert.Equal((2, 2, 1, 4, 1, 1), (report.NoOfParents, report.NoOfStaffs, report.NoOfStudents, report.NoOfUsers, report.NewOnboardedUsers, report.AndroidUsers));
+        Assert.Single(Assert.Single(await new ReportService(Http).GetUserActivityReportAsync("9800000002")).UserActivities);
+
+        Assert.Equal(["Sita Parent"], (await new SearchClient(Http).GlobalSearchAsync("sit", 1, 1)).OfType<StaffSearchResponse>().Select(r => r.FullName));
+        Assert.Contains(new DashboardClient(Http).ScomsDashboardAsync(1, 1).Result!, g => (g.Caption, g.Name, g.Nos) == ("Class Wise Count", "One", 1));
+        Assert.Equal(1, await new DashboardClient(Http).GetTotalNoOfStudentsByYearAsync(1));
+        Assert.Empty((await new TransactionClient(Http).GetStudentScholarshipDetailsAsync(1, 1, 1, 1)).StudentWrappers);
+        await Http.PostAsJsonAsync("scomsbilling/api/1/Setup/submitsettings", new[] { new DtoForStudentAccountSetup { StudentId = 1, IncomeTypeId = 1, Applicable = true, Discount = 500 } });
+        var scholarships = await new TransactionClient(Http).GetStudentScholarshipDetailsAsync(1, 1, 1, 1);
+        Assert.Equal(["Tuition Fee", "Exam Fee"], scholarships.IncomeHeads.Select(h => h.AccountName));
+        Assert.Equal(("Sita Parent", "1", 2), scholarships.StudentWrappers.Select(w => (w.Name, w.RollNo, w.StudentAccountSetups.Count)).Single());
+    }
+
+    [Fact]
+    public async Task StaffPunchedInAndAStudentPresentShowInTheRostersReportsAndTheMonth()
+    {
+        var staff = new EmployeeAttendanceClient(Http);
+        var roster = await staff.DailyAttendanceReportAsync(Today);
+        Assert.Equal([("Tara", 0), ("Asha", 0), ("Dipak", 0)], roster.Select(r => (r.FirstName, r.Id)));
+        // Employee Attendance Submission: Tara ticked present and punched in, the others absent.
+        roster.ForEach(r => (r.Status, r.OfficeIn, r.AttendDate) = (r.FirstName == "Tara" ? AttendanceStatusType.Present : AttendanceStatusType.Absent, r.FirstName == "Tara" ? "09:00:00" : null!, Today));
+        Assert.True((await staff.PunchInsAsync(roster)).IsSuccess);
+        Assert.Equal([("Tara", AttendanceStatusType.Present, "09:00:00"), ("Asha", AttendanceStatusType.Absent, null), ("Dipak", AttendanceStatusType.Absent, null)],
+            (await staff.GetAttendancesAsync(Today, Today, 1)).Select(r => (r.FirstName, r.Status, r.OfficeIn)));
+        Assert.All(await staff.DailyAttendanceReportAsync(Today), r => Assert.True(r.Id > 0));
+        var month = await staff.MonthlyAttendanceAsync((Months)NepaliDate.Now.Month, NepaliDate.Now.Year, 1);
+        Assert.Equal("Present", month.AttendanceReport.Attendances[0].AttendanceStatus[NepaliDate.Now.Day - 1].Status);
+
+        var students = new AttendanceClient(Http);
+        await students.StudentsInAttendance([new DtoForAttendance { StudentID = 1, BsDate = Today, Status = AttendanceStatusType.Present, InTime = "08:45", ClassId = 1, SectionId = 1 }]);
+        var matrix = await students.StudentAttendanceMatrixAsync(1, Today, 1);
+        Assert.Equal(("Sita Parent", AttendanceStatusType.Present, "08:45"), matrix.StudentInfoes!.Select(s => (s.StudentName, s.Status, s.InTime)).Single());
+        Assert.Equal((1, 0), matrix.Matrix!.Select(m => (m.TotalPresents, m.TotalAbsents)).Single());
+        var sita = (await students.MonthlyAttendanceAsync((Months)NepaliDate.Now.Month, NepaliDate.Now.Year, 1, 1, 0, 1, 1))!.AttendanceReport.Attendances.Single();
+        Assert.Equal(("Sita Parent", "Present", 1), (sita.FullName, sita.AttendanceStatus[NepaliDate.Now.Day - 1].Status, sita.PresentDays));
+    }
+
+    [Fact]
+    public async Task StaffRostersCarryWhatWasSavedForThemAndTheEnrollmentReportsCountThem()
+    {
+        await Http.PutAsJsonAsync("allevikhrm/api/1/Compensations/updatebasesalaries", new[] { new { StaffId = 1, BasicSalary = 30000 } });
+        var salaries = await Http.GetFromJsonAsync<JsonArray>("allevikhrm/api/1/Compensations/basesalaries");
+        Assert.Equal([("Tara Teacher", 30000m), ("Asha Admin", 0m), ("Dipak Driver", 0m)], salaries!.Select(s => ((string?)s!["displayName"], (decimal?)s["basicSalary"] ?? 0)));
+        await Http.PostAsJsonAsync("allevikhrm/api/1/StaffConfiguration/submitovertime", new[] { new { StaffId = 3, YearMonth = "2083/08", Hours = 6 } });
+        var overtime = await Http.GetFromJsonAsync<JsonArray>("allevikhrm/api/1/StaffConfiguration/getovertime?levelId=1&officeId=1&yearMonth=2083/08");
+        Assert.Equal(6, (int)overtime!.Single(o => (int)o!["staffId"]! == 3)!["hours"]!);
+        Assert.Empty((await Http.GetFromJsonAsync<JsonArray>("allevikhrm/api/1/StaffConfiguration/getovertime?levelId=1&officeId=1&yearMonth=2083/09"))!.Where(o => o!["hours"] is not null));
+
+        var enrollment = await new UgcReportClient(Http).GetStaffEnrollmentReportAsync(1, StaffSummaryType.GroupWise);
+        Assert.Equal(("Driver", "Driver", "Administration", 1), enrollment.Select(e => (e.GroupName, e.PositionName, e.StaffSummaries[0].Name, e.StaffSummaries[0].Nos)).Single(e => e.Item1 == "Driver"));
+        Assert.Equal(("One", "Female", 1L), (await new UgcReportClient(Http).GetStudentEnrollmentReportAsync(1, 1)).Select(e => (e.ClassName, e.StudentSummaries[0].Name, e.StudentSummaries[0].Nos)).Single());
+        Assert.Equal(["Sita"], (await Http.GetFromJsonAsync<JsonArray>("scomsinfo/api/1/StudentInfoes/todaybirthdaylist?yearId=1&officeId=1&fromDate=2083/05/01&toDate=2083/05/15"))!.Select(s => (string?)s!["firstName"]));
+        Assert.Equal(["Tara"], (await new EmployeeInfoClient(Http).EmployeesBirthdayAsync("2083/05/10", "2083/05/20"))!.Select(s => s.FirstName));
+    }
+
+    [Fact]
+    public async Task AConversationOpenedCarriesItsMessagesABannerUploadedIsServedAndChaptersNest()
+    {
+        var conversations = new ConversationService(Http);
+        // The teacher (staff 1) writes to Sita's father about her.
+        var opened = await conversations.SubmitConversationAsync(new DtoForConversation { SenderId = 1, SenderType = UserType.Staff, ReceiverId = 1, ReceiverType = UserType.Parent, ReferenceId = 1 });
+        Assert.True((await conversations.SubmitMessageAsync(new DtoForMessage { ConversationId = opened.Id, MsgSenderId = 1, MsgSenderType = UserType.Staff, Content = "Sita did well", SentAt = DateTime.UtcNow })).IsSuccess);
+        var mine = Assert.Single(await conversations.GetConversationsAsync(1, UserType.Parent, ConversationStatus.Active));
+        Assert.Equal(("Tara Teacher", "Sita Parent", "Sita did well", 1), (mine.Name, mine.ReferenceName, mine.LastContent, mine.ConversationMessages.TotalRows));
+        Assert.Equal("Tara Teacher", Assert.Single((await conversations.GetMessagesByConversationIdAsync(opened.Id, 1, UserType.Parent, 0, 20)).Messages).MsgSenderName);
+        Assert.Empty(await conversations.GetConversationsAsync(2, UserType.Staff, ConversationStatus.Active));
+
+        // Banner Setup's upload: the file beside its request.
+        var form = new MultipartFormDataContent { { new ByteArrayContent([1, 2, 3]), "\"files\"", "banner.png" },
+            { new StringContent(System.Text.Json.JsonSerializer.Serialize(new DtoForFileUpload { RequestFor = FileRequestFor.Banner, Value = "b1" })), "uploadRequest" } };
+        Assert.True((await new StorageClient(Http).UploadFileAsync(form)).IsSuccess);
+        var banner = Assert.Single(await new StorageClient(Http).FetchFilesAsync("Banner"));
+        Assert.Equal([1, 2, 3], await Http.GetByteArrayAsync(banner));
+        Assert.Empty(await new StorageClient(Http).FetchFilesAsync("Logo"));
+
+        var documents = new DocumentClient(Http);
+        var chapter = Guid.NewGuid();
+        await documents.SubmitDocumentChapterAsync(new Allevik.Scoms.Shared.Dtos.DocumentChapterDto { Id = chapter, ChapterName = "Nouns", ClassId = 1, IsLms = true });
+        await documents.SubmitDocumentChapterAsync(new Allevik.Scoms.Shared.Dtos.DocumentChapterDto { Id = Guid.NewGuid(), ParentChapterId = chapter, ChapterName = "Proper nouns", ClassId = 1, IsLms = true });
+        var lms = await documents.GetDocumentChaptersByClassAsync(1, true);
+        Assert.Equal(["Nouns", "English: Alphabet"], lms.Select(c => c.ChapterName));
+        Assert.Equal("Proper nouns", lms[0].Chapter.Single().ChapterName);
+
+        await Http.PostAsJsonAsync("bustracker/api/1/GpsDevice/submitgpsdevice", new GpsDeviceDto { DeviceId = "G1", DeviceName = "Bus 1", Date = Today, Speed = "40" });
+        await Http.PostAsJsonAsync("bustracker/api/1/GpsDevice/submitgpsdevice", new GpsDeviceDto { DeviceId = "G2", DeviceName = "Bus 2" });
+        var gps = await new BusTrackerService(Http).GetGpsOverviewAsync();
+        Assert.Equal((1, 1, 1, 0), (gps!.ActiveDevices, gps.InActiveDevices, gps.RunningDevices, gps.StoppedDevices));
+
+        await new Allevik.Scoms.Shared.Services.Meeting.ZoomAppService(Http).SubmitZoomAppAsync(new CYRODEX.Shared.Meeting.DtoForZoomApp { StaffId = 1, AppName = "Class", ClientId = "abc", RedirectUri = "http://localhost/meetings" });
+        Assert.Contains("client_id=abc&redirect_uri=http%3A%2F%2Flocalhost%2Fmeetings", await new Allevik.Scoms.Shared.Services.Meeting.TokenService(Http).ConnectZoomAccountAsync(1));
+    }
+
+    [Fact]
+    public async Task ParentsAreListedPerStudentBusStopsWithTheirRatesAndStudentDetailsUpdateTheirStudent()
+    {
+        var parents = await new ParentClient(Http).GetParentsWithStudentsAsync(1, 1, 1, 1);
+        Assert.Equal(("Sita Parent", "9800000003", "9800000005", PrimaryContact.Father), parents!.Select(p => (p.StudentName, p.FatherMobileNo, p.MotherMobileNo, p.PrimaryContact)).Single());
+
+        await Http.PostAsJsonAsync("general/api/1/BusStop/submitbusstop", new { BusStopID = 0, BusStopName = "Main Gate" });
+        var billing = new BillingClient(Http);
+        var stop = Assert.Single((await billing.GetBusStopsRateAsync(1, 1))!);
+        Assert.Equal(("Main Gate", 0m), (stop.Heading, stop.Rate));
+        stop.Rate = 1200;
+        await billing.SubmitFeeRateAsync([stop]);
+        Assert.Equal(1200m, Assert.Single((await billing.GetBusStopsRateAsync(1, 1))!).Rate);
+        Assert.Equal(["Tuition Fee", "Exam Fee"], (await billing.GetFeeRatesAsync(1, 1, 1, 1, 1))!.Select(r => r.Heading));
+
+        var students = new StudentInfoesClient(Http);
+        await students.UpdateStudentsDetailAsync([new DtoForStudentDetail { StudentId = 1, ClassId = 1, SectionId = 1, RegNo = "R-7", SymbolNo = "S-1" }]);
+        var sita = Assert.Single((await Http.GetFromJsonAsync<JsonArray>("scomsinfo/api/1/StudentInfoes/studentinfolist"))!);
+        Assert.Equal(("Sita", "R-7"), ((string?)sita!["firstName"], (string?)sita["regNo"]));
+    }
+
+    [Fact]
+    public async Task TeacherSubjectsSavedMakeTheTimetableAndThePayrollOffersItsAccounts()
+    {
+        await new ClassSubjectService(Http).SubmitTeacherSubjectsAsync(new DtoForTeacherSubject
+            { SubjectId = 1, StaffId = 1, ClassId = 1, SectionId = 1, OfficeId = 1, YearId = 1, DayId = Days.Monday, PeriodId = ClassPeriods.Period2, FromTime = "10:00 AM", ToTime = "10:45 AM" });
+
+        var assignments = new CYRODEX.Client.Services.HRM.AssignmentClient(Http);
+        var period = Assert.Single(await assignments.GetTeacherScheduleAsync(1, 1, 1, 1));
+        Assert.Equal(("Period 2", "English", "Tara Teacher"), (period.Period, period.Mon.Single().SubjectName, period.Mon.Single().StaffName));
+        Assert.Empty(period.Sun);
+        Assert.Equal("10:00 AM", Assert.Single(await assignments.GetTeacherScheduleAsync(1, 1, 0)).Mon.Single().FromTime);
+
+        Assert.Equal(["Dearness Allowance", "Transport Allowance"], (await new SalarySetUpClient(Http).GetFundAllowAcListAsync()).Where(a => a.Type == "A").Select(a => a.Name));
+    }
+
+    [Fact]
+    public async Task SitasEnglishMarksProcessedMakeHerResultGradeSheetAndTheOverview()
+    {
+        var marks = new MarkProcessingClient(Http);
+        await marks.SubmitMarkAsync(new DtoForStudentMarkEntry { ClassId = 1, SectionId = 1, SubjectId = 1, ExamTypeId = 2, TheoryFm = 75, TheoryPm = 30, PracticalFm = 25, PracticalPm = 10,
+            StudentsMarks = [new() { StudentId = 1, TheoryMark = 60, PracticalMark = 20 }] });
+        Assert.True((await marks.MarkProcessingAsync(new DtoForMarkProcessing { OfficeId = 1, ClassId = 1, SectionId = 1, ExamTypeId = 2, AyearId = 1 })).IsSuccess);
+
+        var evaluations = new EvaluationService(Http);
+        var result = Assert.Single(await evaluations.GetEvaluationDashAsync(1, 1, 2, 1, 1));
+        Assert.Equal(("Sita Parent", 80m, 80m, 3.6m, "Pass", 1), (result.StudentName, result.TotalMarks, result.Percentage, result.AGpa, result.Result, result.RankClass));
+        Assert.Equal(RequestStatus.Completed, Assert.Single(await marks.MarkProcessingRequestsAsync(1, 1, 2)).RequestStatus);
+        var sheet = JsonNode.Parse(System.Text.Json.JsonSerializer.Serialize(await evaluations.GetStudentEvaluationAsync(2, 1, 1, 1, 1, true, result.MasterId)))![0]!["ResultData"]!.GetValue<string>();
+        var english = JsonNode.Parse(sheet)!["data"]![0]!["DetailData"]![0]!;
+        Assert.Equal(("English", 60m, 20m, "A"), ((string?)english["SubjectName"], (decimal)english["Th_1"]!, (decimal)english["Pr_1"]!, (string?)english["TG"]));
+
+        var overview = await new CYRODEX.Client.Interface.Students.OverviewClient(Http).GetOverviewAsync(1, 1, 2, 1);
+        Assert.Contains(overview.AcademicReports, r => (r.Type, r.Remarks, r.Nos) == ("Pass-Fail Ratio", "Pass", 1));
+        Assert.Contains(overview.AcademicReports, r => (r.Type, r.SubjectName, r.Remarks, r.Nos) == ("Grade", "English", "A", 1));
+        await new PublishedClient(Http).PublishResultAsync(new DtoForResultPublish { YearId = 1, OfficeId = 1, ClassId = 1, ExamTypeId = 2, MasterIds = [result.MasterId], IsPublished = true });
+        Assert.True(Assert.Single(await evaluations.GetEvaluationDashAsync(1, 1, 2, 1, 1)).IsPublished);
+    }
+
+    [Fact]
+    public async Task ClassSubjectsMakeTheRoutineMarkEntryAndAdmitCardsAndStudentsGetSymbolNumbersAndOptionalSubjects()
+    {
+        var classSubjects = new ClassSubjectService(Http);
+        await classSubjects.SubmitClassSubjectAsync(new DtoForClassSubject { SubjectId = 1, ClassId = 1, YearId = 1, OfficeId = 1, TheoryFm = 80, TheoryPm = 32, PracticalFm = 20, PracticalPm = 8 });
+        await classSubjects.SubmitClassSubjectAsync(new DtoForClassSubject { SubjectId = 3, ClassId = 1, YearId = 1, OfficeId = 1, TheoryFm = 100, TheoryPm = 40 });
+        Assert.Equal(["English", "Science"], (await classSubjects.ClassSubjectsAsync(1, 1)).Select(c => c.SubjectName));
+        Assert.Equal([(80f, 20f), (100f, 0f)], (await new SubjectService(Http).SubjectsForMarkEntryAsync(1, 2, 1)).Select(s => (s.TheoryFm, s.PracticalFm)));
+        Assert.True((await classSubjects.DeleteClassSubjectAsync(1, 3, 1, 1, 0))!.IsSuccess);
+        Assert.Equal(["English"], (await classSubjects.ClassSubjectsAsync(1, 1)).Select(c => c.SubjectName));
+
+        var routines = new ExamRoutineService(Http);
+        var routine = Assert.Single(await routines.ExamRoutineListAsync(1, 1, 2, 1));
+        routine.BsDate = "2084/01/05";
+        await routines.SubmitRuotineAsync([routine]);
+        Assert.Equal("2084/01/05", Assert.Single(await routines.ExamRoutineListAsync(1, 1, 2, 1)).BsDate);
+
+        var symbols = new SymbolNoClient(Http);
+        var sita = Assert.Single((await symbols.GetSymbolNoAsync(1, 1, 2, 1, 1))!);
+        sita.SymbolNo = "FE-001";
+        await symbols.SubmitSymbolNoAsync([sita]);
+        Assert.Equal(("Sita Parent", "FE-001"), (await symbols.GetSymbolNoAsync(1, 1, 2, 1, 1))!.Select(s => (s.FullName, s.SymbolNo)).Single());
+        Assert.Equal(("Sita Parent", "English", "2084/01/05", "FE-001"), (await routines.AdmitCardsAsync(1, 1, 2, 1, 1)).Select(a => (a.StudentName, a.SubjectName, a.BsDate, a.SymbolNo)).Single());
+
+        var selections = new SubjectSelectionClient(Http);
+        var selection = (await selections.GetStudentSubjectAsync(1, 1, 1, 3))!;
+        Assert.False(Assert.Single(selection.StudentsInfo!).IsOptional);
+        selection.StudentsInfo![0].IsOptional = true;
+        await selections.SubmitSubjectSelectionAsync(selection);
+        Assert.True(Assert.Single((await selections.GetStudentSubjectAsync(1, 1, 1, 3))!.StudentsInfo!).IsOptional);
+        Assert.Equal("Science", Assert.Single(Assert.Single((await selections.GetStudentSubjectAsync(1, 1, 1, 2))!.StudentsInfo!).ExistingOptionalSubjects!).SubjectName);
+    }
+
+    [Fact]
+    public async Task ALeaveRequestedGoesToTheOfficesApproverAndLeavesTheBalanceOfTheConfiguredDays()
+    {
+        await Http.PostAsJsonAsync("general/api/1/LeaveConfigurations/submit", new { typeId = 2, leaveDays = 10, yearId = 1, officeId = 1, isActive = true });
+        var leaves = new LeaveRequestClient(Http);
+        await leaves.SubmitLeaveRequestAsync(new CYRODEX.Shared.HRM.Leave.DtoForLeaveRequest { RequesterId = 1, Requester = RequesterType.Staff, LeaveTypeId = 2, FromDate = "2083/09/01", ToDate = "2083/09/03", RequestStatus = LeaveStatus.Pending });
+
+        // The teacher's own request and the seeded one, both awaiting the office's approver (Asha, staff 2).
+        var pending = await leaves.GetLeaveRequestsByApproverAsync(2);
+        Assert.Equal(2, pending.Count);
+        Assert.All(pending, r => Assert.Equal(("Casual Leave", "Tara Teacher"), (r.LeaveType, r.RequesterName)));
+        Assert.Empty(await leaves.GetLeaveRequestsByApproverAsync(1));
+        Assert.Equal(2, (await leaves.GetLeaveRequestsByStatusAsync(LeaveStatus.Pending)).Count);
+        Assert.Equal(("Casual Leave", 10, 5, 5), (await leaves.GetApplicableLeavesAsync(1, RequesterType.Staff)).Select(l => (l.LeaveType, l.ApplicableDays, l.UsedDays, l.Balance)).Single());
+
+        var mine = (await leaves.GetLeaveRequestsByRequesterAsync(1, RequesterType.Staff)).Single();
+        mine.RequestStatus = LeaveStatus.Approved;
+        await leaves.RequestStatusUpdateAsync(mine);
+        Assert.Single(await leaves.GetLeaveRequestsByStatusAsync(LeaveStatus.Approved));
+
+        var auth = new AuthService(Http, null!, null!, null!);
+        Assert.True((await auth.AddUserRolesAsync(new DtoForUserRoles { UserName = "9800000002", UserRoles = [RolesOfUser.Principal] })).IsSuccessStatusCode);
+        Assert.Contains("Principal", (await Http.GetFromJsonAsync<List<string>>("authorization/api/1/Account/userroles?userName=teacher"))!);
+    }
+
+    [Fact]
+    public async Task AnApplicantsFormIsNumberedFoundByItsNumberAndBirthdayAdmittedAndCounted()
+    {
+        var address = Assert.Single((await Http.GetFromJsonAsync<JsonArray>("general/api/1/Address/GetAddress?searchText=lalitpur"))!)!;
+        var onboarding = new StudentOnBoardingClient(Http);
+        var saved = await onboarding.CreateEntranceFormAsync(new DtoForStudentEntranceForm { FirstName = "Anu", LastName = "Shah", Dob = "2075/02/10", ContactNo = "9811111111",
+            ClassId = 1, InstitutionId = 1, AYearId = 1, VdcId = (short)(int)address["vdcId"]!, DistrictId = 25, ZoneId = 3 });
+
+        var form = await onboarding.GetEntranceFormAsync(saved.Id);
+        Assert.Equal((saved.Id, 1, Today, "One", "Shree Janata Secondary School", "Lalitpur"), (form.StudentId, form.FormNo, form.AdmDate, form.ClassName, form.InstitutionName, form.DistrictName));
+        var found = await new AuthService(Http, null!, null!, null!).StudentsProfileByTenantAsync("9811111111", "2075/02/10");
+        Assert.Equal("Shree Janata Secondary School", Assert.Single(found.StudentEntranceForms).Institution.Name);
+
+        await onboarding.UpdateIsApprovedAsync(saved.Id, 3);
+        Assert.Empty(await onboarding.GetEntranceFormsAsync(1, EntranceFormFilterBy.Student));
+        var overview = await onboarding.GetEntranceOverviewAsync(1);
+        Assert.Equal((1, 1, 0), (overview.TotalRequest, overview.Admitted, overview.Pending));
+        Assert.Equal("Shree Janata Secondary School", Assert.Single(overview.InstitutionWiseEntranceOverviews).InstitutionName);
+    }
+}

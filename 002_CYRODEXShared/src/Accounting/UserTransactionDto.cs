@@ -4,9 +4,9 @@ namespace CYRODEX.Shared.Accounting;
 
 public class UserTransactionDto
 {
-    public string Reference { get; set; }
-    public string Ledger { get; set; }
     public CashClosingReferenceType CashClosingReferenceType { get; set; }
     public decimal DrAmount { get; set; }
     public decimal CrAmount { get; set; }
+    public string Reference { get; set; }
+    public string Ledger { get; set; }
 }

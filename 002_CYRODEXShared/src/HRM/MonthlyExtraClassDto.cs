@@ -8,4 +8,6 @@ public class MonthlyExtraClassDto
     public string YearMonth { get; set; }
     public double Rate { get; set; }
     public double Quantity { get; set; }
+    public int StaffId { get; set; }
+    public string StaffName { get; set; }
 }

@@ -6,4 +6,7 @@ public class StaffOverTimeDto
     public int OfficeId { get; set; }
     public int YearId { get; set; }
     public double Hours { get; set; }
+    public int StaffId { get; set; }
+    public string StaffName { get; set; }
+    public string YearMonth { get; set; }
 }

@@ -12,4 +12,7 @@ public class DtoForFeeRate
     public int RateId { get; set; }
     public string Heading { get; set; }
     public int AyearId { get; set; }
+    public int BusStopId { get; set; }
+    public string AccountName { get; set; }
+    public string Period { get; set; }
 }

@@ -4,7 +4,6 @@ namespace CYRODEX.Shared.ScomsInventory;
 
 public class DtoForPurchaseMaster
 {
-    public string RefNo { get; set; }
     public PurchaseType PurchaseType { get; set; }
     public string PurchaseDate { get; set; }
     public decimal SubTotal { get; set; }
@@ -30,4 +29,5 @@ public class DtoForPurchaseMaster
     public string Ref { get; set; }
     public int VoucherId { get; set; }
     public int TotalCount { get; set; }
+    public string RefNo { get; set; }
 }

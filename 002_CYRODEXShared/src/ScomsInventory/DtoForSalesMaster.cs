@@ -4,7 +4,6 @@ namespace CYRODEX.Shared.ScomsInventory;
 
 public class DtoForSalesMaster
 {
-    public string CreatedByDisplayName { get; set; }
     public List<DtoForSalesDetail> SalesDetails { get; set; } = new List<DtoForSalesDetail>();
     public int PerformaId { get; set; }
     public int AccountId { get; set; }
@@ -42,4 +41,5 @@ public class DtoForSalesMaster
     public DateTime LastUpdatedDateTime { get; set; }
     public decimal CashAmount { get; set; }
     public int TotalCount { get; set; }
+    public string CreatedByDisplayName { get; set; }
 }

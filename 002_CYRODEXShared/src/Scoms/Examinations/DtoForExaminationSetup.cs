@@ -2,8 +2,6 @@ namespace CYRODEX.Shared.Scoms.Examinations;
 
 public class DtoForExaminationSetup
 {
-    public string ClassName { get; set; }
-    public string ExaminationType { get; set; }
     public string ReviewStartDate { get; set; }
     public string ReviewEndDate { get; set; }
     public string PublishedDate { get; set; }
@@ -18,4 +16,6 @@ public class DtoForExaminationSetup
     public DateTime LastUpdatedDateTime { get; set; }
     public int OfficeId { get; set; }
     public int YearId { get; set; }
+    public string ClassName { get; set; }
+    public string ExaminationType { get; set; }
 }

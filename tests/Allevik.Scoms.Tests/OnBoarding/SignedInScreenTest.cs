@@ -26,7 +26,7 @@ public abstract class SignedInScreenTest : BunitContext
     protected readonly RecordedToasts Toasts = new();
     protected JsonObject Login = [];
     /// <summary>Method and path with query of each request the screen sent.</summary>
-    protected readonly List<string> Sent = [];
+    protected readonly System.Collections.Concurrent.ConcurrentQueue<string> Sent = [];
     /// <summary>Set by a test: answers arrive later, off the renderer's thread, as over a network on a device.</summary>
     protected bool AnswerLater { get; set; }
 
@@ -90,11 +90,11 @@ public abstract class SignedInScreenTest : BunitContext
         foreach (var (setting, value) in settings) setting.SetValue(null, value);
     }
 
-    private sealed class Recorder(List<string> sent, Func<bool> later) : DelegatingHandler
+    private sealed class Recorder(System.Collections.Concurrent.ConcurrentQueue<string> sent, Func<bool> later) : DelegatingHandler
     {
         protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {
-            lock (sent) sent.Add($"{request.Method} {Uri.UnescapeDataString(request.RequestUri!.PathAndQuery)}");
+            sent.Enqueue($"{request.Method} {Uri.UnescapeDataString(request.RequestUri!.PathAndQuery)}");
             if (later()) return Task.Run(async () =>
             {
                 await Task.Delay(20, cancellationToken);

@@ -168,11 +168,11 @@ public class StudentFeesTests : SignedInScreenTest
         screen.WaitForAssertion(() => Assert.Contains("Discount amount can't be greater than rate", Toasts.Errors));
     }
 
-    private sealed class AsyncRecorder(List<string> sent) : DelegatingHandler
+    private sealed class AsyncRecorder(System.Collections.Concurrent.ConcurrentQueue<string> sent) : DelegatingHandler
     {
         protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {
-            lock (sent) sent.Add($"{request.Method} {Uri.UnescapeDataString(request.RequestUri!.PathAndQuery)}");
+            sent.Enqueue($"{request.Method} {Uri.UnescapeDataString(request.RequestUri!.PathAndQuery)}");
             await Task.Yield();
             return await base.SendAsync(request, cancellationToken);
         }

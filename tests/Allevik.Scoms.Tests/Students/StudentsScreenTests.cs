@@ -117,11 +117,11 @@ public class StudentsScreenTests : SignedInScreenTest
     }
 
     /// <summary>The base test's recorder, keeping the body of each registration too.</summary>
-    private sealed class RegistrationRecorder(List<string> sent, List<JsonObject> registrations, Func<bool> later) : DelegatingHandler
+    private sealed class RegistrationRecorder(System.Collections.Concurrent.ConcurrentQueue<string> sent, List<JsonObject> registrations, Func<bool> later) : DelegatingHandler
     {
         protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {
-            lock (sent) sent.Add($"{request.Method} {Uri.UnescapeDataString(request.RequestUri!.PathAndQuery)}");
+            sent.Enqueue($"{request.Method} {Uri.UnescapeDataString(request.RequestUri!.PathAndQuery)}");
             var answer = Task.Run(async () =>
             {
                 if (request.RequestUri!.AbsolutePath.EndsWith("studentinfoes/insert", StringComparison.OrdinalIgnoreCase))

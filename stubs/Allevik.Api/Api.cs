@@ -397,7 +397,8 @@ public partial class Api(RouteTable routes, Store store)
     /// A new student: its own fields and its academic details as one student row (the next student id; a blank
     /// detail does not replace a field the student has, the year is the academic year of the details), with the
     /// names of its class and section and the academic history of that class; its parent kept with the student's
-    /// id, a parent not yet kept added to the parents, and the student linked to it; answers the id.
+    /// id, a parent sent without id found by its mobile number or else added to the parents, and the student linked
+    /// to it; answers the id.
     /// </summary>
     private JsonNode? Register(Route route, JsonObject body)
     {
@@ -430,7 +431,10 @@ public partial class Api(RouteTable routes, Store store)
             if (Field(body, "studentParent") is JsonObject parent)
             {
                 var parentId = Store.Text(Field(parent, "parentId"));
-                if (Store.IsBlank(parentId)) parentId = Store.Text(store.Put("scomsinfo/parents", (JsonObject)parent.DeepClone())["parentId"]);
+                // The form sends no parent id: the parent holding the father's mobile number, else a new one.
+                var mobile = Store.Text(Field(parent, "mobileNo"));
+                if (Store.IsBlank(parentId)) parentId = Store.Text((store.Of("scomsinfo/parents").FirstOrDefault(p => !Store.IsBlank(mobile) && Store.Text(Field(p, "mobileNo")) == mobile)
+                    ?? store.Put("scomsinfo/parents", (JsonObject)parent.DeepClone()))["parentId"]);
                 kept["parentId"] = int.Parse(parentId!);
                 var row = (JsonObject)parent.DeepClone();
                 (row["studentId"], row["parentId"]) = (id.DeepClone(), kept["parentId"]!.DeepClone());

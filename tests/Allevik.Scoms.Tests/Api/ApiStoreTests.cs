@@ -222,7 +222,8 @@ public class ApiStoreTests : IDisposable
         {
             StudentInfoes = new() { FirstName = "Ram", LastName = "Parent", OfficeId = 1, Email = "ram@allevik.test" },
             StudentDetails = new() { ClassId = 1, SectionId = 1, ShiftId = 1, AYearId = 1 },
-            StudentParent = new() { ParentId = 1, PFirstName = "Pawan", MobileNo = "9800000003" },
+            // The form sends no parent id: the father's mobile number finds the parent.
+            StudentParent = new() { PFirstName = "Pawan", MobileNo = "9800000003" },
         });
         await students.InsertAsync(new DtoForStudentRegistration
         {

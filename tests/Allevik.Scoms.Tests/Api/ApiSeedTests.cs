@@ -118,4 +118,14 @@ public class ApiSeedTests : IDisposable
         foreach (var (key, function) in new[] { ("subjectSelection", "SubmitStudentSubjectAsync"), ("evaluationClassSetup", "OnEvaluationSubmit"), ("marksDerivation", "UpdateMarksDerivationAsync") })
             Assert.Contains(subMenus.Single(s => s.Key == key).Actions, a => a.Function == function);
     }
+
+    [Fact]
+    public async Task JobDetailsOfferTheActiveDesignationsSeededAndSaved()
+    {
+        var designations = new CYRODEX.Client.Services.HRM.DesignationClient(Http);
+        await designations.SubmitDesignationAsync(new DtoForStaffDesignation { PositionName = "Accountant" });
+        var service = new Allevik.Scoms.Shared.Services.MasterDataService(null!, null!, null!, null!, null!, null!, null!, null!, null!, null!, null!, null!, null!,
+            null!, null!, null!, null!, null!, null!, designations, null!, null!, null!);
+        Assert.Equal(["Teacher", "Principal", "Accountant"], (await service.GetDesignationsAsync()).Select(d => d.PositionName));
+    }
 }

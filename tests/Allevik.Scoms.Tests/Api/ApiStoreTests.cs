@@ -156,6 +156,15 @@ public class ApiStoreTests : IDisposable
     }
 
     [Fact]
+    public async Task ClassTeachersAssignedAreListedWithTheTeachersNameAndEmailAndTheClassAndSectionNames()
+    {
+        var assignments = new AssignmentClient(Http);
+        await assignments.SubmitAssignmentAsync(new DtoForClassTeacherInfo { ClassId = 2, SectionId = 2, StaffId = 2, YearId = 1, OfficeId = 1 });
+        Assert.Equal([("Tara Teacher", "teacher@allevik.test", "One", "A"), ("Asha Admin", "admin@allevik.test", "Two", "A")],
+            (await assignments.GetTeacherAssignmentAsync(1, 0)).Select(a => (a.ClassTeacher, a.Email, a.ClassName, a.SectionName)));
+    }
+
+    [Fact]
     public async Task StaffBusRoutesParentsAndActivitiesAnswerWhatTheScreensRead()
     {
         await new CYRODEX.Client.Services.General.BusRouteClient(Http).SubmitBusRouteAsync(new DtoForBusRoute { RouteName = "Ring Road", StaffId = 1 });

@@ -165,6 +165,20 @@ public class ApiStoreTests : IDisposable
     }
 
     [Fact]
+    public async Task RatesNameTheirItemAndMeetingsTheirTeacherClassSectionAndSubject()
+    {
+        await new Allevik.Scoms.Shared.Services.Pos.ItemClient(Http).SubmitItemAsync(new CYRODEX.Shared.ScomsInventory.DtoForItems { ItemsName = "Chalk", OfficeId = 1 });
+        var rates = new Allevik.Scoms.Shared.Services.Pos.ItemsRateClient(Http);
+        await rates.SubmitRateAsync(new CYRODEX.Shared.ScomsInventory.DtoForItemsRate { ItemsId = 1, SalesRate = 50, OfficeId = 1 });
+        Assert.Equal("Chalk", Assert.Single(await rates.GetRatesAsync(1)).ItemsName);
+
+        var meetings = new MeetingService(Http);
+        await meetings.SubmitMeetingAsync(new DtoForMeeting { Topic = "Tenses", StaffId = 1, ClassId = 1, SectionId = 1, SubjectId = 1 });
+        var meeting = Assert.Single(await meetings.GetMeetingsAsync(1));
+        Assert.Equal(("Tara", "Teacher", "One", "A", "English"), (meeting.FirstName, meeting.LastName, meeting.ClassName, meeting.SectionName, meeting.SubjectName));
+    }
+
+    [Fact]
     public async Task StaffBusRoutesParentsAndActivitiesAnswerWhatTheScreensRead()
     {
         await new CYRODEX.Client.Services.General.BusRouteClient(Http).SubmitBusRouteAsync(new DtoForBusRoute { RouteName = "Ring Road", StaffId = 1 });

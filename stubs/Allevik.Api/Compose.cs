@@ -93,6 +93,7 @@ public partial class Api
                 "entranceoverview" => EntranceOverview(q),
                 "applicantforms" => EntranceFormsOfApplicant(q),
                 "zoomauthorization" => ZoomAuthorization(q),
+                "tickets" => Tickets(route, q, route.Words[1] == "mentioned"),
                 _ => null,
             };
     }

@@ -5,7 +5,7 @@ namespace Allevik.Api;
 /// <summary>
 /// Utilities as the real server answers them: conversations of the signed-in person with their messages, chapters
 /// nested under their parents, the uploaded files of a route (kept and served back), GPS counts, the parents of each
-/// student and the bus stops with their rates.
+/// student, the bus stops with their rates and the tickets of a user.
 /// </summary>
 public partial class Api
 {
@@ -146,4 +146,25 @@ public partial class Api
         store.Of("communication/zoom/zoomapp").LastOrDefault(a => Store.Text(Field(a, "staffId")) == q.GetValueOrDefault("staffId")) is { } app
             ? $"https://zoom.us/oauth/authorize?response_type=code&client_id={Uri.EscapeDataString(Store.Text(Field(app, "clientId")) ?? "")}&redirect_uri={Uri.EscapeDataString(Store.Text(Field(app, "redirectUri")) ?? "")}"
             : "";
+
+    /// <summary>
+    /// The tickets of the query's user (userId): those it reported (issueReporter.id), or ("mentioned") those with a
+    /// response mentioning it (mentionUserIds), each filled as the route's words name.
+    /// </summary>
+    private JsonArray Tickets(Route route, Dictionary<string, string> q, bool mentioned)
+    {
+        var user = q.GetValueOrDefault("userId");
+        var mentioning = store.Of("communication/issuereports/issueresponse")
+            .Where(r => (Field(r, "mentionUserIds") as JsonArray ?? []).Any(u => string.Equals(Store.Text(u), user, StringComparison.OrdinalIgnoreCase)))
+            .Select(r => Store.Text(Field(r, "issueId"))).ToHashSet(StringComparer.OrdinalIgnoreCase);
+        return new([.. store.Of(route.Key).Where(i => !Store.IsBlank(user) && (mentioned ? mentioning.Contains(Store.Text(i[store.IdName(i, route.Key)]) ?? "")
+                : string.Equals(Store.Text(Field(Field(i, "issueReporter") as JsonObject ?? [], "id")), user, StringComparison.OrdinalIgnoreCase)))
+            .Select(i =>
+            {
+                var ticket = (JsonObject)i.DeepClone();
+                foreach (var word in route.Words.Where(w => w.Contains('=')))
+                    Fill(ticket, word[..word.IndexOf('=')], word[(word.IndexOf('=') + 1)..]);
+                return (JsonNode)ticket;
+            })]);
+    }
 }

@@ -134,6 +134,22 @@ public class ApiStoreTests : IDisposable
     }
 
     [Fact]
+    public async Task AUsersTicketsAreThoseItReportedOrIsMentionedInAndATicketOpensWithItsResponses()
+    {
+        var tickets = new IssueReportClient(Http);
+        await tickets.CreateIssueAsync(new DtoForIssueReport { IssueTitle = "Printer", IssueReporter = new() { Id = "u1", Name = "Asha Admin" } });
+        await tickets.CreateIssueAsync(new DtoForIssueReport { IssueTitle = "Login", IssueReporter = new() { Id = "u2", Name = "Tara Teacher" } });
+        var login = Assert.Single(await tickets.GetIssueReportsAsync("u2"));
+        Assert.Equal("Login", login.IssueTitle);
+        Assert.Empty((await tickets.GetIssueReportAsync(login.IssueId))!.IssueResponse);
+
+        foreach (var text in new[] { "Which browser?", "Chrome" })
+            await tickets.UpdateIssueResponseAsync(new DtoForIssueResponse { IssueId = login.IssueId, Response = text, ResponseBy = "Asha Admin", MentionUserIds = ["u1"] });
+        Assert.Equal(["Which browser?", "Chrome"], (await tickets.GetIssueReportAsync(login.IssueId))!.IssueResponse.Select(r => r.Response));
+        Assert.Equal(["Login"], (await new Allevik.Scoms.Shared.Services.IssueReport.IssueReportService(Http).GetMentionedUserIssues("u1")).Select(t => t.IssueTitle));
+    }
+
+    [Fact]
     public async Task ListsCarryTheNamesOfTheIdsSavedAndTheirTotalCount()
     {
         var books = new BookClient(Http);

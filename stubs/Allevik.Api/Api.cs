@@ -446,7 +446,7 @@ public partial class Api(RouteTable routes, Store store)
     }
 
     /// <summary>
-    /// New copies of a book: as many items as the request names (noOfCopies), each numbered by the store's id and
+    /// New copies of a book: as many items as the request names (noOfCopies; none for 0), each numbered by the store's id and
     /// kept with a barcode of its number, the status Available (4) and the day it was entered, as the copy lists and
     /// the lookup read them.
     /// </summary>
@@ -454,7 +454,7 @@ public partial class Api(RouteTable routes, Store store)
     {
         lock (store.Gate)
         {
-            var count = int.TryParse(Store.Text(Field(request, "noOfCopies")), out var n) && n > 1 ? n : 1;
+            var count = int.TryParse(Store.Text(Field(request, "noOfCopies")), out var n) ? Math.Max(n, 0) : 1;
             (request["bookStatus"], request["saveDate"]) = (4, NepDate.NepaliDate.Now.ToString());
             request.Remove(Store.Key(request, "noOfCopies") ?? "");
             for (var i = 0; i < count; i++)
@@ -462,7 +462,7 @@ public partial class Api(RouteTable routes, Store store)
                 var copy = store.Put(route.Key, (JsonObject)request.DeepClone());
                 copy["barCode"] = $"B{Store.Text(copy[store.IdName(copy, route.Key)])?.PadLeft(7, '0')}";
             }
-            return Result(true, count > 1 ? $"{count} copies saved" : "Saved successfully");
+            return Result(count > 0, count > 1 ? $"{count} copies saved" : count == 1 ? "Saved successfully" : "Nothing to save");
         }
     }
 

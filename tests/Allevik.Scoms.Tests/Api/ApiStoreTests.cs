@@ -224,12 +224,13 @@ public class ApiStoreTests : IDisposable
     }
 
     [Fact]
-    public async Task CopiesAreNumberedAndFoundByNumberOrBarcodeAndCountedOnTheirPurchase()
+    public async Task AsManyCopiesAsAskedAreNumberedAndFoundByNumberOrBarcodeAndCountedOnTheirPurchase()
     {
         var purchases = new BookDetailClient(Http);
         await purchases.SubmitBookDetailAsync(new DtoForBookDetail { NameId = 1, PublisherId = 1, Authors = [new() { AuthorId = 1 }], BillNo = "SP-202" });
         var purchase = (await purchases.GetBookDetailsAsync(1)).Single(p => p.BillNo == "SP-202");
         var copies = new IndividualBookClient(Http);
+        Assert.False((await copies.SubmitIndividualBookAsync(new DtoForIndividualBookSubmit { NameId = 1, DetailId = purchase.DetailId, NoOfCopies = 0 })).IsSuccess);
         await copies.SubmitIndividualBookAsync(new DtoForIndividualBookSubmit { NameId = 1, DetailId = purchase.DetailId, NoOfCopies = 2, BookStatus = CYRODEX.Shared.Enum.BookStatus.VIRTUAL });
 
         var made = (await copies.GetIndividualBooksByDetailIdAsync(purchase.DetailId))!;

@@ -38,7 +38,9 @@ public class ApiSeedTests : IDisposable
 
         Assert.Equal("2083", Assert.Single(await new YearClient(Http).YearsAsync()).SYear);
         Assert.Equal("2083/2084", (await new FiscalYearClient(Http).FiscalYearsAsync()).MaxBy(y => y.FYearId)!.FBsYear);
-        Assert.Equal((short)2, (await SignInAsync("admin", "Admin@123")).TenantOfficesProfile!.UserOfficeDetails.Single().ApprovedBy);
+        // The school is Nepali: its offices' approver, and Nepal's number (the accounting screens then show Nepali dates).
+        var school = (await SignInAsync("admin", "Admin@123")).TenantOfficesProfile!;
+        Assert.Equal(((short)2, (int)Countries.Nepal), (school.UserOfficeDetails.Single().ApprovedBy, school.CountryId));
     }
 
     [Fact]

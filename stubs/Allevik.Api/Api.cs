@@ -397,7 +397,8 @@ public partial class Api(RouteTable routes, Store store)
     /// A new student: its own fields and its academic details as one student row (the next student id; a blank
     /// detail does not replace a field the student has, the year is the academic year of the details), with the
     /// names of its class and section and the academic history of that class; its parent kept with the student's
-    /// id, a parent not yet kept added to the parents, and the student linked to it; answers the id.
+    /// id, a parent sent without id found by its mobile number or else added to the parents, and the student linked
+    /// to it; answers the id.
     /// </summary>
     private JsonNode? Register(Route route, JsonObject body)
     {
@@ -430,7 +431,10 @@ public partial class Api(RouteTable routes, Store store)
             if (Field(body, "studentParent") is JsonObject parent)
             {
                 var parentId = Store.Text(Field(parent, "parentId"));
-                if (Store.IsBlank(parentId)) parentId = Store.Text(store.Put("scomsinfo/parents", (JsonObject)parent.DeepClone())["parentId"]);
+                // The form sends no parent id: the parent holding the father's mobile number, else a new one.
+                var mobile = Store.Text(Field(parent, "mobileNo"));
+                if (Store.IsBlank(parentId)) parentId = Store.Text((store.Of("scomsinfo/parents").FirstOrDefault(p => !Store.IsBlank(mobile) && Store.Text(Field(p, "mobileNo")) == mobile)
+                    ?? store.Put("scomsinfo/parents", (JsonObject)parent.DeepClone()))["parentId"]);
                 kept["parentId"] = int.Parse(parentId!);
                 var row = (JsonObject)parent.DeepClone();
                 (row["studentId"], row["parentId"]) = (id.DeepClone(), kept["parentId"]!.DeepClone());
@@ -442,7 +446,7 @@ public partial class Api(RouteTable routes, Store store)
     }
 
     /// <summary>
-    /// New copies of a book: as many items as the request names (noOfCopies), each numbered by the store's id and
+    /// New copies of a book: as many items as the request names (noOfCopies; none for 0), each numbered by the store's id and
     /// kept with a barcode of its number, the status Available (4) and the day it was entered, as the copy lists and
     /// the lookup read them.
     /// </summary>
@@ -450,7 +454,7 @@ public partial class Api(RouteTable routes, Store store)
     {
         lock (store.Gate)
         {
-            var count = int.TryParse(Store.Text(Field(request, "noOfCopies")), out var n) && n > 1 ? n : 1;
+            var count = int.TryParse(Store.Text(Field(request, "noOfCopies")), out var n) ? Math.Max(n, 0) : 1;
             (request["bookStatus"], request["saveDate"]) = (4, NepDate.NepaliDate.Now.ToString());
             request.Remove(Store.Key(request, "noOfCopies") ?? "");
             for (var i = 0; i < count; i++)
@@ -458,7 +462,7 @@ public partial class Api(RouteTable routes, Store store)
                 var copy = store.Put(route.Key, (JsonObject)request.DeepClone());
                 copy["barCode"] = $"B{Store.Text(copy[store.IdName(copy, route.Key)])?.PadLeft(7, '0')}";
             }
-            return Result(true, count > 1 ? $"{count} copies saved" : "Saved successfully");
+            return Result(count > 0, count > 1 ? $"{count} copies saved" : count == 1 ? "Saved successfully" : "Nothing to save");
         }
     }
 

@@ -38,7 +38,9 @@ public class ApiSeedTests : IDisposable
 
         Assert.Equal("2083", Assert.Single(await new YearClient(Http).YearsAsync()).SYear);
         Assert.Equal("2083/2084", (await new FiscalYearClient(Http).FiscalYearsAsync()).MaxBy(y => y.FYearId)!.FBsYear);
-        Assert.Equal((short)2, (await SignInAsync("admin", "Admin@123")).TenantOfficesProfile!.UserOfficeDetails.Single().ApprovedBy);
+        // The school is Nepali: its offices' approver, and Nepal's number (the accounting screens then show Nepali dates).
+        var school = (await SignInAsync("admin", "Admin@123")).TenantOfficesProfile!;
+        Assert.Equal(((short)2, (int)Countries.Nepal), (school.UserOfficeDetails.Single().ApprovedBy, school.CountryId));
     }
 
     [Fact]
@@ -117,5 +119,15 @@ public class ApiSeedTests : IDisposable
             .SelectMany(a => a.ApplicationMenus).SelectMany(m => m.ApplicationSubMenus).ToList();
         foreach (var (key, function) in new[] { ("subjectSelection", "SubmitStudentSubjectAsync"), ("evaluationClassSetup", "OnEvaluationSubmit"), ("marksDerivation", "UpdateMarksDerivationAsync") })
             Assert.Contains(subMenus.Single(s => s.Key == key).Actions, a => a.Function == function);
+    }
+
+    [Fact]
+    public async Task JobDetailsOfferTheActiveDesignationsSeededAndSaved()
+    {
+        var designations = new CYRODEX.Client.Services.HRM.DesignationClient(Http);
+        await designations.SubmitDesignationAsync(new DtoForStaffDesignation { PositionName = "Accountant" });
+        var service = new Allevik.Scoms.Shared.Services.MasterDataService(null!, null!, null!, null!, null!, null!, null!, null!, null!, null!, null!, null!, null!,
+            null!, null!, null!, null!, null!, null!, designations, null!, null!, null!);
+        Assert.Equal(["Teacher", "Principal", "Accountant"], (await service.GetDesignationsAsync()).Select(d => d.PositionName));
     }
 }

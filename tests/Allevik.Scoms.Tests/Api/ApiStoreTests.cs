@@ -134,6 +134,22 @@ public class ApiStoreTests : IDisposable
     }
 
     [Fact]
+    public async Task AUsersTicketsAreThoseItReportedOrIsMentionedInAndATicketOpensWithItsResponses()
+    {
+        var tickets = new IssueReportClient(Http);
+        await tickets.CreateIssueAsync(new DtoForIssueReport { IssueTitle = "Printer", IssueReporter = new() { Id = "u1", Name = "Asha Admin" } });
+        await tickets.CreateIssueAsync(new DtoForIssueReport { IssueTitle = "Login", IssueReporter = new() { Id = "u2", Name = "Tara Teacher" } });
+        var login = Assert.Single(await tickets.GetIssueReportsAsync("u2"));
+        Assert.Equal("Login", login.IssueTitle);
+        Assert.Empty((await tickets.GetIssueReportAsync(login.IssueId))!.IssueResponse);
+
+        foreach (var text in new[] { "Which browser?", "Chrome" })
+            await tickets.UpdateIssueResponseAsync(new DtoForIssueResponse { IssueId = login.IssueId, Response = text, ResponseBy = "Asha Admin", MentionUserIds = ["u1"] });
+        Assert.Equal(["Which browser?", "Chrome"], (await tickets.GetIssueReportAsync(login.IssueId))!.IssueResponse.Select(r => r.Response));
+        Assert.Equal(["Login"], (await new Allevik.Scoms.Shared.Services.IssueReport.IssueReportService(Http).GetMentionedUserIssues("u1")).Select(t => t.IssueTitle));
+    }
+
+    [Fact]
     public async Task ListsCarryTheNamesOfTheIdsSavedAndTheirTotalCount()
     {
         var books = new BookClient(Http);
@@ -153,6 +169,29 @@ public class ApiStoreTests : IDisposable
         Assert.Equal("Casual Leave", (string?)(await Http.GetFromJsonAsync<JsonArray>("general/api/1/LeaveConfigurations/configurations?yearId=1"))![0]!["typeName"]);
         await Http.PostAsJsonAsync("pos/api/1/Issue/submitissuedetail", new { masterId = 0, departmentId = 1, saveDate = "2083/08/02" });
         Assert.Equal("Academics", (string?)(await Http.GetFromJsonAsync<JsonArray>("pos/api/1/Issue/getissuemasters?fromDate=2083/08/01&toDate=2083/08/30"))![0]!["name"]);
+    }
+
+    [Fact]
+    public async Task ClassTeachersAssignedAreListedWithTheTeachersNameAndEmailAndTheClassAndSectionNames()
+    {
+        var assignments = new AssignmentClient(Http);
+        await assignments.SubmitAssignmentAsync(new DtoForClassTeacherInfo { ClassId = 2, SectionId = 2, StaffId = 2, YearId = 1, OfficeId = 1 });
+        Assert.Equal([("Tara Teacher", "teacher@allevik.test", "One", "A"), ("Asha Admin", "admin@allevik.test", "Two", "A")],
+            (await assignments.GetTeacherAssignmentAsync(1, 0)).Select(a => (a.ClassTeacher, a.Email, a.ClassName, a.SectionName)));
+    }
+
+    [Fact]
+    public async Task RatesNameTheirItemAndMeetingsTheirTeacherClassSectionAndSubject()
+    {
+        await new Allevik.Scoms.Shared.Services.Pos.ItemClient(Http).SubmitItemAsync(new CYRODEX.Shared.ScomsInventory.DtoForItems { ItemsName = "Chalk", OfficeId = 1 });
+        var rates = new Allevik.Scoms.Shared.Services.Pos.ItemsRateClient(Http);
+        await rates.SubmitRateAsync(new CYRODEX.Shared.ScomsInventory.DtoForItemsRate { ItemsId = 1, SalesRate = 50, OfficeId = 1 });
+        Assert.Equal("Chalk", Assert.Single(await rates.GetRatesAsync(1)).ItemsName);
+
+        var meetings = new MeetingService(Http);
+        await meetings.SubmitMeetingAsync(new DtoForMeeting { Topic = "Tenses", StaffId = 1, ClassId = 1, SectionId = 1, SubjectId = 1 });
+        var meeting = Assert.Single(await meetings.GetMeetingsAsync(1));
+        Assert.Equal(("Tara", "Teacher", "One", "A", "English"), (meeting.FirstName, meeting.LastName, meeting.ClassName, meeting.SectionName, meeting.SubjectName));
     }
 
     [Fact]
@@ -185,12 +224,13 @@ public class ApiStoreTests : IDisposable
     }
 
     [Fact]
-    public async Task CopiesAreNumberedAndFoundByNumberOrBarcodeAndCountedOnTheirPurchase()
+    public async Task AsManyCopiesAsAskedAreNumberedAndFoundByNumberOrBarcodeAndCountedOnTheirPurchase()
     {
         var purchases = new BookDetailClient(Http);
         await purchases.SubmitBookDetailAsync(new DtoForBookDetail { NameId = 1, PublisherId = 1, Authors = [new() { AuthorId = 1 }], BillNo = "SP-202" });
         var purchase = (await purchases.GetBookDetailsAsync(1)).Single(p => p.BillNo == "SP-202");
         var copies = new IndividualBookClient(Http);
+        Assert.False((await copies.SubmitIndividualBookAsync(new DtoForIndividualBookSubmit { NameId = 1, DetailId = purchase.DetailId, NoOfCopies = 0 })).IsSuccess);
         await copies.SubmitIndividualBookAsync(new DtoForIndividualBookSubmit { NameId = 1, DetailId = purchase.DetailId, NoOfCopies = 2, BookStatus = CYRODEX.Shared.Enum.BookStatus.VIRTUAL });
 
         var made = (await copies.GetIndividualBooksByDetailIdAsync(purchase.DetailId))!;
@@ -222,7 +262,8 @@ public class ApiStoreTests : IDisposable
         {
             StudentInfoes = new() { FirstName = "Ram", LastName = "Parent", OfficeId = 1, Email = "ram@allevik.test" },
             StudentDetails = new() { ClassId = 1, SectionId = 1, ShiftId = 1, AYearId = 1 },
-            StudentParent = new() { ParentId = 1, PFirstName = "Pawan", MobileNo = "9800000003" },
+            // The form sends no parent id: the father's mobile number finds the parent.
+            StudentParent = new() { PFirstName = "Pawan", MobileNo = "9800000003" },
         });
         await students.InsertAsync(new DtoForStudentRegistration
         {

@@ -89,7 +89,7 @@ public class UtilitiesScreenTests : SignedInScreenTest
 
         // Deleted from its card: the confirmation names its button and closes once the meeting is gone.
         screen.Find("i.fa-trash").ParentElement!.Click();
-        screen.FindAll("button").Single(b => b.TextContent.Trim() == "Delete").Click();
+        screen.WaitForAssertion(() => screen.FindAll("button").Single(b => b.TextContent.Trim() == "Delete").Click());
         screen.WaitForAssertion(() => Assert.Contains("No meeting available", screen.Markup));
         Assert.DoesNotContain(screen.FindAll("button"), b => b.TextContent.Trim() is "Delete" or "Deleting...");
         Assert.Empty(Toasts.Errors);

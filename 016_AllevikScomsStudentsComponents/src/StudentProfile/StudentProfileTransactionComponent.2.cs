@@ -26,72 +26,7 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
 				{
 					GenerateInvoicePrimaryBtnDisable = true;
 					GenerateInvoicePrimaryBtnText = "Generating...";
-					TransactionProcessing.StudentId = StudentId;
-					TransactionProcessing.ClassId = (int)ClassId;
-					// A single month is labelled by its own name; several months become "first to
-					// last", which relies on the grid being in month order.
-					if (UpCommingBilledMonthsForGrid.Count == 1)
-					{
-						TransactionProcessing.MonthName = UpCommingBilledMonthsForGrid.FirstOrDefault()?.MonthName ?? "";
-						TransactionProcessing.Remarks = UpCommingBilledMonthsForGrid.FirstOrDefault()?.MonthName ?? "";
-					}
-					else
-					{
-						TransactionProcessing.MonthName = $"{UpCommingBilledMonthsForGrid.FirstOrDefault()?.MonthName} to {UpCommingBilledMonthsForGrid.LastOrDefault()?.MonthName}";
-						TransactionProcessing.Remarks = $"{UpCommingBilledMonthsForGrid.FirstOrDefault()?.MonthName} to {UpCommingBilledMonthsForGrid.LastOrDefault()?.MonthName}";
-					}
-					// These casts throw when the staff or office details are absent, and the
-					// general catch then shows the message as a toast.
-					TransactionProcessing.UserId = (short)(AuthResponse?.EmployeeInfo?.StaffId)!;
-					TransactionProcessing.OfficeId = OfficeId;
-					TransactionProcessing.IOfficeId = (short)OfficeDetails?.IOfficeID!;
-					TransactionProcessing.VOfficeId = (short)OfficeDetails?.vOfficeID!;
-					TransactionProcessing.YearId = YearId;
-					TransactionProcessing.InvoiceDetails = new List<InvoiceDetail>();
-					// Each applicable fee becomes lines: annual and one-off fees once, every other
-					// period once per upcoming month.
-					foreach (var accountSetup in StudentAccountSetupList?.Where(accountSetup => accountSetup.Applicable)!)
-					{
-						foreach (var billedMonth in UpCommingBilledMonthsForGrid)
-						{
-							// Annual and one-off fees take the first upcoming month and then
-							// break, so with three months they still add just one line while a
-							// monthly fee adds three.
-							if (accountSetup.Period.ToUpper() is "ANNUAL" or "NONE")
-							{
-								TransactionProcessing.InvoiceDetails.Add(new InvoiceDetail
-								{
-									Id = (int)(accountSetup?.IncomeTypeId)!,
-									Period = (accountSetup?.Period.ToUpper() switch
-									{
-										"ANNUAL" => IntimationPeriod.Annually,
-										"NONE" => IntimationPeriod.None,
-										_ => IntimationPeriod.Monthly
-									}).ToString(),
-									MonthId = (short)(UpCommingBilledMonthsForGrid.FirstOrDefault()?.MonthId)!,
-									Amount = (decimal)accountSetup?.Rate!,
-									Discount = (decimal)accountSetup?.Discount!,
-								});
-								break;
-							}
-							TransactionProcessing.InvoiceDetails.Add(new InvoiceDetail
-							{
-								Id = (int)(accountSetup?.IncomeTypeId)!,
-								Period = (accountSetup?.Period.ToUpper() switch
-								{
-									"ANNUAL" => IntimationPeriod.Annually,
-									"NONE" => IntimationPeriod.None,
-									_ => IntimationPeriod.Monthly
-								}).ToString(),
-								MonthId = (short)(billedMonth?.MonthId)!,
-								Amount = (decimal)accountSetup?.Rate!,
-								Discount = (decimal)accountSetup?.Discount!,
-							});
-						}
-					}
-					TransactionProcessing.GroupId = GroupId;
-					TransactionProcessing.ShiftId = ShiftId;
-					TransactionProcessing.LoginUserId = AuthResponse?.UserId;
+					FillIndividualInvoice();
 					if (IsEstimatedInvoice)
 					{
 						var response = await BillingClient.GenerateEstimateInvoiceAsync(TransactionProcessing).ConfigureAwait(false);
@@ -175,6 +110,79 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
 				GenerateIndividualInvoiceConfirmation = false;
 			}
 
+		}
+
+		/// <summary>
+		/// The student, class, office and year of the individual invoice, its month(s) and its fee lines.
+		/// </summary>
+		private void FillIndividualInvoice()
+		{
+			TransactionProcessing.StudentId = StudentId;
+			TransactionProcessing.ClassId = (int)ClassId;
+			// A single month is labelled by its own name; several months become "first to
+			// last", which relies on the grid being in month order.
+			if (UpCommingBilledMonthsForGrid.Count == 1)
+			{
+				TransactionProcessing.MonthName = UpCommingBilledMonthsForGrid.FirstOrDefault()?.MonthName ?? "";
+				TransactionProcessing.Remarks = UpCommingBilledMonthsForGrid.FirstOrDefault()?.MonthName ?? "";
+			}
+			else
+			{
+				TransactionProcessing.MonthName = $"{UpCommingBilledMonthsForGrid.FirstOrDefault()?.MonthName} to {UpCommingBilledMonthsForGrid.LastOrDefault()?.MonthName}";
+				TransactionProcessing.Remarks = $"{UpCommingBilledMonthsForGrid.FirstOrDefault()?.MonthName} to {UpCommingBilledMonthsForGrid.LastOrDefault()?.MonthName}";
+			}
+			// These casts throw when the staff or office details are absent, and the
+			// general catch then shows the message as a toast.
+			TransactionProcessing.UserId = (short)(AuthResponse?.EmployeeInfo?.StaffId)!;
+			TransactionProcessing.OfficeId = OfficeId;
+			TransactionProcessing.IOfficeId = (short)OfficeDetails?.IOfficeID!;
+			TransactionProcessing.VOfficeId = (short)OfficeDetails?.vOfficeID!;
+			TransactionProcessing.YearId = YearId;
+			TransactionProcessing.InvoiceDetails = new List<InvoiceDetail>();
+			// Each applicable fee becomes lines: annual and one-off fees once, every other
+			// period once per upcoming month.
+			foreach (var accountSetup in StudentAccountSetupList?.Where(accountSetup => accountSetup.Applicable)!)
+			{
+				foreach (var billedMonth in UpCommingBilledMonthsForGrid)
+				{
+					// Annual and one-off fees take the first upcoming month and then
+					// break, so with three months they still add just one line while a
+					// monthly fee adds three.
+					if (accountSetup.Period.ToUpper() is "ANNUAL" or "NONE")
+					{
+						TransactionProcessing.InvoiceDetails.Add(new InvoiceDetail
+						{
+							Id = (int)(accountSetup?.IncomeTypeId)!,
+							Period = (accountSetup?.Period.ToUpper() switch
+							{
+								"ANNUAL" => IntimationPeriod.Annually,
+								"NONE" => IntimationPeriod.None,
+								_ => IntimationPeriod.Monthly
+							}).ToString(),
+							MonthId = (short)(UpCommingBilledMonthsForGrid.FirstOrDefault()?.MonthId)!,
+							Amount = (decimal)accountSetup?.Rate!,
+							Discount = (decimal)accountSetup?.Discount!,
+						});
+						break;
+					}
+					TransactionProcessing.InvoiceDetails.Add(new InvoiceDetail
+					{
+						Id = (int)(accountSetup?.IncomeTypeId)!,
+						Period = (accountSetup?.Period.ToUpper() switch
+						{
+							"ANNUAL" => IntimationPeriod.Annually,
+							"NONE" => IntimationPeriod.None,
+							_ => IntimationPeriod.Monthly
+						}).ToString(),
+						MonthId = (short)(billedMonth?.MonthId)!,
+						Amount = (decimal)accountSetup?.Rate!,
+						Discount = (decimal)accountSetup?.Discount!,
+					});
+				}
+			}
+			TransactionProcessing.GroupId = GroupId;
+			TransactionProcessing.ShiftId = ShiftId;
+			TransactionProcessing.LoginUserId = AuthResponse?.UserId;
 		}
 	}
 }

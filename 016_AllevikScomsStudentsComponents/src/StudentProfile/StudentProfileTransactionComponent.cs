@@ -385,12 +385,13 @@ public partial class StudentProfileTransactionComponent : ComponentBase
             return;
         }
 
-        // Bulk mode sends the transaction without any selected months. Otherwise at least one
-        // month must be in the grid, or no request is made.
+        // Both modes send the student's bill for the months in the grid. Bulk mode does not check
+        // the grid; otherwise at least one month must be in it, or no request is made.
         if (BulkIndividualInvoiceCheck)
         {
             try
             {
+                FillIndividualInvoice();
                 EnumIndividualBillGenerate generatedInvoiceStatus;
                 if (IsEstimatedInvoice)
                 {
@@ -436,6 +437,7 @@ public partial class StudentProfileTransactionComponent : ComponentBase
             {
                 try
                 {
+                    FillIndividualInvoice();
 
                     // Only the months moved into the grid are billed.
                     TransactionProcessing.UpCommingBilledMonths = UpCommingBilledMonthsForGrid;

@@ -532,7 +532,7 @@ namespace Allevik.Scoms.Students.Components.Print
             builder.AddComponentParameter(52, "GetItemValue", new Func<DtoForExamType, short>(item => (short)item.ExamTypeId));
             builder.AddComponentParameter(53, "GetItemText", new Func<DtoForExamType, string>(item => item.ExamType));
             builder.AddComponentParameter(54, "Placeholder", "Exam Type");
-            builder.AddComponentParameter(55, "SelectedValue", Certificate.ExamTypeId);
+            builder.AddComponentParameter(55, "SelectedValue", (short)Certificate.ExamTypeId);
             builder.AddComponentParameter(56, "SelectedValueChanged", EventCallback.Factory.Create<short>(this, value => Certificate.ExamTypeId = value));
             builder.CloseComponent();
             builder.CloseElement();
@@ -562,7 +562,7 @@ namespace Allevik.Scoms.Students.Components.Print
             builder.AddComponentParameter(76, "GetItemValue", new Func<DtoForYear, short>(item => item.AyearId));
             builder.AddComponentParameter(77, "GetItemText", new Func<DtoForYear, string>(item => item.SYear));
             builder.AddComponentParameter(78, "Placeholder", "Passed Year");
-            builder.AddComponentParameter(79, "SelectedValue", Certificate.PassedYearId);
+            builder.AddComponentParameter(79, "SelectedValue", (short)Certificate.PassedYearId);
             builder.AddComponentParameter(80, "SelectedValueChanged", EventCallback.Factory.Create<short>(this, value => Certificate.PassedYearId = value));
             builder.CloseComponent();
             builder.CloseElement();

@@ -1,0 +1,138 @@
+using System.Net.Http.Json;
+using Allevik.Scoms.Shared;
+using Allevik.Scoms.Shared.Services;
+using Bunit;
+using CYRODEX.Shared.Dtos.Auth;
+using CYRODEX.Shared.Scoms;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace Allevik.Scoms.Tests;
+
+/// <summary>The students' reports and bulk edits, opened from the admin's staff menu, showing what other screens saved.</summary>
+public class StudentReportsJobTests : SignedInScreenTest
+{
+    public StudentReportsJobTests()
+    {
+        Services.AddScoped<Allevik.Scoms.Shared.Interface.IMasterDataService, MasterDataService>();
+        ScomsConfig.ColorPalette ??= new ColorPalette();
+        ScomsConfig.StudentStatusList ??= new() { ["C"] = "Current" };
+        ScomsConfig.DevTenantId ??= Guid.NewGuid().ToString();
+        ScomsConfig.OfficeId = 1;
+        ScomsConfig.UserYear = 1;
+    }
+
+    /// <summary>The screen the staff menu names by its key, with the parameters the menu hands it (and the actions given).</summary>
+    private async Task<IRenderedComponent<DynamicComponent>> OpenAsync(string key, params DtoForActions[] actions)
+    {
+        await SignInAsync("admin", "Admin@123");
+        Store("officeId", (short)1);
+        Store("userYear", (short)1);
+        Store("officeDetails", new DtoForOfficeDetail { OfficeId = 1, vOfficeID = 1, IOfficeID = 1, TypeId = (CYRODEX.Shared.Enum.AcademicOfficeType)1 });
+        ScomsConfig.OfficeApplicationsPermissions = await Api.CreateClient().GetFromJsonAsync<List<OfficeApplicationsPermission>>(
+            $"authorization/api/1/Permissions/userpermissions?userId={Login["UserId"]}&tenantId={Login["OrgnId"]}&productId={Guid.Empty}&officeId=1");
+        var subMenuId = MenuService.GetSubMenuIdFromKey("hr", "staffProfile", key);
+        MenuService.GetSubMenu("/hr", "/staffprofile", subMenuId)!.Actions.AddRange(actions);
+        var component = MenuService.GetSubMenu("/hr", "/staffprofile", subMenuId)!.Components[0];
+        var type = typeof(Allevik.Scoms.Students.Components.Setup.Relations).Assembly.GetType($"{component.Type}.{component.ComponentName}", true)!;
+        var parameters = new Dictionary<string, object> { ["ApplicationUrl"] = "hr", ["MenuUrl"] = "staffprofile", ["ShowStaticActionsOnly"] = true, ["SubMenuId"] = subMenuId, ["EmployeeId"] = 1 }
+            .Where(p => type.GetProperty(p.Key)?.IsDefined(typeof(ParameterAttribute), true) == true).ToDictionary(p => p.Key, p => p.Value);
+        AnswerLater = true;
+        return Render<DynamicComponent>(p => p.Add(x => x.Type, type).Add(x => x.Parameters, parameters));
+    }
+
+    /// <summary>Sita punched in today, as the teacher's attendance screen sends the day's list of class One A.</summary>
+    private async Task MarkSitaPresentAsync()
+    {
+        var client = Api.CreateClient();
+        var day = await client.GetFromJsonAsync<List<DtoForAttendance>>(
+            $"scomsinfo/api/1/Attendance/dailyattendance?classId=1&date={NepDate.NepaliDate.Now}&yearId=1&officeId=1&groupId=1&sectionId=1");
+        day!.ForEach(a => a.InTime = "08:00:00");
+        await client.PostAsJsonAsync("scomsinfo/api/1/Attendance/studentsin", day);
+    }
+
+    [Fact]
+    public async Task AttendanceReportShowsTheStudentTheTeacherMarkedPresent()
+    {
+        await MarkSitaPresentAsync();
+
+        var cut = await OpenAsync("attendanceReport");
+
+        // Her row holds the time she came in and no absent's tint.
+        cut.WaitForAssertion(() => Assert.Contains(cut.FindAll("tr"), r => r.TextContent.Contains("Sita Parent") && r.TextContent.Contains("8:00") && !r.OuterHtml.Contains("#FFEBEB")));
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
+    public async Task MonthlyAttendanceShowsTheStudentsPresentDay()
+    {
+        await MarkSitaPresentAsync();
+
+        var cut = await OpenAsync("monthlyAttendance");
+
+        // Today's column marks her present, and the month counts one present day.
+        cut.WaitForAssertion(() => Assert.Equal("P", cut.Find("tr:has(td) td[title=Present]").TextContent));
+        var row = cut.Find("tr:has(td[title=Present])");
+        Assert.Contains("Sita Parent", row.TextContent);
+        Assert.Equal($"{NepDate.NepaliDate.Now.Day:00}", cut.FindAll("th")[row.Children.ToList().IndexOf(row.QuerySelector("td[title=Present]")!)].TextContent);
+        Assert.Equal("1", row.Children[^2].TextContent);
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
+    public async Task BusStopRatesListEachStopAndKeepTheRateSaved()
+    {
+        await Api.CreateClient().PostAsJsonAsync("general/api/1/BusStop/submitbusstop", new DtoForBusStop { BusStopName = "Chabahil" });
+        // The screen's Submit, which its menu names (the seed's menu lacks it).
+        var cut = await OpenAsync("busStopRates", new DtoForActions { Title = "Submit", Function = "ShowBulkUpdateConfirmation", Method = "DisableSaveBtn", Icon = "fa fa-floppy-disk", IsActive = true });
+        cut.WaitForAssertion(() => Assert.Contains("Chabahil", cut.Find("tbody tr").TextContent));
+
+        cut.Find("tbody tr input[type=number]").Change(1200);
+        cut.Find("button:has(i.fa-floppy-disk)").Click();
+        cut.WaitForAssertion(() => cut.FindAll("button").Single(b => b.TextContent.Trim() == "Yes").Click());
+
+        cut.WaitForAssertion(() => Assert.Contains("Bus stop rates updated successfully.", Toasts.Successes));
+        var rates = await Api.CreateClient().GetFromJsonAsync<List<DtoForFeeRate>>("scomsbilling/api/1/Rate/getbusstopsrate?yearId=1&officeId=1");
+        Assert.Equal(1200, Assert.Single(rates!, r => r.AccountName == "Chabahil").Rate);
+        cut.WaitForAssertion(() => Assert.Equal("1200", cut.Find("tbody tr input[type=number]").GetAttribute("value")));
+    }
+
+    [Fact]
+    public async Task BirthdaysListTheStudentsBornInTheDaysPicked()
+    {
+        var cut = await OpenAsync("birthdays");
+        var picker = cut.FindComponent<Allevik.Scoms.Shared.Components.DateRangePicker.CYRODEXDateRangePicker>();
+
+        // Sita was born on 2070/05/12.
+        await cut.InvokeAsync(() => picker.Instance.OnDateRangeChanged.InvokeAsync(new() { FromDate = "2083/05/10", ToDate = "2083/05/15" }));
+
+        cut.WaitForAssertion(() => Assert.Contains(cut.FindAll("tbody tr"), r => r.TextContent.Contains("Sita") && r.TextContent.Contains("2070/05/12")));
+        await cut.InvokeAsync(() => picker.Instance.OnDateRangeChanged.InvokeAsync(new() { FromDate = "2083/06/01", ToDate = "2083/06/15" }));
+        cut.WaitForAssertion(() => Assert.DoesNotContain("Sita", cut.Find("tbody").TextContent));
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
+    public async Task EnrolmentReportCountsTheClassesStudents()
+    {
+        var cut = await OpenAsync("enrolmentReport");
+
+        cut.WaitForAssertion(() => Assert.Equal(["Primary", "One", "1"], cut.Find("tbody tr").Children.Select(td => td.TextContent)));
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
+    public async Task CertificatesPickTheStudentFromTheClassesStudentsWithTheirParents()
+    {
+        var cut = await OpenAsync("certificates");
+        cut.WaitForAssertion(() => cut.Find("button:has(i.fa-search)").Click());
+
+        cut.WaitForAssertion(() => Assert.Contains(cut.FindAll("tbody tr"), r => r.TextContent.Contains("Sita Parent")));
+        await cut.InvokeAsync(() => cut.FindAll("tbody tr").First(r => r.TextContent.Contains("Sita Parent")).Click());
+
+        // The certificate form opens for her, with her class.
+        cut.WaitForAssertion(() => Assert.Contains(cut.FindAll("h6"), h => h.TextContent == "Generate Certificate for Sita Parent"));
+        cut.WaitForAssertion(() => Assert.Equal("One", cut.Find("input[placeholder='Passed Class']").GetAttribute("value")));
+        Assert.Empty(Toasts.Errors);
+    }
+}

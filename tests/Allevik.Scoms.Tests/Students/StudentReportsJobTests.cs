@@ -135,4 +135,27 @@ public class StudentReportsJobTests : SignedInScreenTest
         cut.WaitForAssertion(() => Assert.Equal("One", cut.Find("input[placeholder='Passed Class']").GetAttribute("value")));
         Assert.Empty(Toasts.Errors);
     }
+
+    [Fact]
+    public async Task RegistrationAndSymbolNumbersUpdateTheStudent()
+    {
+        var cut = await OpenAsync("registrationsymbolNumbers");
+        cut.WaitForAssertion(() => Assert.Contains("Sita", cut.Find("tbody tr").TextContent));
+
+        // Typed (input), then left (change), as in the browser.
+        foreach (var (column, text) in new[] { (4, "REG-101"), (5, "SYM-202") })
+        {
+            cut.FindAll("tbody tr td")[column].QuerySelector("input")!.Input(text);
+            cut.FindAll("tbody tr td")[column].QuerySelector("input")!.Change(text);
+        }
+        cut.WaitForAssertion(() => cut.Find("button:has(i.fa-save):not([disabled])").Click());
+        cut.WaitForAssertion(() => cut.FindAll("button").Single(b => b.TextContent.Trim() == "Update").Click());
+
+        cut.WaitForAssertion(() => Assert.Contains("Students Updated Successfully!!", Toasts.Successes));
+        // Sita herself holds the numbers: no second, nameless student is added.
+        var students = await Api.CreateClient().GetFromJsonAsync<List<DtoForStudentInfoDisplayInDashboard>>("scomsinfo/api/1/StudentInfoes/getstudentinfoes?yearId=1&officeId=1");
+        var sita = Assert.Single(students!);
+        Assert.Equal(("Sita", "REG-101", "SYM-202"), (sita.FirstName, sita.RegNo, sita.SymbolNo));
+        Assert.Empty(Toasts.Errors);
+    }
 }

@@ -18,4 +18,7 @@ public class DtoForParentWithStudent
     public string MotherMobileNo { get; set; }
     public string FatherMobileNo { get; set; }
     public string StudentName { get; set; }
+    public string RollNo { get; set; }
+    public string FatherName { get; set; }
+    public string MotherName { get; set; }
 }

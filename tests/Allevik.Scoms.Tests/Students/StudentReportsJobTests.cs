@@ -102,6 +102,8 @@ public class StudentReportsJobTests : SignedInScreenTest
     {
         var cut = await OpenAsync("birthdays");
         var picker = cut.FindComponent<Allevik.Scoms.Shared.Components.DateRangePicker.CYRODEXDateRangePicker>();
+        // Today's list loads first; a range picked before it lands would be overwritten by it.
+        cut.WaitForAssertion(() => Assert.NotNull(cut.FindComponent<Allevik.Scoms.Students.Components.Print.StudentsBirthday>().Instance.StudentsBirthdayList));
 
         // Sita was born on 2070/05/12.
         await cut.InvokeAsync(() => picker.Instance.OnDateRangeChanged.InvokeAsync(new() { FromDate = "2083/05/10", ToDate = "2083/05/15" }));

@@ -117,6 +117,24 @@ public class ApiComposeTests : IDisposable
     }
 
     [Fact]
+    public async Task AStudentsBillOfSomeHeadsIsAnInvoiceAndAnEstimateBillsNothing()
+    {
+        var (billing, transactions) = (new BillingClient(Http), new TransactionClient(Http));
+        // Sita's Baishakh tuition, as her profile's Generate Bill sends it with the exam fee switched off.
+        DtoForTransactionProcessing Bill() => new() { StudentId = 1, ClassId = 1, YearId = 1, GroupId = 1, ShiftId = 1, OfficeId = 1, UserId = 2, MonthName = "Baishakh",
+            InvoiceDetails = [new() { Id = 1, MonthId = 1, Amount = 2500 }] };
+
+        Assert.Equal(EnumIndividualBillGenerate.InvoiceGenerateSuccessFully, await billing.GenerateIndividualEstimatedBillAsync(Bill()));
+        Assert.Equal(0m, (await transactions.TransactionsAsync(1, 1)).Balance);
+        Assert.Equal("Baishakh", (await billing.GetUpCommingBilledMonthsAsync(1, 1, 1, 1))![0].MonthName);
+
+        Assert.Equal(EnumPaymentTransaction.Success, await billing.PaymentBillInsertAsync(Bill()));
+        Assert.Equal(2500m, (await transactions.TransactionsAsync(1, 1)).Balance);
+        Assert.Equal("Jestha", (await billing.GetUpCommingBilledMonthsAsync(1, 1, 1, 1))![0].MonthName);
+        Assert.Equal(2500m, Assert.Single(await transactions.IntimationsInfoAsync(Today, Today, 1)).DrAmount);
+    }
+
+    [Fact]
     public async Task StudentsListTheYearsStudentsWithTheirNamesAndBulkSettingsKeepWhatIsUnticked()
     {
         var listed = Assert.Single((await new DashboardClient(Http).StudentListForDashboardAsync(new StudentSearchModel { YearId = 1, OfficeId = 1, Status = "C" }))!);

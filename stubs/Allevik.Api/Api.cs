@@ -325,7 +325,7 @@ public partial class Api(RouteTable routes, Store store)
                             : value.StartsWith("next") ? store.Of(route.Key).Where(i => value[4..].TrimStart(':').Split('+', StringSplitOptions.RemoveEmptyEntries).All(f => Store.Text(Field(i, f)) == Store.Text(Field(item, f))))
                                 .Select(i => long.TryParse(Store.Text(Field(i, name)), out var n) ? n : 0).DefaultIfEmpty(0).Max() + 1
                             : long.TryParse(value, out var number) ? number : (JsonNode)value;
-                saved.Add(store.Put(route.Key, (JsonObject)item.DeepClone()));
+                saved.Add(store.Put(route.Key, (JsonObject)item.DeepClone(), route.Words.Contains("keep")));
             }
             if (items.Count == 0)
             {

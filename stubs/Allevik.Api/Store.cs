@@ -99,9 +99,10 @@ public class Store
 
     /// <summary>
     /// Stores an item: an empty id is filled (a new GUID where the id is a string or its store's ID line says
-    /// "text", else the next number); an item whose id is already stored updates that item.
+    /// "text", else the next number); an item whose id is already stored updates that item (keeping its held
+    /// values from the new item's blanks where keep is set).
     /// </summary>
-    public JsonObject Put(string key, JsonObject item)
+    public JsonObject Put(string key, JsonObject item, bool keep = false)
     {
         lock (Gate)
         {
@@ -122,6 +123,7 @@ public class Store
             foreach (var (name, value) in item.ToList())
             {
                 item.Remove(name);
+                if (keep && IsBlank(Text(value)) && Key(existing, name) is { } held && !IsBlank(Text(existing[held]))) continue;
                 existing[name] = value;
             }
             return existing;

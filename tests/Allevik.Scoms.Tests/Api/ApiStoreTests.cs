@@ -281,6 +281,17 @@ public class ApiStoreTests : IDisposable
     }
 
     [Fact]
+    public async Task AStudentsDetailSavedOntoHerKeepsWhatTheDetailLeavesBlank()
+    {
+        var students = new StudentInfoesClient(Http);
+        // Bulk Modification sends Sita's detail with a new roll number and no class name, year or status.
+        await students.UpdateStudentsDetailAsync([new DtoForStudentDetail { StudentId = 1, ClassId = 1, SectionId = 1, GroupId = 1, ShiftId = 1, RollNo = 7 }]);
+
+        var sita = Assert.Single(await students.GetStudentInfoListAsync(1, 1, 1, 0), s => s.FirstName == "Sita");
+        Assert.Equal(("One", "A", (short)7), (sita.ClassName, sita.SectionName, sita.RollNo));
+    }
+
+    [Fact]
     public async Task PeriodsAreFoundByTheDateRangesTheyOverlap()
     {
         var leaves = new CYRODEX.Client.Services.General.LeaveRequestClient(Http);

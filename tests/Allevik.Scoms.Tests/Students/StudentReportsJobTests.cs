@@ -83,9 +83,10 @@ public class StudentReportsJobTests : SignedInScreenTest
     public async Task BusStopRatesListEachStopAndKeepTheRateSaved()
     {
         await Api.CreateClient().PostAsJsonAsync("general/api/1/BusStop/submitbusstop", new DtoForBusStop { BusStopName = "Chabahil" });
-        // The screen's Submit, which its menu names (the seed's menu lacks it).
-        var cut = await OpenAsync("busStopRates", new DtoForActions { Title = "Submit", Function = "ShowBulkUpdateConfirmation", Method = "DisableSaveBtn", Icon = "fa fa-floppy-disk", IsActive = true });
+        var cut = await OpenAsync("busStopRates");
         cut.WaitForAssertion(() => Assert.Contains("Chabahil", cut.Find("tbody tr").TextContent));
+        // No rate kept yet: the menu's Copy may fetch another year's.
+        Assert.False(cut.Find("button:has(i.fa-copy)").HasAttribute("disabled"));
 
         cut.Find("tbody tr input[type=number]").Change(1200);
         cut.Find("button:has(i.fa-floppy-disk)").Click();
@@ -95,6 +96,8 @@ public class StudentReportsJobTests : SignedInScreenTest
         var rates = await Api.CreateClient().GetFromJsonAsync<List<DtoForFeeRate>>("scomsbilling/api/1/Rate/getbusstopsrate?yearId=1&officeId=1");
         Assert.Equal(1200, Assert.Single(rates!, r => r.AccountName == "Chabahil").Rate);
         cut.WaitForAssertion(() => Assert.Equal("1200", cut.Find("tbody tr input[type=number]").GetAttribute("value")));
+        // The year's rates are kept: a copy may no longer overwrite them.
+        cut.WaitForAssertion(() => Assert.True(cut.Find("button:has(i.fa-copy)").HasAttribute("disabled")));
     }
 
     [Fact]

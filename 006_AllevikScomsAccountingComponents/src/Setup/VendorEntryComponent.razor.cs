@@ -76,6 +76,7 @@ public class VendorEntryComponent : ComponentBase
         try
         {
             ShowFormSpinner = true;
+            AuthResponse = await LocalStorageService.GetItemAsync<CYRODEX.Shared.Dtos.Auth.DtosForOrgnAuthResponse>("orgnInfo");
 
             // An AccountId of zero or less means a new record. Every add/update branch in this
             // class uses the same test.

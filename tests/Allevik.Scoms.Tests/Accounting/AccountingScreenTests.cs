@@ -139,6 +139,8 @@ public class AccountingScreenTests : SignedInScreenTest
         var cut = Render<VoucherFormComponent>(p => p.Add(c => c.MasterId, masterId));
         cut.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith("GET /accounting/api/1/Vouchers/subledgers")));
         var save = () => cut.FindAll("button").Single(b => b.TextContent.Trim() == "Update");
+        // The date picker holds the voucher's own date.
+        cut.WaitForAssertion(() => Assert.Equal("2082/05/01", cut.FindComponent<Allevik.Scoms.Shared.Components.Calendar.DatePickerComponent>().Instance.SelectedDate));
 
         async Task AddLine(int ledgerId, decimal dr, decimal cr)
         {
@@ -425,7 +427,7 @@ public class AccountingScreenTests : SignedInScreenTest
             await Set(cut.FindComponents<ScomsTextBox>().Single(b => b.Instance.Label == label), b => b.ValueChanged, value);
         foreach (var (label, value) in new[] { ("Contact No", "9800000001") })
             await Set(cut.FindComponents<ScomsMaskTextBox>().Single(b => b.Instance.Label == label), b => b.ValueChanged, value);
-        await Set(cut.FindComponents<ScomsMaskTextBox>().Single(b => b.Instance.Label is "Pan No." or "TIN"), b => b.ValueChanged, "123456789");
+        await Set(cut.FindComponents<ScomsMaskTextBox>().Single(b => b.Instance.Label == "Pan No."), b => b.ValueChanged, "123456789");
         cut.FindAll("button").Single(b => b.TextContent.Trim() == "Add").Click();
 
         cut.WaitForAssertion(() => Assert.Empty(cut.FindComponents<VendorEntryComponent>()));

@@ -91,6 +91,27 @@ public partial class Api
             && (!cashOnly || Store.Text(Field(s, "subLedger"))?.StartsWith("Cash", StringComparison.OrdinalIgnoreCase) == true))];
     }
 
+    /// <summary>
+    /// A bank saved; a new one is kept as a sub ledger of the cash and bank main ledger (with the next code of its ledgers) under the
+    /// next account id above the account tree's and the sub ledgers', which is the bank's account id, so that vouchers post to it.
+    /// </summary>
+    private JsonNode? KeepBank(Route route, JsonObject bank)
+    {
+        if (Store.IsBlank(Store.Text(Field(bank, "accountId"))))
+        {
+            var id = store.Of("accounting/acctree").Select(a => Num(Field(a, "accountId")))
+                .Concat(store.Of(SubLedgers).SelectMany(s => new[] { Num(Field(s, "id")), Num(Field(s, "accountId")) })).DefaultIfEmpty(0).Max() + 1;
+            var main = store.Of(MainLedgers).FirstOrDefault(m => Store.Text(Field(m, "mainLedger"))?.StartsWith("Cash", StringComparison.OrdinalIgnoreCase) == true) ?? [];
+            var code = store.Of(SubLedgers).Where(s => Store.Text(Field(s, "mainLedgerId")) == Store.Text(Field(main, "id"))).Select(s => Num(Field(s, "code"))).DefaultIfEmpty(Num(Field(main, "code")) * 100).Max() + 1;
+            store.Put(SubLedgers, new JsonObject
+            {
+                ["id"] = id, ["mainLedgerId"] = Field(main, "id")?.DeepClone(), ["accountId"] = id, ["code"] = $"{code}", ["subLedger"] = Store.Text(Field(bank, "bankName")),
+            });
+            bank[Store.Key(bank, "accountId") ?? "accountId"] = id;
+        }
+        return Save(route, bank, []);
+    }
+
     /// <summary>The accounts a fee is received into: the cash and bank ledgers with their balances.</summary>
     private JsonArray FeeAccounts(Dictionary<string, string> q)
     {

@@ -144,9 +144,10 @@ public partial class Api(RouteTable routes, Store store)
         }
     }
 
-    private JsonNode? List(Route route, Dictionary<string, string> filters)
+    /// <summary>The items the filters match (or the matches given), in the route's shape.</summary>
+    private JsonNode? List(Route route, Dictionary<string, string> filters, List<JsonObject>? matches = null)
     {
-        var items = Matches(route, filters);
+        var items = matches ?? Matches(route, filters);
         if (route.Shape == "I" && items.FirstOrDefault()?.FirstOrDefault(p => p.Value is JsonArray && p.Key.EndsWith("details", StringComparison.OrdinalIgnoreCase)).Value is JsonArray details)
         {
             // The details the first match was saved with, numbered where they came without an id.
@@ -318,12 +319,13 @@ public partial class Api(RouteTable routes, Store store)
                 if (Store.Key(item, "saveDate") is { } saveDate
                     && Store.IsBlank(Store.Text(item[saveDate]))) item[saveDate] = NepDate.NepaliDate.Now.ToString();
                 // The values the server gives a new item (the route's words name=value): now, today (its Nepali date), the next number
-                // among the items agreeing on the fields after "next:", or the value written.
+                // among the items agreeing on the fields after "next:" (as text where the item sends the field as text or null, as a
+                // text field of its DTO comes), or the value written.
                 foreach (var (name, value) in route.Words.Where(w => w.Contains('=')).Select(w => (w[..w.IndexOf('=')], w[(w.IndexOf('=') + 1)..])))
                     if (Field(item, name) is not JsonValue held || Store.IsBlank(Store.Text(held)))
                         item[Store.Key(item, name) ?? name] = value == "now" ? (JsonNode)DateTime.Now.ToString("s") : value == "today" ? NepDate.NepaliDate.Now.ToString()
-                            : value.StartsWith("next") ? store.Of(route.Key).Where(i => value[4..].TrimStart(':').Split('+', StringSplitOptions.RemoveEmptyEntries).All(f => Store.Text(Field(i, f)) == Store.Text(Field(item, f))))
-                                .Select(i => long.TryParse(Store.Text(Field(i, name)), out var n) ? n : 0).DefaultIfEmpty(0).Max() + 1
+                            : value.StartsWith("next") ? Next(item, name, store.Of(route.Key).Where(i => value[4..].TrimStart(':').Split('+', StringSplitOptions.RemoveEmptyEntries).All(f => Store.Text(Field(i, f)) == Store.Text(Field(item, f))))
+                                .Select(i => long.TryParse(Store.Text(Field(i, name)), out var n) ? n : 0).DefaultIfEmpty(0).Max() + 1)
                             : long.TryParse(value, out var number) ? number : (JsonNode)value;
                 saved.Add(store.Put(route.Key, (JsonObject)item.DeepClone(), route.Words.Contains("keep")));
             }
@@ -363,6 +365,9 @@ public partial class Api(RouteTable routes, Store store)
             default: return Result(saved.Count > 0, saved.Count > 0 ? "Saved successfully" : "Nothing to save", id);
         }
     }
+
+    private static JsonNode Next(JsonObject item, string name, long next) =>
+        Store.Key(item, name) is { } key && item[key]?.GetValueKind() is null or JsonValueKind.String ? next.ToString() : next;
 
     /// <summary>Marks the open items that the query names (no returnedDate yet) as returned today.</summary>
     private JsonNode? Return(Route route, Dictionary<string, string> values)

@@ -67,6 +67,84 @@ public partial class Api
         return new([.. ItemsKept().Select(i => (JsonNode)ItemRow(i, moves))]);
     }
 
+    /// <summary>The items the filters match (a category, a sub category) as the lists read them, with their stock and rates.</summary>
+    private JsonNode? ItemsOf(Route route, Dictionary<string, string> q)
+    {
+        var moves = Movements();
+        return List(route, q, [.. Matches(route, q).Select(i => ItemRow(i, moves))]);
+    }
+
+    /// <summary>
+    /// The proformas the filter matches, each with the sale made from it (the sale holding its id as performaId) as its invoiceId;
+    /// of PerformaType Billed (1) those a sale was made from, of NotBilled (2) the others.
+    /// </summary>
+    private JsonNode? Proformas(Route route, Dictionary<string, string> q)
+    {
+        var rows = Matches(route with { Op = "list" }, q);
+        foreach (var row in rows)
+            row[Store.Key(row, "invoiceId") ?? "invoiceId"] = Field(store.Of(Sales).FirstOrDefault(s => Store.Text(Field(s, "performaId")) == Store.Text(Field(row, "masterId"))) ?? [], "masterId")?.DeepClone() ?? 0;
+        var type = q.GetValueOrDefault("performaType");
+        return List(route, q, [.. rows.Where(r => type is not ("1" or "2") || Store.IsBlank(Store.Text(Field(r, "invoiceId"))) == (type == "2"))]);
+    }
+
+    /// <summary>The ledger of an item's stock or asset account (its category's): the sub ledger kept for that account, else the account by name.</summary>
+    private JsonObject StockLedger(string? itemsId)
+    {
+        JsonObject Row(string key, string idName, string? id) => store.Of(key).FirstOrDefault(r => !Store.IsBlank(id) && Store.Text(Field(r, idName)) == id) ?? [];
+        var account = Row("accounting/acctree", "id", Store.Text(Field(Row("pos/itemscategory", "categoryId", Store.Text(Field(Row(Items, "itemsId", itemsId), "categoryId"))), "assetsId")));
+        return store.Of(SubLedgers).FirstOrDefault(s => !Store.IsBlank(Store.Text(Field(account, "accountId"))) && Store.Text(Field(s, "accountId")) == Store.Text(Field(account, "accountId")))
+            ?? new JsonObject { ["id"] = 0, ["subLedger"] = Store.Text(Field(account, "name")) };
+    }
+
+    /// <summary>
+    /// A purchase, an issue or a return kept as a save keeps it, with the voucher the real server posts for it, kept as the voucher form's
+    /// are (numbered per type and fiscal year, made by the one who saved it) and system generated; its id is answered as the VoucherId and
+    /// kept on a purchase or issue, whose edit updates it. A purchase (Purchase) Dr the items' stock ledger, Cr the supplier or, bought in
+    /// cash, cash; its return (DebitNote) the other way, of the quantities returned at their rates; a sales return (CreditNote) Dr stock,
+    /// Cr the customer or cash; an issue (Journal) Dr the department or student it went to, Cr stock.
+    /// </summary>
+    private JsonNode? KeepWithVoucher(Route route, JsonObject body, Dictionary<string, string> q, string kind)
+    {
+        var (returned, sales) = (kind.EndsWith("return"), kind.StartsWith("sales"));
+        JsonObject? Kept(string? id) => store.Of(route.Key).FirstOrDefault(m => !Store.IsBlank(id) && Store.Text(Field(m, "masterId")) == id);
+        var voucherId = returned ? null : Store.Text(Field(Kept(Store.Text(Field(body, "masterId"))) ?? [], "voucherId"));
+        var held = store.Of(Vouchers).FirstOrDefault(v => !Store.IsBlank(voucherId) && Store.Text(Field(v, "masterId")) == voucherId);
+        var answer = (JsonObject)Save(route, body, q)!;
+        if (Kept(Store.Text(answer["Id"])) is not { } master) return answer;
+        var details = (Field(master, kind == "issue" ? "issueDetails" : sales ? "salesDetails" : "purchaseDetails") as JsonArray ?? []).OfType<JsonObject>().ToList();
+        // A returned detail by its id (its own, else its place in the list from 1), at its rate.
+        decimal Worth(JsonObject r) => Num(Field(details.Where((d, i) => (Store.IsBlank(Store.Text(Field(d, "detailId"))) ? $"{i + 1}" : Store.Text(Field(d, "detailId"))) == Store.Text(Field(r, "detailId")))
+            .FirstOrDefault() ?? [], "rate")) * Num(Field(r, "returnedQuantity"));
+        var amount = returned ? (Field(body, sales ? "salesReturnDetails" : "purchaseReturnDetails") as JsonArray ?? []).OfType<JsonObject>().Sum(Worth)
+            : kind == "issue" ? details.Sum(d => Num(Field(d, "quantity")) * Num(Field(d, "rate"))) : Num(Field(master, "netAmount"));
+        var account = Store.Text(Field(master, "accountId"));
+        var party = kind == "issue" ? new JsonObject { ["id"] = 0, ["subLedger"] = StudentName(Store.Text(Field(master, "studentId")))
+                ?? Store.Text(Field(store.Of("allevikhrm/departments").FirstOrDefault(d => Store.Text(Field(d, "departmentId")) == Store.Text(Field(master, "departmentId"))) ?? [], "departmentName")) }
+            : Store.Text(Field(master, sales ? "salesType" : "purchaseType")) == "1" ? CashAndBank(true).FirstOrDefault() ?? []
+            : new JsonObject { ["id"] = Field(master, "accountId")?.DeepClone(), ["subLedger"] = Store.Text(Field(store.Of("accounting/customers").FirstOrDefault(c => Store.Text(Field(c, "accountId")) == account) ?? [], "name")) ?? Store.Text(Field(master, "accountName")) };
+        var stock = StockLedger(Store.Text(Field(details.FirstOrDefault() ?? [], "itemsId")));
+        var (dr, cr) = kind is "purchase" or "salesreturn" ? (stock, party) : (party, stock);
+        var (narration, office) = (Store.Text(Field(master, "remarks")), Store.IsBlank(Store.Text(Field(master, "vOfficeId"))) ? Field(master, "officeId") : Field(master, "vOfficeId"));
+        JsonObject Line(JsonObject ledger, decimal drAmount, decimal crAmount) => new()
+        {
+            ["accountId"] = Field(ledger, "id")?.DeepClone() ?? 0, ["code"] = Store.Text(Field(ledger, "code")), ["subLedger"] = Store.Text(Field(ledger, "subLedger")),
+            ["particulars"] = narration, ["officeId"] = office?.DeepClone(), ["drAmount"] = drAmount, ["crAmount"] = crAmount,
+        };
+        var day = returned ? NepDate.NepaliDate.Now.ToString() : Store.Text(Field(master, "purchaseDate")) is { Length: > 0 } date ? date : Store.Text(Field(master, "saveDate"));
+        var voucher = new JsonObject
+        {
+            ["masterId"] = held?["masterId"]?.DeepClone() ?? 0, ["vno"] = Field(held ?? [], "vno")?.DeepClone() ?? 0,
+            // VoucherTypes: Journal 2, Purchase 6, DebitNote 7, CreditNote 8.
+            ["vType"] = kind switch { "purchase" => 6, "purchasereturn" => 7, "salesreturn" => 8, _ => 2 }, ["fYearId"] = Field(master, "fYearId")?.DeepClone(),
+            ["officeId"] = office?.DeepClone(), ["saveDate"] = day, ["cUserId"] = Field(master, "createdBy")?.DeepClone(), ["amount"] = amount, ["narration"] = narration,
+            ["isSystemGenerated"] = true, ["ledgers"] = new JsonArray(Line(dr, amount, 0), Line(cr, 0, amount)),
+        };
+        var id = ((JsonObject)Save(routes.Match("POST", "accounting/api/1/Vouchers/submitvoucher", [])!, voucher, [])!)["Id"]!;
+        if (!returned) master[Store.Key(master, "voucherId") ?? "voucherId"] = id.DeepClone();
+        answer["Values"] = new JsonObject { ["VoucherId"] = id.DeepClone() };
+        return answer;
+    }
+
     /// <summary>
     /// The stock of a date range (startDate-endDate): per item moved, its stock before the range, the range's purchases,
     /// issues and sales, and the stock after, valued at its purchase rate.

@@ -178,6 +178,86 @@ public class ApiComposeTests : IDisposable
     }
 
     [Fact]
+    public async Task ABankSavedIsASubLedgerOfCashAndBankThatVouchersPostTo()
+    {
+        var banks = new CYRODEX.Client.Services.Accounting.BankClient(Http);
+        await banks.SubmitBankAsync(new BankInfoDto { CategoryId = 1, BankName = "Sanima Bank", AccountNo = "0101" });
+        var bank = Assert.Single(await banks.GetBankInfoesAsync(0));
+        // Above the account tree's ids (up to 35), so no voucher line of another account reaches it.
+        Assert.Equal((36, "Commercial Banks"), (bank.AccountId, bank.MainLedger));
+        Assert.Contains((36, "100103", "Sanima Bank"), (await new VoucherClient(Http).GetSubLedgerListAsync(1, 1)).Select(s => (s.Id, s.Code, s.SubLedger)));
+        await new VoucherClient(Http).SubmitVoucherSaveAsync(new VoucherSaveDto { VType = VoucherTypes.Journal, FYearId = 2, OfficeId = 1, SaveDate = Today,
+            Ledgers = [new() { AccountId = bank.AccountId, DrAmount = 700 }, new() { AccountId = 1, CrAmount = 700 }] });
+        Assert.Contains(("Sanima Bank", 700m), (await new FeePaymentClient(Http).GetAccountsAsync(1)).Select(a => (a.Name, a.Balance)));
+    }
+
+    [Fact]
+    public async Task PurchasesIssuesAndReturnsPostTheirVouchersAndItemsListByCategoryWithTheirStock()
+    {
+        await new ItemsCategoryClient(Http).SubmitCategoryAsync(new DtoForItemsCategory { CategoryName = "Uniform", Type = ItemsType.Stock, AssetsId = 17 });
+        var items = new ItemClient(Http);
+        await items.SubmitItemAsync(new DtoForItems { ItemsName = "Chalk", CategoryId = 1, PurchaseRate = 40, SalesRate = 50 });
+        await items.SubmitItemAsync(new DtoForItems { ItemsName = "Shirt", CategoryId = 2, PurchaseRate = 900 });
+        await new CustomersClient(Http).SubmitCusSupAsync(new CustomersDto { Name = "Ram Stores" });
+        var purchases = new PurchaseClient(Http);
+        DtoForPurchaseMaster Bill(short item, decimal quantity, decimal rate) => new() { PurchaseType = PurchaseType.Credit, PurchaseDate = Today, AccountId = 1, NetAmount = quantity * rate,
+            CreatedBy = 2, FYearId = 2, VOfficeId = 1, Remarks = "Stock", PurchaseDetails = [new() { ItemsId = item, Quantity = quantity, Rate = rate }] };
+        var bought = await purchases.SubmitPurchaseAsync(Bill(1, 10, 40));
+        var uniforms = await purchases.SubmitPurchaseAsync(Bill(2, 2, 900));
+        var returned = await purchases.PurchaseReturnAsync(new DtoForPurchaseReturn { MasterId = bought.Id, CreatedBy = 2, FYearId = 2, VOfficeId = 1, PurchaseReturnDetails = [new() { DetailId = 1, ReturnedQuantity = 2 }] });
+        var issued = await new IssueClient(Http).SubmitIssueAsync(new DtoForIssueMasters { SaveDate = Today, DepartmentId = 2, FYearId = 2, VOfficeId = 1, CreatedBy = 2,
+            IssueDetails = [new() { ItemsId = 1, Quantity = 3, Rate = 40 }] });
+
+        var vouchers = new VoucherClient(Http);
+        async Task<(VoucherTypes, int, string, decimal, string, string)> Voucher(int id)
+        {
+            var v = await vouchers.GetVoucherByIdAsync(id, 1);
+            return (v.VType, v.Vno, v.CreatedBy.DisplayName, v.Amount, $"Dr {v.Ledgers[0].SubLedger} {v.Ledgers[0].DrAmount}", $"Cr {v.Ledgers[1].SubLedger} {v.Ledgers[1].CrAmount}");
+        }
+        Assert.Equal((VoucherTypes.Purchase, 1, "Asha Admin", 400m, "Dr Stationery Stock 400", "Cr Ram Stores 400"), await Voucher(bought.Values!.VoucherId));
+        Assert.Equal((VoucherTypes.Purchase, 2, "Asha Admin", 1800m, "Dr Uniform Stock 1800", "Cr Ram Stores 1800"), await Voucher(uniforms.Values!.VoucherId));
+        Assert.Equal((VoucherTypes.DebitNote, 1, "Asha Admin", 80m, "Dr Ram Stores 80", "Cr Stationery Stock 80"), await Voucher(returned.Values!.VoucherId));
+        Assert.Equal((VoucherTypes.Journal, 1, "Asha Admin", 120m, "Dr Administration 120", "Cr Stationery Stock 120"), await Voucher(issued.Values!.VoucherId));
+        // The purchase keeps its own voucher, which its edit updates.
+        Assert.Equal(bought.Values.VoucherId, (await purchases.GetPurchaseAsync(bought.Id)).VoucherId);
+        var again = Bill(1, 10, 40);
+        (again.MasterId, again.NetAmount) = (bought.Id, 440);
+        var edited = await purchases.SubmitPurchaseAsync(again);
+        Assert.Equal((VoucherTypes.Purchase, 1, "Asha Admin", 440m, "Dr Stationery Stock 440", "Cr Ram Stores 440"), await Voucher(edited.Values!.VoucherId));
+        Assert.Equal(bought.Values.VoucherId, edited.Values.VoucherId);
+        Assert.Equal([("Stationery Stock", 440m, 200m)], (await new ReportClient(Http).GetTrialBalanceReportsAsync(MonthStart, Today, 1, false))
+            .Where(r => r.SubLedger == "Stationery Stock").Select(r => (r.SubLedger, r.DrAmount, r.CrAmount)));
+
+        var chalk = Assert.Single(await items.GetItemsAsync(new ItemsFilter { CategoryId = 1 }));
+        Assert.Equal(("Chalk", "Stationery", 5m, 40f), (chalk.ItemsName, chalk.CategoryName, chalk.Stock, chalk.PurchaseRate));
+        Assert.Equal(2, (await items.GetItemsAsync(new ItemsFilter())).Count());
+    }
+
+    [Fact]
+    public async Task ASaleIsNumberedAndBillsTheProformaItWasMadeFromAndItsReturnPostsACreditNote()
+    {
+        var proformas = new PerformaClient(Http);
+        await proformas.SubmitPerformaAsync(new DtoForPerformaMaster { SaveDate = Today, AccountName = "Ram", NetAmount = 100 });
+        await proformas.SubmitPerformaAsync(new DtoForPerformaMaster { SaveDate = Today, AccountName = "Sita", NetAmount = 200 });
+        await new ItemClient(Http).SubmitItemAsync(new DtoForItems { ItemsName = "Chalk", CategoryId = 1 });
+        var sales = new SalesClient(Http);
+        await sales.SubmitSalesAsync(new DtoForSalesMaster { SaveDate = Today, PerformaId = 2, SalesType = PurchaseType.Cash, CreatedBy = 2, FYearId = 2, VOfficeId = 1,
+            SalesDetails = [new() { ItemsId = 1, Quantity = 3, Rate = 50 }] });
+        await sales.SubmitSalesAsync(new DtoForSalesMaster { SaveDate = Today, SalesType = PurchaseType.Cash });
+
+        Assert.Equal([("SAL", "1"), ("SAL", "2")], (await sales.GetSalesMastersAsync(new SalesFilter())).Select(s => (s.Ref, s.RefNo)));
+        PerformaFilter Of(PerformaType type) => new() { FromDate = MonthStart, ToDate = Today, PerformaType = type };
+        Assert.Equal([("Sita", 1)], (await proformas.GetPerformaMastersAsync(Of(PerformaType.Billed))).Select(p => (p.AccountName, p.InvoiceId)));
+        Assert.Equal(["Ram"], (await proformas.GetPerformaMastersAsync(Of(PerformaType.NotBilled))).Select(p => p.AccountName));
+        Assert.Equal(2, (await proformas.GetPerformaMastersAsync(Of(PerformaType.All))).Count());
+
+        var returned = await sales.SalesReturnAsync(new DtoForSalesReturn { MasterId = 1, CreatedBy = 2, FYearId = 2, VOfficeId = 1, SalesReturnDetails = [new() { DetailId = 1, ReturnedQuantity = 1 }] });
+        var voucher = await new VoucherClient(Http).GetVoucherByIdAsync(returned.Values!.VoucherId, 1);
+        Assert.Equal((VoucherTypes.CreditNote, 50m), (voucher.VType, voucher.Amount));
+        Assert.Equal([("Stationery Stock", 50m, 0m), ("Cash in Hand", 0m, 50m)], voucher.Ledgers.Select(l => (l.SubLedger, l.DrAmount, l.CrAmount)));
+    }
+
+    [Fact]
     public async Task AnIssueLendsTheCopyAndTheLibraryReportsCountItsFlows()
     {
         var flows = new BookFlowClient(Http);

@@ -49,7 +49,8 @@ public class ApiStoreTests : IDisposable
         var routes = Allevik.Api.RouteTable.Load(Path.Combine(AppContext.BaseDirectory, "api-routes.txt"));
         var seeded = Allevik.Api.Store.Load(Path.Combine(AppContext.BaseDirectory, "api-seed.json"), routes.Ids).Keys;
         string[] writes = ["save", "saverows", "register", "copies", "bill", "signup", "userroles", "pin", "reset", "change"];
-        var filled = routes.All.Where(r => writes.Contains(r.Op)).Select(r => r.Key).Concat(seeded).ToHashSet(StringComparer.OrdinalIgnoreCase);
+        // A composed answer that keeps what it was sent (keepbank, keepvoucher...) writes too.
+        var filled = routes.All.Where(r => writes.Contains(r.Op) || r.Op == "compose" && r.Words[0].StartsWith("keep")).Select(r => r.Key).Concat(seeded).ToHashSet(StringComparer.OrdinalIgnoreCase);
 
         Assert.Equal(AwaitingComposition, routes.All.Where(r => r.Op is "list" or "get" && !filled.Contains(r.Key)).Select(r => $"{r.Method} {string.Join('/', r.Segments)}"));
     }

@@ -117,11 +117,12 @@ public partial class Api
             .FirstOrDefault() ?? [], "rate")) * Num(Field(r, "returnedQuantity"));
         var amount = returned ? (Field(body, sales ? "salesReturnDetails" : "purchaseReturnDetails") as JsonArray ?? []).OfType<JsonObject>().Sum(Worth)
             : kind == "issue" ? details.Sum(d => Num(Field(d, "quantity")) * Num(Field(d, "rate"))) : Num(Field(master, "netAmount"));
-        var account = Store.Text(Field(master, "accountId"));
-        var party = kind == "issue" ? new JsonObject { ["id"] = 0, ["subLedger"] = StudentName(Store.Text(Field(master, "studentId")))
-                ?? Store.Text(Field(store.Of("allevikhrm/departments").FirstOrDefault(d => Store.Text(Field(d, "departmentId")) == Store.Text(Field(master, "departmentId"))) ?? [], "departmentName")) }
+        string? Name(string key, string idName, string field) =>
+            Store.Text(Field(store.Of(key).FirstOrDefault(r => Store.Text(Field(r, idName)) == Store.Text(Field(master, idName))) ?? [], field));
+        // The other party: the student or department an issue went to; cash where paid in cash, else the supplier or customer.
+        var party = kind == "issue" ? new JsonObject { ["id"] = 0, ["subLedger"] = StudentName(Store.Text(Field(master, "studentId"))) ?? Name("allevikhrm/departments", "departmentId", "departmentName") }
             : Store.Text(Field(master, sales ? "salesType" : "purchaseType")) == "1" ? CashAndBank(true).FirstOrDefault() ?? []
-            : new JsonObject { ["id"] = Field(master, "accountId")?.DeepClone(), ["subLedger"] = Store.Text(Field(store.Of("accounting/customers").FirstOrDefault(c => Store.Text(Field(c, "accountId")) == account) ?? [], "name")) ?? Store.Text(Field(master, "accountName")) };
+            : new JsonObject { ["id"] = Field(master, "accountId")?.DeepClone(), ["subLedger"] = Name("accounting/customers", "accountId", "name") ?? Store.Text(Field(master, "accountName")) };
         var stock = StockLedger(Store.Text(Field(details.FirstOrDefault() ?? [], "itemsId")));
         var (dr, cr) = kind is "purchase" or "salesreturn" ? (stock, party) : (party, stock);
         var (narration, office) = (Store.Text(Field(master, "remarks")), Store.IsBlank(Store.Text(Field(master, "vOfficeId"))) ? Field(master, "officeId") : Field(master, "vOfficeId"));
@@ -133,7 +134,7 @@ public partial class Api
         var day = returned ? NepDate.NepaliDate.Now.ToString() : Store.Text(Field(master, "purchaseDate")) is { Length: > 0 } date ? date : Store.Text(Field(master, "saveDate"));
         var voucher = new JsonObject
         {
-            ["masterId"] = held?["masterId"]?.DeepClone() ?? 0, ["vno"] = Field(held ?? [], "vno")?.DeepClone() ?? 0,
+            ["masterId"] = Field(held ?? [], "masterId")?.DeepClone() ?? 0, ["vno"] = Field(held ?? [], "vno")?.DeepClone() ?? 0,
             // VoucherTypes: Journal 2, Purchase 6, DebitNote 7, CreditNote 8.
             ["vType"] = kind switch { "purchase" => 6, "purchasereturn" => 7, "salesreturn" => 8, _ => 2 }, ["fYearId"] = Field(master, "fYearId")?.DeepClone(),
             ["officeId"] = office?.DeepClone(), ["saveDate"] = day, ["cUserId"] = Field(master, "createdBy")?.DeepClone(), ["amount"] = amount, ["narration"] = narration,

@@ -30,4 +30,5 @@ public class DtoForPurchaseMaster
     public int VoucherId { get; set; }
     public int TotalCount { get; set; }
     public string RefNo { get; set; }
+    public string SupplierPanNo { get; set; }
 }

@@ -268,7 +268,7 @@ public class AccountingScreenTests : SignedInScreenTest
         var api = Api.CreateClient();
         await SeedLedgersAsync((11, "1001", "Cash"), (12, "4001", "Rent"));
         var cut = Open(typeof(BulkAccountingEntriesComponent));
-        cut.WaitForAssertion(() => Assert.Equal(12, cut.FindComponents<ScomsNumericTextBox<decimal>>().Count));
+        cut.WaitForAssertion(() => Assert.Equal(20, cut.FindComponents<ScomsNumericTextBox<decimal>>().Count));
         var amounts = cut.FindComponents<ScomsNumericTextBox<decimal>>();
         Task Enter(int box, decimal amount) => amounts[box].InvokeAsync(() => amounts[box].Instance.ValueChanged.InvokeAsync(amount));
 

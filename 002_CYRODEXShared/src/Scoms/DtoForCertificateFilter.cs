@@ -7,7 +7,7 @@ public class DtoForCertificateFilter
     public string ToDate { get; set; }
     public int OfficeId { get; set; }
     public int YearId { get; set; }
-    public string PageSize { get; set; }
+    public int PageSize { get; set; } = 10;
     public int PageNumber { get; set; }
     public int StudentId { get; set; }
     public string FirstName { get; set; }

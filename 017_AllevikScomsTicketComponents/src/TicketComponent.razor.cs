@@ -500,6 +500,7 @@ public class TicketComponent : ComponentBase
                         cellBuilder.AddContent(87, title == null ? null : CYRODEX.Shared.StringHelper.StringHelper.CustomTextLingth(title, 40));
                         cellBuilder.CloseElement();
                     }));
+                    columnsBuilder.AddComponentParameter(88, "Field", "IssueTitle");
                     columnsBuilder.CloseComponent();
 
                     columnsBuilder.OpenComponent<GridColumn>(89);

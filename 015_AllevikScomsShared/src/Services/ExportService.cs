@@ -6,6 +6,7 @@ using Allevik.Scoms.Shared.Interface;
 using System;
 using System.Collections.Generic;
 using System.Dynamic;
+using System.Linq;
 using System.Text.Json;
 using System.Threading.Tasks;
 using IToastService = CYRODEX.UI.Components.Interface.IToastService;
@@ -221,7 +222,15 @@ namespace Allevik.Scoms.Shared.Services
         public async Task<(byte[] bytes, CYRODEX.Shared.Scoms.RequestResult? result)> ExportToPdfAsync(int masterId, short yearId, short officeId, short examTypeId, short classId, short sectionId)
         {
             object evaluation = await evaluationService.GetStudentEvaluationAsync(examTypeId, classId, sectionId, officeId, yearId, true, masterId).ConfigureAwait(false);
-            var json = JsonSerializer.Serialize(evaluation, new JsonSerializerOptions { WriteIndented = true });
+            // Values that hold JSON text (the result data) are printed as their fields, one per line.
+            static System.Text.Json.Nodes.JsonNode? Expand(System.Text.Json.Nodes.JsonNode? node) => node switch
+            {
+                System.Text.Json.Nodes.JsonObject o => new System.Text.Json.Nodes.JsonObject(o.Select(p => KeyValuePair.Create(p.Key, Expand(p.Value)))),
+                System.Text.Json.Nodes.JsonArray a => new System.Text.Json.Nodes.JsonArray(a.Select(Expand).ToArray()),
+                System.Text.Json.Nodes.JsonValue v when v.TryGetValue(out string? text) && text.TrimStart().StartsWith('{') => Expand(System.Text.Json.Nodes.JsonNode.Parse(text)),
+                _ => node?.DeepClone(),
+            };
+            var json = JsonSerializer.Serialize(Expand(JsonSerializer.SerializeToNode(evaluation)), new JsonSerializerOptions { WriteIndented = true });
             if (evaluation is null || json is "null" or "[]" or "{}")
             {
                 return (Array.Empty<byte>(), null);

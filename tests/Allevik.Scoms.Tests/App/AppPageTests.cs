@@ -140,6 +140,20 @@ public class AppPageTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task AParentsRowOpensTheParentProfileMainMenuWithTheParentChosen()
+    {
+        await SignInAsStaffAsync();
+        // The Parents screen's row keeps the chosen parent, then opens the main menu's address.
+        JSInterop.Setup<string>("localStorage.getItem", "parentId").SetResult("1");
+
+        var cut = Render<Allevik.Scoms.Mobile.Components.Pages.MainMenuDetails>(p => p.Add(x => x.ApplicationUrl, "students").Add(x => x.MainMenuUrl, "parentprofile"));
+
+        var profile = cut.FindComponent<Allevik.Scoms.Students.Components.ParentProfile.ParentProfileComponent>().Instance;
+        Assert.True(profile.IdFromLocalStorage);
+        cut.WaitForAssertion(() => Assert.Contains("GET /scomsinfo/api/1/Parents/parentwithstudentsprofilebyid/?parentId=1", Sent));
+    }
+
+    [Fact]
     public async Task OrganisationAdminGetsTheOperationsTheScreensCheck()
     {
         await SignInAsStaffAsync();

@@ -86,6 +86,18 @@ public class StudentsSetupScreenTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task ABusStopsPencilOpensItForEditing()
+    {
+        await Api.CreateClient().PostAsJsonAsync("general/api/1/BusStop/submitbusstop", new CYRODEX.Shared.Scoms.DtoForBusStop { BusStopName = "Chabahil" });
+        var cut = await OpenAsync("Setup.BusStopsComponent", staticActions: true);
+
+        cut.WaitForElement("i.fa-pen-to-square").Click();
+
+        cut.WaitForAssertion(() => Assert.Contains("Edit BusStop", cut.Markup));
+        Assert.Equal("Chabahil", cut.FindComponent<Allevik.Scoms.Students.Components.Setup.BusStopsComponent>().Instance.BusStop.BusStopName);
+    }
+
+    [Fact]
     public async Task EnrollmentReportDrawsItsSummaryAsAChart()
     {
         var cut = await OpenAsync("Reports.StudentEnrollmentReportComponent");

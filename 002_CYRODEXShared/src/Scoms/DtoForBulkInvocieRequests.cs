@@ -19,4 +19,8 @@ public class DtoForBulkInvocieRequests
     public int RequestId { get; set; }
     public CYRODEX.Shared.Enum.RequestStatus Status { get; set; }
     public double CompletionPercentage { get; set; }
+    public string Month { get; set; }
+    public string Year { get; set; }
+    public string Group { get; set; }
+    public string Shift { get; set; }
 }

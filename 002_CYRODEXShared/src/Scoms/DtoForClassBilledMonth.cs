@@ -6,4 +6,8 @@ public class DtoForClassBilledMonth
     public int ClassId { get; set; }
     public int GroupId { get; set; }
     public int ShiftId { get; set; }
+    public string ClassName { get; set; }
+    public string GroupType { get; set; }
+    public string ShiftName { get; set; }
+    public string MonthName { get; set; }
 }

@@ -209,6 +209,20 @@ public class AppPageTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task StudentsListTheCurrentStudentsUnderTheStatusOfTheSettings()
+    {
+        StartApp();
+        await SignInAsStaffAsync();
+        Services.AddScoped<Allevik.Scoms.Shared.Interface.IMasterDataService, MasterDataService>();
+        Store("userYear", (short)1);
+
+        var cut = Render<Allevik.Scoms.Students.Components.Students.StudentsComponent>(p => p.Add(x => x.ApplicationUrl, "hr").Add(x => x.MenuUrl, "staffprofile")
+            .Add(x => x.SubMenuId, SubMenuId("hr", "staffProfile", "students")));
+
+        cut.WaitForAssertion(() => Assert.Contains("Sita", cut.Find("tbody").TextContent));
+    }
+
+    [Fact]
     public async Task ExamAttendanceTakesATermsSchoolDays()
     {
         StartApp();

@@ -2,5 +2,6 @@ namespace CYRODEX.Shared.Validation;
 
 public static class MobileNoValidation
 {
-    public static bool IsValidMobileNumber(string? text) => StringValidation.IsValidMobileNumber(text);
+    // A number left blank is not wrong: the forms check the numbers they require on their own.
+    public static bool IsValidMobileNumber(string? text) => string.IsNullOrEmpty(text) || StringValidation.IsValidMobileNumber(text);
 }

@@ -497,8 +497,7 @@ namespace Allevik.Scoms.Students.Components.ParentProfile
                 }
             }
 
-            // The father's number is checked for validity even when it is blank, so a blank number
-            // can add both "required" and "not valid".
+            // A blank father's number adds only "required" above.
             if (!MobileNoValidation.IsValidMobileNumber(Parent.MobileNo))
             {
                 ErrorMessage.Add("Father's Phone Number is not valid");

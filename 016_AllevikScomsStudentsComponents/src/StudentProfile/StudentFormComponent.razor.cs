@@ -224,6 +224,8 @@ public partial class StudentFormComponent : ComponentBase
                         {
                             StudentInfo = task.Result;
                             StudentInfoes = task.Result;
+                            // The box holds the e-mail the save sends as Email.
+                            StudentInfoes.EmailAddress ??= task.Result.Email;
                             ScholarshipTypeId = task.Result.ScholarshipTypeId;
                             OnBoardingIdentityId = task.Result.OnBoardingIdentityId;
                         }
@@ -1075,7 +1077,13 @@ public partial class StudentFormComponent : ComponentBase
     /// </summary>
     private void GoBack()
     {
-        // Edits return to the profile page and new registrations return to the student list.
+        // A form in a host's dialog hands the save to the host, which closes it and reloads its list.
+        if (DialogClose.HasDelegate)
+        {
+            _ = InvokeAsync(() => DialogClose.InvokeAsync(true));
+            return;
+        }
+        // Otherwise edits return to the profile page and new registrations return to the student list.
         NavigationManager.NavigateTo(Id > 0 ? "/student/profile" : "/students");
     }
 

@@ -33,6 +33,8 @@ public class StudentFormComponentTests : SignedInScreenTest
         Button(form, "Next").Click();
         form.WaitForAssertion(() => Assert.Equal("Scholarship is required", Toasts.Errors.Last()));
         form.Instance.StudentDetails.FreeId = 1;
+        // The student's own number may stay blank, but not be wrong.
+        form.Find("input[placeholder=\"Student's Contact No.\"]").Input("12");
         Button(form, "Next").Click();
         form.WaitForAssertion(() => Assert.Equal("Phone Number is not valid", Toasts.Errors.Last()));
         form.Find("input[placeholder=\"Student's Contact No.\"]").Input("9812345678");

@@ -67,7 +67,7 @@ public class StudentsScreenTests : SignedInScreenTest
         var form = SearchParent(screen, "9800000003");
 
         form.Find("input[placeholder='First Name']").Input("Gita");
-        form.Find("input[placeholder=\"Student's Contact No.\"]").Input("9812345678");
+        // The student's own contact number is left blank: it is optional.
         form.Find("input[placeholder=\"Student's Email\"]").Input("gita@allevik.test");
         await form.InvokeAsync(() =>
         {
@@ -86,6 +86,8 @@ public class StudentsScreenTests : SignedInScreenTest
         form.FindAll("button").First(b => b.TextContent.Trim() == "Save").Click();
 
         form.WaitForAssertion(() => Assert.Contains("Student registered successfully", Toasts.Successes));
+        // The form's dialog closes and the list is read again.
+        screen.WaitForAssertion(() => Assert.Empty(screen.FindComponents<StudentFormComponent>()));
         var sent = Assert.Single(registrations);
         Assert.Equal(("Pawan", "Parent", "9800000003"), ((string?)sent["studentParent"]?["pFirstName"], (string?)sent["studentParent"]?["pLastName"], (string?)sent["studentParent"]?["mobileNo"]));
         Assert.Equal(("Parent", "gita@allevik.test"), ((string?)sent["studentInfoes"]?["lastName"], (string?)sent["studentInfoes"]?["email"]));

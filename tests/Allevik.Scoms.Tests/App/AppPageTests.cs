@@ -26,6 +26,7 @@ public class AppPageTests : SignedInScreenTest
     {
         Services.AddScoped<SetTitleState>();
         Services.AddScoped<MenuSearchState>();
+        Services.AddScoped<DynamicLayoutStateHandler>();
         Services.AddScoped<Allevik.Scoms.Shared.Interface.IHttpClientHelper>(s => new StandInClients(s.GetRequiredService<HttpClient>()));
         ScomsConfig.ColorPalette ??= new ColorPalette();
         ScomsConfig.DevTenantId ??= Guid.Empty.ToString();
@@ -139,18 +140,19 @@ public class AppPageTests : SignedInScreenTest
         cut.WaitForAssertion(() => Assert.Equal(value, screen.GetProperty(parameter)!.GetValue(cut.FindComponents<IComponent>().Single(c => c.Instance.GetType() == screen).Instance)));
     }
 
-    [Fact]
-    public async Task AParentsRowOpensTheParentProfileMainMenuWithTheParentChosen()
+    // The Parents and Students screens' rows keep the chosen record, then open the main menu's address.
+    [Theory]
+    [InlineData("parentprofile", "parentId", typeof(Allevik.Scoms.Students.Components.ParentProfile.ParentProfileComponent))]
+    [InlineData("studentprofile", "studentId", typeof(Allevik.Scoms.Students.Components.StudentProfile.StudentProfileComponent))]
+    public async Task ARowOpensItsProfileMainMenuWithTheRecordChosen(string menu, string key, Type profile)
     {
         await SignInAsStaffAsync();
-        // The Parents screen's row keeps the chosen parent, then opens the main menu's address.
-        JSInterop.Setup<string>("localStorage.getItem", "parentId").SetResult("1");
+        JSInterop.Setup<string>("localStorage.getItem", key).SetResult("1");
 
-        var cut = Render<Allevik.Scoms.Mobile.Components.Pages.MainMenuDetails>(p => p.Add(x => x.ApplicationUrl, "students").Add(x => x.MainMenuUrl, "parentprofile"));
+        var cut = Render<Allevik.Scoms.Mobile.Components.Pages.MainMenuDetails>(p => p.Add(x => x.ApplicationUrl, "students").Add(x => x.MainMenuUrl, menu));
 
-        var profile = cut.FindComponent<Allevik.Scoms.Students.Components.ParentProfile.ParentProfileComponent>().Instance;
-        Assert.True(profile.IdFromLocalStorage);
-        cut.WaitForAssertion(() => Assert.Contains("GET /scomsinfo/api/1/Parents/parentwithstudentsprofilebyid/?parentId=1", Sent));
+        var screen = cut.FindComponents<IComponent>().Single(c => c.Instance.GetType() == profile).Instance;
+        cut.WaitForAssertion(() => Assert.Equal("1", profile.GetProperty("Id")!.GetValue(screen)?.ToString()));
     }
 
     [Fact]

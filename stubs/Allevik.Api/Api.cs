@@ -69,10 +69,12 @@ public partial class Api(RouteTable routes, Store store)
         {
             var form = await request.ReadFormAsync();
             var fields = new JsonObject();
+            var item = false;
             // A part holding a JSON object (the item sent beside its files) gives the item's fields.
             foreach (var (k, v) in form)
-                if (Parse(v.ToString()) is JsonObject part) foreach (var (n, x) in part) fields[n] = x?.DeepClone();
+                if (Parse(v.ToString()) is JsonObject part) { item = true; foreach (var (n, x) in part) fields[n] = x?.DeepClone(); }
                 else fields[k] = v.ToString();
+            var urls = new JsonArray([.. (Field(fields, "imageUrls") as JsonArray ?? []).Select(u => u?.DeepClone())]);
             // A file is kept and served back: the item holds its name and the address it is served at.
             foreach (var file in form.Files)
             {
@@ -84,8 +86,11 @@ public partial class Api(RouteTable routes, Store store)
                     var path = $"files/{files.Count + 1}/{Uri.EscapeDataString(file.FileName)}";
                     files[path] = (content.ToArray(), file.ContentType ?? "application/octet-stream");
                     fields["fileUrl"] = $"{request.Scheme}://{request.Host}/{path}";
+                    urls.Add(fields["fileUrl"]!.DeepClone());
                 }
             }
+            // The item lists the addresses of the files it held and of those sent with it.
+            if (item) fields[Store.Key(fields, "imageUrls") ?? "imageUrls"] = urls;
             return fields;
         }
         var text = await new StreamReader(request.Body).ReadToEndAsync();

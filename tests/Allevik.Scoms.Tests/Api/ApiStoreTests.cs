@@ -246,6 +246,23 @@ public class ApiStoreTests : IDisposable
     }
 
     [Fact]
+    public async Task ANoticeSentWithFilesListsTheirServedAddressesAndKeepsThemWhenEdited()
+    {
+        var notices = new NoticeService(Http);
+        MultipartFormDataContent Form(DtoForNotice notice, bool file) => file
+            ? new() { { new ByteArrayContent([1, 2, 3]), "\"files\"", "trip.png" }, { new StringContent(System.Text.Json.JsonSerializer.Serialize(notice)), "notice" } }
+            : new() { { new StringContent(System.Text.Json.JsonSerializer.Serialize(notice)), "notice" } };
+        var id = (await notices.SubmitNoticeAsync(Form(new DtoForNotice { Title = "Trip" }, true)))!.Id;
+        var trip = await notices.NoticeAsync(id);
+        Assert.Equal([1, 2, 3], await Http.GetByteArrayAsync(Assert.Single(trip.ImageUrls)));
+        trip.Title = "School trip";
+        await notices.SubmitNoticeAsync(Form(trip, false));
+        var edited = await notices.NoticeAsync(id);
+        Assert.Equal(("School trip", trip.ImageUrls[0]), (edited.Title, Assert.Single(edited.ImageUrls)));
+        Assert.Empty((await notices.NoticeAsync((await notices.SubmitNoticeAsync(Form(new DtoForNotice { Title = "Holiday" }, false)))!.Id)).ImageUrls);
+    }
+
+    [Fact]
     public async Task AUserRegisteredOnUsersSignsInAsTheStaffMemberOfItsMobileNumber()
     {
         var auth = new AuthService(Http, null!, null!, null!);

@@ -35,6 +35,7 @@ public partial class Api(RouteTable routes, Store store)
         {
             "list" => (200, List(route, Filters(values, body))),
             "roster" => (200, Roster(route, Filters(values, body))),
+            "get" when route.Words.Contains("404") && Matches(route, Filters(values, body)).Count == 0 => (404, Result(false, "Not found")),
             "get" => (200, Get(route, Filters(values, body))),
             "ledger" => (200, Ledger(route, values)),
             "groups" => (200, Groups(route)),
@@ -142,7 +143,8 @@ public partial class Api(RouteTable routes, Store store)
             // A value that names no field may still be the id or the barcode the caller asks for.
             var byId = items.Where(i => filters.Values.Contains(Store.Text(i[store.IdName(i, route.Key)]), StringComparer.OrdinalIgnoreCase)
                 || filters.Values.Contains(Store.Text(Field(i, "barCode")), StringComparer.OrdinalIgnoreCase)).ToList();
-            var found = (route.Op == "get" && byId.Count > 0 ? byId : items).Select(i => Fill((JsonObject)i.DeepClone(), route)).ToList();
+            // A lookup (word 404) finds only those.
+            var found = (route.Op == "get" && (byId.Count > 0 || route.Words.Contains("404")) ? byId : items).Select(i => Fill((JsonObject)i.DeepClone(), route)).ToList();
             // Users are read without their secrets.
             if (route.Key == Store.Users) found.ForEach(u => { u.Remove("password"); u.Remove("comparePassword"); u.Remove("pin"); });
             return found;
@@ -457,7 +459,7 @@ public partial class Api(RouteTable routes, Store store)
 
     /// <summary>
     /// New copies of a book: as many items as the request names (noOfCopies; none for 0), each numbered by the store's id and
-    /// kept with a barcode of its number, the status Available (4) and the day it was entered, as the copy lists and
+    /// kept with a barcode of its number (digits, as the Issue/Return box takes them), the status Available (4) and the day it was entered, as the copy lists and
     /// the lookup read them.
     /// </summary>
     private JsonNode? Copies(Route route, JsonObject request)
@@ -470,7 +472,7 @@ public partial class Api(RouteTable routes, Store store)
             for (var i = 0; i < count; i++)
             {
                 var copy = store.Put(route.Key, (JsonObject)request.DeepClone());
-                copy["barCode"] = $"B{Store.Text(copy[store.IdName(copy, route.Key)])?.PadLeft(7, '0')}";
+                copy["barCode"] = Store.Text(copy[store.IdName(copy, route.Key)])?.PadLeft(8, '0');
             }
             return Result(count > 0, count > 1 ? $"{count} copies saved" : count == 1 ? "Saved successfully" : "Nothing to save");
         }

@@ -237,8 +237,10 @@ public class ApiStoreTests : IDisposable
         var made = (await copies.GetIndividualBooksByDetailIdAsync(purchase.DetailId))!;
         Assert.Equal([3, 4], made.Select(c => c.BookId));
         Assert.All(made, c => Assert.Equal((CYRODEX.Shared.Enum.BookStatus.Available, "Muna Madan", "SP-202"), (c.BookStatus, c.BookTitle, c.BillNo)));
+        Assert.Equal("00000004", made[1].BarCode);
         Assert.Equal(4, (await copies.GetIndividualBookAsync(made[1].BarCode))!.BookId);
         Assert.Equal(made[0].BarCode, (await copies.GetIndividualBookAsync("3"))!.BarCode);
+        Assert.Equal(System.Net.HttpStatusCode.NotFound, (await Assert.ThrowsAsync<HttpRequestException>(() => copies.GetIndividualBookAsync("99999999"))).StatusCode);
 
         purchase = (await purchases.GetBookDetailsAsync(1)).Single(p => p.BillNo == "SP-202");
         Assert.Equal(("Sajha Prakashan", "Laxmi Prasad Devkota", 2, 2), (purchase.PublisherName, purchase.Authors.Single().AuthorName, purchase.NoOfCopies, purchase.NoOfAvailableCopies));

@@ -19,9 +19,19 @@ public partial class Api
             copy[Store.Key(copy, "bookStatus") ?? "bookStatus"] = status;
     }
 
-    /// <summary>Keeps the issue with today's date and its due date (the days left after today) and lends the copy.</summary>
+    /// <summary>
+    /// Keeps the issue with today's date and its due date (the days left after today) and lends the copy; refuses a copy
+    /// that is not Available (4) and a member whose open issues reached the borrowing limit of their member type.
+    /// </summary>
     private JsonNode IssueBook(JsonObject flow)
     {
+        string? Of(JsonObject row, string name) => Store.Text(Field(row, name));
+        if (Num(Field(store.Of(BookCopies).FirstOrDefault(c => Of(c, "bookId") == Of(flow, "bookId")) ?? [], "bookStatus")) != 4)
+            return Result(false, "The book is not available for issue");
+        var limit = store.Of("library/borrowinglimits").FirstOrDefault(l => Of(l, "memberType") == Of(flow, "memberType"));
+        if (limit is not null && store.Of(BookFlows).Count(f => Store.IsBlank(Of(f, "returnedDate")) && Of(f, "memberId") == Of(flow, "memberId")
+                && Of(f, "memberType") == Of(flow, "memberType")) >= Num(Field(limit, "maxBorrowLimit")))
+            return Result(false, $"The member has reached the borrowing limit of {Num(Field(limit, "maxBorrowLimit"))} books");
         var today = NepDate.NepaliDate.Now;
         (flow["dateOfFlow"], flow["dueDate"]) = (today.ToString(), new NepDate.NepaliDate(today.EnglishDate.AddDays((double)Num(Field(flow, "daysLeft")))).ToString());
         store.Put(BookFlows, flow);

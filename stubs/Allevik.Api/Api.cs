@@ -376,14 +376,14 @@ public partial class Api(RouteTable routes, Store store)
     private static JsonNode Next(JsonObject item, string name, long next) =>
         Store.Key(item, name) is { } key && item[key]?.GetValueKind() is null or JsonValueKind.String ? next.ToString() : next;
 
-    /// <summary>Marks the open items that the query names (no returnedDate yet) as returned today.</summary>
+    /// <summary>Marks the open items that the query names (no returnedDate yet) as returned today (its Nepali date, as issues are dated).</summary>
     private JsonNode? Return(Route route, Dictionary<string, string> values)
     {
         lock (store.Gate)
         {
             var items = store.Filter(store.Of(route.Key), route.Key, values, out var applied);
             var open = applied > 0 ? items.Where(i => Store.IsBlank(Store.Text(i["returnedDate"]))).ToList() : [];
-            open.ForEach(i => i["returnedDate"] = DateTime.Today.ToString("yyyy-MM-dd"));
+            open.ForEach(i => i["returnedDate"] = NepDate.NepaliDate.Now.ToString());
             return Result(open.Count > 0, open.Count > 0 ? "Returned successfully" : "Not found");
         }
     }

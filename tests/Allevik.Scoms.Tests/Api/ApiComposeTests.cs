@@ -280,7 +280,7 @@ public class ApiComposeTests : IDisposable
         Assert.True((await flows.ReturnBookAsync(1)).IsSuccess);
         Assert.Equal(BookStatus.Available, (await copies.GetIndividualBookAsync("1"))!.BookStatus);
         Assert.Empty((await flows.GetBookIssuesByMemberIdAsync(1, MemberType.Student))!);
-        Assert.Equal(2, (await flows.GetBookFlowsAsync(MonthStart, Today))!.Count);
+        Assert.Equal([Today, null], (await flows.GetBookFlowsAsync(MonthStart, Today))!.Select(f => f.ReturnedDate));
     }
 
     [Fact]

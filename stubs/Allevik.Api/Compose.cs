@@ -55,6 +55,7 @@ public partial class Api
                 "bookflows" => BookFlowRows(q, route.Words.Contains("open")),
                 "bookflowofcopy" => BookFlowOfCopy(q),
                 "trending" => Trending(q, route.Words[1]),
+                "todayentries" => TodayBookEntries(),
                 "useroverview" => UserOverview(),
                 "useractivity" => UserActivity(q),
                 "lists" => Lists(route),

@@ -96,6 +96,19 @@ public partial class Api
         return row;
     }
 
+    /// <summary>The copies entered today, by their purchase: the book's title, the purchase's edition, location, place and year of publication, and the count.</summary>
+    private JsonArray TodayBookEntries() => new([.. store.Of(BookCopies).Where(c => Store.Text(Field(c, "saveDate")) == NepDate.NepaliDate.Now.ToString())
+        .GroupBy(c => Store.Text(Field(c, "detailId"))).Select(g =>
+        {
+            var detail = store.Of("library/bookdetail").FirstOrDefault(d => Store.Text(Field(d, "detailId")) == g.Key) ?? [];
+            var book = store.Of("library/book").FirstOrDefault(b => Store.Text(Field(b, "nameId")) == Store.Text(Field(g.First(), "nameId"))) ?? [];
+            return (JsonNode)new JsonObject
+            {
+                ["bookTitle"] = Store.Text(Field(book, "title")), ["edition"] = Store.Text(Field(detail, "edition")), ["location"] = Store.Text(Field(detail, "location")),
+                ["placeOfPublication"] = Store.Text(Field(detail, "placeOfPublication")), ["publishedYear"] = Store.Text(Field(detail, "publishedYear")), ["totalCount"] = g.Count(),
+            };
+        })]);
+
     /// <summary>The flows of the date range counted by what the word names (member, book, category, sector, sub sector), most first, the top asked for.</summary>
     private JsonArray Trending(Dictionary<string, string> q, string by)
     {

@@ -228,7 +228,7 @@ public class ApiStoreTests : IDisposable
     public async Task AsManyCopiesAsAskedAreNumberedAndFoundByNumberOrBarcodeAndCountedOnTheirPurchase()
     {
         var purchases = new BookDetailClient(Http);
-        await purchases.SubmitBookDetailAsync(new DtoForBookDetail { NameId = 1, PublisherId = 1, Authors = [new() { AuthorId = 1 }], BillNo = "SP-202" });
+        await purchases.SubmitBookDetailAsync(new DtoForBookDetail { NameId = 1, PublisherId = 1, Authors = [new() { AuthorId = 1 }], BillNo = "SP-202", PlaceOfPublication = "Lalitpur" });
         var purchase = (await purchases.GetBookDetailsAsync(1)).Single(p => p.BillNo == "SP-202");
         var copies = new IndividualBookClient(Http);
         Assert.False((await copies.SubmitIndividualBookAsync(new DtoForIndividualBookSubmit { NameId = 1, DetailId = purchase.DetailId, NoOfCopies = 0 })).IsSuccess);
@@ -245,6 +245,7 @@ public class ApiStoreTests : IDisposable
         purchase = (await purchases.GetBookDetailsAsync(1)).Single(p => p.BillNo == "SP-202");
         Assert.Equal(("Sajha Prakashan", "Laxmi Prasad Devkota", 2, 2), (purchase.PublisherName, purchase.Authors.Single().AuthorName, purchase.NoOfCopies, purchase.NoOfAvailableCopies));
         Assert.Equal(4, (await new BookClient(Http).GetBookAsync(1)).TotalCopies);
+        Assert.Equal(("Muna Madan", "Lalitpur", 2), (await copies.GetTodayBookEntriesAsync())!.Select(e => (e.BookTitle, e.PlaceOfPublication, e.TotalCount)).Single());
     }
 
     [Fact]

@@ -54,7 +54,28 @@ public partial class Api(RouteTable routes, Store store)
             "tree" => (200, Tree(route.Shape, values)),
             _ => Auth(route, body as JsonObject ?? [], ctx.Request.Headers.Authorization.ToString(), values),
         };
+        if (ctx.Request.Method is "POST" or "PUT" or "DELETE") Audit(ctx, status, answer, body, values);
         await WriteAsync(ctx, status, answer, route.Shape == "X");
+    }
+
+    /// <summary>
+    /// Keeps a change the app asked for in the audit trail User Activities lists: its time (UTC, as the screen asks by),
+    /// method, path, user, status, message and the values sent (the body, else the query's; a user's secrets left out).
+    /// </summary>
+    private void Audit(HttpContext ctx, int status, JsonNode? answer, JsonNode? body, Dictionary<string, string> values)
+    {
+        var sent = body?.DeepClone() ?? new JsonObject(values.Select(v => KeyValuePair.Create(v.Key, (JsonNode?)v.Value)));
+        foreach (var secret in new[] { "password", "comparePassword", "pin" })
+            if (sent is JsonObject fields && Store.Key(fields, secret) is { } name) fields.Remove(name);
+        var now = DateTime.UtcNow.ToString("s");
+        lock (store.Gate)
+            store.Put("communication/audittrial", new JsonObject
+            {
+                ["id"] = Guid.NewGuid().ToString(), ["timeStamp"] = now, ["requestedDate"] = now, ["methodName"] = ctx.Request.Method, ["path"] = ctx.Request.Path.Value,
+                ["requestedBy"] = UserOfToken(ctx.Request.Headers.Authorization.ToString().Replace("Bearer ", "")) ?? Store.Text(Field(sent as JsonObject ?? [], "userName")),
+                ["statusCode"] = status.ToString(), ["userAgent"] = ctx.Request.Headers.UserAgent.ToString(), ["values"] = sent,
+                ["responseMessage"] = Store.Text(Field(answer as JsonObject ?? [], "Message")) ?? Microsoft.AspNetCore.WebUtilities.ReasonPhrases.GetReasonPhrase(status),
+            });
     }
 
     private static async Task WriteAsync(HttpContext ctx, int status, JsonNode? answer, bool plain = false)

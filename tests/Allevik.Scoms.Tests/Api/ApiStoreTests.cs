@@ -207,7 +207,10 @@ public class ApiStoreTests : IDisposable
         Assert.Equal(("Hari Rai", "Gita Rai"), (parent.FatherName, parent.MotherName));
 
         var activities = new UserActivityClient(Http);
-        Assert.Empty(await activities.AuditTrialDashAsync(Guid.Empty, Guid.Empty, DateTime.UtcNow.AddHours(-1), DateTime.UtcNow));
+        // The app's changes of the last hour are in the audit trail, with the values sent.
+        var changes = await activities.AuditTrialDashAsync(Guid.Empty, Guid.Empty, DateTime.UtcNow.AddHours(-1), DateTime.UtcNow);
+        Assert.Equal([("POST", "200"), ("POST", "200")], changes.Select(c => (c.MethodName, c.StatusCode)));
+        Assert.Contains("Ring Road", (await activities.GetActivityDetailsAsync(changes[0].Id))!.Values.ToString());
         Assert.Single(await activities.AuditTrialDashAsync(Guid.Empty, Guid.Empty, new DateTime(2025, 11, 30), new DateTime(2025, 12, 2)));
     }
 

@@ -106,7 +106,7 @@ public partial class Api
         return new JsonObject { ["activeDevices"] = active.Count, ["inActiveDevices"] = devices.Count - active.Count, ["runningDevices"] = running, ["stoppedDevices"] = active.Count - running };
     }
 
-    /// <summary>One row per student (of the year, office, class and section) with its parent's numbers and which of them is the primary contact.</summary>
+    /// <summary>One row per student (of the year, office, class and section) with its roll number, its parents' names and numbers and which of them is the primary contact.</summary>
     private JsonArray ParentsWithStudents(Dictionary<string, string> q) =>
         new([.. StudentsOf(q, "yearId", "officeId", "classId", "sectionId").Select(s =>
         {
@@ -119,6 +119,8 @@ public partial class Api
                 ["studentName"] = row["studentName"]?.DeepClone(), ["fatherMobileNo"] = row["fatherMobileNo"]?.DeepClone(), ["motherMobileNo"] = row["motherMobileNo"]?.DeepClone(),
                 ["primaryContact"] = primary == 2 ? 2 : 1, ["mobileNo"] = primary == 2 ? row["motherMobileNo"]?.DeepClone() : row["fatherMobileNo"]?.DeepClone(),
                 ["phoneNumber"] = primary == 2 ? row["motherMobileNo"]?.DeepClone() : row["fatherMobileNo"]?.DeepClone(),
+                ["rollNo"] = Store.Text(Field(s, "rollNo")), ["fatherName"] = row["fatherName"]?.DeepClone(),
+                ["motherName"] = $"{Store.Text(row["motherFirstName"])} {Store.Text(row["motherLastName"])}".Trim(),
             };
         })]);
 

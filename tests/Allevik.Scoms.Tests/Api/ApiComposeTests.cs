@@ -399,7 +399,8 @@ public class ApiComposeTests : IDisposable
     public async Task ParentsAreListedPerStudentBusStopsWithTheirRatesAndStudentDetailsUpdateTheirStudent()
     {
         var parents = await new ParentClient(Http).GetParentsWithStudentsAsync(1, 1, 1, 1);
-        Assert.Equal(("Sita Parent", "9800000003", "9800000005", PrimaryContact.Father), parents!.Select(p => (p.StudentName, p.FatherMobileNo, p.MotherMobileNo, p.PrimaryContact)).Single());
+        Assert.Equal(("Sita Parent", "9800000003", "9800000005", PrimaryContact.Father, "1", "Pawan Parent", "Maya Parent"),
+            parents!.Select(p => (p.StudentName, p.FatherMobileNo, p.MotherMobileNo, p.PrimaryContact, p.RollNo, p.FatherName, p.MotherName)).Single());
 
         await Http.PostAsJsonAsync("general/api/1/BusStop/submitbusstop", new { BusStopID = 0, BusStopName = "Main Gate" });
         var billing = new BillingClient(Http);

@@ -35,6 +35,7 @@ public partial class Api(RouteTable routes, Store store)
         {
             "list" => (200, List(route, Filters(values, body))),
             "roster" => (200, Roster(route, Filters(values, body))),
+            "get" when route.Words.Contains("404") && Matches(route, Filters(values, body)).Count == 0 => (404, Result(false, "Not found")),
             "get" => (200, Get(route, Filters(values, body))),
             "ledger" => (200, Ledger(route, values)),
             "groups" => (200, Groups(route)),
@@ -53,7 +54,28 @@ public partial class Api(RouteTable routes, Store store)
             "tree" => (200, Tree(route.Shape, values)),
             _ => Auth(route, body as JsonObject ?? [], ctx.Request.Headers.Authorization.ToString(), values),
         };
+        if (ctx.Request.Method is "POST" or "PUT" or "DELETE") Audit(ctx, status, answer, body, values);
         await WriteAsync(ctx, status, answer, route.Shape == "X");
+    }
+
+    /// <summary>
+    /// Keeps a change the app asked for in the audit trail User Activities lists: its time (UTC, as the screen asks by),
+    /// method, path, user, status, message and the values sent (the body, else the query's; a user's secrets left out).
+    /// </summary>
+    private void Audit(HttpContext ctx, int status, JsonNode? answer, JsonNode? body, Dictionary<string, string> values)
+    {
+        var sent = body?.DeepClone() ?? new JsonObject(values.Select(v => KeyValuePair.Create(v.Key, (JsonNode?)v.Value)));
+        foreach (var secret in new[] { "password", "comparePassword", "pin" })
+            if (sent is JsonObject fields && Store.Key(fields, secret) is { } name) fields.Remove(name);
+        var now = DateTime.UtcNow.ToString("s");
+        lock (store.Gate)
+            store.Put("communication/audittrial", new JsonObject
+            {
+                ["id"] = Guid.NewGuid().ToString(), ["timeStamp"] = now, ["requestedDate"] = now, ["methodName"] = ctx.Request.Method, ["path"] = ctx.Request.Path.Value,
+                ["requestedBy"] = UserOfToken(ctx.Request.Headers.Authorization.ToString().Replace("Bearer ", "")) ?? Store.Text(Field(sent as JsonObject ?? [], "userName")),
+                ["statusCode"] = status.ToString(), ["userAgent"] = ctx.Request.Headers.UserAgent.ToString(), ["values"] = sent,
+                ["responseMessage"] = Store.Text(Field(answer as JsonObject ?? [], "Message")) ?? Microsoft.AspNetCore.WebUtilities.ReasonPhrases.GetReasonPhrase(status),
+            });
     }
 
     private static async Task WriteAsync(HttpContext ctx, int status, JsonNode? answer, bool plain = false)
@@ -69,10 +91,12 @@ public partial class Api(RouteTable routes, Store store)
         {
             var form = await request.ReadFormAsync();
             var fields = new JsonObject();
+            var item = false;
             // A part holding a JSON object (the item sent beside its files) gives the item's fields.
             foreach (var (k, v) in form)
-                if (Parse(v.ToString()) is JsonObject part) foreach (var (n, x) in part) fields[n] = x?.DeepClone();
+                if (Parse(v.ToString()) is JsonObject part) { item = true; foreach (var (n, x) in part) fields[n] = x?.DeepClone(); }
                 else fields[k] = v.ToString();
+            var urls = new JsonArray([.. (Field(fields, "imageUrls") as JsonArray ?? []).Select(u => u?.DeepClone())]);
             // A file is kept and served back: the item holds its name and the address it is served at.
             foreach (var file in form.Files)
             {
@@ -84,8 +108,11 @@ public partial class Api(RouteTable routes, Store store)
                     var path = $"files/{files.Count + 1}/{Uri.EscapeDataString(file.FileName)}";
                     files[path] = (content.ToArray(), file.ContentType ?? "application/octet-stream");
                     fields["fileUrl"] = $"{request.Scheme}://{request.Host}/{path}";
+                    urls.Add(fields["fileUrl"]!.DeepClone());
                 }
             }
+            // The item lists the addresses of the files it held and of those sent with it.
+            if (item) fields[Store.Key(fields, "imageUrls") ?? "imageUrls"] = urls;
             return fields;
         }
         var text = await new StreamReader(request.Body).ReadToEndAsync();
@@ -137,7 +164,8 @@ public partial class Api(RouteTable routes, Store store)
             // A value that names no field may still be the id or the barcode the caller asks for.
             var byId = items.Where(i => filters.Values.Contains(Store.Text(i[store.IdName(i, route.Key)]), StringComparer.OrdinalIgnoreCase)
                 || filters.Values.Contains(Store.Text(Field(i, "barCode")), StringComparer.OrdinalIgnoreCase)).ToList();
-            var found = (route.Op == "get" && byId.Count > 0 ? byId : items).Select(i => Fill((JsonObject)i.DeepClone(), route)).ToList();
+            // A lookup (word 404) finds only those.
+            var found = (route.Op == "get" && (byId.Count > 0 || route.Words.Contains("404")) ? byId : items).Select(i => Fill((JsonObject)i.DeepClone(), route)).ToList();
             // Users are read without their secrets.
             if (route.Key == Store.Users) found.ForEach(u => { u.Remove("password"); u.Remove("comparePassword"); u.Remove("pin"); });
             return found;
@@ -369,14 +397,14 @@ public partial class Api(RouteTable routes, Store store)
     private static JsonNode Next(JsonObject item, string name, long next) =>
         Store.Key(item, name) is { } key && item[key]?.GetValueKind() is null or JsonValueKind.String ? next.ToString() : next;
 
-    /// <summary>Marks the open items that the query names (no returnedDate yet) as returned today.</summary>
+    /// <summary>Marks the open items that the query names (no returnedDate yet) as returned today (its Nepali date, as issues are dated).</summary>
     private JsonNode? Return(Route route, Dictionary<string, string> values)
     {
         lock (store.Gate)
         {
             var items = store.Filter(store.Of(route.Key), route.Key, values, out var applied);
             var open = applied > 0 ? items.Where(i => Store.IsBlank(Store.Text(i["returnedDate"]))).ToList() : [];
-            open.ForEach(i => i["returnedDate"] = DateTime.Today.ToString("yyyy-MM-dd"));
+            open.ForEach(i => i["returnedDate"] = NepDate.NepaliDate.Now.ToString());
             return Result(open.Count > 0, open.Count > 0 ? "Returned successfully" : "Not found");
         }
     }
@@ -452,7 +480,7 @@ public partial class Api(RouteTable routes, Store store)
 
     /// <summary>
     /// New copies of a book: as many items as the request names (noOfCopies; none for 0), each numbered by the store's id and
-    /// kept with a barcode of its number, the status Available (4) and the day it was entered, as the copy lists and
+    /// kept with a barcode of its number (digits, as the Issue/Return box takes them), the status Available (4) and the day it was entered, as the copy lists and
     /// the lookup read them.
     /// </summary>
     private JsonNode? Copies(Route route, JsonObject request)
@@ -465,7 +493,7 @@ public partial class Api(RouteTable routes, Store store)
             for (var i = 0; i < count; i++)
             {
                 var copy = store.Put(route.Key, (JsonObject)request.DeepClone());
-                copy["barCode"] = $"B{Store.Text(copy[store.IdName(copy, route.Key)])?.PadLeft(7, '0')}";
+                copy["barCode"] = Store.Text(copy[store.IdName(copy, route.Key)])?.PadLeft(8, '0');
             }
             return Result(count > 0, count > 1 ? $"{count} copies saved" : count == 1 ? "Saved successfully" : "Nothing to save");
         }

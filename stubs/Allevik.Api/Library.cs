@@ -19,9 +19,19 @@ public partial class Api
             copy[Store.Key(copy, "bookStatus") ?? "bookStatus"] = status;
     }
 
-    /// <summary>Keeps the issue with today's date and its due date (the days left after today) and lends the copy.</summary>
+    /// <summary>
+    /// Keeps the issue with today's date and its due date (the days left after today) and lends the copy; refuses a copy
+    /// that is not Available (4) and a member whose open issues reached the borrowing limit of their member type.
+    /// </summary>
     private JsonNode IssueBook(JsonObject flow)
     {
+        string? Of(JsonObject row, string name) => Store.Text(Field(row, name));
+        if (Num(Field(store.Of(BookCopies).FirstOrDefault(c => Of(c, "bookId") == Of(flow, "bookId")) ?? [], "bookStatus")) != 4)
+            return Result(false, "The book is not available for issue");
+        var limit = store.Of("library/borrowinglimits").FirstOrDefault(l => Of(l, "memberType") == Of(flow, "memberType"));
+        if (limit is not null && store.Of(BookFlows).Count(f => Store.IsBlank(Of(f, "returnedDate")) && Of(f, "memberId") == Of(flow, "memberId")
+                && Of(f, "memberType") == Of(flow, "memberType")) >= Num(Field(limit, "maxBorrowLimit")))
+            return Result(false, $"The member has reached the borrowing limit of {Num(Field(limit, "maxBorrowLimit"))} books");
         var today = NepDate.NepaliDate.Now;
         (flow["dateOfFlow"], flow["dueDate"]) = (today.ToString(), new NepDate.NepaliDate(today.EnglishDate.AddDays((double)Num(Field(flow, "daysLeft")))).ToString());
         store.Put(BookFlows, flow);
@@ -85,6 +95,19 @@ public partial class Api
         row["daysLeft"] = NepDate.NepaliDate.TryParse(Store.Text(row["dueDate"]), out var due) ? (int)(due.EnglishDate - DateTime.Today).TotalDays : 0;
         return row;
     }
+
+    /// <summary>The copies entered today, by their purchase: the book's title, the purchase's edition, location, place and year of publication, and the count.</summary>
+    private JsonArray TodayBookEntries() => new([.. store.Of(BookCopies).Where(c => Store.Text(Field(c, "saveDate")) == NepDate.NepaliDate.Now.ToString())
+        .GroupBy(c => Store.Text(Field(c, "detailId"))).Select(g =>
+        {
+            var detail = store.Of("library/bookdetail").FirstOrDefault(d => Store.Text(Field(d, "detailId")) == g.Key) ?? [];
+            var book = store.Of("library/book").FirstOrDefault(b => Store.Text(Field(b, "nameId")) == Store.Text(Field(g.First(), "nameId"))) ?? [];
+            return (JsonNode)new JsonObject
+            {
+                ["bookTitle"] = Store.Text(Field(book, "title")), ["edition"] = Store.Text(Field(detail, "edition")), ["location"] = Store.Text(Field(detail, "location")),
+                ["placeOfPublication"] = Store.Text(Field(detail, "placeOfPublication")), ["publishedYear"] = Store.Text(Field(detail, "publishedYear")), ["totalCount"] = g.Count(),
+            };
+        })]);
 
     /// <summary>The flows of the date range counted by what the word names (member, book, category, sector, sub sector), most first, the top asked for.</summary>
     private JsonArray Trending(Dictionary<string, string> q, string by)

@@ -280,7 +280,18 @@ public class ApiComposeTests : IDisposable
         Assert.True((await flows.ReturnBookAsync(1)).IsSuccess);
         Assert.Equal(BookStatus.Available, (await copies.GetIndividualBookAsync("1"))!.BookStatus);
         Assert.Empty((await flows.GetBookIssuesByMemberIdAsync(1, MemberType.Student))!);
-        Assert.Equal(2, (await flows.GetBookFlowsAsync(MonthStart, Today))!.Count);
+        Assert.Equal([Today, null], (await flows.GetBookFlowsAsync(MonthStart, Today))!.Select(f => f.ReturnedDate));
+    }
+
+    [Fact]
+    public async Task AnIssueIsRefusedForACopyNotAvailableAndAMemberAtTheBorrowingLimit()
+    {
+        var flows = new BookFlowClient(Http);
+        Assert.True((await flows.IssueBookAsync(new DtoForBookFlow { BookId = 1, MemberId = 1, MemberType = MemberType.Student })).IsSuccess);
+        Assert.Equal("The book is not available for issue", (await flows.IssueBookAsync(new DtoForBookFlow { BookId = 1, MemberId = 1, MemberType = MemberType.Staff })).Message);
+        await new BorrowingLimitsClient(Http).SubmitBorrowingLimitsAsync([new DtoForBookBorrowingLimits { MemberType = MemberType.Student, MaxBorrowLimit = 1 }]);
+        Assert.False((await flows.IssueBookAsync(new DtoForBookFlow { BookId = 2, MemberId = 1, MemberType = MemberType.Student })).IsSuccess);
+        Assert.True((await flows.IssueBookAsync(new DtoForBookFlow { BookId = 2, MemberId = 1, MemberType = MemberType.Staff })).IsSuccess);
     }
 
     [Fact]
@@ -388,7 +399,8 @@ public class ApiComposeTests : IDisposable
     public async Task ParentsAreListedPerStudentBusStopsWithTheirRatesAndStudentDetailsUpdateTheirStudent()
     {
         var parents = await new ParentClient(Http).GetParentsWithStudentsAsync(1, 1, 1, 1);
-        Assert.Equal(("Sita Parent", "9800000003", "9800000005", PrimaryContact.Father), parents!.Select(p => (p.StudentName, p.FatherMobileNo, p.MotherMobileNo, p.PrimaryContact)).Single());
+        Assert.Equal(("Sita Parent", "9800000003", "9800000005", PrimaryContact.Father, "1", "Pawan Parent", "Maya Parent"),
+            parents!.Select(p => (p.StudentName, p.FatherMobileNo, p.MotherMobileNo, p.PrimaryContact, p.RollNo, p.FatherName, p.MotherName)).Single());
 
         await Http.PostAsJsonAsync("general/api/1/BusStop/submitbusstop", new { BusStopID = 0, BusStopName = "Main Gate" });
         var billing = new BillingClient(Http);

@@ -207,7 +207,10 @@ public class ApiStoreTests : IDisposable
         Assert.Equal(("Hari Rai", "Gita Rai"), (parent.FatherName, parent.MotherName));
 
         var activities = new UserActivityClient(Http);
-        Assert.Empty(await activities.AuditTrialDashAsync(Guid.Empty, Guid.Empty, DateTime.UtcNow.AddHours(-1), DateTime.UtcNow));
+        // The app's changes of the last hour are in the audit trail, with the values sent.
+        var changes = await activities.AuditTrialDashAsync(Guid.Empty, Guid.Empty, DateTime.UtcNow.AddHours(-1), DateTime.UtcNow);
+        Assert.Equal([("POST", "200"), ("POST", "200")], changes.Select(c => (c.MethodName, c.StatusCode)));
+        Assert.Contains("Ring Road", (await activities.GetActivityDetailsAsync(changes[0].Id))!.Values.ToString());
         Assert.Single(await activities.AuditTrialDashAsync(Guid.Empty, Guid.Empty, new DateTime(2025, 11, 30), new DateTime(2025, 12, 2)));
     }
 
@@ -228,7 +231,7 @@ public class ApiStoreTests : IDisposable
     public async Task AsManyCopiesAsAskedAreNumberedAndFoundByNumberOrBarcodeAndCountedOnTheirPurchase()
     {
         var purchases = new BookDetailClient(Http);
-        await purchases.SubmitBookDetailAsync(new DtoForBookDetail { NameId = 1, PublisherId = 1, Authors = [new() { AuthorId = 1 }], BillNo = "SP-202" });
+        await purchases.SubmitBookDetailAsync(new DtoForBookDetail { NameId = 1, PublisherId = 1, Authors = [new() { AuthorId = 1 }], BillNo = "SP-202", PlaceOfPublication = "Lalitpur" });
         var purchase = (await purchases.GetBookDetailsAsync(1)).Single(p => p.BillNo == "SP-202");
         var copies = new IndividualBookClient(Http);
         Assert.False((await copies.SubmitIndividualBookAsync(new DtoForIndividualBookSubmit { NameId = 1, DetailId = purchase.DetailId, NoOfCopies = 0 })).IsSuccess);
@@ -237,12 +240,32 @@ public class ApiStoreTests : IDisposable
         var made = (await copies.GetIndividualBooksByDetailIdAsync(purchase.DetailId))!;
         Assert.Equal([3, 4], made.Select(c => c.BookId));
         Assert.All(made, c => Assert.Equal((CYRODEX.Shared.Enum.BookStatus.Available, "Muna Madan", "SP-202"), (c.BookStatus, c.BookTitle, c.BillNo)));
+        Assert.Equal("00000004", made[1].BarCode);
         Assert.Equal(4, (await copies.GetIndividualBookAsync(made[1].BarCode))!.BookId);
         Assert.Equal(made[0].BarCode, (await copies.GetIndividualBookAsync("3"))!.BarCode);
+        Assert.Equal(System.Net.HttpStatusCode.NotFound, (await Assert.ThrowsAsync<HttpRequestException>(() => copies.GetIndividualBookAsync("99999999"))).StatusCode);
 
         purchase = (await purchases.GetBookDetailsAsync(1)).Single(p => p.BillNo == "SP-202");
         Assert.Equal(("Sajha Prakashan", "Laxmi Prasad Devkota", 2, 2), (purchase.PublisherName, purchase.Authors.Single().AuthorName, purchase.NoOfCopies, purchase.NoOfAvailableCopies));
         Assert.Equal(4, (await new BookClient(Http).GetBookAsync(1)).TotalCopies);
+        Assert.Equal(("Muna Madan", "Lalitpur", 2), (await copies.GetTodayBookEntriesAsync())!.Select(e => (e.BookTitle, e.PlaceOfPublication, e.TotalCount)).Single());
+    }
+
+    [Fact]
+    public async Task ANoticeSentWithFilesListsTheirServedAddressesAndKeepsThemWhenEdited()
+    {
+        var notices = new NoticeService(Http);
+        MultipartFormDataContent Form(DtoForNotice notice, bool file) => file
+            ? new() { { new ByteArrayContent([1, 2, 3]), "\"files\"", "trip.png" }, { new StringContent(System.Text.Json.JsonSerializer.Serialize(notice)), "notice" } }
+            : new() { { new StringContent(System.Text.Json.JsonSerializer.Serialize(notice)), "notice" } };
+        var id = (await notices.SubmitNoticeAsync(Form(new DtoForNotice { Title = "Trip" }, true)))!.Id;
+        var trip = await notices.NoticeAsync(id);
+        Assert.Equal([1, 2, 3], await Http.GetByteArrayAsync(Assert.Single(trip.ImageUrls)));
+        trip.Title = "School trip";
+        await notices.SubmitNoticeAsync(Form(trip, false));
+        var edited = await notices.NoticeAsync(id);
+        Assert.Equal(("School trip", trip.ImageUrls[0]), (edited.Title, Assert.Single(edited.ImageUrls)));
+        Assert.Empty((await notices.NoticeAsync((await notices.SubmitNoticeAsync(Form(new DtoForNotice { Title = "Holiday" }, false)))!.Id)).ImageUrls);
     }
 
     [Fact]

@@ -28,7 +28,7 @@ public partial class Api
             var row = new JsonObject
             {
                 ["id"] = 0, ["staffId"] = Field(staff, "staffId")?.DeepClone(), ["firstName"] = Store.Text(Field(staff, "firstName")), ["lastName"] = Store.Text(Field(staff, "lastName")),
-                ["staffName"] = name, ["displayName"] = name, ["positionName"] = Store.Text(Field(staff, "positionName")), ["departmentName"] = Store.Text(Field(staff, "departmentName")),
+                ["staffName"] = name, ["displayName"] = name, ["positionName"] = StaffPart(staff, "position"), ["departmentName"] = StaffPart(staff, "department"),
                 ["enrollNo"] = Field(staff, "enrollNo")?.DeepClone() ?? 0, ["officeId"] = Field(staff, "officeId")?.DeepClone(),
             };
             foreach (var (field, query) in matched) row[field] = q.GetValueOrDefault(query);
@@ -52,15 +52,23 @@ public partial class Api
         var office = store.Of("general/office").FirstOrDefault(o => Store.Text(Field(o, "officeId")) == q.GetValueOrDefault("officeId")) ?? [];
         return new([.. store.Filter(store.Of(Staff), Staff, new Dictionary<string, string> { ["officeId"] = q.GetValueOrDefault("officeId") ?? "" }, out _)
             .GroupBy(s => (Group: Store.Text(Field(store.Of("allevikhrm/groups").FirstOrDefault(g => Store.Text(Field(g, "groupId")) == Store.Text(Field(s, "groupId"))) ?? [], "groupName")) ?? "Staff",
-                Position: Store.Text(Field(s, "positionName")) ?? ""))
+                Position: StaffPart(s, "position") ?? ""))
             .Select(g => (JsonNode)new JsonObject
             {
                 ["groupName"] = g.Key.Group, ["positionName"] = g.Key.Position, ["officeId"] = Field(office, "officeId")?.DeepClone() ?? 0, ["officeName"] = Store.Text(Field(office, "name")),
                 ["key"] = $"{g.Key.Group}/{g.Key.Position}",
-                ["staffSummaries"] = new JsonArray([.. g.GroupBy(s => Store.Text(Field(s, byGender ? "gender" : "departmentName")) ?? "Not given")
+                ["staffSummaries"] = new JsonArray([.. g.GroupBy(s => (byGender ? GenderName(Store.Text(Field(s, "gender"))) : StaffPart(s, "department")) ?? "Not given")
                     .Select(n => (JsonNode)new JsonObject { ["name"] = n.Key, ["nos"] = n.Count() })]),
             })]);
     }
+
+    /// <summary>A staff member's position or department name: its own, else that of the designation or department its id names.</summary>
+    private string? StaffPart(JsonObject staff, string part) => Store.Text(Field(staff, part + "Name")) is { Length: > 0 } name ? name
+        : Store.Text(Field(store.Of(part == "position" ? "allevikhrm/designations" : "allevikhrm/departments")
+            .FirstOrDefault(r => !Store.IsBlank(Store.Text(Field(staff, part + "Id"))) && Store.Text(Field(r, part + "Id")) == Store.Text(Field(staff, part + "Id"))) ?? [], part + "Name"));
+
+    /// <summary>A gender as the app numbers it (GenderTypes: 1 Male, 2 Female, 3 Others), or as it is given.</summary>
+    private static string? GenderName(string? gender) => gender switch { "1" => "Male", "2" => "Female", "3" => "Others", "0" or "" => null, _ => gender };
 
     /// <summary>The year's students (of the office and class) counted per class, by gender or in all (Overall).</summary>
     private JsonArray StudentEnrollment(Dictionary<string, string> q)

@@ -348,6 +348,24 @@ public class ApiComposeTests : IDisposable
     }
 
     [Fact]
+    public async Task StaffSavedFromTheFormKeepTheirOwnIdAndTheRostersNameTheirPositionDepartmentAndGender()
+    {
+        var employees = new EmployeeInfoClient(Http);
+        await employees.SubmitEmployeeInfoAsync(new CYRODEX.Shared.HRM.StaffMainDto { FirstName = "Gita", LastName = "Guard", OfficeId = 1, StatusId = 1, PositionId = 2, DepartmentId = 2, Gender = GenderTypes.Female });
+        await employees.SubmitEmployeeInfoAsync(new CYRODEX.Shared.HRM.StaffMainDto { FirstName = "Hari", LastName = "Helper", OfficeId = 1, StatusId = 1, PositionId = 1, DepartmentId = 1, Gender = GenderTypes.Male });
+        var hari = (await employees.EmployeeInfoesAsync((short)1, (short)1)).Single(e => e.FirstName == "Hari");
+        var edited = (await employees.EmployeeInfoAsync(hari.StaffId))!;
+        edited.LastName = "Hamal";
+        await employees.SubmitEmployeeInfoAsync(edited);
+        Assert.Equal([(4, "Guard"), (5, "Hamal")], (await employees.EmployeeInfoesAsync((short)1, (short)1)).Where(e => e.StaffId > 3).Select(e => (e.StaffId, e.LastName)));
+
+        var salaries = await Http.GetFromJsonAsync<JsonArray>("allevikhrm/api/1/Compensations/basesalaries");
+        Assert.Equal(("Principal", "Administration"), salaries!.Select(s => ((string?)s!["positionName"], (string?)s["departmentName"])).ElementAt(3));
+        var enrollment = await new UgcReportClient(Http).GetStaffEnrollmentReportAsync(1, StaffSummaryType.GenderSummary);
+        Assert.Contains("Female", enrollment.Where(e => e.PositionName == "Principal").SelectMany(e => e.StaffSummaries).Select(s => s.Name));
+    }
+
+    [Fact]
     public async Task AConversationOpenedCarriesItsMessagesABannerUploadedIsServedAndChaptersNest()
     {
         var conversations = new ConversationService(Http);

@@ -81,7 +81,9 @@ public partial class Api
             {
                 ["typeId"] = Field(configuration, "typeId")?.DeepClone(), ["applicableDays"] = days, ["usedDays"] = used, ["balance"] = days - used,
                 ["leaveType"] = Store.Text(Field(store.Of("general/leavetype").FirstOrDefault(t => Store.Text(Field(t, "leaveTypeId")) == g.Key) ?? [], "type")),
-                ["applicable"] = Store.Text(Field(configuration, "applicable")), ["fromDate"] = $"{Store.Text(Field(year, "sYear"))}/01/01", ["toDate"] = $"{Store.Text(Field(year, "sYear"))}/12/30",
+                // The period by its name (Applicable: 1 Monthly, 2 Yearly), as the list reads it.
+                ["applicable"] = Store.Text(Field(configuration, "applicable")) switch { "1" => "Monthly", "2" => "Yearly", var a => a },
+                ["fromDate"] = $"{Store.Text(Field(year, "sYear"))}/01/01", ["toDate"] = $"{Store.Text(Field(year, "sYear"))}/12/30",
             };
         })]);
     }

@@ -497,7 +497,7 @@ public class ApiComposeTests : IDisposable
     [Fact]
     public async Task ALeaveRequestedGoesToTheOfficesApproverAndLeavesTheBalanceOfTheConfiguredDays()
     {
-        await Http.PostAsJsonAsync("general/api/1/LeaveConfigurations/submit", new { typeId = 2, leaveDays = 10, yearId = 1, officeId = 1, isActive = true });
+        await Http.PostAsJsonAsync("general/api/1/LeaveConfigurations/submit", new { typeId = 2, leaveDays = 10, yearId = 1, officeId = 1, isActive = true, applicable = Applicable.Yearly });
         var leaves = new LeaveRequestClient(Http);
         await leaves.SubmitLeaveRequestAsync(new CYRODEX.Shared.HRM.Leave.DtoForLeaveRequest { RequesterId = 1, Requester = RequesterType.Staff, LeaveTypeId = 2, FromDate = "2083/09/01", ToDate = "2083/09/03", RequestStatus = LeaveStatus.Pending });
 
@@ -507,7 +507,7 @@ public class ApiComposeTests : IDisposable
         Assert.All(pending, r => Assert.Equal(("Casual Leave", "Tara Teacher"), (r.LeaveType, r.RequesterName)));
         Assert.Empty(await leaves.GetLeaveRequestsByApproverAsync(1));
         Assert.Equal(2, (await leaves.GetLeaveRequestsByStatusAsync(LeaveStatus.Pending)).Count);
-        Assert.Equal(("Casual Leave", 10, 5, 5), (await leaves.GetApplicableLeavesAsync(1, RequesterType.Staff)).Select(l => (l.LeaveType, l.ApplicableDays, l.UsedDays, l.Balance)).Single());
+        Assert.Equal(("Casual Leave", 10, 5, 5, "Yearly"), (await leaves.GetApplicableLeavesAsync(1, RequesterType.Staff)).Select(l => (l.LeaveType, l.ApplicableDays, l.UsedDays, l.Balance, l.Applicable)).Single());
 
         var mine = (await leaves.GetLeaveRequestsByRequesterAsync(1, RequesterType.Staff)).Single();
         mine.RequestStatus = LeaveStatus.Approved;

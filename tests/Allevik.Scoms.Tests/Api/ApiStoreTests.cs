@@ -151,6 +151,18 @@ public class ApiStoreTests : IDisposable
     }
 
     [Fact]
+    public async Task ANewOccupationIsKeptActiveAndAnEditKeepsWhatItSends()
+    {
+        var occupations = new CYRODEX.Client.Services.General.OccupationClient(Http);
+        await occupations.SubmitOccupationAsync(new DtoForOccupation { Occupation = "Farmer" });
+        var farmer = Assert.Single(await occupations.GetOccupationsAsync());
+        Assert.True(farmer.IsActive);
+        farmer.IsActive = false;
+        await occupations.SubmitOccupationAsync(farmer);
+        Assert.False((await occupations.GetOccupationAsync(farmer.OccupationID)).IsActive);
+    }
+
+    [Fact]
     public async Task ListsCarryTheNamesOfTheIdsSavedAndTheirTotalCount()
     {
         var books = new BookClient(Http);

@@ -86,6 +86,8 @@ public partial class Api
                 "studentevaluation" => StudentEvaluation(q),
                 "shortevaluation" => ShortEvaluation(q),
                 "evaluationoverview" => EvaluationOverview(q),
+                "keepexaminationsetup" => KeepExaminationSetup(route, body as JsonObject ?? [], q),
+                "evaluationsofclass" => EvaluationsOfClass(route, q),
                 "publish" => MarkResults(route, body as JsonObject ?? [], route.Words[1]),
                 "leaverequests" => LeaveRequestRows(q),
                 "applicableleaves" => ApplicableLeaves(q),

@@ -306,4 +306,33 @@ public partial class Api
         store.Put(route.Key, (JsonObject)request.DeepClone());
         return Result(marked.Count > 0, marked.Count > 0 ? $"{marked.Count} results updated" : "No result processed for this class");
     }
+
+    /// <summary>
+    /// An examination setup kept as a row per class of its classIds, each with that class as its classId, its only classId
+    /// and its name, as the class's setup is asked for and the edit reads it.
+    /// </summary>
+    private JsonNode? KeepExaminationSetup(Route route, JsonObject setup, Dictionary<string, string> q) =>
+        Save(route, new JsonArray([.. (Field(setup, "classIds") as JsonArray ?? []).Select(c => (int)Num(c)).Distinct().Select(classId =>
+        {
+            var row = (JsonObject)setup.DeepClone();
+            (row[Store.Key(row, "classId") ?? "classId"], row[Store.Key(row, "classIds") ?? "classIds"]) = (classId, new JsonArray(classId));
+            row[Store.Key(row, "className") ?? "className"] = Store.Text(Field(store.Of("general/studentclasses").FirstOrDefault(c => Store.Text(Field(c, "classId")) == $"{classId}") ?? [], "className"));
+            return (JsonNode)row;
+        })]), q);
+
+    /// <summary>
+    /// Each evaluation of the office with what the route keeps for it of the query's class, exam type and year, one with
+    /// nothing kept being new (id 0, no full mark, not active) of that class, exam type, office and year.
+    /// </summary>
+    private JsonArray EvaluationsOfClass(Route route, Dictionary<string, string> q)
+    {
+        int Query(string name) => int.TryParse(q.GetValueOrDefault(name), out var n) ? n : 0;
+        var kept = store.Filter(store.Of(route.Key), route.Key, new[] { "classId", "examTypeId", "officeId", "yearId" }.ToDictionary(f => f, f => q.GetValueOrDefault(f) ?? ""), out _);
+        return new([.. store.Filter(store.Of("examination/evaluationsubject/evaluation"), "examination/evaluationsubject/evaluation", new Dictionary<string, string> { ["officeId"] = q.GetValueOrDefault("officeId") ?? "" }, out _)
+            .Select(e => (JsonNode)(kept.LastOrDefault(k => Store.Text(Field(k, "evaluationId")) == Store.Text(Field(e, "evaluationId")))?.DeepClone() ?? new JsonObject
+            {
+                ["id"] = 0, ["evaluationId"] = Field(e, "evaluationId")?.DeepClone(), ["evaluationName"] = Store.Text(Field(e, "evaluationName")), ["classId"] = Query("classId"),
+                ["examTypeId"] = Query("examTypeId"), ["officeId"] = Query("officeId"), ["yearId"] = Query("yearId"), ["fullMark"] = 0, ["isActive"] = false,
+            }))]);
+    }
 }

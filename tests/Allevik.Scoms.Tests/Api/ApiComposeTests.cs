@@ -495,6 +495,25 @@ public class ApiComposeTests : IDisposable
     }
 
     [Fact]
+    public async Task AnExamSetupIsKeptPerClassAndAClassesEvaluationsOfferEveryEvaluationWithWhatIsSaved()
+    {
+        var setups = new ExaminationSetupClient(Http);
+        await setups.SubmitExaminationSetupAsync(new CYRODEX.Shared.Scoms.Examinations.DtoForExaminationSetup { ExamTypeId = 1, ClassIds = [1, 2], YearId = 1, OfficeId = 1, ReviewStartDate = "2083/09/01" });
+        var one = await setups.GetClassWiseExaminationSetupAsync(1, 1, 1);
+        Assert.Equal((1, "One", "2083/09/01"), (one.ClassId, one.ClassName, one.ReviewStartDate));
+        Assert.Equal([1], (await setups.GetExaminationSetupAsync(one.Id)).ClassIds);
+        Assert.Equal(2, (await setups.GetClassWiseExaminationSetupAsync(1, 2, 1)).ClassId);
+
+        var evaluations = new EvaluationSubjectService(Http);
+        var first = await evaluations.GetEvaluationSubjectClassAsync(1, 1, 1, 1);
+        Assert.Equal([("Class Test", 0, 0m, false, 1), ("Project Work", 0, 0m, false, 1)], first.Select(e => (e.EvaluationName, e.Id, e.FullMark, e.IsActive, (int)e.ExamTypeId)));
+        (first[1].FullMark, first[1].IsActive) = (25, true);
+        await evaluations.SubmitEvaluationClassSubjectAsync(first);
+        Assert.Equal([(0m, false), (25m, true)], (await evaluations.GetEvaluationSubjectClassAsync(1, 1, 1, 1)).Select(e => (e.FullMark, e.IsActive)));
+        Assert.Equal([10m, 20m], (await evaluations.GetEvaluationSubjectClassAsync(2, 1, 1, 1)).Select(e => e.FullMark));
+    }
+
+    [Fact]
     public async Task ALeaveRequestedGoesToTheOfficesApproverAndLeavesTheBalanceOfTheConfiguredDays()
     {
         await Http.PostAsJsonAsync("general/api/1/LeaveConfigurations/submit", new { typeId = 2, leaveDays = 10, yearId = 1, officeId = 1, isActive = true, applicable = Applicable.Yearly });

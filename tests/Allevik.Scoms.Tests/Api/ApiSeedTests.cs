@@ -56,6 +56,9 @@ public class ApiSeedTests : IDisposable
         Assert.All(supports, s => Assert.Equal(["OnAddTicket", "LoadIssueReportsAsync"], s.Actions.Select(a => a.Function)));
 
         Assert.Contains("General Employee", (await Http.GetFromJsonAsync<List<string>>("authorization/api/1/Account/userroles?userName=teacher"))!);
+        // The teacher's screens offer every operation they check (a meeting's Create and Update among them).
+        var meetings = (await new CYRODEX.Client.Services.Auth.PermissionClient(Http).GetUserPermissionsAsync((await SignInAsync("teacher", "Teacher@123")).UserId!, "", Guid.Empty)).SelectMany(a => a.ApplicationMenus).SelectMany(m => m.ApplicationSubMenus).First(s => s.Key == "meetings");
+        Assert.Equal(Enum.GetValues<PermissionType>(), meetings.OperationPermissions);
     }
 
     [Fact]

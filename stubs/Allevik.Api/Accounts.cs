@@ -94,6 +94,7 @@ public partial class Api
     /// <summary>
     /// A bank saved; a new one is kept as a sub ledger of the cash and bank main ledger (with the next code of its ledgers) under the
     /// next account id above the account tree's and the sub ledgers', which is the bank's account id, so that vouchers post to it.
+    /// With the word managehead, a customer or supplier, kept so under the main ledger of its manage head (the tree's account its typeId names).
     /// </summary>
     private JsonNode? KeepBank(Route route, JsonObject bank)
     {
@@ -101,11 +102,13 @@ public partial class Api
         {
             var id = store.Of("accounting/acctree").Select(a => Num(Field(a, "accountId")))
                 .Concat(store.Of(SubLedgers).SelectMany(s => new[] { Num(Field(s, "id")), Num(Field(s, "accountId")) })).DefaultIfEmpty(0).Max() + 1;
-            var main = store.Of(MainLedgers).FirstOrDefault(m => Store.Text(Field(m, "mainLedger"))?.StartsWith("Cash", StringComparison.OrdinalIgnoreCase) == true) ?? [];
+            var head = Store.Text(Field(store.Of("accounting/acctree").FirstOrDefault(a => Store.Text(Field(a, "accountId")) == Store.Text(Field(bank, "typeId"))) ?? [], "manageHead"));
+            var main = store.Of(MainLedgers).FirstOrDefault(m => route.Words.Contains("managehead") ? Store.Text(Field(m, "mainLedger")) == head
+                : Store.Text(Field(m, "mainLedger"))?.StartsWith("Cash", StringComparison.OrdinalIgnoreCase) == true) ?? [];
             var code = store.Of(SubLedgers).Where(s => Store.Text(Field(s, "mainLedgerId")) == Store.Text(Field(main, "id"))).Select(s => Num(Field(s, "code"))).DefaultIfEmpty(Num(Field(main, "code")) * 100).Max() + 1;
             store.Put(SubLedgers, new JsonObject
             {
-                ["id"] = id, ["mainLedgerId"] = Field(main, "id")?.DeepClone(), ["accountId"] = id, ["code"] = $"{code}", ["subLedger"] = Store.Text(Field(bank, "bankName")),
+                ["id"] = id, ["mainLedgerId"] = Field(main, "id")?.DeepClone(), ["accountId"] = id, ["code"] = $"{code}", ["subLedger"] = Store.Text(Field(bank, "bankName")) ?? Store.Text(Field(bank, "name")),
             });
             bank[Store.Key(bank, "accountId") ?? "accountId"] = id;
         }

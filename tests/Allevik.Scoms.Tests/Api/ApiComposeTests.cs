@@ -198,9 +198,11 @@ public class ApiComposeTests : IDisposable
         var items = new ItemClient(Http);
         await items.SubmitItemAsync(new DtoForItems { ItemsName = "Chalk", CategoryId = 1, PurchaseRate = 40, SalesRate = 50 });
         await items.SubmitItemAsync(new DtoForItems { ItemsName = "Shirt", CategoryId = 2, PurchaseRate = 900 });
-        await new CustomersClient(Http).SubmitCusSupAsync(new CustomersDto { Name = "Ram Stores" });
+        // A supplier (under the Sundry Creditors head, account 4, as the supplier form sets it) is a sub ledger of its own.
+        await new CustomersClient(Http).SubmitCusSupAsync(new CustomersDto { Name = "Ram Stores", TypeId = 4 });
+        var supplier = (short)Assert.Single(await new CustomersClient(Http).GetCusSupListAsync()).AccountId;
         var purchases = new PurchaseClient(Http);
-        DtoForPurchaseMaster Bill(short item, decimal quantity, decimal rate) => new() { PurchaseType = PurchaseType.Credit, PurchaseDate = Today, AccountId = 1, NetAmount = quantity * rate,
+        DtoForPurchaseMaster Bill(short item, decimal quantity, decimal rate) => new() { PurchaseType = PurchaseType.Credit, PurchaseDate = Today, AccountId = supplier, NetAmount = quantity * rate,
             CreatedBy = 2, FYearId = 2, VOfficeId = 1, Remarks = "Stock", PurchaseDetails = [new() { ItemsId = item, Quantity = quantity, Rate = rate }] };
         var bought = await purchases.SubmitPurchaseAsync(Bill(1, 10, 40));
         var uniforms = await purchases.SubmitPurchaseAsync(Bill(2, 2, 900));
@@ -225,8 +227,8 @@ public class ApiComposeTests : IDisposable
         var edited = await purchases.SubmitPurchaseAsync(again);
         Assert.Equal((VoucherTypes.Purchase, 1, "Asha Admin", 440m, "Dr Stationery Stock 440", "Cr Ram Stores 440"), await Voucher(edited.Values!.VoucherId));
         Assert.Equal(bought.Values.VoucherId, edited.Values.VoucherId);
-        Assert.Equal([("Stationery Stock", 440m, 200m)], (await new ReportClient(Http).GetTrialBalanceReportsAsync(MonthStart, Today, 1, false))
-            .Where(r => r.SubLedger == "Stationery Stock").Select(r => (r.SubLedger, r.DrAmount, r.CrAmount)));
+        Assert.Equal([("Stationery Stock", "Stock", 440m, 200m), ("Ram Stores", "Sundry Creditors", 80m, 2240m)], (await new ReportClient(Http).GetTrialBalanceReportsAsync(MonthStart, Today, 1, false))
+            .Where(r => r.SubLedger is "Stationery Stock" or "Ram Stores" or "Cash in Hand").Select(r => (r.SubLedger, r.MainLedger, r.DrAmount, r.CrAmount)));
 
         var chalk = Assert.Single(await items.GetItemsAsync(new ItemsFilter { CategoryId = 1 }));
         Assert.Equal(("Chalk", "Stationery", 5m, 40f), (chalk.ItemsName, chalk.CategoryName, chalk.Stock, chalk.PurchaseRate));

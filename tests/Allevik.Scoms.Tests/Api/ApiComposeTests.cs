@@ -198,9 +198,11 @@ public class ApiComposeTests : IDisposable
         var items = new ItemClient(Http);
         await items.SubmitItemAsync(new DtoForItems { ItemsName = "Chalk", CategoryId = 1, PurchaseRate = 40, SalesRate = 50 });
         await items.SubmitItemAsync(new DtoForItems { ItemsName = "Shirt", CategoryId = 2, PurchaseRate = 900 });
-        await new CustomersClient(Http).SubmitCusSupAsync(new CustomersDto { Name = "Ram Stores" });
+        // A supplier (under the Sundry Creditors head, account 4, as the supplier form sets it) is a sub ledger of its own.
+        await new CustomersClient(Http).SubmitCusSupAsync(new CustomersDto { Name = "Ram Stores", TypeId = 4 });
+        var supplier = (short)Assert.Single(await new CustomersClient(Http).GetCusSupListAsync()).AccountId;
         var purchases = new PurchaseClient(Http);
-        DtoForPurchaseMaster Bill(short item, decimal quantity, decimal rate) => new() { PurchaseType = PurchaseType.Credit, PurchaseDate = Today, AccountId = 1, NetAmount = quantity * rate,
+        DtoForPurchaseMaster Bill(short item, decimal quantity, decimal rate) => new() { PurchaseType = PurchaseType.Credit, PurchaseDate = Today, AccountId = supplier, NetAmount = quantity * rate,
             CreatedBy = 2, FYearId = 2, VOfficeId = 1, Remarks = "Stock", PurchaseDetails = [new() { ItemsId = item, Quantity = quantity, Rate = rate }] };
         var bought = await purchases.SubmitPurchaseAsync(Bill(1, 10, 40));
         var uniforms = await purchases.SubmitPurchaseAsync(Bill(2, 2, 900));
@@ -225,8 +227,8 @@ public class ApiComposeTests : IDisposable
         var edited = await purchases.SubmitPurchaseAsync(again);
         Assert.Equal((VoucherTypes.Purchase, 1, "Asha Admin", 440m, "Dr Stationery Stock 440", "Cr Ram Stores 440"), await Voucher(edited.Values!.VoucherId));
         Assert.Equal(bought.Values.VoucherId, edited.Values.VoucherId);
-        Assert.Equal([("Stationery Stock", 440m, 200m)], (await new ReportClient(Http).GetTrialBalanceReportsAsync(MonthStart, Today, 1, false))
-            .Where(r => r.SubLedger == "Stationery Stock").Select(r => (r.SubLedger, r.DrAmount, r.CrAmount)));
+        Assert.Equal([("Stationery Stock", "Stock", 440m, 200m), ("Ram Stores", "Sundry Creditors", 80m, 2240m)], (await new ReportClient(Http).GetTrialBalanceReportsAsync(MonthStart, Today, 1, false))
+            .Where(r => r.SubLedger is "Stationery Stock" or "Ram Stores" or "Cash in Hand").Select(r => (r.SubLedger, r.MainLedger, r.DrAmount, r.CrAmount)));
 
         var chalk = Assert.Single(await items.GetItemsAsync(new ItemsFilter { CategoryId = 1 }));
         Assert.Equal(("Chalk", "Stationery", 5m, 40f), (chalk.ItemsName, chalk.CategoryName, chalk.Stock, chalk.PurchaseRate));
@@ -356,6 +358,24 @@ public class ApiComposeTests : IDisposable
         Assert.Equal(("One", "Female", 1L), (await new UgcReportClient(Http).GetStudentEnrollmentReportAsync(1, 1)).Select(e => (e.ClassName, e.StudentSummaries[0].Name, e.StudentSummaries[0].Nos)).Single());
         Assert.Equal(["Sita"], (await Http.GetFromJsonAsync<JsonArray>("scomsinfo/api/1/StudentInfoes/todaybirthdaylist?yearId=1&officeId=1&fromDate=2083/05/01&toDate=2083/05/15"))!.Select(s => (string?)s!["firstName"]));
         Assert.Equal(["Tara"], (await new EmployeeInfoClient(Http).EmployeesBirthdayAsync("2083/05/10", "2083/05/20"))!.Select(s => s.FirstName));
+    }
+
+    [Fact]
+    public async Task StaffSavedFromTheFormKeepTheirOwnIdAndTheRostersNameTheirPositionDepartmentAndGender()
+    {
+        var employees = new EmployeeInfoClient(Http);
+        await employees.SubmitEmployeeInfoAsync(new CYRODEX.Shared.HRM.StaffMainDto { FirstName = "Gita", LastName = "Guard", OfficeId = 1, StatusId = 1, PositionId = 2, DepartmentId = 2, Gender = GenderTypes.Female });
+        await employees.SubmitEmployeeInfoAsync(new CYRODEX.Shared.HRM.StaffMainDto { FirstName = "Hari", LastName = "Helper", OfficeId = 1, StatusId = 1, PositionId = 1, DepartmentId = 1, Gender = GenderTypes.Male });
+        var hari = (await employees.EmployeeInfoesAsync((short)1, (short)1)).Single(e => e.FirstName == "Hari");
+        var edited = (await employees.EmployeeInfoAsync(hari.StaffId))!;
+        edited.LastName = "Hamal";
+        await employees.SubmitEmployeeInfoAsync(edited);
+        Assert.Equal([(4, "Guard"), (5, "Hamal")], (await employees.EmployeeInfoesAsync((short)1, (short)1)).Where(e => e.StaffId > 3).Select(e => (e.StaffId, e.LastName)));
+
+        var salaries = await Http.GetFromJsonAsync<JsonArray>("allevikhrm/api/1/Compensations/basesalaries");
+        Assert.Equal(("Principal", "Administration"), salaries!.Select(s => ((string?)s!["positionName"], (string?)s["departmentName"])).ElementAt(3));
+        var enrollment = await new UgcReportClient(Http).GetStaffEnrollmentReportAsync(1, StaffSummaryType.GenderSummary);
+        Assert.Contains("Female", enrollment.Where(e => e.PositionName == "Principal").SelectMany(e => e.StaffSummaries).Select(s => s.Name));
     }
 
     [Fact]
@@ -489,9 +509,28 @@ public class ApiComposeTests : IDisposable
     }
 
     [Fact]
+    public async Task AnExamSetupIsKeptPerClassAndAClassesEvaluationsOfferEveryEvaluationWithWhatIsSaved()
+    {
+        var setups = new ExaminationSetupClient(Http);
+        await setups.SubmitExaminationSetupAsync(new CYRODEX.Shared.Scoms.Examinations.DtoForExaminationSetup { ExamTypeId = 1, ClassIds = [1, 2], YearId = 1, OfficeId = 1, ReviewStartDate = "2083/09/01" });
+        var one = await setups.GetClassWiseExaminationSetupAsync(1, 1, 1);
+        Assert.Equal((1, "One", "2083/09/01"), (one.ClassId, one.ClassName, one.ReviewStartDate));
+        Assert.Equal([1], (await setups.GetExaminationSetupAsync(one.Id)).ClassIds);
+        Assert.Equal(2, (await setups.GetClassWiseExaminationSetupAsync(1, 2, 1)).ClassId);
+
+        var evaluations = new EvaluationSubjectService(Http);
+        var first = await evaluations.GetEvaluationSubjectClassAsync(1, 1, 1, 1);
+        Assert.Equal([("Class Test", 0, 0m, false, 1), ("Project Work", 0, 0m, false, 1)], first.Select(e => (e.EvaluationName, e.Id, e.FullMark, e.IsActive, (int)e.ExamTypeId)));
+        (first[1].FullMark, first[1].IsActive) = (25, true);
+        await evaluations.SubmitEvaluationClassSubjectAsync(first);
+        Assert.Equal([(0m, false), (25m, true)], (await evaluations.GetEvaluationSubjectClassAsync(1, 1, 1, 1)).Select(e => (e.FullMark, e.IsActive)));
+        Assert.Equal([10m, 20m], (await evaluations.GetEvaluationSubjectClassAsync(2, 1, 1, 1)).Select(e => e.FullMark));
+    }
+
+    [Fact]
     public async Task ALeaveRequestedGoesToTheOfficesApproverAndLeavesTheBalanceOfTheConfiguredDays()
     {
-        await Http.PostAsJsonAsync("general/api/1/LeaveConfigurations/submit", new { typeId = 2, leaveDays = 10, yearId = 1, officeId = 1, isActive = true });
+        await Http.PostAsJsonAsync("general/api/1/LeaveConfigurations/submit", new { typeId = 2, leaveDays = 10, yearId = 1, officeId = 1, isActive = true, applicable = Applicable.Yearly });
         var leaves = new LeaveRequestClient(Http);
         await leaves.SubmitLeaveRequestAsync(new CYRODEX.Shared.HRM.Leave.DtoForLeaveRequest { RequesterId = 1, Requester = RequesterType.Staff, LeaveTypeId = 2, FromDate = "2083/09/01", ToDate = "2083/09/03", RequestStatus = LeaveStatus.Pending });
 
@@ -501,7 +540,7 @@ public class ApiComposeTests : IDisposable
         Assert.All(pending, r => Assert.Equal(("Casual Leave", "Tara Teacher"), (r.LeaveType, r.RequesterName)));
         Assert.Empty(await leaves.GetLeaveRequestsByApproverAsync(1));
         Assert.Equal(2, (await leaves.GetLeaveRequestsByStatusAsync(LeaveStatus.Pending)).Count);
-        Assert.Equal(("Casual Leave", 10, 5, 5), (await leaves.GetApplicableLeavesAsync(1, RequesterType.Staff)).Select(l => (l.LeaveType, l.ApplicableDays, l.UsedDays, l.Balance)).Single());
+        Assert.Equal(("Casual Leave", 10, 5, 5, "Yearly"), (await leaves.GetApplicableLeavesAsync(1, RequesterType.Staff)).Select(l => (l.LeaveType, l.ApplicableDays, l.UsedDays, l.Balance, l.Applicable)).Single());
 
         var mine = (await leaves.GetLeaveRequestsByRequesterAsync(1, RequesterType.Staff)).Single();
         mine.RequestStatus = LeaveStatus.Approved;

@@ -154,7 +154,7 @@ public class ExaminationScreenTests : SignedInScreenTest
     {
         // The seed's exam types of class One's level, put out of use.
         foreach (var typeId in new[] { 1, 2 })
-            await Api.CreateClient().PostAsJsonAsync("examination/api/1/ExamTypes/submitexamtype", new { TypeId = typeId, IsActive = false });
+            await Api.CreateClient().PostAsJsonAsync("examination/api/1/ExamTypes/submitexamtype", new { ExamTypeId = typeId, IsActive = false });
         var cut = await OpenAsync(typeof(MarksDerivationComponent));
 
         cut.WaitForAssertion(() => Assert.Contains(Toasts.Errors, e => e.StartsWith("No exam type found for the selected class")));

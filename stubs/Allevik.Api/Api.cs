@@ -400,7 +400,8 @@ public partial class Api(RouteTable routes, Store store)
 
     /// <summary>
     /// A new student: its own fields and its academic details as one student row (the next student id; a blank
-    /// detail does not replace a field the student has, the year is the academic year of the details), with the
+    /// detail does not replace a field the student has, the details' status (Active) is none of the student's own
+    /// (the lists read a student's status as her attendance), the year is the academic year of the details), with the
     /// names of its class and section and the academic history of that class; its parent kept with the student's
     /// id, a parent sent without id found by its mobile number or else added to the parents, and the student linked
     /// to it; answers the id.
@@ -413,7 +414,7 @@ public partial class Api(RouteTable routes, Store store)
             foreach (var part in new[] { "studentInfoes", "studentDetails" })
                 if (Field(body, part) is JsonObject fields)
                     foreach (var (name, value) in fields)
-                        if (!name.Equals("studentId", StringComparison.OrdinalIgnoreCase) && (Field(student, name) is null || !Store.IsBlank(Store.Text(value))))
+                        if (!new[] { "studentId", "status" }.Contains(name, StringComparer.OrdinalIgnoreCase) && (Field(student, name) is null || !Store.IsBlank(Store.Text(value))))
                             student[Store.Key(student, name) ?? name] = value?.DeepClone();
             if (Store.IsBlank(Store.Text(Field(student, "yearId")))) student["yearId"] = Field(student, "aYearId")?.DeepClone();
             JsonObject? Row(string key, string idName) => store.Of(key).FirstOrDefault(r => Store.Text(Field(r, idName)) == Store.Text(Field(student, idName)));
@@ -426,6 +427,9 @@ public partial class Api(RouteTable routes, Store store)
             var kept = store.Put(route.Key, student);
             var id = kept["studentId"]!.DeepClone();
             kept["academicHistories"]![0]!["studentID"] = id.DeepClone();
+            // Her ID card's barcode: a 13-digit EAN number of her id, as the seed's students have.
+            var code = $"400638{Store.Text(id)!.PadLeft(6, '0')}";
+            kept["uniqueIdentity"] = code + (10 - code.Select((c, i) => (c - '0') * (i % 2 == 0 ? 1 : 3)).Sum() % 10) % 10;
             // The profile reads the details as a list and the parent beside them.
             if (Field(body, "studentDetails") is JsonObject details)
             {
@@ -443,6 +447,8 @@ public partial class Api(RouteTable routes, Store store)
                 kept["parentId"] = int.Parse(parentId!);
                 var row = (JsonObject)parent.DeepClone();
                 (row["studentId"], row["parentId"]) = (id.DeepClone(), kept["parentId"]!.DeepClone());
+                // The edit form reads the parent's address lists (none kept here).
+                (row["district"], row["zone"], row["tZone"]) = (new JsonArray(), new JsonArray(), new JsonArray());
                 kept["parent"] = row.DeepClone();
                 store.Put("scomsinfo/studentinfoes/parent", row);
             }

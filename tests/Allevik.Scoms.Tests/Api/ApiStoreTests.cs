@@ -282,6 +282,24 @@ public class ApiStoreTests : IDisposable
     }
 
     [Fact]
+    public async Task ARegisteredStudentListsAmongTheStudentsWithHerIdCardNumberAndHerParentsAddressLists()
+    {
+        var students = new StudentInfoesClient(Http);
+        // The form saves a new student's details with the status Active.
+        var id = await students.InsertAsync(new DtoForStudentRegistration
+        {
+            StudentInfoes = new() { FirstName = "Gita", LastName = "Rai", OfficeId = 1 },
+            StudentDetails = new() { ClassId = 1, SectionId = 1, ShiftId = 1, AYearId = 1, IsActive = "C", Status = "Active" },
+            StudentParent = new() { PFirstName = "Hari", PLastName = "Rai", MobileNo = "9800000009" },
+        });
+
+        var listed = await new CYRODEX.Client.Services.Dashboard.DashboardClient(Http).StudentListForDashboardAsync(new StudentSearchModel { YearId = 1, OfficeId = 1, Status = "C" });
+        Assert.Equal(["Sita", "Gita"], listed!.Select(s => s.FirstName));
+        Assert.Matches("^[0-9]{13}$", (await students.GetStudentMainInfoAsync(id)).UniqueIdentity);
+        Assert.NotNull((await students.GetStudentParentDetailAsync(id)).Zone);
+    }
+
+    [Fact]
     public async Task AStudentsDetailSavedOntoHerKeepsWhatTheDetailLeavesBlank()
     {
         var students = new StudentInfoesClient(Http);

@@ -26,7 +26,8 @@ public partial class Api
 
     /// <summary>
     /// A student as the lists read it: its plain values, its name, the names of its class, section, group and shift,
-    /// its status (its details' isActive, C for current) and its parent's names and numbers.
+    /// its house, its status (its details' isActive, C for current), its e-mail and mobile number and its parent's names,
+    /// numbers, e-mail and address.
     /// </summary>
     private JsonObject StudentRow(JsonObject student)
     {
@@ -49,6 +50,9 @@ public partial class Api
         var father = $"{Store.Text(Field(parent, "pFirstName"))} {Store.Text(Field(parent, "pLastName"))}".Trim();
         var mobile = Store.Text(Field(parent, "mobileNo"));
         (row["fatherName"], row["parentName"], row["parentPhoneNo"], row["primaryContactNum"]) = (father, father, mobile, mobile);
+        row["houseName"] ??= Store.Text(Field(store.Of("general/houses").FirstOrDefault(h => Store.Text(Field(h, "id")) == Store.Text(Field(student, "houseId"))) ?? [], "houseName"));
+        (row["studentEmail"], row["studentMobileNo"], row["parentEmail"]) = (Store.Text(Field(student, "email")), Store.Text(Field(student, "phoneNo")), Store.Text(Field(parent, "email")));
+        row["address"] ??= Store.Text(Field(parent, "fullAddress"));
         return row;
     }
 
@@ -303,6 +307,10 @@ public partial class Api
         new([.. StudentsOf(q, "yearId", "officeId", "dsBr", "busStopId").Select(StudentRow)
             .Where(r => Store.IsBlank(q.GetValueOrDefault("status")) || Store.Text(Field(r, "isActive")) == q["status"])
             .Where(r => Store.IsBlank(q.GetValueOrDefault("busStop")) || Store.Text(Field(r, "busStopId")) == q["busStop"])]);
+
+    /// <summary>The students of the query's year, office, class, section and group, as the lists read them.</summary>
+    private JsonArray StudentRows(Dictionary<string, string> q) =>
+        new([.. StudentsOf(q, "yearId", "officeId", "classId", "sectionId", "groupId").Select(StudentRow)]);
 
     /// <summary>The year's counts: its students (current, dropped out, present today), the staff (present today), what was billed and collected.</summary>
     private JsonObject StudentsMatrix(Dictionary<string, string> q)

@@ -39,6 +39,7 @@ public partial class Api
                 "advanceinvoices" => AdvanceInvoices(q),
                 "studentdashboard" => StudentDashboard(q),
                 "studentsmatrix" => StudentsMatrix(q),
+                "studentrows" => StudentRows(q),
                 "itemswithstock" => ItemsWithStock(),
                 "items" => ItemsOf(route, q),
                 "proformas" => Proformas(route, q),

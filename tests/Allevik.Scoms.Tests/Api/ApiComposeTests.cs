@@ -151,6 +151,17 @@ public class ApiComposeTests : IDisposable
     }
 
     [Fact]
+    public async Task StudentsDetailsAndBusCardsListTheClassesStudentsWithTheirNamesGroupShiftAndParents()
+    {
+        var students = new StudentInfoesClient(Http);
+        var sita = Assert.Single(await students.GetStudentInfoAsync(1, 1, 1, 1, 1));
+        Assert.Equal(("General", "Morning", "Maya", "9800000005", "parent@allevik.test"), (sita.GroupType, sita.ShiftName, sita.MotherFirstName, sita.MotherMobileNo, sita.ParentEmail));
+        Assert.Empty(await students.GetStudentInfoAsync(1, 1, 2, 0, 0));
+        var card = Assert.Single(await students.GetTransportationStudentsAsync(1, 1, 1));
+        Assert.Equal(("Sita Parent", "Pawan Parent", "9800000003", "4006381333931"), (card.StudentName, card.FatherName, card.FatherMobileNo, card.UniqueIdentity));
+    }
+
+    [Fact]
     public async Task StockMovesWithPurchasesSalesIssuesAndReturnsAndRatesWithTheBulkRates()
     {
         await new ItemClient(Http).SubmitItemAsync(new DtoForItems { ItemsName = "Chalk", ItemsCode = "CH", CategoryId = 1, PurchaseRate = 40, SalesRate = 50 });

@@ -168,7 +168,7 @@ public partial class Api
                 ["applicable"] = Store.Text(Field(g.First(), "monthName")), ["status"] = 3, ["invoiceStatus"] = 3, ["completionPercentage"] = 100,
             })]);
 
-    /// <summary>Each student of the class (and section) with the last month billed to it this year.</summary>
+    /// <summary>Each student of the class (and section) with her status (C current, D dropped) and the last month billed to her this year.</summary>
     private JsonArray LastBilledMonths(Dictionary<string, string> q) =>
         new([.. StudentsOf(q, "yearId", "classId", "sectionId").Select(s =>
         {
@@ -179,10 +179,31 @@ public partial class Api
             return (JsonNode)new JsonObject
             {
                 ["studentId"] = Field(s, "studentId")?.DeepClone(), ["classId"] = Field(s, "classId")?.DeepClone(), ["sectionID"] = Field(s, "sectionId")?.DeepClone(),
-                ["levelId"] = Field(s, "levelId")?.DeepClone(), ["heading"] = StudentName(id), ["status"] = last is null ? "Not billed" : "Billed",
+                ["levelId"] = Field(s, "levelId")?.DeepClone(), ["heading"] = StudentName(id), ["status"] = Store.Text(Field(StudentRow(s), "isActive")),
                 ["monthID"] = Field(last ?? [], "monthID")?.DeepClone() ?? 0, ["monthName"] = Store.Text(Field(last ?? [], "monthName")),
             };
         })]);
+
+    /// <summary>Each class of the level with each group and shift of its invoices, and the last month billed to them (their invoices' latest).</summary>
+    private JsonArray ClassesBilledMonths(Dictionary<string, string> q)
+    {
+        var level = q.GetValueOrDefault("levelId") ?? "";
+        var classes = store.Filter(store.Of("general/studentclasses"), "general/studentclasses", new Dictionary<string, string> { ["levelId"] = level }, out _);
+        string? Named(string key, string id, JsonObject of, string name) => Store.Text(Field(store.Of(key).FirstOrDefault(r => Store.Text(Field(r, id)) == Store.Text(Field(of, id))) ?? [], name));
+        return new([.. store.Of(Invoices).Where(i => classes.Any(c => Store.Text(Field(c, "classId")) == Store.Text(Field(i, "classId"))))
+            .GroupBy(i => (Store.Text(Field(i, "classId")), Store.Text(Field(i, "groupId")), Store.Text(Field(i, "shiftId")))).Select((g, n) =>
+            {
+                var month = g.SelectMany(i => (Field(i, "invoiceDetails") as JsonArray ?? []).OfType<JsonObject>()).Select(d => Num(Field(d, "monthId"))).DefaultIfEmpty(0).Max();
+                var months = store.Of("general/months").Where(m => Num(Field(m, "monthID")) == month).ToList();
+                return (JsonNode)new JsonObject
+                {
+                    ["id"] = n + 1, ["classId"] = (int)Num(Field(g.First(), "classId")), ["groupId"] = (int)Num(Field(g.First(), "groupId")), ["shiftId"] = (int)Num(Field(g.First(), "shiftId")),
+                    ["className"] = Named("general/studentclasses", "classId", g.First(), "className"), ["groupType"] = Named("general/groups", "groupId", g.First(), "groupType"),
+                    ["shiftName"] = Named("general/shifts", "shiftId", g.First(), "shiftName"),
+                    ["monthName"] = Store.Text(Field(months.FirstOrDefault(m => Store.Text(Field(m, "levelID")) == level) ?? months.FirstOrDefault() ?? [], "monthName")),
+                };
+            })]);
+    }
 
     /// <summary>The fee heads of the class's rates and its students (of the section), each with its kept settings per head.</summary>
     private JsonObject BulkBillSettings(Dictionary<string, string> q)

@@ -29,6 +29,7 @@ public partial class Api
                 "bulkinvoice" => BulkInvoice(body as JsonObject ?? []),
                 "bulkinvoicerequests" => BulkInvoiceRequests(q),
                 "lastbilledmonths" => LastBilledMonths(q),
+                "classesbilledmonths" => ClassesBilledMonths(q),
                 "bulkbillsettings" => BulkBillSettings(q),
                 "keepbulkbillsettings" => KeepBulkBillSettings(body as JsonObject ?? []),
                 "dues" => DuesList(q),

@@ -92,8 +92,10 @@ public class ApiComposeTests : IDisposable
         Assert.Equal(("One", RequestStatus.Completed), (request.ClassName, request.Status));
         var detail = Assert.Single((await billing.GetBulkInvoiceRequestDetailsAsync($"{request.RequestId}"))!);
         Assert.Equal(("Sita", "One", "5800"), (detail.FirstName, detail.ClassName, detail.Rate));
-        Assert.Equal("Jestha", Assert.Single((await billing.GetStudentsLastBilledMonthAsync(1, 1, 1))!).MonthName);
+        Assert.Equal(("C", "Jestha"), Assert.Single((await billing.GetStudentsLastBilledMonthAsync(1, 1, 1))!) is var last ? (last.Status, last.MonthName) : default);
         Assert.Equal("Asar", (await billing.GetUpCommingBilledMonthsAsync(1, 1, 1, 1, 1))![0].MonthName);
+        Assert.Equal(("One", "General", "Morning", "Jestha"), Assert.Single((await billing.GetClassesBilledMonthAsync(1))!) is var billed
+            ? (billed.ClassName, billed.GroupType, billed.ShiftName, billed.MonthName) : default);
 
         var transactions = new TransactionClient(Http);
         Assert.Equal(("Dues", 5800d), (await transactions.GetDuesListAsync(1, 1, 1)).Select(d => (d.Status, d.Balance)).Single());

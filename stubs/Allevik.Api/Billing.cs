@@ -157,7 +157,7 @@ public partial class Api
         return Result(students.Count > 0, students.Count > 0 ? $"{students.Count} invoices generated" : "No student in this class");
     }
 
-    /// <summary>The bulk invoice requests of the office: the invoices grouped by their request, each complete.</summary>
+    /// <summary>The bulk invoice requests of the office: the invoices grouped by their request, each complete, with its month, year, group and shift.</summary>
     private JsonArray BulkInvoiceRequests(Dictionary<string, string> q) =>
         new([.. store.Filter(store.Of(Invoices), Invoices, new Dictionary<string, string> { ["officeId"] = q.GetValueOrDefault("officeId") ?? "" }, out _)
             .Where(i => Num(Field(i, "requestId")) > 0).GroupBy(i => Store.Text(Field(i, "requestId"))).Select(g => new JsonObject
@@ -166,6 +166,10 @@ public partial class Api
                 ["classId"] = Field(g.First(), "classId")?.DeepClone(), ["shiftId"] = Field(g.First(), "shiftId")?.DeepClone(),
                 ["className"] = Store.Text(Field(store.Of("general/studentclasses").FirstOrDefault(c => Store.Text(Field(c, "classId")) == Store.Text(Field(g.First(), "classId"))) ?? [], "className")),
                 ["applicable"] = Store.Text(Field(g.First(), "monthName")), ["status"] = 3, ["invoiceStatus"] = 3, ["completionPercentage"] = 100,
+                ["month"] = Store.Text(Field(g.First(), "monthName")),
+                ["year"] = Store.Text(Field(store.Of("general/years").FirstOrDefault(y => Store.Text(Field(y, "ayearId")) == Store.Text(Field(g.First(), "yearId"))) ?? [], "sYear")),
+                ["group"] = Store.Text(Field(store.Of("general/groups").FirstOrDefault(r => Store.Text(Field(r, "groupId")) == Store.Text(Field(g.First(), "groupId"))) ?? [], "groupType")),
+                ["shift"] = Store.Text(Field(store.Of("general/shifts").FirstOrDefault(r => Store.Text(Field(r, "shiftId")) == Store.Text(Field(g.First(), "shiftId"))) ?? [], "shiftName")),
             })]);
 
     /// <summary>Each student of the class (and section) with her status (C current, D dropped) and the last month billed to her this year.</summary>

@@ -89,7 +89,7 @@ public class ApiComposeTests : IDisposable
             InvoiceDetails = [new() { Id = 1, MonthId = 1, Amount = 2500 }, new() { Id = 1, MonthId = 2, Amount = 2500 }, new() { Id = 2, MonthId = 1, Amount = 800 }] };
         Assert.True((await billing.BulkInvoiceAsync(bill, ""))!.IsSuccess);
         var request = Assert.Single((await billing.GetBulkInvoiceRequestsAsync(1, 1))!);
-        Assert.Equal(("One", RequestStatus.Completed), (request.ClassName, request.Status));
+        Assert.Equal(("One", RequestStatus.Completed, "Up to Jestha", "2083", "General", "Morning"), (request.ClassName, request.Status, request.Month, request.Year, request.Group, request.Shift));
         var detail = Assert.Single((await billing.GetBulkInvoiceRequestDetailsAsync($"{request.RequestId}"))!);
         Assert.Equal(("Sita", "One", "5800"), (detail.FirstName, detail.ClassName, detail.Rate));
         Assert.Equal(("C", "Jestha"), Assert.Single((await billing.GetStudentsLastBilledMonthAsync(1, 1, 1))!) is var last ? (last.Status, last.MonthName) : default);

@@ -105,7 +105,7 @@ public partial class Api
     }
 
     /// <summary>
-    /// A student's transactions: each invoice kept in the route's first store (Dr: its details' amounts,
+    /// A student's transactions (of their entry date, else the day they were saved): each invoice kept in the route's first store (Dr: its details' amounts,
     /// Discount: their discounts) and each payment the stores hold for the student (Cr: the amount paid,
     /// Discount: its payment accounts' discounts), with the running balance Dr - Cr - Discount.
     /// </summary>
@@ -122,7 +122,7 @@ public partial class Api
                 foreach (var row in store.Of(key).Where(r => !Store.IsBlank(student) && Store.Text(Field(r, "studentId")) == student))
                 {
                     var id = row[store.IdName(row, key)]?.DeepClone();
-                    var date = Store.Text(Field(row, "dateTime")) ?? "";
+                    var date = Store.Text(Field(row, "dateTime")) is { Length: > 0 } day ? day : Store.Text(Field(row, "saveDate")) ?? "";
                     JsonObject Entry(string reference, int type, decimal dr, decimal cr, decimal discount) => new()
                     {
                         ["ref"] = reference, ["refNo"] = $"{reference}-{Store.Text(id)}", ["masterId"] = id?.DeepClone(), ["id"] = id?.DeepClone(),

@@ -26,7 +26,8 @@ public partial class Api
 
     /// <summary>
     /// A student as the lists read it: its plain values, its name, the names of its class, section, group and shift,
-    /// its status (its details' isActive, C for current) and its parent's names and numbers.
+    /// its house, its status (its details' isActive, C for current), its e-mail and mobile number and its parent's names,
+    /// numbers, e-mail and address.
     /// </summary>
     private JsonObject StudentRow(JsonObject student)
     {
@@ -49,6 +50,9 @@ public partial class Api
         var father = $"{Store.Text(Field(parent, "pFirstName"))} {Store.Text(Field(parent, "pLastName"))}".Trim();
         var mobile = Store.Text(Field(parent, "mobileNo"));
         (row["fatherName"], row["parentName"], row["parentPhoneNo"], row["primaryContactNum"]) = (father, father, mobile, mobile);
+        row["houseName"] ??= Store.Text(Field(store.Of("general/houses").FirstOrDefault(h => Store.Text(Field(h, "id")) == Store.Text(Field(student, "houseId"))) ?? [], "houseName"));
+        (row["studentEmail"], row["studentMobileNo"], row["parentEmail"]) = (Store.Text(Field(student, "email")), Store.Text(Field(student, "phoneNo")), Store.Text(Field(parent, "email")));
+        row["address"] ??= Store.Text(Field(parent, "fullAddress"));
         return row;
     }
 
@@ -153,7 +157,7 @@ public partial class Api
         return Result(students.Count > 0, students.Count > 0 ? $"{students.Count} invoices generated" : "No student in this class");
     }
 
-    /// <summary>The bulk invoice requests of the office: the invoices grouped by their request, each complete.</summary>
+    /// <summary>The bulk invoice requests of the office: the invoices grouped by their request, each complete, with its month, year, group and shift.</summary>
     private JsonArray BulkInvoiceRequests(Dictionary<string, string> q) =>
         new([.. store.Filter(store.Of(Invoices), Invoices, new Dictionary<string, string> { ["officeId"] = q.GetValueOrDefault("officeId") ?? "" }, out _)
             .Where(i => Num(Field(i, "requestId")) > 0).GroupBy(i => Store.Text(Field(i, "requestId"))).Select(g => new JsonObject
@@ -162,9 +166,13 @@ public partial class Api
                 ["classId"] = Field(g.First(), "classId")?.DeepClone(), ["shiftId"] = Field(g.First(), "shiftId")?.DeepClone(),
                 ["className"] = Store.Text(Field(store.Of("general/studentclasses").FirstOrDefault(c => Store.Text(Field(c, "classId")) == Store.Text(Field(g.First(), "classId"))) ?? [], "className")),
                 ["applicable"] = Store.Text(Field(g.First(), "monthName")), ["status"] = 3, ["invoiceStatus"] = 3, ["completionPercentage"] = 100,
+                ["month"] = Store.Text(Field(g.First(), "monthName")),
+                ["year"] = Store.Text(Field(store.Of("general/years").FirstOrDefault(y => Store.Text(Field(y, "ayearId")) == Store.Text(Field(g.First(), "yearId"))) ?? [], "sYear")),
+                ["group"] = Store.Text(Field(store.Of("general/groups").FirstOrDefault(r => Store.Text(Field(r, "groupId")) == Store.Text(Field(g.First(), "groupId"))) ?? [], "groupType")),
+                ["shift"] = Store.Text(Field(store.Of("general/shifts").FirstOrDefault(r => Store.Text(Field(r, "shiftId")) == Store.Text(Field(g.First(), "shiftId"))) ?? [], "shiftName")),
             })]);
 
-    /// <summary>Each student of the class (and section) with the last month billed to it this year.</summary>
+    /// <summary>Each student of the class (and section) with her status (C current, D dropped) and the last month billed to her this year.</summary>
     private JsonArray LastBilledMonths(Dictionary<string, string> q) =>
         new([.. StudentsOf(q, "yearId", "classId", "sectionId").Select(s =>
         {
@@ -175,10 +183,31 @@ public partial class Api
             return (JsonNode)new JsonObject
             {
                 ["studentId"] = Field(s, "studentId")?.DeepClone(), ["classId"] = Field(s, "classId")?.DeepClone(), ["sectionID"] = Field(s, "sectionId")?.DeepClone(),
-                ["levelId"] = Field(s, "levelId")?.DeepClone(), ["heading"] = StudentName(id), ["status"] = last is null ? "Not billed" : "Billed",
+                ["levelId"] = Field(s, "levelId")?.DeepClone(), ["heading"] = StudentName(id), ["status"] = Store.Text(Field(StudentRow(s), "isActive")),
                 ["monthID"] = Field(last ?? [], "monthID")?.DeepClone() ?? 0, ["monthName"] = Store.Text(Field(last ?? [], "monthName")),
             };
         })]);
+
+    /// <summary>Each class of the level with each group and shift of its invoices, and the last month billed to them (their invoices' latest).</summary>
+    private JsonArray ClassesBilledMonths(Dictionary<string, string> q)
+    {
+        var level = q.GetValueOrDefault("levelId") ?? "";
+        var classes = store.Filter(store.Of("general/studentclasses"), "general/studentclasses", new Dictionary<string, string> { ["levelId"] = level }, out _);
+        string? Named(string key, string id, JsonObject of, string name) => Store.Text(Field(store.Of(key).FirstOrDefault(r => Store.Text(Field(r, id)) == Store.Text(Field(of, id))) ?? [], name));
+        return new([.. store.Of(Invoices).Where(i => classes.Any(c => Store.Text(Field(c, "classId")) == Store.Text(Field(i, "classId"))))
+            .GroupBy(i => (Store.Text(Field(i, "classId")), Store.Text(Field(i, "groupId")), Store.Text(Field(i, "shiftId")))).Select((g, n) =>
+            {
+                var month = g.SelectMany(i => (Field(i, "invoiceDetails") as JsonArray ?? []).OfType<JsonObject>()).Select(d => Num(Field(d, "monthId"))).DefaultIfEmpty(0).Max();
+                var months = store.Of("general/months").Where(m => Num(Field(m, "monthID")) == month).ToList();
+                return (JsonNode)new JsonObject
+                {
+                    ["id"] = n + 1, ["classId"] = (int)Num(Field(g.First(), "classId")), ["groupId"] = (int)Num(Field(g.First(), "groupId")), ["shiftId"] = (int)Num(Field(g.First(), "shiftId")),
+                    ["className"] = Named("general/studentclasses", "classId", g.First(), "className"), ["groupType"] = Named("general/groups", "groupId", g.First(), "groupType"),
+                    ["shiftName"] = Named("general/shifts", "shiftId", g.First(), "shiftName"),
+                    ["monthName"] = Store.Text(Field(months.FirstOrDefault(m => Store.Text(Field(m, "levelID")) == level) ?? months.FirstOrDefault() ?? [], "monthName")),
+                };
+            })]);
+    }
 
     /// <summary>The fee heads of the class's rates and its students (of the section), each with its kept settings per head.</summary>
     private JsonObject BulkBillSettings(Dictionary<string, string> q)
@@ -303,6 +332,10 @@ public partial class Api
         new([.. StudentsOf(q, "yearId", "officeId", "dsBr", "busStopId").Select(StudentRow)
             .Where(r => Store.IsBlank(q.GetValueOrDefault("status")) || Store.Text(Field(r, "isActive")) == q["status"])
             .Where(r => Store.IsBlank(q.GetValueOrDefault("busStop")) || Store.Text(Field(r, "busStopId")) == q["busStop"])]);
+
+    /// <summary>The students of the query's year, office, class, section and group, as the lists read them.</summary>
+    private JsonArray StudentRows(Dictionary<string, string> q) =>
+        new([.. StudentsOf(q, "yearId", "officeId", "classId", "sectionId", "groupId").Select(StudentRow)]);
 
     /// <summary>The year's counts: its students (current, dropped out, present today), the staff (present today), what was billed and collected.</summary>
     private JsonObject StudentsMatrix(Dictionary<string, string> q)

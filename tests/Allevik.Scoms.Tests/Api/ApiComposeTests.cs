@@ -89,11 +89,13 @@ public class ApiComposeTests : IDisposable
             InvoiceDetails = [new() { Id = 1, MonthId = 1, Amount = 2500 }, new() { Id = 1, MonthId = 2, Amount = 2500 }, new() { Id = 2, MonthId = 1, Amount = 800 }] };
         Assert.True((await billing.BulkInvoiceAsync(bill, ""))!.IsSuccess);
         var request = Assert.Single((await billing.GetBulkInvoiceRequestsAsync(1, 1))!);
-        Assert.Equal(("One", RequestStatus.Completed), (request.ClassName, request.Status));
+        Assert.Equal(("One", RequestStatus.Completed, "Up to Jestha", "2083", "General", "Morning"), (request.ClassName, request.Status, request.Month, request.Year, request.Group, request.Shift));
         var detail = Assert.Single((await billing.GetBulkInvoiceRequestDetailsAsync($"{request.RequestId}"))!);
         Assert.Equal(("Sita", "One", "5800"), (detail.FirstName, detail.ClassName, detail.Rate));
-        Assert.Equal("Jestha", Assert.Single((await billing.GetStudentsLastBilledMonthAsync(1, 1, 1))!).MonthName);
+        Assert.Equal(("C", "Jestha"), Assert.Single((await billing.GetStudentsLastBilledMonthAsync(1, 1, 1))!) is var last ? (last.Status, last.MonthName) : default);
         Assert.Equal("Asar", (await billing.GetUpCommingBilledMonthsAsync(1, 1, 1, 1, 1))![0].MonthName);
+        Assert.Equal(("One", "General", "Morning", "Jestha"), Assert.Single((await billing.GetClassesBilledMonthAsync(1))!) is var billed
+            ? (billed.ClassName, billed.GroupType, billed.ShiftName, billed.MonthName) : default);
 
         var transactions = new TransactionClient(Http);
         Assert.Equal(("Dues", 5800d), (await transactions.GetDuesListAsync(1, 1, 1)).Select(d => (d.Status, d.Balance)).Single());
@@ -129,7 +131,7 @@ public class ApiComposeTests : IDisposable
         Assert.Equal("Baishakh", (await billing.GetUpCommingBilledMonthsAsync(1, 1, 1, 1))![0].MonthName);
 
         Assert.Equal(EnumPaymentTransaction.Success, await billing.PaymentBillInsertAsync(Bill()));
-        Assert.Equal(2500m, (await transactions.TransactionsAsync(1, 1)).Balance);
+        Assert.Equal((2500m, Today), (await transactions.TransactionsAsync(1, 1)) is var ledger ? (ledger.Balance, Assert.Single(ledger.Transactions).SaveDate) : default);
         Assert.Equal("Jestha", (await billing.GetUpCommingBilledMonthsAsync(1, 1, 1, 1))![0].MonthName);
         Assert.Equal(2500m, Assert.Single(await transactions.IntimationsInfoAsync(Today, Today, 1)).DrAmount);
     }
@@ -148,6 +150,17 @@ public class ApiComposeTests : IDisposable
         sita.FeeSettings.Single(f => f.IncomeTypeId == 2).Applicable = false;
         await billing.SubmitBulkStudentAccountSetupAsync(new BatchRequestForStudentsAccountSetup { StudentBulkAccountSetups = [sita] });
         Assert.Equal([true, false], (await billing.AccountSetupAsync(1, 1, 1, 1, 1, 1))!.Select(s => s.Applicable));
+    }
+
+    [Fact]
+    public async Task StudentsDetailsAndBusCardsListTheClassesStudentsWithTheirNamesGroupShiftAndParents()
+    {
+        var students = new StudentInfoesClient(Http);
+        var sita = Assert.Single(await students.GetStudentInfoAsync(1, 1, 1, 1, 1));
+        Assert.Equal(("General", "Morning", "Maya", "9800000005", "parent@allevik.test"), (sita.GroupType, sita.ShiftName, sita.MotherFirstName, sita.MotherMobileNo, sita.ParentEmail));
+        Assert.Empty(await students.GetStudentInfoAsync(1, 1, 2, 0, 0));
+        var card = Assert.Single(await students.GetTransportationStudentsAsync(1, 1, 1));
+        Assert.Equal(("Sita Parent", "Pawan Parent", "9800000003", "4006381333931"), (card.StudentName, card.FatherName, card.FatherMobileNo, card.UniqueIdentity));
     }
 
     [Fact]

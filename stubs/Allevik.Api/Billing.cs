@@ -337,6 +337,39 @@ public partial class Api
     private JsonArray StudentRows(Dictionary<string, string> q) =>
         new([.. StudentsOf(q, "yearId", "officeId", "classId", "sectionId", "groupId").Select(StudentRow)]);
 
+    /// <summary>
+    /// A student upgrade (one request or a list): each student named takes the target's office, level, class, section,
+    /// shift, group and year with the names of its class and section; her details and academic history begin with that
+    /// enrolment (the app reads the first), current (C).
+    /// </summary>
+    private JsonNode Upgrade(JsonNode? body)
+    {
+        var upgraded = 0;
+        foreach (var request in body is JsonArray list ? list.OfType<JsonObject>() : body is JsonObject one ? [one] : [])
+        {
+            if (StudentOf(Store.Text(Field(request, "studentId"))) is not { } student || Field(request, "toStudentClass") is not JsonObject target) continue;
+            var details = Field(student, "studentDetails") as JsonArray ?? [];
+            var detail = details.OfType<JsonObject>().FirstOrDefault()?.DeepClone() as JsonObject ?? new JsonObject { ["studentId"] = Field(student, "studentId")?.DeepClone() };
+            foreach (var name in new[] { "officeId", "levelId", "classId", "sectionId", "shiftId", "groupId", "yearId" }.Where(n => Num(Field(target, n)) > 0))
+                (student[Store.Key(student, name) ?? name], detail[Store.Key(detail, name) ?? name]) = (Field(target, name)!.DeepClone(), Field(target, name)!.DeepClone());
+            string? Named(string key, string id, string name) => Store.Text(Field(store.Of(key).FirstOrDefault(r => Store.Text(Field(r, id)) == Store.Text(Field(student, id))) ?? [], name));
+            (student["className"], student["sectionName"]) = (Named("general/studentclasses", "classId", "className"), Named("general/studentsections", "sectionId", "sectionName"));
+            (detail["className"], detail["sectionName"], detail["aYearId"], detail["isActive"]) = (student["className"]?.DeepClone(), student["sectionName"]?.DeepClone(), Field(student, "yearId")?.DeepClone(), "C");
+            detail["detailId"] = details.OfType<JsonObject>().Select(d => (int)Num(Field(d, "detailId"))).DefaultIfEmpty(0).Max() + 1;
+            details.Insert(0, detail);
+            student[Store.Key(student, "studentDetails") ?? "studentDetails"] = details;
+            var histories = Field(student, "academicHistories") as JsonArray ?? [];
+            histories.Insert(0, new JsonObject
+            {
+                ["studentID"] = Field(student, "studentId")?.DeepClone(), ["aYearId"] = Field(student, "yearId")?.DeepClone(), ["classID"] = Field(student, "classId")?.DeepClone(),
+                ["officeId"] = Field(student, "officeId")?.DeepClone(), ["className"] = student["className"]?.DeepClone(), ["sectionName"] = student["sectionName"]?.DeepClone(), ["isActive"] = "C",
+            });
+            student[Store.Key(student, "academicHistories") ?? "academicHistories"] = histories;
+            upgraded++;
+        }
+        return Result(upgraded > 0, upgraded > 0 ? $"{upgraded} students upgraded" : "No student to upgrade");
+    }
+
     /// <summary>The year's counts: its students (current, dropped out, present today), the staff (present today), what was billed and collected.</summary>
     private JsonObject StudentsMatrix(Dictionary<string, string> q)
     {

@@ -41,6 +41,7 @@ public partial class Api
                 "studentdashboard" => StudentDashboard(q),
                 "studentsmatrix" => StudentsMatrix(q),
                 "studentrows" => StudentRows(q),
+                "upgrade" => Upgrade(body),
                 "itemswithstock" => ItemsWithStock(),
                 "items" => ItemsOf(route, q),
                 "proformas" => Proformas(route, q),

@@ -164,6 +164,24 @@ public class ApiComposeTests : IDisposable
     }
 
     [Fact]
+    public async Task AnUpgradeMovesTheStudentsToTheTargetClassWithTheirDetailsAndHistory()
+    {
+        var groups = new GroupTypeClient(Http);
+        await groups.SubmitGroupAsync(new DtoForGroupType { GroupType = "Science", ClassID = 2, OfficeId = 1 });
+        var science = (await groups.GetGroupsByClassAsync(2)).Single(g => g.GroupType == "Science");
+        Assert.True(science.IsActive);
+
+        var students = new StudentInfoesClient(Http);
+        var response = await students.UpgradeStudentsAsyncAsync([new DtoForStudentUpgrade { StudentId = 1, FromStudentClass = new FromStudentClass { ClassId = 1, YearId = 1, OfficeId = 1 },
+            ToStudentClass = new DtoForStudentDetail { StudentId = 1, OfficeId = 1, LevelId = 1, ClassId = 2, SectionId = 2, ShiftId = 1, GroupId = science.GroupID, YearId = 1, ClassChangeStatus = StudentClassChangeStatus.Upgraded } }]);
+        Assert.True(response.IsSuccess);
+        Assert.Empty(await students.GetStudentInfoAsync(1, 1, 1, 0, 0));
+        var sita = Assert.Single(await students.GetStudentInfoAsync(1, 1, 2, science.GroupID, 2));
+        Assert.Equal(("Two", "Science"), (sita.ClassName, sita.GroupType));
+        Assert.Equal(["Two", "One"], (await students.StudentProfileAsync(1)).AcademicHistories!.Select(h => h.ClassName));
+    }
+
+    [Fact]
     public async Task StockMovesWithPurchasesSalesIssuesAndReturnsAndRatesWithTheBulkRates()
     {
         await new ItemClient(Http).SubmitItemAsync(new DtoForItems { ItemsName = "Chalk", ItemsCode = "CH", CategoryId = 1, PurchaseRate = 40, SalesRate = 50 });

@@ -286,18 +286,23 @@ public partial class Api
             ["totalAmount"] = d["total"]?.DeepClone(), ["enteredBy"] = d["userName"]?.DeepClone(), ["paymentType"] = d["ledger"]?.DeepClone(),
         })]);
 
-    /// <summary>The students with deposits: what was deposited (Cr), returned (Dr) and is left.</summary>
+    /// <summary>
+    /// The students with deposits: what was deposited (Cr, with the advance: what their payments left beyond their balance),
+    /// returned (Dr) and is left.
+    /// </summary>
     private JsonArray DepositSummary() =>
-        new([.. store.Of(Deposits).GroupBy(d => Store.Text(Field(d, "studentId"))).Select(g =>
+        new([.. store.Of(Deposits).Concat(store.Of(Payments)).GroupBy(d => Store.Text(Field(d, "studentId"))).Select(g =>
         {
+            var (deposits, advance) = (g.Where(store.Of(Deposits).Contains).ToList(), Math.Max(0, -Due(g.Key)));
+            if (deposits.Count == 0 && advance == 0) return null;
             var row = StudentOf(g.Key) is { } s ? StudentRow(s) : new JsonObject();
-            var (cr, dr) = (g.Sum(d => Num(Field(d, "crAmount"))), g.Sum(d => Num(Field(d, "drAmount"))));
+            var (cr, dr) = (deposits.Sum(d => Num(Field(d, "crAmount"))) + advance, deposits.Sum(d => Num(Field(d, "drAmount"))));
             return (JsonNode)new JsonObject
             {
                 ["studentName"] = row["studentName"]?.DeepClone(), ["parentName"] = row["parentName"]?.DeepClone(), ["parentMobileNo"] = row["parentPhoneNo"]?.DeepClone(),
                 ["depositAmount"] = cr, ["withdrawAmount"] = dr, ["balance"] = cr - dr,
             };
-        })]);
+        }).OfType<JsonNode>()]);
 
     /// <summary>The invoice lines of the fiscal year billed for a month still to come (after today's month), one row each.</summary>
     private JsonArray AdvanceInvoices(Dictionary<string, string> q)

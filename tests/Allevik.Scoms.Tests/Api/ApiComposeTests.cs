@@ -119,6 +119,16 @@ public class ApiComposeTests : IDisposable
     }
 
     [Fact]
+    public async Task APaymentBeyondTheStudentsBalanceIsAnAdvanceDeposit()
+    {
+        await Http.PostAsJsonAsync("scomsbilling/api/1/Invoice/miscinsertwithoutreceive?studentId=1&yearId=1", new DtoForTransactionProcessing
+            { StudentId = 1, InvoiceDetails = [new() { Id = 1, MonthId = 1, Title = "Tuition Fee", Amount = 2500 }] });
+        await Http.PostAsJsonAsync("scomsbilling/api/1/PaymentProcessing/paymentprocess", new DtoForTransactionProcessing
+            { StudentId = 1, OfficeId = 1, UserId = 2, TenderAmount = 3000, PaymentAccounts = [new() { AccountId = 1, Amount = 3000 }] });
+        Assert.Equal(("Sita Parent", 500m, 0m, 500m), (await new StudentDepositClient(Http).GetDepositSummaryAsync()).Select(d => (d.StudentName, d.DepositAmount, d.WithdrawAmount, d.Balance)).Single());
+    }
+
+    [Fact]
     public async Task AStudentsBillOfSomeHeadsIsAnInvoiceAndAnEstimateBillsNothing()
     {
         var (billing, transactions) = (new BillingClient(Http), new TransactionClient(Http));

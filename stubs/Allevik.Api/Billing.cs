@@ -64,13 +64,17 @@ public partial class Api
 
     /// <summary>
     /// The bill settings of a class (or of one student in it): a row per fee rate of the class, named by its fee head
-    /// and period, applicable unless the student's kept setting of that head says otherwise; then the student's kept
+    /// and period, applicable unless the student's kept setting of that head says otherwise or it is an annual head
+    /// already billed to the student in the year; then the student's kept
     /// settings of heads the class has no rate for.
     /// </summary>
     private JsonArray BillSettings(Dictionary<string, string> q)
     {
         var student = q.GetValueOrDefault("studentId");
         var kept = Store.IsBlank(student) ? [] : store.Filter(store.Of(BillSetups), BillSetups, new Dictionary<string, string> { ["studentId"] = student! }, out _).Where(k => Field(k, "incomeTypeId") is not null).ToList();
+        // The heads (the details' ids) billed to the student in the year: an annual head billed once is not applicable again that year.
+        var billed = Store.IsBlank(student) ? [] : store.Of(Invoices).Where(i => Store.Text(Field(i, "studentId")) == student && (!q.ContainsKey("yearId") || Store.Text(Field(i, "yearId")) == q["yearId"]))
+            .SelectMany(i => (Field(i, "invoiceDetails") as JsonArray ?? []).OfType<JsonObject>()).Select(d => Store.Text(Field(d, "id"))).ToHashSet();
         var rates = store.Filter(store.Of(FeeRates), FeeRates, new[] { "classId", "groupId", "shiftId", "officeId" }.Where(q.ContainsKey).ToDictionary(f => f, f => q[f]), out _);
         var rows = new JsonArray();
         foreach (var rate in rates)
@@ -86,6 +90,7 @@ public partial class Api
             };
             foreach (var (name, value) in kept.LastOrDefault(k => Store.Text(Field(k, "incomeTypeId")) == Store.Text(row["incomeTypeId"])) ?? [])
                 if (value is JsonValue && !Store.IsBlank(Store.Text(value)) || name.Equals("applicable", StringComparison.OrdinalIgnoreCase)) row[Store.Key(row, name) ?? name] = value?.DeepClone();
+            if (period is 2 or 3 && billed.Contains(Store.Text(row["incomeTypeId"]))) row["applicable"] = false;
             rows.Add(row);
         }
         foreach (var k in kept.Where(k => !rates.Any(r => Store.Text(Field(r, "incomeTypeId")) == Store.Text(Field(k, "incomeTypeId")))))

@@ -119,6 +119,15 @@ public class ApiComposeTests : IDisposable
     }
 
     [Fact]
+    public async Task AnAnnualHeadBilledToTheStudentInTheYearIsNotApplicableAgain()
+    {
+        var billing = new BillingClient(Http);
+        await billing.PaymentBillInsertAsync(new DtoForTransactionProcessing { StudentId = 1, ClassId = 1, YearId = 1, GroupId = 1, ShiftId = 1, OfficeId = 1, UserId = 2, MonthName = "Baishakh",
+            InvoiceDetails = [new() { Id = 1, MonthId = 1, Amount = 2500 }, new() { Id = 2, MonthId = 1, Amount = 800 }] });
+        Assert.Equal([("Tuition Fee", true), ("Exam Fee", false)], (await billing.AccountSetupAsync(1, 1, 1, 1, 1, 1))!.Select(s => (s.AccountName, s.Applicable)));
+    }
+
+    [Fact]
     public async Task APaymentBeyondTheStudentsBalanceIsAnAdvanceDeposit()
     {
         await Http.PostAsJsonAsync("scomsbilling/api/1/Invoice/miscinsertwithoutreceive?studentId=1&yearId=1", new DtoForTransactionProcessing

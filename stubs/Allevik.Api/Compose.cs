@@ -111,7 +111,7 @@ public partial class Api
     /// <summary>
     /// A student's transactions (of their entry date, else the day they were saved): each invoice kept in the route's first store (Dr: its details' amounts,
     /// Discount: their discounts) and each payment the stores hold for the student (Cr: the amount paid,
-    /// Discount: its payment accounts' discounts), with the running balance Dr - Cr - Discount.
+    /// Discount: its payment accounts' discounts), with the running balance Dr - Cr - Discount; each row's action reverses it.
     /// </summary>
     private JsonNode? Ledger(Route route, Dictionary<string, string> values)
     {
@@ -135,6 +135,8 @@ public partial class Api
                         ["accountName"] = string.Join(", ", (Field(row, "invoiceDetails") as JsonArray ?? []).OfType<JsonObject>()
                             .Select(d => Store.Text(Field(d, "title")) ?? Store.Text(Field(d, "accountHead"))).Where(t => !string.IsNullOrEmpty(t))),
                         ["drAmount"] = dr, ["crAmount"] = cr, ["discount"] = discount, ["transactionAmount"] = dr + cr,
+                        // The row's Action button: reversing the invoice or receipt (the screen's own reverse panel and icon).
+                        ["function"] = "Reverse", ["functionName"] = "OpenReverseTransactionPanel", ["icon"] = "fa fa-rotate-left",
                     };
                     if (key == keys[0])
                         entries.Add((date, Entry("B", 15, Sum(row, "invoiceDetails", "amount"), 0, Sum(row, "invoiceDetails", "discount"))));

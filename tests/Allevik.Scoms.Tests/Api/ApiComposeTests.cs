@@ -151,6 +151,7 @@ public class ApiComposeTests : IDisposable
 
         Assert.Equal(EnumPaymentTransaction.Success, await billing.PaymentBillInsertAsync(Bill()));
         Assert.Equal((2500m, Today), (await transactions.TransactionsAsync(1, 1)) is var ledger ? (ledger.Balance, Assert.Single(ledger.Transactions).SaveDate) : default);
+        Assert.Equal(("Reverse", "OpenReverseTransactionPanel", "fa fa-rotate-left"), ledger.Transactions.Single() is var row ? (row.Function, row.FunctionName, row.Icon) : default);
         Assert.Equal("Jestha", (await billing.GetUpCommingBilledMonthsAsync(1, 1, 1, 1))![0].MonthName);
         Assert.Equal(2500m, Assert.Single(await transactions.IntimationsInfoAsync(Today, Today, 1)).DrAmount);
     }

@@ -64,13 +64,17 @@ public partial class Api
 
     /// <summary>
     /// The bill settings of a class (or of one student in it): a row per fee rate of the class, named by its fee head
-    /// and period, applicable unless the student's kept setting of that head says otherwise; then the student's kept
+    /// and period, applicable unless the student's kept setting of that head says otherwise or it is an annual head
+    /// already billed to the student in the year; then the student's kept
     /// settings of heads the class has no rate for.
     /// </summary>
     private JsonArray BillSettings(Dictionary<string, string> q)
     {
         var student = q.GetValueOrDefault("studentId");
         var kept = Store.IsBlank(student) ? [] : store.Filter(store.Of(BillSetups), BillSetups, new Dictionary<string, string> { ["studentId"] = student! }, out _).Where(k => Field(k, "incomeTypeId") is not null).ToList();
+        // The heads (the details' ids) billed to the student in the year: an annual head billed once is not applicable again that year.
+        var billed = Store.IsBlank(student) ? [] : store.Of(Invoices).Where(i => Store.Text(Field(i, "studentId")) == student && (!q.ContainsKey("yearId") || Store.Text(Field(i, "yearId")) == q["yearId"]))
+            .SelectMany(i => (Field(i, "invoiceDetails") as JsonArray ?? []).OfType<JsonObject>()).Select(d => Store.Text(Field(d, "id"))).ToHashSet();
         var rates = store.Filter(store.Of(FeeRates), FeeRates, new[] { "classId", "groupId", "shiftId", "officeId" }.Where(q.ContainsKey).ToDictionary(f => f, f => q[f]), out _);
         var rows = new JsonArray();
         foreach (var rate in rates)
@@ -86,6 +90,7 @@ public partial class Api
             };
             foreach (var (name, value) in kept.LastOrDefault(k => Store.Text(Field(k, "incomeTypeId")) == Store.Text(row["incomeTypeId"])) ?? [])
                 if (value is JsonValue && !Store.IsBlank(Store.Text(value)) || name.Equals("applicable", StringComparison.OrdinalIgnoreCase)) row[Store.Key(row, name) ?? name] = value?.DeepClone();
+            if (period is 2 or 3 && billed.Contains(Store.Text(row["incomeTypeId"]))) row["applicable"] = false;
             rows.Add(row);
         }
         foreach (var k in kept.Where(k => !rates.Any(r => Store.Text(Field(r, "incomeTypeId")) == Store.Text(Field(k, "incomeTypeId")))))
@@ -286,18 +291,23 @@ public partial class Api
             ["totalAmount"] = d["total"]?.DeepClone(), ["enteredBy"] = d["userName"]?.DeepClone(), ["paymentType"] = d["ledger"]?.DeepClone(),
         })]);
 
-    /// <summary>The students with deposits: what was deposited (Cr), returned (Dr) and is left.</summary>
+    /// <summary>
+    /// The students with deposits: what was deposited (Cr, with the advance: what their payments left beyond their balance),
+    /// returned (Dr) and is left.
+    /// </summary>
     private JsonArray DepositSummary() =>
-        new([.. store.Of(Deposits).GroupBy(d => Store.Text(Field(d, "studentId"))).Select(g =>
+        new([.. store.Of(Deposits).Concat(store.Of(Payments)).GroupBy(d => Store.Text(Field(d, "studentId"))).Select(g =>
         {
+            var (deposits, advance) = (g.Where(store.Of(Deposits).Contains).ToList(), Math.Max(0, -Due(g.Key)));
+            if (deposits.Count == 0 && advance == 0) return null;
             var row = StudentOf(g.Key) is { } s ? StudentRow(s) : new JsonObject();
-            var (cr, dr) = (g.Sum(d => Num(Field(d, "crAmount"))), g.Sum(d => Num(Field(d, "drAmount"))));
+            var (cr, dr) = (deposits.Sum(d => Num(Field(d, "crAmount"))) + advance, deposits.Sum(d => Num(Field(d, "drAmount"))));
             return (JsonNode)new JsonObject
             {
                 ["studentName"] = row["studentName"]?.DeepClone(), ["parentName"] = row["parentName"]?.DeepClone(), ["parentMobileNo"] = row["parentPhoneNo"]?.DeepClone(),
                 ["depositAmount"] = cr, ["withdrawAmount"] = dr, ["balance"] = cr - dr,
             };
-        })]);
+        }).OfType<JsonNode>()]);
 
     /// <summary>The invoice lines of the fiscal year billed for a month still to come (after today's month), one row each.</summary>
     private JsonArray AdvanceInvoices(Dictionary<string, string> q)
@@ -336,6 +346,39 @@ public partial class Api
     /// <summary>The students of the query's year, office, class, section and group, as the lists read them.</summary>
     private JsonArray StudentRows(Dictionary<string, string> q) =>
         new([.. StudentsOf(q, "yearId", "officeId", "classId", "sectionId", "groupId").Select(StudentRow)]);
+
+    /// <summary>
+    /// A student upgrade (one request or a list): each student named takes the target's office, level, class, section,
+    /// shift, group and year with the names of its class and section; her details and academic history begin with that
+    /// enrolment (the app reads the first), current (C).
+    /// </summary>
+    private JsonNode Upgrade(JsonNode? body)
+    {
+        var upgraded = 0;
+        foreach (var request in body is JsonArray list ? list.OfType<JsonObject>() : body is JsonObject one ? [one] : [])
+        {
+            if (StudentOf(Store.Text(Field(request, "studentId"))) is not { } student || Field(request, "toStudentClass") is not JsonObject target) continue;
+            var details = Field(student, "studentDetails") as JsonArray ?? [];
+            var detail = details.OfType<JsonObject>().FirstOrDefault()?.DeepClone() as JsonObject ?? new JsonObject { ["studentId"] = Field(student, "studentId")?.DeepClone() };
+            foreach (var name in new[] { "officeId", "levelId", "classId", "sectionId", "shiftId", "groupId", "yearId" }.Where(n => Num(Field(target, n)) > 0))
+                (student[Store.Key(student, name) ?? name], detail[Store.Key(detail, name) ?? name]) = (Field(target, name)!.DeepClone(), Field(target, name)!.DeepClone());
+            string? Named(string key, string id, string name) => Store.Text(Field(store.Of(key).FirstOrDefault(r => Store.Text(Field(r, id)) == Store.Text(Field(student, id))) ?? [], name));
+            (student["className"], student["sectionName"]) = (Named("general/studentclasses", "classId", "className"), Named("general/studentsections", "sectionId", "sectionName"));
+            (detail["className"], detail["sectionName"], detail["aYearId"], detail["isActive"]) = (student["className"]?.DeepClone(), student["sectionName"]?.DeepClone(), Field(student, "yearId")?.DeepClone(), "C");
+            detail["detailId"] = details.OfType<JsonObject>().Select(d => (int)Num(Field(d, "detailId"))).DefaultIfEmpty(0).Max() + 1;
+            details.Insert(0, detail);
+            student[Store.Key(student, "studentDetails") ?? "studentDetails"] = details;
+            var histories = Field(student, "academicHistories") as JsonArray ?? [];
+            histories.Insert(0, new JsonObject
+            {
+                ["studentID"] = Field(student, "studentId")?.DeepClone(), ["aYearId"] = Field(student, "yearId")?.DeepClone(), ["classID"] = Field(student, "classId")?.DeepClone(),
+                ["officeId"] = Field(student, "officeId")?.DeepClone(), ["className"] = student["className"]?.DeepClone(), ["sectionName"] = student["sectionName"]?.DeepClone(), ["isActive"] = "C",
+            });
+            student[Store.Key(student, "academicHistories") ?? "academicHistories"] = histories;
+            upgraded++;
+        }
+        return Result(upgraded > 0, upgraded > 0 ? $"{upgraded} students upgraded" : "No student to upgrade");
+    }
 
     /// <summary>The year's counts: its students (current, dropped out, present today), the staff (present today), what was billed and collected.</summary>
     private JsonObject StudentsMatrix(Dictionary<string, string> q)

@@ -119,6 +119,25 @@ public class ApiComposeTests : IDisposable
     }
 
     [Fact]
+    public async Task AnAnnualHeadBilledToTheStudentInTheYearIsNotApplicableAgain()
+    {
+        var billing = new BillingClient(Http);
+        await billing.PaymentBillInsertAsync(new DtoForTransactionProcessing { StudentId = 1, ClassId = 1, YearId = 1, GroupId = 1, ShiftId = 1, OfficeId = 1, UserId = 2, MonthName = "Baishakh",
+            InvoiceDetails = [new() { Id = 1, MonthId = 1, Amount = 2500 }, new() { Id = 2, MonthId = 1, Amount = 800 }] });
+        Assert.Equal([("Tuition Fee", true), ("Exam Fee", false)], (await billing.AccountSetupAsync(1, 1, 1, 1, 1, 1))!.Select(s => (s.AccountName, s.Applicable)));
+    }
+
+    [Fact]
+    public async Task APaymentBeyondTheStudentsBalanceIsAnAdvanceDeposit()
+    {
+        await Http.PostAsJsonAsync("scomsbilling/api/1/Invoice/miscinsertwithoutreceive?studentId=1&yearId=1", new DtoForTransactionProcessing
+            { StudentId = 1, InvoiceDetails = [new() { Id = 1, MonthId = 1, Title = "Tuition Fee", Amount = 2500 }] });
+        await Http.PostAsJsonAsync("scomsbilling/api/1/PaymentProcessing/paymentprocess", new DtoForTransactionProcessing
+            { StudentId = 1, OfficeId = 1, UserId = 2, TenderAmount = 3000, PaymentAccounts = [new() { AccountId = 1, Amount = 3000 }] });
+        Assert.Equal(("Sita Parent", 500m, 0m, 500m), (await new StudentDepositClient(Http).GetDepositSummaryAsync()).Select(d => (d.StudentName, d.DepositAmount, d.WithdrawAmount, d.Balance)).Single());
+    }
+
+    [Fact]
     public async Task AStudentsBillOfSomeHeadsIsAnInvoiceAndAnEstimateBillsNothing()
     {
         var (billing, transactions) = (new BillingClient(Http), new TransactionClient(Http));
@@ -132,6 +151,7 @@ public class ApiComposeTests : IDisposable
 
         Assert.Equal(EnumPaymentTransaction.Success, await billing.PaymentBillInsertAsync(Bill()));
         Assert.Equal((2500m, Today), (await transactions.TransactionsAsync(1, 1)) is var ledger ? (ledger.Balance, Assert.Single(ledger.Transactions).SaveDate) : default);
+        Assert.Equal(("Reverse", "OpenReverseTransactionPanel", "fa fa-rotate-left"), ledger.Transactions.Single() is var row ? (row.Function, row.FunctionName, row.Icon) : default);
         Assert.Equal("Jestha", (await billing.GetUpCommingBilledMonthsAsync(1, 1, 1, 1))![0].MonthName);
         Assert.Equal(2500m, Assert.Single(await transactions.IntimationsInfoAsync(Today, Today, 1)).DrAmount);
     }
@@ -161,6 +181,24 @@ public class ApiComposeTests : IDisposable
         Assert.Empty(await students.GetStudentInfoAsync(1, 1, 2, 0, 0));
         var card = Assert.Single(await students.GetTransportationStudentsAsync(1, 1, 1));
         Assert.Equal(("Sita Parent", "Pawan Parent", "9800000003", "4006381333931"), (card.StudentName, card.FatherName, card.FatherMobileNo, card.UniqueIdentity));
+    }
+
+    [Fact]
+    public async Task AnUpgradeMovesTheStudentsToTheTargetClassWithTheirDetailsAndHistory()
+    {
+        var groups = new GroupTypeClient(Http);
+        await groups.SubmitGroupAsync(new DtoForGroupType { GroupType = "Science", ClassID = 2, OfficeId = 1 });
+        var science = (await groups.GetGroupsByClassAsync(2)).Single(g => g.GroupType == "Science");
+        Assert.True(science.IsActive);
+
+        var students = new StudentInfoesClient(Http);
+        var response = await students.UpgradeStudentsAsyncAsync([new DtoForStudentUpgrade { StudentId = 1, FromStudentClass = new FromStudentClass { ClassId = 1, YearId = 1, OfficeId = 1 },
+            ToStudentClass = new DtoForStudentDetail { StudentId = 1, OfficeId = 1, LevelId = 1, ClassId = 2, SectionId = 2, ShiftId = 1, GroupId = science.GroupID, YearId = 1, ClassChangeStatus = StudentClassChangeStatus.Upgraded } }]);
+        Assert.True(response.IsSuccess);
+        Assert.Empty(await students.GetStudentInfoAsync(1, 1, 1, 0, 0));
+        var sita = Assert.Single(await students.GetStudentInfoAsync(1, 1, 2, science.GroupID, 2));
+        Assert.Equal(("Two", "Science"), (sita.ClassName, sita.GroupType));
+        Assert.Equal(["Two", "One"], (await students.StudentProfileAsync(1)).AcademicHistories!.Select(h => h.ClassName));
     }
 
     [Fact]

@@ -77,8 +77,9 @@ public class ExaminationJobTests : SignedInScreenTest
     [Fact]
     public async Task TheExamRoutineIsMadeForAClassWithoutGroups()
     {
-        // Class Two has English and no group type.
+        // Class Two has English and no group type in use.
         var api = Api.CreateClient();
+        await api.PostAsJsonAsync("general/api/1/Groups/submitgroup", new { groupID = 2, groupType = "General", officeId = 1, classID = 2, isActive = false });
         await api.PostAsJsonAsync("examination/api/1/ClassSubject/submitclasssubject", new { subjectId = 1, subjectName = "English", classId = 2, yearId = 1, officeId = 1 });
         await api.PostAsJsonAsync("examination/api/1/ExamRoutine/submit",
             new[] { new { subjectId = 1, subjectName = "English", classId = 2, examTypeId = 1, officeId = 1, ayearId = 1, groupId = 0 } });

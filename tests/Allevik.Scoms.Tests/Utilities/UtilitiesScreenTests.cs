@@ -173,7 +173,8 @@ public class UtilitiesScreenTests : SignedInScreenTest
         screen.WaitForAssertion(() => Assert.Contains("Sita", screen.Markup));
         screen.FindAll("td input[type=checkbox]")[0].Change(true);
         Click(screen, "Upgrade");
-        var form = screen.FindComponent<StudentUpgradeFormComponent>();
+        IRenderedComponent<StudentUpgradeFormComponent> form = null!;
+        screen.WaitForAssertion(() => form = screen.FindComponent<StudentUpgradeFormComponent>());
         form.WaitForAssertion(() => Assert.NotEmpty(form.FindComponent<ScomsDropdownList<short, DtoForLevels>>().Instance.DataSource!));
         await form.InvokeAsync(() => form.FindComponent<ScomsDropdownList<short, DtoForLevels>>().Instance.SelectedValueChanged.InvokeAsync(1));
         await form.InvokeAsync(() => form.FindComponent<ScomsDropdownList<short, DtoForStudentClasses>>().Instance.SelectedValueChanged.InvokeAsync(1));

@@ -47,6 +47,7 @@ public partial class Api
                 "proformas" => Proformas(route, q),
                 "keepvoucher" => KeepWithVoucher(route, body as JsonObject ?? [], q, route.Words[1]),
                 "keepbank" => KeepBank(route, body as JsonObject ?? []),
+                "keepnotification" => KeepNotification(route, body as JsonObject ?? [], q),
                 "stocksummary" => StockSummary(q),
                 "bulkrates" => BulkRates(),
                 "keepbulkrates" => KeepBulkRates(body),

@@ -169,4 +169,15 @@ public partial class Api
                 return (JsonNode)ticket;
             })]);
     }
+
+    /// <summary>A notification kept; one of a notice (type 2) publishes the notice it refers to, which the notice views then list.</summary>
+    private JsonNode? KeepNotification(Route route, JsonObject notification, Dictionary<string, string> q)
+    {
+        var answer = Save(route, notification, q);
+        lock (store.Gate)
+            if (Store.Text(Field(notification, "notificationType")) == "2"
+                && store.Of("general/notifications/notice").FirstOrDefault(n => Store.Text(Field(n, "noticeId")) == Store.Text(Field(notification, "refId"))) is { } notice)
+                notice[Store.Key(notice, "isPublished") ?? "isPublished"] = true;
+        return answer;
+    }
 }

@@ -281,6 +281,18 @@ public class ApiStoreTests : IDisposable
     }
 
     [Fact]
+    public async Task ANoticesNotificationPublishesIt()
+    {
+        var notices = new NoticeService(Http);
+        var id = (await notices.SubmitNoticeAsync(new MultipartFormDataContent { { new StringContent(System.Text.Json.JsonSerializer.Serialize(new DtoForNotice { Title = "Sports day" })), "notice" } }))!.Id;
+        Assert.False((await notices.NoticeAsync(id)).IsPublished);
+
+        await new CYRODEX.Client.Services.Notification.NotificationsClient(Http).SubmitNotificationAsync(new DtoForNotifications { NotificationType = CYRODEX.Shared.Enum.NotificationTypes.Notice, RefId = id });
+
+        Assert.True((await notices.NoticeAsync(id)).IsPublished);
+    }
+
+    [Fact]
     public async Task AUserRegisteredOnUsersSignsInAsTheStaffMemberOfItsMobileNumber()
     {
         var auth = new AuthService(Http, null!, null!, null!);

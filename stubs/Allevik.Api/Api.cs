@@ -30,6 +30,9 @@ public partial class Api(RouteTable routes, Store store)
             return;
         }
         foreach (var (k, v) in ctx.Request.Query) values[k] = v.ToString();
+        // A library member's type is named in some queries (MemberType: Staff, Student, Employee); items hold its number.
+        if (values.TryGetValue("memberType", out var memberType) && Array.IndexOf(["Staff", "Student", "Employee"], memberType) is var type and >= 0)
+            values["memberType"] = $"{type + 1}";
         var body = await ReadBodyAsync(ctx.Request);
         var (status, answer) = route.Op switch
         {

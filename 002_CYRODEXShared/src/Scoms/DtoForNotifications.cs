@@ -18,8 +18,8 @@ public class DtoForNotifications
     public bool AllSections { get; set; }
     public int SectionId { get; set; }
     public bool IsGlobalNotice { get; set; }
-    public List<int> ParentIds { get; set; }
-    public List<int> StaffIds { get; set; }
+    public List<int> ParentIds { get; set; } = new();
+    public List<int> StaffIds { get; set; } = new();
     public int NotificationID { get; set; }
     public bool IsViewd { get; set; }
     public int OfficeId { get; set; }

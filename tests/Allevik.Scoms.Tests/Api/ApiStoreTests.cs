@@ -281,6 +281,16 @@ public class ApiStoreTests : IDisposable
     }
 
     [Fact]
+    public async Task AMembersBookRequestsAreFoundByTheNameOfItsMemberType()
+    {
+        var requests = new Allevik.Scoms.Shared.Services.Library.BookRequestClient(Http);
+        await requests.SubmitBookRequestAsync(new() { BookId = 1, MemberId = 1, MemberType = CYRODEX.Shared.Enum.MemberType.Student });
+
+        Assert.Single(await requests.GetBookRequestsAsync(1, CYRODEX.Shared.Enum.MemberType.Student));
+        Assert.Empty(await requests.GetBookRequestsAsync(1, CYRODEX.Shared.Enum.MemberType.Staff));
+    }
+
+    [Fact]
     public async Task ANoticesNotificationPublishesIt()
     {
         var notices = new NoticeService(Http);

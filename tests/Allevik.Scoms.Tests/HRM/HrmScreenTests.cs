@@ -420,6 +420,8 @@ public class HrmScreenTests : SignedInScreenTest
         screen.WaitForAssertion(() => Assert.NotNull(teachers.DataSource));
         await screen.InvokeAsync(() => screen.FindComponent<ScomsDropdownList<short, DtoForStudentClasses>>().Instance.SelectedValueChanged.InvokeAsync(2));
         Assert.Equal([(short)2], screen.FindComponent<ScomsDropdownList<short, DtoForStudentSection>>().Instance.DataSource.Select(s => s.SectionID));
+        // No teacher chosen yet: nothing to save.
+        screen.WaitForAssertion(() => Assert.True(screen.FindAll("button").Single(b => b.TextContent.Trim() == "Save").HasAttribute("disabled")));
         await screen.InvokeAsync(() => teachers.SelectedValueChanged.InvokeAsync(2));
         screen.FindAll("button").Single(b => b.TextContent.Trim() == "Save").Click();
 

@@ -134,8 +134,7 @@ public class StudentFeesTests : SignedInScreenTest
         screen.Find("button.btn-misc").Click();
         screen.WaitForElement("input[placeholder='Income Type']").Click();
         Assert.True(screen.Find("button.btn-primary:not(.scoms-button)").HasAttribute("disabled"));
-        screen.WaitForElement("li.dropdown-li");
-        screen.FindAll("li.dropdown-li").First(li => li.TextContent.Contains("Library Fee")).Click();
+        screen.WaitForAssertion(() => screen.FindAll("li.dropdown-li").First(li => li.TextContent.Contains("Library Fee")).Click());
         screen.Find("input[placeholder=Amount]").Input(250);
         screen.Find("button.scoms-button > i.fa-plus").ParentElement!.Click();
         screen.WaitForAssertion(() => Assert.Equal(["Library Fee", "250", "Total", "250"], screen.FindAll("div[style='max-height:250px;overflow-y:auto;'] td").Where(td => td.QuerySelector("button") is null).Select(td => td.TextContent.Trim()).Where(t => t != "")));

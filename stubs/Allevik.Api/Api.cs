@@ -150,10 +150,11 @@ public partial class Api(RouteTable routes, Store store)
         lock (store.Gate)
         {
             // A date range is no field to match: items kept with their save date are asked for by it (Nepali dates;
-            // a range without dates holds none), items kept for a period of their own by the periods it overlaps.
+            // a range of one date holds none; one of no dates asks for no range), items kept for a period of their own by
+            // the periods it overlaps.
             var range = new[] { "fromDate", "toDate" };
             var items = store.Filter(store.Of(route.Key), route.Key, filters.Where(f => !range.Contains(f.Key, StringComparer.OrdinalIgnoreCase)).ToDictionary(), out _);
-            if (filters.TryGetValue("fromDate", out var from) | filters.TryGetValue("toDate", out var to))
+            if ((filters.TryGetValue("fromDate", out var from) | filters.TryGetValue("toDate", out var to)) && !(Store.IsBlank(from) && Store.IsBlank(to)))
                 items = items.Where(i => Store.Text(Field(i, "saveDate")) is not { } day
                     || (!Store.IsBlank(from) && !Store.IsBlank(to) && Within(day, from, to))).ToList();
             if (!Store.IsBlank(from) && !Store.IsBlank(to))

@@ -300,6 +300,8 @@ public class ApiStoreTests : IDisposable
         await new CYRODEX.Client.Services.Notification.NotificationsClient(Http).SubmitNotificationAsync(new DtoForNotifications { NotificationType = CYRODEX.Shared.Enum.NotificationTypes.Notice, RefId = id });
 
         Assert.True((await notices.NoticeAsync(id)).IsPublished);
+        // The notice views ask for every notice, with no dates.
+        Assert.Contains(await notices.NoticesAsync(), n => n.NoticeId == id && n.IsPublished);
     }
 
     [Fact]

@@ -284,9 +284,12 @@ public class ApiStoreTests : IDisposable
     public async Task AMembersBookRequestsAreFoundByTheNameOfItsMemberType()
     {
         var requests = new Allevik.Scoms.Shared.Services.Library.BookRequestClient(Http);
-        await requests.SubmitBookRequestAsync(new() { BookId = 1, MemberId = 1, MemberType = CYRODEX.Shared.Enum.MemberType.Student });
+        await requests.SubmitBookRequestAsync(new() { DetailId = 1, MemberId = 1, MemberType = CYRODEX.Shared.Enum.MemberType.Student });
 
-        Assert.Single(await requests.GetBookRequestsAsync(1, CYRODEX.Shared.Enum.MemberType.Student));
+        var request = Assert.Single(await requests.GetBookRequestsAsync(1, CYRODEX.Shared.Enum.MemberType.Student));
+        // The request names its book and is requested today.
+        Assert.Equal(("Muna Madan", "Sajha Prakashan", CYRODEX.Shared.Scoms.Library.BookRequestStatus.Requested, NepDate.NepaliDate.Now.ToString()),
+            (request.BookTitle, request.PublisherName, request.RequestStatus, request.RequestDate));
         Assert.Empty(await requests.GetBookRequestsAsync(1, CYRODEX.Shared.Enum.MemberType.Staff));
     }
 

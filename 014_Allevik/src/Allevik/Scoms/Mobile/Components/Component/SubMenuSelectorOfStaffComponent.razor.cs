@@ -103,7 +103,7 @@ public partial class SubMenuSelectorOfStaffComponent : ComponentBase
     /// <summary>
     /// The type name is built as "type.componentName", so "A.B" with "C" resolves "A.B.C".
     /// </summary>
-    private static Type GetType(string type, string componentName)
+    internal static Type GetType(string type, string componentName)
     {
         string typeName = $"{type}.{componentName}";
         return ResolveType(typeName);
@@ -128,7 +128,7 @@ public partial class SubMenuSelectorOfStaffComponent : ComponentBase
     /// <summary>
     /// Keeps the parameters that the resolved type declares.
     /// </summary>
-    private static Dictionary<string, object> DeclaredParameters(Type type, Dictionary<string, object> parameters)
+    internal static Dictionary<string, object> DeclaredParameters(Type type, Dictionary<string, object> parameters)
         => parameters.Where(p => type.GetProperties().Any(x => x.Name == p.Key && x.IsDefined(typeof(ParameterAttribute)))).ToDictionary(p => p.Key, p => p.Value);
     
     private async Task PdfExportAsync(string pdfUrl)

@@ -1,5 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
+using Allevik.Scoms.Mobile.Components.Component;
 using Allevik.Scoms.Shared.Services;
 
 namespace Allevik.Scoms.Mobile.Components.Pages
@@ -19,8 +20,7 @@ namespace Allevik.Scoms.Mobile.Components.Pages
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             var component = MenuService.GetMenu("/" + ApplicationUrl, "/" + MainMenuUrl)?.Components?.FirstOrDefault();
-            var type = component is null ? null : AppDomain.CurrentDomain.GetAssemblies()
-                .Select(assembly => assembly.GetType($"{component.Type}.{component.ComponentName}")).FirstOrDefault(type => type != null);
+            var type = component is null ? null : SubMenuSelectorOfStaffComponent.GetType(component.Type, component.ComponentName);
             if (type is null)
             {
                 builder.AddMarkupContent(0, "<p>Not found!</p>");
@@ -29,7 +29,7 @@ namespace Allevik.Scoms.Mobile.Components.Pages
             var parameters = new Dictionary<string, object> { ["ApplicationUrl"] = ApplicationUrl, ["MenuUrl"] = MainMenuUrl, ["IdFromLocalStorage"] = true };
             builder.OpenComponent<DynamicComponent>(1);
             builder.AddComponentParameter(2, "Type", type);
-            builder.AddComponentParameter(3, "Parameters", parameters.Where(p => type.GetProperty(p.Key)?.IsDefined(typeof(ParameterAttribute), true) == true).ToDictionary(p => p.Key, p => p.Value));
+            builder.AddComponentParameter(3, "Parameters", SubMenuSelectorOfStaffComponent.DeclaredParameters(type, parameters));
             builder.CloseComponent();
         }
     }

@@ -348,6 +348,15 @@ public class ApiComposeTests : IDisposable
     }
 
     [Fact]
+    public async Task CopiesOnLoanAreCountedUnavailable()
+    {
+        await new BookFlowClient(Http).IssueBookAsync(new DtoForBookFlow { BookId = 1, MemberId = 1, MemberType = MemberType.Student });
+
+        Assert.Equal(1, (await new BookClient(Http).GetBooksAsync()).Single().TotalUnavailableCopies);
+        Assert.Equal(1, (await new BookDetailClient(Http).GetBookDetailsAsync(1)).Single().NoOfUnavailableCopies);
+    }
+
+    [Fact]
     public async Task OverviewsCountTheUsersStudentsAndSignInsAndTheSearchFindsPeople()
     {
         var auth = new AuthService(Http, null!, null!, null!);

@@ -281,6 +281,17 @@ public class ApiStoreTests : IDisposable
     }
 
     [Fact]
+    public async Task AnEditedCopyKeepsWhatTheEditDoesNotSend()
+    {
+        var copies = new IndividualBookClient(Http);
+        // The edit sends the copy's status and remarks, not its purchase.
+        Assert.True((await copies.UpdateIndividualBookAsync(new DtoForIndividualBookSubmit { BookId = 2, NameId = 1, BookStatus = BookStatus.Lost, Remarks = "Torn" })).IsSuccess);
+
+        var copy = (await copies.GetIndividualBooksByDetailIdAsync(1))!.Single(c => c.BookId == 2);
+        Assert.Equal((BookStatus.Lost, "Torn", "00000002", "Laxmi Prasad Devkota"), (copy.BookStatus, copy.Remarks, copy.BarCode, copy.Authors.Single().AuthorName));
+    }
+
+    [Fact]
     public async Task AMembersBookRequestsAreFoundByTheNameOfItsMemberType()
     {
         var requests = new Allevik.Scoms.Shared.Services.Library.BookRequestClient(Http);

@@ -210,6 +210,36 @@ public class AppPageTests : SignedInScreenTest
         Assert.Empty(Toasts.Errors);
     }
 
+    // The admin's Book Issue / Return desk with the dialog of its action open.
+    private async Task<IRenderedComponent<Allevik.Scoms.Library.Components.BookIssue.BookIssueDashboardComponent>> OpenIssueDeskAsync(string action)
+    {
+        await SignInAsStaffAsync();
+        var cut = Render<DynamicComponent>(p => p.Add(x => x.Type, typeof(Allevik.Scoms.Library.Components.BookIssue.BookIssueDashboardComponent)).Add(x => x.Parameters,
+            new Dictionary<string, object> { ["SubMenuId"] = SubMenuId("hr", "staffProfile", "bookIssueReturn"), ["ApplicationUrl"] = "hr", ["MenuUrl"] = "staffprofile" }));
+        cut.WaitForAssertion(() => cut.FindComponents<Allevik.Scoms.Shared.Components.Button.ScomsButton>().First(b => b.Instance.Title == action).Find("button").Click());
+        return cut.FindComponent<Allevik.Scoms.Library.Components.BookIssue.BookIssueDashboardComponent>();
+    }
+
+    // A barcode typed key by key into the desk's Barcode/Book No. box.
+    private static void TypeBarcode(IRenderedComponent<Allevik.Scoms.Library.Components.BookIssue.BookIssueDashboardComponent> desk, string code)
+    {
+        for (var n = 1; n <= code.Length; n++)
+            desk.WaitForAssertion(() => desk.Find("input[placeholder='Barcode/Book No.']").Input(code[..n]));
+    }
+
+    [Fact]
+    public async Task ABarcodeTypedKeyByKeyIsLookedUpOnceWhole()
+    {
+        StartApp();
+        var desk = await OpenIssueDeskAsync("Issue Book");
+
+        TypeBarcode(desk, "00000002");
+
+        desk.WaitForAssertion(() => Assert.Equal(2, desk.Instance.IssueBook.BookId));
+        Assert.Single(Sent, s => s.Contains("getindividualbooksbybarcode"));
+        Assert.Empty(Toasts.Errors);
+    }
+
     [Fact]
     public async Task StudentsListTheCurrentStudentsUnderTheStatusOfTheSettings()
     {

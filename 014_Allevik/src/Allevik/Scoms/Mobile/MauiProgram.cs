@@ -235,6 +235,7 @@ public static class MauiProgram
 		ScomsConfig.TenantIdsToAllowAlphaNumericPanNo = builder.Configuration.GetSection("TenantIdsToAllowAlphaNumericPanNo").Get<List<string>>();
 		ScomsConfig.ManageHead = builder.Configuration.GetSection("ManageHead").Get<ManageHead>();
 		ScomsConfig.CashAcId = builder.Configuration.GetValue<int>("CashAcId");
+		ScomsConfig.BarcodeLength = builder.Configuration.GetValue<int>("BarcodeLength");
 
 		// With the dynamic background on, Background is left unset here and filled from the server
 		// record in GetClientInfo.

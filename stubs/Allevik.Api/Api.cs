@@ -44,7 +44,7 @@ public partial class Api(RouteTable routes, Store store)
             "groups" => (200, Groups(route)),
             "counts" => (200, Counts(route)),
             "monthly" => (200, Monthly(route, values)),
-            "compose" => (200, Compose(route, Filters(values, body), body)),
+            "compose" => Compose(route, Filters(values, body), body) is var composed && (composed is not null || !route.Words.Contains("404")) ? (200, composed) : (404, Result(false, "Not found")),
             "save" => (200, Save(route, body, values)),
             "saverows" => (200, Save(route, Rows(body), values)),
             "copies" => (200, Copies(route, body as JsonObject ?? [])),

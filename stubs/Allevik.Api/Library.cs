@@ -21,13 +21,15 @@ public partial class Api
 
     /// <summary>
     /// Keeps the issue with today's date and its due date (the days left after today) and lends the copy; refuses a copy
-    /// that is not Available (4) and a member whose open issues reached the borrowing limit of their member type.
+    /// that is not Available (4), a member not found and a member whose open issues reached the borrowing limit of their member type.
     /// </summary>
     private JsonNode IssueBook(JsonObject flow)
     {
         string? Of(JsonObject row, string name) => Store.Text(Field(row, name));
         if (Num(Field(store.Of(BookCopies).FirstOrDefault(c => Of(c, "bookId") == Of(flow, "bookId")) ?? [], "bookStatus")) != 4)
             return Result(false, "The book is not available for issue");
+        if ((MemberTypes.ElementAtOrDefault((int)Num(Field(flow, "memberType"))) is "" or "Student" ? StudentName(Of(flow, "memberId")) : StaffName(Of(flow, "memberId"))) is null)
+            return Result(false, "The member is not found");
         var limit = store.Of("library/borrowinglimits").FirstOrDefault(l => Of(l, "memberType") == Of(flow, "memberType"));
         if (limit is not null && store.Of(BookFlows).Count(f => Store.IsBlank(Of(f, "returnedDate")) && Of(f, "memberId") == Of(flow, "memberId")
                 && Of(f, "memberType") == Of(flow, "memberType")) >= Num(Field(limit, "maxBorrowLimit")))
@@ -83,7 +85,7 @@ public partial class Api
         return rows;
     }
 
-    /// <summary>The open issue of a copy (by its id or barcode), with its book and the days left until it is due.</summary>
+    /// <summary>The open issue of a copy (by its id or barcode), with its book and the days left until it is due; none for a copy not out.</summary>
     private JsonObject? BookFlowOfCopy(Dictionary<string, string> q)
     {
         var copy = store.Of(BookCopies).FirstOrDefault(c => Store.Text(Field(c, "bookId")) == q.GetValueOrDefault("bookId") || Store.Text(Field(c, "barCode")) == q.GetValueOrDefault("identifier")

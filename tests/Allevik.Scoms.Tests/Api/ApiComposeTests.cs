@@ -337,11 +337,12 @@ public class ApiComposeTests : IDisposable
     }
 
     [Fact]
-    public async Task AnIssueIsRefusedForACopyNotAvailableAndAMemberAtTheBorrowingLimit()
+    public async Task AnIssueIsRefusedForACopyNotAvailableAMemberNotFoundAndAMemberAtTheBorrowingLimit()
     {
         var flows = new BookFlowClient(Http);
         Assert.True((await flows.IssueBookAsync(new DtoForBookFlow { BookId = 1, MemberId = 1, MemberType = MemberType.Student })).IsSuccess);
         Assert.Equal("The book is not available for issue", (await flows.IssueBookAsync(new DtoForBookFlow { BookId = 1, MemberId = 1, MemberType = MemberType.Staff })).Message);
+        Assert.Equal("The member is not found", (await flows.IssueBookAsync(new DtoForBookFlow { BookId = 2, MemberId = 99, MemberType = MemberType.Student })).Message);
         await new BorrowingLimitsClient(Http).SubmitBorrowingLimitsAsync([new DtoForBookBorrowingLimits { MemberType = MemberType.Student, MaxBorrowLimit = 1 }]);
         Assert.False((await flows.IssueBookAsync(new DtoForBookFlow { BookId = 2, MemberId = 1, MemberType = MemberType.Student })).IsSuccess);
         Assert.True((await flows.IssueBookAsync(new DtoForBookFlow { BookId = 2, MemberId = 1, MemberType = MemberType.Staff })).IsSuccess);

@@ -241,6 +241,22 @@ public class AppPageTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task TheIssueDeskRefusesACopyNotOutAndAnUnknownMember()
+    {
+        StartApp();
+        var desk = await OpenIssueDeskAsync("Return Book");
+        TypeBarcode(desk, "00000001");
+        desk.WaitForAssertion(() => Assert.Contains("Book is not issued.", Toasts.Errors));
+
+        desk.FindComponents<Allevik.Scoms.Shared.Components.Button.ScomsButton>().First(b => b.Instance.Title == "Issue Book").Find("button").Click();
+        var memberCode = desk.FindComponents<Allevik.Scoms.Shared.Components.NumericTextBox.ScomsNumericTextBox<int>>().First(b => b.Instance.Label == "Member Code").Find("input");
+        memberCode.Input("99");
+        await memberCode.ChangeAsync("99");
+        desk.WaitForAssertion(() => Assert.Contains("The requested record was not found.", Toasts.Errors));
+        Assert.False(desk.Instance.ShowMemberDetails);
+    }
+
+    [Fact]
     public async Task StudentsListTheCurrentStudentsUnderTheStatusOfTheSettings()
     {
         StartApp();

@@ -390,6 +390,8 @@ public class BookIssueDashboardComponent : ComponentBase
                     // block.
                     await Task.WhenAll(studentTask, bookFlowTask).ConfigureAwait(false);
                     Student = studentTask.Result;
+                    // The client answers a student not found with an empty one (no id): a failure like the not found it stands for.
+                    if (Student.StudentID == 0) throw new HttpRequestException(null, null, HttpStatusCode.NotFound);
                     BookFlows = bookFlowTask.Result;
                     break;
                 case MemberType.Staff:

@@ -58,6 +58,7 @@ public partial class Api
                 "returnbook" => ReturnBook(route, q),
                 "bookflows" => BookFlowRows(q, route.Words.Contains("open")),
                 "bookflowofcopy" => BookFlowOfCopy(q),
+                "bookrequests" => BookRequestRows(route, q, route.Words.Contains("member")),
                 "trending" => Trending(q, route.Words[1]),
                 "todayentries" => TodayBookEntries(),
                 "useroverview" => UserOverview(),

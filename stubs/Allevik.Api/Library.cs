@@ -13,6 +13,9 @@ public partial class Api
 
     private static readonly string[] MemberTypes = ["", "Staff", "Student", "Employee"];
 
+    /// <summary>A book request's status as kept (the admin's words: Pending, Queue, Approve, Reject) in the member's words (Requested, Queued, Issued, NotFound); Cancelled is both's.</summary>
+    private static readonly Dictionary<int, int> MemberRequestStatus = new() { [1] = 8, [10] = 2, [9] = 6, [11] = 7 };
+
     private void SetCopyStatus(string? bookId, int status)
     {
         foreach (var copy in store.Of(BookCopies).Where(c => Store.Text(Field(c, "bookId")) == bookId))
@@ -21,12 +24,14 @@ public partial class Api
 
     /// <summary>
     /// Keeps the issue with today's date and its due date (the days left after today) and lends the copy; refuses a copy
-    /// that is not Available (4), a member not found and a member whose open issues reached the borrowing limit of their member type.
+    /// that is not Available (4), a member not found and a member whose open issues reached the borrowing limit of their member type. The member's
+    /// approved request for the copy's purchase is issued by it.
     /// </summary>
     private JsonNode IssueBook(JsonObject flow)
     {
         string? Of(JsonObject row, string name) => Store.Text(Field(row, name));
-        if (Num(Field(store.Of(BookCopies).FirstOrDefault(c => Of(c, "bookId") == Of(flow, "bookId")) ?? [], "bookStatus")) != 4)
+        var copy = store.Of(BookCopies).FirstOrDefault(c => Of(c, "bookId") == Of(flow, "bookId")) ?? [];
+        if (Num(Field(copy, "bookStatus")) != 4)
             return Result(false, "The book is not available for issue");
         if ((MemberTypes.ElementAtOrDefault((int)Num(Field(flow, "memberType"))) is "" or "Student" ? StudentName(Of(flow, "memberId")) : StaffName(Of(flow, "memberId"))) is null)
             return Result(false, "The member is not found");
@@ -38,6 +43,9 @@ public partial class Api
         (flow["dateOfFlow"], flow["dueDate"]) = (today.ToString(), new NepDate.NepaliDate(today.EnglishDate.AddDays((double)Num(Field(flow, "daysLeft")))).ToString());
         store.Put(BookFlows, flow);
         SetCopyStatus(Store.Text(Field(flow, "bookId")), 1);
+        if (store.Of("library/bookrequest").FirstOrDefault(r => Num(Field(r, "requestStatus")) == 9 && Of(r, "issued") != "true" && Of(r, "memberId") == Of(flow, "memberId")
+                && Of(r, "memberType") == Of(flow, "memberType") && Of(r, "detailId") == Of(copy, "detailId")) is { } request)
+            (request[Store.Key(request, "issued") ?? "issued"], request[Store.Key(request, "bookId") ?? "bookId"]) = (true, Field(flow, "bookId")?.DeepClone());
         return Result(true, "Book issued successfully");
     }
 
@@ -96,6 +104,25 @@ public partial class Api
         (row["memberType"], row["volume"]) = (Field(flow, "memberType")?.DeepClone(), Store.Text(row["bookVolume"]));
         row["daysLeft"] = NepDate.NepaliDate.TryParse(Store.Text(row["dueDate"]), out var due) ? (int)(due.EnglishDate - DateTime.Today).TotalDays : 0;
         return row;
+    }
+
+    /// <summary>
+    /// The book requests the query names (with their book, by the route's words), each with the name of its member and, while approved
+    /// and not issued, a copy of its purchase on the shelf to issue; the member's list reads their status in the member's words.
+    /// </summary>
+    private JsonArray BookRequestRows(Route route, Dictionary<string, string> q, bool member)
+    {
+        var rows = List(route with { Op = "list" }, q) as JsonArray ?? [];
+        foreach (var row in rows.OfType<JsonObject>())
+        {
+            var (memberId, status) = (Store.Text(Field(row, "memberId")), (int)Num(Field(row, "requestStatus")));
+            row[Store.Key(row, "memberName") ?? "memberName"] = MemberTypes.ElementAtOrDefault((int)Num(Field(row, "memberType"))) == "Student" ? StudentName(memberId) : StaffName(memberId);
+            if (status == 9 && Store.IsBlank(Store.Text(Field(row, "bookId"))))
+                row[Store.Key(row, "bookId") ?? "bookId"] = Field(store.Of(BookCopies).FirstOrDefault(c => Store.Text(Field(c, "detailId")) == Store.Text(Field(row, "detailId"))
+                    && Num(Field(c, "bookStatus")) == 4) ?? [], "bookId")?.DeepClone() ?? 0;
+            if (member) row[Store.Key(row, "requestStatus") ?? "requestStatus"] = MemberRequestStatus.GetValueOrDefault(status, status);
+        }
+        return rows;
     }
 
     /// <summary>The copies entered today, by their purchase: the book's title, the purchase's edition, location, place and year of publication, and the count.</summary>

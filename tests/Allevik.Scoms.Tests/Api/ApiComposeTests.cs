@@ -358,6 +358,26 @@ public class ApiComposeTests : IDisposable
     }
 
     [Fact]
+    public async Task ABookRequestIsActedOnByTheAdminAndTheMemberAndEachListReadsItInItsOwnWords()
+    {
+        var requests = new BookRequestClient(Http);
+        for (var i = 0; i < 3; i++) await requests.SubmitBookRequestAsync(new() { DetailId = 1, MemberId = 1, MemberType = MemberType.Student });
+        async Task<List<DtoForBookRequest>> AdminListAsync() => [.. await requests.GetBookRequestsAsync(new BookRequestFilter())];
+        Assert.All(await AdminListAsync(), r => Assert.Equal((BookRequestStatus.Pending, "Sita Parent", "Literature"), (r.RequestStatus, r.MemberName, r.CategoryName)));
+
+        await requests.UpdateBookRequestStatusAsync(new() { RequestId = 1, RequestStatus = BookRequestStatus.Approve, ApprovedBy = 2 });
+        await requests.UpdateBookRequestStatusAsync(new() { RequestId = 2, RequestStatus = BookRequestStatus.Reject, ApprovedBy = 2 });
+        await requests.UpdateBookRequestStatusAsync(new() { RequestId = 3, RequestStatus = BookRequestStatus.Queue, ApprovedBy = 2 });
+        Assert.Equal([BookRequestStatus.Issued, BookRequestStatus.NotFound, BookRequestStatus.Queued], (await requests.GetBookRequestsAsync(1, MemberType.Student)).Select(r => r.RequestStatus));
+
+        // The member cancels the queued one; the admin issues the approved one the copy its list names.
+        await requests.UpdateBookRequestStatusAsync(new() { RequestId = 3, RequestStatus = BookRequestStatus.Cancelled });
+        var approved = (await AdminListAsync())[0];
+        Assert.True((await new BookFlowClient(Http).IssueBookAsync(new DtoForBookFlow { BookId = approved.BookId, MemberId = 1, MemberType = approved.MemberType })).IsSuccess);
+        Assert.Equal([(BookRequestStatus.Approve, true), (BookRequestStatus.Reject, false), (BookRequestStatus.Cancelled, false)], (await AdminListAsync()).Select(r => (r.RequestStatus, r.Issued)));
+    }
+
+    [Fact]
     public async Task OverviewsCountTheUsersStudentsAndSignInsAndTheSearchFindsPeople()
     {
         var auth = new AuthService(Http, null!, null!, null!);

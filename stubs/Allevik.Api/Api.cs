@@ -23,13 +23,13 @@ public partial class Api(RouteTable routes, Store store)
             return;
         }
         var values = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        foreach (var (k, v) in ctx.Request.Query) values[k] = v.ToString();
         var route = routes.Match(ctx.Request.Method, ctx.Request.Path.Value ?? "", values);
         if (route is null)
         {
             await WriteAsync(ctx, 404, Result(false, $"No such path: {ctx.Request.Method} {ctx.Request.Path}"));
             return;
         }
-        foreach (var (k, v) in ctx.Request.Query) values[k] = v.ToString();
         // A library member's type is named in some queries (MemberType: Staff, Student, Employee); items hold its number.
         if (values.TryGetValue("memberType", out var memberType) && Array.IndexOf(["Staff", "Student", "Employee"], memberType) is var type and >= 0)
             values["memberType"] = $"{type + 1}";

@@ -33,7 +33,7 @@ namespace Allevik.Api
         /// <summary>The id field of each store that names one (ID lines: store key, field, "text" where the id is a string).</summary>
         public Dictionary<string, string> Ids => ids;
 
-        /// <summary>Finds the route of a request; {name} segments bind to values.</summary>
+        /// <summary>Finds the route of a request; {name} segments bind to values; a segment name?field asks for that field among the values (the query's).</summary>
         public Route? Match(string method, string path, Dictionary<string, string> bound)
         {
             var segs = path.Split('/', StringSplitOptions.RemoveEmptyEntries);
@@ -42,7 +42,8 @@ namespace Allevik.Api
                 if (r.Method != method || r.Segments.Length != segs.Length) continue;
                 var ok = true;
                 for (int i = 0; i < segs.Length && ok; i++)
-                    ok = r.Segments[i].StartsWith('{') || string.Equals(r.Segments[i], segs[i], StringComparison.OrdinalIgnoreCase);
+                    ok = r.Segments[i].StartsWith('{') || string.Equals(r.Segments[i].Split('?')[0], segs[i], StringComparison.OrdinalIgnoreCase)
+                        && (!r.Segments[i].Contains('?') || bound.ContainsKey(r.Segments[i].Split('?')[1]));
                 if (!ok) continue;
                 for (int i = 0; i < segs.Length; i++)
                     if (r.Segments[i].StartsWith('{')) bound[r.Segments[i].Trim('{', '}')] = Uri.UnescapeDataString(segs[i]);

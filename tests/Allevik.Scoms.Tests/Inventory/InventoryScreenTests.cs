@@ -106,6 +106,22 @@ public class InventoryScreenTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task UnitEditOpensTheUnitAndSavesItsNewName()
+    {
+        await SignInAsync("admin", "Admin@123");
+        var cut = Open(typeof(UnitsComponent));
+        cut.WaitForAssertion(() => cut.FindAll("tr").Single(r => r.TextContent.Contains("Piece")).QuerySelector("button")!.Click());
+
+        cut.WaitForAssertion(() => Assert.Equal("pcs", cut.Find("input[placeholder='Code']").GetAttribute("value")));
+        cut.Find("textarea[placeholder='Name'], input[placeholder='Name']").Input("Pieces");
+        cut.Find("button.btn-primary").Click();
+
+        cut.WaitForAssertion(() => Assert.Contains("Unit updated successfully", Toasts.Successes));
+        cut.WaitForAssertion(() => Assert.Contains("Pieces", cut.Markup));
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
     public async Task StockReloadsForTheRangeAppliedInItsDatePicker()
     {
         await SignInAsync("admin", "Admin@123");

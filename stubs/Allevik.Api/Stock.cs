@@ -212,13 +212,14 @@ public partial class Api
     /// <summary>The sales bills of a date range (a page of them where asked), as the inventory report lists them.</summary>
     private JsonArray SalesBills(Dictionary<string, string> q)
     {
+        string? Customer(JsonObject sale, string field) => Store.Text(Field(store.Of("accounting/customers").FirstOrDefault(c => Store.Text(Field(c, "accountId")) == Store.Text(Field(sale, "accountId"))) ?? [], field));
         var bills = store.Of(Sales).Where(s => Store.Text(Field(s, "isDeleted")) != "true" && Within(Store.Text(Field(s, "saveDate")), q.GetValueOrDefault("fromDate"), q.GetValueOrDefault("toDate")))
             .Select(s => new JsonObject
             {
                 ["ref"] = "Sales", ["refNo"] = Field(s, "masterId")?.DeepClone(), ["transactionId"] = Field(s, "masterId")?.DeepClone(), ["isBillActive"] = true,
                 ["billDate"] = NepDate.NepaliDate.TryParse(Store.Text(Field(s, "saveDate")), out var day) ? day.EnglishDate.ToString("s") : null,
-                ["customerName"] = Store.Text(Field(s, "accountName")) ?? Store.Text(Field(store.Of("accounting/customers").FirstOrDefault(c => Store.Text(Field(c, "accountId")) == Store.Text(Field(s, "accountId"))) ?? [], "name")),
-                ["customerPan"] = Store.Text(Field(s, "customerPanNo")), ["amount"] = Num(Field(s, "subTotal")), ["discount"] = Num(Field(s, "discount")),
+                ["customerName"] = Store.Text(Field(s, "accountName")) ?? Customer(s, "name"),
+                ["customerPan"] = Customer(s, "panNo"), ["amount"] = Num(Field(s, "subTotal")), ["discount"] = Num(Field(s, "discount")),
                 ["taxableAmount"] = Num(Field(s, "taxableAmount")), ["nonTaxableAmount"] = Num(Field(s, "nonTaxableAmount")), ["taxAmount"] = Num(Field(s, "tax")),
                 ["totalAmount"] = Num(Field(s, "netAmount")), ["enteredBy"] = StaffName(Store.Text(Field(s, "createdBy"))),
                 ["paymentType"] = Store.Text(Field(s, "salesType")) == "2" ? "Credit" : "Cash", ["officeId"] = Field(s, "officeId")?.DeepClone() ?? 0,

@@ -229,6 +229,18 @@ public class ApiComposeTests : IDisposable
     }
 
     [Fact]
+    public async Task TheInventoryReportGivesASalesCustomerItsPan()
+    {
+        var customers = new CustomersClient(Http);
+        await customers.SubmitCusSupAsync(new CustomersDto { Name = "Ram Stores", PanNo = "601234567" });
+        var ram = Assert.Single(await customers.GetCusSupListAsync());
+        await Http.PostAsJsonAsync("pos/api/1/Sales/submitsales", new DtoForSalesMaster { SaveDate = Today, AccountId = ram.AccountId, NetAmount = 150 });
+
+        Assert.Equal(("Ram Stores", "601234567"), (await new InventoryReportClient(Http).GetMaterializedViewsAsync(new MaterializedViewsFilter { FromDate = Today, ToDate = Today }))!
+            .Select(v => (v.CustomerName, v.CustomerPan)).Single());
+    }
+
+    [Fact]
     public async Task ABankSavedIsASubLedgerOfCashAndBankThatVouchersPostTo()
     {
         var banks = new CYRODEX.Client.Services.Accounting.BankClient(Http);

@@ -125,6 +125,16 @@ public class ApiSeedTests : IDisposable
     }
 
     [Fact]
+    public async Task TheSchoolIsAClientWithTwoPaymentsOfTheFiscalYear()
+    {
+        var school = Assert.Single(await new CYRODEX.Client.Services.Auth.ClientService(Http).ScomsClientListAsync());
+        var transactions = new CYRODEX.Client.Services.Auth.TenantTransactionClient(Http);
+        var payments = await transactions.GetTransactionDetailsAsync(school.OrgnId, 2);
+        Assert.Equal([TenantTransactionType.Payment, TenantTransactionType.Payment], payments.Select(p => p.TransactionType));
+        Assert.Equal(payments[1].CrAmount, (await transactions.GetTransactionDetailAsync(school.OrgnId, payments[1].TransactionId)).TotalAmount);
+    }
+
+    [Fact]
     public async Task JobDetailsOfferTheActiveDesignationsSeededAndSaved()
     {
         var designations = new CYRODEX.Client.Services.HRM.DesignationClient(Http);

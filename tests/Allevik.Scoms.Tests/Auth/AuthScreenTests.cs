@@ -53,12 +53,14 @@ public class AuthScreenTests : SignedInScreenTest
         Assert.Contains($"GET /authorization/api/1/Account/userinfoes?tenantId={Tenant}", Sent);
         screen.Find("button.btn-add").Click();
         Assert.True(screen.FindAll("button").Single(b => b.TextContent.Trim() == "Register").HasAttribute("disabled"));
-        screen.Find("input[placeholder='Mobile No.']").Input("9811111111");
+        screen.Find("input[placeholder='Mobile No.']").Input("9800000004");
         screen.FindAll("button").Single(b => b.TextContent.Trim() == "Register").Click();
 
         screen.WaitForAssertion(() => Assert.Contains("User registered successfully", Toasts.Successes));
         Assert.Contains("POST /authorization/api/1/userregister/register", Sent);
         Assert.Empty(Toasts.Errors);
+        // The registered user is listed by the name of the staff member of that number.
+        screen.WaitForAssertion(() => Assert.Contains("Dipak Driver", screen.Markup));
     }
 
     [Fact]

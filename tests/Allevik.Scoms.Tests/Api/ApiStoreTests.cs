@@ -318,6 +318,15 @@ public class ApiStoreTests : IDisposable
     }
 
     [Fact]
+    public async Task ANumberNoStaffMemberOrParentHoldsIsNotRegistered()
+    {
+        var answer = await new AuthService(Http, null!, null!, null!).UserRegisterAsync(new DtoForUserRegister { UserName = "9801000061", MobileNo = "9801000061", Password = "Pass@123" });
+        Assert.False(answer.IsSuccessStatusCode);
+        Assert.Equal("No staff member or parent has this mobile number", (await answer.Content.ReadFromJsonAsync<CYRODEX.Shared.Dtos.Response.Response>())!.Message);
+        Assert.False((await Http.PostAsJsonAsync("authorization/api/1/Account/login", new { userName = "9801000061", password = "Pass@123" })).IsSuccessStatusCode);
+    }
+
+    [Fact]
     public async Task ARegisteredStudentKeepsItsYearAndJoinsItsParentWithItsClassHistory()
     {
         var students = new StudentInfoesClient(Http);
@@ -384,7 +393,7 @@ public class ApiStoreTests : IDisposable
     [Fact]
     public async Task RolesOfAUserAreNotThoseOfAUserWithoutEmail()
     {
-        await Http.PostAsJsonAsync("authorization/api/1/userregister/register", new { userName = "9800000011", mobileNo = "9800000011", password = "Pass@123" });
+        await Http.PostAsJsonAsync("authorization/api/1/userregister/register", new { userName = "9800000004", mobileNo = "9800000004", password = "Pass@123" });
         var roles = await Http.GetFromJsonAsync<JsonArray>("authorization/api/1/Account/scomsuserroles?scomsStaffId=2");
         Assert.Equal("Orgn Admin", (string?)Assert.Single(roles!));
     }

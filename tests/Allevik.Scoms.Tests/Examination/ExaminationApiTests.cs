@@ -1,0 +1,30 @@
+using System.Text.Json.Nodes;
+using Allevik.Scoms.Shared.Services.UgcReport;
+using CYRODEX.Client.Services.Examination;
+using CYRODEX.Shared.Dtos.Scoms.UgcReport;
+using CYRODEX.Shared.Scoms;
+using Microsoft.AspNetCore.Mvc.Testing;
+
+namespace Allevik.Scoms.Tests;
+
+/// <summary>What the examination screens save and read back through the app's clients, against the API stand-in.</summary>
+public class ExaminationApiTests : IDisposable
+{
+    private readonly WebApplicationFactory<Program> factory = new();
+    private HttpClient Http => factory.CreateClient();
+
+    public void Dispose() => factory.Dispose();
+
+    [Fact]
+    public async Task AClassPeriodEditedByItsPeriodIdIsRenamedInPlace()
+    {
+        var periods = new ClassSubjectService(Http);
+        await periods.SaveClassPeriodAsync([new StudentClassPeriodDto { PeriodName = "First Period", ClassId = 1 }]);
+        var first = Assert.Single(await periods.GetClassPeriodListAsync(1));
+        Assert.True(first.PeriodId > 0);
+
+        first.PeriodName = "Period One";
+        await periods.SaveClassPeriodAsync(first);
+        Assert.Equal("Period One", Assert.Single(await periods.GetClassPeriodListAsync(1)).PeriodName);
+    }
+}

@@ -335,4 +335,8 @@ public partial class Api
                 ["examTypeId"] = Query("examTypeId"), ["officeId"] = Query("officeId"), ["yearId"] = Query("yearId"), ["fullMark"] = 0, ["isActive"] = false,
             }))]);
     }
+
+    /// <summary>The derivations kept of the query's class, exam type and office for the year asked (aYearId), which a derivation keeps as its yearId.</summary>
+    private JsonNode? Derivations(Route route, Dictionary<string, string> q) =>
+        List(route, q.ToDictionary(p => p.Key.Equals("aYearId", StringComparison.OrdinalIgnoreCase) ? "yearId" : p.Key, p => p.Value, StringComparer.OrdinalIgnoreCase));
 }

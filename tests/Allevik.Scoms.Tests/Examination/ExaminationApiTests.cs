@@ -27,4 +27,14 @@ public class ExaminationApiTests : IDisposable
         await periods.SaveClassPeriodAsync(first);
         Assert.Equal("Period One", Assert.Single(await periods.GetClassPeriodListAsync(1)).PeriodName);
     }
+
+    [Fact]
+    public async Task AMarksDerivationIsListedForTheYearItWasSavedFor()
+    {
+        var derivations = new MarkDerivationClient(Http);
+        await derivations.SubmitMarkDerivationAsync([new DtoForMarkDerivation { ExamTypeId = 2, DExamTypeId = 1, ThPc = 25, OfficeId = 1, YearId = 1, ClassIds = [1] }]);
+
+        Assert.Equal(25f, Assert.Single(await derivations.GetMarkDerivationAsync(1, 2, 1, 1)).ThPc);
+        Assert.Empty(await derivations.GetMarkDerivationAsync(1, 2, 2, 1));
+    }
 }

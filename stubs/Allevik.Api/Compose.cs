@@ -93,6 +93,7 @@ public partial class Api
                 "evaluationoverview" => EvaluationOverview(q),
                 "keepexaminationsetup" => KeepExaminationSetup(route, body as JsonObject ?? [], q),
                 "evaluationsofclass" => EvaluationsOfClass(route, q),
+                "evaluationmarks" => EvaluationMarks(q),
                 "derivations" => Derivations(route, q),
                 "publish" => MarkResults(route, body as JsonObject ?? [], route.Words[1]),
                 "leaverequests" => LeaveRequestRows(q),

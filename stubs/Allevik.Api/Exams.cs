@@ -336,6 +336,32 @@ public partial class Api
             }))]);
     }
 
+    /// <summary>
+    /// The evaluation marks the teacher entered for the class's students (of the section): per student with marks entered, a line per
+    /// subject with its name and the last mark entered of each evaluation the class has set up for the exam type, as the text DetailData.
+    /// </summary>
+    private JsonObject EvaluationMarks(Dictionary<string, string> q)
+    {
+        const string entries = "examination/evaluationsubject/evaluationdetail";
+        var setups = store.Filter(store.Of("examination/evaluationsubject"), "examination/evaluationsubject", new[] { "classId", "examTypeId", "officeId", "yearId" }.ToDictionary(f => f, f => q.GetValueOrDefault(f) ?? ""), out _);
+        var exam = Store.Text(Field(store.Of("examination/examtypes").FirstOrDefault(t => Store.Text(Field(t, "examTypeId")) == q.GetValueOrDefault("examTypeId")) ?? [], "examType"));
+        var data = ClassStudents(q).Select(s => (Student: s, Marks: store.Filter(store.Of(entries), entries, new Dictionary<string, string>
+            { ["studentId"] = Store.Text(Field(s, "studentId")) ?? "", ["officeId"] = q.GetValueOrDefault("officeId") ?? "", ["yearId"] = q.GetValueOrDefault("yearId") ?? "" }, out _)))
+            .Where(m => m.Marks.Count > 0).Select(m => (JsonNode)new JsonObject
+            {
+                ["studentId"] = Field(m.Student, "studentId")?.DeepClone(), ["studentName"] = m.Student["studentName"]?.DeepClone(), ["className"] = m.Student["className"]?.DeepClone(),
+                ["sectionName"] = m.Student["sectionName"]?.DeepClone(), ["rollNo"] = Store.Text(Field(m.Student, "rollNo")), ["examType"] = exam,
+                ["detailData"] = new JsonArray([.. m.Marks.GroupBy(e => Store.Text(Field(e, "subjectId"))).Select(subject =>
+                {
+                    var line = new JsonObject { ["SubjectName"] = Store.Text(Field(store.Of("examination/subjects").FirstOrDefault(x => Store.Text(Field(x, "subjectId")) == subject.Key) ?? [], "subjectName")) };
+                    foreach (var setup in setups)
+                        line[Store.Text(Field(setup, "evaluationName")) ?? ""] = Store.Text(Field(subject.LastOrDefault(e => Store.Text(Field(e, "evaluationId")) == Store.Text(Field(setup, "evaluationId"))) ?? [], "evalNo"));
+                    return (JsonNode)line;
+                })]).ToJsonString(),
+            });
+        return new JsonObject { ["data"] = new JsonArray([.. data]) };
+    }
+
     /// <summary>The derivations kept of the query's class, exam type and office for the year asked (aYearId), which a derivation keeps as its yearId.</summary>
     private JsonNode? Derivations(Route route, Dictionary<string, string> q) =>
         List(route, q.ToDictionary(p => p.Key.Equals("aYearId", StringComparison.OrdinalIgnoreCase) ? "yearId" : p.Key, p => p.Value, StringComparer.OrdinalIgnoreCase));

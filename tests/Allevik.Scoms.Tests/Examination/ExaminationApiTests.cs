@@ -37,4 +37,17 @@ public class ExaminationApiTests : IDisposable
         Assert.Equal(25f, Assert.Single(await derivations.GetMarkDerivationAsync(1, 2, 1, 1)).ThPc);
         Assert.Empty(await derivations.GetMarkDerivationAsync(1, 2, 2, 1));
     }
+
+    [Fact]
+    public async Task TheEvaluationReportListsTheEvaluationMarksTheTeacherEntered()
+    {
+        var entry = new EvaluationSubjectService(Http);
+        var sita = Assert.Single(await entry.GetEvaluationEntryAsync(2, 1, 1, 1, 1, 1));
+        (sita.EvaluationDetails[0].EvalNo, sita.EvaluationDetails[1].EvalNo) = (8, 17);
+        await entry.SubmitEvaluationEntryAsync([sita]);
+
+        var report = Assert.Single((await new EvaluationService(Http).GetStudentEvaluationMarksAsync(1, 1, 2, 1, 1)).Data);
+        Assert.Equal(("Sita Parent", "1", "Final Examination"), (report.StudentName, report.RollNo, report.ExamType));
+        Assert.Equal("""[{"SubjectName":"English","Class Test":"8","Project Work":"17"}]""", report.DetailData);
+    }
 }

@@ -50,4 +50,18 @@ public class ExaminationApiTests : IDisposable
         Assert.Equal(("Sita Parent", "1", "Final Examination"), (report.StudentName, report.RollNo, report.ExamType));
         Assert.Equal("""[{"SubjectName":"English","Class Test":"8","Project Work":"17"}]""", report.DetailData);
     }
+
+    [Fact]
+    public async Task BoardMarksListTheClassesStudentsAndKeepTheMarksEntered()
+    {
+        var board = new UgcReportClient(Http);
+        var english = await board.GetBoardStudentMarksAsync(1, 1, 1, 2, 1);
+        var sita = Assert.Single(english.BoardStudentMarks);
+        Assert.Equal(("Sita Parent", 1, 75m), (sita.StudentName, sita.SubjectId, english.TheoryFm));
+
+        (sita.TheoryMark, sita.PracticalMark) = (60, 20);
+        Assert.True((await board.SubmitBoardStudentMarksAsync(english)).IsSuccess);
+        Assert.Equal((60m, 20m), (await board.GetBoardStudentMarksAsync(1, 1, 1, 2, 1)).BoardStudentMarks.Select(m => (m.TheoryMark, m.PracticalMark)).Single());
+        Assert.Equal(0m, Assert.Single((await board.GetBoardStudentMarksAsync(1, 1, 1, 2, 2)).BoardStudentMarks).TheoryMark);
+    }
 }

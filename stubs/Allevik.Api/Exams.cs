@@ -137,7 +137,8 @@ public partial class Api
     /// Processes the marks of an exam type for the class's students (of the sections, or the one student, asked): per
     /// subject with marks entered, the theory and practical marks against the full and pass marks (the entry's, else
     /// the subject's), its grade; per student the total, percentage, GPA, failed subjects, result and ranks in class
-    /// and section, school and present days, and what it owes; kept as its result (one per student and exam type)
+    /// and section, school and present days (counted from the daily attendance where the request says attendance derived, else
+    /// those the exam attendance keeps for the student of the exam type), and what it owes; kept as its result (one per student and exam type)
     /// beside the processing request, completed.
     /// </summary>
     private JsonNode ProcessMarks(Route route, JsonObject request)
@@ -151,6 +152,7 @@ public partial class Api
         var subjects = SubjectsOfClass(classId, yearId);
         var attendance = store.Of("scomsinfo/attendance").Where(a => Store.Text(Field(a, "classId")) == classId || students.Any(s => Store.Text(Field(s, "studentId")) == Store.Text(Field(a, "studentId")))).ToList();
         var schoolDays = attendance.Select(a => Store.Text(Field(a, "bsDate"))).Distinct().Count();
+        var derived = q.GetValueOrDefault("attendanceDerived") == "true";
         var results = new List<JsonObject>();
         foreach (var student in students)
         {
@@ -183,6 +185,7 @@ public partial class Api
             var (total, fullMarks) = (rows.Sum(d => d["total"]!.GetValue<decimal>()), rows.Sum(d => d["fullMark"]!.GetValue<decimal>()));
             var failNo = rows.Count(d => Store.Text(d["result"]) == "Fail");
             var kept = store.Of(Results).FirstOrDefault(r => Store.Text(Field(r, "studentId")) == id && Store.Text(Field(r, "examTypeId")) == examTypeId && Store.Text(Field(r, "yearId")) == yearId);
+            var manual = store.Of("examination/attendance").LastOrDefault(a => Store.Text(Field(a, "studentId")) == id && Store.Text(Field(a, "examTypeId")) == examTypeId && Store.Text(Field(a, "ayearId")) == yearId) ?? [];
             results.Add(store.Put(Results, new JsonObject
             {
                 ["masterId"] = kept?["masterId"]?.DeepClone() ?? 0, ["studentId"] = student["studentId"]?.DeepClone(), ["studentName"] = student["studentName"]?.DeepClone(),
@@ -192,7 +195,7 @@ public partial class Api
                 ["parentName"] = student["parentName"]?.DeepClone(), ["mobileNo"] = student["parentPhoneNo"]?.DeepClone(), ["dob"] = Store.Text(Field(student, "dob")),
                 ["totalMarks"] = total, ["percentage"] = fullMarks > 0 ? Math.Round(100 * total / fullMarks, 2) : 0, ["aGpa"] = failNo > 0 ? 0 : Math.Round(rows.Average(d => d["gradePoint"]!.GetValue<decimal>()), 2),
                 ["failNo"] = failNo, ["result"] = failNo > 0 ? "Fail" : "Pass", ["dueAmount"] = Due(id), ["thresholdAmount"] = 0,
-                ["schoolDays"] = schoolDays, ["presentDays"] = attendance.Where(a => Store.Text(Field(a, "studentId")) == id && (Store.Text(Field(a, "status")) is "0" or "Present"
+                ["schoolDays"] = derived ? schoolDays : (int)Num(Field(manual, "schoolDays")), ["presentDays"] = !derived ? (int)Num(Field(manual, "presentDays")) : attendance.Where(a => Store.Text(Field(a, "studentId")) == id && (Store.Text(Field(a, "status")) is "0" or "Present"
                     || Store.Text(Field(a, "status")) is null && !Store.IsBlank(Store.Text(Field(a, "inTime"))))).Select(a => Store.Text(Field(a, "bsDate"))).Distinct().Count(),
                 ["isPublished"] = kept?["isPublished"]?.DeepClone() ?? false, ["isIssued"] = kept?["isIssued"]?.DeepClone() ?? false, ["details"] = details,
             }));

@@ -64,4 +64,24 @@ public class ExaminationApiTests : IDisposable
         Assert.Equal((60m, 20m), (await board.GetBoardStudentMarksAsync(1, 1, 1, 2, 1)).BoardStudentMarks.Select(m => (m.TheoryMark, m.PracticalMark)).Single());
         Assert.Equal(0m, Assert.Single((await board.GetBoardStudentMarksAsync(1, 1, 1, 2, 2)).BoardStudentMarks).TheoryMark);
     }
+
+    /// <summary>Sita's English marks of the Final Examination entered and her result processed (attendance derived or manual).</summary>
+    private async Task ProcessAsync(bool attendanceDerived)
+    {
+        var marks = new MarkProcessingClient(Http);
+        await marks.SubmitMarkAsync(new DtoForStudentMarkEntry { ClassId = 1, SectionId = 1, SubjectId = 1, ExamTypeId = 2, StudentsMarks = [new() { StudentId = 1, TheoryMark = 60, PracticalMark = 20 }] });
+        Assert.True((await marks.MarkProcessingAsync(new DtoForMarkProcessing { OfficeId = 1, ClassId = 1, SectionId = 1, ExamTypeId = 2, AyearId = 1, AttendanceDerived = attendanceDerived })).IsSuccess);
+    }
+
+    [Fact]
+    public async Task AManualResultTakesTheExamAttendanceSaved()
+    {
+        await new SchoolAttendanceClient(Http).SubmitAttendanceAsync([new DtoForSchoolAttendance { StudentId = 1, ClassId = 1, ExamTypeId = 2, AyearId = 1, OfficeId = 1, SchoolDays = 60, PresentDays = 55 }]);
+        var evaluations = new EvaluationService(Http);
+
+        await ProcessAsync(attendanceDerived: false);
+        Assert.Equal((60, 55), (await evaluations.GetEvaluationDashAsync(1, 1, 2, 1, 1)).Select(r => (r.SchoolDays, r.PresentDays)).Single());
+        await ProcessAsync(attendanceDerived: true);
+        Assert.Equal((0, 0), (await evaluations.GetEvaluationDashAsync(1, 1, 2, 1, 1)).Select(r => (r.SchoolDays, r.PresentDays)).Single());
+    }
 }

@@ -60,13 +60,17 @@ public partial class Api
     /// <summary>The students of the class (and section) of the year.</summary>
     private List<JsonObject> ClassStudents(Dictionary<string, string> q) => [.. StudentsOf(q, "yearId", "officeId", "classId", "sectionId").Select(StudentRow)];
 
-    /// <summary>A row per student of the class with the symbol number kept for it of the exam type (matched by its class, section and roll number).</summary>
+    /// <summary>The symbol number kept for a student (a student row) of the exam type, matched by its class, section and roll number.</summary>
+    private JsonObject? KeptSymbol(JsonObject s, string? examTypeId) =>
+        store.Of("examination/symbolno").LastOrDefault(k => Store.Text(Field(k, "classId")) == Store.Text(Field(s, "classId"))
+            && Store.Text(Field(k, "examTypeId")) == examTypeId && Store.Text(Field(k, "sectionName")) == Store.Text(Field(s, "sectionName"))
+            && Store.Text(Field(k, "rollNo")) == Store.Text(Field(s, "rollNo")));
+
+    /// <summary>A row per student of the class with the symbol number kept for it of the exam type.</summary>
     private JsonArray SymbolNumbers(Dictionary<string, string> q) =>
         new([.. ClassStudents(q).Select(s =>
         {
-            var kept = store.Of("examination/symbolno").LastOrDefault(k => Store.Text(Field(k, "classId")) == Store.Text(Field(s, "classId"))
-                && Store.Text(Field(k, "examTypeId")) == q.GetValueOrDefault("examTypeId") && Store.Text(Field(k, "sectionName")) == Store.Text(Field(s, "sectionName"))
-                && Store.Text(Field(k, "rollNo")) == Store.Text(Field(s, "rollNo")));
+            var kept = KeptSymbol(s, q.GetValueOrDefault("examTypeId"));
             var row = new JsonObject
             {
                 ["fullName"] = s["studentName"]?.DeepClone(), ["sectionName"] = s["sectionName"]?.DeepClone(), ["rollNo"] = (int)Num(Field(s, "rollNo")),
@@ -77,22 +81,23 @@ public partial class Api
             return (JsonNode)row;
         })]);
 
-    /// <summary>An admit card per student of the class and applicable routine subject of the exam type, with its symbol number and exam.</summary>
+    /// <summary>
+    /// An admit card per student of the class, with the symbol number given on Symbol No for the exam type (its ch letter beside it),
+    /// the parent's name and mobile number and the exam.
+    /// </summary>
     private JsonArray AdmitCards(Dictionary<string, string> q)
     {
-        var routine = ExamRoutines(q).OfType<JsonObject>().Where(r => Store.Text(r["isApplicable"]) != "false").ToList();
         var symbols = SymbolNumbers(q).OfType<JsonObject>().ToList();
         var exam = Store.Text(Field(store.Of("examination/examtypes").FirstOrDefault(t => Store.Text(Field(t, "examTypeId")) == q.GetValueOrDefault("examTypeId")) ?? [], "examType"));
         var office = store.Of("general/office").FirstOrDefault() ?? [];
-        return new([.. ClassStudents(q).SelectMany(s => routine.Select(r => (JsonNode)new JsonObject
+        return new([.. ClassStudents(q).Zip(symbols, (s, symbol) => (JsonNode)new JsonObject
         {
             ["id"] = Field(s, "studentId")?.DeepClone(), ["studentName"] = s["studentName"]?.DeepClone(), ["className"] = s["className"]?.DeepClone(), ["class"] = s["className"]?.DeepClone(),
             ["sectionName"] = s["sectionName"]?.DeepClone(), ["rollNo"] = (int)Num(Field(s, "rollNo")), ["dob"] = Store.Text(Field(s, "dob")), ["fatherName"] = s["fatherName"]?.DeepClone(),
             ["classID"] = Field(s, "classId")?.DeepClone(), ["levelId"] = Field(s, "levelId")?.DeepClone(), ["uniqueIdentity"] = Store.Text(Field(s, "uniqueIdentity")),
-            ["symbolNo"] = symbols.FirstOrDefault(y => Store.Text(y["fullName"]) == Store.Text(s["studentName"]))?["symbolNo"]?.DeepClone(),
-            ["examTypeID"] = r["examTypeId"]?.DeepClone(), ["examType"] = exam, ["subjectName"] = r["subjectName"]?.DeepClone(), ["bsDate"] = Store.Text(Field(r, "bsDate")),
-            ["startTime"] = Store.Text(Field(r, "startTime")), ["isApplicable"] = true, ["officeName"] = Store.Text(Field(office, "name")), ["printDate"] = NepDate.NepaliDate.Now.ToString(),
-        }))]);
+            ["examSymbolNo"] = symbol["symbolNo"]?.DeepClone(), ["ch"] = Field(symbol, "ch")?.DeepClone(), ["parentName"] = s["parentName"]?.DeepClone(), ["mobileNo"] = s["parentPhoneNo"]?.DeepClone(),
+            ["examTypeID"] = symbol["examTypeID"]?.DeepClone(), ["examType"] = exam, ["isApplicable"] = true, ["officeName"] = Store.Text(Field(office, "name")), ["printDate"] = NepDate.NepaliDate.Now.ToString(),
+        })]);
     }
 
     /// <summary>
@@ -215,7 +220,8 @@ public partial class Api
 
     /// <summary>
     /// The grade sheet of a result (or of the class's results of the exam type): a list holding one entry whose
-    /// ResultData is the text of {data: [...]}, each student's result with a line per subject, as the Results screen reads it.
+    /// ResultData is the text of {data: [...]}, each student's result (with the symbol number given on Symbol No for its exam type) with a line
+    /// per subject, as the Results screen reads it.
     /// </summary>
     private JsonArray StudentEvaluation(Dictionary<string, string> q)
     {
@@ -232,7 +238,7 @@ public partial class Api
             {
                 ["StudentId"] = Field(r, "studentId")?.DeepClone(), ["Name"] = Store.Text(Field(r, "studentName")), ["ClassName"] = Store.Text(Field(r, "className")),
                 ["SectionName"] = Store.Text(Field(r, "sectionName")), ["RollNo"] = (int)Num(Field(r, "rollNo")), ["Dob"] = Store.Text(Field(r, "dob")), ["ExamType"] = exam,
-                ["RegistrationNo"] = Store.Text(Field(student, "regNo")), ["ExamSymbolNo"] = Store.Text(Field(student, "symbolNo")),
+                ["RegistrationNo"] = Store.Text(Field(student, "regNo")), ["ExamSymbolNo"] = Store.Text(Field(KeptSymbol(student, Store.Text(Field(r, "examTypeId"))) ?? student, "symbolNo")),
                 ["TotalMarks"] = Num(Field(r, "totalMarks")), ["Percentage"] = Num(Field(r, "percentage")), ["Rank_Class"] = (int)Num(Field(r, "rankClass")), ["Rank_Sec"] = (int)Num(Field(r, "rankSec")),
                 ["Gpa"] = Num(Field(r, "aGpa")), ["Result"] = Store.Text(Field(r, "result")), ["FailCount"] = (int)Num(Field(r, "failNo")),
                 ["Ngcount"] = (Field(r, "details") as JsonArray ?? []).OfType<JsonObject>().Count(d => Store.Text(d["grade"]) == "NG"),

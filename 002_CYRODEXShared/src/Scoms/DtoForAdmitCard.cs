@@ -35,4 +35,6 @@ public class DtoForAdmitCard
     public int UserYear { get; set; }
     public string IssueDate { get; set; }
     public string UniqueIdentity { get; set; }
+    public string ParentName { get; set; }
+    public string MobileNo { get; set; }
 }

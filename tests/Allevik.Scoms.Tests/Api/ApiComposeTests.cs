@@ -548,7 +548,7 @@ public class ApiComposeTests : IDisposable
         sita.SymbolNo = "FE-001";
         await symbols.SubmitSymbolNoAsync([sita]);
         Assert.Equal(("Sita Parent", "FE-001"), (await symbols.GetSymbolNoAsync(1, 1, 2, 1, 1))!.Select(s => (s.FullName, s.SymbolNo)).Single());
-        Assert.Equal(("Sita Parent", "English", "2084/01/05", "FE-001"), (await routines.AdmitCardsAsync(1, 1, 2, 1, 1)).Select(a => (a.StudentName, a.SubjectName, a.BsDate, a.SymbolNo)).Single());
+        Assert.Equal(("Sita Parent", "FE-001"), (await routines.AdmitCardsAsync(1, 1, 2, 1, 1)).Select(a => (a.StudentName, a.ExamSymbolNo)).Single());
 
         var selections = new SubjectSelectionClient(Http);
         var selection = (await selections.GetStudentSubjectAsync(1, 1, 1, 3))!;

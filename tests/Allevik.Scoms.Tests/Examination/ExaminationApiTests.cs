@@ -84,4 +84,22 @@ public class ExaminationApiTests : IDisposable
         await ProcessAsync(attendanceDerived: true);
         Assert.Equal((0, 0), (await evaluations.GetEvaluationDashAsync(1, 1, 2, 1, 1)).Select(r => (r.SchoolDays, r.PresentDays)).Single());
     }
+
+    [Fact]
+    public async Task AdmitCardsAreOnePerStudentAndTheyAndTheGradeSheetCarryTheSymbolNumberGiven()
+    {
+        var symbols = new SymbolNoClient(Http);
+        var sita = Assert.Single((await symbols.GetSymbolNoAsync(1, 1, 2, 1, 1))!);
+        (sita.SymbolNo, sita.CH) = ("20810026", "P");
+        await symbols.SubmitSymbolNoAsync([sita]);
+
+        var routines = new ExamRoutineService(Http);
+        Assert.True((await routines.ExamRoutineListAsync(1, 1, 2, 1)).Count > 1);
+        var card = Assert.Single(await routines.AdmitCardsAsync(1, 1, 2, 1, 1));
+        Assert.Equal(("Sita Parent", "20810026", "P", "Pawan Parent", "9800000003"), (card.StudentName, card.ExamSymbolNo, card.Ch, card.ParentName, card.MobileNo));
+
+        await ProcessAsync(attendanceDerived: true);
+        var sheet = JsonNode.Parse(System.Text.Json.JsonSerializer.Serialize(await new EvaluationService(Http).GetStudentEvaluationAsync(2, 1, 1, 1, 1, true, 0)))![0]!["ResultData"]!.GetValue<string>();
+        Assert.Equal("20810026", (string?)JsonNode.Parse(sheet)!["data"]![0]!["ExamSymbolNo"]);
+    }
 }

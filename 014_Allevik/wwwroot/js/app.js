@@ -251,7 +251,7 @@ window.setEditableDivContent = (id, value, position) => {
 window.QuillFunctions = {
     createQuill: (el, toolbar, readOnly, placeholder) => { el.contentEditable = !readOnly; el.dataset.placeholder = placeholder || ''; el.classList.add('rich-editor'); },
     getQuillText: el => el.innerText,
-    getQuillHTML: el => el.innerHTML,
+    getQuillHTML: el => el.innerHTML.replace(/<!--[\s\S]*?-->/g, ''),
     getQuillContent: el => JSON.stringify({ ops: [{ insert: el.innerText }] }),
     loadQuillContent: (el, content) => { try { el.innerText = JSON.parse(content).ops.map(o => typeof o.insert === 'string' ? o.insert : '').join(''); } catch { el.innerHTML = content ?? ''; } },
     enableQuillEditor: (el, mode) => el.contentEditable = !!mode,

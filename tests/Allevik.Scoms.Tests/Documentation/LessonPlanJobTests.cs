@@ -1,3 +1,5 @@
+using System.Diagnostics;
+using System.Text.RegularExpressions;
 using Allevik.Scoms.Shared.Services.Documentation;
 using CYRODEX.Client.Services.HRM;
 using CYRODEX.Shared.Dtos.Students.Academic;
@@ -21,5 +23,17 @@ public class LessonPlanJobTests
         Assert.True((await plans.SubmitYearlyLessonPlanAsync(new DtoForYearlyLessonPlan { ClassId = 1, SubjectId = 2, TeacherId = 1, OfficeId = 1, EstimatedPeriod = 6, Lesson = "Algebra" })).IsSuccess);
         var listed = await plans.GetYearlyLessonPlansAsync(new YearlyLessonPlanFilter { ClassId = 1, SubjectId = 2, TeacherId = 1, OfficeId = 1, PageNumber = 1, PageSize = 10 });
         Assert.Equal("Algebra", Assert.Single(listed).Lesson);
+    }
+
+    [Fact]
+    public async Task ALessonsTextIsTakenFromTheEditorWithoutThePagesRenderMarkers()
+    {
+        var root = new DirectoryInfo(AppContext.BaseDirectory);
+        while (!File.Exists(Path.Combine(root.FullName, "Allevik.Scoms.sln"))) root = root.Parent!;
+        // The page's getQuillHTML, run by node on an editor element as the page renders it.
+        var getHtml = Regex.Match(File.ReadAllText(Path.Combine(root.FullName, "014_Allevik", "wwwroot", "js", "app.js")), @"getQuillHTML: (.+),\r?\n").Groups[1].Value;
+        using var node = Process.Start(new ProcessStartInfo("node", ["-e", $"console.log(({getHtml})({{ innerHTML: '<!--!-->Unit one: <b>Greetings</b><!--!-->' }}))"]) { RedirectStandardOutput = true })!;
+
+        Assert.Equal("Unit one: <b>Greetings</b>", (await node.StandardOutput.ReadToEndAsync()).Trim());
     }
 }

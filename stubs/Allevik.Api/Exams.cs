@@ -60,13 +60,17 @@ public partial class Api
     /// <summary>The students of the class (and section) of the year.</summary>
     private List<JsonObject> ClassStudents(Dictionary<string, string> q) => [.. StudentsOf(q, "yearId", "officeId", "classId", "sectionId").Select(StudentRow)];
 
-    /// <summary>A row per student of the class with the symbol number kept for it of the exam type (matched by its class, section and roll number).</summary>
+    /// <summary>The symbol number kept for a student (a student row) of the exam type, matched by its class, section and roll number.</summary>
+    private JsonObject? KeptSymbol(JsonObject s, string? examTypeId) =>
+        store.Of("examination/symbolno").LastOrDefault(k => Store.Text(Field(k, "classId")) == Store.Text(Field(s, "classId"))
+            && Store.Text(Field(k, "examTypeId")) == examTypeId && Store.Text(Field(k, "sectionName")) == Store.Text(Field(s, "sectionName"))
+            && Store.Text(Field(k, "rollNo")) == Store.Text(Field(s, "rollNo")));
+
+    /// <summary>A row per student of the class with the symbol number kept for it of the exam type.</summary>
     private JsonArray SymbolNumbers(Dictionary<string, string> q) =>
         new([.. ClassStudents(q).Select(s =>
         {
-            var kept = store.Of("examination/symbolno").LastOrDefault(k => Store.Text(Field(k, "classId")) == Store.Text(Field(s, "classId"))
-                && Store.Text(Field(k, "examTypeId")) == q.GetValueOrDefault("examTypeId") && Store.Text(Field(k, "sectionName")) == Store.Text(Field(s, "sectionName"))
-                && Store.Text(Field(k, "rollNo")) == Store.Text(Field(s, "rollNo")));
+            var kept = KeptSymbol(s, q.GetValueOrDefault("examTypeId"));
             var row = new JsonObject
             {
                 ["fullName"] = s["studentName"]?.DeepClone(), ["sectionName"] = s["sectionName"]?.DeepClone(), ["rollNo"] = (int)Num(Field(s, "rollNo")),
@@ -77,22 +81,23 @@ public partial class Api
             return (JsonNode)row;
         })]);
 
-    /// <summary>An admit card per student of the class and applicable routine subject of the exam type, with its symbol number and exam.</summary>
+    /// <summary>
+    /// An admit card per student of the class, with the symbol number given on Symbol No for the exam type (its ch letter beside it),
+    /// the parent's name and mobile number and the exam.
+    /// </summary>
     private JsonArray AdmitCards(Dictionary<string, string> q)
     {
-        var routine = ExamRoutines(q).OfType<JsonObject>().Where(r => Store.Text(r["isApplicable"]) != "false").ToList();
         var symbols = SymbolNumbers(q).OfType<JsonObject>().ToList();
         var exam = Store.Text(Field(store.Of("examination/examtypes").FirstOrDefault(t => Store.Text(Field(t, "examTypeId")) == q.GetValueOrDefault("examTypeId")) ?? [], "examType"));
         var office = store.Of("general/office").FirstOrDefault() ?? [];
-        return new([.. ClassStudents(q).SelectMany(s => routine.Select(r => (JsonNode)new JsonObject
+        return new([.. ClassStudents(q).Zip(symbols, (s, symbol) => (JsonNode)new JsonObject
         {
             ["id"] = Field(s, "studentId")?.DeepClone(), ["studentName"] = s["studentName"]?.DeepClone(), ["className"] = s["className"]?.DeepClone(), ["class"] = s["className"]?.DeepClone(),
             ["sectionName"] = s["sectionName"]?.DeepClone(), ["rollNo"] = (int)Num(Field(s, "rollNo")), ["dob"] = Store.Text(Field(s, "dob")), ["fatherName"] = s["fatherName"]?.DeepClone(),
             ["classID"] = Field(s, "classId")?.DeepClone(), ["levelId"] = Field(s, "levelId")?.DeepClone(), ["uniqueIdentity"] = Store.Text(Field(s, "uniqueIdentity")),
-            ["symbolNo"] = symbols.FirstOrDefault(y => Store.Text(y["fullName"]) == Store.Text(s["studentName"]))?["symbolNo"]?.DeepClone(),
-            ["examTypeID"] = r["examTypeId"]?.DeepClone(), ["examType"] = exam, ["subjectName"] = r["subjectName"]?.DeepClone(), ["bsDate"] = Store.Text(Field(r, "bsDate")),
-            ["startTime"] = Store.Text(Field(r, "startTime")), ["isApplicable"] = true, ["officeName"] = Store.Text(Field(office, "name")), ["printDate"] = NepDate.NepaliDate.Now.ToString(),
-        }))]);
+            ["examSymbolNo"] = symbol["symbolNo"]?.DeepClone(), ["ch"] = Field(symbol, "ch")?.DeepClone(), ["parentName"] = s["parentName"]?.DeepClone(), ["mobileNo"] = s["parentPhoneNo"]?.DeepClone(),
+            ["examTypeID"] = symbol["examTypeID"]?.DeepClone(), ["examType"] = exam, ["isApplicable"] = true, ["officeName"] = Store.Text(Field(office, "name")), ["printDate"] = NepDate.NepaliDate.Now.ToString(),
+        })]);
     }
 
     /// <summary>
@@ -137,7 +142,8 @@ public partial class Api
     /// Processes the marks of an exam type for the class's students (of the sections, or the one student, asked): per
     /// subject with marks entered, the theory and practical marks against the full and pass marks (the entry's, else
     /// the subject's), its grade; per student the total, percentage, GPA, failed subjects, result and ranks in class
-    /// and section, school and present days, and what it owes; kept as its result (one per student and exam type)
+    /// and section, school and present days (counted from the daily attendance where the request says attendance derived, else
+    /// those the exam attendance keeps for the student of the exam type), and what it owes; kept as its result (one per student and exam type)
     /// beside the processing request, completed.
     /// </summary>
     private JsonNode ProcessMarks(Route route, JsonObject request)
@@ -151,6 +157,7 @@ public partial class Api
         var subjects = SubjectsOfClass(classId, yearId);
         var attendance = store.Of("scomsinfo/attendance").Where(a => Store.Text(Field(a, "classId")) == classId || students.Any(s => Store.Text(Field(s, "studentId")) == Store.Text(Field(a, "studentId")))).ToList();
         var schoolDays = attendance.Select(a => Store.Text(Field(a, "bsDate"))).Distinct().Count();
+        var derived = q.GetValueOrDefault("attendanceDerived") == "true";
         var results = new List<JsonObject>();
         foreach (var student in students)
         {
@@ -183,6 +190,7 @@ public partial class Api
             var (total, fullMarks) = (rows.Sum(d => d["total"]!.GetValue<decimal>()), rows.Sum(d => d["fullMark"]!.GetValue<decimal>()));
             var failNo = rows.Count(d => Store.Text(d["result"]) == "Fail");
             var kept = store.Of(Results).FirstOrDefault(r => Store.Text(Field(r, "studentId")) == id && Store.Text(Field(r, "examTypeId")) == examTypeId && Store.Text(Field(r, "yearId")) == yearId);
+            var manual = store.Of("examination/attendance").LastOrDefault(a => Store.Text(Field(a, "studentId")) == id && Store.Text(Field(a, "examTypeId")) == examTypeId && Store.Text(Field(a, "ayearId")) == yearId) ?? [];
             results.Add(store.Put(Results, new JsonObject
             {
                 ["masterId"] = kept?["masterId"]?.DeepClone() ?? 0, ["studentId"] = student["studentId"]?.DeepClone(), ["studentName"] = student["studentName"]?.DeepClone(),
@@ -192,7 +200,7 @@ public partial class Api
                 ["parentName"] = student["parentName"]?.DeepClone(), ["mobileNo"] = student["parentPhoneNo"]?.DeepClone(), ["dob"] = Store.Text(Field(student, "dob")),
                 ["totalMarks"] = total, ["percentage"] = fullMarks > 0 ? Math.Round(100 * total / fullMarks, 2) : 0, ["aGpa"] = failNo > 0 ? 0 : Math.Round(rows.Average(d => d["gradePoint"]!.GetValue<decimal>()), 2),
                 ["failNo"] = failNo, ["result"] = failNo > 0 ? "Fail" : "Pass", ["dueAmount"] = Due(id), ["thresholdAmount"] = 0,
-                ["schoolDays"] = schoolDays, ["presentDays"] = attendance.Where(a => Store.Text(Field(a, "studentId")) == id && (Store.Text(Field(a, "status")) is "0" or "Present"
+                ["schoolDays"] = derived ? schoolDays : (int)Num(Field(manual, "schoolDays")), ["presentDays"] = !derived ? (int)Num(Field(manual, "presentDays")) : attendance.Where(a => Store.Text(Field(a, "studentId")) == id && (Store.Text(Field(a, "status")) is "0" or "Present"
                     || Store.Text(Field(a, "status")) is null && !Store.IsBlank(Store.Text(Field(a, "inTime"))))).Select(a => Store.Text(Field(a, "bsDate"))).Distinct().Count(),
                 ["isPublished"] = kept?["isPublished"]?.DeepClone() ?? false, ["isIssued"] = kept?["isIssued"]?.DeepClone() ?? false, ["details"] = details,
             }));
@@ -212,7 +220,8 @@ public partial class Api
 
     /// <summary>
     /// The grade sheet of a result (or of the class's results of the exam type): a list holding one entry whose
-    /// ResultData is the text of {data: [...]}, each student's result with a line per subject, as the Results screen reads it.
+    /// ResultData is the text of {data: [...]}, each student's result (with the symbol number given on Symbol No for its exam type) with a line
+    /// per subject, as the Results screen reads it.
     /// </summary>
     private JsonArray StudentEvaluation(Dictionary<string, string> q)
     {
@@ -229,7 +238,7 @@ public partial class Api
             {
                 ["StudentId"] = Field(r, "studentId")?.DeepClone(), ["Name"] = Store.Text(Field(r, "studentName")), ["ClassName"] = Store.Text(Field(r, "className")),
                 ["SectionName"] = Store.Text(Field(r, "sectionName")), ["RollNo"] = (int)Num(Field(r, "rollNo")), ["Dob"] = Store.Text(Field(r, "dob")), ["ExamType"] = exam,
-                ["RegistrationNo"] = Store.Text(Field(student, "regNo")), ["ExamSymbolNo"] = Store.Text(Field(student, "symbolNo")),
+                ["RegistrationNo"] = Store.Text(Field(student, "regNo")), ["ExamSymbolNo"] = Store.Text(Field(KeptSymbol(student, Store.Text(Field(r, "examTypeId"))) ?? student, "symbolNo")),
                 ["TotalMarks"] = Num(Field(r, "totalMarks")), ["Percentage"] = Num(Field(r, "percentage")), ["Rank_Class"] = (int)Num(Field(r, "rankClass")), ["Rank_Sec"] = (int)Num(Field(r, "rankSec")),
                 ["Gpa"] = Num(Field(r, "aGpa")), ["Result"] = Store.Text(Field(r, "result")), ["FailCount"] = (int)Num(Field(r, "failNo")),
                 ["Ngcount"] = (Field(r, "details") as JsonArray ?? []).OfType<JsonObject>().Count(d => Store.Text(d["grade"]) == "NG"),
@@ -335,4 +344,34 @@ public partial class Api
                 ["examTypeId"] = Query("examTypeId"), ["officeId"] = Query("officeId"), ["yearId"] = Query("yearId"), ["fullMark"] = 0, ["isActive"] = false,
             }))]);
     }
+
+    /// <summary>
+    /// The evaluation marks the teacher entered for the class's students (of the section): per student with marks entered, a line per
+    /// subject with its name and the last mark entered of each evaluation the class has set up for the exam type, as the text DetailData.
+    /// </summary>
+    private JsonObject EvaluationMarks(Dictionary<string, string> q)
+    {
+        const string entries = "examination/evaluationsubject/evaluationdetail";
+        var setups = store.Filter(store.Of("examination/evaluationsubject"), "examination/evaluationsubject", new[] { "classId", "examTypeId", "officeId", "yearId" }.ToDictionary(f => f, f => q.GetValueOrDefault(f) ?? ""), out _);
+        var exam = Store.Text(Field(store.Of("examination/examtypes").FirstOrDefault(t => Store.Text(Field(t, "examTypeId")) == q.GetValueOrDefault("examTypeId")) ?? [], "examType"));
+        var data = ClassStudents(q).Select(s => (Student: s, Marks: store.Filter(store.Of(entries), entries, new Dictionary<string, string>
+            { ["studentId"] = Store.Text(Field(s, "studentId")) ?? "", ["officeId"] = q.GetValueOrDefault("officeId") ?? "", ["yearId"] = q.GetValueOrDefault("yearId") ?? "" }, out _)))
+            .Where(m => m.Marks.Count > 0).Select(m => (JsonNode)new JsonObject
+            {
+                ["studentId"] = Field(m.Student, "studentId")?.DeepClone(), ["studentName"] = m.Student["studentName"]?.DeepClone(), ["className"] = m.Student["className"]?.DeepClone(),
+                ["sectionName"] = m.Student["sectionName"]?.DeepClone(), ["rollNo"] = Store.Text(Field(m.Student, "rollNo")), ["examType"] = exam,
+                ["detailData"] = new JsonArray([.. m.Marks.GroupBy(e => Store.Text(Field(e, "subjectId"))).Select(subject =>
+                {
+                    var line = new JsonObject { ["SubjectName"] = Store.Text(Field(store.Of("examination/subjects").FirstOrDefault(x => Store.Text(Field(x, "subjectId")) == subject.Key) ?? [], "subjectName")) };
+                    foreach (var setup in setups)
+                        line[Store.Text(Field(setup, "evaluationName")) ?? ""] = Store.Text(Field(subject.LastOrDefault(e => Store.Text(Field(e, "evaluationId")) == Store.Text(Field(setup, "evaluationId"))) ?? [], "evalNo"));
+                    return (JsonNode)line;
+                })]).ToJsonString(),
+            });
+        return new JsonObject { ["data"] = new JsonArray([.. data]) };
+    }
+
+    /// <summary>The derivations kept of the query's class, exam type and office for the year asked (aYearId), which a derivation keeps as its yearId.</summary>
+    private JsonNode? Derivations(Route route, Dictionary<string, string> q) =>
+        List(route, q.ToDictionary(p => p.Key.Equals("aYearId", StringComparison.OrdinalIgnoreCase) ? "yearId" : p.Key, p => p.Value, StringComparer.OrdinalIgnoreCase));
 }

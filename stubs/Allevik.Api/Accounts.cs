@@ -161,6 +161,14 @@ public partial class Api
     private string? StaffName(string? staffId) => store.Of("allevikhrm/employeeinfo/employeeinfo").FirstOrDefault(s => Store.Text(Field(s, "staffId")) == staffId) is { } staff
         ? $"{Store.Text(Field(staff, "firstName"))} {Store.Text(Field(staff, "lastName"))}" : null;
 
+    /// <summary>A fiscal year saved; one sent without its A.D. years takes the years its B.S. years fall in (2083/2084: 2026/2027).</summary>
+    private JsonNode? KeepFiscalYear(Route route, JsonObject year)
+    {
+        if (Store.IsBlank(Store.Text(Field(year, "fAdYear"))) && int.TryParse(Store.Text(Field(year, "fBsYear"))?.Split('/')[0], out var first) && first is >= 2000 and < 2100)
+            year[Store.Key(year, "fAdYear") ?? "fAdYear"] = $"{NepDate.NepaliDate.GetFiscalYearStartDate(first).EnglishDate.Year}/{NepDate.NepaliDate.GetFiscalYearEndDate(first).EnglishDate.Year}";
+        return Save(route, year, []);
+    }
+
     /// <summary>The months of a fiscal year (Shrawan of its first year to Asar of the next) as "yyyy/MM/".</summary>
     private List<string> FiscalMonths(string? fiscalYearId)
     {

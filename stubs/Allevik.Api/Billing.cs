@@ -177,7 +177,7 @@ public partial class Api
                 ["shift"] = Store.Text(Field(store.Of("general/shifts").FirstOrDefault(r => Store.Text(Field(r, "shiftId")) == Store.Text(Field(g.First(), "shiftId"))) ?? [], "shiftName")),
             })]);
 
-    /// <summary>Each student of the class (and section) with her status (C current, D dropped) and the last month billed to her this year.</summary>
+    /// <summary>Each student of the class (and section) with her name, roll number, status (C current, D dropped) and the last month billed to her this year.</summary>
     private JsonArray LastBilledMonths(Dictionary<string, string> q) =>
         new([.. StudentsOf(q, "yearId", "classId", "sectionId").Select(s =>
         {
@@ -189,6 +189,7 @@ public partial class Api
             {
                 ["studentId"] = Field(s, "studentId")?.DeepClone(), ["classId"] = Field(s, "classId")?.DeepClone(), ["sectionID"] = Field(s, "sectionId")?.DeepClone(),
                 ["levelId"] = Field(s, "levelId")?.DeepClone(), ["heading"] = StudentName(id), ["status"] = Store.Text(Field(StudentRow(s), "isActive")),
+                ["studentName"] = StudentName(id), ["rollNo"] = Store.Text(Field(s, "rollNo")),
                 ["monthID"] = Field(last ?? [], "monthID")?.DeepClone() ?? 0, ["monthName"] = Store.Text(Field(last ?? [], "monthName")),
             };
         })]);
@@ -255,7 +256,8 @@ public partial class Api
 
     /// <summary>
     /// The day book of a date range: each payment kept in it (CashReceipt: what it settled, its discount, the account
-    /// received into) or, for the intimations, each invoice (OtherIntimation: its amount and discount), with who entered it.
+    /// received into) or, for the intimations, each invoice (OtherIntimation: its amount and discount), with who entered it,
+    /// its remarks and its student (name, class, section, roll number, status and her balance after it in her ledger).
     /// </summary>
     private JsonArray DayBook(Dictionary<string, string> q, bool intimations)
     {
@@ -268,6 +270,9 @@ public partial class Api
             var discount = intimations ? Sum(r, "invoiceDetails", "discount") : Sum(r, "paymentAccounts", "discountAmount");
             var account = (Field(r, "paymentAccounts") as JsonArray ?? []).OfType<JsonObject>().Select(a => Store.Text(Field(a, "accountId"))).FirstOrDefault();
             var id = r[store.IdName(r, key)]?.DeepClone();
+            var student = StudentOf(Store.Text(Field(r, "studentId"))) is { } held ? StudentRow(held) : [];
+            var entry = (Ledger(new Route("GET", [], $"{Invoices},{Payments}", "ledger", "O", []), new() { ["studentId"] = Store.Text(Field(r, "studentId")) ?? "" })?["transactions"] as JsonArray ?? [])
+                .OfType<JsonObject>().LastOrDefault(t => Store.Text(t["refNo"]) == $"{(intimations ? "B" : "P")}-{Store.Text(id)}");
             return (JsonNode)new JsonObject
             {
                 ["saveDate"] = Store.Text(Field(r, "saveDate")), ["ref"] = intimations ? "OtherIntimation" : "CashReceipt", ["refNo"] = $"{(intimations ? "B" : "P")}-{Store.Text(id)}",
@@ -276,6 +281,8 @@ public partial class Api
                 ["drAmount"] = intimations ? amount : 0, ["crAmount"] = intimations ? 0 : amount, ["discount"] = discount, ["total"] = amount - discount,
                 ["userId"] = Field(r, "userId")?.DeepClone() ?? 0, ["userName"] = StaffName(Store.Text(Field(r, "userId"))),
                 ["ledger"] = intimations ? "Fees" : Store.Text(Field(store.Of(SubLedgers).FirstOrDefault(s => Store.Text(Field(s, "id")) == account) ?? [], "subLedger")) ?? "Cash",
+                ["studentName"] = StudentName(Store.Text(Field(r, "studentId"))), ["className"] = student["className"]?.DeepClone(), ["sectionName"] = student["sectionName"]?.DeepClone(),
+                ["rollNo"] = Store.Text(student["rollNo"]), ["status"] = Store.Text(Field(student, "isActive")), ["balance"] = Num(entry?["balance"]), ["remarks"] = Store.Text(Field(r, "remarks")),
             };
         })]);
     }
@@ -309,7 +316,10 @@ public partial class Api
             };
         }).OfType<JsonNode>()]);
 
-    /// <summary>The invoice lines of the fiscal year billed for a month still to come (after today's month), one row each.</summary>
+    /// <summary>
+    /// The invoice lines of the fiscal year billed for a month still to come (after today's month), one row each, named by
+    /// their month and fee head (by their ids where the line came without their names, as the profile's bills do).
+    /// </summary>
     private JsonArray AdvanceInvoices(Dictionary<string, string> q)
     {
         var months = FiscalMonths(q.GetValueOrDefault("fiscalYearId"));
@@ -319,7 +329,9 @@ public partial class Api
             {
                 ["saveDate"] = Store.Text(Field(i, "saveDate")), ["studentName"] = StudentName(Store.Text(Field(i, "studentId"))),
                 ["className"] = Store.Text(Field(StudentOf(Store.Text(Field(i, "studentId"))) ?? [], "className")),
-                ["monthName"] = Store.Text(Field(d, "monthName")), ["accountName"] = Store.Text(Field(d, "title")) ?? Store.Text(Field(d, "accountHead")),
+                ["monthName"] = Store.Text(Field(d, "monthName")) ?? Store.Text(Field(store.Of("general/months").FirstOrDefault(m => Store.Text(Field(m, "monthID")) == Store.Text(Field(d, "monthId"))) ?? [], "monthName")),
+                ["accountName"] = Store.Text(Field(d, "title")) ?? Store.Text(Field(d, "accountHead"))
+                    ?? Store.Text(Field(store.Of(FeeHeads).FirstOrDefault(h => Store.Text(Field(h, "incomeTypeId")) == Store.Text(Field(d, "id"))) ?? [], "name")),
                 ["drAmount"] = Num(Field(d, "amount")), ["crAmount"] = 0, ["discount"] = Num(Field(d, "discount")), ["fine"] = 0,
             }))]);
     }

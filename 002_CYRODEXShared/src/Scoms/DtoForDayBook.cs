@@ -18,4 +18,11 @@ public class DtoForDayBook
     public int StudentId { get; set; }
     public string UserName { get; set; }
     public string Ledger { get; set; }
+    public string StudentName { get; set; }
+    public string ClassName { get; set; }
+    public string SectionName { get; set; }
+    public string RollNo { get; set; }
+    public string Status { get; set; }
+    public decimal Balance { get; set; }
+    public string Remarks { get; set; }
 }

@@ -11,4 +11,6 @@ public class DtoForBilledMonthReset
     public int ClassId { get; set; }
     public int SectionID { get; set; }
     public int StudentId { get; set; }
+    public string StudentName { get; set; }
+    public string RollNo { get; set; }
 }

@@ -10,7 +10,7 @@ namespace Allevik.Api;
 public partial class Api
 {
     private const string Invoices = "scomsbilling/invoice", Payments = "scomsbilling/paymentprocessing", FeeRates = "scomsbilling/rate/classrate",
-        FeeHeads = "scomsbilling/incometypes", BillSetups = "scomsbilling/setup", Deposits = "scomsbilling/studentdeposit";
+        FeeHeads = "scomsbilling/incometypes", BillSetups = "scomsbilling/setup", Deposits = "scomsbilling/studentdeposit", BilledMonthResets = "scomsbilling/individualinvoice";
 
     /// <summary>What a payment settles: the tender (what was handed over less the change), else its accounts' amounts.</summary>
     private static decimal Paid(JsonObject payment) => Num(Field(payment, "tenderAmount")) is > 0 and var tender ? tender
@@ -99,21 +99,43 @@ public partial class Api
     }
 
     /// <summary>
-    /// The months billed to the students named: those of their invoices' details and, where a last billed month
+    /// The months billed to the students named: those of their invoices' details (where their class's billed month was reset,
+    /// the latest reset's month and those before it, and of their invoices those kept after it) and, where a last billed month
     /// was set for them (maxMonth), those up to it.
     /// </summary>
     private HashSet<string?> BilledMonths(Func<JsonObject, bool> whose)
     {
-        var last = store.Of(BillSetups).Where(whose).Select(k => Num(Field(k, "maxMonth"))).DefaultIfEmpty(0).Max();
-        return [.. store.Of(Invoices).Where(whose).SelectMany(i => (Field(i, "invoiceDetails") as JsonArray ?? []).OfType<JsonObject>()).Select(d => Store.Text(Field(d, "monthId"))),
+        var reset = store.Of(BilledMonthResets).LastOrDefault(whose) ?? [];
+        var last = Math.Max(store.Of(BillSetups).Where(whose).Select(k => Num(Field(k, "maxMonth"))).DefaultIfEmpty(0).Max(), Num(Field(reset, "monthId")));
+        return [.. store.Of(Invoices).Where(i => whose(i) && Num(i[store.IdName(i, Invoices)]) > Num(Field(reset, "lastInvoiceId")))
+                .SelectMany(i => (Field(i, "invoiceDetails") as JsonArray ?? []).OfType<JsonObject>()).Select(d => Store.Text(Field(d, "monthId"))),
             .. Enumerable.Range(1, (int)last).Select(m => $"{m}")];
+    }
+
+    /// <summary>Whether a kept row is the student's: one of hers, or one of no student (a class's billed month reset) of her class, group and shift.</summary>
+    private Func<JsonObject, bool> OfStudent(string? studentId)
+    {
+        var student = StudentOf(studentId) ?? [];
+        return r => Field(r, "studentId") is { } id ? Store.Text(id) == studentId
+            : new[] { "classId", "groupId", "shiftId" }.All(f => Store.Text(Field(r, f)) == Store.Text(Field(student, f)));
+    }
+
+    /// <summary>
+    /// A class's billed month reset (of its group and shift) kept as a new reset, marked with the last invoice kept before it: the
+    /// class's last billed month is the month it names, and of the class's invoices only those kept after it bill months again.
+    /// </summary>
+    private JsonNode? ResetBilledMonth(Route route, JsonObject reset)
+    {
+        reset[store.IdName(reset, BilledMonthResets)] = 0;
+        reset["lastInvoiceId"] = store.Of(Invoices).Select(i => Num(i[store.IdName(i, Invoices)])).DefaultIfEmpty(0).Max();
+        return Save(route, reset, []);
     }
 
     /// <summary>The months of the level not yet billed (to the student, or to the class's students), in their order, each with the year's name.</summary>
     private JsonArray UpcomingMonths(Dictionary<string, string> q)
     {
         var student = q.GetValueOrDefault("studentId");
-        var billed = !Store.IsBlank(student) ? BilledMonths(i => Store.Text(Field(i, "studentId")) == student)
+        var billed = !Store.IsBlank(student) ? BilledMonths(OfStudent(student))
             : BilledMonths(i => Store.Text(Field(i, "classId")) == q.GetValueOrDefault("classId"));
         var year = Store.Text(Field(store.Of("general/years").FirstOrDefault(y => Store.Text(Field(y, "ayearId")) == q.GetValueOrDefault("yearId")) ?? store.Of("general/years").LastOrDefault() ?? [], "sYear"));
         var months = store.Filter(store.Of("general/months"), "general/months", new Dictionary<string, string> { ["levelId"] = q.GetValueOrDefault("levelId") ?? "" }, out _)
@@ -182,7 +204,7 @@ public partial class Api
         new([.. StudentsOf(q, "yearId", "classId", "sectionId").Select(s =>
         {
             var id = Store.Text(Field(s, "studentId"));
-            var billed = BilledMonths(i => Store.Text(Field(i, "studentId")) == id);
+            var billed = BilledMonths(OfStudent(id));
             var last = store.Of("general/months").Where(m => billed.Contains(Store.Text(Field(m, "monthID"))))
                 .OrderBy(m => Num(Field(m, "monthID"))).LastOrDefault();
             return (JsonNode)new JsonObject
@@ -194,16 +216,20 @@ public partial class Api
             };
         })]);
 
-    /// <summary>Each class of the level with each group and shift of its invoices, and the last month billed to them (their invoices' latest).</summary>
+    /// <summary>
+    /// Each class of the level with each group and shift of its invoices of months or its billed month resets, and the last month
+    /// billed to them (of the months they billed).
+    /// </summary>
     private JsonArray ClassesBilledMonths(Dictionary<string, string> q)
     {
         var level = q.GetValueOrDefault("levelId") ?? "";
         var classes = store.Filter(store.Of("general/studentclasses"), "general/studentclasses", new Dictionary<string, string> { ["levelId"] = level }, out _);
         string? Named(string key, string id, JsonObject of, string name) => Store.Text(Field(store.Of(key).FirstOrDefault(r => Store.Text(Field(r, id)) == Store.Text(Field(of, id))) ?? [], name));
-        return new([.. store.Of(Invoices).Where(i => classes.Any(c => Store.Text(Field(c, "classId")) == Store.Text(Field(i, "classId"))))
-            .GroupBy(i => (Store.Text(Field(i, "classId")), Store.Text(Field(i, "groupId")), Store.Text(Field(i, "shiftId")))).Select((g, n) =>
+        (string?, string?, string?) Of(JsonObject i) => (Store.Text(Field(i, "classId")), Store.Text(Field(i, "groupId")), Store.Text(Field(i, "shiftId")));
+        return new([.. store.Of(Invoices).Where(i => (Field(i, "invoiceDetails") as JsonArray ?? []).OfType<JsonObject>().Any(d => Num(Field(d, "monthId")) > 0)).Concat(store.Of(BilledMonthResets))
+            .Where(i => classes.Any(c => Store.Text(Field(c, "classId")) == Store.Text(Field(i, "classId")))).GroupBy(Of).Select((g, n) =>
             {
-                var month = g.SelectMany(i => (Field(i, "invoiceDetails") as JsonArray ?? []).OfType<JsonObject>()).Select(d => Num(Field(d, "monthId"))).DefaultIfEmpty(0).Max();
+                var month = BilledMonths(i => Of(i) == g.Key).Select(m => decimal.TryParse(m, out var id) ? id : 0).DefaultIfEmpty(0).Max();
                 var months = store.Of("general/months").Where(m => Num(Field(m, "monthID")) == month).ToList();
                 return (JsonNode)new JsonObject
                 {

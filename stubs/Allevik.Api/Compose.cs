@@ -32,6 +32,7 @@ public partial class Api
                 "classesbilledmonths" => ClassesBilledMonths(q),
                 "bulkbillsettings" => BulkBillSettings(q),
                 "keepbulkbillsettings" => KeepBulkBillSettings(body as JsonObject ?? []),
+                "resetbilledmonth" => ResetBilledMonth(route, body as JsonObject ?? []),
                 "keepfiscalyear" => KeepFiscalYear(route, body as JsonObject ?? []),
                 "dues" => DuesList(q),
                 "daybook" => DayBook(q, false),

@@ -148,7 +148,8 @@ public partial class Api
 
     /// <summary>
     /// A bulk invoice: an invoice for each student of the class (of its year, group and shift), holding the request's
-    /// details of the fee heads applicable to the student, each named by its head and month; the invoices carry the
+    /// details of the fee heads applicable to the student by her bill settings (an annual head billed to her in the year is
+    /// not), each named by its head and month, with her discount of the head where she has one; the invoices carry the
     /// request's number, time and status, by which the requests are listed.
     /// </summary>
     private JsonNode BulkInvoice(JsonObject request)
@@ -159,11 +160,13 @@ public partial class Api
         foreach (var student in students)
         {
             var id = Store.Text(Field(student, "studentId"));
-            var refused = store.Of(BillSetups).Where(s => Store.Text(Field(s, "studentId")) == id && Store.Text(Field(s, "applicable")) == "false").Select(s => Store.Text(Field(s, "incomeTypeId"))).ToHashSet();
+            var settings = BillSettings(new(values, StringComparer.OrdinalIgnoreCase) { ["studentId"] = id ?? "" }).OfType<JsonObject>().ToList();
+            JsonObject? Setting(JsonObject d) => settings.LastOrDefault(r => Store.Text(Field(r, "incomeTypeId")) == Store.Text(Field(d, "id")));
             var invoice = (JsonObject)request.DeepClone();
-            var details = (Field(request, "invoiceDetails") as JsonArray ?? []).OfType<JsonObject>().Where(d => !refused.Contains(Store.Text(Field(d, "id")))).Select(d =>
+            var details = (Field(request, "invoiceDetails") as JsonArray ?? []).OfType<JsonObject>().Where(d => Store.Text(Field(Setting(d) ?? [], "applicable")) != "false").Select(d =>
             {
                 var detail = (JsonObject)d.DeepClone();
+                if (Num(Field(Setting(d) ?? [], "discount")) > 0) detail[Store.Key(detail, "discount") ?? "discount"] = Num(Field(Setting(d)!, "discount"));
                 var head = store.Of(FeeHeads).FirstOrDefault(h => Store.Text(Field(h, "incomeTypeId")) == Store.Text(Field(d, "id"))) ?? [];
                 (detail["title"], detail["accountHead"], detail["incomeTypeId"]) = (Store.Text(Field(head, "name")), Store.Text(Field(head, "name")), Field(d, "id")?.DeepClone());
                 detail["monthName"] = Store.Text(Field(store.Of("general/months").FirstOrDefault(m => Store.Text(Field(m, "monthID")) == Store.Text(Field(d, "monthId"))) ?? [], "monthName"));
@@ -256,15 +259,19 @@ public partial class Api
         return new JsonObject { ["accountHeads"] = new JsonArray([.. heads]), ["students"] = new JsonArray([.. students]) };
     }
 
-    /// <summary>The students' settings of a bulk account selection, kept as a setting per student and head.</summary>
+    /// <summary>
+    /// The students' settings of a bulk account selection, kept as a setting per student and head: whether the head is applicable,
+    /// the rest of a kept setting of that head (its discount, remarks) kept with it.
+    /// </summary>
     private JsonNode KeepBulkBillSettings(JsonObject batch)
     {
         var settings = (Field(batch, "studentBulkAccountSetups") as JsonArray ?? []).OfType<JsonObject>().SelectMany(s => (Field(s, "feeSettings") as JsonArray ?? []).OfType<JsonObject>()
             .Select(f => new JsonObject { ["id"] = 0, ["studentId"] = Field(s, "studentId")?.DeepClone(), ["incomeTypeId"] = Field(f, "incomeTypeId")?.DeepClone(), ["applicable"] = Field(f, "applicable")?.DeepClone() })).ToList();
         foreach (var setting in settings)
         {
-            store.Of(BillSetups).RemoveAll(k => Store.Text(Field(k, "studentId")) == Store.Text(setting["studentId"]) && Store.Text(Field(k, "incomeTypeId")) == Store.Text(setting["incomeTypeId"]));
-            store.Put(BillSetups, setting);
+            var held = store.Of(BillSetups).LastOrDefault(k => Store.Text(Field(k, "studentId")) == Store.Text(setting["studentId"]) && Store.Text(Field(k, "incomeTypeId")) == Store.Text(setting["incomeTypeId"]));
+            if (held is null) store.Put(BillSetups, setting);
+            else held[Store.Key(held, "applicable") ?? "applicable"] = setting["applicable"]?.DeepClone();
         }
         return Result(settings.Count > 0, settings.Count > 0 ? "Saved successfully" : "Nothing to save");
     }

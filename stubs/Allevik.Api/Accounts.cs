@@ -128,8 +128,8 @@ public partial class Api
 
     /// <summary>
     /// A day's cash of a user (all users for 0): the cash before the day (OpeningCashClosing), the day's voucher lines
-    /// on cash ledgers (Voucher) and fees received (InvoiceAndReceipt), for all users each user's cash still to be
-    /// closed (CashClosing, until a closing of the day is kept), and the total (Total).
+    /// on cash ledgers (Voucher; InvoiceAndReceipt, those of the vouchers fee payments post: fees received in cash), for all
+    /// users each user's cash still to be closed (CashClosing, until a closing of the day is kept), and the total (Total).
     /// </summary>
     private JsonArray CashOfDay(Dictionary<string, string> q)
     {
@@ -143,10 +143,10 @@ public partial class Api
         var opening = Balance(lines.Where(l => string.CompareOrdinal(l.Date, day) < 0));
         var rows = new List<JsonObject> { Row(5, "Opening Cash", null, Math.Max(opening, 0), Math.Max(-opening, 0), null) };
         foreach (var (_, voucher, line) in lines.Where(l => l.Date == day))
-            rows.Add(Row(1, $"V-{Store.Text(Field(voucher, "vno")) ?? Store.Text(Field(voucher, "masterId"))}", Store.Text(Field(line, "subLedger")) ?? Store.Text(Field(voucher, "narration")),
-                Num(Field(line, "drAmount")), Num(Field(line, "crAmount")), Store.Text(Field(voucher, "cUserId"))));
-        foreach (var payment in store.Of(Payments).Where(p => Store.Text(Field(p, "dateTime"))?.StartsWith(day) == true || Store.Text(Field(p, "saveDate")) == day))
-            rows.Add(Row(2, $"P-{Store.Text(payment[store.IdName(payment, Payments)])}", StudentName(Store.Text(Field(payment, "studentId"))), Paid(payment), 0, Store.Text(Field(payment, "userId"))));
+            rows.Add(Field(voucher, "paymentId") is { } payment
+                ? Row(2, $"P-{Store.Text(payment)}", StudentName(Store.Text(Field(voucher, "studentId"))), Num(Field(line, "drAmount")), Num(Field(line, "crAmount")), Store.Text(Field(voucher, "cUserId")))
+                : Row(1, $"V-{Store.Text(Field(voucher, "vno")) ?? Store.Text(Field(voucher, "masterId"))}", Store.Text(Field(line, "subLedger")) ?? Store.Text(Field(voucher, "narration")),
+                    Num(Field(line, "drAmount")), Num(Field(line, "crAmount")), Store.Text(Field(voucher, "cUserId"))));
         rows = [.. rows.Where(r => Store.IsBlank(user) || r["cashClosingReferenceType"]!.GetValue<int>() == 5 || Store.Text(r["userId"]) == user)];
         var closed = store.Of("accounting/vouchers/usertransactions").Any(c => Store.Text(Field(c, "saveDate")) == day);
         if (Store.IsBlank(user) && !closed)

@@ -16,6 +16,60 @@ public partial class Api
     private static decimal Paid(JsonObject payment) => Num(Field(payment, "tenderAmount")) is > 0 and var tender ? tender
         : (Field(payment, "paymentAccounts") as JsonArray ?? []).OfType<JsonObject>().Sum(a => Num(Field(a, "amount")));
 
+    /// <summary>
+    /// A fee payment kept as a save keeps it, with the receipt voucher the real server posts for it, kept as the voucher form's are (numbered
+    /// per type and fiscal year, the fiscal year of its day, made by the one who took it) and system generated, its id kept on the payment:
+    /// of what it settles, Dr the ledgers it was received into (each account's amount in turn), Cr the income ledgers of the fee heads
+    /// (their accounts in the tree) of the student's invoice lines it settles, in the order billed after what her earlier payments
+    /// settled, and of what it pays beyond them the first fee head's.
+    /// </summary>
+    private JsonNode? KeepFeePayment(Route route, JsonObject body, Dictionary<string, string> q)
+    {
+        var answer = (JsonObject)Save(route, body, q)!;
+        var payment = store.Of(Payments).First(p => Store.Text(p[store.IdName(p, Payments)]) == Store.Text(answer[store.IdName(answer, Payments)]));
+        var (student, paid) = (Store.Text(Field(payment, "studentId")), Paid(payment));
+        decimal Discount(JsonObject p) => (Field(p, "paymentAccounts") as JsonArray ?? []).OfType<JsonObject>().Sum(a => Num(Field(a, "discountAmount")));
+        var settled = store.Of(Payments).TakeWhile(p => p != payment).Where(p => Store.Text(Field(p, "studentId")) == student).Sum(p => Paid(p) + Discount(p));
+        JsonObject LedgerOf(string? id) => store.Of(SubLedgers).FirstOrDefault(s => Store.Text(Field(s, "id")) == id) ?? CashAndBank(true).FirstOrDefault() ?? [];
+        JsonObject HeadLedger(string? head) => store.Of(FeeHeads).FirstOrDefault(h => Store.Text(Field(h, "incomeTypeId")) == head) is { } fee
+            ? store.Of(SubLedgers).FirstOrDefault(s => Store.Text(Field(s, "accountId")) == Store.Text(Field(fee, "accountId"))) ?? new JsonObject { ["id"] = 0, ["subLedger"] = Store.Text(Field(fee, "accountName")) } : [];
+        var (debits, credits, left) = (new List<(JsonObject Ledger, decimal Amount)>(), new List<(JsonObject Ledger, decimal Amount)>(), paid);
+        foreach (var account in (Field(payment, "paymentAccounts") as JsonArray ?? []).OfType<JsonObject>().Where(a => left > 0))
+        {
+            debits.Add((LedgerOf(Store.Text(Field(account, "accountId"))), Math.Min(Num(Field(account, "amount")), left)));
+            left -= debits[^1].Amount;
+        }
+        if (left > 0) debits.Add((debits.FirstOrDefault().Ledger ?? LedgerOf(null), left));
+        left = paid;
+        foreach (var line in store.Of(Invoices).Where(i => Store.Text(Field(i, "studentId")) == student).SelectMany(i => (Field(i, "invoiceDetails") as JsonArray ?? []).OfType<JsonObject>()))
+        {
+            var net = Num(Field(line, "amount")) - Num(Field(line, "discount"));
+            var part = Math.Min(Math.Max(net - settled, 0), left);
+            (settled, left) = (Math.Max(settled - net, 0), left - part);
+            if (part > 0) credits.Add((HeadLedger(Store.Text(Field(line, "id"))), part));
+        }
+        if (left > 0) credits.Add((HeadLedger(Store.Text(Field(store.Of(FeeHeads).FirstOrDefault() ?? [], "incomeTypeId"))), left));
+        if (paid <= 0) return answer;
+        var day = Store.Text(Field(payment, "dateTime")) is { Length: > 0 } date ? date : Store.Text(Field(payment, "saveDate")) ?? "";
+        var narration = Store.Text(Field(payment, "remarks")) is { Length: > 0 } remarks ? remarks : $"Fee received from {StudentName(student)}";
+        JsonObject Line(JsonObject ledger, decimal drAmount, decimal crAmount) => new()
+        {
+            ["accountId"] = Field(ledger, "id")?.DeepClone() ?? 0, ["code"] = Store.Text(Field(ledger, "code")), ["subLedger"] = Store.Text(Field(ledger, "subLedger")),
+            ["particulars"] = narration, ["officeId"] = Field(payment, "officeId")?.DeepClone(), ["drAmount"] = drAmount, ["crAmount"] = crAmount,
+        };
+        var voucher = new JsonObject
+        {
+            // VoucherTypes: Receipt 4.
+            ["masterId"] = 0, ["vno"] = 0, ["vType"] = 4, ["officeId"] = Field(payment, "officeId")?.DeepClone(), ["saveDate"] = day, ["cUserId"] = Field(payment, "userId")?.DeepClone(),
+            ["fYearId"] = Field(store.Of("general/fiscalyears").FirstOrDefault(f => FiscalMonths(Store.Text(Field(f, "fYearId"))).Any(day.StartsWith)) ?? [], "fYearId")?.DeepClone(),
+            ["amount"] = paid, ["narration"] = narration, ["isSystemGenerated"] = true, ["paymentId"] = payment[store.IdName(payment, Payments)]?.DeepClone(), ["studentId"] = Field(payment, "studentId")?.DeepClone(),
+            ["ledgers"] = new JsonArray([.. debits.GroupBy(d => Store.Text(Field(d.Ledger, "subLedger"))).Select(g => Line(g.First().Ledger, g.Sum(d => d.Amount), 0)),
+                .. credits.GroupBy(c => Store.Text(Field(c.Ledger, "subLedger"))).Select(g => Line(g.First().Ledger, 0, g.Sum(c => c.Amount)))]),
+        };
+        payment[Store.Key(payment, "voucherId") ?? "voucherId"] = ((JsonObject)Save(routes.Match("POST", "accounting/api/1/Vouchers/submitvoucher", [])!, voucher, [])!)["Id"]?.DeepClone();
+        return answer;
+    }
+
     private JsonObject? StudentOf(string? studentId) => store.Of(Students).FirstOrDefault(s => Store.Text(Field(s, "studentId")) == studentId);
 
     private string? StudentName(string? studentId) => StudentOf(studentId) is { } s ? $"{Store.Text(Field(s, "firstName"))} {Store.Text(Field(s, "lastName"))}" : null;
@@ -320,10 +374,15 @@ public partial class Api
         })]);
     }
 
-    /// <summary>The fee collection of a date range: each payment as a real-time bill of the student, with its amount and discount.</summary>
+    /// <summary>
+    /// The fee collection of a date range: each payment as a real-time bill of the student, with its amount and discount, its fiscal
+    /// year (of its day, named by its first B.S. year) and the time its receipt was printed (as the payment was taken).
+    /// </summary>
     private JsonArray FeeCollection(Dictionary<string, string> q) =>
         new([.. DayBook(q, false).OfType<JsonObject>().Select(d => (JsonNode)new JsonObject
         {
+            ["fiscalYear"] = NepDate.NepaliDate.TryParse(Store.Text(d["saveDate"]), out var saved) ? saved.FiscalYearStartDate().Year : 0,
+            ["printedTime"] = Store.Text(Field(store.Of(Payments).FirstOrDefault(p => Store.Text(p[store.IdName(p, Payments)]) == Store.Text(d["masterId"])) ?? [], "printedTime")) ?? default(DateTime).ToString("s"),
             ["ref"] = "RealTime", ["isRealTime"] = true, ["isBillActive"] = true, ["officeId"] = d["officeId"]?.DeepClone() ?? 0,
             ["billDate"] = NepDate.NepaliDate.TryParse(Store.Text(d["saveDate"]), out var day) ? day.EnglishDate.ToString("s") : null,
             ["refNo"] = d["masterId"]?.DeepClone(), ["transactionId"] = d["masterId"]?.DeepClone(), ["customerName"] = d["heading"]?.DeepClone(),

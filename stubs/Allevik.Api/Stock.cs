@@ -97,11 +97,11 @@ public partial class Api
     }
 
     /// <summary>
-    /// A purchase, an issue or a return kept as a save keeps it, with the voucher the real server posts for it, kept as the voucher form's
+    /// A purchase, a sale, an issue or a return kept as a save keeps it, with the voucher the real server posts for it, kept as the voucher form's
     /// are (numbered per type and fiscal year, made by the one who saved it) and system generated; its id is answered as the VoucherId and
-    /// kept on a purchase or issue, whose edit updates it. A purchase (Purchase) Dr the items' stock ledger, Cr the supplier or, bought in
-    /// cash, cash; its return (DebitNote) the other way, of the quantities returned at their rates; a sales return (CreditNote) Dr stock,
-    /// Cr the customer or cash; an issue (Journal) Dr the department or student it went to, Cr stock.
+    /// kept on a purchase, sale or issue, whose edit updates it. A purchase (Purchase) Dr the items' stock ledger, Cr the supplier or, bought in
+    /// cash, cash; its return (DebitNote) the other way, of the quantities returned at their rates; a sale (Sales) Dr the customer or, sold in
+    /// cash, cash, Cr stock; its return (CreditNote) the other way; an issue (Journal) Dr the department or student it went to, Cr stock.
     /// </summary>
     private JsonNode? KeepWithVoucher(Route route, JsonObject body, Dictionary<string, string> q, string kind)
     {
@@ -135,8 +135,8 @@ public partial class Api
         var voucher = new JsonObject
         {
             ["masterId"] = Field(held ?? [], "masterId")?.DeepClone() ?? 0, ["vno"] = Field(held ?? [], "vno")?.DeepClone() ?? 0,
-            // VoucherTypes: Journal 2, Purchase 6, DebitNote 7, CreditNote 8.
-            ["vType"] = kind switch { "purchase" => 6, "purchasereturn" => 7, "salesreturn" => 8, _ => 2 }, ["fYearId"] = Field(master, "fYearId")?.DeepClone(),
+            // VoucherTypes: Journal 2, Sales 5, Purchase 6, DebitNote 7, CreditNote 8.
+            ["vType"] = kind switch { "sales" => 5, "purchase" => 6, "purchasereturn" => 7, "salesreturn" => 8, _ => 2 }, ["fYearId"] = Field(master, "fYearId")?.DeepClone(),
             ["officeId"] = office?.DeepClone(), ["saveDate"] = day, ["cUserId"] = Field(master, "createdBy")?.DeepClone(), ["amount"] = amount, ["narration"] = narration,
             ["isSystemGenerated"] = true, ["ledgers"] = new JsonArray(Line(dr, amount, 0), Line(cr, 0, amount)),
         };

@@ -10,11 +10,65 @@ namespace Allevik.Api;
 public partial class Api
 {
     private const string Invoices = "scomsbilling/invoice", Payments = "scomsbilling/paymentprocessing", FeeRates = "scomsbilling/rate/classrate",
-        FeeHeads = "scomsbilling/incometypes", BillSetups = "scomsbilling/setup", Deposits = "scomsbilling/studentdeposit";
+        FeeHeads = "scomsbilling/incometypes", BillSetups = "scomsbilling/setup", Deposits = "scomsbilling/studentdeposit", BilledMonthResets = "scomsbilling/individualinvoice";
 
     /// <summary>What a payment settles: the tender (what was handed over less the change), else its accounts' amounts.</summary>
     private static decimal Paid(JsonObject payment) => Num(Field(payment, "tenderAmount")) is > 0 and var tender ? tender
         : (Field(payment, "paymentAccounts") as JsonArray ?? []).OfType<JsonObject>().Sum(a => Num(Field(a, "amount")));
+
+    /// <summary>
+    /// A fee payment kept as a save keeps it, with the receipt voucher the real server posts for it, kept as the voucher form's are (numbered
+    /// per type and fiscal year, the fiscal year of its day, made by the one who took it) and system generated, its id kept on the payment:
+    /// of what it settles, Dr the ledgers it was received into (each account's amount in turn), Cr the income ledgers of the fee heads
+    /// (their accounts in the tree) of the student's invoice lines it settles, in the order billed after what her earlier payments
+    /// settled, and of what it pays beyond them the first fee head's.
+    /// </summary>
+    private JsonNode? KeepFeePayment(Route route, JsonObject body, Dictionary<string, string> q)
+    {
+        var answer = (JsonObject)Save(route, body, q)!;
+        var payment = store.Of(Payments).First(p => Store.Text(p[store.IdName(p, Payments)]) == Store.Text(answer[store.IdName(answer, Payments)]));
+        var (student, paid) = (Store.Text(Field(payment, "studentId")), Paid(payment));
+        decimal Discount(JsonObject p) => (Field(p, "paymentAccounts") as JsonArray ?? []).OfType<JsonObject>().Sum(a => Num(Field(a, "discountAmount")));
+        var settled = store.Of(Payments).TakeWhile(p => p != payment).Where(p => Store.Text(Field(p, "studentId")) == student).Sum(p => Paid(p) + Discount(p));
+        JsonObject LedgerOf(string? id) => store.Of(SubLedgers).FirstOrDefault(s => Store.Text(Field(s, "id")) == id) ?? CashAndBank(true).FirstOrDefault() ?? [];
+        JsonObject HeadLedger(string? head) => store.Of(FeeHeads).FirstOrDefault(h => Store.Text(Field(h, "incomeTypeId")) == head) is { } fee
+            ? store.Of(SubLedgers).FirstOrDefault(s => Store.Text(Field(s, "accountId")) == Store.Text(Field(fee, "accountId"))) ?? new JsonObject { ["id"] = 0, ["subLedger"] = Store.Text(Field(fee, "accountName")) } : [];
+        var (debits, credits, left) = (new List<(JsonObject Ledger, decimal Amount)>(), new List<(JsonObject Ledger, decimal Amount)>(), paid);
+        foreach (var account in (Field(payment, "paymentAccounts") as JsonArray ?? []).OfType<JsonObject>().Where(a => left > 0))
+        {
+            debits.Add((LedgerOf(Store.Text(Field(account, "accountId"))), Math.Min(Num(Field(account, "amount")), left)));
+            left -= debits[^1].Amount;
+        }
+        if (left > 0) debits.Add((debits.FirstOrDefault().Ledger ?? LedgerOf(null), left));
+        left = paid;
+        foreach (var line in store.Of(Invoices).Where(i => Store.Text(Field(i, "studentId")) == student).SelectMany(i => (Field(i, "invoiceDetails") as JsonArray ?? []).OfType<JsonObject>()))
+        {
+            var net = Num(Field(line, "amount")) - Num(Field(line, "discount"));
+            var part = Math.Min(Math.Max(net - settled, 0), left);
+            (settled, left) = (Math.Max(settled - net, 0), left - part);
+            if (part > 0) credits.Add((HeadLedger(Store.Text(Field(line, "id"))), part));
+        }
+        if (left > 0) credits.Add((HeadLedger(Store.Text(Field(store.Of(FeeHeads).FirstOrDefault() ?? [], "incomeTypeId"))), left));
+        if (paid <= 0) return answer;
+        var day = Store.Text(Field(payment, "dateTime")) is { Length: > 0 } date ? date : Store.Text(Field(payment, "saveDate")) ?? "";
+        var narration = Store.Text(Field(payment, "remarks")) is { Length: > 0 } remarks ? remarks : $"Fee received from {StudentName(student)}";
+        JsonObject Line(JsonObject ledger, decimal drAmount, decimal crAmount) => new()
+        {
+            ["accountId"] = Field(ledger, "id")?.DeepClone() ?? 0, ["code"] = Store.Text(Field(ledger, "code")), ["subLedger"] = Store.Text(Field(ledger, "subLedger")),
+            ["particulars"] = narration, ["officeId"] = Field(payment, "officeId")?.DeepClone(), ["drAmount"] = drAmount, ["crAmount"] = crAmount,
+        };
+        var voucher = new JsonObject
+        {
+            // VoucherTypes: Receipt 4.
+            ["masterId"] = 0, ["vno"] = 0, ["vType"] = 4, ["officeId"] = Field(payment, "officeId")?.DeepClone(), ["saveDate"] = day, ["cUserId"] = Field(payment, "userId")?.DeepClone(),
+            ["fYearId"] = Field(store.Of("general/fiscalyears").FirstOrDefault(f => FiscalMonths(Store.Text(Field(f, "fYearId"))).Any(day.StartsWith)) ?? [], "fYearId")?.DeepClone(),
+            ["amount"] = paid, ["narration"] = narration, ["isSystemGenerated"] = true, ["paymentId"] = payment[store.IdName(payment, Payments)]?.DeepClone(), ["studentId"] = Field(payment, "studentId")?.DeepClone(),
+            ["ledgers"] = new JsonArray([.. debits.GroupBy(d => Store.Text(Field(d.Ledger, "subLedger"))).Select(g => Line(g.First().Ledger, g.Sum(d => d.Amount), 0)),
+                .. credits.GroupBy(c => Store.Text(Field(c.Ledger, "subLedger"))).Select(g => Line(g.First().Ledger, 0, g.Sum(c => c.Amount)))]),
+        };
+        payment[Store.Key(payment, "voucherId") ?? "voucherId"] = ((JsonObject)Save(routes.Match("POST", "accounting/api/1/Vouchers/submitvoucher", [])!, voucher, [])!)["Id"]?.DeepClone();
+        return answer;
+    }
 
     private JsonObject? StudentOf(string? studentId) => store.Of(Students).FirstOrDefault(s => Store.Text(Field(s, "studentId")) == studentId);
 
@@ -99,21 +153,43 @@ public partial class Api
     }
 
     /// <summary>
-    /// The months billed to the students named: those of their invoices' details and, where a last billed month
+    /// The months billed to the students named: those of their invoices' details (where their class's billed month was reset,
+    /// the latest reset's month and those before it, and of their invoices those kept after it) and, where a last billed month
     /// was set for them (maxMonth), those up to it.
     /// </summary>
     private HashSet<string?> BilledMonths(Func<JsonObject, bool> whose)
     {
-        var last = store.Of(BillSetups).Where(whose).Select(k => Num(Field(k, "maxMonth"))).DefaultIfEmpty(0).Max();
-        return [.. store.Of(Invoices).Where(whose).SelectMany(i => (Field(i, "invoiceDetails") as JsonArray ?? []).OfType<JsonObject>()).Select(d => Store.Text(Field(d, "monthId"))),
+        var reset = store.Of(BilledMonthResets).LastOrDefault(whose) ?? [];
+        var last = Math.Max(store.Of(BillSetups).Where(whose).Select(k => Num(Field(k, "maxMonth"))).DefaultIfEmpty(0).Max(), Num(Field(reset, "monthId")));
+        return [.. store.Of(Invoices).Where(i => whose(i) && Num(i[store.IdName(i, Invoices)]) > Num(Field(reset, "lastInvoiceId")))
+                .SelectMany(i => (Field(i, "invoiceDetails") as JsonArray ?? []).OfType<JsonObject>()).Select(d => Store.Text(Field(d, "monthId"))),
             .. Enumerable.Range(1, (int)last).Select(m => $"{m}")];
+    }
+
+    /// <summary>Whether a kept row is the student's: one of hers, or one of no student (a class's billed month reset) of her class, group and shift.</summary>
+    private Func<JsonObject, bool> OfStudent(string? studentId)
+    {
+        var student = StudentOf(studentId) ?? [];
+        return r => Field(r, "studentId") is { } id ? Store.Text(id) == studentId
+            : new[] { "classId", "groupId", "shiftId" }.All(f => Store.Text(Field(r, f)) == Store.Text(Field(student, f)));
+    }
+
+    /// <summary>
+    /// A class's billed month reset (of its group and shift) kept as a new reset, marked with the last invoice kept before it: the
+    /// class's last billed month is the month it names, and of the class's invoices only those kept after it bill months again.
+    /// </summary>
+    private JsonNode? ResetBilledMonth(Route route, JsonObject reset)
+    {
+        reset[store.IdName(reset, BilledMonthResets)] = 0;
+        reset["lastInvoiceId"] = store.Of(Invoices).Select(i => Num(i[store.IdName(i, Invoices)])).DefaultIfEmpty(0).Max();
+        return Save(route, reset, []);
     }
 
     /// <summary>The months of the level not yet billed (to the student, or to the class's students), in their order, each with the year's name.</summary>
     private JsonArray UpcomingMonths(Dictionary<string, string> q)
     {
         var student = q.GetValueOrDefault("studentId");
-        var billed = !Store.IsBlank(student) ? BilledMonths(i => Store.Text(Field(i, "studentId")) == student)
+        var billed = !Store.IsBlank(student) ? BilledMonths(OfStudent(student))
             : BilledMonths(i => Store.Text(Field(i, "classId")) == q.GetValueOrDefault("classId"));
         var year = Store.Text(Field(store.Of("general/years").FirstOrDefault(y => Store.Text(Field(y, "ayearId")) == q.GetValueOrDefault("yearId")) ?? store.Of("general/years").LastOrDefault() ?? [], "sYear"));
         var months = store.Filter(store.Of("general/months"), "general/months", new Dictionary<string, string> { ["levelId"] = q.GetValueOrDefault("levelId") ?? "" }, out _)
@@ -126,7 +202,8 @@ public partial class Api
 
     /// <summary>
     /// A bulk invoice: an invoice for each student of the class (of its year, group and shift), holding the request's
-    /// details of the fee heads applicable to the student, each named by its head and month; the invoices carry the
+    /// details of the fee heads applicable to the student by her bill settings (an annual head billed to her in the year is
+    /// not), each named by its head and month, with her discount of the head where she has one; the invoices carry the
     /// request's number, time and status, by which the requests are listed.
     /// </summary>
     private JsonNode BulkInvoice(JsonObject request)
@@ -137,11 +214,13 @@ public partial class Api
         foreach (var student in students)
         {
             var id = Store.Text(Field(student, "studentId"));
-            var refused = store.Of(BillSetups).Where(s => Store.Text(Field(s, "studentId")) == id && Store.Text(Field(s, "applicable")) == "false").Select(s => Store.Text(Field(s, "incomeTypeId"))).ToHashSet();
+            var settings = BillSettings(new(values, StringComparer.OrdinalIgnoreCase) { ["studentId"] = id ?? "" }).OfType<JsonObject>().ToList();
+            JsonObject? Setting(JsonObject d) => settings.LastOrDefault(r => Store.Text(Field(r, "incomeTypeId")) == Store.Text(Field(d, "id")));
             var invoice = (JsonObject)request.DeepClone();
-            var details = (Field(request, "invoiceDetails") as JsonArray ?? []).OfType<JsonObject>().Where(d => !refused.Contains(Store.Text(Field(d, "id")))).Select(d =>
+            var details = (Field(request, "invoiceDetails") as JsonArray ?? []).OfType<JsonObject>().Where(d => Store.Text(Field(Setting(d) ?? [], "applicable")) != "false").Select(d =>
             {
                 var detail = (JsonObject)d.DeepClone();
+                if (Num(Field(Setting(d) ?? [], "discount")) > 0) detail[Store.Key(detail, "discount") ?? "discount"] = Num(Field(Setting(d)!, "discount"));
                 var head = store.Of(FeeHeads).FirstOrDefault(h => Store.Text(Field(h, "incomeTypeId")) == Store.Text(Field(d, "id"))) ?? [];
                 (detail["title"], detail["accountHead"], detail["incomeTypeId"]) = (Store.Text(Field(head, "name")), Store.Text(Field(head, "name")), Field(d, "id")?.DeepClone());
                 detail["monthName"] = Store.Text(Field(store.Of("general/months").FirstOrDefault(m => Store.Text(Field(m, "monthID")) == Store.Text(Field(d, "monthId"))) ?? [], "monthName"));
@@ -177,32 +256,37 @@ public partial class Api
                 ["shift"] = Store.Text(Field(store.Of("general/shifts").FirstOrDefault(r => Store.Text(Field(r, "shiftId")) == Store.Text(Field(g.First(), "shiftId"))) ?? [], "shiftName")),
             })]);
 
-    /// <summary>Each student of the class (and section) with her status (C current, D dropped) and the last month billed to her this year.</summary>
+    /// <summary>Each student of the class (and section) with her name, roll number, status (C current, D dropped) and the last month billed to her this year.</summary>
     private JsonArray LastBilledMonths(Dictionary<string, string> q) =>
         new([.. StudentsOf(q, "yearId", "classId", "sectionId").Select(s =>
         {
             var id = Store.Text(Field(s, "studentId"));
-            var billed = BilledMonths(i => Store.Text(Field(i, "studentId")) == id);
+            var billed = BilledMonths(OfStudent(id));
             var last = store.Of("general/months").Where(m => billed.Contains(Store.Text(Field(m, "monthID"))))
                 .OrderBy(m => Num(Field(m, "monthID"))).LastOrDefault();
             return (JsonNode)new JsonObject
             {
                 ["studentId"] = Field(s, "studentId")?.DeepClone(), ["classId"] = Field(s, "classId")?.DeepClone(), ["sectionID"] = Field(s, "sectionId")?.DeepClone(),
                 ["levelId"] = Field(s, "levelId")?.DeepClone(), ["heading"] = StudentName(id), ["status"] = Store.Text(Field(StudentRow(s), "isActive")),
+                ["studentName"] = StudentName(id), ["rollNo"] = Store.Text(Field(s, "rollNo")),
                 ["monthID"] = Field(last ?? [], "monthID")?.DeepClone() ?? 0, ["monthName"] = Store.Text(Field(last ?? [], "monthName")),
             };
         })]);
 
-    /// <summary>Each class of the level with each group and shift of its invoices, and the last month billed to them (their invoices' latest).</summary>
+    /// <summary>
+    /// Each class of the level with each group and shift of its invoices of months or its billed month resets, and the last month
+    /// billed to them (of the months they billed).
+    /// </summary>
     private JsonArray ClassesBilledMonths(Dictionary<string, string> q)
     {
         var level = q.GetValueOrDefault("levelId") ?? "";
         var classes = store.Filter(store.Of("general/studentclasses"), "general/studentclasses", new Dictionary<string, string> { ["levelId"] = level }, out _);
         string? Named(string key, string id, JsonObject of, string name) => Store.Text(Field(store.Of(key).FirstOrDefault(r => Store.Text(Field(r, id)) == Store.Text(Field(of, id))) ?? [], name));
-        return new([.. store.Of(Invoices).Where(i => classes.Any(c => Store.Text(Field(c, "classId")) == Store.Text(Field(i, "classId"))))
-            .GroupBy(i => (Store.Text(Field(i, "classId")), Store.Text(Field(i, "groupId")), Store.Text(Field(i, "shiftId")))).Select((g, n) =>
+        (string?, string?, string?) Of(JsonObject i) => (Store.Text(Field(i, "classId")), Store.Text(Field(i, "groupId")), Store.Text(Field(i, "shiftId")));
+        return new([.. store.Of(Invoices).Where(i => (Field(i, "invoiceDetails") as JsonArray ?? []).OfType<JsonObject>().Any(d => Num(Field(d, "monthId")) > 0)).Concat(store.Of(BilledMonthResets))
+            .Where(i => classes.Any(c => Store.Text(Field(c, "classId")) == Store.Text(Field(i, "classId")))).GroupBy(Of).Select((g, n) =>
             {
-                var month = g.SelectMany(i => (Field(i, "invoiceDetails") as JsonArray ?? []).OfType<JsonObject>()).Select(d => Num(Field(d, "monthId"))).DefaultIfEmpty(0).Max();
+                var month = BilledMonths(i => Of(i) == g.Key).Select(m => decimal.TryParse(m, out var id) ? id : 0).DefaultIfEmpty(0).Max();
                 var months = store.Of("general/months").Where(m => Num(Field(m, "monthID")) == month).ToList();
                 return (JsonNode)new JsonObject
                 {
@@ -229,15 +313,19 @@ public partial class Api
         return new JsonObject { ["accountHeads"] = new JsonArray([.. heads]), ["students"] = new JsonArray([.. students]) };
     }
 
-    /// <summary>The students' settings of a bulk account selection, kept as a setting per student and head.</summary>
+    /// <summary>
+    /// The students' settings of a bulk account selection, kept as a setting per student and head: whether the head is applicable,
+    /// the rest of a kept setting of that head (its discount, remarks) kept with it.
+    /// </summary>
     private JsonNode KeepBulkBillSettings(JsonObject batch)
     {
         var settings = (Field(batch, "studentBulkAccountSetups") as JsonArray ?? []).OfType<JsonObject>().SelectMany(s => (Field(s, "feeSettings") as JsonArray ?? []).OfType<JsonObject>()
             .Select(f => new JsonObject { ["id"] = 0, ["studentId"] = Field(s, "studentId")?.DeepClone(), ["incomeTypeId"] = Field(f, "incomeTypeId")?.DeepClone(), ["applicable"] = Field(f, "applicable")?.DeepClone() })).ToList();
         foreach (var setting in settings)
         {
-            store.Of(BillSetups).RemoveAll(k => Store.Text(Field(k, "studentId")) == Store.Text(setting["studentId"]) && Store.Text(Field(k, "incomeTypeId")) == Store.Text(setting["incomeTypeId"]));
-            store.Put(BillSetups, setting);
+            var held = store.Of(BillSetups).LastOrDefault(k => Store.Text(Field(k, "studentId")) == Store.Text(setting["studentId"]) && Store.Text(Field(k, "incomeTypeId")) == Store.Text(setting["incomeTypeId"]));
+            if (held is null) store.Put(BillSetups, setting);
+            else held[Store.Key(held, "applicable") ?? "applicable"] = setting["applicable"]?.DeepClone();
         }
         return Result(settings.Count > 0, settings.Count > 0 ? "Saved successfully" : "Nothing to save");
     }
@@ -255,7 +343,8 @@ public partial class Api
 
     /// <summary>
     /// The day book of a date range: each payment kept in it (CashReceipt: what it settled, its discount, the account
-    /// received into) or, for the intimations, each invoice (OtherIntimation: its amount and discount), with who entered it.
+    /// received into) or, for the intimations, each invoice (OtherIntimation: its amount and discount), with who entered it,
+    /// its remarks and its student (name, class, section, roll number, status and her balance after it in her ledger).
     /// </summary>
     private JsonArray DayBook(Dictionary<string, string> q, bool intimations)
     {
@@ -268,6 +357,9 @@ public partial class Api
             var discount = intimations ? Sum(r, "invoiceDetails", "discount") : Sum(r, "paymentAccounts", "discountAmount");
             var account = (Field(r, "paymentAccounts") as JsonArray ?? []).OfType<JsonObject>().Select(a => Store.Text(Field(a, "accountId"))).FirstOrDefault();
             var id = r[store.IdName(r, key)]?.DeepClone();
+            var student = StudentOf(Store.Text(Field(r, "studentId"))) is { } held ? StudentRow(held) : [];
+            var entry = (Ledger(new Route("GET", [], $"{Invoices},{Payments}", "ledger", "O", []), new() { ["studentId"] = Store.Text(Field(r, "studentId")) ?? "" })?["transactions"] as JsonArray ?? [])
+                .OfType<JsonObject>().LastOrDefault(t => Store.Text(t["refNo"]) == $"{(intimations ? "B" : "P")}-{Store.Text(id)}");
             return (JsonNode)new JsonObject
             {
                 ["saveDate"] = Store.Text(Field(r, "saveDate")), ["ref"] = intimations ? "OtherIntimation" : "CashReceipt", ["refNo"] = $"{(intimations ? "B" : "P")}-{Store.Text(id)}",
@@ -276,14 +368,21 @@ public partial class Api
                 ["drAmount"] = intimations ? amount : 0, ["crAmount"] = intimations ? 0 : amount, ["discount"] = discount, ["total"] = amount - discount,
                 ["userId"] = Field(r, "userId")?.DeepClone() ?? 0, ["userName"] = StaffName(Store.Text(Field(r, "userId"))),
                 ["ledger"] = intimations ? "Fees" : Store.Text(Field(store.Of(SubLedgers).FirstOrDefault(s => Store.Text(Field(s, "id")) == account) ?? [], "subLedger")) ?? "Cash",
+                ["studentName"] = StudentName(Store.Text(Field(r, "studentId"))), ["className"] = student["className"]?.DeepClone(), ["sectionName"] = student["sectionName"]?.DeepClone(),
+                ["rollNo"] = Store.Text(student["rollNo"]), ["status"] = Store.Text(Field(student, "isActive")), ["balance"] = Num(entry?["balance"]), ["remarks"] = Store.Text(Field(r, "remarks")),
             };
         })]);
     }
 
-    /// <summary>The fee collection of a date range: each payment as a real-time bill of the student, with its amount and discount.</summary>
+    /// <summary>
+    /// The fee collection of a date range: each payment as a real-time bill of the student, with its amount and discount, its fiscal
+    /// year (of its day, named by its first B.S. year) and the time its receipt was printed (as the payment was taken).
+    /// </summary>
     private JsonArray FeeCollection(Dictionary<string, string> q) =>
         new([.. DayBook(q, false).OfType<JsonObject>().Select(d => (JsonNode)new JsonObject
         {
+            ["fiscalYear"] = NepDate.NepaliDate.TryParse(Store.Text(d["saveDate"]), out var saved) ? saved.FiscalYearStartDate().Year : 0,
+            ["printedTime"] = Store.Text(Field(store.Of(Payments).FirstOrDefault(p => Store.Text(p[store.IdName(p, Payments)]) == Store.Text(d["masterId"])) ?? [], "printedTime")) ?? default(DateTime).ToString("s"),
             ["ref"] = "RealTime", ["isRealTime"] = true, ["isBillActive"] = true, ["officeId"] = d["officeId"]?.DeepClone() ?? 0,
             ["billDate"] = NepDate.NepaliDate.TryParse(Store.Text(d["saveDate"]), out var day) ? day.EnglishDate.ToString("s") : null,
             ["refNo"] = d["masterId"]?.DeepClone(), ["transactionId"] = d["masterId"]?.DeepClone(), ["customerName"] = d["heading"]?.DeepClone(),
@@ -309,7 +408,10 @@ public partial class Api
             };
         }).OfType<JsonNode>()]);
 
-    /// <summary>The invoice lines of the fiscal year billed for a month still to come (after today's month), one row each.</summary>
+    /// <summary>
+    /// The invoice lines of the fiscal year billed for a month still to come (after today's month), one row each, named by
+    /// their month and fee head (by their ids where the line came without their names, as the profile's bills do).
+    /// </summary>
     private JsonArray AdvanceInvoices(Dictionary<string, string> q)
     {
         var months = FiscalMonths(q.GetValueOrDefault("fiscalYearId"));
@@ -319,7 +421,9 @@ public partial class Api
             {
                 ["saveDate"] = Store.Text(Field(i, "saveDate")), ["studentName"] = StudentName(Store.Text(Field(i, "studentId"))),
                 ["className"] = Store.Text(Field(StudentOf(Store.Text(Field(i, "studentId"))) ?? [], "className")),
-                ["monthName"] = Store.Text(Field(d, "monthName")), ["accountName"] = Store.Text(Field(d, "title")) ?? Store.Text(Field(d, "accountHead")),
+                ["monthName"] = Store.Text(Field(d, "monthName")) ?? Store.Text(Field(store.Of("general/months").FirstOrDefault(m => Store.Text(Field(m, "monthID")) == Store.Text(Field(d, "monthId"))) ?? [], "monthName")),
+                ["accountName"] = Store.Text(Field(d, "title")) ?? Store.Text(Field(d, "accountHead"))
+                    ?? Store.Text(Field(store.Of(FeeHeads).FirstOrDefault(h => Store.Text(Field(h, "incomeTypeId")) == Store.Text(Field(d, "id"))) ?? [], "name")),
                 ["drAmount"] = Num(Field(d, "amount")), ["crAmount"] = 0, ["discount"] = Num(Field(d, "discount")), ["fine"] = 0,
             }))]);
     }

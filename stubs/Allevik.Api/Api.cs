@@ -437,7 +437,7 @@ public partial class Api(RouteTable routes, Store store)
     /// detail does not replace a field the student has, the details' status (Active) is none of the student's own
     /// (the lists read a student's status as her attendance), the year is the academic year of the details), with the
     /// names of its class and section and the academic history of that class; its parent kept with the student's
-    /// id, a parent sent without id found by its mobile number or else added to the parents, and the student linked
+    /// id, a parent sent without id found by its mobile number or else added to the parents (of the student's office and year), and the student linked
     /// to it; answers the id.
     /// </summary>
     private JsonNode? Register(Route route, JsonObject body)
@@ -474,7 +474,9 @@ public partial class Api(RouteTable routes, Store store)
             if (Field(body, "studentParent") is JsonObject parent)
             {
                 var parentId = Store.Text(Field(parent, "parentId"));
-                // The form sends no parent id: the parent holding the father's mobile number, else a new one.
+                // The form sends no parent id: the parent holding the father's mobile number, else a new one of the student's office and year.
+                foreach (var name in new[] { "officeId", "yearId" })
+                    if (Store.IsBlank(Store.Text(Field(parent, name)))) parent[Store.Key(parent, name) ?? name] = Field(student, name)?.DeepClone();
                 var mobile = Store.Text(Field(parent, "mobileNo"));
                 if (Store.IsBlank(parentId)) parentId = Store.Text((store.Of("scomsinfo/parents").FirstOrDefault(p => !Store.IsBlank(mobile) && Store.Text(Field(p, "mobileNo")) == mobile)
                     ?? store.Put("scomsinfo/parents", (JsonObject)parent.DeepClone()))["parentId"]);

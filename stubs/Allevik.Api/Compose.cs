@@ -78,6 +78,7 @@ public partial class Api
                 "filelist" => FileList(q),
                 "gpsoverview" => GpsOverview(),
                 "parentswithstudents" => ParentsWithStudents(q),
+                "parents" => ParentRows(route, q),
                 "feerates" => ClassFeeRates(q),
                 "busstoprates" => BusStopRates(q),
                 "timetable" => Timetable(route, q),

@@ -1,0 +1,31 @@
+using System.Text.Json.Nodes;
+
+namespace Allevik.Api;
+
+/// <summary>
+/// Students and their parents as the real server lists them: the parents with their address.
+/// </summary>
+public partial class Api
+{
+    /// <summary>
+    /// A parent's address as the app writes one (tole, municipality-ward, district, province), the names of its area
+    /// ids where it holds none.
+    /// </summary>
+    private string ParentAddress(JsonObject parent)
+    {
+        string? Named(string name, string id, string key, string idOfRow, string nameOfRow) => Store.Text(Field(parent, name)) is { Length: > 0 } held ? held
+            : Store.Text(Field(store.Of(key).FirstOrDefault(r => !Store.IsBlank(Store.Text(Field(parent, id))) && Store.Text(Field(r, idOfRow)) == Store.Text(Field(parent, id))) ?? [], nameOfRow));
+        var (vdc, ward) = (Named("vdcName", "vdcId", "general/address/municipality", "vdcId", "vdcName"), Store.Text(Field(parent, "wardNo")));
+        return string.Join(", ", new[] { Store.Text(Field(parent, "tole")), vdc is null || Store.IsBlank(ward) ? vdc : $"{vdc}-{ward}",
+            Named("districtName", "districtId", "general/address/district", "districtId", "districtName"),
+            Named("zoneName", "zoneId", "general/address/state", "stateId", "stateName") }.Where(p => !string.IsNullOrWhiteSpace(p)));
+    }
+
+    /// <summary>The parents the query names, each with its address.</summary>
+    private JsonNode? ParentRows(Route route, Dictionary<string, string> q) =>
+        List(route, q, [.. Matches(route with { Op = "list" }, q).Select(p =>
+        {
+            if (Store.IsBlank(Store.Text(Field(p, "address")))) p["address"] = ParentAddress(p);
+            return p;
+        })]);
+}

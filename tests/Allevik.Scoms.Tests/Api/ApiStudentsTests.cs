@@ -1,0 +1,35 @@
+using System.Net.Http.Json;
+using CYRODEX.Client.Services.Examination;
+using CYRODEX.Client.Services.General;
+using CYRODEX.Client.Services.Students;
+using CYRODEX.Shared.Enum;
+using CYRODEX.Shared.Scoms;
+using Microsoft.AspNetCore.Mvc.Testing;
+using NepDate;
+
+namespace Allevik.Scoms.Tests;
+
+/// <summary>The stand-in's answers of the students' and parents' screens, composed from what the app saved, through the app's clients.</summary>
+public class ApiStudentsTests : IDisposable
+{
+    private readonly WebApplicationFactory<Program> factory = new();
+    private HttpClient Http => factory.CreateClient();
+    private static readonly string Today = NepaliDate.Now.ToString();
+
+    public void Dispose() => factory.Dispose();
+
+    [Fact]
+    public async Task AParentRegisteredWithAStudentIsListedInItsOfficeAndYearWithTheAddressOfItsAreas()
+    {
+        await new StudentInfoesClient(Http).InsertAsync(new DtoForStudentRegistration
+        {
+            StudentInfoes = new() { FirstName = "Ram", LastName = "Thapa", OfficeId = 1 },
+            StudentDetails = new() { ClassId = 1, SectionId = 1, ShiftId = 1, AYearId = 1 },
+            StudentParent = new() { PFirstName = "Hari", PLastName = "Thapa", MobileNo = "9841200001", ZoneID = 3, DistrictID = 27, VdcID = 1, WardNo = 5 },
+        });
+
+        var parents = await new ParentClient(Http).ParentDashboardAsync("C", 1, 1);
+        Assert.Equal([("Pawan Parent", "Kathmandu Metropolitan City-10, Kathmandu, Bagmati Province"), ("Hari Thapa", "Kathmandu Metropolitan City-5, Kathmandu, Bagmati Province")],
+            parents.Select(p => (p.FatherName, p.Address)));
+    }
+}

@@ -12,6 +12,7 @@ public class DtoForParentProfile
     public short WardNo { get; set; }
     public string Tole { get; set; }
     public string MobileNo { get; set; }
+    public string MMobileNo { get; set; }
     public string Email { get; set; }
     public string MFirstName { get; set; }
     public string MLastName { get; set; }

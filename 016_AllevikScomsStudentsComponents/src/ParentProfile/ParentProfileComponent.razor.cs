@@ -384,7 +384,7 @@ public class ParentProfileComponent : ComponentBase
             builder.OpenElement(179, "p");
             builder.AddAttribute(180, "class", "mb-2");
             builder.AddMarkupContent(181, "<strong>Mother's Mobile No.: </strong>");
-            builder.AddContent(182, string.IsNullOrWhiteSpace(ParentProfile?.MobileNo) ? "N/A" : ParentProfile?.MobileNo);
+            builder.AddContent(182, string.IsNullOrWhiteSpace(ParentProfile?.MMobileNo) ? "N/A" : ParentProfile?.MMobileNo);
             builder.CloseElement();
 
             builder.OpenElement(184, "p");

@@ -74,11 +74,12 @@ public class StudentProfileComponentTests : SignedInScreenTest
     }
 
     [Fact]
-    public async Task TheParentProfileListsTheParentsStudents()
+    public async Task TheParentProfileListsTheParentsStudentsAndTheMothersNumber()
     {
         await SignInAsync("admin", "Admin@123");
         var parent = Render<ParentProfileComponent>(p => p.Add(x => x.Id, "1").Add(x => x.ApplicationUrl, "students").Add(x => x.MenuUrl, "parentProfile"));
         parent.WaitForAssertion(() => Assert.Contains("Pawan", parent.Markup));
+        Assert.Contains(parent.FindAll("p"), p => p.TextContent == "Mother's Mobile No.: 9800000005");
         Assert.Contains(Sent, s => s.StartsWith("GET /scomsinfo/api/1/Parents/parentwithstudentsprofilebyid"));
         Assert.Empty(Toasts.Errors);
     }

@@ -79,6 +79,7 @@ public partial class Api
                 "gpsoverview" => GpsOverview(),
                 "parentswithstudents" => ParentsWithStudents(q),
                 "parents" => ParentRows(route, q),
+                "certificates" => Certificates(route, q),
                 "feerates" => ClassFeeRates(q),
                 "busstoprates" => BusStopRates(q),
                 "timetable" => Timetable(route, q),

@@ -3,7 +3,8 @@ using System.Text.Json.Nodes;
 namespace Allevik.Api;
 
 /// <summary>
-/// Students and their parents as the real server lists them: the parents with their address.
+/// Students and their parents as the real server lists them: the parents with their address and the certificates with
+/// the student each is for.
 /// </summary>
 public partial class Api
 {
@@ -28,4 +29,20 @@ public partial class Api
             if (Store.IsBlank(Store.Text(Field(p, "address")))) p["address"] = ParentAddress(p);
             return p;
         })]);
+
+    /// <summary>The certificates the filter matches, each with the student it is for: her name, her father's and mother's names and their address.</summary>
+    private JsonNode? Certificates(Route route, Dictionary<string, string> q)
+    {
+        var rows = Matches(route with { Op = "list" }, q);
+        foreach (var row in rows)
+            if (StudentOf(Store.Text(Field(row, "studentId"))) is { } student)
+            {
+                var of = StudentRow(student);
+                var parent = store.Of("scomsinfo/parents").FirstOrDefault(p => Store.Text(Field(p, "parentId")) == Store.Text(Field(student, "parentId"))) ?? Field(student, "parent") as JsonObject ?? [];
+                (row["studentName"], row["fatherName"]) = (of["studentName"]?.DeepClone(), of["fatherName"]?.DeepClone());
+                row["motherName"] = $"{Store.Text(of["motherFirstName"])} {Store.Text(of["motherLastName"])}".Trim();
+                if (ParentAddress(parent) is { Length: > 0 } address) row[Store.Key(row, "address") ?? "address"] = address;
+            }
+        return List(route, q, rows);
+    }
 }

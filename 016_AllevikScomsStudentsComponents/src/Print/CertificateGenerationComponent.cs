@@ -100,8 +100,7 @@ namespace Allevik.Scoms.Students.Components.Print
                 var templates = await TemplateDesignClient.GetTemplateDesignListAsync(ScomsConfig.OfficeId).ConfigureAwait(false);
                 Templates = templates.Where(x => x.TemplateType == 2).ToList();
                 // Defaults the type filter to the first template of type 2, or to 0 when there is
-                // none. Line 104 sets it again from the full template list, and that later value
-                // is the one the first fetch uses.
+                // none. It is set again from the same templates once the filter is built.
                 CertificateFilter.Type = Templates?.FirstOrDefault()?.MasterId ?? 0;
                 // The default range is the current Nepali fiscal year, worked out from UTC now.
                 // The date picker gets these strings back as its initial FromDate and ToDate.
@@ -109,7 +108,7 @@ namespace Allevik.Scoms.Students.Components.Print
                 CertificateFilter.ToDate = DateTime.UtcNow.ToNepaliDate().FiscalYearEndDate().ToString();
                 CertificateFilter.OfficeId = ScomsConfig.OfficeId;
                 CertificateFilter.YearId = ScomsConfig.UserYear;
-                CertificateFilter.Type = templates?.FirstOrDefault()?.MasterId ?? 0;
+                CertificateFilter.Type = Templates?.FirstOrDefault()?.MasterId ?? 0;
                 // This runs after the filter is fully built, so the first request carries office,
                 // year, type and date range together.
                 await RefreshCertificatesAsync().ConfigureAwait(false);

@@ -142,6 +142,21 @@ public class StudentReportsJobTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task ACertificateGeneratedIsListedOnOpeningWithItsStudentsParentsNamesAndAddress()
+    {
+        // Sita's Character Certificate (template 13), saved with the address the form made of a parent without area names.
+        await new CYRODEX.Client.Services.Students.CertificateClient(Api.CreateClient()).GenerateCertificateAsync(
+            new DtoForCertificateDash { Type = 13, StudentId = 1, OfficeId = 1, IssuedDate = NepDate.NepaliDate.Now.ToString(), Address = "-10" });
+
+        var cut = await OpenAsync("certificates");
+
+        cut.WaitForAssertion(() => Assert.Contains(cut.FindAll("tbody tr"), r => r.TextContent.Contains("Sita Parent") && r.TextContent.Contains("Pawan Parent")));
+        var certificate = Assert.Single(cut.FindComponent<Allevik.Scoms.Students.Components.Print.CertificateGenerationComponent>().Instance.FilteredGeneratedCertificates);
+        Assert.Equal(("Maya Parent", "Kathmandu Metropolitan City-10, Kathmandu, Bagmati Province"), (certificate.MotherName, certificate.Address));
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
     public async Task RegistrationAndSymbolNumbersUpdateTheStudent()
     {
         var cut = await OpenAsync("registrationsymbolNumbers");

@@ -224,7 +224,9 @@ public partial class Api(RouteTable routes, Store store)
             foreach (var key in route.Words.Where(w => w.Contains('/') && !w.Contains('=')))
                 foreach (var (name, value) in store.Filter(store.Of(key), key, filters, out _).FirstOrDefault() ?? [])
                     if (value is JsonValue && Field(values, name) is null) values[name] = value.DeepClone();
-            var kept = store.Filter(store.Of(route.Key), route.Key, filters, out _);
+            // A row kept without a section (the scanner's) is of its student's section.
+            var kept = store.Filter(store.Of(route.Key).Select(r => Store.Key(r, "sectionId") is { } section && Store.IsBlank(Store.Text(r[section])) && StudentOf(Store.Text(Field(r, "studentId"))) is { } of
+                ? new JsonObject(r.Select(p => KeyValuePair.Create(p.Key, (p.Key == section ? Field(of, "sectionId") : p.Value)?.DeepClone()))) : r), route.Key, filters, out _);
             // Of a date range (Nepali dates, which rows keep as bsDate): the rows of its days, counted for each student.
             var range = filters.TryGetValue("fromDate", out var from) & filters.TryGetValue("toDate", out var to);
             if (range) kept = kept.Where(r => Within(Store.Text(Field(r, "bsDate")), from, to)).ToList();
@@ -269,12 +271,12 @@ public partial class Api(RouteTable routes, Store store)
         }
     }
 
-    /// <summary>A row with the fields of the last kept row of its student that agrees with it on the ids named.</summary>
+    /// <summary>A row with the fields of the last kept row of its student that agrees with it on the ids named (a null one keeps the row's).</summary>
     private JsonObject Merge(JsonObject row, List<JsonObject> kept, string key, params string[] ids)
     {
         var id = Store.Text(Field(row, "studentId"));
         var same = ids.ToDictionary(n => n, n => Store.Text(Field(row, n)) ?? "");
-        foreach (var (name, value) in store.Filter(kept, key, same, out _).LastOrDefault(r => Store.Text(Field(r, "studentId")) == id) ?? [])
+        foreach (var (name, value) in store.Filter(kept, key, same, out _).LastOrDefault(r => Store.Text(Field(r, "studentId")) == id)?.Where(p => p.Value is not null) ?? [])
         {
             row.Remove(Store.Key(row, name) ?? name);
             row[name] = value?.DeepClone();

@@ -32,4 +32,14 @@ public class ApiStudentsTests : IDisposable
         Assert.Equal([("Pawan Parent", "Kathmandu Metropolitan City-10, Kathmandu, Bagmati Province"), ("Hari Thapa", "Kathmandu Metropolitan City-5, Kathmandu, Bagmati Province")],
             parents.Select(p => (p.FatherName, p.Address)));
     }
+
+    [Fact]
+    public async Task AStudentScannedInCountsInTheExamAttendanceOfHerSection()
+    {
+        // The scanner keeps her class and no section.
+        await new AttendanceClient(Http).StudentsInAttendance([new DtoForAttendance { StudentID = 1, BsDate = Today, InTime = "08:00:00", ClassId = 1, OfficeId = 1, YearId = 1 }]);
+
+        var sita = Assert.Single((await new SchoolAttendanceClient(Http).GetSchoolAttendanceAsync(Today[..8] + "01", Today, 1, 1, 1, 1))!);
+        Assert.Equal((1, 1), (sita.SchoolDays, sita.PresentDays));
+    }
 }

@@ -42,4 +42,14 @@ public class ApiStudentsTests : IDisposable
         var sita = Assert.Single((await new SchoolAttendanceClient(Http).GetSchoolAttendanceAsync(Today[..8] + "01", Today, 1, 1, 1, 1))!);
         Assert.Equal((1, 1), (sita.SchoolDays, sita.PresentDays));
     }
+
+    [Fact]
+    public async Task ARoutesStopsCarryTheirStopsName()
+    {
+        await Http.PostAsJsonAsync("general/api/1/BusStop/submitbusstop", new DtoForBusStop { BusStopName = "Chabahil" });
+        await new BusRouteStopClient(Http).SubmitBusRouteStopAsync([new DtoForBusRouteStop { RouteId = 3, BusStopId = 1 }]);
+
+        var stop = Assert.Single((await new BusRouteStopClient(Http).BusStopsByRouteAsync(3))!);
+        Assert.Equal(("Chabahil", "Chabahil"), (stop.BusRouteStop, stop.BusStopName));
+    }
 }

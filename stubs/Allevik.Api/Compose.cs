@@ -80,6 +80,7 @@ public partial class Api
                 "parentswithstudents" => ParentsWithStudents(q),
                 "parents" => ParentRows(route, q),
                 "certificates" => Certificates(route, q),
+                "documents" => StudentDocuments(q),
                 "feerates" => ClassFeeRates(q),
                 "busstoprates" => BusStopRates(q),
                 "timetable" => Timetable(route, q),

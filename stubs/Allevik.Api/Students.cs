@@ -3,8 +3,8 @@ using System.Text.Json.Nodes;
 namespace Allevik.Api;
 
 /// <summary>
-/// Students and their parents as the real server lists them: the parents with their address and the certificates with
-/// the student each is for.
+/// Students and their parents as the real server lists them: the parents with their address, the certificates with
+/// the student each is for, and a student's documents from the files uploaded for her.
 /// </summary>
 public partial class Api
 {
@@ -45,4 +45,19 @@ public partial class Api
             }
         return List(route, q, rows);
     }
+
+    /// <summary>
+    /// A student's documents: the files uploaded for her as her documents (Student, StudentDocuments) and the certificates
+    /// generated for her (Student_Document), each with its number, day, description, address and uploader's name.
+    /// </summary>
+    private JsonArray StudentDocuments(Dictionary<string, string> q) =>
+        new([.. store.Of("general/storage").Where(f => !Store.IsBlank(q.GetValueOrDefault("studentId")) && Store.Text(Field(f, "value")) == q["studentId"]
+                && (Store.Text(Field(f, "requestFor")), Store.Text(Field(f, "subRequestType"))) is ("1", "8") or ("26", _))
+            .Select(f => (JsonNode)new JsonObject
+            {
+                ["sno"] = f[store.IdName(f, "general/storage")]?.DeepClone(), ["studentId"] = (int)Num(Field(f, "value")), ["saveDate"] = Store.Text(Field(f, "saveDate")),
+                ["description"] = Store.Text(Field(f, "description")), ["docUrl"] = Store.Text(Field(f, "fileUrl")), ["updatedBy"] = StaffName(Store.Text(Field(f, "updatedBy"))),
+                ["updatedDateTime"] = Field(f, "lastUpdatedDateTime")?.DeepClone(), ["showStudentProfile"] = Field(f, "showStudentProfile")?.DeepClone(),
+                ["isGeneratedDoc"] = Store.Text(Field(f, "requestFor")) == "26",
+            })]);
 }

@@ -52,4 +52,20 @@ public class ApiStudentsTests : IDisposable
         var stop = Assert.Single((await new BusRouteStopClient(Http).BusStopsByRouteAsync(3))!);
         Assert.Equal(("Chabahil", "Chabahil"), (stop.BusRouteStop, stop.BusStopName));
     }
+
+    [Fact]
+    public async Task AStudentsDocumentsAreTheFilesUploadedForHerAndHerAcademicDetailsNameTheirYear()
+    {
+        // Her Documents tab's upload: the file beside its request.
+        var form = new MultipartFormDataContent { { new ByteArrayContent([1, 2, 3]), "\"files\"", "birth.pdf" },
+            { new StringContent(System.Text.Json.JsonSerializer.Serialize(new DtoForFileUpload { RequestFor = FileRequestFor.Student, SubRequestType = FileSubRequestType.StudentDocuments,
+                Value = "1", Description = "Birth certificate", UpdatedBy = 1, ShowStudentProfile = true })), "uploadRequest" } };
+        await new StorageClient(Http).UploadFileAsync(form);
+
+        var document = Assert.Single(await new StudentInfoesClient(Http).GetDocumentsAsync(1));
+        Assert.Equal((1, "Birth certificate", Today, "Tara Teacher", true), (document.StudentId, document.Description, document.SaveDate, document.UpdatedBy, document.ShowStudentProfile));
+        Assert.EndsWith("/birth.pdf", document.DocUrl);
+        Assert.Empty(await new StudentInfoesClient(Http).GetDocumentsAsync(2));
+        Assert.Equal("2083", Assert.Single(await new StudentInfoesClient(Http).GetAcademicDetailsAsync(1)).Year);
+    }
 }

@@ -1,0 +1,63 @@
+using System.Text.Json.Nodes;
+
+namespace Allevik.Api;
+
+/// <summary>
+/// Students and their parents as the real server lists them: the parents with their address, the certificates with
+/// the student each is for, and a student's documents from the files uploaded for her.
+/// </summary>
+public partial class Api
+{
+    /// <summary>
+    /// A parent's address as the app writes one (tole, municipality-ward, district, province), the names of its area
+    /// ids where it holds none.
+    /// </summary>
+    private string ParentAddress(JsonObject parent)
+    {
+        string? Named(string name, string id, string key, string idOfRow, string nameOfRow) => Store.Text(Field(parent, name)) is { Length: > 0 } held ? held
+            : Store.Text(Field(store.Of(key).FirstOrDefault(r => !Store.IsBlank(Store.Text(Field(parent, id))) && Store.Text(Field(r, idOfRow)) == Store.Text(Field(parent, id))) ?? [], nameOfRow));
+        var (vdc, ward) = (Named("vdcName", "vdcId", "general/address/municipality", "vdcId", "vdcName"), Store.Text(Field(parent, "wardNo")));
+        return string.Join(", ", new[] { Store.Text(Field(parent, "tole")), vdc is null || Store.IsBlank(ward) ? vdc : $"{vdc}-{ward}",
+            Named("districtName", "districtId", "general/address/district", "districtId", "districtName"),
+            Named("zoneName", "zoneId", "general/address/state", "stateId", "stateName") }.Where(p => !string.IsNullOrWhiteSpace(p)));
+    }
+
+    /// <summary>The parents the query names, each with its address.</summary>
+    private JsonNode? ParentRows(Route route, Dictionary<string, string> q) =>
+        List(route, q, [.. Matches(route with { Op = "list" }, q).Select(p =>
+        {
+            if (Store.IsBlank(Store.Text(Field(p, "address")))) p["address"] = ParentAddress(p);
+            return p;
+        })]);
+
+    /// <summary>The certificates the filter matches, each with the student it is for: her name, her father's and mother's names and their address.</summary>
+    private JsonNode? Certificates(Route route, Dictionary<string, string> q)
+    {
+        var rows = Matches(route with { Op = "list" }, q);
+        foreach (var row in rows)
+            if (StudentOf(Store.Text(Field(row, "studentId"))) is { } student)
+            {
+                var of = StudentRow(student);
+                var parent = store.Of("scomsinfo/parents").FirstOrDefault(p => Store.Text(Field(p, "parentId")) == Store.Text(Field(student, "parentId"))) ?? Field(student, "parent") as JsonObject ?? [];
+                (row["studentName"], row["fatherName"]) = (of["studentName"]?.DeepClone(), of["fatherName"]?.DeepClone());
+                row["motherName"] = $"{Store.Text(of["motherFirstName"])} {Store.Text(of["motherLastName"])}".Trim();
+                if (ParentAddress(parent) is { Length: > 0 } address) row[Store.Key(row, "address") ?? "address"] = address;
+            }
+        return List(route, q, rows);
+    }
+
+    /// <summary>
+    /// A student's documents: the files uploaded for her as her documents (Student, StudentDocuments) and the certificates
+    /// generated for her (Student_Document), each with its number, day, description, address and uploader's name.
+    /// </summary>
+    private JsonArray StudentDocuments(Dictionary<string, string> q) =>
+        new([.. store.Of("general/storage").Where(f => !Store.IsBlank(q.GetValueOrDefault("studentId")) && Store.Text(Field(f, "value")) == q["studentId"]
+                && (Store.Text(Field(f, "requestFor")), Store.Text(Field(f, "subRequestType"))) is ("1", "8") or ("26", _))
+            .Select(f => (JsonNode)new JsonObject
+            {
+                ["sno"] = f[store.IdName(f, "general/storage")]?.DeepClone(), ["studentId"] = (int)Num(Field(f, "value")), ["saveDate"] = Store.Text(Field(f, "saveDate")),
+                ["description"] = Store.Text(Field(f, "description")), ["docUrl"] = Store.Text(Field(f, "fileUrl")), ["updatedBy"] = StaffName(Store.Text(Field(f, "updatedBy"))),
+                ["updatedDateTime"] = Field(f, "lastUpdatedDateTime")?.DeepClone(), ["showStudentProfile"] = Field(f, "showStudentProfile")?.DeepClone(),
+                ["isGeneratedDoc"] = Store.Text(Field(f, "requestFor")) == "26",
+            })]);
+}

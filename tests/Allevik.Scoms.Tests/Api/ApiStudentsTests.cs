@@ -1,0 +1,71 @@
+using System.Net.Http.Json;
+using CYRODEX.Client.Services.Examination;
+using CYRODEX.Client.Services.General;
+using CYRODEX.Client.Services.Students;
+using CYRODEX.Shared.Enum;
+using CYRODEX.Shared.Scoms;
+using Microsoft.AspNetCore.Mvc.Testing;
+using NepDate;
+
+namespace Allevik.Scoms.Tests;
+
+/// <summary>The stand-in's answers of the students' and parents' screens, composed from what the app saved, through the app's clients.</summary>
+public class ApiStudentsTests : IDisposable
+{
+    private readonly WebApplicationFactory<Program> factory = new();
+    private HttpClient Http => factory.CreateClient();
+    private static readonly string Today = NepaliDate.Now.ToString();
+
+    public void Dispose() => factory.Dispose();
+
+    [Fact]
+    public async Task AParentRegisteredWithAStudentIsListedInItsOfficeAndYearWithTheAddressOfItsAreas()
+    {
+        await new StudentInfoesClient(Http).InsertAsync(new DtoForStudentRegistration
+        {
+            StudentInfoes = new() { FirstName = "Ram", LastName = "Thapa", OfficeId = 1 },
+            StudentDetails = new() { ClassId = 1, SectionId = 1, ShiftId = 1, AYearId = 1 },
+            StudentParent = new() { PFirstName = "Hari", PLastName = "Thapa", MobileNo = "9841200001", ZoneID = 3, DistrictID = 27, VdcID = 1, WardNo = 5 },
+        });
+
+        var parents = await new ParentClient(Http).ParentDashboardAsync("C", 1, 1);
+        Assert.Equal([("Pawan Parent", "Kathmandu Metropolitan City-10, Kathmandu, Bagmati Province"), ("Hari Thapa", "Kathmandu Metropolitan City-5, Kathmandu, Bagmati Province")],
+            parents.Select(p => (p.FatherName, p.Address)));
+    }
+
+    [Fact]
+    public async Task AStudentScannedInCountsInTheExamAttendanceOfHerSection()
+    {
+        // The scanner keeps her class and no section.
+        await new AttendanceClient(Http).StudentsInAttendance([new DtoForAttendance { StudentID = 1, BsDate = Today, InTime = "08:00:00", ClassId = 1, OfficeId = 1, YearId = 1 }]);
+
+        var sita = Assert.Single((await new SchoolAttendanceClient(Http).GetSchoolAttendanceAsync(Today[..8] + "01", Today, 1, 1, 1, 1))!);
+        Assert.Equal((1, 1), (sita.SchoolDays, sita.PresentDays));
+    }
+
+    [Fact]
+    public async Task ARoutesStopsCarryTheirStopsName()
+    {
+        await Http.PostAsJsonAsync("general/api/1/BusStop/submitbusstop", new DtoForBusStop { BusStopName = "Chabahil" });
+        await new BusRouteStopClient(Http).SubmitBusRouteStopAsync([new DtoForBusRouteStop { RouteId = 3, BusStopId = 1 }]);
+
+        var stop = Assert.Single((await new BusRouteStopClient(Http).BusStopsByRouteAsync(3))!);
+        Assert.Equal(("Chabahil", "Chabahil"), (stop.BusRouteStop, stop.BusStopName));
+    }
+
+    [Fact]
+    public async Task AStudentsDocumentsAreTheFilesUploadedForHerAndHerAcademicDetailsNameTheirYear()
+    {
+        // Her Documents tab's upload: the file beside its request.
+        var form = new MultipartFormDataContent { { new ByteArrayContent([1, 2, 3]), "\"files\"", "birth.pdf" },
+            { new StringContent(System.Text.Json.JsonSerializer.Serialize(new DtoForFileUpload { RequestFor = FileRequestFor.Student, SubRequestType = FileSubRequestType.StudentDocuments,
+                Value = "1", Description = "Birth certificate", UpdatedBy = 1, ShowStudentProfile = true })), "uploadRequest" } };
+        await new StorageClient(Http).UploadFileAsync(form);
+
+        var document = Assert.Single(await new StudentInfoesClient(Http).GetDocumentsAsync(1));
+        Assert.Equal((1, "Birth certificate", Today, "Tara Teacher", true), (document.StudentId, document.Description, document.SaveDate, document.UpdatedBy, document.ShowStudentProfile));
+        Assert.EndsWith("/birth.pdf", document.DocUrl);
+        Assert.Empty(await new StudentInfoesClient(Http).GetDocumentsAsync(2));
+        Assert.Equal("2083", Assert.Single(await new StudentInfoesClient(Http).GetAcademicDetailsAsync(1)).Year);
+    }
+}

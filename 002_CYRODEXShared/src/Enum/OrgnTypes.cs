@@ -18,7 +18,8 @@ namespace CYRODEX.Shared.Enum
         Corporate = 11,
         Hotel = 12,
         Pan = 13,
-        School = 14,
+        // A school is an academic organisation: one type under two names.
+        School = Academic,
         ClassBased = 15,
         customer = 16
     }

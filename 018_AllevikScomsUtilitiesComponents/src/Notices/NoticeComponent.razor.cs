@@ -1029,7 +1029,7 @@ public class NoticeComponent : ComponentBase
                 builder.AddComponentParameter(330, "EnableFilter", true);
                 builder.AddComponentParameter(331, "FloatingLabel", true);
                 builder.AddComponentParameter(332, "Label", "Class");
-                builder.AddComponentParameter(333, "SelectedValue", Notification.ClassId);
+                builder.AddComponentParameter(333, "SelectedValue", (short)Notification.ClassId);
                 builder.AddComponentParameter(334, "SelectedValueChanged", EventCallback.Factory.Create<short>(this, OnClassChangedAsync));
                 builder.AddComponentParameter(335, "DataSource", FilteredClasses);
                 builder.AddComponentParameter(336, "GetItemValue", (Func<DtoForStudentClasses, short>)(item => item.ClassId));
@@ -1052,7 +1052,7 @@ public class NoticeComponent : ComponentBase
                 builder.AddComponentParameter(350, "GetItemValue", (Func<DtoForStudentSection, short>)(item => item.SectionID));
                 builder.AddComponentParameter(351, "GetItemText", (Func<DtoForStudentSection, string>)(item => item.SectionName));
                 builder.AddComponentParameter(352, "Placeholder", "Section");
-                builder.AddComponentParameter(353, "SelectedValue", Notification.SectionId);
+                builder.AddComponentParameter(353, "SelectedValue", (short)Notification.SectionId);
                 builder.AddComponentParameter(354, "SelectedValueChanged", EventCallback.Factory.Create<short>(this, OnSectionChangedAsync));
                 builder.CloseComponent();
                 builder.CloseElement();

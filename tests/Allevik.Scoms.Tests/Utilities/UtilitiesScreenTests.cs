@@ -135,6 +135,39 @@ public class UtilitiesScreenTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task TheSchoolsNoticesOfferStudentsParentsAndTeachersAndReachTheParentsOfAClassAndTheTeachers()
+    {
+        await SignInAsAdminAsync();
+        foreach (var (title, audience) in new[] { ("Sports day", Audience.Parent), ("Staff meeting", Audience.Teacher) })
+            await Api.CreateClient().PostAsJsonAsync("general/api/1/notifications/submitnotice",
+                new DtoForNotice { Title = title, Notice = "<p>Friday</p>", Audience = audience, ImageUrls = [], OfficeId = 1, YearId = 1 });
+        AnswerLater = true;
+
+        var screen = Open(typeof(NoticeComponent));
+        void ClickRow(string title, string icon) => screen.WaitForAssertion(() => screen.FindAll("tr").Single(r => r.TextContent.Contains(title)).QuerySelector(icon)!.ParentElement!.Click());
+        void Publish(int published)
+        {
+            screen.FindAll("button").Single(b => b.TextContent.Trim() == "Publish").Click();
+            screen.WaitForAssertion(() => Assert.Equal(published, Toasts.Successes.Count(t => t == "Notice published successfully")));
+        }
+        ClickRow("Sports day", "i.fa-edit");
+        screen.WaitForAssertion(() => Assert.Equal(["Student", "Parent", "Teacher"], screen.FindComponent<ScomsDropdownList<Audience, string>>().Instance.DataSource!.Take(3)));
+
+        // Publish offers the parents of the level's first class (One), Sita's, and the staff to teachers.
+        ClickRow("Sports day", "i.fa-upload");
+        screen.WaitForAssertion(() => Assert.Contains("Sita", screen.FindComponent<Allevik.Scoms.Shared.Components.Grid.ScomsGridView<DtoForParentWithStudent>>().Markup));
+        Publish(1);
+        ClickRow("Staff meeting", "i.fa-upload");
+        screen.WaitForAssertion(() => Assert.Contains("Tara", screen.FindComponent<Allevik.Scoms.Shared.Components.Grid.ScomsGridView<CYRODEX.Shared.HRM.DtoForEmployeeDashboard>>().Markup));
+        Publish(2);
+
+        var notifications = new CYRODEX.Client.Services.Notification.NotificationsClient(Api.CreateClient());
+        Assert.Equal([1], Assert.Single(await notifications.GetUserNotificationsAsync(1, 0), n => n.NotificationDetail == "Sports day").ParentIds);
+        Assert.Contains(1, Assert.Single(await notifications.GetUserNotificationsAsync(0, 1), n => n.NotificationDetail == "Staff meeting").StaffIds);
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
     public async Task AnSmsToAllIsSentToTheParentsAndTheStaffAndListedOnThePortal()
     {
         await SignInAsAdminAsync();

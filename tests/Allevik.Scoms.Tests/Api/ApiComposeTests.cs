@@ -435,10 +435,11 @@ public class ApiComposeTests : IDisposable
         var conversations = new ConversationService(Http);
         // The teacher (staff 1) writes to Sita's father about her.
         var opened = await conversations.SubmitConversationAsync(new DtoForConversation { SenderId = 1, SenderType = UserType.Staff, ReceiverId = 1, ReceiverType = UserType.Parent, ReferenceId = 1 });
-        Assert.True((await conversations.SubmitMessageAsync(new DtoForMessage { ConversationId = opened.Id, MsgSenderId = 1, MsgSenderType = UserType.Staff, Content = "Sita did well", SentAt = DateTime.UtcNow })).IsSuccess);
+        Assert.True((await conversations.SubmitMessageAsync(new DtoForMessage { ConversationId = opened.Id, MsgSenderId = 1, MsgSenderType = UserType.Staff, Content = "Sita did well", SentAt = DateTime.UtcNow, IsSending = true })).IsSuccess);
         var mine = Assert.Single(await conversations.GetConversationsAsync(1, UserType.Parent, ConversationStatus.Active));
         Assert.Equal(("Tara Teacher", "Sita Parent", "Sita did well", 1), (mine.Name, mine.ReferenceName, mine.LastContent, mine.ConversationMessages.TotalRows));
-        Assert.Equal("Tara Teacher", Assert.Single((await conversations.GetMessagesByConversationIdAsync(opened.Id, 1, UserType.Parent, 0, 20)).Messages).MsgSenderName);
+        // Posted as sending (as the app posts it), a message saved is sent.
+        Assert.Equal(("Tara Teacher", false), Assert.Single((await conversations.GetMessagesByConversationIdAsync(opened.Id, 1, UserType.Parent, 0, 20)).Messages) is var message ? (message.MsgSenderName, message.IsSending) : default);
         Assert.Empty(await conversations.GetConversationsAsync(2, UserType.Staff, ConversationStatus.Active));
 
         // Banner Setup's upload: the file beside its request.

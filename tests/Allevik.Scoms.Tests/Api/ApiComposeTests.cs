@@ -516,6 +516,8 @@ public class ApiComposeTests : IDisposable
         var result = Assert.Single(await evaluations.GetEvaluationDashAsync(1, 1, 2, 1, 1));
         Assert.Equal(("Sita Parent", 80m, 80m, 3.6m, "Pass", 1), (result.StudentName, result.TotalMarks, result.Percentage, result.AGpa, result.Result, result.RankClass));
         Assert.Equal(RequestStatus.Completed, Assert.Single(await marks.MarkProcessingRequestsAsync(1, 1, 2)).RequestStatus);
+        // Her results, as her profile lists them: the exam by its name and its GPA.
+        Assert.Equal(("Final Examination", 80d, 3.6d), Assert.Single(await evaluations.GetYearlyProgressAsync(1, 1)) is var year ? (year.ExamTypeName, year.Percentage, year.Gpa) : default);
         var sheet = JsonNode.Parse(System.Text.Json.JsonSerializer.Serialize(await evaluations.GetStudentEvaluationAsync(2, 1, 1, 1, 1, true, result.MasterId)))![0]!["ResultData"]!.GetValue<string>();
         var english = JsonNode.Parse(sheet)!["data"]![0]!["DetailData"]![0]!;
         Assert.Equal(("English", 60m, 20m, "A"), ((string?)english["SubjectName"], (decimal)english["Th_1"]!, (decimal)english["Pr_1"]!, (string?)english["TG"]));

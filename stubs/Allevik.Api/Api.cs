@@ -40,7 +40,7 @@ public partial class Api(RouteTable routes, Store store)
             "roster" => (200, Roster(route, Filters(values, body))),
             "get" when route.Words.Contains("404") && Matches(route, Filters(values, body)).Count == 0 => (404, Result(false, "Not found")),
             "get" => (200, Get(route, Filters(values, body))),
-            "ledger" => (200, Ledger(route, values)),
+            "ledger" => (200, Ledger(route, values, UserOfToken(ctx.Request.Headers.Authorization.ToString().Replace("Bearer ", "")))),
             "groups" => (200, Groups(route)),
             "counts" => (200, Counts(route)),
             "monthly" => (200, Monthly(route, values)),

@@ -8,6 +8,9 @@ namespace Allevik.Api;
 /// </summary>
 public partial class Api
 {
+    /// <summary>The reversals of students' invoices and receipts (the screen's reverse panel), which their ledger shows.</summary>
+    private const string Reversals = "scomsbilling/transactions/reverse";
+
     /// <summary>The answers composed from other stores, named by the route's first word.</summary>
     private JsonNode? Compose(Route route, Dictionary<string, string> q, JsonNode? body)
     {
@@ -112,13 +115,16 @@ public partial class Api
     /// <summary>
     /// A student's transactions (of their entry date, else the day they were saved): each invoice kept in the route's first store (Dr: its details' amounts,
     /// Discount: their discounts) and each payment the stores hold for the student (Cr: the amount paid,
-    /// Discount: its payment accounts' discounts), with the running balance Dr - Cr - Discount; each row's action reverses it.
+    /// Discount: its payment accounts' discounts), with the running balance Dr - Cr - Discount; an invoice or receipt reversed
+    /// (<see cref="Reversals"/>) is followed, on the day of its reversal, by its reverse (Ir, Rr) undoing it; a row not reversed
+    /// carries the action reversing it for a caller whose menus allow deleting on the transactions screen.
     /// </summary>
-    private JsonNode? Ledger(Route route, Dictionary<string, string> values)
+    private JsonNode? Ledger(Route route, Dictionary<string, string> values, string? caller = null)
     {
         lock (store.Gate)
         {
             var keys = route.Key.Split(',');
+            var mayReverse = Permits(caller, "StudentProfileTransactionComponent", 4);
             var student = values.GetValueOrDefault("studentId");
             decimal Sum(JsonObject row, string list, string field) => (Field(row, list) as JsonArray ?? []).OfType<JsonObject>()
                 .Sum(d => decimal.TryParse(Store.Text(Field(d, field)), out var n) ? n : 0);
@@ -136,15 +142,28 @@ public partial class Api
                         ["accountName"] = string.Join(", ", (Field(row, "invoiceDetails") as JsonArray ?? []).OfType<JsonObject>()
                             .Select(d => Store.Text(Field(d, "title")) ?? Store.Text(Field(d, "accountHead"))).Where(t => !string.IsNullOrEmpty(t))),
                         ["drAmount"] = dr, ["crAmount"] = cr, ["discount"] = discount, ["transactionAmount"] = dr + cr,
-                        // The row's Action button: reversing the invoice or receipt (the screen's own reverse panel and icon).
-                        ["function"] = "Reverse", ["functionName"] = "OpenReverseTransactionPanel", ["icon"] = "fa fa-rotate-left",
                     };
+                    void Add(string reference, int type, decimal dr, decimal cr, decimal discount)
+                    {
+                        var entry = Entry(reference, type, dr, cr, discount);
+                        // The screen's reverse panel names an invoice (B) a book invoice (9), a receipt a monthly invoice (19).
+                        var reversal = store.Of(Reversals).LastOrDefault(r => Store.Text(Field(r, "masterId")) == Store.Text(id)
+                            && Store.Text(Field(r, "intimationType")) == (reference == "B" ? "9" : "19"));
+                        // The row's Action button: reversing the invoice or receipt (the screen's own reverse panel and icon).
+                        if (reversal is null && mayReverse)
+                            (entry["function"], entry["functionName"], entry["icon"]) = ("Reverse", "OpenReverseTransactionPanel", "fa fa-rotate-left");
+                        entries.Add((date, entry));
+                        if (reversal is null) return;
+                        var undo = Entry(reference == "B" ? "Ir" : "Rr", reference == "B" ? 16 : 24, cr, dr, -discount);
+                        (undo["saveDate"], undo["remarks"]) = (Store.Text(Field(reversal, "saveDate")) ?? date, Store.Text(Field(reversal, "remarks")));
+                        entries.Add((Store.Text(undo["saveDate"])!, undo));
+                    }
                     if (key == keys[0])
-                        entries.Add((date, Entry("B", 15, Sum(row, "invoiceDetails", "amount"), 0, Sum(row, "invoiceDetails", "discount"))));
+                        Add("B", 15, Sum(row, "invoiceDetails", "amount"), 0, Sum(row, "invoiceDetails", "discount"));
                     var paid = Paid(row);
                     var rebate = Sum(row, "paymentAccounts", "discountAmount");
                     if (paid != 0 || rebate != 0)
-                        entries.Add((date, Entry("P", 23, 0, paid, rebate)));
+                        Add("P", 23, 0, paid, rebate);
                 }
             decimal balance = 0;
             var transactions = new JsonArray();
@@ -160,6 +179,14 @@ public partial class Api
             return new JsonObject { ["balance"] = balance, ["remarks"] = lastInvoice?["remarks"]?.DeepClone(), ["transactions"] = transactions };
         }
     }
+
+    /// <summary>Whether the menus the user of the name signs in to hold the operation (PermissionType) on a screen of the component.</summary>
+    private bool Permits(string? userName, string component, int operation) =>
+        User(userName) is { } user && Tree("P", new() { ["userId"] = Store.Text(user["userId"]) ?? "" }).AsArray().OfType<JsonObject>()
+            .SelectMany(app => (Field(app, "ApplicationMenus") as JsonArray ?? []).OfType<JsonObject>())
+            .SelectMany(menu => (Field(menu, "ApplicationSubMenus") as JsonArray ?? []).OfType<JsonObject>())
+            .Any(sub => (Field(sub, "components") as JsonArray ?? []).Any(c => Store.Text(Field(c as JsonObject ?? [], "componentName")) == component)
+                && (Field(sub, "OperationPermissions") as JsonArray ?? []).Any(p => Store.Text(p) == $"{operation}"));
 
     /// <summary>
     /// The route store's items counted by each field that names a row of another store of the same

@@ -151,9 +151,33 @@ public class ApiComposeTests : IDisposable
 
         Assert.Equal(EnumPaymentTransaction.Success, await billing.PaymentBillInsertAsync(Bill()));
         Assert.Equal((2500m, Today), (await transactions.TransactionsAsync(1, 1)) is var ledger ? (ledger.Balance, Assert.Single(ledger.Transactions).SaveDate) : default);
-        Assert.Equal(("Reverse", "OpenReverseTransactionPanel", "fa fa-rotate-left"), ledger.Transactions.Single() is var row ? (row.Function, row.FunctionName, row.Icon) : default);
         Assert.Equal("Jestha", (await billing.GetUpCommingBilledMonthsAsync(1, 1, 1, 1))![0].MonthName);
         Assert.Equal(2500m, Assert.Single(await transactions.IntimationsInfoAsync(Today, Today, 1)).DrAmount);
+    }
+
+    [Fact]
+    public async Task ALedgerRowOffersReverseToWhomTheMenusAllowAndAReversalShowsInTheLedgerAndBalance()
+    {
+        async Task<TransactionClient> As(string user, string password)
+        {
+            var login = await (await Http.PostAsJsonAsync("authorization/api/1/Account/login", new { userName = user, password })).Content.ReadFromJsonAsync<JsonObject>();
+            var http = Http;
+            http.DefaultRequestHeaders.Authorization = new("Bearer", (string?)login!["Token"]);
+            return new TransactionClient(http);
+        }
+        await Http.PostAsJsonAsync("scomsbilling/api/1/Invoice/miscinsertwithoutreceive?studentId=1&yearId=1", new DtoForTransactionProcessing
+            { StudentId = 1, InvoiceDetails = [new() { Id = 1, MonthId = 1, Title = "Tuition Fee", Amount = 750 }] });
+        var (admin, parent) = (await As("admin", "Admin@123"), await As("parent", "Parent@123"));
+        var bill = Assert.Single((await admin.TransactionsAsync(1, 1)).Transactions);
+        Assert.Equal(("Reverse", "OpenReverseTransactionPanel", "fa fa-rotate-left"), (bill.Function, bill.FunctionName, bill.Icon));
+        Assert.Null(Assert.Single((await parent.TransactionsAsync(1, 1)).Transactions).Function);
+
+        // As the screen's reverse panel sends it for an invoice row.
+        Assert.True((await admin.ReverseTransactionAsync(new DtoForInvoiceReverse { MasterId = bill.MasterId, IntimationType = IntimationType.BookInvoice, Remarks = "Billed twice" })).IsSuccess);
+        var ledger = await admin.TransactionsAsync(1, 1);
+        Assert.Equal([("B", 750m, 0m, 750m), ("Ir", 0m, 750m, 0m)], ledger.Transactions.Select(t => (t.Ref, t.DrAmount, t.CrAmount, t.Balance)));
+        Assert.Equal(("Billed twice", null, null), (ledger.Transactions[1].Remarks, ledger.Transactions[0].Function, ledger.Transactions[1].Function));
+        Assert.Equal(0m, ledger.Balance);
     }
 
     [Fact]

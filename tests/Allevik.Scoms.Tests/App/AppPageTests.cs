@@ -331,6 +331,39 @@ public class AppPageTests : SignedInScreenTest
         Assert.True(missing.Count == 0, string.Join("\n", missing));
     }
 
+    [Fact]
+    public void ThePdfPreviewAsksToDrawOnlyOnceItsCanvasIsRendered()
+    {
+        var page = new PageScripts();
+        Services.AddSingleton<Microsoft.JSInterop.IJSRuntime>(page);
+        Render<CanvasWatch>(p => p.Add(x => x.PdfUrl, "blob:grade-sheet"));
+        Assert.Equal(("blob:grade-sheet", true), page.Load);
+    }
+
+    /// <summary>The previewer, telling the page's scripts when its canvas has been rendered.</summary>
+    private sealed class CanvasWatch : Allevik.Scoms.Mobile.Components.Component.Generic.ScomsPdfPreviewer
+    {
+        [Inject] private Microsoft.JSInterop.IJSRuntime Page { get; set; } = null!;
+        protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder builder)
+        {
+            base.BuildRenderTree(builder);
+            ((PageScripts)Page).CanvasRendered = true;
+        }
+    }
+
+    /// <summary>The page's scripts: LoadPdf records its address and whether the canvas was there to draw into.</summary>
+    private sealed class PageScripts : Microsoft.JSInterop.IJSRuntime
+    {
+        public bool CanvasRendered;
+        public (object?, bool)? Load;
+        public ValueTask<TValue> InvokeAsync<TValue>(string identifier, object?[]? args)
+        {
+            if (identifier == "LoadPdf") Load = (args?[0], CanvasRendered);
+            return ValueTask.FromResult(default(TValue)!);
+        }
+        public ValueTask<TValue> InvokeAsync<TValue>(string identifier, CancellationToken cancellationToken, object?[]? args) => InvokeAsync<TValue>(identifier, args);
+    }
+
     public class Device : DispatchProxy
     {
         protected override object? Invoke(MethodInfo? method, object?[]? args) =>

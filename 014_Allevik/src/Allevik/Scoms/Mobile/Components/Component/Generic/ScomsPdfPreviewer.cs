@@ -62,14 +62,18 @@ public class ScomsPdfPreviewer : ComponentBase
         builder.AddMarkupContent(sequence + 4, "\n    ");
     }
 
-    protected override async Task OnInitializedAsync()
+    protected override void OnInitialized() => ShowSpinner = true;
+
+    protected override async Task OnAfterRenderAsync(bool firstRender)
     {
-        ShowSpinner = true;
+        // Drawn once the first render has put the canvas on the page.
+        if (!firstRender) return;
         // Expects a global LoadPdf function; a null PdfUrl is passed through unchanged.
         await JSRuntime.InvokeVoidAsync("LoadPdf", PdfUrl);
         // Keeps the spinner up for one more second after the load call returns.
         await Task.Delay(1000).ConfigureAwait(false);
         ShowSpinner = false;
+        await InvokeAsync(StateHasChanged);
     }
     private async Task ZoomInAsync()
     {

@@ -151,9 +151,33 @@ public class ApiComposeTests : IDisposable
 
         Assert.Equal(EnumPaymentTransaction.Success, await billing.PaymentBillInsertAsync(Bill()));
         Assert.Equal((2500m, Today), (await transactions.TransactionsAsync(1, 1)) is var ledger ? (ledger.Balance, Assert.Single(ledger.Transactions).SaveDate) : default);
-        Assert.Equal(("Reverse", "OpenReverseTransactionPanel", "fa fa-rotate-left"), ledger.Transactions.Single() is var row ? (row.Function, row.FunctionName, row.Icon) : default);
         Assert.Equal("Jestha", (await billing.GetUpCommingBilledMonthsAsync(1, 1, 1, 1))![0].MonthName);
         Assert.Equal(2500m, Assert.Single(await transactions.IntimationsInfoAsync(Today, Today, 1)).DrAmount);
+    }
+
+    [Fact]
+    public async Task ALedgerRowOffersReverseToWhomTheMenusAllowAndAReversalShowsInTheLedgerAndBalance()
+    {
+        async Task<TransactionClient> As(string user, string password)
+        {
+            var login = await (await Http.PostAsJsonAsync("authorization/api/1/Account/login", new { userName = user, password })).Content.ReadFromJsonAsync<JsonObject>();
+            var http = Http;
+            http.DefaultRequestHeaders.Authorization = new("Bearer", (string?)login!["Token"]);
+            return new TransactionClient(http);
+        }
+        await Http.PostAsJsonAsync("scomsbilling/api/1/Invoice/miscinsertwithoutreceive?studentId=1&yearId=1", new DtoForTransactionProcessing
+            { StudentId = 1, InvoiceDetails = [new() { Id = 1, MonthId = 1, Title = "Tuition Fee", Amount = 750 }] });
+        var (admin, parent) = (await As("admin", "Admin@123"), await As("parent", "Parent@123"));
+        var bill = Assert.Single((await admin.TransactionsAsync(1, 1)).Transactions);
+        Assert.Equal(("Reverse", "OpenReverseTransactionPanel", "fa fa-rotate-left"), (bill.Function, bill.FunctionName, bill.Icon));
+        Assert.Null(Assert.Single((await parent.TransactionsAsync(1, 1)).Transactions).Function);
+
+        // As the screen's reverse panel sends it for an invoice row.
+        Assert.True((await admin.ReverseTransactionAsync(new DtoForInvoiceReverse { MasterId = bill.MasterId, IntimationType = IntimationType.BookInvoice, Remarks = "Billed twice" })).IsSuccess);
+        var ledger = await admin.TransactionsAsync(1, 1);
+        Assert.Equal([("B", 750m, 0m, 750m), ("Ir", 0m, 750m, 0m)], ledger.Transactions.Select(t => (t.Ref, t.DrAmount, t.CrAmount, t.Balance)));
+        Assert.Equal(("Billed twice", null, null), (ledger.Transactions[1].Remarks, ledger.Transactions[0].Function, ledger.Transactions[1].Function));
+        Assert.Equal(0m, ledger.Balance);
     }
 
     [Fact]
@@ -477,10 +501,11 @@ public class ApiComposeTests : IDisposable
         var conversations = new ConversationService(Http);
         // The teacher (staff 1) writes to Sita's father about her.
         var opened = await conversations.SubmitConversationAsync(new DtoForConversation { SenderId = 1, SenderType = UserType.Staff, ReceiverId = 1, ReceiverType = UserType.Parent, ReferenceId = 1 });
-        Assert.True((await conversations.SubmitMessageAsync(new DtoForMessage { ConversationId = opened.Id, MsgSenderId = 1, MsgSenderType = UserType.Staff, Content = "Sita did well", SentAt = DateTime.UtcNow })).IsSuccess);
+        Assert.True((await conversations.SubmitMessageAsync(new DtoForMessage { ConversationId = opened.Id, MsgSenderId = 1, MsgSenderType = UserType.Staff, Content = "Sita did well", SentAt = DateTime.UtcNow, IsSending = true })).IsSuccess);
         var mine = Assert.Single(await conversations.GetConversationsAsync(1, UserType.Parent, ConversationStatus.Active));
         Assert.Equal(("Tara Teacher", "Sita Parent", "Sita did well", 1), (mine.Name, mine.ReferenceName, mine.LastContent, mine.ConversationMessages.TotalRows));
-        Assert.Equal("Tara Teacher", Assert.Single((await conversations.GetMessagesByConversationIdAsync(opened.Id, 1, UserType.Parent, 0, 20)).Messages).MsgSenderName);
+        // Posted as sending (as the app posts it), a message saved is sent.
+        Assert.Equal(("Tara Teacher", false), Assert.Single((await conversations.GetMessagesByConversationIdAsync(opened.Id, 1, UserType.Parent, 0, 20)).Messages) is var message ? (message.MsgSenderName, message.IsSending) : default);
         Assert.Empty(await conversations.GetConversationsAsync(2, UserType.Staff, ConversationStatus.Active));
 
         // Banner Setup's upload: the file beside its request.
@@ -557,6 +582,8 @@ public class ApiComposeTests : IDisposable
         var result = Assert.Single(await evaluations.GetEvaluationDashAsync(1, 1, 2, 1, 1));
         Assert.Equal(("Sita Parent", 80m, 80m, 3.6m, "Pass", 1), (result.StudentName, result.TotalMarks, result.Percentage, result.AGpa, result.Result, result.RankClass));
         Assert.Equal(RequestStatus.Completed, Assert.Single(await marks.MarkProcessingRequestsAsync(1, 1, 2)).RequestStatus);
+        // Her results, as her profile lists them: the exam by its name and its GPA.
+        Assert.Equal(("Final Examination", 80d, 3.6d), Assert.Single(await evaluations.GetYearlyProgressAsync(1, 1)) is var year ? (year.ExamTypeName, year.Percentage, year.Gpa) : default);
         var sheet = JsonNode.Parse(System.Text.Json.JsonSerializer.Serialize(await evaluations.GetStudentEvaluationAsync(2, 1, 1, 1, 1, true, result.MasterId)))![0]!["ResultData"]!.GetValue<string>();
         var english = JsonNode.Parse(sheet)!["data"]![0]!["DetailData"]![0]!;
         Assert.Equal(("English", 60m, 20m, "A"), ((string?)english["SubjectName"], (decimal)english["Th_1"]!, (decimal)english["Pr_1"]!, (string?)english["TG"]));

@@ -30,7 +30,8 @@ public partial class Api
 
     /// <summary>
     /// The leave requests the query names: of a requester (and its type), of an approver (the requests of the staff whose
-    /// office it approves), of a status (by name or number), overlapping a date range; each with its leave type's name
+    /// office it approves), of a status (by name or number), requested in a date range (the Nepali day of their requested
+    /// date); each with its leave type's name
     /// and its requester's and reviewer's names and contacts.
     /// </summary>
     private JsonArray LeaveRequestRows(Dictionary<string, string> q)
@@ -41,7 +42,7 @@ public partial class Api
                 && (Store.IsBlank(q.GetValueOrDefault("requesterType")) || Store.Text(Field(r, "requester")) == Numbered(q["requesterType"], RequesterTypes))
                 && (Store.IsBlank(q.GetValueOrDefault("approverId")) || ApproverOf(Store.Text(Field(r, "requesterId"))) == q["approverId"])
                 && (Store.IsBlank(q.GetValueOrDefault("status")) || Numbered(Store.Text(Field(r, "requestStatus")), LeaveStatuses) == Numbered(q["status"], LeaveStatuses))
-                && (Store.IsBlank(from) || Store.IsBlank(to) || string.CompareOrdinal(Store.Text(Field(r, "fromDate")), to) <= 0 && string.CompareOrdinal(Store.Text(Field(r, "toDate")), from) >= 0))
+                && (Store.IsBlank(from) || Store.IsBlank(to) || DateTime.TryParse(Store.Text(Field(r, "requestedDate")), out var day) && Within(new NepDate.NepaliDate(day.Date).ToString(), from, to)))
             .Select(r =>
             {
                 var row = (JsonObject)r.DeepClone();

@@ -23,7 +23,6 @@ namespace CYRODEX.Shared.Enum
         Verified = 13,
         Reviewed = 14,
         Checked = 15,
-        Declined = 16,
         Void = 17,
         Absent = 18,
         Warning = 19,

@@ -373,15 +373,6 @@ public class ApiStoreTests : IDisposable
     }
 
     [Fact]
-    public async Task PeriodsAreFoundByTheDateRangesTheyOverlap()
-    {
-        var leaves = new CYRODEX.Client.Services.General.LeaveRequestClient(Http);
-        await leaves.SubmitLeaveRequestAsync(new CYRODEX.Shared.HRM.Leave.DtoForLeaveRequest { RequesterId = 2, FromDate = "2083/09/01", ToDate = "2083/09/05" });
-        Assert.Single(await leaves.GetLeaveRequestsByDateRangeAsync("2083/09/03", "2083/09/10"), l => l.RequesterId == 2);
-        Assert.DoesNotContain(await leaves.GetLeaveRequestsByDateRangeAsync("2083/09/06", "2083/09/10"), l => l.RequesterId == 2);
-    }
-
-    [Fact]
     public async Task RolesOfAUserAreNotThoseOfAUserWithoutEmail()
     {
         await Http.PostAsJsonAsync("authorization/api/1/userregister/register", new { userName = "9800000011", mobileNo = "9800000011", password = "Pass@123" });

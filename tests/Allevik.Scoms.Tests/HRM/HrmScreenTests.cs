@@ -15,6 +15,7 @@ using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Components.AutoComplete;
 using Allevik.Scoms.Shared.Components.Button;
 using Allevik.Scoms.Shared.Components.Calendar;
+using Allevik.Scoms.Shared.Components.Checkbox;
 using Allevik.Scoms.Shared.Components.DropdDownList;
 using Allevik.Scoms.Shared.Components.MaskTextBox;
 using Allevik.Scoms.Shared.Components.Persona;
@@ -228,6 +229,21 @@ public class HrmScreenTests : SignedInScreenTest
         Assert.Matches(@"Gross Pay</td>\s*<td[^>]*>55000</td>", html);
         Assert.Matches(@"<td[^>]*>275000</td>", html);
         Assert.Matches(@"Provident Fund</td>\s*<td[^>]*>5000</td>", html);
+    }
+
+    /// <summary>Leave Records' history shows a rejected request's status, as the approval saves it.</summary>
+    [Fact]
+    public async Task LeaveRecordsShowARejectedRequestsStatus()
+    {
+        await SignInAsAdminAsync();
+        await Api.CreateClient().PostAsJsonAsync("general/api/1/LeaveRequest/submitleaverequest", new { requestId = Guid.NewGuid(), requesterId = 2, requester = RequesterType.Employee,
+            requestStatus = LeaveStatus.Rejected, fromDate = "2083/08/29", toDate = "2083/09/01", reasons = "Trip" });
+        var screen = Open(typeof(EmployeeLeaveRecordsComponent), new() { ["EmployeeId"] = 2 });
+        screen.WaitForAssertion(() => Assert.NotEmpty(screen.FindComponents<ScomsCheckbox>()));
+
+        await screen.InvokeAsync(() => screen.FindComponent<ScomsCheckbox>().Instance.CheckedChanged.InvokeAsync(true));
+
+        screen.WaitForAssertion(() => Assert.Contains("<span class=\"badge bg-danger\">Rejected</span>", screen.Markup));
     }
 
     [Fact]

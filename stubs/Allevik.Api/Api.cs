@@ -352,7 +352,7 @@ public partial class Api(RouteTable routes, Store store)
                     && Store.IsBlank(Store.Text(item[saveDate]))) item[saveDate] = NepDate.NepaliDate.Now.ToString();
                 // The values the server gives a new item (the route's words name=value): now, today (its Nepali date), the next number
                 // among the items agreeing on the fields after "next:" (as text where the item sends the field as text or null, as a
-                // text field of its DTO comes), or the value written (true or false as the item's flag holds them); +name=value gives it to a new item (no id yet) whatever it holds.
+                // text field of its DTO comes), or the value written (true or false as the item's flag, or else the store's items' flag, holds them); +name=value gives it to a new item (no id yet) whatever it holds.
                 var isNew = Store.IsBlank(Store.Text(item[store.IdName(item, route.Key)]));
                 foreach (var (name, value, always) in route.Words.Where(w => w.Contains('=')).Select(w => (w[..w.IndexOf('=')].TrimStart('+'), w[(w.IndexOf('=') + 1)..], w[0] == '+')))
                     if (Field(item, name) is not JsonValue held || Store.IsBlank(Store.Text(held)) || always && isNew)
@@ -360,7 +360,7 @@ public partial class Api(RouteTable routes, Store store)
                             : value.StartsWith("next") ? Next(item, name, store.Of(route.Key).Where(i => value[4..].TrimStart(':').Split('+', StringSplitOptions.RemoveEmptyEntries).All(f => Store.Text(Field(i, f)) == Store.Text(Field(item, f))))
                                 .Select(i => long.TryParse(Store.Text(Field(i, name)), out var n) ? n : 0).DefaultIfEmpty(0).Max() + 1)
                             : long.TryParse(value, out var number) ? number
-                            : bool.TryParse(value, out var flag) && Field(item, name)?.GetValueKind() is JsonValueKind.True or JsonValueKind.False ? flag : (JsonNode)value;
+                            : bool.TryParse(value, out var flag) && (Field(item, name) ?? store.Of(route.Key).Select(i => Field(i, name)).FirstOrDefault(f => f is not null))?.GetValueKind() is JsonValueKind.True or JsonValueKind.False ? flag : (JsonNode)value;
                 saved.Add(store.Put(route.Key, (JsonObject)item.DeepClone(), route.Words.Contains("keep")));
             }
             if (items.Count == 0)

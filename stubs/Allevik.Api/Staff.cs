@@ -83,14 +83,19 @@ public partial class Api
             })]);
     }
 
-    /// <summary>The people of the route's store (of the query's year and office) whose birthday (the month and day of dob) falls in the date range.</summary>
+    /// <summary>The people of the route's store (of the query's year and office; staff with their position's name) whose birthday (the month and day of dob) falls in the date range.</summary>
     private JsonArray Birthdays(Route route, Dictionary<string, string> q)
     {
         var (from, to) = ((q.GetValueOrDefault("fromDate") ?? "").PadRight(10)[5..], (q.GetValueOrDefault("toDate") ?? "").PadRight(10)[5..]);
         bool Falls(string? dob) => dob is { Length: >= 10 } && (string.CompareOrdinal(from, to) <= 0
             ? string.CompareOrdinal(dob[5..10], from) >= 0 && string.CompareOrdinal(dob[5..10], to) <= 0
             : string.CompareOrdinal(dob[5..10], from) >= 0 || string.CompareOrdinal(dob[5..10], to) <= 0);
-        var people = route.Key == Students ? StudentsOf(q, "yearId", "officeId").Select(StudentRow) : store.Of(route.Key).Select(s => (JsonObject)s.DeepClone());
+        var people = route.Key == Students ? StudentsOf(q, "yearId", "officeId").Select(StudentRow) : store.Of(route.Key).Select(s =>
+        {
+            var person = (JsonObject)s.DeepClone();
+            person[Store.Key(person, "positionName") ?? "positionName"] = StaffPart(s, "position");
+            return person;
+        });
         return new([.. people.Where(p => Falls(Store.Text(Field(p, "dob")))).Select(p => (JsonNode)p)]);
     }
 

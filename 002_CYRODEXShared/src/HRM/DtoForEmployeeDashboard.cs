@@ -34,4 +34,8 @@ public class DtoForEmployeeDashboard
     public string Heading { get; set; }
     public string ZoneName { get; set; }
     public string DistrictName { get; set; }
+    public int EnrollNo { get; set; }
+    public string JoinDate { get; set; }
+    public string PanNo { get; set; }
+    public CYRODEX.Shared.Enum.GenderTypes Gender { get; set; }
 }

@@ -26,4 +26,17 @@ public class HrmApiTests : IDisposable
         Assert.Single(await leaves.GetLeaveRequestsByDateRangeAndApproverAsync(monthStart, today.ToString(), 2), l => l.FromDate == from);
         Assert.DoesNotContain(await leaves.GetLeaveRequestsByDateRangeAsync(from, to), l => l.FromDate == from);
     }
+
+    [Fact]
+    public async Task StaffListsCarryTheirColumnsAndBirthdaysTheDesignation()
+    {
+        var staff = new EmployeeInfoClient(Http);
+        await staff.SubmitEmployeeInfoAsync(new StaffMainDto { FirstName = "Hari", LastName = "Shah", OfficeId = 1, StatusId = 1, PositionId = 1, JoinDate = "2080/01/01",
+            PanNo = "600123", Gender = GenderTypes.Male, EnrollNo = 7, Dob = "2050" + NepDate.NepaliDate.Now.ToString()[4..] });
+
+        var hari = (await staff.EmployeeInfoesAsync((short)1, (short)1)).Single(s => s.FirstName == "Hari");
+        Assert.Equal(("2080/01/01", "600123", GenderTypes.Male, 7), (hari.JoinDate, hari.PanNo, hari.Gender, hari.EnrollNo));
+        var today = NepDate.NepaliDate.Now.ToString();
+        Assert.Equal("Teacher", (await staff.EmployeesBirthdayAsync(today, today))!.Single(s => s.FirstName == "Hari").PositionName);
+    }
 }

@@ -156,7 +156,7 @@ public class HrmScreenTests : SignedInScreenTest
 
         screen.WaitForAssertion(() => Assert.Contains("Department saved successfully", Toasts.Successes));
         var saved = await Api.CreateClient().GetFromJsonAsync<List<DtoForStaffDepartment>>("allevikhrm/api/1/Departments/departments");
-        Assert.Contains(saved!, x => x.DepartmentName == "Science");
+        Assert.Contains(saved!, x => x.DepartmentName == "Science" && x.IsActive);
     }
 
     [Fact]
@@ -244,6 +244,18 @@ public class HrmScreenTests : SignedInScreenTest
         await screen.InvokeAsync(() => screen.FindComponent<ScomsCheckbox>().Instance.CheckedChanged.InvokeAsync(true));
 
         screen.WaitForAssertion(() => Assert.Contains("<span class=\"badge bg-danger\">Rejected</span>", screen.Markup));
+    }
+
+    /// <summary>A staff member opened for editing has the address it was saved with chosen.</summary>
+    [Fact]
+    public async Task EmployeeFormOpensWithTheSavedAddress()
+    {
+        await SignInAsAdminAsync();
+        await Api.CreateClient().PostAsJsonAsync("allevikhrm/api/1/EmployeeInfo/submitemployeeinfo", new { staffId = 1, zoneId = 3, districtId = 27, vdcId = 1 });
+
+        var form = Render<EmployeeFormComponent>(p => p.Add(c => c.Id, 1).Add(c => c.DialogTitle, "Edit Staff"));
+
+        form.WaitForAssertion(() => Assert.Equal(1, form.Instance.SelectedAddress?.VdcId));
     }
 
     [Fact]

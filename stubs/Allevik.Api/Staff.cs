@@ -4,7 +4,7 @@ namespace Allevik.Api;
 
 /// <summary>
 /// Rosters the real server composes: the office's staff each merged with what was kept for them (a day's attendance,
-/// base salary, a month's overtime and extra classes), the staff and students counted for the enrollment reports,
+/// base salary, a month's overtime and extra classes, an account's fund or allowance), the staff and students counted for the enrollment reports,
 /// birthdays of a date range and a day's attendance of the students.
 /// </summary>
 public partial class Api

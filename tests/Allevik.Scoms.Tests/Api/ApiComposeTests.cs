@@ -234,9 +234,9 @@ public class ApiComposeTests : IDisposable
         var banks = new CYRODEX.Client.Services.Accounting.BankClient(Http);
         await banks.SubmitBankAsync(new BankInfoDto { CategoryId = 1, BankName = "Sanima Bank", AccountNo = "0101" });
         var bank = Assert.Single(await banks.GetBankInfoesAsync(0));
-        // Above the account tree's ids (up to 35), so no voucher line of another account reaches it.
-        Assert.Equal((36, "Commercial Banks"), (bank.AccountId, bank.MainLedger));
-        Assert.Contains((36, "100103", "Sanima Bank"), (await new VoucherClient(Http).GetSubLedgerListAsync(1, 1)).Select(s => (s.Id, s.Code, s.SubLedger)));
+        // Above the account tree's ids (up to 40), so no voucher line of another account reaches it.
+        Assert.Equal((41, "Commercial Banks"), (bank.AccountId, bank.MainLedger));
+        Assert.Contains((41, "100103", "Sanima Bank"), (await new VoucherClient(Http).GetSubLedgerListAsync(1, 1)).Select(s => (s.Id, s.Code, s.SubLedger)));
         await new VoucherClient(Http).SubmitVoucherSaveAsync(new VoucherSaveDto { VType = VoucherTypes.Journal, FYearId = 2, OfficeId = 1, SaveDate = Today,
             Ledgers = [new() { AccountId = bank.AccountId, DrAmount = 700 }, new() { AccountId = 1, CrAmount = 700 }] });
         Assert.Contains(("Sanima Bank", 700m), (await new FeePaymentClient(Http).GetAccountsAsync(1)).Select(a => (a.Name, a.Balance)));

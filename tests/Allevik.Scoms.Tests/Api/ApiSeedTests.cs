@@ -113,7 +113,7 @@ public class ApiSeedTests : IDisposable
         var staff = await new CYRODEX.Client.Services.HRM.EmployeeInfoClient(Http).EmployeeInfoesAsync(1);
         Assert.Equal(["Tara"], staff.Where(s => s.GroupId == 2).Select(s => s.FirstName));
         Assert.Equal("Main Campus", Assert.Single(await new UserOfficeClient(Http).GetUserOfficesAsync(1)).OfficeName);
-        Assert.Equal(6, (await new CYRODEX.Client.Services.HRM.StaffConfigurationClient(Http).GetIncomeTaxLimitListAsync(1)).Count(t => t.FYearId == 2));
+        Assert.Equal(6, (await new CYRODEX.Client.Services.HRM.StaffConfigurationClient(Http).GetIncomeTaxLimitListAsync(2)).Count(t => t.FYearId == 2));
         Assert.Equal(["F", "F", "A", "A"], (await new CYRODEX.Client.Services.HRM.SalarySetUpClient(Http).GetFundAllowAcListAsync()).Select(a => a.Type));
         Assert.Equal("allevik-demo-sms-token", (string?)(await Http.GetFromJsonAsync<System.Text.Json.Nodes.JsonObject>("authorization/api/1/client/clientinfo"))!["smsToken"]);
 

@@ -205,13 +205,16 @@ public class HrmScreenTests : SignedInScreenTest
     {
         await SignInAsAdminAsync();
         var api = Api.CreateClient();
-        foreach (var line in new object[]
-        {
-            new { id = 71, smId = 7, staffId = 2, yearMonth = "2082/05", accountName = "Basic Salary", drAmount = 50000, tillYear = 250000 },
-            new { id = 72, smId = 7, staffId = 2, yearMonth = "2082/05", accountName = "Dearness Allowance", drAmount = 5000, tillYear = 25000 },
-            new { id = 73, smId = 7, staffId = 2, yearMonth = "2082/05", accountName = "Provident Fund", crAmount = 5000, tillYear = 25000 },
-        })
-            await api.PostAsJsonAsync("allevikhrm/api/1/Compensations/generatesalary", line);
+        // Asha's basic salary, her Dearness Allowance and 10% of it to the Provident Fund, paid for two months.
+        var compensations = new CYRODEX.Client.Services.HRM.CompensationsClient(api);
+        await compensations.UpdateBaseSalariesAsync([new DtoForStaffBaseSalary { StaffId = 2, OfficeId = 1, BasicSalary = 50000 }]);
+        var setup = new CYRODEX.Client.Services.HRM.SalarySetUpClient(api);
+        await setup.SubmitFundAllowAsync(new FundAllowDto { AccountId = 34, Name = "Dearness Allowance", Type = "A", IsActive = true });
+        await setup.SubmitFundAllowAsync(new FundAllowDto { AccountId = 32, Name = "Provident Fund", Type = "F", IsActive = true });
+        await setup.SubmitStaffFundAllowAsync([new FundAllowFormDto { StaffId = 2, AccountId = 34, AValue = 5000, Applicable = true },
+            new FundAllowFormDto { StaffId = 2, AccountId = 32, AValue = 10, IsPc = true, Applicable = true }]);
+        foreach (var month in new[] { "2083/07", "2083/08" })
+            await compensations.GenerateSalaryAsync(new GenerateSalaryDto { YearMonth = month, WorkingDays = 30, OfficeId = 1 });
         var pdf = JSInterop.Setup<string>("htmlStringToPdf", _ => true);
         pdf.SetResult("");
 
@@ -220,15 +223,35 @@ public class HrmScreenTests : SignedInScreenTest
         try
         {
             var screen = Open(typeof(EmployeeCompensationComponent), new() { ["EmployeeId"] = 2, ["ShowStaticActions"] = true });
-            screen.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith("GET /allevikhrm/api/1/Compensations/staffytdsalary?staffId=2&smId=7")));
+            screen.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith("GET /allevikhrm/api/1/Compensations/staffytdsalary?staffId=2&smId=1")));
+            await screen.InvokeAsync(() => screen.FindComponent<ScomsDropdownList<int, DtoForSalaryMain>>().Instance.SelectedValueChanged.InvokeAsync(2));
+            screen.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith("GET /allevikhrm/api/1/Compensations/staffytdsalary?staffId=2&smId=2")));
             Click(screen, "Export to PDF");
         }
         finally { ScomsConfig.IsMobileDevice = false; }
 
         var html = Assert.Single(pdf.Invocations).Arguments[0] as string;
         Assert.Matches(@"Gross Pay</td>\s*<td[^>]*>55000</td>", html);
-        Assert.Matches(@"<td[^>]*>275000</td>", html);
+        Assert.Matches(@"<td[^>]*>110000</td>", html);
         Assert.Matches(@"Provident Fund</td>\s*<td[^>]*>5000</td>", html);
+    }
+
+    /// <summary>Salary Configuration views a generated month: the staff paid in it, with a column per head.</summary>
+    [Fact]
+    public async Task SalaryConfigurationViewsAGeneratedMonthsPayroll()
+    {
+        await SignInAsAdminAsync();
+        var compensations = new CYRODEX.Client.Services.HRM.CompensationsClient(Api.CreateClient());
+        await compensations.UpdateBaseSalariesAsync([new DtoForStaffBaseSalary { StaffId = 1, OfficeId = 1, BasicSalary = 30000 }]);
+        await compensations.GenerateSalaryAsync(new GenerateSalaryDto { YearMonth = "2083/08", WorkingDays = 30, OfficeId = 1 });
+        var screen = Open(typeof(SalaryConfigurationComponent));
+        screen.WaitForAssertion(() => Assert.Contains("2083 Mangsir", screen.Markup));
+
+        Click(screen, "View Salary Summary");
+
+        screen.WaitForAssertion(() => Assert.Contains("Tara Teacher", screen.Markup));
+        Assert.Contains("<th colspan=\"1\">Basic Salary</th>", screen.Markup);
+        Assert.Empty(Toasts.Errors);
     }
 
     /// <summary>Leave Records' history shows a rejected request's status, as the approval saves it.</summary>

@@ -15,6 +15,7 @@ using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Components.AutoComplete;
 using Allevik.Scoms.Shared.Components.Button;
 using Allevik.Scoms.Shared.Components.Calendar;
+using Allevik.Scoms.Shared.Components.Checkbox;
 using Allevik.Scoms.Shared.Components.DropdDownList;
 using Allevik.Scoms.Shared.Components.MaskTextBox;
 using Allevik.Scoms.Shared.Components.Persona;
@@ -155,7 +156,7 @@ public class HrmScreenTests : SignedInScreenTest
 
         screen.WaitForAssertion(() => Assert.Contains("Department saved successfully", Toasts.Successes));
         var saved = await Api.CreateClient().GetFromJsonAsync<List<DtoForStaffDepartment>>("allevikhrm/api/1/Departments/departments");
-        Assert.Contains(saved!, x => x.DepartmentName == "Science");
+        Assert.Contains(saved!, x => x.DepartmentName == "Science" && x.IsActive);
     }
 
     [Fact]
@@ -204,13 +205,16 @@ public class HrmScreenTests : SignedInScreenTest
     {
         await SignInAsAdminAsync();
         var api = Api.CreateClient();
-        foreach (var line in new object[]
-        {
-            new { id = 71, smId = 7, staffId = 2, yearMonth = "2082/05", accountName = "Basic Salary", drAmount = 50000, tillYear = 250000 },
-            new { id = 72, smId = 7, staffId = 2, yearMonth = "2082/05", accountName = "Dearness Allowance", drAmount = 5000, tillYear = 25000 },
-            new { id = 73, smId = 7, staffId = 2, yearMonth = "2082/05", accountName = "Provident Fund", crAmount = 5000, tillYear = 25000 },
-        })
-            await api.PostAsJsonAsync("allevikhrm/api/1/Compensations/generatesalary", line);
+        // Asha's basic salary, her Dearness Allowance and 10% of it to the Provident Fund, paid for two months.
+        var compensations = new CYRODEX.Client.Services.HRM.CompensationsClient(api);
+        await compensations.UpdateBaseSalariesAsync([new DtoForStaffBaseSalary { StaffId = 2, OfficeId = 1, BasicSalary = 50000 }]);
+        var setup = new CYRODEX.Client.Services.HRM.SalarySetUpClient(api);
+        await setup.SubmitFundAllowAsync(new FundAllowDto { AccountId = 34, Name = "Dearness Allowance", Type = "A", IsActive = true });
+        await setup.SubmitFundAllowAsync(new FundAllowDto { AccountId = 32, Name = "Provident Fund", Type = "F", IsActive = true });
+        await setup.SubmitStaffFundAllowAsync([new FundAllowFormDto { StaffId = 2, AccountId = 34, AValue = 5000, Applicable = true },
+            new FundAllowFormDto { StaffId = 2, AccountId = 32, AValue = 10, IsPc = true, Applicable = true }]);
+        foreach (var month in new[] { "2083/07", "2083/08" })
+            await compensations.GenerateSalaryAsync(new GenerateSalaryDto { YearMonth = month, WorkingDays = 30, OfficeId = 1 });
         var pdf = JSInterop.Setup<string>("htmlStringToPdf", _ => true);
         pdf.SetResult("");
 
@@ -219,15 +223,62 @@ public class HrmScreenTests : SignedInScreenTest
         try
         {
             var screen = Open(typeof(EmployeeCompensationComponent), new() { ["EmployeeId"] = 2, ["ShowStaticActions"] = true });
-            screen.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith("GET /allevikhrm/api/1/Compensations/staffytdsalary?staffId=2&smId=7")));
+            screen.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith("GET /allevikhrm/api/1/Compensations/staffytdsalary?staffId=2&smId=1")));
+            await screen.InvokeAsync(() => screen.FindComponent<ScomsDropdownList<int, DtoForSalaryMain>>().Instance.SelectedValueChanged.InvokeAsync(2));
+            screen.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith("GET /allevikhrm/api/1/Compensations/staffytdsalary?staffId=2&smId=2")));
             Click(screen, "Export to PDF");
         }
         finally { ScomsConfig.IsMobileDevice = false; }
 
         var html = Assert.Single(pdf.Invocations).Arguments[0] as string;
         Assert.Matches(@"Gross Pay</td>\s*<td[^>]*>55000</td>", html);
-        Assert.Matches(@"<td[^>]*>275000</td>", html);
+        Assert.Matches(@"<td[^>]*>110000</td>", html);
         Assert.Matches(@"Provident Fund</td>\s*<td[^>]*>5000</td>", html);
+    }
+
+    /// <summary>Salary Configuration views a generated month: the staff paid in it, with a column per head.</summary>
+    [Fact]
+    public async Task SalaryConfigurationViewsAGeneratedMonthsPayroll()
+    {
+        await SignInAsAdminAsync();
+        var compensations = new CYRODEX.Client.Services.HRM.CompensationsClient(Api.CreateClient());
+        await compensations.UpdateBaseSalariesAsync([new DtoForStaffBaseSalary { StaffId = 1, OfficeId = 1, BasicSalary = 30000 }]);
+        await compensations.GenerateSalaryAsync(new GenerateSalaryDto { YearMonth = "2083/08", WorkingDays = 30, OfficeId = 1 });
+        var screen = Open(typeof(SalaryConfigurationComponent));
+        screen.WaitForAssertion(() => Assert.Contains("2083 Mangsir", screen.Markup));
+
+        Click(screen, "View Salary Summary");
+
+        screen.WaitForAssertion(() => Assert.Contains("Tara Teacher", screen.Markup));
+        Assert.Contains("<th colspan=\"1\">Basic Salary</th>", screen.Markup);
+        Assert.Empty(Toasts.Errors);
+    }
+
+    /// <summary>Leave Records' history shows a rejected request's status, as the approval saves it.</summary>
+    [Fact]
+    public async Task LeaveRecordsShowARejectedRequestsStatus()
+    {
+        await SignInAsAdminAsync();
+        await Api.CreateClient().PostAsJsonAsync("general/api/1/LeaveRequest/submitleaverequest", new { requestId = Guid.NewGuid(), requesterId = 2, requester = RequesterType.Employee,
+            requestStatus = LeaveStatus.Rejected, fromDate = "2083/08/29", toDate = "2083/09/01", reasons = "Trip" });
+        var screen = Open(typeof(EmployeeLeaveRecordsComponent), new() { ["EmployeeId"] = 2 });
+        screen.WaitForAssertion(() => Assert.NotEmpty(screen.FindComponents<ScomsCheckbox>()));
+
+        await screen.InvokeAsync(() => screen.FindComponent<ScomsCheckbox>().Instance.CheckedChanged.InvokeAsync(true));
+
+        screen.WaitForAssertion(() => Assert.Contains("<span class=\"badge bg-danger\">Rejected</span>", screen.Markup));
+    }
+
+    /// <summary>A staff member opened for editing has the address it was saved with chosen.</summary>
+    [Fact]
+    public async Task EmployeeFormOpensWithTheSavedAddress()
+    {
+        await SignInAsAdminAsync();
+        await Api.CreateClient().PostAsJsonAsync("allevikhrm/api/1/EmployeeInfo/submitemployeeinfo", new { staffId = 1, zoneId = 3, districtId = 27, vdcId = 1 });
+
+        var form = Render<EmployeeFormComponent>(p => p.Add(c => c.Id, 1).Add(c => c.DialogTitle, "Edit Staff"));
+
+        form.WaitForAssertion(() => Assert.Equal(1, form.Instance.SelectedAddress?.VdcId));
     }
 
     [Fact]

@@ -119,6 +119,7 @@ public class HrmScreenTests : SignedInScreenTest
     public async Task ScreenLoadsItsData(Type screen, string request)
     {
         await SignInAsAdminAsync();
+        AddAuthorization(); // the screens' AuthorizeView, drawn once their data has come
 
         Open(screen, new() { ["EmployeeId"] = 2, ["StaffId"] = screen == typeof(EmployeeCalendar) ? "2" : 2, ["Id"] = 2, ["ShowStaticActions"] = true, ["PageSize"] = 10 });
 

@@ -340,6 +340,7 @@ public class ApiStoreTests : IDisposable
     [Fact]
     public async Task AUserRegisteredInTheAppHasTheMenusOfItsRolesLastSavedPermissions()
     {
+        // The role screen saves the main menus ticked, without their sub menus: a main menu gives its sub menus.
         await new AuthService(Http, null!, null!, null!).UserRegisterAsync(new DtoForUserRegister { UserName = "9800000004", MobileNo = "9800000004", Password = "Dipak@123" });
         var dipak = (await (await Http.PostAsJsonAsync("authorization/api/1/Account/login", new { userName = "9800000004", password = "Dipak@123" })).Content.ReadFromJsonAsync<DtosForOrgnAuthResponse>())!;
         var permissions = new PermissionClient(Http);
@@ -351,7 +352,7 @@ public class ApiStoreTests : IDisposable
         var all = await permissions.GetUserPermissionsAsync("0f5a7c1e-1111-4a5b-9c01-000000000001", "", Guid.Empty);
         foreach (var keys in new[] { new[] { "homework", "accountingReports" }, ["homework"] })
             await permissions.SaveRolePermissionsAsync(new DtoForPermissions { RoleId = role.ToString(), OfficePermissions = [new DtoForOfficePermission { OfficeId = 1, OfficeApplications =
-                [.. all.Select(a => new OfficeApplicationsPermission { Application = a.Application, ApplicationMenus = [.. a.ApplicationMenus.Where(m => keys.Contains(m.Key))] }).Where(a => a.ApplicationMenus.Count > 0)] }] });
+                [.. all.Select(a => new OfficeApplicationsPermission { Application = a.Application, ApplicationMenus = [.. a.ApplicationMenus.Where(m => keys.Contains(m.Key)).Select(m => new DtoForMainMenus { MainMenuId = m.MainMenuId, Key = m.Key })] }).Where(a => a.ApplicationMenus.Count > 0)] }] });
 
         var menus = await permissions.GetUserPermissionsAsync(dipak.UserId!, "", Guid.Empty);
         Assert.Equal(["homework"], menus.SelectMany(a => a.ApplicationMenus).Select(m => m.Key));

@@ -54,6 +54,7 @@ public partial class Api
                 "keepvoucher" => KeepWithVoucher(route, body as JsonObject ?? [], q, route.Words[1]),
                 "keepbank" => KeepBank(route, body as JsonObject ?? []),
                 "keepnotification" => KeepNotification(route, body as JsonObject ?? [], q),
+                "usernotifications" => UserNotifications(q),
                 "stocksummary" => StockSummary(q),
                 "bulkrates" => BulkRates(),
                 "keepbulkrates" => KeepBulkRates(body),

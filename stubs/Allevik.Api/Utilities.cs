@@ -170,6 +170,15 @@ public partial class Api
             })]);
     }
 
+    /// <summary>A user's notifications: those naming the parent or the staff member asked for, and those naming nobody (for all).</summary>
+    private JsonArray UserNotifications(Dictionary<string, string> q)
+    {
+        bool Names(JsonObject n, string list, string id) => Field(n, list) is JsonArray a && a.Any(e => Store.Text(e) == q.GetValueOrDefault(id));
+        return new([.. store.Of("general/notifications/notification")
+            .Where(n => Field(n, "parentIds") is not JsonArray { Count: > 0 } && Field(n, "staffIds") is not JsonArray { Count: > 0 } || Names(n, "parentIds", "parentId") || Names(n, "staffIds", "staffId"))
+            .Select(n => n.DeepClone())]);
+    }
+
     /// <summary>A notification kept; one of a notice (type 2) publishes the notice it refers to, which the notice views then list.</summary>
     private JsonNode? KeepNotification(Route route, JsonObject notification, Dictionary<string, string> q)
     {

@@ -587,6 +587,8 @@ public class ApiComposeTests : IDisposable
         var sheet = JsonNode.Parse(System.Text.Json.JsonSerializer.Serialize(await evaluations.GetStudentEvaluationAsync(2, 1, 1, 1, 1, true, result.MasterId)))![0]!["ResultData"]!.GetValue<string>();
         var english = JsonNode.Parse(sheet)!["data"]![0]!["DetailData"]![0]!;
         Assert.Equal(("English", 60m, 20m, "A"), ((string?)english["SubjectName"], (decimal)english["Th_1"]!, (decimal)english["Pr_1"]!, (string?)english["TG"]));
+        // Her grade sheet, handed whole to the page's PDF, carries her marks.
+        Assert.Contains("English", System.Text.Json.JsonSerializer.Serialize(await evaluations.ProgressRepostAsync(1, 1, 2, 1)));
 
         var overview = await new CYRODEX.Client.Interface.Students.OverviewClient(Http).GetOverviewAsync(1, 1, 2, 1);
         Assert.Contains(overview.AcademicReports, r => (r.Type, r.Remarks, r.Nos) == ("Pass-Fail Ratio", "Pass", 1));

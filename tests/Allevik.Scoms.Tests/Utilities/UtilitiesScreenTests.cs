@@ -164,6 +164,9 @@ public class UtilitiesScreenTests : SignedInScreenTest
         var notifications = new CYRODEX.Client.Services.Notification.NotificationsClient(Api.CreateClient());
         Assert.Equal([1], Assert.Single(await notifications.GetUserNotificationsAsync(1, 0), n => n.NotificationDetail == "Sports day").ParentIds);
         Assert.Contains(1, Assert.Single(await notifications.GetUserNotificationsAsync(0, 1), n => n.NotificationDetail == "Staff meeting").StaffIds);
+        // Each reaches only those it names.
+        Assert.DoesNotContain(await notifications.GetUserNotificationsAsync(1, 0), n => n.NotificationDetail == "Staff meeting");
+        Assert.DoesNotContain(await notifications.GetUserNotificationsAsync(0, 1), n => n.NotificationDetail == "Sports day");
         Assert.Empty(Toasts.Errors);
     }
 

@@ -30,7 +30,7 @@ public partial class Api
             return p;
         })]);
 
-    /// <summary>The certificates the filter matches, each with the student it is for: her name, her father's and mother's names and their address.</summary>
+    /// <summary>The certificates the filter matches, each with the student it is for: her name, gender, her father's and mother's names and their address.</summary>
     private JsonNode? Certificates(Route route, Dictionary<string, string> q)
     {
         var rows = Matches(route with { Op = "list" }, q);
@@ -42,6 +42,8 @@ public partial class Api
                 (row["studentName"], row["fatherName"]) = (of["studentName"]?.DeepClone(), of["fatherName"]?.DeepClone());
                 row["motherName"] = $"{Store.Text(of["motherFirstName"])} {Store.Text(of["motherLastName"])}".Trim();
                 if (ParentAddress(parent) is { Length: > 0 } address) row[Store.Key(row, "address") ?? "address"] = address;
+                // Her gender as the app numbers it (GenderTypes, whose names the student form keeps), which the print reads.
+                if (Store.IsBlank(Store.Text(Field(row, "gender")))) row[Store.Key(row, "gender") ?? "gender"] = Math.Max(0, Array.IndexOf(["Unknown", "Male", "Female", "Others", "None", "Other"], Store.Text(Field(student, "gender"))));
             }
         return List(route, q, rows);
     }

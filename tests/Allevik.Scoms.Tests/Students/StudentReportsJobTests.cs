@@ -157,6 +157,21 @@ public class StudentReportsJobTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task ACertificatesPrintDrawsItWithItsReferenceNumberAndItsStudentsClassBirthDayAndGender()
+    {
+        await new CYRODEX.Client.Services.Students.CertificateClient(Api.CreateClient()).GenerateCertificateAsync(
+            new DtoForCertificateDash { Type = 13, StudentId = 1, ClassId = 1, OfficeId = 1, IssuedDate = NepDate.NepaliDate.Now.ToString() });
+        var cut = await OpenAsync("certificates");
+
+        cut.WaitForAssertion(() => cut.Find("button:has(i.fa-print)").Click());
+
+        cut.WaitForAssertion(() => JSInterop.VerifyInvoke("generateCertificatePdf"));
+        var pdf = (CertificateDto)JSInterop.VerifyInvoke("generateCertificatePdf").Arguments[0]!;
+        Assert.Equal(("1", "Sita Parent", "One", "2070/05/12", "daughter"), (pdf.RefNo, pdf.StudentName, pdf.ClassName, pdf.Dob, pdf.SonDaughter));
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
     public async Task RegistrationAndSymbolNumbersUpdateTheStudent()
     {
         var cut = await OpenAsync("registrationsymbolNumbers");

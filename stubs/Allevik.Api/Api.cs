@@ -542,15 +542,15 @@ public partial class Api(RouteTable routes, Store store)
     }
 
     /// <summary>
-    /// The item with the fields the route's words name (name=source) filled where they hold no plain value: from the
+    /// The item (of a list, get or parent route) with the fields the route's words name (name=source) filled where they hold no plain value: from the
     /// item's own fields (a path a.b; several joined by '+' with a space between), or where the source names a store
     /// (idField:store.field, idField by default the name of the store's ids; field * the whole row), from the row of
     /// that store whose id the item holds in idField; #idField:store (.field=value) counts the store's rows holding the
-    /// item's idField (and that value), @idField:store lists them. A name list.name fills each entry of the item's list.
+    /// item's idField (and that value), @idField:store lists them. A name list.name fills each entry of the item's list (or the item's object).
     /// </summary>
     private JsonObject Fill(JsonObject item, Route route)
     {
-        if (route.Op is not ("list" or "get")) return item;
+        if (route.Op is not ("list" or "get" or "parent")) return item;
         foreach (var word in route.Words.Where(w => w.Contains('=')))
             Fill(item, word[..word.IndexOf('=')], word[(word.IndexOf('=') + 1)..]);
         return item;
@@ -560,7 +560,8 @@ public partial class Api(RouteTable routes, Store store)
     {
         if (name.Contains('.'))
         {
-            foreach (var entry in (Field(item, name[..name.IndexOf('.')]) as JsonArray ?? []).OfType<JsonObject>())
+            var under = Field(item, name[..name.IndexOf('.')]);
+            foreach (var entry in under is JsonObject one ? [one] : (under as JsonArray ?? []).OfType<JsonObject>())
                 Fill(entry, name[(name.IndexOf('.') + 1)..], source);
             return;
         }

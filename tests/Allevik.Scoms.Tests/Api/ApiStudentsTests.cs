@@ -18,19 +18,34 @@ public class ApiStudentsTests : IDisposable
 
     public void Dispose() => factory.Dispose();
 
+    /// <summary>Ram registered with a new parent, Hari, whom the form sends with his area ids only.</summary>
+    private Task RegisterRamAsync() => new StudentInfoesClient(Http).InsertAsync(new DtoForStudentRegistration
+    {
+        StudentInfoes = new() { FirstName = "Ram", LastName = "Thapa", OfficeId = 1 },
+        StudentDetails = new() { ClassId = 1, SectionId = 1, ShiftId = 1, AYearId = 1 },
+        StudentParent = new() { PFirstName = "Hari", PLastName = "Thapa", MobileNo = "9841200001", ZoneID = 3, DistrictID = 27, VdcID = 1, WardNo = 5 },
+    });
+
     [Fact]
     public async Task AParentRegisteredWithAStudentIsListedInItsOfficeAndYearWithTheAddressOfItsAreas()
     {
-        await new StudentInfoesClient(Http).InsertAsync(new DtoForStudentRegistration
-        {
-            StudentInfoes = new() { FirstName = "Ram", LastName = "Thapa", OfficeId = 1 },
-            StudentDetails = new() { ClassId = 1, SectionId = 1, ShiftId = 1, AYearId = 1 },
-            StudentParent = new() { PFirstName = "Hari", PLastName = "Thapa", MobileNo = "9841200001", ZoneID = 3, DistrictID = 27, VdcID = 1, WardNo = 5 },
-        });
+        await RegisterRamAsync();
 
         var parents = await new ParentClient(Http).ParentDashboardAsync("C", 1, 1);
         Assert.Equal([("Pawan Parent", "Kathmandu Metropolitan City-10, Kathmandu, Bagmati Province"), ("Hari Thapa", "Kathmandu Metropolitan City-5, Kathmandu, Bagmati Province")],
             parents.Select(p => (p.FatherName, p.Address)));
+    }
+
+    [Fact]
+    public async Task AParentKeptWithAreaIdsIsAnsweredWithTheirNames()
+    {
+        await RegisterRamAsync();
+
+        var parents = new DtoForParent[] { await new ParentClient(Http).ParentProfileAsync("9841200001"), await new ParentClient(Http).ParentProfileAsync(2),
+            (await new StudentInfoesClient(Http).GetStudentInfoAsync(2)).Parent! };
+        var profile = await new ParentClient(Http).ParentWithStudentsProfileAsync(2);
+        Assert.All(parents.Select(p => (p.VdcName, p.DistrictName, p.ZoneName)).Append((profile.VdcName, profile.DistrictName, profile.ZoneName)),
+            names => Assert.Equal(("Kathmandu Metropolitan City", "Kathmandu", "Bagmati Province"), names));
     }
 
     [Fact]

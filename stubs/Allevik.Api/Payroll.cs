@@ -52,7 +52,7 @@ public partial class Api
         var fiscalYear = NepDate.NepaliDate.TryParse($"{yearMonth}/01", out var first) ? first.FiscalYearStartDate().Year : 0;
         var fYearId = Store.Text(Field(store.Of("general/fiscalyears").FirstOrDefault(f => Store.Text(Field(f, "fBsYear")) == $"{fiscalYear}/{fiscalYear + 1}") ?? [], "fYearId"));
         var tax = store.Of("allevikhrm/staffconfiguration/incometaxlimit").Where(s => Store.Text(Field(s, "fYearId")) == fYearId
-                && Store.Text(Field(s, "maritalStatus")) == Store.Text(Field(staff, "maritalStatus")) && Store.Text(Field(s, "officeId")) is var office && (Store.IsBlank(office) || office == Store.Text(Field(run, "officeId"))))
+                && Store.Text(Field(s, "maritalStatus")) == Store.Text(Field(staff, "maritalStatus")) && Store.Text(Field(s, "officeId")) is var office && (Store.IsBlank(office) || Store.IsBlank(Store.Text(Field(run, "officeId"))) || office == Store.Text(Field(run, "officeId"))))
             .Sum(s => Math.Max(0, Math.Min(income, Num(Field(s, "maxAmount"))) - Num(Field(s, "minAmount"))) * Num(Field(s, "tax")) / 100);
         Add(Head("IncomeTax"), Math.Round(tax / 12, 2), true, false);
         return lines;

@@ -87,8 +87,9 @@ public class HrmApiTests : IDisposable
         await setup.SubmitStaffFundAllowAsync([new FundAllowFormDto { StaffId = 1, AccountId = 34, AValue = 2000, Applicable = true },
             new FundAllowFormDto { StaffId = 1, AccountId = 32, AValue = 10, IsPc = true, Applicable = true }]);
 
-        await compensations.GenerateSalaryAsync(new GenerateSalaryDto { YearMonth = "2083/08", WorkingDays = 30, OfficeId = 1, YearId = 1 });
-        var run = Assert.Single(await compensations.GetSalaryListAsync(1));
+        // The screen names no office (ScomsConfig.VOfficeId, 0): the run is the school's, taxed by its slabs.
+        await compensations.GenerateSalaryAsync(new GenerateSalaryDto { YearMonth = "2083/08", WorkingDays = 30, OfficeId = 0, YearId = 1 });
+        var run = Assert.Single(await compensations.GetSalaryListAsync(0));
 
         var payroll = await compensations.GetStaffPayrollAsync(run.SmId);
         var tara = Assert.Single(payroll.SalariesDetails);

@@ -28,7 +28,7 @@ public class TerminalLessonPlansComponentTests : BunitContext
         Services.AddScoped<GridColumnsStateHandler>();
         Services.AddScoped<JsInteropService>();
         Services.AddScoped<DebounceService>();
-        Services.AddBlazoredLocalStorage();
+        RecordingStub.Add<ILocalStorageService>(Services); // the screen reads it from two threads at once
         AddAuthorization();
         JSInterop.Mode = JSRuntimeMode.Loose;
         JSInterop.Setup<int>("calculatePageSize").SetResult(10);

@@ -4,7 +4,7 @@ using Microsoft.Extensions.DependencyInjection;
 namespace Allevik.Scoms.Tests;
 
 /// <summary>A service for a screen under test: records each call and answers from <see cref="Results"/> by method
-/// name, else with an empty list (or null).</summary>
+/// name, else with an empty list (or null), as a Task or a ValueTask.</summary>
 public class RecordingStub : DispatchProxy
 {
     public Dictionary<string, object> Results { get; } = [];
@@ -17,6 +17,7 @@ public class RecordingStub : DispatchProxy
         if (!type.IsGenericType) return type == typeof(Task) ? Task.CompletedTask : null;
         var result = type.GetGenericArguments()[0];
         var value = Results.TryGetValue(method.Name, out var given) ? given : result.IsGenericType && !result.IsInterface ? Activator.CreateInstance(result) : null;
+        if (type.GetGenericTypeDefinition() == typeof(ValueTask<>)) return value is null ? Activator.CreateInstance(type) : Activator.CreateInstance(type, value);
         return typeof(Task).GetMethod(nameof(Task.FromResult))!.MakeGenericMethod(result).Invoke(null, [value]);
     }
 

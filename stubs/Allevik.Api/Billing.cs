@@ -52,11 +52,7 @@ public partial class Api
         if (paid <= 0) return answer;
         var day = Store.Text(Field(payment, "dateTime")) is { Length: > 0 } date ? date : Store.Text(Field(payment, "saveDate")) ?? "";
         var narration = Store.Text(Field(payment, "remarks")) is { Length: > 0 } remarks ? remarks : $"Fee received from {StudentName(student)}";
-        JsonObject Line(JsonObject ledger, decimal drAmount, decimal crAmount) => new()
-        {
-            ["accountId"] = Field(ledger, "id")?.DeepClone() ?? 0, ["code"] = Store.Text(Field(ledger, "code")), ["subLedger"] = Store.Text(Field(ledger, "subLedger")),
-            ["particulars"] = narration, ["officeId"] = Field(payment, "officeId")?.DeepClone(), ["drAmount"] = drAmount, ["crAmount"] = crAmount,
-        };
+        JsonObject Line(JsonObject ledger, decimal drAmount, decimal crAmount) => VoucherLine(ledger, narration, Field(payment, "officeId"), drAmount, crAmount);
         var voucher = new JsonObject
         {
             // VoucherTypes: Receipt 4.
@@ -66,7 +62,7 @@ public partial class Api
             ["ledgers"] = new JsonArray([.. debits.GroupBy(d => Store.Text(Field(d.Ledger, "subLedger"))).Select(g => Line(g.First().Ledger, g.Sum(d => d.Amount), 0)),
                 .. credits.GroupBy(c => Store.Text(Field(c.Ledger, "subLedger"))).Select(g => Line(g.First().Ledger, 0, g.Sum(c => c.Amount)))]),
         };
-        payment[Store.Key(payment, "voucherId") ?? "voucherId"] = ((JsonObject)Save(routes.Match("POST", "accounting/api/1/Vouchers/submitvoucher", [])!, voucher, [])!)["Id"]?.DeepClone();
+        payment[Store.Key(payment, "voucherId") ?? "voucherId"] = PostVoucher(voucher).DeepClone();
         return answer;
     }
 
@@ -351,6 +347,9 @@ public partial class Api
         var (from, to) = (q.GetValueOrDefault("fromDate") ?? "", q.GetValueOrDefault("toDate") ?? "");
         var key = intimations ? Invoices : Payments;
         decimal Sum(JsonObject row, string list, string field) => (Field(row, list) as JsonArray ?? []).OfType<JsonObject>().Sum(d => Num(Field(d, field)));
+        var ledgers = new Dictionary<string, List<JsonObject>>();
+        List<JsonObject> LedgerOf(string studentId) => ledgers.TryGetValue(studentId, out var held) ? held : ledgers[studentId] =
+            (Ledger(new Route("GET", [], $"{Invoices},{Payments}", "ledger", "O", []), new() { ["studentId"] = studentId })?["transactions"] as JsonArray ?? []).OfType<JsonObject>().ToList();
         return new([.. store.Of(key).Where(r => Within(Store.Text(Field(r, "saveDate")), from, to)).Select(r =>
         {
             var amount = intimations ? Sum(r, "invoiceDetails", "amount") : Paid(r);
@@ -358,8 +357,7 @@ public partial class Api
             var account = (Field(r, "paymentAccounts") as JsonArray ?? []).OfType<JsonObject>().Select(a => Store.Text(Field(a, "accountId"))).FirstOrDefault();
             var id = r[store.IdName(r, key)]?.DeepClone();
             var student = StudentOf(Store.Text(Field(r, "studentId"))) is { } held ? StudentRow(held) : [];
-            var entry = (Ledger(new Route("GET", [], $"{Invoices},{Payments}", "ledger", "O", []), new() { ["studentId"] = Store.Text(Field(r, "studentId")) ?? "" })?["transactions"] as JsonArray ?? [])
-                .OfType<JsonObject>().LastOrDefault(t => Store.Text(t["refNo"]) == $"{(intimations ? "B" : "P")}-{Store.Text(id)}");
+            var entry = LedgerOf(Store.Text(Field(r, "studentId")) ?? "").LastOrDefault(t => Store.Text(t["refNo"]) == $"{(intimations ? "B" : "P")}-{Store.Text(id)}");
             return (JsonNode)new JsonObject
             {
                 ["saveDate"] = Store.Text(Field(r, "saveDate")), ["ref"] = intimations ? "OtherIntimation" : "CashReceipt", ["refNo"] = $"{(intimations ? "B" : "P")}-{Store.Text(id)}",

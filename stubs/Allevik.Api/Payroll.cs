@@ -49,7 +49,7 @@ public partial class Api
             Add(account, Store.Text(Field(row, "isPc")) == "true" ? Math.Round(basic * value / 100, 2) : value, Store.Text(Field(account, "type")) == "F", Store.Text(Field(account, "isTaxable")) == "true");
         }
         var income = 12 * lines.Where(l => l["isTaxable"]!.GetValue<bool>()).Sum(l => l["amount"]!.GetValue<decimal>());
-        var fiscalYear = NepDate.NepaliDate.TryParse($"{yearMonth}/01", out var first) ? first.FiscalYearStartDate().Year : 0;
+        var fiscalYear = FiscalYearOfMonth(yearMonth);
         var fYearId = Store.Text(Field(store.Of("general/fiscalyears").FirstOrDefault(f => Store.Text(Field(f, "fBsYear")) == $"{fiscalYear}/{fiscalYear + 1}") ?? [], "fYearId"));
         var tax = store.Of("allevikhrm/staffconfiguration/incometaxlimit").Where(s => Store.Text(Field(s, "fYearId")) == fYearId
                 && Store.Text(Field(s, "maritalStatus")) == Store.Text(Field(staff, "maritalStatus")) && Store.Text(Field(s, "officeId")) is var office && (Store.IsBlank(office) || Store.IsBlank(Store.Text(Field(run, "officeId"))) || office == Store.Text(Field(run, "officeId"))))
@@ -57,6 +57,9 @@ public partial class Api
         Add(Head("IncomeTax"), Math.Round(tax / 12, 2), true, false);
         return lines;
     }
+
+    /// <summary>The first B.S. year of the fiscal year a month (yyyy/MM) falls in.</summary>
+    private static int FiscalYearOfMonth(string? yearMonth) => NepDate.NepaliDate.TryParse($"{yearMonth}/01", out var first) ? first.FiscalYearStartDate().Year : 0;
 
     private JsonObject? SalaryRun(string? smId) => store.Of(SalaryRuns).FirstOrDefault(r => Store.Text(Field(r, "smId")) == smId);
 
@@ -89,7 +92,7 @@ public partial class Api
         var staff = store.Of(Staff).FirstOrDefault(s => Store.Text(Field(s, "staffId")) == q.GetValueOrDefault("staffId"));
         if (run is null || staff is null) return [];
         string? Month(JsonObject r) => Store.Text(Field(r, "yearMonth"));
-        int FiscalYear(JsonObject r) => NepDate.NepaliDate.TryParse($"{Month(r)}/01", out var first) ? first.FiscalYearStartDate().Year : 0;
+        int FiscalYear(JsonObject r) => FiscalYearOfMonth(Month(r));
         var yearToDate = store.Of(SalaryRuns).Where(r => Store.Text(Field(r, "officeId")) == Store.Text(Field(run, "officeId")) && FiscalYear(r) == FiscalYear(run)
             && string.CompareOrdinal(Month(r), Month(run)) <= 0).SelectMany(r => PayLines(r, staff)).ToList();
         return new([.. PayLines(run, staff).Select(l => (JsonNode)new JsonObject

@@ -103,6 +103,16 @@ public partial class Api
     /// cash, cash; its return (DebitNote) the other way, of the quantities returned at their rates; a sale (Sales) Dr the customer or, sold in
     /// cash, cash, Cr stock; its return (CreditNote) the other way; an issue (Journal) Dr the department or student it went to, Cr stock.
     /// </summary>
+    /// <summary>A voucher's line on a ledger (a sub ledger row: id, code, name), with the voucher's narration and office.</summary>
+    private static JsonObject VoucherLine(JsonObject ledger, string? narration, JsonNode? office, decimal drAmount, decimal crAmount) => new()
+    {
+        ["accountId"] = Field(ledger, "id")?.DeepClone() ?? 0, ["code"] = Store.Text(Field(ledger, "code")), ["subLedger"] = Store.Text(Field(ledger, "subLedger")),
+        ["particulars"] = narration, ["officeId"] = office?.DeepClone(), ["drAmount"] = drAmount, ["crAmount"] = crAmount,
+    };
+
+    /// <summary>Keeps a voucher the server posts as the voucher form's are kept; answers its id.</summary>
+    private JsonNode PostVoucher(JsonObject voucher) => ((JsonObject)Save(routes.Match("POST", "accounting/api/1/Vouchers/submitvoucher", [])!, voucher, [])!)["Id"]!;
+
     private JsonNode? KeepWithVoucher(Route route, JsonObject body, Dictionary<string, string> q, string kind)
     {
         var (returned, sales) = (kind.EndsWith("return"), kind.StartsWith("sales"));
@@ -126,11 +136,6 @@ public partial class Api
         var stock = StockLedger(Store.Text(Field(details.FirstOrDefault() ?? [], "itemsId")));
         var (dr, cr) = kind is "purchase" or "salesreturn" ? (stock, party) : (party, stock);
         var (narration, office) = (Store.Text(Field(master, "remarks")), Store.IsBlank(Store.Text(Field(master, "vOfficeId"))) ? Field(master, "officeId") : Field(master, "vOfficeId"));
-        JsonObject Line(JsonObject ledger, decimal drAmount, decimal crAmount) => new()
-        {
-            ["accountId"] = Field(ledger, "id")?.DeepClone() ?? 0, ["code"] = Store.Text(Field(ledger, "code")), ["subLedger"] = Store.Text(Field(ledger, "subLedger")),
-            ["particulars"] = narration, ["officeId"] = office?.DeepClone(), ["drAmount"] = drAmount, ["crAmount"] = crAmount,
-        };
         var day = returned ? NepDate.NepaliDate.Now.ToString() : Store.Text(Field(master, "purchaseDate")) is { Length: > 0 } date ? date : Store.Text(Field(master, "saveDate"));
         var voucher = new JsonObject
         {
@@ -138,9 +143,9 @@ public partial class Api
             // VoucherTypes: Journal 2, Sales 5, Purchase 6, DebitNote 7, CreditNote 8.
             ["vType"] = kind switch { "sales" => 5, "purchase" => 6, "purchasereturn" => 7, "salesreturn" => 8, _ => 2 }, ["fYearId"] = Field(master, "fYearId")?.DeepClone(),
             ["officeId"] = office?.DeepClone(), ["saveDate"] = day, ["cUserId"] = Field(master, "createdBy")?.DeepClone(), ["amount"] = amount, ["narration"] = narration,
-            ["isSystemGenerated"] = true, ["ledgers"] = new JsonArray(Line(dr, amount, 0), Line(cr, 0, amount)),
+            ["isSystemGenerated"] = true, ["ledgers"] = new JsonArray(VoucherLine(dr, narration, office, amount, 0), VoucherLine(cr, narration, office, 0, amount)),
         };
-        var id = ((JsonObject)Save(routes.Match("POST", "accounting/api/1/Vouchers/submitvoucher", [])!, voucher, [])!)["Id"]!;
+        var id = PostVoucher(voucher);
         if (!returned) master[Store.Key(master, "voucherId") ?? "voucherId"] = id.DeepClone();
         answer["Values"] = new JsonObject { ["VoucherId"] = id.DeepClone() };
         return answer;

@@ -231,7 +231,7 @@ public partial class Api
     /// A module's counts: "{noun}Count" for each of its stores, a row kept for several copies
     /// ("noOfCopies") counting as many (also without a leading noun of another of its stores:
     /// "bookeditor" gives "editorCount" too), and of the issues the route's store keeps (a return marks
-    /// them returned): issued, on loan, and copies ("individualbook") less those on loan.
+    /// them returned): issued and on loan; and the copies available (status Available, 4, as the Books list counts them).
     /// </summary>
     private JsonNode? Counts(Route route)
     {
@@ -252,7 +252,7 @@ public partial class Api
             var onLoan = issues.Count(i => Store.IsBlank(Store.Text(i["returnedDate"])));
             answer["bookIssuedCount"] = issues.Count;
             answer["bookOnLoanCount"] = onLoan;
-            answer["availableBooksCount"] = Math.Max(0, nouns.GetValueOrDefault("individualbook") - onLoan);
+            answer["availableBooksCount"] = store.Of(BookCopies).Count(c => Num(Field(c, "bookStatus")) == 4);
             return answer;
         }
     }

@@ -373,6 +373,15 @@ public class ApiComposeTests : IDisposable
     }
 
     [Fact]
+    public async Task TheLibraryOverviewCountsALostCopyNotAvailableAsTheBooksListDoes()
+    {
+        await new IndividualBookClient(Http).UpdateIndividualBookAsync(new DtoForIndividualBookSubmit { BookId = 2, NameId = 1, BookStatus = BookStatus.Lost });
+
+        var overview = await new LibraryOverviewClient(Http).GetLibraryOverviewAsync();
+        Assert.Equal((1, 1), (overview.AvailableBooksCount, (await new BookClient(Http).GetBooksAsync()).Single().TotalAvailableCopies));
+    }
+
+    [Fact]
     public async Task AnIssueIsRefusedForACopyNotAvailableAMemberNotFoundAndAMemberAtTheBorrowingLimit()
     {
         var flows = new BookFlowClient(Http);

@@ -1,3 +1,4 @@
+using System.Text;
 using System.Text.Json.Nodes;
 
 namespace Allevik.Api;
@@ -21,7 +22,8 @@ public partial class Api
     /// per type and fiscal year, the fiscal year of its day, made by the one who took it) and system generated, its id kept on the payment:
     /// of what it settles, Dr the ledgers it was received into (each account's amount in turn), Cr the income ledgers of the fee heads
     /// (their accounts in the tree) of the student's invoice lines it settles, in the order billed after what her earlier payments
-    /// settled, and of what it pays beyond them the first fee head's.
+    /// settled, and of what it pays beyond them the first fee head's. It answers the receipt (depositData, which the app shows in its previewer):
+    /// its number, day, student, class, the fee heads it settles (and its advance), its discount, amount and accounts.
     /// </summary>
     private JsonNode? KeepFeePayment(Route route, JsonObject body, Dictionary<string, string> q)
     {
@@ -33,7 +35,8 @@ public partial class Api
         JsonObject LedgerOf(string? id) => store.Of(SubLedgers).FirstOrDefault(s => Store.Text(Field(s, "id")) == id) ?? CashAndBank(true).FirstOrDefault() ?? [];
         JsonObject HeadLedger(string? head) => store.Of(FeeHeads).FirstOrDefault(h => Store.Text(Field(h, "incomeTypeId")) == head) is { } fee
             ? store.Of(SubLedgers).FirstOrDefault(s => Store.Text(Field(s, "accountId")) == Store.Text(Field(fee, "accountId"))) ?? new JsonObject { ["id"] = 0, ["subLedger"] = Store.Text(Field(fee, "accountName")) } : [];
-        var (debits, credits, left) = (new List<(JsonObject Ledger, decimal Amount)>(), new List<(JsonObject Ledger, decimal Amount)>(), paid);
+        string Named(string key, string id, string? value, string name) => Store.Text(Field(store.Of(key).FirstOrDefault(r => Store.Text(Field(r, id)) == value) ?? [], name)) ?? "";
+        var (debits, credits, left, heads) = (new List<(JsonObject Ledger, decimal Amount)>(), new List<(JsonObject Ledger, decimal Amount)>(), paid, new List<string>());
         foreach (var account in (Field(payment, "paymentAccounts") as JsonArray ?? []).OfType<JsonObject>().Where(a => left > 0))
         {
             debits.Add((LedgerOf(Store.Text(Field(account, "accountId"))), Math.Min(Num(Field(account, "amount")), left)));
@@ -47,23 +50,63 @@ public partial class Api
             var part = Math.Min(Math.Max(net - settled, 0), left);
             (settled, left) = (Math.Max(settled - net, 0), left - part);
             if (part > 0) credits.Add((HeadLedger(Store.Text(Field(line, "id"))), part));
+            if (part > 0) heads.Add($"{Named(FeeHeads, "incomeTypeId", Store.Text(Field(line, "id")), "name")} {Named("general/months", "monthID", Store.Text(Field(line, "monthId")), "monthName")}: {part:0.00}");
         }
         if (left > 0) credits.Add((HeadLedger(Store.Text(Field(store.Of(FeeHeads).FirstOrDefault() ?? [], "incomeTypeId"))), left));
-        if (paid <= 0) return answer;
+        if (left > 0) heads.Add($"Advance: {left:0.00}");
         var day = Store.Text(Field(payment, "dateTime")) is { Length: > 0 } date ? date : Store.Text(Field(payment, "saveDate")) ?? "";
+        var row = StudentOf(student) is { } held ? StudentRow(held) : [];
+        answer["depositData"] = TextPdf([$"Fee Receipt No. P-{Store.Text(answer[store.IdName(answer, Payments)])}", $"Date: {day}", $"Student: {StudentName(student)}",
+            $"Class: {Store.Text(row["className"])} {Store.Text(row["sectionName"])}", "", .. heads, "", $"Discount: {Discount(payment):0.00}", $"Amount: {paid:0.00}",
+            $"Account: {string.Join(", ", debits.Select(d => Store.Text(Field(d.Ledger, "subLedger"))).Distinct())}"]);
+        if (paid <= 0) return answer;
         var narration = Store.Text(Field(payment, "remarks")) is { Length: > 0 } remarks ? remarks : $"Fee received from {StudentName(student)}";
         JsonObject Line(JsonObject ledger, decimal drAmount, decimal crAmount) => VoucherLine(ledger, narration, Field(payment, "officeId"), drAmount, crAmount);
         var voucher = new JsonObject
         {
             // VoucherTypes: Receipt 4.
             ["masterId"] = 0, ["vno"] = 0, ["vType"] = 4, ["officeId"] = Field(payment, "officeId")?.DeepClone(), ["saveDate"] = day, ["cUserId"] = Field(payment, "userId")?.DeepClone(),
-            ["fYearId"] = Field(store.Of("general/fiscalyears").FirstOrDefault(f => FiscalMonths(Store.Text(Field(f, "fYearId"))).Any(day.StartsWith)) ?? [], "fYearId")?.DeepClone(),
-            ["amount"] = paid, ["narration"] = narration, ["isSystemGenerated"] = true, ["paymentId"] = payment[store.IdName(payment, Payments)]?.DeepClone(), ["studentId"] = Field(payment, "studentId")?.DeepClone(),
+            ["fYearId"] = FiscalYearOf(day), ["amount"] = paid, ["narration"] = narration, ["isSystemGenerated"] = true, ["paymentId"] = payment[store.IdName(payment, Payments)]?.DeepClone(), ["studentId"] = Field(payment, "studentId")?.DeepClone(),
             ["ledgers"] = new JsonArray([.. debits.GroupBy(d => Store.Text(Field(d.Ledger, "subLedger"))).Select(g => Line(g.First().Ledger, g.Sum(d => d.Amount), 0)),
                 .. credits.GroupBy(c => Store.Text(Field(c.Ledger, "subLedger"))).Select(g => Line(g.First().Ledger, 0, g.Sum(c => c.Amount)))]),
         };
         payment[Store.Key(payment, "voucherId") ?? "voucherId"] = PostVoucher(voucher).DeepClone();
         return answer;
+    }
+
+    private JsonNode? FiscalYearOf(string day) => Field(store.Of("general/fiscalyears").FirstOrDefault(f => FiscalMonths(Store.Text(Field(f, "fYearId"))).Any(day.StartsWith)) ?? [], "fYearId")?.DeepClone();
+
+    /// <summary>
+    /// A reversal of a student's invoice or receipt kept as a save keeps it; reversing a receipt (the screen names it a monthly invoice, 19) posts,
+    /// on the reversal's day, the voucher that undoes the receipt voucher its payment posted: its lines with debit and credit swapped.
+    /// </summary>
+    private JsonNode? KeepReversal(Route route, JsonObject body, Dictionary<string, string> q)
+    {
+        var answer = Save(route, body, q);
+        var payment = Store.Text(Field(body, "intimationType")) == "19" ? store.Of(Payments).FirstOrDefault(p => Store.Text(p[store.IdName(p, Payments)]) == Store.Text(Field(body, "masterId"))) : null;
+        var voucherId = Store.Text(Field(payment ?? [], "voucherId"));
+        if (store.Of(Vouchers).FirstOrDefault(v => !Store.IsBlank(voucherId) && Store.Text(Field(v, "masterId")) == voucherId) is not { } receipt) return answer;
+        var (undo, day) = ((JsonObject)receipt.DeepClone(), Store.Text(Field(body, "saveDate")) ?? "");
+        var narration = Store.Text(Field(body, "remarks")) is { Length: > 0 } remarks ? remarks : $"Reversal of P-{Store.Text(Field(body, "masterId"))}";
+        (undo["masterId"], undo["vno"], undo["saveDate"], undo["fYearId"], undo["narration"], undo["cUserId"]) = (0, 0, day, FiscalYearOf(day), narration, Field(body, "userId")?.DeepClone());
+        foreach (var line in (Field(undo, "ledgers") as JsonArray ?? []).OfType<JsonObject>())
+            (line["drAmount"], line["crAmount"], line["particulars"]) = (line["crAmount"]?.DeepClone(), line["drAmount"]?.DeepClone(), narration);
+        PostVoucher(undo);
+        return answer;
+    }
+
+    /// <summary>A one-page PDF (A4, Helvetica) of text lines, as a data URL, as the app's own text PDFs are written (wwwroot/js/app.js textPdf).</summary>
+    private static string TextPdf(List<string> lines)
+    {
+        static string Escape(string? text) => new string([.. (text ?? "").Select(c => c is >= ' ' and <= '~' ? c : '?')]).Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)");
+        var body = $"BT /F1 11 Tf 16 TL 40 800 Td {string.Join(" ", lines.Select(l => $"({Escape(l)}) '"))} ET";
+        string[] objects = ["<< /Type /Catalog /Pages 2 0 R >>", "<< /Type /Pages /Kids [4 0 R] /Count 1 >>", "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica >>",
+            "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] /Resources << /Font << /F1 3 0 R >> >> /Contents 5 0 R >>", $"<< /Length {body.Length} >>\nstream\n{body}\nendstream"];
+        var pdf = new StringBuilder("%PDF-1.4\n");
+        var offsets = objects.Select((o, i) => (At: pdf.Length, pdf.Append($"{i + 1} 0 obj\n{o}\nendobj\n"))).Select(o => $"{o.At:D10} 00000 n \n").ToList();
+        var xref = pdf.Length;
+        pdf.Append($"xref\n0 {objects.Length + 1}\n0000000000 65535 f \n{string.Concat(offsets)}trailer\n<< /Size {objects.Length + 1} /Root 1 0 R >>\nstartxref\n{xref}\n%%EOF");
+        return $"data:application/pdf;base64,{Convert.ToBase64String(Encoding.ASCII.GetBytes(pdf.ToString()))}";
     }
 
     private JsonObject? StudentOf(string? studentId) => store.Of(Students).FirstOrDefault(s => Store.Text(Field(s, "studentId")) == studentId);

@@ -37,6 +37,7 @@ public partial class Api
                 "keepbulkbillsettings" => KeepBulkBillSettings(body as JsonObject ?? []),
                 "resetbilledmonth" => ResetBilledMonth(route, body as JsonObject ?? []),
                 "feepayment" => KeepFeePayment(route, body as JsonObject ?? [], q),
+                "reversal" => KeepReversal(route, body as JsonObject ?? [], q),
                 "keepfiscalyear" => KeepFiscalYear(route, body as JsonObject ?? []),
                 "dues" => DuesList(q),
                 "daybook" => DayBook(q, false),

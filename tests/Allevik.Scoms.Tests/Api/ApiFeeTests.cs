@@ -1,4 +1,6 @@
 using System.Net.Http.Json;
+using System.Text;
+using System.Text.RegularExpressions;
 using Allevik.Scoms.Shared.Services.Pos;
 using CYRODEX.Client.Services.Accounting;
 using CYRODEX.Client.Services.General;
@@ -114,5 +116,31 @@ public class ApiFeeTests : IDisposable
         Assert.Equal([(CashClosingReferenceType.InvoiceAndReceipt, 2000m), (CashClosingReferenceType.Voucher, 150m)],
             day.Where(r => r.CashClosingReferenceType is CashClosingReferenceType.InvoiceAndReceipt or CashClosingReferenceType.Voucher).Select(r => (r.CashClosingReferenceType, r.DrAmount)));
         Assert.Equal(2150m, day.Single(r => r.CashClosingReferenceType == CashClosingReferenceType.Total).DrAmount);
+    }
+
+    [Fact]
+    public async Task AFeePaymentAnswersItsReceiptAPdfOfWhatItSettled()
+    {
+        await new BillingClient(Http).GenerateIndividualBillAsync(Bill("Baishakh", new() { Id = 1, MonthId = 1, Amount = 2500 }, new() { Id = 2, MonthId = 1, Amount = 800 }));
+        await new FeePaymentClient(Http).FeePaymentProcessAsync(Payment(1, 2000));
+        var receipt = (await new FeePaymentClient(Http).FeePaymentProcessAsync(Payment(2, 1000))).DepositData;
+
+        Assert.StartsWith("data:application/pdf;base64,", receipt);
+        Assert.Equal(["Fee Receipt No. P-2", $"Date: {Today}", "Student: Sita Parent", "Class: One A", "", "Tuition Fee Baishakh: 500.00", "Exam Fee Baishakh: 500.00", "",
+            "Discount: 0.00", "Amount: 1000.00", "Account: Nabil Bank"], Regex.Matches(Encoding.ASCII.GetString(Convert.FromBase64String(receipt[28..])), @"\((.*?)\) '").Select(m => m.Groups[1].Value));
+    }
+
+    [Fact]
+    public async Task AReversedReceiptPostsTheVoucherUndoingItsReceiptVoucher()
+    {
+        await new BillingClient(Http).GenerateIndividualBillAsync(Bill("Baishakh", new InvoiceDetail { Id = 1, MonthId = 1, Amount = 2500 }));
+        await new FeePaymentClient(Http).FeePaymentProcessAsync(Payment(1, 2000));
+        await new FeePaymentClient(Http).FeePaymentProcessAsync(Payment(2, 500));
+
+        // As the ledger's reverse panel sends it for the receipt P-2.
+        Assert.True((await new TransactionClient(Http).ReverseTransactionAsync(new DtoForInvoiceReverse { MasterId = 2, UserId = 2, OfficeId = 1, IntimationType = IntimationType.MonthlyInvoice, Remarks = "Cheque bounced" })).IsSuccess);
+        var undo = (await new VoucherClient(Http).GetVouchersListAsync(Today, Today, 1)).Last();
+        Assert.Equal([("Nabil Bank", 0m, 500m), ("Fee Income", 500m, 0m)], (await new VoucherClient(Http).GetVoucherByIdAsync(undo.MasterId, 1)).Ledgers.Select(l => (l.SubLedger, l.DrAmount, l.CrAmount)));
+        Assert.Equal([("Cash in Hand", 2000m), ("Nabil Bank", 0m), ("Fee Income", -2000m)], (await new ReportClient(Http).GetTrialBalanceReportsAsync(MonthStart, Today, 1, false)).Select(r => (r.SubLedger, r.Closing)));
     }
 }

@@ -494,6 +494,7 @@ public partial class StudentProfileTransactionComponent : ComponentBase
         {
             // For example, Rate 1255 at 10% gives 125.50 here, unlike the whole-unit rounding
             // applied on load.
+            context.DiscountPercent = discountPercent;
             context.Discount = Math.Round(context.Rate * discountPercent / 100, 2);
         }
 

@@ -784,9 +784,9 @@ public class DayBookComponent : ComponentBase
 
     private void AddDayBookColumns(RenderTreeBuilder builder)
     {
-        // The amount column follows the transaction type. Note that it differs from the pairing
-        // used for the totals and the chart, which treat Admission and OtherIntimation as debit.
-        var amountField = Ref == Allevik.Scoms.Shared.Enums.Ref.Admission || Ref == Allevik.Scoms.Shared.Enums.Ref.StudentAdmission
+        // The amount column follows the transaction type, as the totals and the chart do:
+        // Admission and OtherIntimation are debit.
+        var amountField = Ref == Allevik.Scoms.Shared.Enums.Ref.Admission || Ref == Allevik.Scoms.Shared.Enums.Ref.OtherIntimation
             ? "DrAmount"
             : "CrAmount";
 

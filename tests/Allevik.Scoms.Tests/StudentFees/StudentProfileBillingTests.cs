@@ -83,6 +83,30 @@ public class StudentProfileBillingTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task AccountSetupKeepsTheDiscountPercentThroughReopeningAndASecondSave()
+    {
+        var profile = await OpenSitaAsync();
+        // The Tuition Fee row's boxes: Dis(%), Dis Amt, Extra(+), Bond; and its remarks.
+        AngleSharp.Dom.IElement Box(int i) => profile.FindAll("tr").First(r => r.TextContent.Contains("Tuition Fee")).QuerySelectorAll("input[type=number]")[i];
+        AngleSharp.Dom.IElement Remarks() => profile.FindAll("tr").First(r => r.TextContent.Contains("Tuition Fee")).QuerySelectorAll("input").Last();
+
+        Click(profile, "fa-cog");
+        profile.WaitForAssertion(() => Box(0).Input(10));
+        Remarks().Input("Sibling");
+        ClickText(profile, "Save");
+        profile.WaitForAssertion(() => Assert.Contains("Account setup updated successfully", Toasts.Successes));
+
+        Click(profile, "fa-cog");
+        profile.WaitForAssertion(() => Assert.Equal(["10", "250.00"], new[] { Box(0).GetAttribute("value"), Box(1).GetAttribute("value") }));
+        Remarks().Input("Sibling discount");
+        ClickText(profile, "Save");
+        profile.WaitForAssertion(() => Assert.Equal(2, Toasts.Successes.Count(t => t == "Account setup updated successfully")));
+
+        var kept = await Api.CreateClient().GetFromJsonAsync<JsonArray>("scomsbilling/api/1/Setup/billsettings?studentId=1&classId=1&yearId=1");
+        Assert.Contains(kept!, r => (decimal)r!["discountPercent"]! == 10 && (decimal)r["discount"]! == 250);
+    }
+
+    [Fact]
     public async Task TheFeeCollectionReportShowsThePayment()
     {
         await BillAndPayAsync();

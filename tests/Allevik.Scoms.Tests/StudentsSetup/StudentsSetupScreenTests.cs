@@ -86,6 +86,25 @@ public class StudentsSetupScreenTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task TheDayBooksOtherIntimationRowsShowTheirBilledAmount()
+    {
+        await new CYRODEX.Client.Services.Students.BillingClient(Api.CreateClient()).GenerateIndividualBillAsync(new CYRODEX.Shared.Scoms.DtoForTransactionProcessing
+            { StudentId = 1, ClassId = 1, YearId = 1, GroupId = 1, ShiftId = 1, OfficeId = 1, MonthName = "Baishakh", InvoiceDetails = [new() { Id = 1, MonthId = 1, Amount = 2500 }] });
+        var cut = await OpenAsync("StudentsAccount.DayBookComponent");
+        // Answers arrive later, as on a device: the grid gives way to the spinner while the type's rows load.
+        AnswerLater = true;
+
+        cut.WaitForElement("input[placeholder='Transaction Type']").Click();
+        cut.WaitForAssertion(() => cut.FindAll("li.dropdown-li").First(li => li.TextContent.Trim() == "OtherIntimation").Click());
+
+        cut.WaitForAssertion(() =>
+        {
+            var amount = cut.FindAll("thead th").Select(th => th.TextContent.Trim()).ToList().IndexOf("Amount");
+            Assert.Equal("2500", cut.FindAll("tbody tr").Single(r => r.TextContent.Contains("B-1")).Children[amount].TextContent.Trim());
+        });
+    }
+
+    [Fact]
     public async Task ABusStopsPencilOpensItForEditing()
     {
         await Api.CreateClient().PostAsJsonAsync("general/api/1/BusStop/submitbusstop", new CYRODEX.Shared.Scoms.DtoForBusStop { BusStopName = "Chabahil" });

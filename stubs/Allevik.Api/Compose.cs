@@ -78,6 +78,7 @@ public partial class Api
                 "staffroster" => StaffRoster(route, q),
                 "payroll" => Payroll(q),
                 "payslip" => PaySlip(q),
+                "keepsalarypost" => KeepSalaryPost(route, body as JsonObject ?? []),
                 "taxslabs" => TaxSlabs(route, q),
                 "staffenrollment" => StaffEnrollment(q),
                 "studentenrollment" => StudentEnrollment(q),

@@ -63,6 +63,13 @@ public partial class Api
 
     private JsonObject? SalaryRun(string? smId) => store.Of(SalaryRuns).FirstOrDefault(r => Store.Text(Field(r, "smId")) == smId);
 
+    /// <summary>A run's posting: kept, and the run it names marked posted, as the salary list reads it.</summary>
+    private JsonNode? KeepSalaryPost(Route route, JsonObject post)
+    {
+        if (SalaryRun(Store.Text(Field(post, "smId"))) is { } run) run["isPosted"] = true;
+        return Save(route, post, []);
+    }
+
     /// <summary>A run's payroll: each staff member of its office with pay lines, its details and totals, and the heads of all lines.</summary>
     private JsonObject Payroll(Dictionary<string, string> q)
     {

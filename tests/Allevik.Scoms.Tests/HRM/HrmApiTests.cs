@@ -100,4 +100,16 @@ public class HrmApiTests : IDisposable
         Assert.Equal((36000m, 3360m), (slip.Sum(l => l.DrAmount), slip.Sum(l => l.CrAmount)));
         Assert.All(slip, l => Assert.Equal(l.DrAmount + l.CrAmount, l.TillYear));
     }
+
+    [Fact]
+    public async Task APostedMonthIsListedPosted()
+    {
+        var compensations = new CompensationsClient(Http);
+        await compensations.GenerateSalaryAsync(new GenerateSalaryDto { YearMonth = "2083/08", WorkingDays = 30, OfficeId = 1 });
+        var run = Assert.Single(await compensations.GetSalaryListAsync(1));
+
+        await compensations.PostSalaryDetailsAsync(new DtoForSalaryPost { SmId = run.SmId, SaveDate = "2083/08/30" });
+
+        Assert.True(Assert.Single(await compensations.GetSalaryListAsync(1)).IsPosted);
+    }
 }

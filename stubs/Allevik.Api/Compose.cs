@@ -80,6 +80,7 @@ public partial class Api
                 "payroll" => Payroll(q),
                 "payslip" => PaySlip(q),
                 "keepsalarypost" => KeepSalaryPost(route, body as JsonObject ?? []),
+                "keepsalaryrun" => KeepSalaryRun(route, body as JsonObject ?? []),
                 "taxslabs" => TaxSlabs(route, q),
                 "staffenrollment" => StaffEnrollment(q),
                 "studentenrollment" => StudentEnrollment(q),

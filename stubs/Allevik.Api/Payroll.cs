@@ -63,6 +63,14 @@ public partial class Api
 
     private JsonObject? SalaryRun(string? smId) => store.Of(SalaryRuns).FirstOrDefault(r => Store.Text(Field(r, "smId")) == smId);
 
+    /// <summary>A month generated again (Reprocess) is generated anew in its run: the office's run of that year month keeps its id.</summary>
+    private JsonNode? KeepSalaryRun(Route route, JsonObject run)
+    {
+        if (store.Of(SalaryRuns).FirstOrDefault(r => Store.Text(Field(r, "yearMonth")) == Store.Text(Field(run, "yearMonth")) && Store.Text(Field(r, "officeId")) == Store.Text(Field(run, "officeId"))) is { } held)
+            run["smId"] = held["smId"]?.DeepClone();
+        return Save(route, run, []);
+    }
+
     /// <summary>A run's posting: kept, and the run it names marked posted, as the salary list reads it.</summary>
     private JsonNode? KeepSalaryPost(Route route, JsonObject post)
     {

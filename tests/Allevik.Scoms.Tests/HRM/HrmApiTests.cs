@@ -112,4 +112,14 @@ public class HrmApiTests : IDisposable
 
         Assert.True(Assert.Single(await compensations.GetSalaryListAsync(1)).IsPosted);
     }
+
+    [Fact]
+    public async Task AReprocessedMonthIsGeneratedAgainInItsRun()
+    {
+        var compensations = new CompensationsClient(Http);
+        foreach (var payable in new[] { false, true })
+            await compensations.GenerateSalaryAsync(new GenerateSalaryDto { YearMonth = "2083/08", WorkingDays = 30, OfficeId = 1, IsPayable = payable });
+
+        Assert.True(Assert.Single(await compensations.GetSalaryListAsync(1)).IsPayable);
+    }
 }

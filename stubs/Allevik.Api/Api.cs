@@ -594,4 +594,7 @@ public partial class Api(RouteTable routes, Store store)
     }
 
     private static JsonNode? Field(JsonObject item, string name) => Store.Key(item, name) is { } key ? item[key] : null;
+
+    /// <summary>A field of the row of a store whose id field holds the value (the name an id stands for).</summary>
+    private string? Named(string key, string id, string? value, string name) => Store.Text(Field(store.Of(key).FirstOrDefault(r => Store.Text(Field(r, id)) == value) ?? [], name));
 }

@@ -35,7 +35,6 @@ public partial class Api
         JsonObject LedgerOf(string? id) => store.Of(SubLedgers).FirstOrDefault(s => Store.Text(Field(s, "id")) == id) ?? CashAndBank(true).FirstOrDefault() ?? [];
         JsonObject HeadLedger(string? head) => store.Of(FeeHeads).FirstOrDefault(h => Store.Text(Field(h, "incomeTypeId")) == head) is { } fee
             ? store.Of(SubLedgers).FirstOrDefault(s => Store.Text(Field(s, "accountId")) == Store.Text(Field(fee, "accountId"))) ?? new JsonObject { ["id"] = 0, ["subLedger"] = Store.Text(Field(fee, "accountName")) } : [];
-        string Named(string key, string id, string? value, string name) => Store.Text(Field(store.Of(key).FirstOrDefault(r => Store.Text(Field(r, id)) == value) ?? [], name)) ?? "";
         var (debits, credits, left, heads) = (new List<(JsonObject Ledger, decimal Amount)>(), new List<(JsonObject Ledger, decimal Amount)>(), paid, new List<string>());
         foreach (var account in (Field(payment, "paymentAccounts") as JsonArray ?? []).OfType<JsonObject>().Where(a => left > 0))
         {
@@ -127,7 +126,7 @@ public partial class Api
         var row = new JsonObject();
         foreach (var (field, value) in student)
             if (value is JsonValue) row[field] = value.DeepClone();
-        string? Named(string key, string id, string name) => Store.Text(Field(store.Of(key).FirstOrDefault(r => Store.Text(Field(r, id)) == Store.Text(Field(student, id))) ?? [], name));
+        string? Named(string key, string id, string name) => this.Named(key, id, Store.Text(Field(student, id)), name);
         var name = $"{Store.Text(Field(student, "firstName"))} {Store.Text(Field(student, "lastName"))}";
         (row["studentName"], row["name"]) = (name, name);
         row["className"] ??= Named("general/studentclasses", "classId", "className");
@@ -262,7 +261,7 @@ public partial class Api
                 if (Num(Field(Setting(d) ?? [], "discount")) > 0) detail[Store.Key(detail, "discount") ?? "discount"] = Num(Field(Setting(d)!, "discount"));
                 var head = store.Of(FeeHeads).FirstOrDefault(h => Store.Text(Field(h, "incomeTypeId")) == Store.Text(Field(d, "id"))) ?? [];
                 (detail["title"], detail["accountHead"], detail["incomeTypeId"]) = (Store.Text(Field(head, "name")), Store.Text(Field(head, "name")), Field(d, "id")?.DeepClone());
-                detail["monthName"] = Store.Text(Field(store.Of("general/months").FirstOrDefault(m => Store.Text(Field(m, "monthID")) == Store.Text(Field(d, "monthId"))) ?? [], "monthName"));
+                detail["monthName"] = Named("general/months", "monthID", Store.Text(Field(d, "monthId")), "monthName");
                 return (JsonNode)detail;
             }).ToList();
             invoice[Store.Key(invoice, "invoiceDetails") ?? "invoiceDetails"] = new JsonArray([.. details]);
@@ -320,7 +319,7 @@ public partial class Api
     {
         var level = q.GetValueOrDefault("levelId") ?? "";
         var classes = store.Filter(store.Of("general/studentclasses"), "general/studentclasses", new Dictionary<string, string> { ["levelId"] = level }, out _);
-        string? Named(string key, string id, JsonObject of, string name) => Store.Text(Field(store.Of(key).FirstOrDefault(r => Store.Text(Field(r, id)) == Store.Text(Field(of, id))) ?? [], name));
+        string? Named(string key, string id, JsonObject of, string name) => this.Named(key, id, Store.Text(Field(of, id)), name);
         (string?, string?, string?) Of(JsonObject i) => (Store.Text(Field(i, "classId")), Store.Text(Field(i, "groupId")), Store.Text(Field(i, "shiftId")));
         return new([.. store.Of(Invoices).Where(i => (Field(i, "invoiceDetails") as JsonArray ?? []).OfType<JsonObject>().Any(d => Num(Field(d, "monthId")) > 0)).Concat(store.Of(BilledMonthResets))
             .Where(i => classes.Any(c => Store.Text(Field(c, "classId")) == Store.Text(Field(i, "classId")))).GroupBy(Of).Select((g, n) =>
@@ -507,7 +506,7 @@ public partial class Api
             var detail = details.OfType<JsonObject>().FirstOrDefault()?.DeepClone() as JsonObject ?? new JsonObject { ["studentId"] = Field(student, "studentId")?.DeepClone() };
             foreach (var name in new[] { "officeId", "levelId", "classId", "sectionId", "shiftId", "groupId", "yearId" }.Where(n => Num(Field(target, n)) > 0))
                 (student[Store.Key(student, name) ?? name], detail[Store.Key(detail, name) ?? name]) = (Field(target, name)!.DeepClone(), Field(target, name)!.DeepClone());
-            string? Named(string key, string id, string name) => Store.Text(Field(store.Of(key).FirstOrDefault(r => Store.Text(Field(r, id)) == Store.Text(Field(student, id))) ?? [], name));
+            string? Named(string key, string id, string name) => this.Named(key, id, Store.Text(Field(student, id)), name);
             (student["className"], student["sectionName"]) = (Named("general/studentclasses", "classId", "className"), Named("general/studentsections", "sectionId", "sectionName"));
             (detail["className"], detail["sectionName"], detail["aYearId"], detail["isActive"]) = (student["className"]?.DeepClone(), student["sectionName"]?.DeepClone(), Field(student, "yearId")?.DeepClone(), "C");
             detail["detailId"] = details.OfType<JsonObject>().Select(d => (int)Num(Field(d, "detailId"))).DefaultIfEmpty(0).Max() + 1;

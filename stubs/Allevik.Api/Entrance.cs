@@ -22,7 +22,7 @@ public partial class Api
     private JsonObject EntranceRow(JsonObject form)
     {
         var row = (JsonObject)form.DeepClone();
-        string? Named(string key, string id, string idOfRow, string name) => Store.Text(Field(store.Of(key).FirstOrDefault(r => Store.Text(Field(r, idOfRow)) == Store.Text(Field(form, id))) ?? [], name));
+        string? Named(string key, string id, string idOfRow, string name) => this.Named(key, idOfRow, Store.Text(Field(form, id)), name);
         void Fill(string name, string? value) { if (Store.IsBlank(Store.Text(Field(row, name)))) row[Store.Key(row, name) ?? name] = value; }
         Fill("className", Named("general/studentclasses", "classId", "classId", "className"));
         Fill("institutionName", Named(Institutions, "institutionId", "iId", "name") ?? Store.Text(Field(Field(form, "institution") as JsonObject ?? [], "name")));

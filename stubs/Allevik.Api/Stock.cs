@@ -48,7 +48,7 @@ public partial class Api
     private JsonObject ItemRow(JsonObject item, List<Movement> moves)
     {
         var row = (JsonObject)item.DeepClone();
-        string? Named(string key, string id, string name) => Store.Text(Field(store.Of(key).FirstOrDefault(r => Store.Text(Field(r, id)) == Store.Text(Field(item, id))) ?? [], name));
+        string? Named(string key, string id, string name) => this.Named(key, id, Store.Text(Field(item, id)), name);
         row["categoryName"] = Named("pos/itemscategory", "categoryId", "categoryName");
         row["subCategoryName"] = Named("pos/itemssubcategory", "subCategoryId", "subCategoryName");
         row["unitName"] = Named("pos/unitstable", "unitId", "unitName");

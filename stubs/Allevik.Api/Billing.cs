@@ -416,19 +416,27 @@ public partial class Api
 
     /// <summary>
     /// The fee collection of a date range: each payment as a real-time bill of the student, with its amount and discount, its fiscal
-    /// year (of its day, named by its first B.S. year) and the time its receipt was printed (as the payment was taken).
+    /// year (of its day, named by its first B.S. year) and the time its receipt was printed (as the payment was taken); and each receipt
+    /// reversed in the range as its reverse (Rr) on the reversal's day, with the receipt's amount.
     /// </summary>
-    private JsonArray FeeCollection(Dictionary<string, string> q) =>
-        new([.. DayBook(q, false).OfType<JsonObject>().Select(d => (JsonNode)new JsonObject
+    private JsonArray FeeCollection(Dictionary<string, string> q)
+    {
+        var (from, to) = (q.GetValueOrDefault("fromDate"), q.GetValueOrDefault("toDate"));
+        var reversals = store.Of(Reversals).Where(r => Store.Text(Field(r, "intimationType")) == "19" && Within(Store.Text(Field(r, "saveDate")), from, to)).ToList();
+        return new([.. DayBook(new() { ["fromDate"] = "", ["toDate"] = "~" }, false).OfType<JsonObject>().SelectMany(d =>
+            (Within(Store.Text(d["saveDate"]), from, to) ? [("RealTime", Store.Text(d["saveDate"]))] : Array.Empty<(string, string?)>())
+            .Concat(reversals.Where(r => Store.Text(Field(r, "masterId")) == Store.Text(d["masterId"])).Select(r => ("Rr", Store.Text(Field(r, "saveDate")))))
+            .Select(row => (JsonNode)new JsonObject
         {
-            ["fiscalYear"] = NepDate.NepaliDate.TryParse(Store.Text(d["saveDate"]), out var saved) ? saved.FiscalYearStartDate().Year : 0,
+            ["fiscalYear"] = NepDate.NepaliDate.TryParse(row.Item2, out var saved) ? saved.FiscalYearStartDate().Year : 0,
             ["printedTime"] = Store.Text(Field(store.Of(Payments).FirstOrDefault(p => Store.Text(p[store.IdName(p, Payments)]) == Store.Text(d["masterId"])) ?? [], "printedTime")) ?? default(DateTime).ToString("s"),
-            ["ref"] = "RealTime", ["isRealTime"] = true, ["isBillActive"] = true, ["officeId"] = d["officeId"]?.DeepClone() ?? 0,
-            ["billDate"] = NepDate.NepaliDate.TryParse(Store.Text(d["saveDate"]), out var day) ? day.EnglishDate.ToString("s") : null,
+            ["ref"] = row.Item1, ["isRealTime"] = true, ["isBillActive"] = true, ["officeId"] = d["officeId"]?.DeepClone() ?? 0,
+            ["billDate"] = NepDate.NepaliDate.TryParse(row.Item2, out var day) ? day.EnglishDate.ToString("s") : null,
             ["refNo"] = d["masterId"]?.DeepClone(), ["transactionId"] = d["masterId"]?.DeepClone(), ["customerName"] = d["heading"]?.DeepClone(),
             ["amount"] = d["crAmount"]?.DeepClone(), ["discount"] = d["discount"]?.DeepClone(), ["nonTaxableAmount"] = d["total"]?.DeepClone(),
             ["totalAmount"] = d["total"]?.DeepClone(), ["enteredBy"] = d["userName"]?.DeepClone(), ["paymentType"] = d["ledger"]?.DeepClone(),
-        })]);
+        }))]);
+    }
 
     /// <summary>
     /// The students with deposits: what was deposited (Cr, with the advance: what their payments left beyond their balance),
@@ -447,6 +455,68 @@ public partial class Api
                 ["depositAmount"] = cr, ["withdrawAmount"] = dr, ["balance"] = cr - dr,
             };
         }).OfType<JsonNode>()]);
+
+    /// <summary>
+    /// A student's deposits: those kept for her and, as her deposit (Cr), the advance her payments left beyond her balance, which the Deposit
+    /// Report counts with them, on the day of her last payment.
+    /// </summary>
+    private JsonArray StudentDeposits(Dictionary<string, string> q)
+    {
+        var student = q.GetValueOrDefault("studentId") ?? "";
+        var deposits = store.Filter(store.Of(Deposits), Deposits, new Dictionary<string, string> { ["studentId"] = student }, out _).Select(d => (JsonNode)d.DeepClone()).ToList();
+        if (Math.Max(0, -Due(student)) is > 0 and var advance && store.Of(Payments).LastOrDefault(p => Store.Text(Field(p, "studentId")) == student) is { } last)
+            deposits.Add(new JsonObject
+            {
+                ["id"] = 0, ["studentId"] = (int)Num(student), ["crAmount"] = advance, ["drAmount"] = 0, ["notes"] = $"Advance of P-{Store.Text(last[store.IdName(last, Payments)])}",
+                ["transactionDate"] = NepDate.NepaliDate.TryParse(Store.Text(Field(last, "dateTime")) ?? Store.Text(Field(last, "saveDate")), out var day) ? day.EnglishDate.ToString("s") : null,
+            });
+        return new([.. deposits]);
+    }
+
+    /// <summary>A student's ledger (the Transactions view): her bills, receipts and their reversals in their order, with the running balance.</summary>
+    private List<JsonObject> LedgerEntries(string? studentId) =>
+        (Ledger(new Route("GET", [], $"{Invoices},{Payments}", "ledger", "O", []), new() { ["studentId"] = studentId ?? "" })?["transactions"] as JsonArray ?? []).OfType<JsonObject>().ToList();
+
+    /// <summary>
+    /// A student's statement of account, from her ledger in its order: a line per fee head and billed month of a bill (Invoice: Dr its amount, its
+    /// discount), per account a receipt was received into (Receipt: Cr its amount, the last what is left of what the receipt settled; its discount)
+    /// and per reversal, with the running balance, which ends at the ledger's.
+    /// </summary>
+    private JsonArray Statement(Dictionary<string, string> q)
+    {
+        var (lines, balance) = (new JsonArray(), 0m);
+        foreach (var entry in LedgerEntries(q.GetValueOrDefault("studentId")))
+        {
+            var (reference, id) = (Store.Text(entry["ref"]), Store.Text(entry["masterId"]));
+            void Add(string? account, decimal dr, decimal cr, decimal discount, JsonNode? month = null) => lines.Add(new JsonObject
+            {
+                ["detailId"] = lines.Count + 1, ["masterId"] = entry["masterId"]?.DeepClone(), ["studentId"] = (int)Num(q.GetValueOrDefault("studentId")),
+                ["ref"] = reference == "B" ? "Invoice" : reference == "P" ? "Receipt" : reference, ["saveDate"] = entry["saveDate"]?.DeepClone(), ["remarks"] = entry["remarks"]?.DeepClone(),
+                ["accountName"] = account, ["drAmount"] = dr, ["crAmount"] = cr, ["discount"] = discount, ["balance"] = balance += dr - cr - discount, ["billedMonthId"] = (int)Num(month),
+            });
+            var bill = reference == "B" ? store.Of(Invoices).FirstOrDefault(i => Store.Text(i[store.IdName(i, Invoices)]) == id) : null;
+            var payment = reference == "P" ? store.Of(Payments).FirstOrDefault(p => Store.Text(p[store.IdName(p, Payments)]) == id && Paid(p) == Num(entry["crAmount"])) : null;
+            var (accounts, left) = ((Field(payment ?? [], "paymentAccounts") as JsonArray ?? []).OfType<JsonObject>().ToList(), Num(entry["crAmount"]));
+            foreach (var line in (Field(bill ?? [], "invoiceDetails") as JsonArray ?? []).OfType<JsonObject>())
+                Add(Store.Text(Field(line, "title")) ?? Named(FeeHeads, "incomeTypeId", Store.Text(Field(line, "id")), "name"), Num(Field(line, "amount")), 0, Num(Field(line, "discount")), Field(line, "monthId"));
+            foreach (var account in accounts)
+            {
+                var part = account == accounts[^1] ? left : Math.Min(Num(Field(account, "amount")), left);
+                Add(Named(SubLedgers, "id", Store.Text(Field(account, "accountId")), "subLedger"), 0, part, Num(Field(account, "discountAmount")));
+                left -= part;
+            }
+            if (bill is null && accounts.Count == 0) Add(Store.Text(entry["accountName"]), Num(entry["drAmount"]), Num(entry["crAmount"]), Num(entry["discount"]));
+        }
+        return lines;
+    }
+
+    /// <summary>A student's discounts: a row per bill (Bill) and receipt (Receipt) of her ledger with a discount, with its month, remarks and day.</summary>
+    private JsonArray DiscountReport(Dictionary<string, string> q) =>
+        new([.. LedgerEntries(q.GetValueOrDefault("studentId")).Where(e => Store.Text(e["ref"]) is "B" or "P" && Num(e["discount"]) != 0).Select(e => (JsonNode)new JsonObject
+        {
+            ["masterId"] = e["masterId"]?.DeepClone(), ["ref"] = Store.Text(e["ref"]) == "B" ? "Bill" : "Receipt", ["refNo"] = e["refNo"]?.DeepClone(), ["studentId"] = (int)Num(q.GetValueOrDefault("studentId")),
+            ["discount"] = e["discount"]?.DeepClone(), ["monthName"] = e["monthName"]?.DeepClone(), ["remarks"] = e["remarks"]?.DeepClone(), ["saveDate"] = e["saveDate"]?.DeepClone(), ["classId"] = e["classId"]?.DeepClone(),
+        })]);
 
     /// <summary>
     /// The invoice lines of the fiscal year billed for a month still to come (after today's month), one row each, named by

@@ -7,9 +7,11 @@ using CYRODEX.Client.Services.General;
 using CYRODEX.Client.Services.Students;
 using CYRODEX.Shared.Enum;
 using CYRODEX.Shared.Scoms;
+using CYRODEX.Shared.Scoms.StudentTransaction;
 using CYRODEX.Shared.ScomsInventory;
 using Microsoft.AspNetCore.Mvc.Testing;
 using NepDate;
+using NepDate.Extensions;
 
 namespace Allevik.Scoms.Tests;
 
@@ -142,5 +144,56 @@ public class ApiFeeTests : IDisposable
         var undo = (await new VoucherClient(Http).GetVouchersListAsync(Today, Today, 1)).Last();
         Assert.Equal([("Nabil Bank", 0m, 500m), ("Fee Income", 500m, 0m)], (await new VoucherClient(Http).GetVoucherByIdAsync(undo.MasterId, 1)).Ledgers.Select(l => (l.SubLedger, l.DrAmount, l.CrAmount)));
         Assert.Equal([("Cash in Hand", 2000m), ("Nabil Bank", 0m), ("Fee Income", -2000m)], (await new ReportClient(Http).GetTrialBalanceReportsAsync(MonthStart, Today, 1, false)).Select(r => (r.SubLedger, r.Closing)));
+    }
+
+    /// <summary>Sita's Baishakh and Jestha bills with her tuition discount, receipts into Cash in Hand (2000) and Nabil Bank (1000), P-2 reversed.</summary>
+    private async Task BillReceiveAndReverseAsync()
+    {
+        await new BillingClient(Http).GenerateIndividualBillAsync(Bill("Baishakh", new() { Id = 1, MonthId = 1, Amount = 2500, Discount = 250 }, new() { Id = 2, MonthId = 1, Amount = 800 }));
+        await new BillingClient(Http).GenerateIndividualBillAsync(Bill("Jestha", new InvoiceDetail { Id = 1, MonthId = 2, Amount = 2500, Discount = 250 }));
+        await new FeePaymentClient(Http).FeePaymentProcessAsync(Payment(1, 2000));
+        await new FeePaymentClient(Http).FeePaymentProcessAsync(Payment(2, 1000));
+        await new TransactionClient(Http).ReverseTransactionAsync(new DtoForInvoiceReverse { MasterId = 2, UserId = 2, OfficeId = 1, IntimationType = IntimationType.MonthlyInvoice, Remarks = "Cheque bounced" });
+    }
+
+    [Fact]
+    public async Task TheStatementListsEachBillsFeeHeadsEachReceiptsAccountAndTheReversalWithABalanceEndingAtTheLedgers()
+    {
+        await BillReceiveAndReverseAsync();
+
+        var statement = await new TransactionClient(Http).GetStatementAsync(1);
+        Assert.Equal([("Tuition Fee", 2500d, 0d, 250d, 1), ("Exam Fee", 800d, 0d, 0d, 1), ("Tuition Fee", 2500d, 0d, 250d, 2), ("Cash in Hand", 0d, 2000d, 0d, 0), ("Nabil Bank", 0d, 1000d, 0d, 0), ("Cheque bounced", 1000d, 0d, 0d, 0)],
+            statement.Select(s => (s.AccountName, s.DrAmount, s.CrAmount, s.Discount, s.BilledMonthId)));
+        Assert.Equal((double)(await new TransactionClient(Http).TransactionsAsync(1, 1)).Balance, statement[^1].Balance);
+    }
+
+    [Fact]
+    public async Task TheDiscountReportListsEachBillAndReceiptWithADiscount()
+    {
+        await BillReceiveAndReverseAsync();
+        var payment = Payment(1, 500);
+        payment.PaymentAccounts[0].DiscountAmount = 100;
+        await new FeePaymentClient(Http).FeePaymentProcessAsync(payment);
+
+        Assert.Equal([("Bill", "B-1", "Baishakh", 250m), ("Bill", "B-2", "Jestha", 250m), ("Receipt", "P-3", null, 100m)],
+            (await new TransactionClient(Http).GetStudentDiscountReportAsync(1)).Select(d => (d.Ref, d.RefNo, d.MonthName, d.Discount)));
+    }
+
+    [Fact]
+    public async Task AReversedReceiptIsInTheFeeCollectionsReverseRows()
+    {
+        await BillReceiveAndReverseAsync();
+
+        Assert.Equal([("RealTime", 1, 2000m), ("RealTime", 2, 1000m), ("Rr", 2, 1000m)], (await new TransactionClient(Http).GetMaterializedViewsAsync(1, Today, Today)).Select(v => (v.Ref, v.RefNo, v.Amount)));
+    }
+
+    [Fact]
+    public async Task AnAdvancePaidBeyondTheDuesIsTheStudentsDepositCountedOnceInTheDepositReport()
+    {
+        await new BillingClient(Http).GenerateIndividualBillAsync(Bill("Baishakh", new InvoiceDetail { Id = 1, MonthId = 1, Amount = 2500 }));
+        await new FeePaymentClient(Http).FeePaymentProcessAsync(Payment(1, 3400));
+
+        Assert.Equal((900m, 0m, Today), Assert.Single(await new StudentDepositClient(Http).GetTransactionsAsync(1)) is var d ? (d.CrAmount, d.DrAmount, d.TransactionDate.ToNepaliDate().ToString()) : default);
+        Assert.Equal(("Sita Parent", 900m), Assert.Single(await new StudentDepositClient(Http).GetDepositSummaryAsync()) is var r ? (r.StudentName, r.Balance) : default);
     }
 }

@@ -34,9 +34,17 @@ public partial class Api
         return row;
     }
 
-    /// <summary>Keeps an entrance form: a new one gets the next form number, today's date and its own id as its student id.</summary>
+    /// <summary>
+    /// Keeps an entrance form: a new one gets the next form number, today's date and its own id as its student id; a new
+    /// institution it names (no institutionId, an institution with a name) is kept among the institutions and the form gets its id.
+    /// </summary>
     private JsonNode KeepEntrance(Route route, JsonObject form)
     {
+        if (Store.IsBlank(Store.Text(Field(form, "institutionId"))) && Field(form, "institution") is JsonObject institution && !Store.IsBlank(Store.Text(Field(institution, "name"))))
+        {
+            var added = store.Put(Institutions, (JsonObject)institution.DeepClone());
+            (form[Store.Key(form, "institutionId") ?? "institutionId"], form[Store.Key(form, "institution")!]) = (added[store.IdName(added, Institutions)]?.DeepClone(), added.DeepClone());
+        }
         if (Store.IsBlank(Store.Text(Field(form, "formNo"))))
             form[Store.Key(form, "formNo") ?? "formNo"] = store.Of(route.Key).Select(f => (int)Num(Field(f, "formNo"))).DefaultIfEmpty(0).Max() + 1;
         if (Store.IsBlank(Store.Text(Field(form, "admDate")))) form[Store.Key(form, "admDate") ?? "admDate"] = NepDate.NepaliDate.Now.ToString();

@@ -100,6 +100,14 @@ public partial class Api
         return new JsonObject { ["salariesDetails"] = details, ["salaryHeads"] = new JsonArray([.. heads.Select(h => h.DeepClone())]) };
     }
 
+    /// <summary>The runs of the months the staff member was paid: those in whose payroll (of its office) it has pay lines.</summary>
+    private JsonArray SalaryMonths(Dictionary<string, string> q)
+    {
+        var staff = store.Of(Staff).FirstOrDefault(s => Store.Text(Field(s, "staffId")) == q.GetValueOrDefault("staffId"));
+        return new([.. store.Of(SalaryRuns).Where(r => staff is not null && store.Filter([staff], Staff, new Dictionary<string, string> { ["officeId"] = Store.Text(Field(r, "officeId")) ?? "" }, out _).Count > 0
+            && PayLines(r, staff).Count > 0).Select(r => r.DeepClone())]);
+    }
+
     /// <summary>A staff member's pay slip of a run: its lines with, for each account, the year to date (the runs of the office in the run's fiscal year up to it).</summary>
     private JsonArray PaySlip(Dictionary<string, string> q)
     {

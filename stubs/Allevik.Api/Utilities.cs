@@ -149,6 +149,36 @@ public partial class Api
             ? $"https://zoom.us/oauth/authorize?response_type=code&client_id={Uri.EscapeDataString(Store.Text(Field(app, "clientId")) ?? "")}&redirect_uri={Uri.EscapeDataString(Store.Text(Field(app, "redirectUri")) ?? "")}"
             : "";
 
+    private const string Meetings = "communication/zoom/meeting";
+
+    private JsonObject? Meeting(string? id) => store.Of(Meetings).FirstOrDefault(m => !Store.IsBlank(id) && Store.Text(Field(m, "meetingId")) == id);
+
+    /// <summary>A participant kept; the host's Start (a Teacher participant, UserType 10) marks its meeting started.</summary>
+    private JsonNode? KeepMeetingParticipant(Route route, JsonObject participant, Dictionary<string, string> q)
+    {
+        var answer = Save(route, participant, q);
+        if (TypeNumber(Store.Text(Field(participant, "user"))) == "10" && Meeting(Store.Text(Field(participant, "meetingId"))) is { } meeting)
+            meeting[Store.Key(meeting, "isStarted") ?? "isStarted"] = true;
+        return answer;
+    }
+
+    /// <summary>Ending a meeting marks it ended (a past meeting).</summary>
+    private JsonNode EndMeeting(Dictionary<string, string> q)
+    {
+        var meeting = Meeting(q.GetValueOrDefault("meetingId"));
+        if (meeting is not null) meeting[Store.Key(meeting, "isEnded") ?? "isEnded"] = true;
+        return Result(meeting is not null, meeting is not null ? "Meeting ended" : "Not found");
+    }
+
+    /// <summary>A meeting's participants, each with its name (a student's or a staff member's, by its user type).</summary>
+    private JsonArray MeetingParticipants(Route route, Dictionary<string, string> q) =>
+        new([.. store.Filter(store.Of(route.Key), route.Key, q, out _).Select(p =>
+        {
+            var row = (JsonObject)p.DeepClone();
+            row["participantName"] = PersonName(Store.Text(Field(p, "participantId")), Store.Text(Field(p, "user")));
+            return (JsonNode)row;
+        })]);
+
     /// <summary>
     /// The tickets of the query's user (userId): those it reported (issueReporter.id), or ("mentioned") those with a
     /// response mentioning it (mentionUserIds), each filled as the route's words name.
@@ -170,14 +200,30 @@ public partial class Api
             })]);
     }
 
-    /// <summary>A user's notifications: those naming the parent or the staff member asked for, and those naming nobody (for all).</summary>
+    /// <summary>
+    /// A user's notifications: those naming the parent or the staff member asked for, and those naming nobody (for all); each
+    /// viewed (isViewd) once a user of that parent or staff member opened it (updatenotification, which the audit trail keeps
+    /// with the signed-in user and the notification's id).
+    /// </summary>
     private JsonArray UserNotifications(Dictionary<string, string> q)
     {
         bool Names(JsonObject n, string list, string id) => Field(n, list) is JsonArray a && a.Any(e => Store.Text(e) == q.GetValueOrDefault(id));
+        bool Mine(JsonObject user, string field, string id) => !Store.IsBlank(q.GetValueOrDefault(id)) && Store.Text(Field(user, field)) == q[id];
+        var users = Users.Where(u => Mine(u, "parentId", "parentId") || Mine(u, "scomsStaffId", "staffId")).Select(u => Store.Text(u["userName"])).ToHashSet(StringComparer.OrdinalIgnoreCase);
+        var viewed = store.Of("communication/audittrial").Where(a => Store.Text(a["path"])?.EndsWith("/updatenotification", StringComparison.OrdinalIgnoreCase) == true
+            && Store.Text(a["statusCode"]) == "200" && users.Contains(Store.Text(a["requestedBy"]) ?? "")).Select(a => Store.Text(a["values"])).ToHashSet();
         return new([.. store.Of("general/notifications/notification")
             .Where(n => Field(n, "parentIds") is not JsonArray { Count: > 0 } && Field(n, "staffIds") is not JsonArray { Count: > 0 } || Names(n, "parentIds", "parentId") || Names(n, "staffIds", "staffId"))
-            .Select(n => n.DeepClone())]);
+            .Select(n =>
+            {
+                var row = (JsonObject)n.DeepClone();
+                row[Store.Key(row, "isViewd") ?? "isViewd"] = viewed.Contains(Store.Text(row[store.IdName(row, "general/notifications/notification")]));
+                return (JsonNode)row;
+            })]);
     }
+
+    /// <summary>How many of a user's notifications it has viewed (read), or not.</summary>
+    private JsonNode NotificationCount(Dictionary<string, string> q, bool read) => UserNotifications(q).Count(n => (Store.Text(Field((JsonObject)n!, "isViewd")) == "true") == read);
 
     /// <summary>A notification kept; one of a notice (type 2) publishes the notice it refers to, which the notice views then list.</summary>
     private JsonNode? KeepNotification(Route route, JsonObject notification, Dictionary<string, string> q)

@@ -6,4 +6,5 @@ public class DtoForMeetingParticipant
     public int ParticipantId { get; set; }
     public CYRODEX.Shared.Enum.UserType User { get; set; }
     public DateTime JoinedAt { get; set; }
+    public string ParticipantName { get; set; }
 }

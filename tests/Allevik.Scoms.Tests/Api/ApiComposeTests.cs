@@ -543,6 +543,27 @@ public class ApiComposeTests : IDisposable
     }
 
     [Fact]
+    public async Task AMeetingStartedByItsHostIsStartedUntilItIsEnded()
+    {
+        var meetings = new Allevik.Scoms.Shared.Services.Meeting.MeetingService(Http);
+        await meetings.SubmitMeetingAsync(new CYRODEX.Shared.Meeting.DtoForMeeting { StaffId = 2, Topic = "Parents' day", ClassId = 1, SectionId = 1 });
+        await meetings.SubmitMeetingParticipantAsync(new CYRODEX.Shared.Meeting.DtoForMeetingParticipant { MeetingId = 1, ParticipantId = 2, User = UserType.Teacher });
+        Assert.Equal((true, false), (await meetings.GetMeetingsAsync(2)).Select(m => (m.IsStarted, m.IsEnded)).Single());
+
+        Assert.True((await meetings.EndMeetingAsync(new CYRODEX.Shared.Meeting.DtoForEndMeeting { MeetingId = 1, StaffId = 2 })).IsSuccess);
+        Assert.True(Assert.Single(await meetings.GetMeetingsAsync(2)).IsEnded);
+    }
+
+    [Fact]
+    public async Task AMeetingsParticipantsAreNamed()
+    {
+        var meetings = new Allevik.Scoms.Shared.Services.Meeting.MeetingService(Http);
+        await meetings.SubmitMeetingParticipantAsync(new CYRODEX.Shared.Meeting.DtoForMeetingParticipant { MeetingId = 1, ParticipantId = 1, User = UserType.Teacher });
+        await meetings.SubmitMeetingParticipantAsync(new CYRODEX.Shared.Meeting.DtoForMeetingParticipant { MeetingId = 1, ParticipantId = 1, User = UserType.Student });
+        Assert.Equal(["Tara Teacher", "Sita Parent"], (await meetings.GetMeetingParticipantsAsync(1)).Select(p => p.ParticipantName));
+    }
+
+    [Fact]
     public async Task ParentsAreListedPerStudentBusStopsWithTheirRatesAndStudentDetailsUpdateTheirStudent()
     {
         var parents = await new ParentClient(Http).GetParentsWithStudentsAsync(1, 1, 1, 1);
@@ -701,5 +722,16 @@ public class ApiComposeTests : IDisposable
         var overview = await onboarding.GetEntranceOverviewAsync(1);
         Assert.Equal((1, 1, 0), (overview.TotalRequest, overview.Admitted, overview.Pending));
         Assert.Equal("Shree Janata Secondary School", Assert.Single(overview.InstitutionWiseEntranceOverviews).InstitutionName);
+    }
+
+    [Fact]
+    public async Task ANewInstitutionOfAnApplicantsFormIsKeptAndTheFormHoldsItsId()
+    {
+        var onboarding = new StudentOnBoardingClient(Http);
+        var saved = await onboarding.CreateEntranceFormAsync(new DtoForStudentEntranceForm { FirstName = "Ram", LastName = "Applicant", ClassId = 1, AYearId = 1,
+            Institution = new DtoForInstitution { Name = "Sunrise Primary School", OfficeId = 1, YearId = 1 } });
+
+        var sunrise = Assert.Single(await onboarding.GetInstitutionsAsync(), i => i.Name == "Sunrise Primary School");
+        Assert.Equal(sunrise.IId, (await onboarding.GetEntranceFormAsync(saved.Id)).InstitutionId);
     }
 }

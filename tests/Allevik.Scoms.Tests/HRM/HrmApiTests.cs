@@ -102,6 +102,17 @@ public class HrmApiTests : IDisposable
     }
 
     [Fact]
+    public async Task CompensationListsTheMonthsInWhichTheStaffMemberWasPaid()
+    {
+        var compensations = new CompensationsClient(Http);
+        await compensations.UpdateBaseSalariesAsync([new DtoForStaffBaseSalary { StaffId = 1, OfficeId = 1, YearId = 1, BasicSalary = 30000 }]);
+        await compensations.GenerateSalaryAsync(new GenerateSalaryDto { YearMonth = "2083/08", WorkingDays = 30, OfficeId = 1 });
+
+        Assert.Equal("2083/08", Assert.Single(await compensations.GetSalaryMainAsync(1)).YearMonth);
+        Assert.Empty(await compensations.GetSalaryMainAsync(2));
+    }
+
+    [Fact]
     public async Task APostedMonthIsListedPosted()
     {
         var compensations = new CompensationsClient(Http);

@@ -171,6 +171,23 @@ public class UtilitiesScreenTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task ANotificationOpenedIsReadForTheUserWhoOpenedIt()
+    {
+        var http = Api.CreateClient();
+        await http.PostAsJsonAsync("general/api/1/notifications/submitnotification", new DtoForNotifications { NotificationDetail = "Sports day" });
+        await SignInAsync("parent", "Parent@123");
+        http.DefaultRequestHeaders.Authorization = new("Bearer", Login["Token"]!.GetValue<string>());
+        var notifications = new CYRODEX.Client.Services.Notification.NotificationsClient(http);
+
+        await notifications.UpdateNotificationAsync(1);
+
+        Assert.True(Assert.Single(await notifications.GetUserNotificationsAsync(1, 0)).IsViewd);
+        Assert.Equal((1, 0), (await notifications.UserReadNotifcationCountAsync(1, 0), await notifications.UserUnreadNotifcationCountAsync(1, 0)));
+        // The staff have not opened it.
+        Assert.Equal((0, 1), (await notifications.UserReadNotifcationCountAsync(0, 2), await notifications.UserUnreadNotifcationCountAsync(0, 2)));
+    }
+
+    [Fact]
     public async Task AnSmsToAllIsSentToTheParentsAndTheStaffAndListedOnThePortal()
     {
         await SignInAsAdminAsync();

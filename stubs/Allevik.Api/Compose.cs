@@ -17,6 +17,8 @@ public partial class Api
         lock (store.Gate)
             return route.Words[0] switch
             {
+                "multipleexamledger" => MultipleExamLedger(body as JsonObject ?? []),
+                "filterevaluations" => FilteredEvaluations(route, q, body as JsonObject ?? []),
                 "trialbalance" => LedgerRows(q, _ => true),
                 "profitloss" => LedgerRows(q, s => IsIncomeOrExpense(Store.Text(Field(s, "code")))),
                 "balancesheet" => LedgerRows(q, s => !IsIncomeOrExpense(Store.Text(Field(s, "code")))),

@@ -260,6 +260,76 @@ public partial class Api
     }
 
     /// <summary>
+    /// The marks ledger of the exam types asked (examTypeIds, in order) for the class (and section) of the year: a list holding one entry whose
+    /// resultdata is the text of {data: [...]}, a row per student with results processed, summed up by its result of the last exam type asked,
+    /// with a cell per class subject (as the screen heads its columns) and a detail per exam type with its subject lines.
+    /// </summary>
+    private JsonArray MultipleExamLedger(JsonObject request)
+    {
+        var q = request.Where(p => p.Value is JsonValue).ToDictionary(p => p.Key, p => Store.Text(p.Value) ?? "", StringComparer.OrdinalIgnoreCase);
+        var exams = (Field(request, "examTypeIds") as JsonArray ?? []).Select(Store.Text).ToList();
+        var results = store.Of(Results).Where(r => exams.Contains(Store.Text(Field(r, "examTypeId"))) && Store.Text(Field(r, "classId")) == q.GetValueOrDefault("classId")
+            && Store.Text(Field(r, "yearId")) == q.GetValueOrDefault("yearId") && (Store.IsBlank(q.GetValueOrDefault("sectionId")) || Store.Text(Field(r, "sectionId")) == q["sectionId"]))
+            .OrderBy(r => exams.IndexOf(Store.Text(Field(r, "examTypeId")))).ToList();
+        if (results.Count == 0) return [new JsonObject { ["ResultData"] = null }];
+        var columns = store.Filter(store.Of(ClassSubjects), ClassSubjects, new[] { "classId", "yearId", "officeId" }.ToDictionary(f => f, f => q.GetValueOrDefault(f) ?? ""), out _)
+            .Where(c => Store.Text(Field(c, "isDeleted")) != "true").ToList();
+        string? Exam(JsonObject r) => Store.Text(Field(store.Of("examination/examtypes").FirstOrDefault(t => Store.Text(Field(t, "examTypeId")) == Store.Text(Field(r, "examTypeId"))) ?? [], "examType"));
+        List<JsonObject> Lines(JsonObject r) => [.. (Field(r, "details") as JsonArray ?? []).OfType<JsonObject>()];
+        var data = results.GroupBy(r => Store.Text(Field(r, "studentId"))).Select(g =>
+        {
+            var (r, student) = (g.Last(), StudentOf(g.Key) is { } s ? StudentRow(s) : []);
+            string? Symbol(JsonObject e) => Store.Text(Field(KeptSymbol(student, Store.Text(Field(e, "examTypeId"))) ?? student, "symbolNo"));
+            return (JsonNode)new JsonObject
+            {
+                ["StudentID"] = (int)Num(Field(r, "studentId")), ["StudentName"] = Store.Text(Field(r, "studentName")), ["RollNo"] = (int)Num(Field(r, "rollNo")),
+                ["ClassName"] = Store.Text(Field(r, "className")), ["SectionName"] = Store.Text(Field(r, "sectionName")), ["BoardReg"] = Store.Text(Field(student, "regNo")),
+                ["BoardSym"] = Store.Text(Field(student, "symbolNo")), ["ExamTypeName"] = Exam(r), ["ExamSyml"] = Symbol(r),
+                ["SchoolDays"] = (int)Num(Field(r, "schoolDays")), ["PresentDays"] = (int)Num(Field(r, "presentDays")), ["TotalMarks"] = Num(Field(r, "totalMarks")),
+                ["Percentage"] = Num(Field(r, "percentage")), ["AGpa"] = Num(Field(r, "aGpa")), ["RankClass"] = (int)Num(Field(r, "rankClass")), ["RankSec"] = (int)Num(Field(r, "rankSec")),
+                ["Result"] = Store.Text(Field(r, "result")), ["FailSubjects"] = string.Join(", ", Lines(r).Where(d => Store.Text(d["result"]) == "Fail").Select(d => Store.Text(d["subjectName"]))), ["Remark"] = "",
+                ["Students"] = new JsonArray([.. columns.Select(c => (Column: c, Line: Lines(r).FirstOrDefault(d => Store.Text(d["subjectId"]) == Store.Text(Field(c, "subjectId"))) ?? [])).Select(x => (JsonNode)new JsonObject
+                {
+                    ["IsGrade"] = Store.Text(Field(x.Column, "isGrade")) == "true", ["GradeOrm"] = Store.Text(x.Line["grade"]),
+                    ["ExamMarkObt"] = Num(x.Line["th"]), ["InternalMarkObt"] = Num(x.Line["pr"]), ["SubjectTotMarks"] = Num(x.Line["total"]),
+                })]),
+                ["Details"] = new JsonArray([.. g.Select(e => (JsonNode)new JsonObject
+                {
+                    ["ExamTypeId"] = (int)Num(Field(e, "examTypeId")), ["ExamTypeName"] = Exam(e), ["ExamSymbolNo"] = Symbol(e), ["Sdays"] = (int)Num(Field(e, "schoolDays")),
+                    ["Pdays"] = (int)Num(Field(e, "presentDays")), ["TotalMarks"] = Num(Field(e, "totalMarks")), ["Percentage"] = Num(Field(e, "percentage")), ["Gpa"] = Num(Field(e, "aGpa")),
+                    ["RankClass"] = (int)Num(Field(e, "rankClass")), ["RankSec"] = (int)Num(Field(e, "rankSec")), ["Result"] = Store.Text(Field(e, "result")), ["FailCount"] = (int)Num(Field(e, "failNo")),
+                    ["Ngcount"] = Lines(e).Count(d => Store.Text(d["grade"]) == "NG"),
+                    ["SubjectMarks"] = new JsonArray([.. Lines(e).Select(d => (JsonNode)new JsonObject
+                    {
+                        ["SubjectId"] = (int)Num(d["subjectId"]), ["IsGrade"] = Store.Text(d["isGrade"]) == "true" ? 1 : 0, ["Grade"] = Store.Text(d["grade"]), ["FullMark"] = Num(d["fullMark"]),
+                        ["PassMark"] = Num(d["passMark"]), ["ThPM"] = Num(d["thPm"]), ["ThG"] = Store.Text(d["thGrade"]), ["PrPM"] = Num(d["prPm"]), ["PrG"] = Store.Text(d["prGrade"]),
+                        ["TotalTh"] = Num(d["th"]), ["TotalPr"] = Num(d["pr"]), ["Total"] = Num(d["total"]), ["TG"] = Store.Text(d["grade"]),
+                    })]),
+                })]),
+            };
+        });
+        return [new JsonObject { ["resultdata"] = new JsonObject { ["data"] = new JsonArray([.. data]) }.ToJsonString() }];
+    }
+
+    /// <summary>
+    /// The results the filter's class, section, exam type, year and office match, narrowed by its result (Pass, Fail), publish state
+    /// (Published, Unpublished) and GPA and dues, each compared as its filter type says (more, less, equal, not equal, at least, at most, between, none).
+    /// </summary>
+    private JsonArray FilteredEvaluations(Route route, Dictionary<string, string> q, JsonObject filter)
+    {
+        var result = (int)Num(Field(filter, "resultFilter")) switch { 2 or 7 => "Pass", 3 or 6 => "Fail", _ => null };
+        var published = (int)Num(Field(filter, "publishFilter")) switch { 1 => "true", 2 or 3 => "false", _ => null };
+        static bool Holds(JsonNode? type, decimal value, decimal from, decimal to) => (int)Num(type) switch
+        {
+            1 or 14 => value > from, 2 => value < from, 3 => value == from, 4 => value != from, 5 => value >= from, 6 => value <= from, 10 => value >= from && value <= to, 13 or 17 => value == 0, _ => true,
+        };
+        JsonObject Range(string name) => Field(filter, name) as JsonObject ?? [];
+        return new([.. Matches(route, q).Where(r => (result is null || Store.Text(Field(r, "result")) == result) && (published is null || (Store.Text(Field(r, "isPublished")) ?? "false") == published)
+            && Holds(Field(filter, "gpaFilterType"), Num(Field(r, "aGpa")), Num(Field(Range("gpaFilter"), "fromGpa")), Num(Field(Range("gpaFilter"), "toGpa")))
+            && Holds(Field(filter, "dueFilterType"), Num(Field(r, "dueAmount")), Num(Field(Range("dueFilter"), "startAmount")), Num(Field(Range("dueFilter"), "endAmount"))))]);
+    }
+
+    /// <summary>
     /// The evaluation overview of a class and exam type: the level's classes, exams, sections and groups counted, and
     /// of the results processed the pass-fail ratio, the GPA bands and each subject's grades.
     /// </summary>

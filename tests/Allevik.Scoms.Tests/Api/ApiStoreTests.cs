@@ -50,7 +50,8 @@ public class ApiStoreTests : IDisposable
         var seeded = Allevik.Api.Store.Load(Path.Combine(AppContext.BaseDirectory, "api-seed.json"), routes.Ids).Keys;
         string[] writes = ["save", "saverows", "register", "copies", "bill", "signup", "userroles", "pin", "reset", "change"];
         // A composed answer that keeps what it was sent (keepbank, keepvoucher...) writes too.
-        var filled = routes.All.Where(r => writes.Contains(r.Op) || r.Op == "compose" && r.Words[0].StartsWith("keep")).Select(r => r.Key).Concat(seeded).ToHashSet(StringComparer.OrdinalIgnoreCase);
+        // Processing marks (processmarks) keeps the results.
+        var filled = routes.All.Where(r => writes.Contains(r.Op) || r.Op == "compose" && r.Words[0].StartsWith("keep")).Select(r => r.Key).Concat(seeded).Append("examination/evaluation").ToHashSet(StringComparer.OrdinalIgnoreCase);
 
         Assert.Equal(AwaitingComposition, routes.All.Where(r => r.Op is "list" or "get" && !filled.Contains(r.Key)).Select(r => $"{r.Method} {string.Join('/', r.Segments)}"));
     }

@@ -1,8 +1,12 @@
+using System.Text.Json;
 using System.Text.Json.Nodes;
+using Allevik.Scoms.Shared.Dtos;
 using Allevik.Scoms.Shared.Services.UgcReport;
 using CYRODEX.Client.Services.Examination;
 using CYRODEX.Shared.Dtos.Scoms.UgcReport;
+using CYRODEX.Shared.Enum;
 using CYRODEX.Shared.Scoms;
+using CYRODEX.Shared.Scoms.Examinations;
 using Microsoft.AspNetCore.Mvc.Testing;
 
 namespace Allevik.Scoms.Tests;
@@ -69,7 +73,7 @@ public class ExaminationApiTests : IDisposable
     private async Task ProcessAsync(bool attendanceDerived)
     {
         var marks = new MarkProcessingClient(Http);
-        await marks.SubmitMarkAsync(new DtoForStudentMarkEntry { ClassId = 1, SectionId = 1, SubjectId = 1, ExamTypeId = 2, StudentsMarks = [new() { StudentId = 1, TheoryMark = 60, PracticalMark = 20 }] });
+        await marks.SubmitMarkAsync(new DtoForStudentMarkEntry { ClassId = 1, SectionId = 1, SubjectId = 1, ExamTypeId = 2, StudentsMarks = [new() { StudentId = 1, TheoryMark = 63, PracticalMark = 20 }] });
         Assert.True((await marks.MarkProcessingAsync(new DtoForMarkProcessing { OfficeId = 1, ClassId = 1, SectionId = 1, ExamTypeId = 2, AyearId = 1, AttendanceDerived = attendanceDerived })).IsSuccess);
     }
 
@@ -101,5 +105,38 @@ public class ExaminationApiTests : IDisposable
         await ProcessAsync(attendanceDerived: true);
         var sheet = JsonNode.Parse(System.Text.Json.JsonSerializer.Serialize(await new EvaluationService(Http).GetStudentEvaluationAsync(2, 1, 1, 1, 1, true, 0)))![0]!["ResultData"]!.GetValue<string>();
         Assert.Equal("20810026", (string?)JsonNode.Parse(sheet)!["data"]![0]!["ExamSymbolNo"]);
+    }
+
+    [Fact]
+    public async Task TheLedgerOfTheExamTypesAskedHasARowPerStudentProcessedAndAddsNoResult()
+    {
+        await ProcessAsync(attendanceDerived: true);
+        var evaluations = new EvaluationService(Http);
+        var answer = (HttpResponseMessage)await evaluations.GetStudentEvaluationLedgerAsync(new DtoForMultipleExamLedgerRequest { ExamTypeIds = [2], ClassId = 1, SectionId = 1, OfficeId = 1, YearId = 1 });
+
+        // Read as the Results screen reads it.
+        var ledger = JsonSerializer.Deserialize<List<BulkResultJsonObject>>(await answer.Content.ReadAsStringAsync())![0].ResultData;
+        var sita = Assert.Single(JsonSerializer.Deserialize<MarkLedgersWrapperDto>(ledger)!.Data);
+        Assert.Equal(("Sita Parent", 83d, 3.6d, "Pass"), (sita.StudentName, sita.TotalMarks, sita.AGpa, sita.Result));
+        Assert.Equal(83d, Assert.Single(Assert.Single(sita.Details).SubjectMarks).Total);
+        Assert.Single(await evaluations.GetEvaluationDashAsync(1, 1, 2, 1, 1));
+    }
+
+    [Fact]
+    public async Task TheResultFilterNarrowsByResultPublishGpaAndDues()
+    {
+        await ProcessAsync(attendanceDerived: true);
+        Task<List<DtoForEvaluationDash>> FilterAsync(Action<DtoForEvaluationFilter> set)
+        {
+            var filter = new DtoForEvaluationFilter { YearId = 1, OfficeId = 1, ClassId = 1, SectionId = 1, ExamTypeId = 2 };
+            set(filter);
+            return new EvaluationService(Http).StudentsEvaluationsFilterAsync(filter);
+        }
+
+        Assert.Single(await FilterAsync(f => (f.ResultFilter, f.PublishFilter, f.GpaFilterType, f.GpaFilter.FromGpa, f.DueFilterType) = (ResultFilter.Pass, PublishFilterType.Unpublished, FilterType.GreaterThanOrEqualTo, 3.6m, FilterType.DueAmountZero)));
+        Assert.Empty(await FilterAsync(f => f.ResultFilter = ResultFilter.Fail));
+        Assert.Empty(await FilterAsync(f => f.PublishFilter = PublishFilterType.Published));
+        Assert.Empty(await FilterAsync(f => (f.GpaFilterType, f.GpaFilter.FromGpa) = (FilterType.GreaterThan, 3.6m)));
+        Assert.Empty(await FilterAsync(f => (f.DueFilterType, f.DueFilter.StartAmount) = (FilterType.GreaterThan, 0)));
     }
 }

@@ -13,25 +13,16 @@ public partial class Api
     /// <summary>A line of stock: its day, item, quantity in (+) or out (-), amount and kind (Purchase, Sales, Issue).</summary>
     private record Movement(string Date, string? Item, decimal Quantity, decimal Amount, string Kind);
 
-    /// <summary>
-    /// The lines of the purchases, sales and issues: each detail's quantity less what a return of its detail id
-    /// (its own, else its place in the list from 1) took back, at its rate.
-    /// </summary>
+    /// <summary>The lines of the purchases, sales and issues, and of the returns (kept as their own purchases and sales, their lines negative): each detail's quantity at its rate.</summary>
     private List<Movement> Movements()
     {
         var lines = new List<Movement>();
-        foreach (var (key, list, returns, kind, sign) in new[] { (Purchases, "purchaseDetails", "purchaseReturnDetails", "Purchase", 1), (Sales, "salesDetails", "salesReturnDetails", "Sales", -1), (Issues, "issueDetails", "", "Issue", -1) })
+        foreach (var (key, list, kind, sign) in new[] { (Purchases, "purchaseDetails", "Purchase", 1), (Sales, "salesDetails", "Sales", -1), (Issues, "issueDetails", "Issue", -1) })
             foreach (var master in store.Of(key).Where(m => Store.Text(Field(m, "isDeleted")) != "true"))
             {
                 var date = Store.Text(Field(master, "purchaseDate")) is { Length: > 0 } d ? d : Store.Text(Field(master, "saveDate")) ?? "";
-                var details = (Field(master, list) as JsonArray ?? []).OfType<JsonObject>().ToList();
-                for (var i = 0; i < details.Count; i++)
-                {
-                    var id = Store.IsBlank(Store.Text(Field(details[i], "detailId"))) ? $"{i + 1}" : Store.Text(Field(details[i], "detailId"));
-                    var returned = (Field(master, returns) as JsonArray ?? []).OfType<JsonObject>().Where(r => Store.Text(Field(r, "detailId")) == id).Sum(r => Num(Field(r, "returnedQuantity")));
-                    var quantity = Num(Field(details[i], "quantity")) - returned;
-                    lines.Add(new(date, Store.Text(Field(details[i], "itemsId")), sign * quantity, quantity * Num(Field(details[i], "rate")), kind));
-                }
+                foreach (var detail in (Field(master, list) as JsonArray ?? []).OfType<JsonObject>())
+                    lines.Add(new(date, Store.Text(Field(detail, "itemsId")), sign * Num(Field(detail, "quantity")), Num(Field(detail, "quantity")) * Num(Field(detail, "rate")), kind));
             }
         return lines;
     }
@@ -99,7 +90,7 @@ public partial class Api
     /// <summary>
     /// A purchase, a sale, an issue or a return kept as a save keeps it, with the voucher the real server posts for it, kept as the voucher form's
     /// are (numbered per type and fiscal year, made by the one who saved it) and system generated; its id is answered as the VoucherId and
-    /// kept on a purchase, sale or issue, whose edit updates it. A purchase (Purchase) Dr the items' stock ledger, Cr the supplier or, bought in
+    /// kept on the purchase, sale, issue or return (its own bill, ReturnOf), whose edit updates it. A purchase (Purchase) Dr the items' stock ledger, Cr the supplier or, bought in
     /// cash, cash; its return (DebitNote) the other way, of the quantities returned at their rates; a sale (Sales) Dr the customer or, sold in
     /// cash, cash, Cr stock; its return (CreditNote) the other way; an issue (Journal) Dr the department or student it went to, Cr stock.
     /// </summary>
@@ -113,19 +104,48 @@ public partial class Api
     /// <summary>Keeps a voucher the server posts as the voucher form's are kept; answers its id.</summary>
     private JsonNode PostVoucher(JsonObject voucher) => ((JsonObject)Save(routes.Match("POST", "accounting/api/1/Vouchers/submitvoucher", [])!, voucher, [])!)["Id"]!;
 
+    /// <summary>
+    /// A return as its own master beside the sale or purchase it returns: that bill's fields with the body's (remarks, who saved it, fiscal
+    /// year, office), dated today, holding the details returned (by their id, else their place in the list from 1) at the quantities returned
+    /// and their share of the details' amounts, all negative, and their totals.
+    /// </summary>
+    private static JsonObject ReturnOf(JsonObject bill, JsonObject body, bool sales)
+    {
+        var (list, returns) = sales ? ("salesDetails", "salesReturnDetails") : ("purchaseDetails", "purchaseReturnDetails");
+        var details = (Field(bill, list) as JsonArray ?? []).OfType<JsonObject>().ToList();
+        string[] amounts = ["subTotal", "discount", "tax", "netAmount", "taxableAmount", "nonTaxableAmount"];
+        var lines = new List<JsonObject>();
+        foreach (var r in (Field(body, returns) as JsonArray ?? []).OfType<JsonObject>())
+            if (details.Where((d, i) => (Store.IsBlank(Store.Text(Field(d, "detailId"))) ? $"{i + 1}" : Store.Text(Field(d, "detailId"))) == Store.Text(Field(r, "detailId"))).FirstOrDefault()?.DeepClone() is JsonObject line)
+            {
+                var (quantity, back) = (Num(Field(line, "quantity")), Num(Field(r, "returnedQuantity")));
+                foreach (var field in amounts.Where(f => Store.Key(line, f) is not null))
+                    line[Store.Key(line, field)!] = quantity == 0 ? 0 : -Num(Field(line, field)) * back / quantity;
+                line[Store.Key(line, "quantity") ?? "quantity"] = -back;
+                lines.Add(line);
+            }
+        var master = (JsonObject)bill.DeepClone();
+        foreach (var field in new[] { "masterId", "voucherId" }) master[Store.Key(master, field) ?? field] = 0;
+        foreach (var (field, value) in body.Where(p => !p.Key.Equals(returns, StringComparison.OrdinalIgnoreCase) && !p.Key.Equals("masterId", StringComparison.OrdinalIgnoreCase)))
+            master[Store.Key(master, field) ?? field] = value?.DeepClone();
+        master[Store.Key(master, list) ?? list] = new JsonArray([.. lines]);
+        foreach (var field in amounts) master[Store.Key(master, field) ?? field] = lines.Sum(l => Num(Field(l, field)));
+        master[Store.Key(master, sales ? "saveDate" : "purchaseDate") ?? (sales ? "saveDate" : "purchaseDate")] = NepDate.NepaliDate.Now.ToString();
+        return master;
+    }
+
     private JsonNode? KeepWithVoucher(Route route, JsonObject body, Dictionary<string, string> q, string kind)
     {
         var (returned, sales) = (kind.EndsWith("return"), kind.StartsWith("sales"));
         JsonObject? Kept(string? id) => store.Of(route.Key).FirstOrDefault(m => !Store.IsBlank(id) && Store.Text(Field(m, "masterId")) == id);
         var voucherId = returned ? null : Store.Text(Field(Kept(Store.Text(Field(body, "masterId"))) ?? [], "voucherId"));
         var held = store.Of(Vouchers).FirstOrDefault(v => !Store.IsBlank(voucherId) && Store.Text(Field(v, "masterId")) == voucherId);
-        var answer = (JsonObject)Save(route, body, q)!;
+        var sold = returned ? Kept(Store.Text(Field(body, "masterId"))) : null;
+        if (returned && sold is null) return Result(false, "No such bill to return");
+        var answer = (JsonObject)Save(route, returned ? ReturnOf(sold!, body, sales) : body, q)!;
         if (Kept(Store.Text(answer["Id"])) is not { } master) return answer;
         var details = (Field(master, kind == "issue" ? "issueDetails" : sales ? "salesDetails" : "purchaseDetails") as JsonArray ?? []).OfType<JsonObject>().ToList();
-        // A returned detail by its id (its own, else its place in the list from 1), at its rate.
-        decimal Worth(JsonObject r) => Num(Field(details.Where((d, i) => (Store.IsBlank(Store.Text(Field(d, "detailId"))) ? $"{i + 1}" : Store.Text(Field(d, "detailId"))) == Store.Text(Field(r, "detailId")))
-            .FirstOrDefault() ?? [], "rate")) * Num(Field(r, "returnedQuantity"));
-        var amount = returned ? (Field(body, sales ? "salesReturnDetails" : "purchaseReturnDetails") as JsonArray ?? []).OfType<JsonObject>().Sum(Worth)
+        var amount = returned ? -details.Sum(d => Num(Field(d, "quantity")) * Num(Field(d, "rate")))
             : kind == "issue" ? details.Sum(d => Num(Field(d, "quantity")) * Num(Field(d, "rate"))) : Num(Field(master, "netAmount"));
         string? Name(string key, string idName, string field) =>
             Store.Text(Field(store.Of(key).FirstOrDefault(r => Store.Text(Field(r, idName)) == Store.Text(Field(master, idName))) ?? [], field));
@@ -146,7 +166,7 @@ public partial class Api
             ["isSystemGenerated"] = true, ["ledgers"] = new JsonArray(VoucherLine(dr, narration, office, amount, 0), VoucherLine(cr, narration, office, 0, amount)),
         };
         var id = PostVoucher(voucher);
-        if (!returned) master[Store.Key(master, "voucherId") ?? "voucherId"] = id.DeepClone();
+        master[Store.Key(master, "voucherId") ?? "voucherId"] = id.DeepClone();
         answer["Values"] = new JsonObject { ["VoucherId"] = id.DeepClone() };
         return answer;
     }
@@ -214,14 +234,15 @@ public partial class Api
         return Result(rates.Count > 0, rates.Count > 0 ? "Rates updated successfully" : "Nothing to save");
     }
 
-    /// <summary>The sales bills of a date range (a page of them where asked), as the inventory report lists them.</summary>
+    /// <summary>The sales bills and their returns (SRT) of a date range (a page of them where asked), each of its day's fiscal year, as the inventory report lists them.</summary>
     private JsonArray SalesBills(Dictionary<string, string> q)
     {
         string? Customer(JsonObject sale, string field) => Store.Text(Field(store.Of("accounting/customers").FirstOrDefault(c => Store.Text(Field(c, "accountId")) == Store.Text(Field(sale, "accountId"))) ?? [], field));
         var bills = store.Of(Sales).Where(s => Store.Text(Field(s, "isDeleted")) != "true" && Within(Store.Text(Field(s, "saveDate")), q.GetValueOrDefault("fromDate"), q.GetValueOrDefault("toDate")))
             .Select(s => new JsonObject
             {
-                ["ref"] = "Sales", ["refNo"] = Field(s, "masterId")?.DeepClone(), ["transactionId"] = Field(s, "masterId")?.DeepClone(), ["isBillActive"] = true,
+                ["ref"] = Store.Text(Field(s, "ref")) == "SRT" ? "SRT" : "Sales", ["refNo"] = Field(s, "masterId")?.DeepClone(), ["transactionId"] = Field(s, "masterId")?.DeepClone(), ["isBillActive"] = true,
+                ["fiscalYear"] = FiscalYearOf(Store.Text(Field(s, "saveDate")) ?? "") ?? 0,
                 ["billDate"] = NepDate.NepaliDate.TryParse(Store.Text(Field(s, "saveDate")), out var day) ? day.EnglishDate.ToString("s") : null,
                 ["customerName"] = Store.Text(Field(s, "accountName")) ?? Customer(s, "name"),
                 ["customerPan"] = Customer(s, "panNo"), ["amount"] = Num(Field(s, "subTotal")), ["discount"] = Num(Field(s, "discount")),

@@ -242,7 +242,7 @@ public class ApiComposeTests : IDisposable
         var summary = Assert.Single((await Http.GetFromJsonAsync<JsonArray>($"pos/api/1/Stock/getstockssummary?startDate={MonthStart}&endDate={Today}&officeId=1"))!)!;
         Assert.Equal((10m, 2m, 2m, 6m, 240m), ((decimal)summary["purchaseQty"]!, (decimal)summary["issueQty"]!, (decimal)summary["salesQty"]!, (decimal)summary["netStock"]!, (decimal)summary["netValue"]!));
         Assert.Equal(("Ram", 150m), (await new InventoryReportClient(Http).GetMaterializedViewsAsync(new MaterializedViewsFilter { FromDate = MonthStart, ToDate = Today }))!
-            .Select(v => (v.CustomerName, v.TotalAmount)).Single());
+            .Select(v => (v.CustomerName, v.TotalAmount)).First());
 
         var rates = new ItemsRateClient(Http);
         var rate = Assert.Single(await rates.GetBulkRatesAsync(1));

@@ -1,6 +1,7 @@
 using System.Net.Http.Json;
 using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Services;
+using Allevik.Scoms.Shared.Services.Pos;
 using Allevik.Scoms.Inventory.Components.Issue;
 using Allevik.Scoms.Inventory.Components.Items;
 using Allevik.Scoms.Inventory.Components.Performa;
@@ -13,6 +14,7 @@ using Allevik.Scoms.Inventory.Components.Support;
 using Bunit;
 using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Shared.Enum;
+using CYRODEX.Shared.Scoms;
 using CYRODEX.Shared.ScomsInventory;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
@@ -199,10 +201,10 @@ public class InventoryScreenTests : SignedInScreenTest
     }
 
     [Fact]
-    public async Task SalesReturnCapsTheReturnedQuantityAtTheSoldQuantity()
+    public async Task SalesReturnCapsTheReturnedQuantityAtTheSoldQuantityAndIsKeptAsItsOwnBill()
     {
         await SignInAsync("admin", "Admin@123");
-        await SeedAsync("pos/api/1/Sales/submitsales", new { MasterId = 7, DetailId = 1, ItemName = "Chalk", Quantity = 5 });
+        await SeedAsync("pos/api/1/Sales/submitsales", new DtoForSalesMaster { MasterId = 7, Remarks = "Sold", NetAmount = 50, SalesDetails = [new() { ItemName = "Chalk", Quantity = 5, Rate = 10, NetAmount = 50 }] });
 
         var cut = Render<SalesReturnEntryComponent>(p => p.Add(x => x.MasterId, 7));
         cut.WaitForAssertion(() => Assert.NotEmpty(Line(cut, "Chalk")));
@@ -215,8 +217,50 @@ public class InventoryScreenTests : SignedInScreenTest
         cut.Find("button.btn-primary").Click();
 
         cut.WaitForAssertion(() => Assert.Contains("Sales return submitted successfully", Toasts.Successes));
-        var saved = await Api.CreateClient().GetFromJsonAsync<List<DtoForSalesReturn>>("pos/api/1/Sales/getsalesmasters");
-        Assert.Contains(saved!, x => x.MasterId == 7 && x.SalesReturnDetails.Single().ReturnedQuantity == 2);
+        // The return is a bill of its own beside the sale, which keeps its remarks.
+        var saved = await Api.CreateClient().GetFromJsonAsync<List<DtoForSalesMaster>>("pos/api/1/Sales/getsalesmasters");
+        Assert.Equal([("SAL", "Sold", 50m, 5m), ("SRT", "Broken", -20m, -2m)], saved!.Select(x => (x.Ref, x.Remarks, x.NetAmount, x.SalesDetails.Single().Quantity)));
+    }
+
+    [Fact]
+    public async Task APurchaseReturnIsListedAsItsOwnTintedRowBesideThePurchase()
+    {
+        await SignInAsync("admin", "Admin@123");
+        await SeedAsync("pos/api/1/Purchase/submitpurchase", new DtoForPurchaseMaster { Remarks = "Stationery", NetAmount = 400, PurchaseDetails = [new() { ItemsId = 9, Quantity = 10, Rate = 40, NetAmount = 400 }] });
+        await new PurchaseClient(Api.CreateClient()).PurchaseReturnAsync(new DtoForPurchaseReturn { MasterId = 1, Remarks = "Damaged", PurchaseReturnDetails = [new() { DetailId = 1, ReturnedQuantity = 2 }] });
+
+        var cut = Open(typeof(PurchaseComponent));
+        AngleSharp.Dom.IElement Row(string remarks) => cut.FindAll("tr").Single(r => r.TextContent.Contains(remarks));
+        cut.WaitForAssertion(() => Assert.Contains("#FFEBEB", Row("Damaged").GetAttribute("style")));
+        Assert.Contains("-80", Row("Damaged").TextContent);
+        Assert.Contains("background-color:#fff;", Row("Stationery").GetAttribute("style"));
+    }
+
+    [Fact]
+    public async Task TheInventoryReportGivesABillItsFiscalYearAndListsItsReturn()
+    {
+        var sales = new SalesClient(Api.CreateClient());
+        await sales.SubmitSalesAsync(new DtoForSalesMaster { SaveDate = "2083/05/10", NetAmount = 150, SalesDetails = [new() { ItemsId = 9, Quantity = 3, Rate = 50, NetAmount = 150 }] });
+        await sales.SalesReturnAsync(new DtoForSalesReturn { MasterId = 1, SalesReturnDetails = [new() { DetailId = 1, ReturnedQuantity = 1 }] });
+
+        var bills = (await new InventoryReportClient(Api.CreateClient()).GetMaterializedViewsAsync(new MaterializedViewsFilter { FromDate = "2083/05/01", ToDate = NepDate.NepaliDate.Now.ToString() }))!.ToList();
+        Assert.Equal([("Sales", 150m), ("SRT", -50m)], bills.Select(b => (b.Ref, b.TotalAmount)));
+        // Seeded fiscal year 2: 2083/2084.
+        Assert.Equal(2, bills[0].FiscalYear);
+    }
+
+    [Fact]
+    public async Task ASuppliersProfileOpensItsTransactionsTab()
+    {
+        await SignInAsync("admin", "Admin@123");
+        ScomsConfig.DevTenantId = Guid.Empty.ToString();
+        ScomsConfig.OfficeApplicationsPermissions = await new CYRODEX.Client.Services.Auth.PermissionClient(Api.CreateClient())
+            .GetUserPermissionsAsync((string)Login["UserId"]!, "", Guid.Empty);
+        await SeedAsync("accounting/api/1/Customers/submitcustomer", new { AccountId = 7, Name = "Himal Traders", Type = "4" });
+
+        var profile = Render<Allevik.Scoms.Accounting.Components.VendorProfile.VendorProfileComponent>(p => p.Add(c => c.Id, 7).Add(c => c.ApplicationUrl, "accounting").Add(c => c.MenuUrl, "vendorprofile"));
+
+        profile.WaitForAssertion(() => Assert.Equal(["Transactions"], profile.FindAll("button.scoms-tab").Select(b => b.TextContent)));
     }
 
     [Fact]

@@ -242,7 +242,7 @@ public partial class Api
             .Select(s => new JsonObject
             {
                 ["ref"] = Store.Text(Field(s, "ref")) == "SRT" ? "SRT" : "Sales", ["refNo"] = Field(s, "masterId")?.DeepClone(), ["transactionId"] = Field(s, "masterId")?.DeepClone(), ["isBillActive"] = true,
-                ["fiscalYear"] = FiscalYearOf(Store.Text(Field(s, "saveDate")) ?? "") ?? 0,
+                ["fiscalYear"] = NepDate.NepaliDate.TryParse(Store.Text(Field(s, "saveDate")), out var saved) ? saved.FiscalYearStartDate().Year : 0,
                 ["billDate"] = NepDate.NepaliDate.TryParse(Store.Text(Field(s, "saveDate")), out var day) ? day.EnglishDate.ToString("s") : null,
                 ["customerName"] = Store.Text(Field(s, "accountName")) ?? Customer(s, "name"),
                 ["customerPan"] = Customer(s, "panNo"), ["amount"] = Num(Field(s, "subTotal")), ["discount"] = Num(Field(s, "discount")),

@@ -245,8 +245,7 @@ public class InventoryScreenTests : SignedInScreenTest
 
         var bills = (await new InventoryReportClient(Api.CreateClient()).GetMaterializedViewsAsync(new MaterializedViewsFilter { FromDate = "2083/05/01", ToDate = NepDate.NepaliDate.Now.ToString() }))!.ToList();
         Assert.Equal([("Sales", 150m), ("SRT", -50m)], bills.Select(b => (b.Ref, b.TotalAmount)));
-        // Seeded fiscal year 2: 2083/2084.
-        Assert.Equal(2, bills[0].FiscalYear);
+        Assert.Equal(2083, bills[0].FiscalYear);
     }
 
     [Fact]

@@ -224,9 +224,9 @@ public partial class Api(RouteTable routes, Store store)
             foreach (var key in route.Words.Where(w => w.Contains('/') && !w.Contains('=')))
                 foreach (var (name, value) in store.Filter(store.Of(key), key, filters, out _).FirstOrDefault() ?? [])
                     if (value is JsonValue && Field(values, name) is null) values[name] = value.DeepClone();
-            // A row kept without a section (the scanner's) is of its student's section.
-            var kept = store.Filter(store.Of(route.Key).Select(r => Store.Key(r, "sectionId") is { } section && Store.IsBlank(Store.Text(r[section])) && StudentOf(Store.Text(Field(r, "studentId"))) is { } of
-                ? new JsonObject(r.Select(p => KeyValuePair.Create(p.Key, (p.Key == section ? Field(of, "sectionId") : p.Value)?.DeepClone()))) : r), route.Key, filters, out _);
+            // A row kept without a section or group (the scanner's) is of its student's section and group.
+            var kept = store.Filter(store.Of(route.Key).Select(r => StudentOf(Store.Text(Field(r, "studentId"))) is { } of
+                ? new JsonObject(r.Select(p => KeyValuePair.Create(p.Key, (p.Key.ToLowerInvariant() is "sectionid" or "groupid" && Store.IsBlank(Store.Text(p.Value)) ? Field(of, p.Key) : p.Value)?.DeepClone()))) : r), route.Key, filters, out _);
             // Of a date range (Nepali dates, which rows keep as bsDate): the rows of its days, counted for each student.
             var range = filters.TryGetValue("fromDate", out var from) & filters.TryGetValue("toDate", out var to);
             if (range) kept = kept.Where(r => Within(Store.Text(Field(r, "bsDate")), from, to)).ToList();

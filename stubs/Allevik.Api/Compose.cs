@@ -48,6 +48,8 @@ public partial class Api
                 "studentdashboard" => StudentDashboard(q),
                 "studentsmatrix" => StudentsMatrix(q),
                 "studentrows" => StudentRows(q),
+                "keepdsbr" => KeepDsbr(route, body as JsonObject ?? [], q),
+                "keepstudentstatus" => KeepStudentStatus(route, body as JsonObject ?? [], q),
                 "upgrade" => Upgrade(body),
                 "itemswithstock" => ItemsWithStock(),
                 "items" => ItemsOf(route, q),

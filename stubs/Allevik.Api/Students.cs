@@ -62,4 +62,34 @@ public partial class Api
                 ["updatedDateTime"] = Field(f, "lastUpdatedDateTime")?.DeepClone(), ["showStudentProfile"] = Field(f, "showStudentProfile")?.DeepClone(),
                 ["isGeneratedDoc"] = Store.Text(Field(f, "requestFor")) == "26",
             })]);
+
+    /// <summary>
+    /// A student's scholar type reset (Dsbr Reset), kept on her, and first in her DSBR history: from the day of the change, by the staff member
+    /// who made it, the period of the entry before it, where still open, closing that day.
+    /// </summary>
+    private JsonNode? KeepDsbr(Route route, JsonObject body, Dictionary<string, string> q)
+    {
+        var answer = Save(route, body, q);
+        var (history, student, today) = (store.Of("scomsinfo/studentinfoes/dsbrhistory"), Store.Text(Field(body, "studentId")), NepDate.NepaliDate.Now);
+        if (history.FirstOrDefault(h => Store.Text(Field(h, "studentId")) == student) is { } last && Store.IsBlank(Store.Text(Field(last, "toDate")))
+            && NepDate.NepaliDate.TryParse(Store.Text(Field(last, "fromDate")) ?? "", out var from))
+            (last["toDate"], last["noOfDays"]) = (today.ToString(), (today - from).Days + 1);
+        history.Insert(0, new JsonObject
+        {
+            ["studentId"] = Field(body, "studentId")?.DeepClone(), ["fromDate"] = today.ToString(), ["toDate"] = "", ["noOfDays"] = 0, ["dsBr"] = Store.Text(Field(body, "dsBr")),
+            ["updatedBy"] = StaffName(Store.Text(Field(body, "lastUpdatedBy"))), ["lastUpdatedDateTime"] = Field(body, "lastUpdatedDateTime")?.DeepClone(),
+        });
+        return answer;
+    }
+
+    /// <summary>A student's status (Update Status), kept on her and on her detail row of the request's year, which the profile reads: status, reason and drop date.</summary>
+    private JsonNode? KeepStudentStatus(Route route, JsonObject body, Dictionary<string, string> q)
+    {
+        var answer = Save(route, body, q);
+        foreach (var detail in (Field(StudentOf(Store.Text(Field(body, "studentId"))) ?? [], "studentDetails") as JsonArray ?? []).OfType<JsonObject>()
+                     .Where(d => Store.Text(Field(d, "aYearId")) == Store.Text(Field(body, "yearId"))))
+            foreach (var name in new[] { "isActive", "reason", "dropDate" })
+                detail[Store.Key(detail, name) ?? name] = Field(body, name)?.DeepClone();
+        return answer;
+    }
 }

@@ -83,4 +83,45 @@ public class ApiStudentsTests : IDisposable
         Assert.Empty(await new StudentInfoesClient(Http).GetDocumentsAsync(2));
         Assert.Equal("2083", Assert.Single(await new StudentInfoesClient(Http).GetAcademicDetailsAsync(1)).Year);
     }
+
+    [Fact]
+    public async Task ADsbrResetComesFirstInTheHistoryAndClosesThePeriodItFollows()
+    {
+        var students = new StudentInfoesClient(Http);
+        foreach (var dsBr in new[] { "Boarder", "Day Scholar" })
+            await students.UpdateScholarTypeAsyc(new DtoForUpdateDsBr { StudentId = 1, DsBr = dsBr, LastUpdatedBy = 1, OfficeId = 1, YearId = 1 });
+
+        Assert.Equal([("Day Scholar", Today, "", "Tara Teacher"), ("Boarder", Today, Today, "Tara Teacher"), ("Day Scholar", "2082-01-01", "2082-03-31", "Asha Admin")],
+            (await students.GetDsBrHistoryAsync(1)).Select(h => (h.DsBr, h.FromDate, h.ToDate, h.UpdatedBy)));
+    }
+
+    [Fact]
+    public async Task AStatusUpdateIsKeptOnTheDetailsOfItsYear()
+    {
+        var students = new StudentInfoesClient(Http);
+        await students.UpdateStudentStatusAsync(new DtoForUpdateStudentStatus { StudentID = 1, YearId = 1, IsActive = "I", Reason = "Moved away", DropDate = Today });
+
+        var detail = Assert.Single((await students.GetStudentInfoAsync(1)).StudentDetails);
+        Assert.Equal(("I", "Moved away"), (detail.IsActive, detail.Reason));
+    }
+
+    [Fact]
+    public async Task ARegisteredStudentsDetailsNameHerClassAndSection()
+    {
+        await RegisterRamAsync();
+
+        var detail = Assert.Single((await new StudentInfoesClient(Http).GetStudentInfoAsync(2)).StudentDetails);
+        Assert.Equal(("One", "A"), (detail.ClassName, detail.SectionName));
+    }
+
+    [Fact]
+    public async Task AScannedStudentIsInHerGroupsDailyAttendanceWithHerInTime()
+    {
+        // The scanner keeps her class and no section or group.
+        await new AttendanceClient(Http).StudentsInAttendance([new DtoForAttendance { StudentID = 1, BsDate = Today, InTime = "08:00:00", ClassId = 1, OfficeId = 1, YearId = 1 }]);
+
+        var sita = Assert.Single((await new AttendanceClient(Http).GetDailyAttendanceAsync(1, Today, 1, 1, 1, 1))!);
+        Assert.True(sita.AttendanceId > 0);
+        Assert.Equal("08:00:00", sita.InTime);
+    }
 }

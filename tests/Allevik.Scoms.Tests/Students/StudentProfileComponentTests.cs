@@ -74,6 +74,24 @@ public class StudentProfileComponentTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task EveryTabOfTheSeedsProfileMenuOpens()
+    {
+        await SignInAsync("admin", "Admin@123");
+        Store("officeId", (short)1);
+        Store("userYear", (short)1);
+        ScomsConfig.OfficeApplicationsPermissions = await Api.CreateClient().GetFromJsonAsync<List<CYRODEX.Shared.Dtos.Auth.OfficeApplicationsPermission>>(
+            $"authorization/api/1/Permissions/userpermissions?userId={Login["UserId"]}&tenantId={Login["OrgnId"]}&productId={Guid.Empty}&officeId=1");
+        ScomsConfig.DevTenantId ??= Guid.NewGuid().ToString();
+        ScomsConfig.WeekDays = ["Sun", "Mon", "Tue", "Wed", "Thu", "Fri", "Sat"];
+        var profile = Render<StudentProfileComponent>(p => p.Add(x => x.Id, 1).Add(x => x.ApplicationUrl, "students").Add(x => x.MenuUrl, "studentprofile"));
+        profile.WaitForAssertion(() => Assert.NotEmpty(profile.FindAll("button.scoms-tab")));
+
+        // A tab that cannot open throws from its click.
+        for (var tab = 0; tab < profile.FindAll("button.scoms-tab").Count; tab++)
+            profile.FindAll("button.scoms-tab")[tab].Click();
+    }
+
+    [Fact]
     public async Task TheParentProfileListsTheParentsStudentsAndTheMothersNumber()
     {
         await SignInAsync("admin", "Admin@123");

@@ -480,7 +480,7 @@ public partial class Api
     /// <summary>
     /// A student's statement of account, from her ledger in its order: a line per fee head and billed month of a bill (Invoice: Dr its amount, its
     /// discount), per account a receipt was received into (Receipt: Cr its amount, the last what is left of what the receipt settled; its discount)
-    /// and per reversal, with the running balance, which ends at the ledger's.
+    /// and per reversal (the lines of the bill or receipt it reverses), with the running balance, which ends at the ledger's.
     /// </summary>
     private JsonArray Statement(Dictionary<string, string> q)
     {
@@ -494,15 +494,17 @@ public partial class Api
                 ["ref"] = reference == "B" ? "Invoice" : reference == "P" ? "Receipt" : reference, ["saveDate"] = entry["saveDate"]?.DeepClone(), ["remarks"] = entry["remarks"]?.DeepClone(),
                 ["accountName"] = account, ["drAmount"] = dr, ["crAmount"] = cr, ["discount"] = discount, ["balance"] = balance += dr - cr - discount, ["billedMonthId"] = (int)Num(month),
             });
-            var bill = reference == "B" ? store.Of(Invoices).FirstOrDefault(i => Store.Text(i[store.IdName(i, Invoices)]) == id) : null;
-            var payment = reference == "P" ? store.Of(Payments).FirstOrDefault(p => Store.Text(p[store.IdName(p, Payments)]) == id && Paid(p) == Num(entry["crAmount"])) : null;
-            var (accounts, left) = ((Field(payment ?? [], "paymentAccounts") as JsonArray ?? []).OfType<JsonObject>().ToList(), Num(entry["crAmount"]));
+            // A reversal (Ir, Rr) undoes its bill's or receipt's lines: their amounts on the other side, their discounts taken back.
+            var (undo, amount) = (reference is "Ir" or "Rr", Num(entry["crAmount"]) + Num(entry["drAmount"]));
+            var bill = reference is "B" or "Ir" ? store.Of(Invoices).FirstOrDefault(i => Store.Text(i[store.IdName(i, Invoices)]) == id) : null;
+            var payment = reference is "P" or "Rr" ? store.Of(Payments).FirstOrDefault(p => Store.Text(p[store.IdName(p, Payments)]) == id && Paid(p) == amount) : null;
+            var (accounts, left) = ((Field(payment ?? [], "paymentAccounts") as JsonArray ?? []).OfType<JsonObject>().ToList(), amount);
             foreach (var line in (Field(bill ?? [], "invoiceDetails") as JsonArray ?? []).OfType<JsonObject>())
-                Add(Store.Text(Field(line, "title")) ?? Named(FeeHeads, "incomeTypeId", Store.Text(Field(line, "id")), "name"), Num(Field(line, "amount")), 0, Num(Field(line, "discount")), Field(line, "monthId"));
+                Add(Store.Text(Field(line, "title")) ?? Named(FeeHeads, "incomeTypeId", Store.Text(Field(line, "id")), "name"), undo ? 0 : Num(Field(line, "amount")), undo ? Num(Field(line, "amount")) : 0, (undo ? -1 : 1) * Num(Field(line, "discount")), Field(line, "monthId"));
             foreach (var account in accounts)
             {
                 var part = account == accounts[^1] ? left : Math.Min(Num(Field(account, "amount")), left);
-                Add(Named(SubLedgers, "id", Store.Text(Field(account, "accountId")), "subLedger"), 0, part, Num(Field(account, "discountAmount")));
+                Add(Named(SubLedgers, "id", Store.Text(Field(account, "accountId")), "subLedger"), undo ? part : 0, undo ? 0 : part, (undo ? -1 : 1) * Num(Field(account, "discountAmount")));
                 left -= part;
             }
             if (bill is null && accounts.Count == 0) Add(Store.Text(entry["accountName"]), Num(entry["drAmount"]), Num(entry["crAmount"]), Num(entry["discount"]));

@@ -162,7 +162,7 @@ public class ApiFeeTests : IDisposable
         await BillReceiveAndReverseAsync();
 
         var statement = await new TransactionClient(Http).GetStatementAsync(1);
-        Assert.Equal([("Tuition Fee", 2500d, 0d, 250d, 1), ("Exam Fee", 800d, 0d, 0d, 1), ("Tuition Fee", 2500d, 0d, 250d, 2), ("Cash in Hand", 0d, 2000d, 0d, 0), ("Nabil Bank", 0d, 1000d, 0d, 0), ("Cheque bounced", 1000d, 0d, 0d, 0)],
+        Assert.Equal([("Tuition Fee", 2500d, 0d, 250d, 1), ("Exam Fee", 800d, 0d, 0d, 1), ("Tuition Fee", 2500d, 0d, 250d, 2), ("Cash in Hand", 0d, 2000d, 0d, 0), ("Nabil Bank", 0d, 1000d, 0d, 0), ("Nabil Bank", 1000d, 0d, 0d, 0)],
             statement.Select(s => (s.AccountName, s.DrAmount, s.CrAmount, s.Discount, s.BilledMonthId)));
         Assert.Equal((double)(await new TransactionClient(Http).TransactionsAsync(1, 1)).Balance, statement[^1].Balance);
     }

@@ -324,6 +324,29 @@ public class ExaminationScreenTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task TheResultsLedgerShowsTheMarksProcessed()
+    {
+        var marks = new CYRODEX.Client.Services.Examination.MarkProcessingClient(Api.CreateClient());
+        await marks.SubmitMarkAsync(new DtoForStudentMarkEntry { ClassId = 1, SectionId = 1, SubjectId = 1, ExamTypeId = 2, StudentsMarks = [new() { StudentId = 1, TheoryMark = 63, PracticalMark = 20 }] });
+        Assert.True((await marks.MarkProcessingAsync(new DtoForMarkProcessing { OfficeId = 1, ClassId = 1, SectionId = 1, ExamTypeId = 2, AyearId = 1, AttendanceDerived = true })).IsSuccess);
+        // The school's levels, classes and sections, from the API.
+        Services.AddScoped<Allevik.Scoms.Shared.Interface.IMasterDataService, MasterDataService>();
+        await SignInAsync("admin", "Admin@123");
+        Store("authToken", Login["Token"]!.GetValue<string>());
+        Store("userYear", 1);
+        var cut = await OpenAsync(typeof(ResultComponent));
+        cut.WaitForAssertion(() => cut.Find("input[placeholder='Exam Type']").Click());
+        cut.FindAll("li.dropdown-li").First(li => li.TextContent.Contains("Final Examination")).Click();
+
+        cut.WaitForAssertion(() => cut.FindAll("div.text-nowrap").Single(d => d.TextContent.Trim() == "Ledger").QuerySelector("input")!.Change(true));
+
+        cut.WaitForAssertion(() => cut.Find("input[placeholder='Ledger Type']").Click());
+        cut.FindAll("li.dropdown-li").Single(li => li.TextContent.Trim() == "Total").Click();
+        cut.WaitForAssertion(() => Assert.Contains(cut.FindAll("#MarkLedgerGridView tbody tr"), r => r.TextContent.Contains("Sita Parent") && r.TextContent.Contains("83")));
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
     public async Task TeacherSubjectsShowTheSubMenusActions()
     {
         var cut = await OpenAsync(typeof(TeacherSubjectSetupComponent));

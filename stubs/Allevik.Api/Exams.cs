@@ -88,7 +88,7 @@ public partial class Api
     private JsonArray AdmitCards(Dictionary<string, string> q)
     {
         var symbols = SymbolNumbers(q).OfType<JsonObject>().ToList();
-        var exam = Store.Text(Field(store.Of("examination/examtypes").FirstOrDefault(t => Store.Text(Field(t, "examTypeId")) == q.GetValueOrDefault("examTypeId")) ?? [], "examType"));
+        var exam = Named("examination/examtypes", "examTypeId", q.GetValueOrDefault("examTypeId"), "examType");
         var office = store.Of("general/office").FirstOrDefault() ?? [];
         return new([.. ClassStudents(q).Zip(symbols, (s, symbol) => (JsonNode)new JsonObject
         {
@@ -226,7 +226,7 @@ public partial class Api
     private JsonArray StudentEvaluation(Dictionary<string, string> q)
     {
         var master = q.GetValueOrDefault("masterId");
-        var exam = Store.Text(Field(store.Of("examination/examtypes").FirstOrDefault(t => Store.Text(Field(t, "examTypeId")) == q.GetValueOrDefault("examTypeId")) ?? [], "examType"));
+        var exam = Named("examination/examtypes", "examTypeId", q.GetValueOrDefault("examTypeId"), "examType");
         var results = store.Of(Results).Where(r => !Store.IsBlank(master) ? Store.Text(Field(r, "masterId")) == master
             : Store.Text(Field(r, "classId")) == q.GetValueOrDefault("classId") && Store.Text(Field(r, "examTypeId")) == q.GetValueOrDefault("examTypeId")
                 && (Store.IsBlank(q.GetValueOrDefault("sectionId")) || Store.Text(Field(r, "sectionId")) == q["sectionId"])).ToList();
@@ -274,7 +274,7 @@ public partial class Api
         if (results.Count == 0) return [new JsonObject { ["ResultData"] = null }];
         var columns = store.Filter(store.Of(ClassSubjects), ClassSubjects, new[] { "classId", "yearId", "officeId" }.ToDictionary(f => f, f => q.GetValueOrDefault(f) ?? ""), out _)
             .Where(c => Store.Text(Field(c, "isDeleted")) != "true").ToList();
-        string? Exam(JsonObject r) => Store.Text(Field(store.Of("examination/examtypes").FirstOrDefault(t => Store.Text(Field(t, "examTypeId")) == Store.Text(Field(r, "examTypeId"))) ?? [], "examType"));
+        string? Exam(JsonObject r) => Named("examination/examtypes", "examTypeId", Store.Text(Field(r, "examTypeId")), "examType");
         List<JsonObject> Lines(JsonObject r) => [.. (Field(r, "details") as JsonArray ?? []).OfType<JsonObject>()];
         var data = results.GroupBy(r => Store.Text(Field(r, "studentId"))).Select(g =>
         {
@@ -423,7 +423,7 @@ public partial class Api
     {
         const string entries = "examination/evaluationsubject/evaluationdetail";
         var setups = store.Filter(store.Of("examination/evaluationsubject"), "examination/evaluationsubject", new[] { "classId", "examTypeId", "officeId", "yearId" }.ToDictionary(f => f, f => q.GetValueOrDefault(f) ?? ""), out _);
-        var exam = Store.Text(Field(store.Of("examination/examtypes").FirstOrDefault(t => Store.Text(Field(t, "examTypeId")) == q.GetValueOrDefault("examTypeId")) ?? [], "examType"));
+        var exam = Named("examination/examtypes", "examTypeId", q.GetValueOrDefault("examTypeId"), "examType");
         var data = ClassStudents(q).Select(s => (Student: s, Marks: store.Filter(store.Of(entries), entries, new Dictionary<string, string>
             { ["studentId"] = Store.Text(Field(s, "studentId")) ?? "", ["officeId"] = q.GetValueOrDefault("officeId") ?? "", ["yearId"] = q.GetValueOrDefault("yearId") ?? "" }, out _)))
             .Where(m => m.Marks.Count > 0).Select(m => (JsonNode)new JsonObject

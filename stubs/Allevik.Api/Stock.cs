@@ -147,8 +147,7 @@ public partial class Api
         var details = (Field(master, kind == "issue" ? "issueDetails" : sales ? "salesDetails" : "purchaseDetails") as JsonArray ?? []).OfType<JsonObject>().ToList();
         var amount = returned ? -details.Sum(d => Num(Field(d, "quantity")) * Num(Field(d, "rate")))
             : kind == "issue" ? details.Sum(d => Num(Field(d, "quantity")) * Num(Field(d, "rate"))) : Num(Field(master, "netAmount"));
-        string? Name(string key, string idName, string field) =>
-            Store.Text(Field(store.Of(key).FirstOrDefault(r => Store.Text(Field(r, idName)) == Store.Text(Field(master, idName))) ?? [], field));
+        string? Name(string key, string idName, string field) => Named(key, idName, Store.Text(Field(master, idName)), field);
         // The other party: the student or department an issue went to; cash where paid in cash, else the supplier or customer.
         var party = kind == "issue" ? new JsonObject { ["id"] = 0, ["subLedger"] = StudentName(Store.Text(Field(master, "studentId"))) ?? Name("allevikhrm/departments", "departmentId", "departmentName") }
             : Store.Text(Field(master, sales ? "salesType" : "purchaseType")) == "1" ? CashAndBank(true).FirstOrDefault() ?? []
@@ -237,7 +236,7 @@ public partial class Api
     /// <summary>The sales bills and their returns (SRT) of a date range (a page of them where asked), each of its day's fiscal year, as the inventory report lists them.</summary>
     private JsonArray SalesBills(Dictionary<string, string> q)
     {
-        string? Customer(JsonObject sale, string field) => Store.Text(Field(store.Of("accounting/customers").FirstOrDefault(c => Store.Text(Field(c, "accountId")) == Store.Text(Field(sale, "accountId"))) ?? [], field));
+        string? Customer(JsonObject sale, string field) => Named("accounting/customers", "accountId", Store.Text(Field(sale, "accountId")), field);
         var bills = store.Of(Sales).Where(s => Store.Text(Field(s, "isDeleted")) != "true" && Within(Store.Text(Field(s, "saveDate")), q.GetValueOrDefault("fromDate"), q.GetValueOrDefault("toDate")))
             .Select(s => new JsonObject
             {

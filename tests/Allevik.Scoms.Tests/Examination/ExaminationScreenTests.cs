@@ -344,6 +344,10 @@ public class ExaminationScreenTests : SignedInScreenTest
         cut.FindAll("li.dropdown-li").Single(li => li.TextContent.Trim() == "Total").Click();
         cut.WaitForAssertion(() => Assert.Contains(cut.FindAll("#MarkLedgerGridView tbody tr"), r => r.TextContent.Contains("Sita Parent") && r.TextContent.Contains("83")));
         Assert.Empty(Toasts.Errors);
+        // One row per student, its values that row's cells: no row nested in a row (parsed as an empty row and a second one).
+        var rows = cut.FindAll("#MarkLedgerGridView tbody > tr");
+        Assert.Equal(cut.FindComponent<ResultComponent>().Instance.MarkLedgersWrapper.Data.Count, rows.Count);
+        Assert.All(rows, r => Assert.Equal("sticky-col-ledger", r.FirstElementChild?.ClassName));
     }
 
     [Fact]

@@ -295,16 +295,16 @@ public class VendorTransactionsComponent : ComponentBase
     /// The filtering compares enum names as strings, and the dropdown parses them back with
     /// Enum.Parse. Renaming an enum member therefore changes both the list and the lookup.
     /// Corporate offices never see Sales, Purchase or Performa, and other offices never see
-    /// Summary. Ledger, the default, appears for both.
+    /// Summary. Ledger, the default, appears for both. Neither sees PurchaseSale, which no view draws.
     /// </summary>
     private IEnumerable<string> GetTransactionTypes()
     {
         // A missing AuthResponse or profile is treated as non-corporate.
         if (AuthResponse?.TenantOfficesProfile?.OrgnType == OrgnTypes.Corporate)
         {
-            return Enum.GetNames(typeof(VendorTransactionType)).Where(x => x != VendorTransactionType.Sales.ToString() && x != VendorTransactionType.Performa.ToString() && x != VendorTransactionType.Purchase.ToString());
+            return Enum.GetNames(typeof(VendorTransactionType)).Where(x => x != VendorTransactionType.Sales.ToString() && x != VendorTransactionType.Performa.ToString() && x != VendorTransactionType.Purchase.ToString() && x != VendorTransactionType.PurchaseSale.ToString());
         }
-        return Enum.GetNames(typeof(VendorTransactionType)).Where(x => x != VendorTransactionType.Summary.ToString());
+        return Enum.GetNames(typeof(VendorTransactionType)).Where(x => x != VendorTransactionType.Summary.ToString() && x != VendorTransactionType.PurchaseSale.ToString());
     }
     /// <summary>
     /// Rows whose Ref is REV are tinted light red. Every other row is white.

@@ -410,6 +410,21 @@ public class AccountingScreenTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task EachTransactionTypeOfferedForAVendorOpensItsView()
+    {
+        await SignInAsync();
+        var cut = Open(typeof(VendorTransactionsComponent), new() { ["VendorId"] = 7, ["CustomerType"] = CustomerTypes.Customer });
+        var types = cut.FindComponent<ScomsDropdownList<VendorTransactionType, string>>();
+
+        foreach (var type in types.Instance.DataSource.ToList())
+        {
+            await types.InvokeAsync(() => types.Instance.SelectedValueChanged.InvokeAsync(Enum.Parse<VendorTransactionType>(type)));
+            cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindAll("table")));
+        }
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
     public async Task ASupplierAddedOnCustomersSuppliersIsListedAndKeptForPurchasesWithAnswersArrivingLate()
     {
         AnswerLater = true;

@@ -211,8 +211,8 @@ public partial class Api(RouteTable routes, Store store)
     /// of its fromDate-toDate range, with the student's school days, present days and percentage).
     /// The route's words after the shape: a store (the fields of its first match join the query's values, as a
     /// subject's full marks do), name=store (each student's list of that store's matches, each with the fields of
-    /// the student's last kept row of its ids) and, for shape O, the name the students are listed under beside the
-    /// query's values.
+    /// the student's last kept row of its ids), active (only the students active in the query's year) and, for shape O,
+    /// the name the students are listed under beside the query's values.
     /// </summary>
     private JsonNode? Roster(Route route, Dictionary<string, string> filters)
     {
@@ -233,7 +233,9 @@ public partial class Api(RouteTable routes, Store store)
             // The school days: those the rows were kept on.
             var schoolDays = range ? kept.Select(r => Store.Text(Field(r, "bsDate"))).Distinct().Count() : 0;
             var rows = new JsonArray();
-            foreach (var student in store.Filter(store.Of(Students), Students, filters, out _))
+            // Active in the year: her detail row of the year, where Update Status keeps her status, holds none but C (current).
+            foreach (var student in store.Filter(store.Of(Students), Students, filters, out _).Where(s => !route.Words.Contains("active") || (Field(s, "studentDetails") as JsonArray ?? []).OfType<JsonObject>()
+                         .All(d => Store.Text(Field(d, "aYearId")) != filters.GetValueOrDefault("yearId") || Store.Text(Field(d, "isActive")) is null or "" or "C")))
             {
                 // The student's plain values, numbers as text (the lists read a roll number as text or as a number).
                 var row = new JsonObject();
@@ -349,20 +351,24 @@ public partial class Api(RouteTable routes, Store store)
         {
             foreach (var item in items)
             {
+                // once:a+b: an item agreeing on a and b with one kept leaves that one as it was and is not kept.
+                if (route.Words.FirstOrDefault(w => w.StartsWith("once:")) is { } once
+                    && store.Of(route.Key).Any(i => once[5..].Split('+').All(f => Store.Text(Field(i, f)) == Store.Text(Field(item, f))))) continue;
                 // The server records the day an item that carries a save date was saved.
                 if (Store.Key(item, "saveDate") is { } saveDate
                     && Store.IsBlank(Store.Text(item[saveDate]))) item[saveDate] = NepDate.NepaliDate.Now.ToString();
                 // The values the server gives a new item (the route's words name=value): now, today (its Nepali date), the next number
                 // among the items agreeing on the fields after "next:" (as text where the item sends the field as text or null, as a
-                // text field of its DTO comes), or the value written (true or false as the item's flag, or else the store's items' flag, holds them); +name=value gives it to a new item (no id yet) whatever it holds.
-                var isNew = Store.IsBlank(Store.Text(item[store.IdName(item, route.Key)]));
+                // text field of its DTO comes), or the value written (true or false as a flag, unless the item's field, or else the store's items', holds it as text); +name=value gives it to a new item (none kept under its id yet) whatever it holds.
+                var sent = Store.Text(item[store.IdName(item, route.Key)]);
+                var isNew = Store.IsBlank(sent) || store.Of(route.Key).All(i => !string.Equals(Store.Text(i[store.IdName(i, route.Key)]), sent, StringComparison.OrdinalIgnoreCase));
                 foreach (var (name, value, always) in route.Words.Where(w => w.Contains('=')).Select(w => (w[..w.IndexOf('=')].TrimStart('+'), w[(w.IndexOf('=') + 1)..], w[0] == '+')))
                     if (Field(item, name) is not JsonValue held || Store.IsBlank(Store.Text(held)) || always && isNew)
                         item[Store.Key(item, name) ?? name] = value == "now" ? (JsonNode)DateTime.Now.ToString("s") : value == "today" ? NepDate.NepaliDate.Now.ToString()
                             : value.StartsWith("next") ? Next(item, name, store.Of(route.Key).Where(i => value[4..].TrimStart(':').Split('+', StringSplitOptions.RemoveEmptyEntries).All(f => Store.Text(Field(i, f)) == Store.Text(Field(item, f))))
                                 .Select(i => long.TryParse(Store.Text(Field(i, name)), out var n) ? n : 0).DefaultIfEmpty(0).Max() + 1)
                             : long.TryParse(value, out var number) ? number
-                            : bool.TryParse(value, out var flag) && (Field(item, name) ?? store.Of(route.Key).Select(i => Field(i, name)).FirstOrDefault(f => f is not null))?.GetValueKind() is JsonValueKind.True or JsonValueKind.False ? flag : (JsonNode)value;
+                            : bool.TryParse(value, out var flag) && (Field(item, name) ?? store.Of(route.Key).Select(i => Field(i, name)).FirstOrDefault(f => f is not null))?.GetValueKind() is not JsonValueKind.String ? flag : (JsonNode)value;
                 saved.Add(store.Put(route.Key, (JsonObject)item.DeepClone(), route.Words.Contains("keep")));
             }
             if (items.Count == 0)

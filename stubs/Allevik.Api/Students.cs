@@ -82,7 +82,7 @@ public partial class Api
         return answer;
     }
 
-    /// <summary>A student's status (Update Status), kept on her and on her detail row of the request's year, which the profile reads: status, reason and drop date.</summary>
+    /// <summary>A student's status (Update Status), kept on her and on her detail row of the request's year, which the profile and the day's attendance roster read: status, reason and drop date.</summary>
     private JsonNode? KeepStudentStatus(Route route, JsonObject body, Dictionary<string, string> q)
     {
         var answer = Save(route, body, q);

@@ -265,6 +265,19 @@ public class ApiComposeTests : IDisposable
     }
 
     [Fact]
+    public async Task ACustomerAddedThroughTheFormIsActiveAndAnEditKeepsTheStatusItSends()
+    {
+        var customers = new CustomersClient(Http);
+        await customers.SubmitCusSupAsync(new CustomersDto { Name = "Ram Stores" });
+        var ram = Assert.Single(await customers.GetCusSupListAsync());
+        Assert.True(ram.IsActive);
+
+        ram.IsActive = false;
+        await customers.SubmitCusSupAsync(ram);
+        Assert.False((await customers.GetCusSupByIdAsync(ram.AccountId)).IsActive);
+    }
+
+    [Fact]
     public async Task ABankSavedIsASubLedgerOfCashAndBankThatVouchersPostTo()
     {
         var banks = new CYRODEX.Client.Services.Accounting.BankClient(Http);

@@ -124,4 +124,27 @@ public class ApiStudentsTests : IDisposable
         Assert.True(sita.AttendanceId > 0);
         Assert.Equal("08:00:00", sita.InTime);
     }
+
+    [Fact]
+    public async Task PunchInKeepsAScannedStudentsDayAsItWasAndAddsTheOthers()
+    {
+        await RegisterRamAsync();
+        var attendance = new AttendanceClient(Http);
+        await attendance.StudentsInAttendance([new DtoForAttendance { StudentID = 1, BsDate = Today, InTime = "08:00:00", InBy = 2, Status = AttendanceStatusType.Present, ClassId = 1, OfficeId = 1, YearId = 1 }]);
+
+        // The teacher's Punch In sends the whole list, each row Present with her and the punch-in time.
+        var list = (await attendance.GetDailyAttendanceAsync(1, Today, 1, 1, 0, 1))!;
+        list.ForEach(a => (a.Status, a.InTime, a.InBy) = (AttendanceStatusType.Present, "09:00:00", 3));
+        await attendance.StudentsInAttendance(list);
+
+        Assert.Equal([(1, "08:00:00", 2), (2, "09:00:00", 3)], (await attendance.GetDailyAttendanceAsync(1, Today, 1, 1, 0, 1))!.Select(a => (a.StudentID, a.InTime, a.InBy)));
+    }
+
+    [Fact]
+    public async Task AStudentSetInactiveInTheYearIsNotInItsDailyAttendance()
+    {
+        await new StudentInfoesClient(Http).UpdateStudentStatusAsync(new DtoForUpdateStudentStatus { StudentID = 1, YearId = 1, IsActive = "D", Reason = "Moved away", DropDate = Today });
+
+        Assert.Empty((await new AttendanceClient(Http).GetDailyAttendanceAsync(1, Today, 1, 1, 1, 1))!);
+    }
 }

@@ -251,7 +251,7 @@ public class EvaluationReportComponent : ComponentBase
         builder.AddComponentParameter(69, "Height", "65vh");
         builder.AddComponentParameter(71, "Id", "EvaluationGridView");
         builder.AddComponentParameter(73, "HeadingTemplate", (RenderFragment)BuildEvaluationGridHeader);
-        builder.AddComponentParameter(85, "RowTemplate", (RenderFragment<StudentExamDto>)BuildEvaluationGridRow);
+        builder.AddComponentParameter(85, "BodyTemplate", (RenderFragment<StudentExamDto>)BuildEvaluationGridRow);
         // This reference is what the search box calls into.
         builder.AddComponentReferenceCapture(96, value => EvaluationsGridView = (ScomsGridView<StudentExamDto>)value);
         builder.CloseComponent();

@@ -351,6 +351,24 @@ public class ExaminationScreenTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task TheEvaluationReportDrawsAStudentsMarksAsCellsOfHerRow()
+    {
+        var entry = new CYRODEX.Client.Services.Examination.EvaluationSubjectService(Api.CreateClient());
+        var sita = Assert.Single(await entry.GetEvaluationEntryAsync(2, 1, 1, 1, 1, 1));
+        (sita.EvaluationDetails[0].EvalNo, sita.EvaluationDetails[1].EvalNo) = (8, 17);
+        await entry.SubmitEvaluationEntryAsync([sita]);
+        Services.AddScoped<Allevik.Scoms.Shared.Interface.IMasterDataService, MasterDataService>();
+        await SignInAsync("admin", "Admin@123");
+        Store("authToken", Login["Token"]!.GetValue<string>());
+        Store("userYear", 1);
+        var cut = await OpenAsync(typeof(EvaluationReportComponent));
+        cut.WaitForAssertion(() => cut.Find("input[placeholder='Exam Types']").Click());
+        cut.FindAll("li.dropdown-li").First(li => li.TextContent.Contains("Final Examination")).Click();
+
+        cut.WaitForAssertion(() => Assert.Equal(["Sita Parent", "1", "8", "17"], Assert.Single(cut.FindAll("#EvaluationGridView tbody > tr")).Children.Select(c => c.TextContent.Trim())));
+    }
+
+    [Fact]
     public async Task TeacherSubjectsShowTheSubMenusActions()
     {
         var cut = await OpenAsync(typeof(TeacherSubjectSetupComponent));

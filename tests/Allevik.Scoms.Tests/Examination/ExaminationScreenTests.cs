@@ -329,14 +329,7 @@ public class ExaminationScreenTests : SignedInScreenTest
         var marks = new CYRODEX.Client.Services.Examination.MarkProcessingClient(Api.CreateClient());
         await marks.SubmitMarkAsync(new DtoForStudentMarkEntry { ClassId = 1, SectionId = 1, SubjectId = 1, ExamTypeId = 2, StudentsMarks = [new() { StudentId = 1, TheoryMark = 63, PracticalMark = 20 }] });
         Assert.True((await marks.MarkProcessingAsync(new DtoForMarkProcessing { OfficeId = 1, ClassId = 1, SectionId = 1, ExamTypeId = 2, AyearId = 1, AttendanceDerived = true })).IsSuccess);
-        // The school's levels, classes and sections, from the API.
-        Services.AddScoped<Allevik.Scoms.Shared.Interface.IMasterDataService, MasterDataService>();
-        await SignInAsync("admin", "Admin@123");
-        Store("authToken", Login["Token"]!.GetValue<string>());
-        Store("userYear", 1);
-        var cut = await OpenAsync(typeof(ResultComponent));
-        cut.WaitForAssertion(() => cut.Find("input[placeholder='Exam Type']").Click());
-        cut.FindAll("li.dropdown-li").First(li => li.TextContent.Contains("Final Examination")).Click();
+        var cut = await OpenOnTheFinalExaminationAsync(typeof(ResultComponent), "Exam Type");
 
         cut.WaitForAssertion(() => cut.FindAll("div.text-nowrap").Single(d => d.TextContent.Trim() == "Ledger").QuerySelector("input")!.Change(true));
 
@@ -357,15 +350,22 @@ public class ExaminationScreenTests : SignedInScreenTest
         var sita = Assert.Single(await entry.GetEvaluationEntryAsync(2, 1, 1, 1, 1, 1));
         (sita.EvaluationDetails[0].EvalNo, sita.EvaluationDetails[1].EvalNo) = (8, 17);
         await entry.SubmitEvaluationEntryAsync([sita]);
+        var cut = await OpenOnTheFinalExaminationAsync(typeof(EvaluationReportComponent), "Exam Types");
+
+        cut.WaitForAssertion(() => Assert.Equal(["Sita Parent", "1", "8", "17"], Assert.Single(cut.FindAll("#EvaluationGridView tbody > tr")).Children.Select(c => c.TextContent.Trim())));
+    }
+
+    /// <summary>The screen opened by the admin on the school's master data from the API, its exam type dropdown set to the Final Examination.</summary>
+    private async Task<IRenderedComponent<DynamicComponent>> OpenOnTheFinalExaminationAsync(Type screen, string examTypePlaceholder)
+    {
         Services.AddScoped<Allevik.Scoms.Shared.Interface.IMasterDataService, MasterDataService>();
         await SignInAsync("admin", "Admin@123");
         Store("authToken", Login["Token"]!.GetValue<string>());
         Store("userYear", 1);
-        var cut = await OpenAsync(typeof(EvaluationReportComponent));
-        cut.WaitForAssertion(() => cut.Find("input[placeholder='Exam Types']").Click());
+        var cut = await OpenAsync(screen);
+        cut.WaitForAssertion(() => cut.Find($"input[placeholder='{examTypePlaceholder}']").Click());
         cut.FindAll("li.dropdown-li").First(li => li.TextContent.Contains("Final Examination")).Click();
-
-        cut.WaitForAssertion(() => Assert.Equal(["Sita Parent", "1", "8", "17"], Assert.Single(cut.FindAll("#EvaluationGridView tbody > tr")).Children.Select(c => c.TextContent.Trim())));
+        return cut;
     }
 
     [Fact]

@@ -234,8 +234,8 @@ public partial class Api(RouteTable routes, Store store)
             var schoolDays = range ? kept.Select(r => Store.Text(Field(r, "bsDate"))).Distinct().Count() : 0;
             var rows = new JsonArray();
             // Active in the year: her detail row of the year, where Update Status keeps her status, holds none but C (current).
-            foreach (var student in store.Filter(store.Of(Students), Students, filters, out _).Where(s => !route.Words.Contains("active") || (Field(s, "studentDetails") as JsonArray ?? []).OfType<JsonObject>()
-                         .All(d => Store.Text(Field(d, "aYearId")) != filters.GetValueOrDefault("yearId") || Store.Text(Field(d, "isActive")) is null or "" or "C")))
+            foreach (var student in store.Filter(store.Of(Students), Students, filters, out _).Where(s => !route.Words.Contains("active") || DetailsOf(s, filters.GetValueOrDefault("yearId"))
+                         .All(d => Store.Text(Field(d, "isActive")) is null or "" or "C")))
             {
                 // The student's plain values, numbers as text (the lists read a roll number as text or as a number).
                 var row = new JsonObject();
@@ -353,7 +353,7 @@ public partial class Api(RouteTable routes, Store store)
             {
                 // once:a+b: an item agreeing on a and b with one kept leaves that one as it was and is not kept.
                 if (route.Words.FirstOrDefault(w => w.StartsWith("once:")) is { } once
-                    && store.Of(route.Key).Any(i => once[5..].Split('+').All(f => Store.Text(Field(i, f)) == Store.Text(Field(item, f))))) continue;
+                    && store.Of(route.Key).Any(i => Agree(i, item, once[5..]))) continue;
                 // The server records the day an item that carries a save date was saved.
                 if (Store.Key(item, "saveDate") is { } saveDate
                     && Store.IsBlank(Store.Text(item[saveDate]))) item[saveDate] = NepDate.NepaliDate.Now.ToString();
@@ -361,11 +361,11 @@ public partial class Api(RouteTable routes, Store store)
                 // among the items agreeing on the fields after "next:" (as text where the item sends the field as text or null, as a
                 // text field of its DTO comes), or the value written (true or false as a flag, unless the item's field, or else the store's items', holds it as text); +name=value gives it to a new item (none kept under its id yet) whatever it holds.
                 var sent = Store.Text(item[store.IdName(item, route.Key)]);
-                var isNew = Store.IsBlank(sent) || store.Of(route.Key).All(i => !string.Equals(Store.Text(i[store.IdName(i, route.Key)]), sent, StringComparison.OrdinalIgnoreCase));
+                var isNew = Store.IsBlank(sent) || store.Held(route.Key, sent) is null;
                 foreach (var (name, value, always) in route.Words.Where(w => w.Contains('=')).Select(w => (w[..w.IndexOf('=')].TrimStart('+'), w[(w.IndexOf('=') + 1)..], w[0] == '+')))
                     if (Field(item, name) is not JsonValue held || Store.IsBlank(Store.Text(held)) || always && isNew)
                         item[Store.Key(item, name) ?? name] = value == "now" ? (JsonNode)DateTime.Now.ToString("s") : value == "today" ? NepDate.NepaliDate.Now.ToString()
-                            : value.StartsWith("next") ? Next(item, name, store.Of(route.Key).Where(i => value[4..].TrimStart(':').Split('+', StringSplitOptions.RemoveEmptyEntries).All(f => Store.Text(Field(i, f)) == Store.Text(Field(item, f))))
+                            : value.StartsWith("next") ? Next(item, name, store.Of(route.Key).Where(i => Agree(i, item, value[4..].TrimStart(':')))
                                 .Select(i => long.TryParse(Store.Text(Field(i, name)), out var n) ? n : 0).DefaultIfEmpty(0).Max() + 1)
                             : long.TryParse(value, out var number) ? number
                             : bool.TryParse(value, out var flag) && (Field(item, name) ?? store.Of(route.Key).Select(i => Field(i, name)).FirstOrDefault(f => f is not null))?.GetValueKind() is not JsonValueKind.String ? flag : (JsonNode)value;
@@ -600,6 +600,10 @@ public partial class Api(RouteTable routes, Store store)
     }
 
     private static JsonNode? Field(JsonObject item, string name) => Store.Key(item, name) is { } key ? item[key] : null;
+
+    /// <summary>Whether two items hold the same values in the fields named (joined by +; none: they agree).</summary>
+    private static bool Agree(JsonObject kept, JsonObject item, string fields) =>
+        fields.Split('+', StringSplitOptions.RemoveEmptyEntries).All(f => Store.Text(Field(kept, f)) == Store.Text(Field(item, f)));
 
     /// <summary>A field of the row of a store whose id field holds the value (the name an id stands for).</summary>
     private string? Named(string key, string id, string? value, string name) => Store.Text(Field(store.Of(key).FirstOrDefault(r => Store.Text(Field(r, id)) == value) ?? [], name));

@@ -82,7 +82,7 @@ public partial class Api
     private JsonNode? KeepReversal(Route route, JsonObject body, Dictionary<string, string> q)
     {
         var answer = Save(route, body, q);
-        var payment = Store.Text(Field(body, "intimationType")) == "19" ? store.Of(Payments).FirstOrDefault(p => Store.Text(p[store.IdName(p, Payments)]) == Store.Text(Field(body, "masterId"))) : null;
+        var payment = Store.Text(Field(body, "intimationType")) == "19" ? store.Held(Payments, Store.Text(Field(body, "masterId"))) : null;
         var voucherId = Store.Text(Field(payment ?? [], "voucherId"));
         if (store.Of(Vouchers).FirstOrDefault(v => !Store.IsBlank(voucherId) && Store.Text(Field(v, "masterId")) == voucherId) is not { } receipt) return answer;
         var (undo, day) = ((JsonObject)receipt.DeepClone(), Store.Text(Field(body, "saveDate")) ?? "");
@@ -429,7 +429,7 @@ public partial class Api
             .Select(row => (JsonNode)new JsonObject
         {
             ["fiscalYear"] = NepDate.NepaliDate.TryParse(row.Item2, out var saved) ? saved.FiscalYearStartDate().Year : 0,
-            ["printedTime"] = Store.Text(Field(store.Of(Payments).FirstOrDefault(p => Store.Text(p[store.IdName(p, Payments)]) == Store.Text(d["masterId"])) ?? [], "printedTime")) ?? default(DateTime).ToString("s"),
+            ["printedTime"] = Store.Text(Field(store.Held(Payments, Store.Text(d["masterId"])) ?? [], "printedTime")) ?? default(DateTime).ToString("s"),
             ["ref"] = row.Item1, ["isRealTime"] = true, ["isBillActive"] = true, ["officeId"] = d["officeId"]?.DeepClone() ?? 0,
             ["billDate"] = NepDate.NepaliDate.TryParse(row.Item2, out var day) ? day.EnglishDate.ToString("s") : null,
             ["refNo"] = d["masterId"]?.DeepClone(), ["transactionId"] = d["masterId"]?.DeepClone(), ["customerName"] = d["heading"]?.DeepClone(),
@@ -496,7 +496,7 @@ public partial class Api
             });
             // A reversal (Ir, Rr) undoes its bill's or receipt's lines: their amounts on the other side, their discounts taken back.
             var (undo, amount) = (reference is "Ir" or "Rr", Num(entry["crAmount"]) + Num(entry["drAmount"]));
-            var bill = reference is "B" or "Ir" ? store.Of(Invoices).FirstOrDefault(i => Store.Text(i[store.IdName(i, Invoices)]) == id) : null;
+            var bill = reference is "B" or "Ir" ? store.Held(Invoices, id) : null;
             var payment = reference is "P" or "Rr" ? store.Of(Payments).FirstOrDefault(p => Store.Text(p[store.IdName(p, Payments)]) == id && Paid(p) == amount) : null;
             var (accounts, left) = ((Field(payment ?? [], "paymentAccounts") as JsonArray ?? []).OfType<JsonObject>().ToList(), amount);
             foreach (var line in (Field(bill ?? [], "invoiceDetails") as JsonArray ?? []).OfType<JsonObject>())

@@ -69,7 +69,7 @@ public partial class Api
     /// <summary>Approving an applicant (status 3) admits it.</summary>
     private JsonNode ApproveEntrance(Dictionary<string, string> q)
     {
-        var form = store.Of(Entrances).FirstOrDefault(f => Store.Text(f[store.IdName(f, Entrances)]) == q.GetValueOrDefault("id"));
+        var form = store.Held(Entrances, q.GetValueOrDefault("id"));
         if (form is null) return Result(false, "Not found");
         form[Store.Key(form, "isAdmitted") ?? "isAdmitted"] = q.GetValueOrDefault("status") == "3";
         return Result(true, "Updated successfully", form[store.IdName(form, Entrances)]);

@@ -114,7 +114,7 @@ public class Store
                     ? Guid.NewGuid().ToString()
                     : list.Select(i => long.TryParse(Text(i[IdName(i, key)]), out var n) ? n : 0).DefaultIfEmpty(0).Max() + 1;
             var id = Text(item[idName]);
-            var existing = list.FirstOrDefault(i => string.Equals(Text(i[IdName(i, key)]), id, StringComparison.OrdinalIgnoreCase));
+            var existing = Held(key, id);
             if (existing is null)
             {
                 list.Add(item);
@@ -131,6 +131,12 @@ public class Store
     }
 
     /// <summary>The item's name of a field, matched without regard to case.</summary>
+    /// <summary>The item a store keeps under an id (compared ignoring case), if any.</summary>
+    public JsonObject? Held(string key, string? id)
+    {
+        lock (Gate) return Of(key).FirstOrDefault(i => string.Equals(Text(i[IdName(i, key)]), id, StringComparison.OrdinalIgnoreCase));
+    }
+
     public static string? Key(JsonObject item, string name) =>
         item.Select(p => p.Key).FirstOrDefault(n => n.Equals(name, StringComparison.OrdinalIgnoreCase));
 

@@ -86,10 +86,13 @@ public partial class Api
     private JsonNode? KeepStudentStatus(Route route, JsonObject body, Dictionary<string, string> q)
     {
         var answer = Save(route, body, q);
-        foreach (var detail in (Field(StudentOf(Store.Text(Field(body, "studentId"))) ?? [], "studentDetails") as JsonArray ?? []).OfType<JsonObject>()
-                     .Where(d => Store.Text(Field(d, "aYearId")) == Store.Text(Field(body, "yearId"))))
+        foreach (var detail in DetailsOf(StudentOf(Store.Text(Field(body, "studentId"))) ?? [], Store.Text(Field(body, "yearId"))))
             foreach (var name in new[] { "isActive", "reason", "dropDate" })
                 detail[Store.Key(detail, name) ?? name] = Field(body, name)?.DeepClone();
         return answer;
     }
+
+    /// <summary>A student's detail rows of a year.</summary>
+    private static IEnumerable<JsonObject> DetailsOf(JsonObject student, string? yearId) =>
+        (Field(student, "studentDetails") as JsonArray ?? []).OfType<JsonObject>().Where(d => Store.Text(Field(d, "aYearId")) == yearId);
 }

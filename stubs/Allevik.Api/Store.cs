@@ -130,13 +130,13 @@ public class Store
         }
     }
 
-    /// <summary>The item's name of a field, matched without regard to case.</summary>
     /// <summary>The item a store keeps under an id (compared ignoring case), if any.</summary>
     public JsonObject? Held(string key, string? id)
     {
         lock (Gate) return Of(key).FirstOrDefault(i => string.Equals(Text(i[IdName(i, key)]), id, StringComparison.OrdinalIgnoreCase));
     }
 
+    /// <summary>The item's name of a field, matched without regard to case.</summary>
     public static string? Key(JsonObject item, string name) =>
         item.Select(p => p.Key).FirstOrDefault(n => n.Equals(name, StringComparison.OrdinalIgnoreCase));
 

@@ -108,13 +108,14 @@ window.displayChart = (config, id) => {
     const type = (config?.type || 'bar').toLowerCase();
     if (type === 'pie' || type === 'doughnut') {
         const values = (sets[0]?.data || []).map(Number), total = values.reduce((a, b) => a + b, 0) || 1;
+        const r = Math.max(10, Math.min(canvas.width, canvas.height - 18 * values.length) / 2 - 5), cx = canvas.width / 2, cy = r + 5;
         let angle = -Math.PI / 2;
         values.forEach((v, i) => {
-            ctx.beginPath(); ctx.moveTo(125, 125); ctx.fillStyle = colors[i % colors.length];
-            ctx.arc(125, 125, 110, angle, angle += 2 * Math.PI * v / total); ctx.fill();
-            ctx.fillRect(260, 20 + i * 18, 12, 12); ctx.fillStyle = '#000'; ctx.fillText(`${labels[i] ?? ''}: ${v}`, 278, 30 + i * 18);
+            ctx.beginPath(); ctx.moveTo(cx, cy); ctx.fillStyle = colors[i % colors.length];
+            ctx.arc(cx, cy, r, angle, angle += 2 * Math.PI * v / total); ctx.fill();
+            ctx.fillRect(cx - r, 2 * r + 15 + i * 18, 12, 12); ctx.fillStyle = '#000'; ctx.fillText(`${labels[i] ?? ''}: ${v}`, cx - r + 18, 2 * r + 25 + i * 18);
         });
-        if (type === 'doughnut') { ctx.globalCompositeOperation = 'destination-out'; ctx.beginPath(); ctx.arc(125, 125, 55, 0, 2 * Math.PI); ctx.fill(); ctx.globalCompositeOperation = 'source-over'; }
+        if (type === 'doughnut') { ctx.globalCompositeOperation = 'destination-out'; ctx.beginPath(); ctx.arc(cx, cy, r / 2, 0, 2 * Math.PI); ctx.fill(); ctx.globalCompositeOperation = 'source-over'; }
         return;
     }
     const max = Math.max(1, ...sets.flatMap(s => (s.data || []).map(Number))), w = canvas.width - 40, h = canvas.height - 40, step = w / Math.max(1, labels.length);

@@ -326,6 +326,36 @@ public class ExaminationScreenTests : SignedInScreenTest
     [Fact]
     public async Task TheResultsLedgerShowsTheMarksProcessed()
     {
+        var cut = await OpenTheLedgerWithSitasEnglishAsync("Total");
+        cut.WaitForAssertion(() => Assert.Contains(cut.FindAll("#MarkLedgerGridView tbody tr"), r => r.TextContent.Contains("Sita Parent") && r.TextContent.Contains("83")));
+        Assert.Empty(Toasts.Errors);
+        // One row per student, its values that row's cells: no row nested in a row (parsed as an empty row and a second one).
+        var rows = cut.FindAll("#MarkLedgerGridView tbody > tr");
+        Assert.Equal(cut.FindComponent<ResultComponent>().Instance.MarkLedgersWrapper.Data.Count, rows.Count);
+        Assert.All(rows, r => Assert.Equal("sticky-col-ledger", r.FirstElementChild?.ClassName));
+    }
+
+    [Theory]
+    [InlineData("Marks Ledger", "IN", "20")]
+    [InlineData("FinalTheoryOnly", "TH", "63")]
+    public async Task TheResultsLedgerPutsEachValueUnderItsHeading(string ledgerType, string heading, string mark)
+    {
+        var cut = await OpenTheLedgerWithSitasEnglishAsync(ledgerType);
+
+        cut.WaitForAssertion(() => Assert.Contains("TOTAL", cut.Find("#MarkLedgerGridView thead").TextContent));
+        var heads = cut.FindAll("#MarkLedgerGridView thead tr");
+        var headings = heads[1].Children.Select(c => c.TextContent.Trim()).ToList();
+        var sita = cut.FindAll("#MarkLedgerGridView tbody > tr").Single(r => r.TextContent.Contains("Sita Parent")).Children;
+        Assert.Equal(headings.Count, sita.Length);
+        Assert.Equal(sita.Length, heads[0].Children.Sum(c => int.Parse(c.GetAttribute("colspan") ?? "1")));
+        Assert.Equal(mark, sita[headings.IndexOf(heading)].TextContent.Trim());
+        Assert.Equal("83", sita[headings.IndexOf("TOTAL")].TextContent.Trim());
+    }
+
+    /// <summary>English a subject of class One, Sita's marks in it (63 + 20) processed, and the results screen on the Final Examination showing its ledger of the given type.</summary>
+    private async Task<IRenderedComponent<DynamicComponent>> OpenTheLedgerWithSitasEnglishAsync(string ledgerType)
+    {
+        await new CYRODEX.Client.Services.Examination.ClassSubjectService(Api.CreateClient()).SubmitClassSubjectAsync(new DtoForClassSubject { SubjectId = 1, ClassId = 1, YearId = 1, OfficeId = 1 });
         var marks = new CYRODEX.Client.Services.Examination.MarkProcessingClient(Api.CreateClient());
         await marks.SubmitMarkAsync(new DtoForStudentMarkEntry { ClassId = 1, SectionId = 1, SubjectId = 1, ExamTypeId = 2, StudentsMarks = [new() { StudentId = 1, TheoryMark = 63, PracticalMark = 20 }] });
         Assert.True((await marks.MarkProcessingAsync(new DtoForMarkProcessing { OfficeId = 1, ClassId = 1, SectionId = 1, ExamTypeId = 2, AyearId = 1, AttendanceDerived = true })).IsSuccess);
@@ -334,13 +364,8 @@ public class ExaminationScreenTests : SignedInScreenTest
         cut.WaitForAssertion(() => cut.FindAll("div.text-nowrap").Single(d => d.TextContent.Trim() == "Ledger").QuerySelector("input")!.Change(true));
 
         cut.WaitForAssertion(() => cut.Find("input[placeholder='Ledger Type']").Click());
-        cut.FindAll("li.dropdown-li").Single(li => li.TextContent.Trim() == "Total").Click();
-        cut.WaitForAssertion(() => Assert.Contains(cut.FindAll("#MarkLedgerGridView tbody tr"), r => r.TextContent.Contains("Sita Parent") && r.TextContent.Contains("83")));
-        Assert.Empty(Toasts.Errors);
-        // One row per student, its values that row's cells: no row nested in a row (parsed as an empty row and a second one).
-        var rows = cut.FindAll("#MarkLedgerGridView tbody > tr");
-        Assert.Equal(cut.FindComponent<ResultComponent>().Instance.MarkLedgersWrapper.Data.Count, rows.Count);
-        Assert.All(rows, r => Assert.Equal("sticky-col-ledger", r.FirstElementChild?.ClassName));
+        cut.FindAll("li.dropdown-li").Single(li => li.TextContent.Trim() == ledgerType).Click();
+        return cut;
     }
 
     [Fact]

@@ -31,4 +31,5 @@ public class DtoForPurchaseMaster
     public int TotalCount { get; set; }
     public string RefNo { get; set; }
     public string SupplierPanNo { get; set; }
+    public string SaveDate { get; set; }
 }

@@ -425,6 +425,18 @@ public class AccountingScreenTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task ASuppliersPurchaseViewShowsThePurchasesSaveDate()
+    {
+        await SignInAsync();
+        await Api.CreateClient().PostAsJsonAsync("pos/api/1/Purchase/submitpurchase", new { AccountId = 7, PurchaseBillNo = "EPS-101", SaveDate = "2082/08/29", NetAmount = 1500, Remarks = "Pens" });
+        var cut = Open(typeof(VendorTransactionsComponent), new() { ["VendorId"] = 7, ["CustomerType"] = CustomerTypes.Suppliers });
+        var types = cut.FindComponent<ScomsDropdownList<VendorTransactionType, string>>();
+        await types.InvokeAsync(() => types.Instance.SelectedValueChanged.InvokeAsync(VendorTransactionType.Purchase));
+
+        cut.WaitForAssertion(() => Assert.Contains("2082/08/29", cut.FindAll("tr").Single(r => r.TextContent.Contains("EPS-101")).TextContent));
+    }
+
+    [Fact]
     public async Task ASupplierAddedOnCustomersSuppliersIsListedAndKeptForPurchasesWithAnswersArrivingLate()
     {
         AnswerLater = true;

@@ -156,6 +156,8 @@ public partial class Api
         var (dr, cr) = kind is "purchase" or "salesreturn" ? (stock, party) : (party, stock);
         var (narration, office) = (Store.Text(Field(master, "remarks")), Store.IsBlank(Store.Text(Field(master, "vOfficeId"))) ? Field(master, "officeId") : Field(master, "vOfficeId"));
         var day = returned ? NepDate.NepaliDate.Now.ToString() : Store.Text(Field(master, "purchaseDate")) is { Length: > 0 } date ? date : Store.Text(Field(master, "saveDate"));
+        // A purchase is saved as of the date its form picked (its purchaseDate), as its voucher and the lists date it.
+        if (kind == "purchase") master[Store.Key(master, "saveDate") ?? "saveDate"] = day;
         var voucher = new JsonObject
         {
             ["masterId"] = Field(held ?? [], "masterId")?.DeepClone() ?? 0, ["vno"] = Field(held ?? [], "vno")?.DeepClone() ?? 0,

@@ -22,6 +22,7 @@ using Bunit;
 using CYRODEX.Shared.Accounting;
 using CYRODEX.Shared.Dtos.Auth;
 using CYRODEX.Shared.Enum;
+using CYRODEX.Shared.ScomsInventory;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
 
@@ -425,15 +426,16 @@ public class AccountingScreenTests : SignedInScreenTest
     }
 
     [Fact]
-    public async Task ASuppliersPurchaseViewShowsThePurchasesSaveDate()
+    public async Task ASuppliersPurchaseViewShowsTheDateItsPurchaseWasMadeOn()
     {
         await SignInAsync();
-        await Api.CreateClient().PostAsJsonAsync("pos/api/1/Purchase/submitpurchase", new { AccountId = 7, PurchaseBillNo = "EPS-101", SaveDate = "2082/08/29", NetAmount = 1500, Remarks = "Pens" });
+        // As the purchase form sends it: the date picked as PurchaseDate, no save date.
+        await Api.CreateClient().PostAsJsonAsync("pos/api/1/Purchase/submitpurchase", new DtoForPurchaseMaster { AccountId = 7, PurchaseBillNo = "EPS-101", PurchaseDate = "2082/08/20", NetAmount = 1500, Remarks = "Pens" });
         var cut = Open(typeof(VendorTransactionsComponent), new() { ["VendorId"] = 7, ["CustomerType"] = CustomerTypes.Suppliers });
         var types = cut.FindComponent<ScomsDropdownList<VendorTransactionType, string>>();
         await types.InvokeAsync(() => types.Instance.SelectedValueChanged.InvokeAsync(VendorTransactionType.Purchase));
 
-        cut.WaitForAssertion(() => Assert.Contains("2082/08/29", cut.FindAll("tr").Single(r => r.TextContent.Contains("EPS-101")).TextContent));
+        cut.WaitForAssertion(() => Assert.Contains("2082/08/20", cut.FindAll("tr").Single(r => r.TextContent.Contains("EPS-101")).TextContent));
     }
 
     [Fact]

@@ -87,13 +87,6 @@ public partial class Api
             ?? new JsonObject { ["id"] = 0, ["subLedger"] = Store.Text(Field(account, "name")) };
     }
 
-    /// <summary>
-    /// A purchase, a sale, an issue or a return kept as a save keeps it, with the voucher the real server posts for it, kept as the voucher form's
-    /// are (numbered per type and fiscal year, made by the one who saved it) and system generated; its id is answered as the VoucherId and
-    /// kept on the purchase, sale, issue or return (its own bill, ReturnOf), whose edit updates it. A purchase (Purchase) Dr the items' stock ledger, Cr the supplier or, bought in
-    /// cash, cash; its return (DebitNote) the other way, of the quantities returned at their rates; a sale (Sales) Dr the customer or, sold in
-    /// cash, cash, Cr stock; its return (CreditNote) the other way; an issue (Journal) Dr the department or student it went to, Cr stock.
-    /// </summary>
     /// <summary>A voucher's line on a ledger (a sub ledger row: id, code, name), with the voucher's narration and office.</summary>
     private static JsonObject VoucherLine(JsonObject ledger, string? narration, JsonNode? office, decimal drAmount, decimal crAmount) => new()
     {
@@ -134,6 +127,13 @@ public partial class Api
         return master;
     }
 
+    /// <summary>
+    /// A purchase, a sale, an issue or a return kept as a save keeps it, with the voucher the real server posts for it, kept as the voucher form's
+    /// are (numbered per type and fiscal year, made by the one who saved it) and system generated; its id is answered as the VoucherId and
+    /// kept on the purchase, sale, issue or return (its own bill, ReturnOf), whose edit updates it. A purchase (Purchase) Dr the items' stock ledger, Cr the supplier or, bought in
+    /// cash, cash; its return (DebitNote) the other way, of the quantities returned at their rates; a sale (Sales) Dr the customer or, sold in
+    /// cash, cash, Cr stock; its return (CreditNote) the other way; an issue (Journal) Dr the department or student it went to, Cr stock.
+    /// </summary>
     private JsonNode? KeepWithVoucher(Route route, JsonObject body, Dictionary<string, string> q, string kind)
     {
         var (returned, sales) = (kind.EndsWith("return"), kind.StartsWith("sales"));

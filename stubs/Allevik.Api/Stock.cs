@@ -20,7 +20,7 @@ public partial class Api
         foreach (var (key, list, kind, sign) in new[] { (Purchases, "purchaseDetails", "Purchase", 1), (Sales, "salesDetails", "Sales", -1), (Issues, "issueDetails", "Issue", -1) })
             foreach (var master in store.Of(key).Where(m => Store.Text(Field(m, "isDeleted")) != "true"))
             {
-                var date = Store.Text(Field(master, "purchaseDate")) is { Length: > 0 } d ? d : Store.Text(Field(master, "saveDate")) ?? "";
+                var date = DayOf(master) ?? "";
                 foreach (var detail in (Field(master, list) as JsonArray ?? []).OfType<JsonObject>())
                     lines.Add(new(date, Store.Text(Field(detail, "itemsId")), sign * Num(Field(detail, "quantity")), Num(Field(detail, "quantity")) * Num(Field(detail, "rate")), kind));
             }
@@ -86,6 +86,9 @@ public partial class Api
         return store.Of(SubLedgers).FirstOrDefault(s => !Store.IsBlank(Store.Text(Field(account, "accountId"))) && Store.Text(Field(s, "accountId")) == Store.Text(Field(account, "accountId")))
             ?? new JsonObject { ["id"] = 0, ["subLedger"] = Store.Text(Field(account, "name")) };
     }
+
+    /// <summary>A bill's day: its purchaseDate where it holds one, else its saveDate.</summary>
+    private static string? DayOf(JsonObject bill) => Store.Text(Field(bill, "purchaseDate")) is { Length: > 0 } d ? d : Store.Text(Field(bill, "saveDate"));
 
     /// <summary>A voucher's line on a ledger (a sub ledger row: id, code, name), with the voucher's narration and office.</summary>
     private static JsonObject VoucherLine(JsonObject ledger, string? narration, JsonNode? office, decimal drAmount, decimal crAmount) => new()
@@ -155,7 +158,7 @@ public partial class Api
         var stock = StockLedger(Store.Text(Field(details.FirstOrDefault() ?? [], "itemsId")));
         var (dr, cr) = kind is "purchase" or "salesreturn" ? (stock, party) : (party, stock);
         var (narration, office) = (Store.Text(Field(master, "remarks")), Store.IsBlank(Store.Text(Field(master, "vOfficeId"))) ? Field(master, "officeId") : Field(master, "vOfficeId"));
-        var day = returned ? NepDate.NepaliDate.Now.ToString() : Store.Text(Field(master, "purchaseDate")) is { Length: > 0 } date ? date : Store.Text(Field(master, "saveDate"));
+        var day = returned ? NepDate.NepaliDate.Now.ToString() : DayOf(master);
         // A purchase is saved as of the date its form picked (its purchaseDate), as its voucher and the lists date it.
         if (kind == "purchase") master[Store.Key(master, "saveDate") ?? "saveDate"] = day;
         var voucher = new JsonObject
@@ -264,7 +267,7 @@ public partial class Api
             .Select(m => new JsonObject
             {
                 ["id"] = new Guid((int)Num(Field(m, "masterId")), (short)k.Item3, 0, new byte[8]).ToString(),
-                ["transactionDate"] = Store.Text(Field(m, "purchaseDate")) is { Length: > 0 } d ? d : Store.Text(Field(m, "saveDate")),
+                ["transactionDate"] = DayOf(m),
                 ["refName"] = $"{k.Item2} {Store.Text(Field(m, "purchaseBillNo")) ?? Store.Text(Field(m, "masterId"))}",
             })).OrderByDescending(r => Store.Text(r["transactionDate"]), StringComparer.Ordinal).ToList();
         rows.ForEach(r => r["totalCount"] = rows.Count);
@@ -276,7 +279,7 @@ public partial class Api
     {
         var (from, to, account) = (q.GetValueOrDefault("fromDate") ?? "", q.GetValueOrDefault("toDate") ?? "", q.GetValueOrDefault("accountId"));
         List<JsonObject> Of(string key, Func<string, bool> when) => [.. store.Of(key).Where(m => Store.Text(Field(m, "accountId")) == account
-            && when(Store.Text(Field(m, "purchaseDate")) is { Length: > 0 } d ? d : Store.Text(Field(m, "saveDate")) ?? ""))];
+            && when(DayOf(m) ?? ""))];
         decimal Sum(List<JsonObject> rows, string field) => rows.Sum(r => Num(Field(r, field)));
         var (sales, proformas, purchases) = (Of(Sales, d => Within(d, from, to)), Of("pos/performa/master", d => Within(d, from, to)), Of(Purchases, d => Within(d, from, to)));
         var opening = Sum(Of(Sales, d => string.CompareOrdinal(d, from) < 0), "netAmount") - Sum(Of(Purchases, d => string.CompareOrdinal(d, from) < 0), "netAmount");

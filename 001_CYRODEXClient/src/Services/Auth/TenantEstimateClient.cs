@@ -21,11 +21,13 @@ namespace CYRODEX.Client.Services.Auth
 
         public async Task<DtoForTenantEstimate> GenerateEstimateAsync(DtoForTenantEstimate estimate)
         {
-            // The status is not checked. An error body is deserialized into the estimate DTO, and
+            // A non-success status throws. The response body is deserialized into the estimate DTO, and
             // the result echoes the request type.
             var response =
                await httpClient.PostAsJsonAsync("authorization/api/1/Estimate/generateestimate", estimate)
                    .ConfigureAwait(false);
+
+            response.EnsureSuccessStatusCode();
 
             var responseContext = await response.Content.ReadAsStringAsync();
 

@@ -98,7 +98,13 @@ namespace CYRODEX.Client.Services.Examination
 		{
 			try
 			{
-				return await httpClient.GetFromJsonAsync<DtoForMarkProcessing>($"examination/api/1/MarkProcessing/processingrequeststatus?requestId={requestId}").ConfigureAwait(false);
+				using var result = await httpClient.GetAsync($"examination/api/1/MarkProcessing/processingrequeststatus?requestId={requestId}").ConfigureAwait(false);
+				if (result.StatusCode == HttpStatusCode.NoContent)
+				{
+					return null;
+				}
+				result.EnsureSuccessStatusCode();
+				return await result.Content.ReadFromJsonAsync<DtoForMarkProcessing>().ConfigureAwait(false);
 			}
 			catch(HttpRequestException ex)
 			{
@@ -126,7 +132,13 @@ namespace CYRODEX.Client.Services.Examination
 		{
 			try
 			{
-				return await httpClient.GetFromJsonAsync<IEnumerable<DtoForMarkProcessing>>($"examination/api/1/MarkProcessing/processingrequests?yearId={yearId}&officeId={officeId}&examTypeId={examTypeId}").ConfigureAwait(false);
+				using var result = await httpClient.GetAsync($"examination/api/1/MarkProcessing/processingrequests?yearId={yearId}&officeId={officeId}&examTypeId={examTypeId}").ConfigureAwait(false);
+				if (result.StatusCode == HttpStatusCode.NoContent)
+				{
+					return Enumerable.Empty<DtoForMarkProcessing>();
+				}
+				result.EnsureSuccessStatusCode();
+				return await result.Content.ReadFromJsonAsync<IEnumerable<DtoForMarkProcessing>>().ConfigureAwait(false);
 			}
 			catch (HttpRequestException ex)
 			{

@@ -38,14 +38,18 @@ public class AddressClient(HttpClient httpClient) :IAddressClient
     }
 
     /// <summary>
-    /// searchText is concatenated without encoding, so spaces, '&amp;' or '#' in it alter the
-    /// request; a null value sends an empty search term. A 404 or 204 gives an empty list.
+    /// searchText is escaped before it is added to the query string; a null value sends an
+    /// empty search term. A 404 or 204 gives an empty list.
     /// </summary>
     public async Task<List<DtoFoGetAddress>> GetAddressAsync(string searchText)
     {
         try
         {
-            return await httpClient.GetFromJsonAsync<List<DtoFoGetAddress>>(@"/general/api/1/Address/GetAddress?searchText="+searchText).ConfigureAwait(false);   
+            using var response = await httpClient.GetAsync(@"/general/api/1/Address/GetAddress?searchText="+Uri.EscapeDataString(searchText ?? string.Empty)).ConfigureAwait(false);
+            if(response.StatusCode==System.Net.HttpStatusCode.NoContent)
+                return new List<DtoFoGetAddress>();
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadFromJsonAsync<List<DtoFoGetAddress>>().ConfigureAwait(false);
 
         }
         catch(HttpRequestException ex) when(ex.StatusCode==System.Net.HttpStatusCode.NotFound||ex.StatusCode==System.Net.HttpStatusCode.NoContent)

@@ -35,8 +35,15 @@ namespace CYRODEX.Client.Services.General
                 // A path starting with "/" resolves from the host root of BaseAddress and drops
                 // any path segment the base carries. Paths without it resolve under that base
                 // path.
-                return await httpClient.GetFromJsonAsync<List<DtoForLeaveRequest>>("/general/api/1/LeaveRequest/getleaverequests")
-                                       .ConfigureAwait(false);
+                using var response = await httpClient.GetAsync("/general/api/1/LeaveRequest/getleaverequests")
+                                                     .ConfigureAwait(false);
+                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+                {
+                    return new List<DtoForLeaveRequest>();
+                }
+                response.EnsureSuccessStatusCode();
+                return await response.Content.ReadFromJsonAsync<List<DtoForLeaveRequest>>()
+                                             .ConfigureAwait(false);
             }
             catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                                  ex.StatusCode == System.Net.HttpStatusCode.NoContent)

@@ -53,8 +53,15 @@ namespace CYRODEX.Client.Services.General
             // HttpRequestException.
             try
             {
-                return await httpClient.GetFromJsonAsync<List<DtoForLeaveType>>("/general/api/1/LeaveType/leavetypes")
-                                       .ConfigureAwait(false);
+                using var response = await httpClient.GetAsync("/general/api/1/LeaveType/leavetypes")
+                                                     .ConfigureAwait(false);
+                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+                {
+                    return new List<DtoForLeaveType>();
+                }
+                response.EnsureSuccessStatusCode();
+                return await response.Content.ReadFromJsonAsync<List<DtoForLeaveType>>()
+                                     .ConfigureAwait(false);
             }
             catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                                  ex.StatusCode == System.Net.HttpStatusCode.NoContent)

@@ -87,7 +87,7 @@ namespace CYRODEX.Client.Services.General
         {
             try
             {
-                var template = await httpClient.GetFromJsonAsync<TransactionTemplate>($"general/api/1/TemplateDesign/defaulttemplatebymasterid?officeId={officeId}&masterId={masterId}").ConfigureAwait(false);
+                var template = await httpClient.GetFromJsonAsync<TransactionTemplate>($"general/api/1/TemplateDesign/defaulttemplatebymasterid?officeId={officeId}&masterId={masterId}&requestedTenant={requestedTenant}").ConfigureAwait(false);
                 return template;
             }
             catch (HttpRequestException httpEx) when (httpEx.StatusCode == HttpStatusCode.NotFound)
@@ -107,7 +107,13 @@ namespace CYRODEX.Client.Services.General
         {
             try
             {
-                var templates = await httpClient.GetFromJsonAsync<List<DtoForMessageTemplate>>("general/api/1/TemplateDesign/messagetemplates").ConfigureAwait(false);
+                var response = await httpClient.GetAsync("general/api/1/TemplateDesign/messagetemplates").ConfigureAwait(false);
+                if (response.StatusCode == HttpStatusCode.NoContent)
+                {
+                    return new List<DtoForMessageTemplate>();
+                }
+                response.EnsureSuccessStatusCode();
+                var templates = await response.Content.ReadFromJsonAsync<List<DtoForMessageTemplate>>().ConfigureAwait(false);
                 return templates;
             }
             catch (HttpRequestException ex)  when (ex.StatusCode == HttpStatusCode.NotFound || ex.StatusCode == HttpStatusCode.NoContent)

@@ -55,7 +55,7 @@ namespace CYRODEX.Client.Services.General
             var request = new HttpRequestMessage
             {
                 Method = HttpMethod.Delete,
-                RequestUri = new Uri($"{httpClient.BaseAddress}/general/api/1/UserOffice/deleteuseroffice"),
+                RequestUri = new Uri("general/api/1/UserOffice/deleteuseroffice", UriKind.Relative),
                 Content = new StringContent(jsonContent, Encoding.UTF8, "application/json") // Explicitly set JSON content
             };
 

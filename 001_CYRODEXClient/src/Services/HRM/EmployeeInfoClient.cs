@@ -42,7 +42,13 @@ public class EmployeeInfoClient : IEmployeeInfoClient
         {
             // The mobile number is interpolated without URL encoding, so characters such as '+' or
             // '&' reach the server altered.
-            return await httpClient.GetFromJsonAsync<StaffMainDto>($"/allevikhrm/api/1/EmployeeInfo/employeeinfobymobile?mobileNo={mobileNo}").ConfigureAwait(false);
+            using HttpResponseMessage response = await httpClient.GetAsync($"/allevikhrm/api/1/EmployeeInfo/employeeinfobymobile?mobileNo={mobileNo}").ConfigureAwait(false);
+            if (response.StatusCode == HttpStatusCode.NoContent)
+            {
+                return null;
+            }
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadFromJsonAsync<StaffMainDto>().ConfigureAwait(false);
         }
         catch (HttpRequestException ex)
         {
@@ -167,8 +173,12 @@ public class EmployeeInfoClient : IEmployeeInfoClient
     {
         try
         {
-            return await httpClient.GetFromJsonAsync<List<DtoForBusRoute>>($"allevikhrm/api/1/EmployeeInfo/staffbusroutes?staffId={staffId}")
+            using HttpResponseMessage response = await httpClient.GetAsync($"allevikhrm/api/1/EmployeeInfo/staffbusroutes?staffId={staffId}")
                 .ConfigureAwait(false);
+            if (response.StatusCode == HttpStatusCode.NoContent)
+                return null;
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadFromJsonAsync<List<DtoForBusRoute>>().ConfigureAwait(false);
         }
         catch (HttpRequestException ex)
         {
@@ -185,10 +195,14 @@ public class EmployeeInfoClient : IEmployeeInfoClient
     {
         try
         {
-            return await httpClient
-                .GetFromJsonAsync<DtoForBusRouteStopTracking>(
+            using HttpResponseMessage response = await httpClient
+                .GetAsync(
                     $"allevikhrm/api/1/EmployeeInfo/staffbusroutestops?staffId={staffId}&routeId={routeId}")
                 .ConfigureAwait(false);
+            if (response.StatusCode == HttpStatusCode.NoContent)
+                return null;
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadFromJsonAsync<DtoForBusRouteStopTracking>().ConfigureAwait(false);
         }
         catch (HttpRequestException ex)
         {
@@ -207,7 +221,11 @@ public class EmployeeInfoClient : IEmployeeInfoClient
     {
         try
         {
-            return await httpClient.GetFromJsonAsync<List<StaffMainDto>>($"allevikhrm/api/1/EmployeeInfo/employeesbirthday?fromDate={fromDate}&toDate={toDate}").ConfigureAwait(false);
+            using HttpResponseMessage response = await httpClient.GetAsync($"allevikhrm/api/1/EmployeeInfo/employeesbirthday?fromDate={fromDate}&toDate={toDate}").ConfigureAwait(false);
+            if (response.StatusCode == HttpStatusCode.NoContent)
+                return null;
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadFromJsonAsync<List<StaffMainDto>>().ConfigureAwait(false);
         }
         catch (HttpRequestException ex)
         {

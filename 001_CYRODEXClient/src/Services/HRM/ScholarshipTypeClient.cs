@@ -28,7 +28,11 @@ public class ScholarshipTypeClient(HttpClient httpClient) : IScholarshipTypeClie
     {
         try
         {
-            return await httpClient.GetFromJsonAsync<List<DtoForScholarshipType>>(@"/general/api/1/ScholarshipType/getscholarshiptypes").ConfigureAwait(false);
+            using var response = await httpClient.GetAsync(@"/general/api/1/ScholarshipType/getscholarshiptypes").ConfigureAwait(false);
+            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+                return new List<DtoForScholarshipType>();
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadFromJsonAsync<List<DtoForScholarshipType>>().ConfigureAwait(false);
         }
         catch (HttpRequestException e) when (e.StatusCode == System.Net.HttpStatusCode.NotFound || e.StatusCode == System.Net.HttpStatusCode.NoContent)
         {
@@ -48,7 +52,11 @@ public class ScholarshipTypeClient(HttpClient httpClient) : IScholarshipTypeClie
     {
         try
         {
-            return await httpClient.GetFromJsonAsync<DtoForScholarshipType>(@$"/general/api/1/ScholarshipType/getscholarshiptype?id={id}").ConfigureAwait(false);
+            using var response = await httpClient.GetAsync(@$"/general/api/1/ScholarshipType/getscholarshiptype?id={id}").ConfigureAwait(false);
+            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+                return null;
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadFromJsonAsync<DtoForScholarshipType>().ConfigureAwait(false);
         }
         catch (HttpRequestException e) when (e.StatusCode == System.Net.HttpStatusCode.NotFound || e.StatusCode == System.Net.HttpStatusCode.NoContent)
         {

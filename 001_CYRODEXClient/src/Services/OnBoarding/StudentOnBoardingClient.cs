@@ -74,7 +74,7 @@ namespace CYRODEX.Client.Services.OnBoarding
         {
             try
             {
-                return await httpClient.GetFromJsonAsync<DtoForStudentEntranceForm>($"/scomsinfo/api/1/Entrance/trackrequest?formNo={formNo}&mobileNo={mobileNo}&firstName={firstName}&lastName={lastName}").ConfigureAwait(false);
+                return await httpClient.GetFromJsonAsync<DtoForStudentEntranceForm>($"/scomsinfo/api/1/Entrance/trackrequest?formNo={WebUtility.UrlEncode(formNo)}&mobileNo={WebUtility.UrlEncode(mobileNo)}&firstName={WebUtility.UrlEncode(firstName)}&lastName={WebUtility.UrlEncode(lastName)}").ConfigureAwait(false);
             }
             catch (HttpRequestException ex) when (ex.StatusCode == HttpStatusCode.NotFound)
             {

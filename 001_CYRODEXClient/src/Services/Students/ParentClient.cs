@@ -30,9 +30,9 @@ namespace CYRODEX.Client.Services.Students
             DtoForParent parentInfo = new ();
             try
             {
-                // The mobile number is appended without URL encoding, so characters such as '+' or
-                // '&' alter the query.
-                HttpResponseMessage response = await httpClient.GetAsync("scomsinfo/api/1/Parents/profile/?mobileno=" + mobileNo).ConfigureAwait(false);
+                // The mobile number is URL encoded, so characters such as '+' or '&' do not alter
+                // the query.
+                HttpResponseMessage response = await httpClient.GetAsync("scomsinfo/api/1/Parents/profile/?mobileno=" + Uri.EscapeDataString(mobileNo)).ConfigureAwait(false);
                 // Only 200 yields a profile; any other status not handled below returns the empty
                 // DTO created above instead of null.
                 if (response.StatusCode == HttpStatusCode.OK)
@@ -94,9 +94,9 @@ namespace CYRODEX.Client.Services.Students
         /// the parent's profile and student details.</returns>
         public async Task<DtoForParentProfile> ParentWithStudentsProfileAsync(string mobileNo)
         {
-            // The mobile number is concatenated unencoded; a non-success status throws
+            // The mobile number is URL encoded; a non-success status throws
             // HttpRequestException.
-            var profile = await httpClient.GetFromJsonAsync<DtoForParentProfile>($"scomsinfo/api/1/Parents/parentwithstudentsprofile/?mobileno=" + mobileNo).ConfigureAwait(false);
+            var profile = await httpClient.GetFromJsonAsync<DtoForParentProfile>($"scomsinfo/api/1/Parents/parentwithstudentsprofile/?mobileno=" + Uri.EscapeDataString(mobileNo)).ConfigureAwait(false);
             return profile!;
         }
 

@@ -140,7 +140,7 @@ public class StudentInfoesClient : IStudentInfoesClient
         // This path has no leading slash, so it resolves against the BaseAddress path.
         // Slash-prefixed routes elsewhere in this class resolve from the host root instead.
         return await httpClient
-               .GetFromJsonAsync<List<DtoForStudentShortInfo>>($"scomsinfo/api/1/StudentInfoes/studentshortinfo?yearId={yearId}&officeId=1")
+               .GetFromJsonAsync<List<DtoForStudentShortInfo>>($"scomsinfo/api/1/StudentInfoes/studentshortinfo?yearId={yearId}&officeId={officeId}")
                 .ConfigureAwait(false);
    }
 

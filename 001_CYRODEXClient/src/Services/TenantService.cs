@@ -24,19 +24,16 @@ namespace CYRODEX.Client.Services
 
             return result?.OrgnId.ToString();
         }
-        public void SetTenantId()
+        public async Task SetTenantId()
         {
             // Headers are shared by every request on this HttpClient, so the check keeps repeated
             // calls from adding a second TenantID value.
             if (!httpClient.DefaultRequestHeaders.Contains("TenantID"))
             {
-                var task = GetTenantIdAsync();
-                task.Wait(); // This ensures the task has completed before continuing
-
-                var tenantId = task.Result;
+                var tenantId = await GetTenantIdAsync();
                 // Guid.Parse throws if the stored id is not a valid Guid; an empty Guid is treated
                 // the same as no tenant and no header is added.
-                if (tenantId != null && Guid.Parse(tenantId) != Guid.Empty)
+                if (tenantId != null && Guid.Parse(tenantId) != Guid.Empty && !httpClient.DefaultRequestHeaders.Contains("TenantID"))
                 {
                     httpClient.DefaultRequestHeaders.Add("TenantID", tenantId);
                 }

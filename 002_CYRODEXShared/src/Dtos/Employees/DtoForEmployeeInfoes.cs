@@ -10,7 +10,7 @@ namespace CYRODEX.Shared.Dtos.Employees
     {
         /// <summary>
         /// FullName is built while FirstName and LastName are still unset, so it starts as a single
-        /// space. Later changes to the names never update it.
+        /// space. While it stays blank, it is read from the current FirstName and LastName.
         /// </summary>
         public DtoForEmployeeInfoes()
         {
@@ -77,7 +77,12 @@ namespace CYRODEX.Shared.Dtos.Employees
         public bool IsUp { get; set; }
         public DateTime CreatedDate { get; set; }
         public DateTime UpdatedDate { get; set; }
-        public string FullName { get; set; }
+        private string? fullName;
+        public string FullName
+        {
+            get => string.IsNullOrWhiteSpace(fullName) ? FirstName + " " + LastName : fullName;
+            set => fullName = value;
+        }
         /// <summary>
         /// These lists are not initialised and stay null until assigned.
         /// </summary>

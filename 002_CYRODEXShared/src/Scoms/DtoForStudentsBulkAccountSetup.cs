@@ -28,12 +28,16 @@ public class FeeSettingsForBulkAccountSetup
 
 public class StudentInfoForBulkAccountSetup : DtoForStudentInfo
 {
-    public string? StudentName { get; set; }
+    private string? _studentName;
+    public string? StudentName
+    {
+        get => string.IsNullOrWhiteSpace(_studentName) ? FirstName + " " + LastName : _studentName;
+        set => _studentName = value;
+    }
     public List<FeeSettingsForBulkAccountSetup> FeeSettings { get; set; } = new();
     public string? Type { get; set; }
     /// <summary>
-    /// StudentName is built once, when the object is created, from the FirstName and LastName
-    /// values at that moment.
+    /// Unless a non-blank StudentName is assigned, it is built from the current FirstName and LastName values.
     /// </summary>
     public StudentInfoForBulkAccountSetup()
     {

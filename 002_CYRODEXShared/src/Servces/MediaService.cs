@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 namespace CYRODEX.Shared.Servces
 {
     /// <summary>
-    /// Uploads one local file as a multipart PUT and turns any non-success status into an
+    /// Uploads one local file as a PUT of its raw bytes and turns any non-success status into an
     /// exception.
     /// </summary>
     public class MediaService : IMediaService
@@ -20,14 +20,12 @@ namespace CYRODEX.Shared.Servces
             using var httpClient = new HttpClient();
             httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", accessKey + ":" + secretKey);
 
-            using var content = new MultipartFormDataContent();
             // The whole file is read into memory before any request is sent, so a missing path
             // throws here.
-            var fileContent = new ByteArrayContent(File.ReadAllBytes(filePath));
-            fileContent.Headers.ContentType = MediaTypeHeaderValue.Parse("multipart/form-data");
-            content.Add(fileContent, "file", objectName);
+            using var fileContent = new ByteArrayContent(File.ReadAllBytes(filePath));
+            fileContent.Headers.ContentType = MediaTypeHeaderValue.Parse("application/octet-stream");
 
-            var response = await httpClient.PutAsync($"https://{"ap-south-1.linodeobjects.com"}/{objectName}", content);
+            var response = await httpClient.PutAsync($"https://{"ap-south-1.linodeobjects.com"}/{bucketName}/{objectName}", fileContent);
 
             if (!response.IsSuccessStatusCode)
             {

@@ -84,10 +84,14 @@ namespace CYRODEX.UI.Components.Components.AutoComplete
 
                 ValueChanged.InvokeAsync(string.Empty);
                 SelectedValueChanged.InvokeAsync(default);
+                return;
             }
 
             ValueChanged.InvokeAsync(string.Empty);
-            SelectedValueChanged.InvokeAsync(default);
+            if (DataSource is not null && DataSource.Any())
+            {
+                SelectedValueChanged.InvokeAsync(default);
+            }
         }
 
         private void HandleOnInput(ChangeEventArgs e)
@@ -153,15 +157,15 @@ namespace CYRODEX.UI.Components.Components.AutoComplete
         {
             if (string.IsNullOrWhiteSpace(searchText))
             {
-                // Blank or whitespace text brings back the full source, which is null if
+                // Blank or whitespace text brings back the full source, which is empty if
                 // DataSource is null.
-                FilteredData = DataSource;
+                FilteredData = DataSource ?? Array.Empty<TItem>();
                 return;
             }
 
             // The match ignores case and can be anywhere in the text: "ap" matches "Grape". Where
             // is deferred, so it runs again on each enumeration.
-            FilteredData = DataSource?.Where(item => GetItemText(item).ToLower().Contains(searchText.ToLower()));
+            FilteredData = DataSource?.Where(item => GetItemText(item).ToLower().Contains(searchText.ToLower())) ?? Array.Empty<TItem>();
         }
 
         private async Task OnDropdownFocusAsync()

@@ -134,8 +134,9 @@ namespace CYRODEX.UI.Components.Components.Button
             // Clicks stop at this button, so a button inside a clickable parent does not also fire
             // the parent's handler.
             builder.AddEventStopPropagationAttribute(5, "onclick", true);
-            builder.AddAttribute(6, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, HandleClickAsync));
-            builder.AddContent(7, ChildContent);
+            builder.AddEventPreventDefaultAttribute(6, "onclick", PreventDefaultClick);
+            builder.AddAttribute(7, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, HandleClickAsync));
+            builder.AddContent(8, ChildContent);
             builder.CloseElement();
         }
 

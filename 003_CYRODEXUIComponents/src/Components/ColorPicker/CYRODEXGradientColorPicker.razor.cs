@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
@@ -176,8 +177,7 @@ public class CYRODEXGradientColorPicker : ComponentBase
         };
 
         // Extract direction and color stops
-        var valueParts = Value.Substring(Value.IndexOf('(') + 1, Value.LastIndexOf(')') - Value.IndexOf('(') - 1)
-            .Split(',');
+        var valueParts = SplitTopLevel(Value.Substring(Value.IndexOf('(') + 1, Value.LastIndexOf(')') - Value.IndexOf('(') - 1));
         try
         {
             switch (GradientType)
@@ -201,18 +201,22 @@ public class CYRODEXGradientColorPicker : ComponentBase
                     break;
             }
 
-            ColorStops = valueParts.Select(part =>
+            ColorStops = valueParts.Select((part, index) =>
             {
-                var stop = part.Trim().Split(' ');
-                // Each stop must be exactly "color position", for example "#ff0000 0%". Anything
-                // else goes to the catch below.
-                if (stop.Length != 2)
+                var text = part.Trim();
+                // Each stop is a color with an optional percentage position, for example "#ff0000 0%".
+                // An empty stop goes to the catch below.
+                if (text.Length == 0)
                     throw new FormatException("Invalid gradient color stop format.");
 
+                var lastSpace = text.LastIndexOf(' ');
+                var hasPosition = lastSpace > 0 && text.EndsWith('%');
                 return new ColorStop
                 {
-                    Color = stop[0],
-                    Position = int.Parse(stop[1].Replace("%", ""))
+                    Color = hasPosition ? text.Substring(0, lastSpace).TrimEnd() : text,
+                    Position = hasPosition
+                        ? (int)Math.Round(double.Parse(text.Substring(lastSpace + 1, text.Length - lastSpace - 2), CultureInfo.InvariantCulture))
+                        : (index == 0 ? 0 : index * 100 / (valueParts.Length - 1))
                 };
             }).ToList();
         }
@@ -229,6 +233,25 @@ public class CYRODEXGradientColorPicker : ComponentBase
             // doesn't recurse again.
             UpdateGradientStyle();
         }
+    }
+
+    private static string[] SplitTopLevel(string text)
+    {
+        var parts = new List<string>();
+        var depth = 0;
+        var start = 0;
+        for (var i = 0; i < text.Length; i++)
+        {
+            if (text[i] == '(') depth++;
+            else if (text[i] == ')') depth--;
+            else if (text[i] == ',' && depth == 0)
+            {
+                parts.Add(text.Substring(start, i - start));
+                start = i + 1;
+            }
+        }
+        parts.Add(text.Substring(start));
+        return parts.ToArray();
     }
 
     private void OnGradientTypeSelect(GradientType gradientType)

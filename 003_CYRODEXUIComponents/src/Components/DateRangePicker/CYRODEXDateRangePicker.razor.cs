@@ -122,7 +122,7 @@ public class CYRODEXDateRangePicker : ComponentBase
     /// </summary>
     private bool DisabledFromDates(DateTime date)
     {
-        return date.Date > ToDate.Date;
+        return ToDate > DateTime.MinValue && date.Date > ToDate.Date;
     }
 
     private bool DisabledToDates(DateTime date)

@@ -18,8 +18,8 @@ namespace CYRODEX.UI.Components.Components.Dialog;
 public class CYRODEXDialog : ComponentBase
 {
     /// <summary>
-    /// Set on the first open and never cleared here. Hiding the general alert container and
-    /// clearing errors therefore happen only on the first show of this instance.
+    /// Set on open and cleared once ShowDialog turns false. Hiding the general alert container and
+    /// clearing errors therefore happen on each show of this instance.
     /// </summary>
     private bool _initialized;
     
@@ -128,10 +128,20 @@ public class CYRODEXDialog : ComponentBase
     /// </summary>
     protected override async Task OnParametersSetAsync()
     {
+        if (!ShowDialog && _initialized)
+        {
+            // The dialog was hidden by the parent: restore the page-level container.
+            await JsRuntime
+                .InvokeVoidAsync("showAlertContainer", "generalAlertContainer")
+                .ConfigureAwait(false);
+
+            _initialized = false;
+        }
+
         if (ShowDialog && !_initialized)
         {
             // The dialog body carries its own CYRODEXAlertContainer. The page-level container is
-            // hidden here and shown again only by CloseDialogAsync.
+            // hidden here and shown again when the dialog is hidden.
             await JsRuntime
                 .InvokeVoidAsync("hideAlertContainer", "generalAlertContainer")
                 .ConfigureAwait(false);
@@ -153,7 +163,7 @@ public class CYRODEXDialog : ComponentBase
                 .ConfigureAwait(false);
         }
 
-        if (ShowDialog && FocusOnPrimaryBtn)
+        if (ShowDialog && FocusOnPrimaryBtn && ShowFooter && FooterTemplate == null)
         {
             // Same wait, so PrimaryBtnRef has been captured by a render before focusing.
             await Task.Delay(30).ConfigureAwait(false);
@@ -189,7 +199,7 @@ public class CYRODEXDialog : ComponentBase
 
     /// <summary>
     /// Used only by the panel overlay. OnHide is preferred when bound, otherwise OnClose gets
-    /// false. Only this path restores the general alert container.
+    /// false. This path also restores the general alert container.
     /// </summary>
     private async Task CloseDialogAsync()
     {

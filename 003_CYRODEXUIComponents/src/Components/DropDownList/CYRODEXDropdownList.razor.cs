@@ -184,7 +184,7 @@ namespace CYRODEX.UI.Components.Components.DropDownList
         {
             if (string.IsNullOrWhiteSpace(searchText))
             {
-                FilteredData = DataSource;
+                FilteredData = DataSource ?? Enumerable.Empty<TItem>();
                 return;
             }
 

@@ -122,7 +122,7 @@ namespace CYRODEX.UI.Components.Components.FileUpload
             bool isMobile = await JSRuntime.InvokeAsync<bool>("isMobileDevice").ConfigureAwait(false);
             this.IsMobile = isMobile;
 
-            AspectRatio = (float)CaptureWidth / (float)CaptureHeight;
+            AspectRatio = CaptureWidth > 0 && CaptureHeight > 0 ? (float)CaptureWidth / (float)CaptureHeight : 0;
 
         }
 

@@ -138,8 +138,9 @@ namespace CYRODEX.UI.Components.Components.Grid
             }
 
             totalPages = (int)Math.Ceiling((decimal)FilteredData.Count() / PageSize);
-            startPage = 1;
-            endPage = Math.Min(totalPages, pagerSize);
+            curPage = Math.Max(1, Math.Min(curPage, totalPages));
+            startPage = (curPage - 1) / pagerSize * pagerSize + 1;
+            endPage = Math.Min(totalPages, startPage + pagerSize - 1);
 
             if (ShowPagination) {
                 ItemList = FilteredData.Skip((curPage - 1) * PageSize).Take(PageSize);
@@ -249,6 +250,7 @@ namespace CYRODEX.UI.Components.Components.Grid
 
             if (string.IsNullOrWhiteSpace(SearchTerm)) {
                 FilteredData = DataSource;
+                ApplyColumnSearch();
                 return;
             } else {
                 var lowerSearchTerm = SearchTerm.ToLower();
@@ -271,9 +273,7 @@ namespace CYRODEX.UI.Components.Components.Grid
                     });
                 }).ToList();
             }
-            ItemList = FilteredData
-            .Skip((curPage - 1) * PageSize)
-            .Take(PageSize);
+            ApplyColumnSearch();
         }
         private void ColumnSearchChanged(ChangeEventArgs e, string columnName) {
             // Lower-cased once on input. A blank value removes that column's filter instead of
@@ -290,9 +290,18 @@ namespace CYRODEX.UI.Components.Components.Grid
         }
 
         private void ApplyColumnSearch() {
-            // Starts from the full DataSource each time, so every stored column term is reapplied
-            // from scratch.
-            FilteredData = DataSource.ToList();
+            // Starts from DataSource narrowed by the global search term each time, so every stored
+            // column term is reapplied from scratch.
+            FilteredData = (DataSource ?? Enumerable.Empty<T>()).ToList();
+            if (!string.IsNullOrWhiteSpace(SearchTerm)) {
+                var lowerSearchTerm = SearchTerm.ToLower();
+                FilteredData = FilteredData.Where(item => item.GetType().GetProperties().Any(prop => {
+                    var value = prop.GetValue(item);
+                    if (value == null) return false;
+                    if (value.GetType().IsClass && value.GetType() != typeof(string)) return false;
+                    return value.ToString().ToLower().Contains(lowerSearchTerm);
+                })).ToList();
+            }
             if (ColumnSearchTerms.Any()) {
                 // Each pass narrows the previous result, so all column terms must match. This is
                 // an AND, not an OR.

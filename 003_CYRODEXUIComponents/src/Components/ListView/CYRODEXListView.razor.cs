@@ -73,6 +73,7 @@ public partial class CYRODEXListView<TItem> : ComponentBase
         // matches a Name of "Joanne".
         FilteredData = DataSource
             .Where(item => item.GetType().GetProperties()
+                .Where(prop => prop.GetIndexParameters().Length == 0)
                 .Any(prop =>
                 {
                     var value = prop.GetValue(item);

@@ -79,11 +79,13 @@ namespace CYRODEX.UI.Components.Components.MultiSelectDropDown
 
         public bool SearchFocus { get; set; } = false;
 
+        private string? currentSearchText;
+
         protected override void OnParametersSet()
         {
-            // Runs on every parameter update, so any text typed into the search box stops
-            // filtering once the parent re-renders.
-            FilteredData = DataSource;
+            // Runs on every parameter update, so the current search text is applied again to the
+            // latest DataSource.
+            FilterData(currentSearchText);
         }
 
         protected override async Task OnAfterRenderAsync(bool firstRender)
@@ -191,9 +193,10 @@ namespace CYRODEX.UI.Components.Components.MultiSelectDropDown
         private void HandleOnInput(ChangeEventArgs e)
         {
             FilterData(e.Value?.ToString());
-            // These positions refer to the previous filtered list, so they are dropped when the
-            // filter changes.
+            // These positions and the highlight refer to the previous filtered list, so they are
+            // reset when the filter changes.
             SelectedIndexes.Clear();
+            SelectedIndex = 0;
         }
 
         private async Task HandleOnKeyDownAsync(KeyboardEventArgs e)
@@ -239,6 +242,7 @@ namespace CYRODEX.UI.Components.Components.MultiSelectDropDown
         {
             // Matching is a case-insensitive substring test. Blank or whitespace-only text shows
             // every item.
+            currentSearchText = searchText;
             FilteredData = string.IsNullOrWhiteSpace(searchText)
             ? DataSource
             : DataSource.Where(item => GetItemText!(item).ToLower().Contains(searchText.ToLower()));

@@ -41,12 +41,13 @@ namespace CYRODEX.UI.Components.Components.NavBar
         {
             // Re-renders this bar whenever MenuStateHandler raises OnChange, so every menu sharing
             // that handler widens or narrows together.
+            MenuStateHandler.OnChange -= StateHasChanged;
             MenuStateHandler.OnChange += StateHasChanged;
         }
 
         private bool IsActive(string url)
         {
-            return NavigationManager.Uri.EndsWith(url);
+            return url != null && NavigationManager.Uri.EndsWith(url);
         }
              
         private void ToggleNavigation()

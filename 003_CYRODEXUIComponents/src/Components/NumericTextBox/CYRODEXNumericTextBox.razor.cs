@@ -1,3 +1,4 @@
+using System.Globalization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
@@ -83,7 +84,7 @@ namespace CYRODEX.UI.Components.Components.NumericTextBox
 			{
 				// An empty or unparsable value throws here and falls back to default(T), for
 				// example 0 for int.
-				Value = (T)Convert.ChangeType(e.Value, typeof(T));
+				Value = (T)Convert.ChangeType(e.Value, typeof(T), CultureInfo.InvariantCulture);
 			}
 			catch (Exception)
 			{
@@ -107,7 +108,7 @@ namespace CYRODEX.UI.Components.Components.NumericTextBox
 		{
 			try
 			{
-				Value = (T)Convert.ChangeType(e.Value, typeof(T));
+				Value = (T)Convert.ChangeType(e.Value, typeof(T), CultureInfo.InvariantCulture);
 			}
 			catch (Exception)
 			{
@@ -131,7 +132,7 @@ namespace CYRODEX.UI.Components.Components.NumericTextBox
 			// does. This handler is wired to onkeyup, so the key has already reached the input.
 			if (!AllowNegative && e.Key is "-" or "e" || AllowNegative && e.Key is "e")
 			{
-				await Task.Delay(30).ConfigureAwait(false);
+				await Task.Delay(30);
 				// This is not inside a try, so a T that cannot be converted from an int throws
 				// here.
 				Value = (T)Convert.ChangeType(0, typeof(T));

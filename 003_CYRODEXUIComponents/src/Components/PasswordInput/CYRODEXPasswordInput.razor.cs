@@ -73,11 +73,11 @@ namespace CYRODEX.UI.Components.Components.PasswordInput
 			// Value is set before the callbacks run, so a re-render they trigger keeps the typed
 			// text. A null event value becomes null.
 			Value = e.Value?.ToString();
-			await ValueChanged.InvokeAsync(Value).ConfigureAwait(false);
+			await ValueChanged.InvokeAsync(Value);
 
 			if (OnInput.HasDelegate)
 			{
-				await OnInput.InvokeAsync(e).ConfigureAwait(false);
+				await OnInput.InvokeAsync(e);
 			}
 		}
 

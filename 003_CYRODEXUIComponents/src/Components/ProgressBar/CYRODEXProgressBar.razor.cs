@@ -41,6 +41,6 @@ namespace CYRODEX.UI.Components.Components.ProgressBar
         /// ProgressValue is taken as a percentage, so 42.5 renders as a width of "42.5%". Values
         /// outside 0 to 100 are passed through unchanged.
         /// </summary>
-        private string ProgressValueString => $"{ProgressValue}%";
+        private string ProgressValueString => $"{ProgressValue.ToString(System.Globalization.CultureInfo.InvariantCulture)}%";
     }
 }

@@ -84,7 +84,7 @@ public class CYRODEXSpinner : ComponentBase
         __builder.AddContent(29, Id);
         __builder.AddMarkupContent(30, " .spinner-container {\n        display: flex;\n        flex-direction: column;\n        align-items: center;\n        justify-content: center;\n        height: 100%;\n    }\n    #spinner_");
         __builder.AddContent(31, Id);
-        __builder.AddMarkupContent(32, " .centered {\n        position: fixed;\n        top: 50%;\n        left: 50%;\n        transform: translate(-50%, -50%);\n    }\n");
+        __builder.AddMarkupContent(32, ".centered {\n        position: fixed;\n        top: 50%;\n        left: 50%;\n        transform: translate(-50%, -50%);\n    }\n");
         __builder.CloseElement();
     }
 }

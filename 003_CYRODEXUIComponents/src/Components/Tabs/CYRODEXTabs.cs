@@ -132,8 +132,8 @@ namespace CYRODEX.UI.Components.Components.Tabs
             // OnSelectionChange, both with the same id.
             Active = page;
             ActiveTabId = page.Id;
-            await ActiveTabIdChanged.InvokeAsync(ActiveTabId).ConfigureAwait(false);
-            await OnSelectionChange.InvokeAsync(page.Id).ConfigureAwait(false);
+            await ActiveTabIdChanged.InvokeAsync(ActiveTabId);
+            await OnSelectionChange.InvokeAsync(page.Id);
             InvokeAsync(StateHasChanged);
         }
 

@@ -142,7 +142,7 @@ namespace CYRODEX.UI.Components.Components.TreeDiagram
         /// </summary>
         private static string? GetPropertyValue(T node, string propName)
         {
-            PropertyInfo? prop = typeof(T)?.GetProperty(propName);
+            PropertyInfo? prop = propName is null ? null : typeof(T)?.GetProperty(propName);
             return prop?.GetValue(node)?.ToString();
         }
 

@@ -153,7 +153,7 @@ namespace CYRODEX.UI.Components.Components.TreeView
                         // Recursion carries the choice down every level. In hierarchical mode only
                         // leaves enter SelectedNodes, and a branch checkbox shows as checked when
                         // any direct child is selected.
-                        await CheckboxChangedAsync(childNode, selected).ConfigureAwait(false);
+                        await CheckboxChangedAsync(childNode, selected);
                     }
                 }
                 else
@@ -401,9 +401,9 @@ namespace CYRODEX.UI.Components.Components.TreeView
         {
             if (DataSourceType == TreeDataSourceType.Hierarchical)
             {
-                // Only this component's top-level items are checked as parents. A deeper node is
-                // treated as root-level here.
-                var parentNode = DataSource.FirstOrDefault(x => HasChildNodes(x) && GetChildNodes(x).Contains(node));
+                // The parent is searched for at every depth of this component's DataSource. A node
+                // with no parent is treated as root-level here.
+                var parentNode = GetParentNode(node);
                 if (parentNode != null)
                 {
                     // remove node from parent's children list
@@ -448,7 +448,8 @@ namespace CYRODEX.UI.Components.Components.TreeView
                 if (parent == null)
                     break;
 
-                ExpandedNodes.Add(parent);
+                if (!ExpandedNodes.Contains(parent))
+                    ExpandedNodes.Add(parent);
                 selectedNode = parent;
             }
         }

@@ -16,8 +16,9 @@ namespace CYRODEX.UI.Components.Services
         /// </summary>
         public void SetColumns(List<GridColumn> columns)
         {
+            var items = columns.ToList();
             _gridColumns.Clear();
-            _gridColumns.AddRange(columns);
+            _gridColumns.AddRange(items);
             NotifyStateChanged();
         }
         public List<GridColumn> GetColumns()

@@ -363,9 +363,10 @@ namespace Allevik.Scoms.Accounting.Components.BookKeeping
             // add, edit or delete.
             Voucher.InWord = StringHelper.NepaliAmountToWords(Voucher.Ledgers?.Sum(x=>x.DrAmount).ToString());
 
-            // The entry fields are cleared after every add. LedgerGridRowId is not cleared here;
-            // the Enter handler clears it only when the voucher is still unbalanced.
+            // The entry fields are cleared after every add. LedgerGridRowId is cleared here too,
+            // so the next line is appended rather than overwriting the edited row.
             ResetLedgerEntry();
+            LedgerGridRowId = 0;
         }
 
         private bool ValidateAmount()

@@ -492,11 +492,11 @@ public partial class VouchersComponent : ComponentBase
                 {
                     new LedgerDto
                     {
-                        // A cash expense debits the chosen account and credits cash. Every other
-                        // case (cheque expense, cash or cheque income) debits CashOrBankId and
+                        // An expense (cash or cheque) debits the chosen account and credits
+                        // CashOrBankId. Income (cash or cheque) debits CashOrBankId and
                         // credits the chosen account. For example, cash income of 1,000 gives Dr
                         // cash 1,000 and Cr account 1,000.
-                        AccountId = Voucher.VType == VoucherTypes.Payment && PaymentType == VoucherPaymentType.Cash ? AccountId : CashOrBankId,
+                        AccountId = Voucher.VType == VoucherTypes.Payment ? AccountId : CashOrBankId,
                         Particulars = string.Empty,
                         OfficeId = (int)ScomsConfig.VOfficeId,
                         DrAmount = Voucher.Amount,
@@ -504,7 +504,7 @@ public partial class VouchersComponent : ComponentBase
                     },
                     new LedgerDto
                     {
-                        AccountId =  Voucher.VType == VoucherTypes.Payment && PaymentType == VoucherPaymentType.Cash ? CashOrBankId : AccountId,
+                        AccountId =  Voucher.VType == VoucherTypes.Payment ? CashOrBankId : AccountId,
                         Particulars = string.Empty,
                         OfficeId = (int)ScomsConfig.VOfficeId,
                         DrAmount = 0,

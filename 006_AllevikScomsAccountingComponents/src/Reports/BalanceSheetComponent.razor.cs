@@ -116,10 +116,10 @@ namespace Allevik.Scoms.Accounting.Components.Reports
 				// disagree.
 				if (AuthResponse?.TenantOfficesProfile?.CountryId != 152)
 				{
-					// Outside the Nepali path the To date comes from the English date input,
-					// converted here to a Nepali date string, so the report call always receives
-					// Nepali-formatted dates. FromDate is not converted and keeps whatever value
-					// it last had.
+					// Outside the Nepali path the From and To dates come from the English date
+					// inputs, converted here to Nepali date strings, so the report call always
+					// receives Nepali-formatted dates.
+					FromDate = FromEnglishDate.ToNepaliDate().ToString();
 					ToDate = ToEnglishDate.ToNepaliDate().ToString();
 				}
 				BalanceSheetList = await ReportClient.GetBalanceSheetReportsAsync(FromDate, ToDate, OfficeId, IsOpening).ConfigureAwait(false);

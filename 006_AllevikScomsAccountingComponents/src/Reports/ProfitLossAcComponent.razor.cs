@@ -293,7 +293,10 @@ namespace Allevik.Scoms.Accounting.Components.Reports
         {
             // ProfitLossAcGrid is assigned by the reference capture in BuildRenderTree. It is only
             // set once the grid has rendered, not while the page spinner replaces it.
-            ProfitLossAcGrid.ShowSpinner = true;
+            if (ProfitLossAcGrid != null)
+            {
+                ProfitLossAcGrid.ShowSpinner = true;
+            }
 
             FromDate = dateRange.FromDate;
             ToDate = dateRange.ToDate;
@@ -305,7 +308,10 @@ namespace Allevik.Scoms.Accounting.Components.Reports
 
             await this.GetProfitLossAcListAsync().ConfigureAwait(false);
 
-            ProfitLossAcGrid.ShowSpinner = false;
+            if (ProfitLossAcGrid != null)
+            {
+                ProfitLossAcGrid.ShowSpinner = false;
+            }
         }
 
         /// <summary>
@@ -372,9 +378,9 @@ namespace Allevik.Scoms.Accounting.Components.Reports
                 builder.AddAttribute(39, "type", "date");
                 builder.AddAttribute(40, "class", "form-control form-control-sm");
                 builder.AddAttribute(41, "value", BindConverter.FormatValue(FromEnglishDate, "yyyy-MM-dd", CultureInfo.InvariantCulture));
-                // The binder only updates FromEnglishDate and does not fetch. The new value is
-                // used the next time another filter triggers a fetch.
-                builder.AddAttribute(42, "onchange", EventCallback.Factory.CreateBinder(this, value => FromEnglishDate = value, FromEnglishDate, "yyyy-MM-dd", CultureInfo.InvariantCulture));
+                // The binder updates FromEnglishDate and FromDate and does not fetch. The new value
+                // is used the next time another filter triggers a fetch.
+                builder.AddAttribute(42, "onchange", EventCallback.Factory.CreateBinder(this, value => { FromEnglishDate = value; FromDate = value.ToNepaliDate().ToString(); }, FromEnglishDate, "yyyy-MM-dd", CultureInfo.InvariantCulture));
                 builder.SetUpdatesAttributeName("value");
                 builder.CloseElement();
                 builder.CloseElement();

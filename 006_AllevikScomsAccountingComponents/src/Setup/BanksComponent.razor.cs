@@ -237,17 +237,18 @@ namespace Allevik.Scoms.Accounting.Components.Setup
             }
             catch (HttpRequestException ex)
             {
+                ShowFormDialog = false;
                 HandleException.HttpRequestException(ex, ToastService);
             }
             catch (Exception ex)
             {
+                ShowFormDialog = false;
                 ToastService.ShowError(ex.Message, true);
             }
             finally
             {
-                // The spinner is cleared even when the fetch fails. BankInfo then still holds the
-                // previously loaded bank, or null if none was ever loaded, and the form renders
-                // from that.
+                // The spinner is cleared even when the fetch fails. The dialog is then closed, so
+                // the form does not render from a stale or missing bank.
                 ShowFormDialogSpinner = false;
                 InvokeAsync(StateHasChanged);
             }

@@ -92,7 +92,8 @@ public partial class CustomerSuppliersComponent : ComponentBase
                 ? CustomerTypes.Supplier
                 : CustomerTypes.Customer;
 
-            AllowAlphaNumericPan = ScomsConfig.TenantIdsToAllowAlphaNumericPanNo.Contains(AuthResponse.UserId);
+            AllowAlphaNumericPan = AuthResponse != null &&
+                                   ScomsConfig.TenantIdsToAllowAlphaNumericPanNo.Contains(AuthResponse.UserId);
 
             await GetCustomersSuppliersAsync().ConfigureAwait(false);
         }
@@ -280,7 +281,7 @@ public partial class CustomerSuppliersComponent : ComponentBase
                 return;
             }
 
-            _ = Task.Run(async () => { await CustomersClient.SubmitFeedbackAsync(ProviderFeedbackForSubmit).ConfigureAwait(false); });
+            await CustomersClient.SubmitFeedbackAsync(ProviderFeedbackForSubmit).ConfigureAwait(false);
 
             ToastService.ShowSuccess("Feedback submitted successfully");
             ShowFeedbackPanel = false;

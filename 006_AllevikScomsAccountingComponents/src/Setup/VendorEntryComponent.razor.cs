@@ -304,6 +304,9 @@ public class VendorEntryComponent : ComponentBase
             return;
         }
 
+        if (CustomerSupplier == null)
+            return;
+
         // The label reads "Pan No." only when CountryId is exactly 152. Any other country, or a
         // missing AuthResponse or office profile, falls back to "TIN".
         var panLabel = AuthResponse?.TenantOfficesProfile?.CountryId != 152 ? "TIN" : "Pan No.";

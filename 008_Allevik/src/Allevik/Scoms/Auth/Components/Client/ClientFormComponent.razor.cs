@@ -210,12 +210,13 @@ public partial class ClientFormComponent : ComponentBase
         }
     }
     /// <summary>
-    /// Changing the state refilters districts but leaves DistrictId as it was, so a district from
-    /// another state can stay selected.
+    /// Changing the state refilters districts and clears DistrictId, so a district must be picked
+    /// again for the new state.
     /// </summary>
     private void OnStateChanged(int stateId)
     {
         ClientInfo.StateId = stateId;
+        ClientInfo.DistrictId = 0;
         FilteredDistricts = Districts.Where(x => x.StateId == stateId).ToList();
     }
 

@@ -544,7 +544,7 @@ public class RolesComponent : ComponentBase
             }
         };
 
-        Permissions.TenantId = AuthResponse?.OrgnId.ToString();
+        Permissions.TenantId = TenantId;
         Permissions.RoleId = TenantRoleId.ToString();
     }
     private void MapPermissionsDataSourceToSelectedTreeView()
@@ -552,7 +552,7 @@ public class RolesComponent : ComponentBase
         TreeViewFlatDataSource.Clear();
         var officePermission = Permissions.OfficePermissions.FirstOrDefault(x => x.OfficeId == OfficeId);
 
-        foreach (var app in officePermission?.OfficeApplications)
+        foreach (var app in officePermission?.OfficeApplications ?? Enumerable.Empty<OfficeApplicationsPermission>())
         {
             TreeViewFlatDataSourceDto selectedApplication = new()
             {

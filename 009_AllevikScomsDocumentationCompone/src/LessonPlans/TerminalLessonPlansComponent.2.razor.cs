@@ -247,6 +247,10 @@ namespace Allevik.Scoms.Documentation.Components.LessonPlans
             {
                 NextButtonText = "Next";
             }
+            else
+            {
+                NextButtonText = "Save";
+            }
         }
 
         private async Task OnLoadMoreAsync(int pageSize)

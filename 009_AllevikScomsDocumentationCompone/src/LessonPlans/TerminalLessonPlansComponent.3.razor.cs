@@ -370,13 +370,16 @@ public partial class TerminalLessonPlansComponent : ComponentBase
                     item.CloseElement();
                     item.AddContent(206, context.EstimatedPeriod == 0 ? "(Default)" : context.EstimatedPeriod == null ? "(Missing)" : context.IsModified ? "(Modified)" : "(Submitted)");
                     item.CloseElement();
-                    item.OpenElement(207, "span");
-                    item.AddAttribute(208, "class", "period-count submission");
-                    item.OpenElement(209, "i");
-                    item.AddAttribute(210, "class", "fa " + (context.EditDataLogs.Any(x => x.LessonPlanID == context.LessonPlanID) ? "fa-tag" : "fa-trash"));
-                    item.CloseElement();
-                    item.AddContent(211, context.EditDataLogs.Any(x => x.LessonPlanID == context.LessonPlanID) ? "Edited" : "Deleted");
-                    item.CloseElement();
+                    if (context.EditDataLogs.Any(x => x.LessonPlanID == context.LessonPlanID))
+                    {
+                        item.OpenElement(207, "span");
+                        item.AddAttribute(208, "class", "period-count submission");
+                        item.OpenElement(209, "i");
+                        item.AddAttribute(210, "class", "fa " + (context.EditDataLogs.Any(x => x.LessonPlanID == context.LessonPlanID) ? "fa-tag" : "fa-trash"));
+                        item.CloseElement();
+                        item.AddContent(211, context.EditDataLogs.Any(x => x.LessonPlanID == context.LessonPlanID) ? "Edited" : "Deleted");
+                        item.CloseElement();
+                    }
                     item.CloseElement();
 
                     item.OpenElement(212, "div");

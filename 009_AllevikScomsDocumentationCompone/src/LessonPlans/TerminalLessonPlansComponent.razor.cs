@@ -256,10 +256,12 @@ public partial class TerminalLessonPlansComponent : ComponentBase
                 Task<List<DtoForClassSubject>>? formSubjectsTask = LoadSubjectsAsync(TerminalLessonPlan!.ClassId);
                 tasks.Add(formSubjectsTask);
 
-                // The selected class must be in FormClasses, because its LevelId decides which
-                // exam types are offered.
-                Task<List<DtoForExamType>>? formExamTypesTask = ExamTypeService.GetAllExamTypesAsync((short)(FormClasses?.FirstOrDefault(x => x.ClassId == TerminalLessonPlan!.ClassId)?.LevelId)!);
-                tasks.Add(formExamTypesTask);
+                // The selected class's LevelId in FormClasses decides which exam types are
+                // offered; a class not in FormClasses gets none.
+                var levelId = FormClasses?.FirstOrDefault(x => x.ClassId == TerminalLessonPlan!.ClassId)?.LevelId;
+                Task<List<DtoForExamType>>? formExamTypesTask = levelId is null ? null : ExamTypeService.GetAllExamTypesAsync((short)levelId);
+                if (formExamTypesTask is not null)
+                    tasks.Add(formExamTypesTask);
 
                 // Each task is awaited again below only to take its result, since they are already
                 // complete.
@@ -269,7 +271,7 @@ public partial class TerminalLessonPlansComponent : ComponentBase
                     FormSections = await formSectionsTask;
 
                 FormSubjects = await formSubjectsTask;
-                FormExamTypes = await formExamTypesTask;
+                FormExamTypes = formExamTypesTask is not null ? await formExamTypesTask : [];
             }
         }
         catch (HttpRequestException ex)

@@ -323,6 +323,7 @@ namespace Allevik.Scoms.Examination.Components.AttendanceEntry
                         x.SchoolDays = AttendanceList.FirstOrDefault(c => c.SchoolDays > 0)?.SchoolDays ?? 0;
                     }
                 });
+                SortTypeChanged(SortType);
             }
             catch (HttpRequestException ex)
             {
@@ -533,7 +534,7 @@ namespace Allevik.Scoms.Examination.Components.AttendanceEntry
             builder.OpenElement(66, "div");
             // When ShowExportAction is false, the PDF and Excel actions are skipped. Each action's
             // Function and Method names are passed to ActionService with this component.
-            foreach (var action in SubMenu?.Actions)
+            foreach (var action in SubMenu?.Actions ?? [])
             {
                 if (!ShowExportAction && (action.Key == "pdfAction" || action.Key == "excelAction"))
                 {

@@ -262,7 +262,7 @@ public class EvaluationReportComponent : ComponentBase
         // Subjects are the distinct SubjectName values across every student's DetailData, in
         // first-seen order. The header, the second header row and each body row all rebuild this
         // same sequence, so their columns line up.
-        var subjects = EvaluationReport?.Data?.SelectMany(x => x.DetailData)
+        var subjects = EvaluationReport?.Data?.SelectMany(x => x.DetailData ?? Enumerable.Empty<Dictionary<string, string>>())
                                               .Select(d => d[SubjectNameKey])
                                               .Distinct() ?? Array.Empty<string>();
 
@@ -274,7 +274,7 @@ public class EvaluationReportComponent : ComponentBase
             // Each subject's colspan is the key count of the first dictionary found for that
             // subject, minus one for the SubjectName key. For example, {SubjectName, Theory,
             // Practical} gives a colspan of 2. A subject with no match falls back to 0.
-            var columnCount = EvaluationReport?.Data?.SelectMany(x => x.DetailData)
+            var columnCount = EvaluationReport?.Data?.SelectMany(x => x.DetailData ?? Enumerable.Empty<Dictionary<string, string>>())
                                                      .FirstOrDefault(d => d[SubjectNameKey] == subject)?.Keys.Count - 1;
 
             builder.OpenElement(77, "th");
@@ -298,7 +298,7 @@ public class EvaluationReportComponent : ComponentBase
                 // Mark column names come from the first student who has the subject. Rows write
                 // their own dictionary's keys in enumeration order, so every student's dictionary
                 // for a subject is expected to carry the same keys in the same order.
-                var keys = EvaluationReport?.Data?.SelectMany(x => x.DetailData)
+                var keys = EvaluationReport?.Data?.SelectMany(x => x.DetailData ?? Enumerable.Empty<Dictionary<string, string>>())
                                                   .FirstOrDefault(d => d[SubjectNameKey] == subject)?.Keys
                                                   .Where(k => k != SubjectNameKey) ?? Array.Empty<string>();
 
@@ -332,7 +332,7 @@ public class EvaluationReportComponent : ComponentBase
 
         // This recomputes the report-wide subject list rather than using the student's own
         // subjects. That keeps each row in header order and lets missing subjects be padded.
-        var subjects = EvaluationReport?.Data?.SelectMany(x => x.DetailData)
+        var subjects = EvaluationReport?.Data?.SelectMany(x => x.DetailData ?? Enumerable.Empty<Dictionary<string, string>>())
                                               .Select(d => d[SubjectNameKey])
                                               .Distinct() ?? Array.Empty<string>();
 
@@ -354,7 +354,7 @@ public class EvaluationReportComponent : ComponentBase
                 // A student missing a subject gets as many blank cells as that subject's header
                 // colspan. Without them, every later subject in the row would shift left under the
                 // wrong header.
-                var emptyColumnCount = (EvaluationReport?.Data?.SelectMany(x => x.DetailData)
+                var emptyColumnCount = (EvaluationReport?.Data?.SelectMany(x => x.DetailData ?? Enumerable.Empty<Dictionary<string, string>>())
                                                                .FirstOrDefault(d => d[SubjectNameKey] == subject)?.Keys.Count - 1).GetValueOrDefault();
                 for (var i = 0; i < emptyColumnCount; i++)
                 {
@@ -616,7 +616,7 @@ public class EvaluationReportComponent : ComponentBase
 
     private bool DisableExportBtn()
     {
-        if (ShowSpinner || ShowPdfSpinner || EvaluationReport?.Data?.Count <= 0)
+        if (ShowSpinner || ShowPdfSpinner || (EvaluationReport?.Data?.Count ?? 0) <= 0)
         {
             return true;
         }

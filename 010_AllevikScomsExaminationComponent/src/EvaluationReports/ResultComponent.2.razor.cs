@@ -233,10 +233,10 @@ namespace Allevik.Scoms.Examination.Components.EvaluationReports
                 if (response.IsSuccess)
                 {
                     ToastService.ShowSuccess(response.Message);
-                    // Only the master ids are reset after a successful publish;
-                    // StudentIdsForPublish keeps its entries and would be sent again with the next
-                    // publish.
+                    // Both the master ids and the student ids are reset after a successful publish
+                    // so they are not sent again with the next publish.
                     MasterIdsForPublish = new List<int>();
+                    StudentIdsForPublish.Clear();
                     ShowPublishConfirmationDialog = false;
                     await LoadGradeSheetsAsync().ConfigureAwait(false);
                     return;

@@ -280,15 +280,15 @@ namespace Allevik.Scoms.Examination.Components.EvaluationReports
         private void PublishProcess(bool action)
         {
             _publishProcessModalVisible = false;
-            // The modal closes before anything else. The save below runs whether or not the action
-            // was confirmed, and it is started without awaiting.
+            // The modal closes before anything else. The save below runs only when the action is
+            // confirmed, and it is started without awaiting.
             if (action && _resultMaster != null)
             {
                 // The flag is set on the copy that PublishBtnClick fetched. Nothing is changed if
                 // that fetch returned null.
                 _resultMaster.IsPublished = true;
+                _ = AddResultMaster();
             }
-            _ = AddResultMaster();
         }
         private void IssueProcess(bool action)
         {
@@ -296,8 +296,8 @@ namespace Allevik.Scoms.Examination.Components.EvaluationReports
             if (action && _resultMaster != null)
             {
                 _resultMaster.IsIssued = true;
+                _ = AddResultMaster();
             }
-            _ = AddResultMaster();
         }
         private async Task AddResultMaster()
         {

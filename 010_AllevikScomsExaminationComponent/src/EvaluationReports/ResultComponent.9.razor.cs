@@ -25,6 +25,7 @@ public partial class ResultComponent : ComponentBase
                 var examEvaluation = await EvaluationService.GetStudentEvaluationAsync(ExamTypeId, ClassId, SectionId, OfficeId, YearId, true, masterId).ConfigureAwait(false);
 
                 var json = JsonSerializer.Serialize(examEvaluation);
+                Result = null;
 
                 // Serializing the evaluation and comparing against this exact text catches the
                 // case where the service returned one entry with no result data; any other shape,

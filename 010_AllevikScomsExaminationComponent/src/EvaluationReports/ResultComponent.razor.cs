@@ -533,7 +533,8 @@ public partial class ResultComponent : ComponentBase
 
     /// <summary>
     /// On a successful export the bytes are streamed to the browser's previewPdf function. Any
-    /// non-success result shows a warning and returns early.
+    /// non-success result shows a warning and returns early. The reprocessing spinner is cleared
+    /// on every path, including that return and an exception.
     /// </summary>
     public async Task ExportToPdfAsync(int masterId)
     {
@@ -546,6 +547,8 @@ public partial class ResultComponent : ComponentBase
         }
         else {
             ShowReprocessingSpinner = true;
+            try
+            {
 
             (byte[] bytes, RequestResult? result) = await ExportService.ExportToPdfAsync(masterId, YearId, OfficeId, ExamTypeId, ClassId, SectionId).ConfigureAwait(false);
 
@@ -563,6 +566,11 @@ public partial class ResultComponent : ComponentBase
             using var streamRef = new DotNetStreamReference(memoryStream);
 
             await JSRuntime.InvokeVoidAsync("previewPdf", streamRef);
+            }
+            finally
+            {
+                ShowReprocessingSpinner = false;
+            }
         }
 
         Thread.Sleep(1000);

@@ -80,8 +80,8 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 SubMenu             = MenuService.GetSubMenu("/" + ApplicationUrl, "/" + MenuUrl, SubMenuId);
                 AuthResponse        = await LocalStorageService.GetItemAsync<DtosForOrgnAuthResponse>("orgnInfo").ConfigureAwait(false);
                 // A PageSize passed in as a parameter wins; only when it is null is a size asked
-                // for from the page. The grid later reads PageSize.Value, so this must run before
-                // the first full render.
+                // for from the page. The grid is given PageSize only when it has a value, and
+                // otherwise keeps its own default.
                 PageSize            = PageSize ?? await JsInteropService.GetDynamicPageSize().ConfigureAwait(false);
                 await RefreshEvaluationsAsync().ConfigureAwait(false);
             }
@@ -157,8 +157,12 @@ namespace Allevik.Scoms.Examination.Components.Setup
             finally
             {
                 ShowPanelSpinner = false;
+                if (Evaluation == null)
+                {
+                    ShowPanel = false;
+                }
                 // The panel opens at once with a spinner and is redrawn here after the fetch,
-                // whether it succeeded or not.
+                // and is closed again when no evaluation could be loaded.
                 InvokeAsync(StateHasChanged);
             }
         }
@@ -308,7 +312,10 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 builder.AddMarkupContent(36, "\n    ");
                 builder.OpenComponent<ScomsGridView<DtoForEvaluationSubject>>(37);
                 builder.AddComponentParameter(38, "DataSource",       (IEnumerable<DtoForEvaluationSubject>) Evaluations);
-                builder.AddComponentParameter(39, "PageSize",         PageSize.Value);
+                if (PageSize.HasValue)
+                {
+                    builder.AddComponentParameter(39, "PageSize",         PageSize.Value);
+                }
                 builder.AddComponentParameter(40, "EnableSorting",    true);
                 builder.AddComponentParameter(41, "EnablePagination", true);
                 builder.AddAttribute(42, "ChildContent", (RenderFragment)(gridBuilder =>

@@ -232,12 +232,13 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 }
                 catch (Exception exception)
                 {
+                    ShowPanel = false;
                     ToastService.ShowError(exception.Message);
                 }
                 finally
                 {
-                    // The dialog spinner is cleared on every path, so a failed load still shows
-                    // the form.
+                    // The dialog spinner is cleared on every path. A failed load closes the panel
+                    // instead of showing the form.
                     ShowDialogSpinner = false;
                 }
             }

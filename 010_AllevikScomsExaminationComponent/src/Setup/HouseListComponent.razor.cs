@@ -305,6 +305,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 return;
             }
 
+            bool keepPanelOpen = false;
             try
             {
                 //Disable Primary button
@@ -322,8 +323,10 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 //If there is an error show error toast message
                 if (!response.IsSuccess)
                 {
-                    // The return still runs finally, so the panel closes even when the API rejects
-                    // the save. The typed name is then gone from view.
+                    // The panel stays open with the typed name so the user can correct it.
+                    keepPanelOpen = true;
+                    DisablePrimaryButton = false;
+                    PrimaryButtonText = House?.Id > 0 ? "Update" : "Add";
                     ToastService!.ShowError(response.Message);
                     return;
                 }
@@ -346,9 +349,9 @@ namespace Allevik.Scoms.Examination.Components.Setup
             }
             finally
             {
-                // Every path past the close check ends with the panel hidden, whether the save
-                // succeeded, failed or threw.
-                ShowPanel = false;
+                // Every path past the close check ends with the panel hidden, except a save the
+                // API rejected.
+                ShowPanel = keepPanelOpen;
             }
         }
 
@@ -477,7 +480,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 builder.OpenComponent<ScomsGridView<DtoForHouse>>(36);
                 builder.AddComponentParameter(37, "DataSource", (IEnumerable<DtoForHouse>?)Houses);
                 // Paging and sorting are handled by the grid over the full list already loaded.
-                builder.AddComponentParameter(38, "PageSize", PageSize!.Value);
+                if (PageSize.HasValue) builder.AddComponentParameter(38, "PageSize", PageSize.Value);
                 builder.AddComponentParameter(39, "EnablePagination", true);
                 builder.AddComponentParameter(40, "EnableSorting", true);
                 builder.AddAttribute(41, "ChildContent", (RenderFragment)(gridBuilder =>

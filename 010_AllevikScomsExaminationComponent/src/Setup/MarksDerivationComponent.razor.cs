@@ -291,6 +291,7 @@ public class MarksDerivationComponent : ComponentBase
                 // level. Otherwise it is sent with only the selected class. A row added in the grid
                 // comes without a class list.
                 markDerivation.ClassIds ??= [];
+                markDerivation.ClassIds.Clear();
                 if (!IsAllClass)
                     markDerivation.ClassIds.Add(ClassId);
                 else
@@ -340,7 +341,13 @@ public class MarksDerivationComponent : ComponentBase
         try
         {
             // Deletes by the row's Id. A row added in the grid but never saved has no server Id
-            // yet.
+            // yet, so it is only removed from the list.
+            if (markDerivation.Id <= 0)
+            {
+                MarkDerivations.Remove(markDerivation);
+                return;
+            }
+
             DtoForDeleteObject deleteObject = new()
             {
                 ObjectId = markDerivation.Id,

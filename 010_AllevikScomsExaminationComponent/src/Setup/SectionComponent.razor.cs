@@ -254,10 +254,12 @@ public class SectionComponent : ComponentBase
         }
         catch (HttpRequestException ex)
         {
+            ShowPanel = false;
             HandleException.HttpRequestException(ex, ToastService);
         }
         catch (Exception ex)
         {
+            ShowPanel = false;
             ToastService.ShowError(ex.Message);
         }
         finally
@@ -549,9 +551,10 @@ public class SectionComponent : ComponentBase
     {
         builder.OpenComponent<ScomsGridView<DtoForStudentSection>>(76);
         builder.AddComponentParameter(77, "DataSource", FilteredStudentSections);
-        // PageSize is non-null here because initialization fills it when no parameter was
-        // supplied.
-        builder.AddComponentParameter(78, "PageSize", PageSize.Value);
+        // PageSize is normally filled by initialization when no parameter was supplied; if it is
+        // still null the grid keeps its own default.
+        if (PageSize.HasValue)
+            builder.AddComponentParameter(78, "PageSize", PageSize.Value);
         builder.AddComponentParameter(79, "EnablePagination", true);
         builder.AddComponentParameter(80, "EnableSorting", true);
         builder.AddComponentParameter(81, "ChildContent", (RenderFragment)(gridBuilder =>

@@ -133,16 +133,19 @@ namespace Allevik.Scoms.Examination.Components.Setup
                     IsSemsSystem = (bool)StudentClass?.IsSemsSystem,
                     IsActive = (bool)StudentClass?.IsActive,
                     Faculty = StudentClass?.Faculty,
-                    Program = StudentClass?.Program
+                    Program = StudentClass?.Program,
+                    GradeType = StudentClass.GradeType
                 };
                 ShowPanelSpinner = false;
             }
             catch (HttpRequestException hrEx)
             {
+                ShowPanel = false;
                 HandleException.HttpRequestException(hrEx, ToastService);
             }
             catch (Exception ex)
             {
+                ShowPanel = false;
                 ToastService.ShowError(ex.Message);
             }
             finally
@@ -291,7 +294,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
 
         /// <summary>
         /// True when nothing differs from the snapshot. Texts are compared after trimming, so
-        /// whitespace-only edits do not enable the button. GradeType is not part of the comparison.
+        /// whitespace-only edits do not enable the button. GradeType is part of the comparison.
         /// </summary>
         private bool DisableSubmitBtn()
         {
@@ -306,7 +309,8 @@ namespace Allevik.Scoms.Examination.Components.Setup
                    string.Equals(StudentClass?.Program?.Trim(), ExistingClass?.Program?.Trim(),
                                  StringComparison.CurrentCulture) &&
                    StudentClass?.IsSemsSystem == ExistingClass?.IsSemsSystem &&
-                   StudentClass?.IsActive == ExistingClass?.IsActive;
+                   StudentClass?.IsActive == ExistingClass?.IsActive &&
+                   StudentClass?.GradeType == ExistingClass?.GradeType;
         }
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)

@@ -510,7 +510,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
             StudentInfos.ForEach(x => x.IsOptional = isChecked);
             StudentIdsForSubjectRemove.Clear();
 
-            if (isChecked)
+            if (!isChecked)
             {
                 StudentIdsForSubjectRemove.AddRange(StudentInfos.Select(x => x.StudentId));
             }

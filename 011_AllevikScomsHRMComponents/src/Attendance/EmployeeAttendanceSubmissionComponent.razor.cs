@@ -469,14 +469,14 @@ public class EmployeeAttendanceSubmissionComponent : ComponentBase
         builder.AddComponentParameter(25, "Placeholder", "Search");
         // Search calls go through the captured grid reference, which is assigned only while the
         // grid is rendered. The spinner replaces the grid during loads.
-        builder.AddComponentParameter(26, "OnInput", EventCallback.Factory.Create<string>(this, (string text) => AttendanceGrid.Search(text)));
+        builder.AddComponentParameter(26, "OnInput", EventCallback.Factory.Create<string>(this, (string text) => { if (AttendanceGrid is not null) AttendanceGrid.Search(text); }));
         builder.CloseComponent();
         builder.CloseElement();
 
         builder.OpenElement(27, "div");
         builder.OpenComponent<ScomsButton>(28);
         builder.AddComponentParameter(29, "Title", "Choose Columns");
-        builder.AddComponentParameter(30, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => AttendanceGrid.ShowColumnSelector()));
+        builder.AddComponentParameter(30, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => { if (AttendanceGrid is not null) AttendanceGrid.ShowColumnSelector(); }));
         builder.AddAttribute(31, "ChildContent", (RenderFragment)(iconBuilder =>
         {
             iconBuilder.AddMarkupContent(32, "<i class=\"fa fa-table-columns\"></i>");

@@ -198,13 +198,12 @@ namespace Allevik.Scoms.HRM.Components.Attendance
             $"Monthly_Employee_Attendance_{Year.ToString()}_{Month}",
             ShowDetailGridView).ConfigureAwait(false);
 
-            // Turns the in and out times back into UTC after the export, undoing the local
-            // conversion done on load. Exporting twice, or refreshing afterwards, converts times
-            // that have already been converted.
+            // Re-formats the in and out times after the export, keeping them in local time as
+            // converted on load, so the grid and later exports show the same values.
             foreach (AttendanceStatus attendance in MonthlyAttendanceReport.AttendanceReport.Attendances.SelectMany(attendance => attendance.AttendanceStatus))
             {
-                attendance.InTime = string.IsNullOrWhiteSpace(attendance.InTime) ? "" : DateTime.Parse(attendance?.InTime).ToUniversalTime().ToString("h:mm:ss tt");
-                attendance.OutTime = string.IsNullOrWhiteSpace(attendance.OutTime) ? "" : DateTime.Parse(attendance?.OutTime).ToUniversalTime().ToString("h:mm:ss tt");
+                attendance.InTime = string.IsNullOrWhiteSpace(attendance.InTime) ? "" : DateTime.Parse(attendance?.InTime).ToString("h:mm:ss tt");
+                attendance.OutTime = string.IsNullOrWhiteSpace(attendance.OutTime) ? "" : DateTime.Parse(attendance?.OutTime).ToString("h:mm:ss tt");
             }
         }
 

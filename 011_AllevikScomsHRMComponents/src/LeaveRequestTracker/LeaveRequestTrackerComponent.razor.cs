@@ -114,26 +114,26 @@ namespace Allevik.Scoms.HRM.Components.LeaveRequestTracker
         {
             // Parsed NepaliDate values are compared rather than the raw strings. On rejection the
             // toast is shown and no refresh happens.
-            if (NepaliDate.Parse(fromDate) > NepaliDate.Parse(LeaveRequest.ToDate))
+            if (NepaliDate.Parse(fromDate) > NepaliDate.Parse(ToDate))
             {
                 ToastService.ShowError("From date should be less than or equal to To date.");
                 return;
             }
 
-            LeaveRequest.FromDate = fromDate;
+            FromDate = fromDate;
             await RefreshLeaveRequestsAsync().ConfigureAwait(false);
         }
 
         private async Task OnToDateSelectAsync(string toDate)
         {
             // Same rule from the other side: an equal from and to date is allowed.
-            if (NepaliDate.Parse(toDate) < NepaliDate.Parse(LeaveRequest.FromDate))
+            if (NepaliDate.Parse(toDate) < NepaliDate.Parse(FromDate))
             {
                 ToastService.ShowError("To date should be greater than or equal to From date.");
                 return;
             }
 
-            LeaveRequest.ToDate = toDate;
+            ToDate = toDate;
             await RefreshLeaveRequestsAsync().ConfigureAwait(false);
         }
 

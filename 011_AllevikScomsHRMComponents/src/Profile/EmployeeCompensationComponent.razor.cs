@@ -210,7 +210,7 @@ public class EmployeeCompensationComponent: ComponentBase
             {
                 rows += $@"
                 <tr>
-                    <td style=""width: 400px;"">{item.AccountName}</td>
+                    <td style=""width: 400px;"">{System.Net.WebUtility.HtmlEncode(item.AccountName)}</td>
                     <td style=""text-align: end;"">{item.DrAmount}</td>
                 </tr>";
             }
@@ -231,7 +231,7 @@ public class EmployeeCompensationComponent: ComponentBase
             {
                 deductionrows += $@"
                 <tr>
-                    <td style=""width: 400px;"">{item.AccountName}</td>
+                    <td style=""width: 400px;"">{System.Net.WebUtility.HtmlEncode(item.AccountName)}</td>
                     <td style=""text-align: end;"">{item.CrAmount}</td>
                 </tr>";
             }
@@ -263,8 +263,8 @@ public class EmployeeCompensationComponent: ComponentBase
                     <div class=""content"">
                         <div style=""display: flex; gap: 10px; justify-content: space-between;"">
                             <div class=""employee-info"">
-                                <p><strong>{EmployeeName}</strong></p>
-                                <P>{EmployeeAddress}</P>
+                                <p><strong>{System.Net.WebUtility.HtmlEncode(EmployeeName)}</strong></p>
+                                <P>{System.Net.WebUtility.HtmlEncode(EmployeeAddress)}</P>
                             </div>
 
                             <div class=""paystub-info"">

@@ -105,9 +105,10 @@ public class EmployeeFundAllowanceComponent : ComponentBase
             builder.OpenElement(4, "div");
             builder.AddAttribute(5, "class", "d-flex gap-1  align-items-center");
             // SubMenu is resolved in OnInitializedAsync before the first await, so it is set by
-            // the first render unless GetSubMenu threw or returned null, in which case this
-            // dereference throws.
-            foreach (var action in SubMenu!.Actions)
+            // the first render unless GetSubMenu threw or returned null, in which case no
+            // actions are rendered.
+            if (SubMenu?.Actions != null)
+            foreach (var action in SubMenu.Actions)
             {
                 builder.OpenComponent<ScomsButton>(6);
                 builder.AddComponentParameter(7, "ButtonClass", action?.ButtonClass);

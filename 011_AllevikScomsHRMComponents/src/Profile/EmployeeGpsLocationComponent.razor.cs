@@ -245,7 +245,14 @@ namespace Allevik.Scoms.HRM.Components.Profile
             //If the user is connected to the internet send the location to the DB else store it locally to be transfer.
             if (await InternetAvailable().ConfigureAwait(false))
             {
-                await BusTrackerService.SubmitLocationAsync(location).ConfigureAwait(false);
+                try
+                {
+                    await BusTrackerService.SubmitLocationAsync(location).ConfigureAwait(false);
+                }
+                catch (Exception)
+                {
+                    await LocationSyncService.SetLocalLocationAsync(location).ConfigureAwait(false);
+                }
             }
             else
             {

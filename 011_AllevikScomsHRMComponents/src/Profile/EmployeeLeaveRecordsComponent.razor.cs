@@ -143,6 +143,8 @@ public partial class EmployeeLeaveRecordsComponent : ComponentBase
             EntryPanelPrimaryBtnText = "Submitting...";
 
             ValidateLeaveBalance(LeaveRequest.LeaveTypeId);
+            if (!isLeaveBalanceValid)
+                return;
 
             LeaveRequest.RequesterId = EmployeeId;
             LeaveRequest.Requester = RequesterType.Employee;
@@ -173,8 +175,11 @@ public partial class EmployeeLeaveRecordsComponent : ComponentBase
         finally
         {
             ShowEntryPanelSpinner = false;
+            DisableEntryPanelPrimaryBtn = false;
+            EntryPanelPrimaryBtnText = "Submit";
         }
     }
+    private bool isLeaveBalanceValid;
     private void ValidateLeaveBalance(int leaveTypeId)
     {
         var leave = ApplicableLeaves.FirstOrDefault(x => x.TypeId == leaveTypeId);
@@ -182,6 +187,7 @@ public partial class EmployeeLeaveRecordsComponent : ComponentBase
         int requestDays = (NepaliDate.Parse(LeaveRequest.ToDate).Subtract(NepaliDate.Parse(LeaveRequest.FromDate))).Days + 1;
 
         var isValid = availableBalance >= requestDays;
+        isLeaveBalanceValid = isValid;
         if (!isValid)
         {
             ToastService.ShowError($"You don't have enough leave balance. Your available leave balance is {availableBalance.ToString()}days.", true);

@@ -148,7 +148,7 @@ public class EmployeeLibraryComponent : ComponentBase
 
         // The requests tab shows for the tenant whose id equals ScomsConfig.DevTenantId, or
         // wherever the parent sets EnableBookRequestTab.
-        if (AuthResponse.OrgnId == Guid.Parse(ScomsConfig.DevTenantId) || EnableBookRequestTab)
+        if (AuthResponse?.OrgnId == Guid.Parse(ScomsConfig.DevTenantId) || EnableBookRequestTab)
         {
             // Sequence numbers from 106 upward avoid the 5 to 105 range already used by the book
             // issues tab content.

@@ -143,7 +143,7 @@ namespace Allevik.Scoms.HRM.Components.Profile
                 ShowSpinner = true;
                 ButtonText = "Processing...";
                 // The mobile number is used as the username. Without it the request is not sent,
-                // and the finally block still resets the dialog state.
+                // and the finally block puts the open dialog's button back to "Remove".
                 if (string.IsNullOrWhiteSpace(EmployeeInfo?.MobileNo))
                 {
                     ToastService.ShowError("Invalid username! The username needs to be a valid mobile number", true);
@@ -181,11 +181,18 @@ namespace Allevik.Scoms.HRM.Components.Profile
             finally
             {
                 ShowSpinner = false;
-                // Resets the selection to Select and the button text to "Add" after every attempt,
-                // whether it succeeded or not. If the dialog stays open after a failure, it no
-                // longer shows the role that was chosen.
-                SingleUserRole = RolesOfUser.Select;
-                ButtonText = "Add";
+                // Resets the selection to Select and the button text to "Add" once the dialog has
+                // closed. If the dialog stays open after a failure, it keeps the chosen role and
+                // shows "Remove" again so the user can retry.
+                if (!ShowRemoveRoleForm)
+                {
+                    SingleUserRole = RolesOfUser.Select;
+                    ButtonText = "Add";
+                }
+                else
+                {
+                    ButtonText = "Remove";
+                }
             }
         }
         private async Task HandleRemoveRoleDialogAsync(bool status)

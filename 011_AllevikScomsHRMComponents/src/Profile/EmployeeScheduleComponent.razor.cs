@@ -194,6 +194,8 @@ public partial class EmployeeScheduleComponent
             EmployeeSchedule = await EmployeeScheduleClient.GetEmployeeScheduleAsync(employeeSchedule.ScheduleId).ConfigureAwait(false);
 
             // Html Time input only accepts DateTime datatype
+            StartTime = DateTime.MinValue;
+            EndTime = DateTime.MinValue;
             if (!string.IsNullOrWhiteSpace(employeeSchedule.StartTime))
             {
                 // The stored time text, such as "09:30:00", parses to today's date at 09:30. Only
@@ -203,8 +205,8 @@ public partial class EmployeeScheduleComponent
 
             if (!string.IsNullOrWhiteSpace(employeeSchedule.EndTime))
             {
-                // If the schedule has no end time, EndTime keeps whatever value the last panel
-                // left in it.
+                // If the schedule has no end time, EndTime stays at the DateTime.MinValue set
+                // above.
                 EndTime = DateTime.Parse(employeeSchedule.EndTime);
             }
         }

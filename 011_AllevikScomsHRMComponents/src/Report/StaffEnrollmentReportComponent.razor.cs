@@ -327,9 +327,9 @@ namespace Allevik.Scoms.HRM.Components.Report
             builder.OpenElement(73, "div");
             builder.OpenComponent<ScomsTextBox>(74);
             builder.AddComponentParameter(75, "Placeholder", "Search");
-            // Search goes straight to the captured grid, which is only rendered in grid view and
+            // Search goes to the captured grid only while it is rendered, which is in grid view and
             // not while the spinner is shown.
-            builder.AddComponentParameter(76, "OnInput", EventCallback.Factory.Create<string>(this, e => StaffEnrollmentGridView.Search(e)));
+            builder.AddComponentParameter(76, "OnInput", EventCallback.Factory.Create<string>(this, e => (ViewType == ViewType.Grid && !ShowSpinner ? StaffEnrollmentGridView : null)?.Search(e)));
             builder.CloseComponent();
             builder.CloseElement();
             builder.CloseElement();

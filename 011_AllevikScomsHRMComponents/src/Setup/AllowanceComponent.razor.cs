@@ -400,7 +400,7 @@ public class AllowanceComponent : ComponentBase
 
             builder.OpenComponent<ScomsGridView<FundAllowDto>>(55);
             builder.AddComponentParameter(56, "DataSource", (IEnumerable<FundAllowDto>)FilteredFundAllowances);
-            builder.AddComponentParameter(57, "PageSize", PageSize.Value);
+            if (PageSize.HasValue) builder.AddComponentParameter(57, "PageSize", PageSize.Value);
             builder.AddComponentParameter(58, "EnablePagination", true);
             builder.AddComponentParameter(59, "EnableSorting", true);
             builder.AddAttribute(60, "ChildContent", (RenderFragment)(gridContent =>
@@ -521,7 +521,7 @@ public class AllowanceComponent : ComponentBase
         // Offers only accounts whose Type matches the category's first letter. This comparison is
         // case-sensitive, unlike the list filter, so an account typed "f" shows in the grid under
         // Fund but cannot be picked here.
-        form.AddComponentParameter(110, "DataSource", FundAllowAcList.Where(x => x.Type == FundAllowanceType.ToString().Substring(0, 1)));
+        form.AddComponentParameter(110, "DataSource", (FundAllowAcList ?? new List<FundAllowAcListDto>()).Where(x => x.Type == FundAllowanceType.ToString().Substring(0, 1)));
         form.AddComponentParameter(111, "GetItemValue", new Func<FundAllowAcListDto, short>(item => item.AccountId));
         form.AddComponentParameter(112, "GetItemText", new Func<FundAllowAcListDto, string>(item => item.Name));
         form.AddComponentParameter(113, "Placeholder", "Account Type");

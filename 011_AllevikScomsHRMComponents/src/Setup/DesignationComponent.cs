@@ -79,8 +79,8 @@ public class DesignationComponent : ComponentBase
 			// editing.
 			SubMenu = MenuService.GetSubMenu($"/{ApplicationUrl}", $"/{MenuUrl}", SubMenuId);
 			// An explicit PageSize parameter takes priority. Otherwise the size is computed in the
-			// browser. BuildRenderTree dereferences PageSize once the spinner clears, so it must
-			// be set before that.
+			// browser. When neither is available, BuildRenderTree leaves the grid's own page
+			// size in place.
 			PageSize ??= await JsInteropService!.GetDynamicPageSize().ConfigureAwait(false);
 			await RefreshDesignationsAsync().ConfigureAwait(false);
 		}
@@ -146,10 +146,12 @@ public class DesignationComponent : ComponentBase
 		}
 		catch (HttpRequestException ex)
 		{
+			ShowPanel = false;
 			HandleException.HttpRequestException(ex, ToastService!);
 		}
 		catch (Exception ex)
 		{
+			ShowPanel = false;
 			ToastService?.ShowError(ex.Message);
 		}
 		finally
@@ -302,7 +304,7 @@ public class DesignationComponent : ComponentBase
 
 			builder.OpenComponent<ScomsGridView<DtoForStaffDesignation>>(35);
 			builder.AddComponentParameter(36, "DataSource", Designations);
-			builder.AddComponentParameter(37, "PageSize", PageSize!.Value);
+			if (PageSize.HasValue) builder.AddComponentParameter(37, "PageSize", PageSize.Value);
 			builder.AddComponentParameter(38, "EnablePagination", true);
 			builder.AddComponentParameter(39, "EnableSorting", true);
 			builder.AddAttribute(40, "ChildContent", (RenderFragment)(grid =>
@@ -378,8 +380,8 @@ public class DesignationComponent : ComponentBase
 				panel.AddComponentParameter(73, "FloatingLabel", true);
 				panel.AddComponentParameter(74, "EnableRequiredSymbol", true);
 				// Designation is null until a panel has been opened and loaded. If the record load
-				// in ShowDesignationPanelAsync fails, this dereference runs with no designation.
-				panel.AddComponentParameter(75, "Value", Designation!.PositionName);
+				// in ShowDesignationPanelAsync fails, the panel is closed and no value is shown.
+				panel.AddComponentParameter(75, "Value", Designation?.PositionName);
 				panel.AddComponentParameter(76, "ValueChanged", EventCallback.Factory.Create<string>(this, (string value) => Designation!.PositionName = value));
 				panel.CloseComponent();
 				panel.CloseElement();

@@ -150,7 +150,8 @@ namespace Allevik.Scoms.HRM.Components.Setup
                 builder.OpenElement(6, "div");
                 builder.AddAttribute(7, "class", "d-flex gap-1 align-items-md-end");
 
-                foreach (var action in SubMenu?.Actions)
+                if (SubMenu?.Actions != null)
+                foreach (var action in SubMenu.Actions)
                 {
                     builder.OpenComponent<ScomsButton>(8);
                     builder.AddComponentParameter(9, "Title", action.Title);

@@ -231,7 +231,7 @@ namespace Allevik.Scoms.HRM.Components.Setup
                 DisablePrimaryButton = false;
                 // The button label is restored even after a failure or early return, so it doesn't
                 // stay on "Updating...".
-                PrimaryButtonText = LeaveConfiguration.Id > 0 ? "Update" : "Add";
+                PrimaryButtonText = LeaveConfiguration?.Id > 0 ? "Update" : "Add";
             }
         }
 

@@ -854,7 +854,8 @@ public class SalaryConfigurationComponent : ComponentBase
                     header.AddMarkupContent(120, "<th>Pan No.</th>");
                     // Each head's header spans two columns in detail mode to sit above its Amount
                     // and Deduct Amount sub-columns.
-                    foreach (var salaryHead in SalaryWrapper?.SalaryHeads)
+                    if (SalaryWrapper?.SalaryHeads != null)
+                    foreach (var salaryHead in SalaryWrapper.SalaryHeads)
                     {
                         header.OpenElement(121, "th");
                         header.AddAttribute(122, "colspan", ShowDetailsOnGrid ? "2" : "1");
@@ -871,7 +872,8 @@ public class SalaryConfigurationComponent : ComponentBase
                     // The empty cells cover the five fixed columns: one sticky column plus colspan
                     // 4. Adding or removing a fixed column requires changing this as well.
                     subHeader.AddMarkupContent(129, "<th class=\"sticky-col\"></th>\n                <th colspan=\"4\"></th>");
-                    foreach (var salaryHead in SalaryWrapper?.SalaryHeads)
+                    if (SalaryWrapper?.SalaryHeads != null)
+                    foreach (var salaryHead in SalaryWrapper.SalaryHeads)
                     {
                         subHeader.AddMarkupContent(130, "<th>Amount</th>");
                         subHeader.AddMarkupContent(131, "<th>Deduct Amount</th>");

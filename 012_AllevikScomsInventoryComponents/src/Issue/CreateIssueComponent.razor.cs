@@ -197,10 +197,18 @@ namespace Allevik.Scoms.Inventory.Components.Issue
                 ToastService.ShowSuccess("Issue submitted successfully");
                 // The PDF is generated from the voucher id returned by the save, not from
                 // MasterId, so it also works for a new issue whose id is unknown beforehand.
-                await VoucherExportToPdfAsync(addedIssue.Values.VoucherId).ConfigureAwait(false);
+                try
+                {
+                    await VoucherExportToPdfAsync(addedIssue.Values.VoucherId).ConfigureAwait(false);
+                }
+                catch (Exception ex)
+                {
+                    ShowPdfSpinner = false;
+                    ToastService.ShowError(ex.Message, true);
+                }
 
-                // The dialog closes only after a successful save and PDF generation; any exception
-                // leaves it open with the entered lines intact.
+                // The dialog closes once the save succeeds, even if PDF generation fails; an
+                // exception before the save completes leaves it open with the entered lines intact.
                 await InvokeAsync(() => CloseDialog.InvokeAsync(true)).ConfigureAwait(false);
             }
             catch (HttpRequestException ex)

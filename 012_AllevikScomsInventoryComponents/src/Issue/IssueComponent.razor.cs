@@ -384,7 +384,7 @@ namespace Allevik.Scoms.Inventory.Components.Issue
                             // Edit is offered only when the user has Update permission and the
                             // issue is not tied to a student. Student issues cannot be opened from
                             // here.
-                            if ((SubMenu.OperationPermissions?.Contains(PermissionType.Update) ?? false) && !(issueMaster.StudentId > 0))
+                            if ((SubMenu?.OperationPermissions?.Contains(PermissionType.Update) ?? false) && !(issueMaster.StudentId > 0))
                             {
                                 cell.OpenComponent<ScomsButton>(63);
                                 cell.AddComponentParameter(64, "Title", "Edit/View Issue");

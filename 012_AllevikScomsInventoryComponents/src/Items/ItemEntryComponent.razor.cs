@@ -272,6 +272,11 @@ namespace Allevik.Scoms.Inventory.Components.Items
                 return;
             }
 
+            if (Item is null)
+            {
+                return;
+            }
+
             builder.OpenElement(11, "div");
             builder.AddAttribute(12, "class", "mb-1");
             builder.OpenComponent<ScomsTextBox>(13);

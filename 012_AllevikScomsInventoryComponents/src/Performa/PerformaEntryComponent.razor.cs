@@ -223,6 +223,7 @@ private void OnSaveDateChanged(string date)
     {
         item.Quantity = quantity;
         item.SubTotal = item.Quantity * item.Rate;
+        item.Discount = item.DiscountPercent * item.SubTotal / 100;
         // Tax is 13% of the discounted amount, so discount is taken off before VAT. Example:
         // quantity 2 at rate 50 with discount 10 gives subtotal 100, tax 11.7 and net 101.7.
         item.Tax = item.IsTaxable ? (item.SubTotal - item.Discount) * 13 / 100 : 0;
@@ -234,6 +235,7 @@ private void OnSaveDateChanged(string date)
     {
         item.Rate = tax;
         item.SubTotal = item.Quantity * item.Rate;
+        item.Discount = item.DiscountPercent * item.SubTotal / 100;
         item.Tax = item.IsTaxable ? (item.SubTotal - item.Discount) * 13 / 100 : 0;
         item.NetAmount = item.SubTotal - item.Discount + item.Tax;
         CalculateGrossAndNetAmt();
@@ -409,8 +411,8 @@ private async Task OnItemRowClicked(DtoForItems item)
         if (arg.Key == "Enter")
         {
             // Pressing Enter in remarks submits, unless a save is already running, which prevents
-            // duplicate submissions.
-            if (DisablePrimaryBtn)
+            // duplicate submissions, or the form fails the primary button's check.
+            if (DisablePrimaryBtn || DisableSubmitBtn())
             {
                 return;
             }

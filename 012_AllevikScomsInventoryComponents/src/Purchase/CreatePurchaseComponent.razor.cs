@@ -270,6 +270,8 @@ public class CreatePurchaseComponent:ComponentBase
 
         item.SubTotal = item.Quantity * item.Rate;
 
+        if (item.SubTotal < item.Discount) item.Discount = 0;
+
         item.Tax = item.IsTaxable ? (item.SubTotal - item.Discount) * 0.13m : 0m;
 
         item.NetAmount = item.SubTotal - item.Discount + item.Tax;
@@ -284,6 +286,8 @@ public class CreatePurchaseComponent:ComponentBase
         item.Rate = tax;
 
         item.SubTotal = item.Quantity * item.Rate;
+
+        if (item.SubTotal < item.Discount) item.Discount = 0;
 
         item.Tax = item.IsTaxable ? (item.SubTotal - item.Discount) * 0.13m : 0m;
 
@@ -484,9 +488,9 @@ public class CreatePurchaseComponent:ComponentBase
     {
         if (arg.Key == "Enter")
         {
-            // This guard does not check DisableSubmitBtn, so the checks inside OnDialogSubmitAsync
-            // still run for a submit made with Enter.
-            if (DisablePrimaryBtn) return;
+            // This guard also checks DisableSubmitBtn, so Enter can't submit while a required
+            // field is empty.
+            if (DisablePrimaryBtn || DisableSubmitBtn()) return;
 
             await OnDialogSubmitAsync(true).ConfigureAwait(false);
         }

@@ -128,6 +128,7 @@ namespace Allevik.Scoms.Inventory.Components.Reports
         {
             MaterializedViewsFilter.FromDate = dateRange.FromDate;
             MaterializedViewsFilter.ToDate = dateRange.ToDate;
+            MaterializedViewsFilter.PageNumber = 1;
             await RefreshMaterializedViewAsync().ConfigureAwait(false);
         }
 
@@ -178,13 +179,14 @@ namespace Allevik.Scoms.Inventory.Components.Reports
                     SortingMode.Descending => SortType.Descending,
                     _ => SortType.None
                 };
+            MaterializedViewsFilter.PageNumber = 1;
             await RefreshMaterializedViewAsync().ConfigureAwait(false);
         }
 
         private async Task OnMaterializedViewPageChangedAsync(int pageNumber)
         {
-            // PageNumber is changed only by the pager. A new search, sort or date range keeps the
-            // current page number.
+            // PageNumber is set here by the pager. A new search, sort or date range returns to the
+            // first page.
             MaterializedViewsFilter.PageNumber = pageNumber;
             await RefreshMaterializedViewAsync().ConfigureAwait(false);
         }
@@ -193,6 +195,7 @@ namespace Allevik.Scoms.Inventory.Components.Reports
         {
             // The server is queried on every input event, with no debounce.
             MaterializedViewsFilter.GlobalSearch = searchValue;
+            MaterializedViewsFilter.PageNumber = 1;
             await RefreshMaterializedViewAsync().ConfigureAwait(false);
         }
 
@@ -208,13 +211,14 @@ namespace Allevik.Scoms.Inventory.Components.Reports
                 // TotalCount 237 with PageSize 20 refetches 237 rows in one request.
                 if (MaterializedViews?.FirstOrDefault()?.TotalCount > MaterializedViews?.Count())
                 {
-                    // OfficeId and OrgnTypes are not copied into this filter. PageNumber is kept
-                    // from the grid, so the refetch goes through the filter's current page number
-                    // with the enlarged page size.
+                    // The grid's filter is copied, but the refetch starts from the first page with
+                    // the enlarged page size.
                     var exportFilter = new MaterializedViewsFilter
                     {
                         PageSize = MaterializedViews?.FirstOrDefault()?.TotalCount ?? default,
-                        PageNumber = (MaterializedViewsFilter?.PageNumber).Value,
+                        PageNumber = 1,
+                        OfficeId = MaterializedViewsFilter.OfficeId,
+                        OrgnTypes = MaterializedViewsFilter.OrgnTypes,
                         GlobalSearch = MaterializedViewsFilter?.GlobalSearch,
                         SortBy = (MaterializedViewsFilter?.SortBy).Value,
                         SortType = (MaterializedViewsFilter?.SortType).Value,
@@ -225,6 +229,7 @@ namespace Allevik.Scoms.Inventory.Components.Reports
                     // This replaces the list the grid is bound to. After the export, the grid is
                     // left holding the full result until the next refresh.
                     MaterializedViews = await ReportClient.GetMaterializedViewsAsync(exportFilter).ConfigureAwait(false);
+                    await InvokeAsync(StateHasChanged);
                 }
 
                 // Headings and data come from the grid, so only visible columns are exported. The
@@ -426,10 +431,8 @@ namespace Allevik.Scoms.Inventory.Components.Reports
             AddGridColumn(builder, 92, "Tax Amount", "TaxAmount");
             AddGridColumn(builder, 96, "Total Amount", "TotalAmount");
             AddGridColumn(builder, 100, "Sync With IRD", "SyncWithIrd", CheckMarkTemplate(view => view.SyncWithIrd));
-            // This template ignores the row, so every bill shows a check mark whatever
-            // IsBillActive holds.
-            AddGridColumn(builder, 109, "Bill Active", "IsBillActive", context => content =>
-                content.AddMarkupContent(0, "<span class=\"brand-color\"><i class=\"fa fa-check\"></i></span>"));
+            // The check mark follows the row's IsBillActive value.
+            AddGridColumn(builder, 109, "Bill Active", "IsBillActive", CheckMarkTemplate(view => view.IsBillActive == true));
             AddGridColumn(builder, 115, "Printed Time", "PrintedTime");
             AddGridColumn(builder, 119, "Entered By", "EnteredBy");
             AddGridColumn(builder, 123, "Printed By", "PrintedBy");

@@ -165,6 +165,28 @@ namespace Allevik.Scoms.Inventory.Components.Sales
             } while (retry);
         }
         /// <summary>
+        /// Return rows (SRT) come back with negative amounts. They are turned positive for
+        /// display, and the row colour marks them as returns. ToList makes a copy, but the
+        /// elements are the same objects, so SalesMasters itself is changed. Running this
+        /// twice gives the same result.
+        /// </summary>
+        private void ShowReturnsPositive()
+        {
+            SalesMasters
+                .Where(x => x.Ref == RefType.SRT.ToString())
+                .ToList()
+                .ForEach(x =>
+                {
+                    x.Discount = Math.Abs(x.Discount);
+                    x.NetAmount = Math.Abs(x.NetAmount);
+                    x.Tax = Math.Abs(x.Tax);
+                    x.SubTotal = Math.Abs(x.SubTotal);
+                    x.TaxableAmount = Math.Abs(x.TaxableAmount);
+                    x.NonTaxableAmount = Math.Abs(x.NonTaxableAmount);
+                });
+        }
+
+        /// <summary>
         /// Replaces SalesMasters with the page that matches the current filter. Errors are toasted
         /// and leave the previous list in place, since the assignment never happens.
         /// </summary>
@@ -177,22 +199,7 @@ namespace Allevik.Scoms.Inventory.Components.Sales
                 // TotalRows zero.
                 SalesMasters = await SalesClient.GetSalesMastersAsync(SalesFilter);
 
-                // Return rows (SRT) come back with negative amounts. They are turned positive for
-                // display, and the row colour marks them as returns. ToList makes a copy, but the
-                // elements are the same objects, so SalesMasters itself is changed. Running this
-                // twice gives the same result.
-                SalesMasters
-                    .Where(x => x.Ref == RefType.SRT.ToString())
-                    .ToList()
-                    .ForEach(x =>
-                    {
-                        x.Discount = Math.Abs(x.Discount);
-                        x.NetAmount = Math.Abs(x.NetAmount);
-                        x.Tax = Math.Abs(x.Tax);
-                        x.SubTotal = Math.Abs(x.SubTotal);
-                        x.TaxableAmount = Math.Abs(x.TaxableAmount);
-                        x.NonTaxableAmount = Math.Abs(x.NonTaxableAmount);
-                    });
+                ShowReturnsPositive();
             }
             catch (HttpRequestException ex)
             {
@@ -401,12 +408,12 @@ namespace Allevik.Scoms.Inventory.Components.Sales
                 // loaded, one request with PageSize 230 gets them all.
                 if (SalesMasters?.FirstOrDefault()?.TotalCount > SalesMasters?.Count())
                 {
-                    // PageNumber is kept while PageSize grows to the total, so the request is
-                    // right only when PageNumber is 1. OrgnTypes is not copied from SalesFilter.
+                    // PageNumber is set to 1 while PageSize grows to the total, so one page holds
+                    // every row. OrgnTypes is not copied from SalesFilter.
                     var newSalesFilters = new SalesFilter()
                     {
                         PageSize = SalesMasters?.FirstOrDefault()?.TotalCount ?? 0,
-                        PageNumber = SalesFilter!.PageNumber,
+                        PageNumber = 1,
                         GlobalSearch = SalesFilter?.GlobalSearch!,
                         OfficeId = (int)ScomsConfig.VOfficeId,
                         SortBy = SalesFilter!.SortBy,
@@ -416,9 +423,13 @@ namespace Allevik.Scoms.Inventory.Components.Sales
                     };
 
                     // SalesMasters now holds every row. The rows shown become the full list until
-                    // the next refresh. These rows are not passed through the SRT Abs step, so
-                    // returns stay negative.
+                    // the next refresh. These rows are passed through the same SRT Abs step, so
+                    // returns show positive.
                     SalesMasters = await SalesClient.GetSalesMastersAsync(newSalesFilters);
+                    ShowReturnsPositive();
+
+                    StateHasChanged();
+                    await Task.Yield();
                 }
 
                 columns = SalesMasterGridView.GetVisibleColumns()?.Select(x => x.Heading).ToList();
@@ -509,17 +520,27 @@ namespace Allevik.Scoms.Inventory.Components.Sales
         /// </summary>
         private async Task PrintSalesAsync(int masterId)
         {
-            ShowPrintSpinner = true;
-
-            // An empty string is passed as the second argument.
-            await PdfGenerationService.GenerateSalesInvoicePdfAsync(masterId, "", onCloseCallback: () =>
+            try
             {
-                ShowPrintConfirmation = true;
-                MasterIdToPrint = masterId;
+                ShowPrintSpinner = true;
+
+                // An empty string is passed as the second argument.
+                await PdfGenerationService.GenerateSalesInvoicePdfAsync(masterId, "", onCloseCallback: () =>
+                {
+                    ShowPrintConfirmation = true;
+                    MasterIdToPrint = masterId;
+                    StateHasChanged();
+                });
+            }
+            catch (Exception e)
+            {
+                ToastService.ShowError(e.Message);
+            }
+            finally
+            {
+                ShowPrintSpinner = false;
                 StateHasChanged();
-            });
-            ShowPrintSpinner = false;
-            StateHasChanged();
+            }
         }
 
         /// <summary>

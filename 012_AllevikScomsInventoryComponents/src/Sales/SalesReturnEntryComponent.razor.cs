@@ -56,8 +56,8 @@ public class SalesReturnEntryComponent : ComponentBase
     private ScomsGridView<DtoForItemsStock> ItemStockGrid { get; set; } = default!;
 
     private DtoForSalesReturn SalesReturn { get; set; } = default!;
-    private IEnumerable<DtoForSalesDetail> SalesDetails { get; set; } = null!;
-    private List<DtoForSalesDetail> FilteredSalesDetails { get; set; } = null!;
+    private IEnumerable<DtoForSalesDetail> SalesDetails { get; set; } = new List<DtoForSalesDetail>();
+    private List<DtoForSalesDetail> FilteredSalesDetails { get; set; } = new List<DtoForSalesDetail>();
     protected override async Task OnInitializedAsync()
     {
         try
@@ -358,10 +358,11 @@ public class SalesReturnEntryComponent : ComponentBase
             rowBuilder.OpenComponent<ScomsNumericTextBox<decimal>>(51);
             rowBuilder.AddAttribute(52, "Width", "80px");
             // OnInput checks each keystroke against the sold quantity. ValueChanged also writes
-            // the committed value, so both handlers update ReturnedQuantity.
+            // the committed value, capped at the sold quantity, so both handlers update
+            // ReturnedQuantity.
             rowBuilder.AddAttribute(53, "OnInput", EventCallback.Factory.Create<decimal>(this, e => OnGridQuantityInputAsync(e, item)));
             rowBuilder.AddAttribute(54, "Value", item.ReturnedQuantity);
-            rowBuilder.AddAttribute(55, "ValueChanged", EventCallback.Factory.Create<decimal>(this, value => item.ReturnedQuantity = value));
+            rowBuilder.AddAttribute(55, "ValueChanged", EventCallback.Factory.Create<decimal>(this, value => item.ReturnedQuantity = value > item.Quantity ? item.Quantity : value));
             rowBuilder.CloseComponent();
         }));
         builder.CloseComponent();

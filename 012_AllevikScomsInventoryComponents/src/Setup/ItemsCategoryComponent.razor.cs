@@ -175,6 +175,7 @@ public partial class ItemsCategoryComponent : ComponentBase
     {
         try
         {
+            if (Category.Type != itemsType) Category.AssetsId = 0;
             Category.Type = itemsType;
             // Only Stock and Asets carry a ledger account. Any other type resets AssetsId to 0 so
             // a stale account from a previous choice is never submitted.

@@ -169,7 +169,11 @@ public partial class ItemsRateComponent : ComponentBase
             // StaffId is read through null-conditionals but then forced with .Value, so a missing
             // stored auth record or employee info throws here and is reported through the generic
             // error toast instead of being submitted.
-            ItemsRate.CreatedBy = ItemsRate.LastUpdatedBy = (AuthResponse?.EmployeeInfo?.StaffId).Value;
+            ItemsRate.LastUpdatedBy = (AuthResponse?.EmployeeInfo?.StaffId).Value;
+            if (ItemsRate.RateId <= 0)
+            {
+                ItemsRate.CreatedBy = ItemsRate.LastUpdatedBy;
+            }
             Response response = await ItemsRateClient.SubmitRateAsync(ItemsRate).ConfigureAwait(false);
 
             if (!response.IsSuccess)

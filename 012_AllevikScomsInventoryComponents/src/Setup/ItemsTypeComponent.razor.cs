@@ -129,10 +129,12 @@ public class ItemsTypeComponent : ComponentBase
         }
         catch (HttpRequestException ex)
         {
+            ShowPanel = false;
             HandleException.HttpRequestException(ex, ToastService!);
         }
         catch (Exception ex)
         {
+            ShowPanel = false;
             ToastService?.ShowError(ex.Message, true);
         }
         finally

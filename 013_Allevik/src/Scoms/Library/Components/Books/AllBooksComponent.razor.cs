@@ -168,7 +168,7 @@ namespace Allevik.Scoms.Library.Components.Books
                     var filter = new IndividualBookFilter()
                     {
                         PageSize = IndividualBookList?.FirstOrDefault()?.TotalCount ?? 0,
-                        PageNumber = IndividualBookFilter.PageNumber,
+                        PageNumber = new IndividualBookFilter().PageNumber,
                         BookStatus = IndividualBookFilter.BookStatus,
                         GlobalSearch = IndividualBookFilter.GlobalSearch,
                         SortBy = IndividualBookFilter.SortBy,
@@ -269,12 +269,14 @@ namespace Allevik.Scoms.Library.Components.Books
         {
             // Every filter change updates the shared filter first, then reloads from the server.
             IndividualBookFilter.BookStatus = bookStatus;
+            IndividualBookFilter.PageNumber = new IndividualBookFilter().PageNumber;
 
             await RefreshIndividualBooksAsync().ConfigureAwait(false);
         }
         private async Task BookGlobalSearchAsync(string searchValue)
         {
             IndividualBookFilter.GlobalSearch = searchValue;
+            IndividualBookFilter.PageNumber = new IndividualBookFilter().PageNumber;
 
             // The filter text is stored at once and only the refresh is delayed by 500 ms. The
             // refresh that finally runs reads the latest text.
@@ -336,16 +338,19 @@ namespace Allevik.Scoms.Library.Components.Books
         private async Task PublisherChangedAsync(int publisherId)
         {
             IndividualBookFilter.PublisherId = publisherId;
+            IndividualBookFilter.PageNumber = new IndividualBookFilter().PageNumber;
             await RefreshIndividualBooksAsync().ConfigureAwait(false);
         }
         private async Task AuthorChangedAsync(int authorId)
         {
             IndividualBookFilter.AuthorId = authorId;
+            IndividualBookFilter.PageNumber = new IndividualBookFilter().PageNumber;
             await RefreshIndividualBooksAsync().ConfigureAwait(false);
         }
         private async Task CategoryChangedAsync(int categoryId)
         {
             IndividualBookFilter.CategoryId = categoryId;
+            IndividualBookFilter.PageNumber = new IndividualBookFilter().PageNumber;
             await RefreshIndividualBooksAsync().ConfigureAwait(false);
         }
 

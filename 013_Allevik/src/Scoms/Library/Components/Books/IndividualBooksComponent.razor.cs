@@ -329,6 +329,10 @@ namespace Allevik.Scoms.Library.Components.Books
             {
                 ToastService.ShowError(ex.Message);
             }
+            catch (Exception ex)
+            {
+                ToastService.ShowError(ex.Message);
+            }
             finally
             {
                 ShowBarCodeSpinner = false;

@@ -113,13 +113,16 @@ public class TrendingBookCategoriesComponent : DynamicMenuComponent
     /// <summary>
     /// This reads the captured grid reference, which only exists after the grid has rendered in
     /// Grid view. The export buttons are gated by DisableExportBtn, which reports true while the
-    /// reference is null or the grid has no rows.
+    /// reference is null or the grid has no rows. In Chart view the rows come from
+    /// TrendingCategories, since the grid there is no longer rendered.
     /// </summary>
     private ExportDto<DtoForTrendingBookCategories> PrepareExportGridData()
     {
         ExportDto<DtoForTrendingBookCategories> gridData = new()
         {
-            Data = TrendingCategoriesGridView!.SortedDataSource.ToList(),
+            Data = ViewType == ViewType.Graph
+                ? (TrendingCategories ?? Enumerable.Empty<DtoForTrendingBookCategories>()).ToList()
+                : TrendingCategoriesGridView!.SortedDataSource.ToList(),
             Columns = TrendingCategoriesGridView.GetExportColumns(),
             Note = $"Top {Top} Trending Categories ({FromDate} to {ToDate})",
             FileName = $"Trending_Categories_{FromDate}_{ToDate}"
@@ -360,8 +363,8 @@ public class TrendingBookCategoriesComponent : DynamicMenuComponent
                 gridContent.CloseComponent();
             }));
             // This capture runs only when the grid branch renders. After switching to Chart view,
-            // the field still holds the last grid instance, so search and export act on that stale
-            // grid.
+            // the field still holds the last grid instance, so search acts on that stale grid;
+            // export takes its rows from TrendingCategories instead.
             builder.AddComponentReferenceCapture(98,
                 value => TrendingCategoriesGridView = (ScomsGridView<DtoForTrendingBookCategories>)value);
             builder.CloseComponent();

@@ -98,7 +98,9 @@ namespace Allevik.Scoms.Library.Components.Reports
         {
             return new ExportDto<DtoForTrendingSubSectors>
             {
-                Data = TrendingSubSectorsGridView.SortedDataSource.ToList(),
+                Data = ViewType == ViewType.Graph
+                    ? (TrendingSubSectors ?? Enumerable.Empty<DtoForTrendingSubSectors>()).ToList()
+                    : TrendingSubSectorsGridView.SortedDataSource.ToList(),
                 Columns = TrendingSubSectorsGridView.GetExportColumns(),
                 Note = $"Top {Top} Trending Sub Sectors ({FromDate} to {ToDate})",
                 FileName = "Trending_Sub_Sectors_" + FromDate + "_" + ToDate,

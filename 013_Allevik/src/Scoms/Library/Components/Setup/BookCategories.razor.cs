@@ -311,7 +311,7 @@ namespace Allevik.Scoms.Library.Components.Setup
 
                         // The edit column appears only when the user holds Update permission.
                         // Without it, rows cannot be opened for editing.
-                        if (SubMenu.OperationPermissions?.Contains(PermissionType.Update) ?? false)
+                        if (SubMenu?.OperationPermissions?.Contains(PermissionType.Update) ?? false)
                         {
                             columnsBuilder.OpenComponent<GridColumn>(35);
                             columnsBuilder.AddComponentParameter(36, "Heading", "Action");
@@ -373,7 +373,7 @@ namespace Allevik.Scoms.Library.Components.Setup
                     panelBuilder.AddComponentParameter(58, "Placeholder", "Category");
                     panelBuilder.AddComponentParameter(59, "FloatingLabel", true);
                     panelBuilder.AddComponentParameter(60, "EnableRequiredSymbol", true);
-                    panelBuilder.AddComponentParameter(61, "Value", Category.BookCategory);
+                    panelBuilder.AddComponentParameter(61, "Value", Category?.BookCategory);
                     // Typing writes straight into Category, which re-evaluates the primary
                     // button's disabled rule on each change.
                     panelBuilder.AddComponentParameter(62, "ValueChanged", EventCallback.Factory.Create<string>(this, new Action<string>(value => Category.BookCategory = value)));

@@ -131,10 +131,12 @@ namespace Allevik.Scoms.Library.Components.Setup
             }
             catch (HttpRequestException ex)
             {
+                ShowPanel = false;
                 HandleException.HttpRequestException(ex, ToastService);
             }
             catch (Exception ex)
             {
+                ShowPanel = false;
                 ToastService.ShowError(ex.Message);
             }
             finally
@@ -234,7 +236,7 @@ namespace Allevik.Scoms.Library.Components.Setup
 
             // One button is rendered per configured action. Reusing the same sequence numbers
             // inside the loop is the usual pattern for repeated render blocks.
-            foreach (DtoForActions action in SubMenu?.Actions)
+            foreach (DtoForActions action in SubMenu?.Actions ?? System.Linq.Enumerable.Empty<DtoForActions>())
             {
                 builder.OpenComponent<ScomsButton>(107);
                 builder.AddComponentParameter(108, "Title", action.Title);
@@ -301,7 +303,7 @@ namespace Allevik.Scoms.Library.Components.Setup
 
             // The edit column appears only when the user has Update permission, so users without
             // it see a read-only list.
-            if (SubMenu.OperationPermissions?.Contains(PermissionType.Update) ?? false)
+            if (SubMenu?.OperationPermissions?.Contains(PermissionType.Update) ?? false)
             {
                 columnsBuilder.OpenComponent<GridColumn>(3);
                 columnsBuilder.AddComponentParameter(4, "Heading", "Action");

@@ -168,7 +168,7 @@ namespace Allevik.Scoms.Library.Requests
                     var exportFilter = new BookRequestFilter
                     {
                         PageSize = BookRequests?.FirstOrDefault()?.TotalCount ?? 0,
-                        PageNumber = BookRequestFilter.PageNumber,
+                        PageNumber = new BookRequestFilter().PageNumber,
                         RequestStatus = BookRequestFilter.RequestStatus,
                         GlobalSearch = BookRequestFilter.GlobalSearch,
                         SortBy = BookRequestFilter.SortBy,
@@ -261,6 +261,7 @@ namespace Allevik.Scoms.Library.Requests
         private async Task OnStatusChangedAsync(BookRequestStatus requestStatus)
         {
             BookRequestFilter.RequestStatus = requestStatus;
+            BookRequestFilter.PageNumber = new BookRequestFilter().PageNumber;
             await RefreshBookRequestsAsync().ConfigureAwait(false);
         }
 
@@ -269,6 +270,7 @@ namespace Allevik.Scoms.Library.Requests
             // The search text is stored before debouncing, so the refresh that finally runs uses
             // the latest text typed.
             BookRequestFilter.GlobalSearch = searchValue;
+            BookRequestFilter.PageNumber = new BookRequestFilter().PageNumber;
 
             // Rapid keystrokes collapse into fewer server calls instead of one call per character.
             await DebounceService.DebounceAsync(async () =>

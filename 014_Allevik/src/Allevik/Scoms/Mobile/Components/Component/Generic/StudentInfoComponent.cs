@@ -76,9 +76,9 @@ public class StudentInfoComponent : ComponentBase
         builder.AddComponentParameter(39, "BackgroundColor", ScomsConfig.ColorPalette?.Secondary);
         builder.AddComponentParameter(40, "Color", "black");
         builder.AddComponentParameter(41, "ImageUrl", photoUrl);
-        // Substring(0, 1) requires non-empty FirstName and LastName; an empty name throws here
-        // during render.
-        builder.AddComponentParameter(42, "Initials", StudentInfo.FirstName.Substring(0, 1) + StudentInfo.LastName.Substring(0, 1));
+        // Initials take the first letter of FirstName and LastName; an empty or missing name
+        // contributes no letter.
+        builder.AddComponentParameter(42, "Initials", (string.IsNullOrEmpty(StudentInfo.FirstName) ? "" : StudentInfo.FirstName.Substring(0, 1)) + (string.IsNullOrEmpty(StudentInfo.LastName) ? "" : StudentInfo.LastName.Substring(0, 1)));
         builder.CloseComponent();
         builder.CloseElement();
 

@@ -8,7 +8,7 @@ namespace Allevik.Scoms.Mobile.Components.Component
     /// Bar that fills from StartTime to EndTime, refreshing once a second, with Name written over
     /// it.
     /// </summary>
-    public class ProgressBarComponent : ComponentBase
+    public class ProgressBarComponent : ComponentBase, IDisposable
     {
         [Parameter]
         public string Name { get; set; }
@@ -34,6 +34,13 @@ namespace Allevik.Scoms.Mobile.Components.Component
         public double ProgressValue { get; set; } 
         public string BarFontColor { get; set; }
 
+        private readonly CancellationTokenSource _cts = new CancellationTokenSource();
+
+        public void Dispose()
+        {
+            _cts.Cancel();
+        }
+
         protected override void OnInitialized()
         {
             // Not awaited: the loop runs in the background and the first await lets initialization
@@ -47,14 +54,20 @@ namespace Allevik.Scoms.Mobile.Components.Component
             // and black before then.
             BarFontColor = DateTime.Now > StartTime ? "white" : "black";
 
-            // The condition is checked once on entry; if StartTime is still in the future the loop
-            // never starts and the bar stays at zero, even after the start passes.
-            while (DateTime.Now > StartTime)
+            // Before StartTime the loop waits with the bar at zero; it stops once EndTime has passed
+            // or the component is disposed.
+            while (!_cts.IsCancellationRequested)
             {
-                double newWidth = WidthPercentage();
-                ProgressValue = newWidth;
-                StateHasChanged();
-                await Task.Delay(1000); 
+                if (DateTime.Now > StartTime)
+                {
+                    BarFontColor = "white";
+                    double newWidth = WidthPercentage();
+                    ProgressValue = newWidth;
+                    StateHasChanged();
+                    if (DateTime.Now > EndTime) break;
+                }
+                try { await Task.Delay(1000, _cts.Token); }
+                catch (TaskCanceledException) { break; }
             }
         }
 

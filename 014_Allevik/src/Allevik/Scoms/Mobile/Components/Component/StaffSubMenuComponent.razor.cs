@@ -135,12 +135,13 @@ namespace Allevik.Scoms.Mobile.Components.Component
 			{
 				ShowPdfPreviewerDialog = false;
 				// A cancelled preview closes the dialog at once, and the file at PdfUrl is removed
-				// about 5 seconds later in the background. PdfUrl is read only when that delay
-				// ends, not when the dialog closes.
+				// about 5 seconds later in the background. PdfUrl is read when the dialog closes,
+				// not when that delay ends.
+				var cancelledPdfUrl = PdfUrl;
 				_ = Task.Run(async () =>
 				{
 					await Task.Delay(5000);
-					await StorageClient.RemoveFileAsync(PdfUrl).ConfigureAwait(false);
+					await StorageClient.RemoveFileAsync(cancelledPdfUrl).ConfigureAwait(false);
 				});
 				await InvokeAsync(StateHasChanged).ConfigureAwait(false);
 				return;

@@ -76,6 +76,11 @@ namespace Allevik.Scoms.Mobile.Components.Component
             }
         }
 
+        private static string FirstLetter(string? name)
+        {
+            return string.IsNullOrEmpty(name) ? string.Empty : name.Substring(0, 1);
+        }
+
         private void NavigateToStudentProfile(string? studentName, int studentId, short officeId, short yearId)
         {
             // The student's first name goes straight into a route segment without escaping. A name
@@ -141,8 +146,8 @@ namespace Allevik.Scoms.Mobile.Components.Component
                             : ScomsConfig.StudentProfilePictureBaseUrl + profile.Photo;
                         // Initials are one letter from the first name and one from the last. If
                         // either name is null it contributes nothing, so "Asha" with no last name
-                        // gives "A". An empty first or last name would throw on Substring.
-                        string initials = profile?.FirstName?.Substring(0, 1) + profile?.LastName?.Substring(0, 1);
+                        // gives "A". An empty first or last name also contributes nothing.
+                        string initials = FirstLetter(profile?.FirstName) + FirstLetter(profile?.LastName);
 
                         builder.OpenElement(7, "div");
                         builder.AddAttribute(8, "class", "card mb-2 shadow-sm");

@@ -69,8 +69,9 @@ namespace Allevik.Scoms.Mobile.Components.Component
             // would not point to a picture.
             if (string.IsNullOrWhiteSpace(StudentInfo?.Photo))
             {
-                // Both names must be non-empty, or Substring throws while rendering.
-                string initials = StudentInfo?.FirstName.Substring(0, 1) + StudentInfo?.LastName.Substring(0, 1);
+                // A missing or empty name contributes no initial.
+                string initials = (string.IsNullOrEmpty(StudentInfo?.FirstName) ? "" : StudentInfo.FirstName.Substring(0, 1))
+                    + (string.IsNullOrEmpty(StudentInfo?.LastName) ? "" : StudentInfo.LastName.Substring(0, 1));
                 builder.OpenComponent<NameInitialsComponent>(35);
                 builder.AddComponentParameter(36, "Initials", initials);
                 builder.CloseComponent();

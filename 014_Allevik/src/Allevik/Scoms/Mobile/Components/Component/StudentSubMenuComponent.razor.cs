@@ -225,11 +225,12 @@ public class StudentSubMenuComponent : ComponentBase
 
             // The discard is fire-and-forget. The file is removed five seconds after the dialog
             // closes. Nothing awaits it, so a failure in the removal is never shown to the user.
+            // The URL is taken when the dialog closes, so a later export does not change it.
+            var discardedPdfUrl = PdfUrl;
             _ = Task.Run(async () =>
             {
                 await Task.Delay(5000);
-                // PdfUrl is read when the delay ends, not when the dialog closed.
-                await StorageClient.RemoveFileAsync(PdfUrl).ConfigureAwait(false);
+                await StorageClient.RemoveFileAsync(discardedPdfUrl).ConfigureAwait(false);
             });
 
             await InvokeAsync(StateHasChanged).ConfigureAwait(false);
@@ -288,14 +289,16 @@ public class StudentSubMenuComponent : ComponentBase
         // and an empty string throws because Substring gets a length of -1.
         string? TrimUrl(string? url) => url?.Substring(1, url.Length - 1);
 
-        // All sections use the first detail row. The `(short)`, `(int)` and `(Guid)` casts on
-        // null-conditional values throw during render when that row, or SubMenu, is missing.
+        // All sections use the first detail row. When that row is missing, every section except
+        // the deposit one is skipped, since its `(short)`, `(int)` and `(Guid)` casts would throw.
         var studentDetail = StudentDetail?.FirstOrDefault();
 
         // Each listed component name renders its section in list order. Names with no matching
         // case are skipped silently.
         foreach (var component in SubMenu?.Components ?? new List<DtoForComponents>())
         {
+            if (studentDetail == null && component?.ComponentName != "StudentDepositComponent") continue;
+
             switch (component?.ComponentName)
             {
                 case "StudentExamRoutineComponent":

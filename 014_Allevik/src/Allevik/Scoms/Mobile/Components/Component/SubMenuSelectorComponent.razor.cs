@@ -144,7 +144,7 @@ namespace Allevik.Scoms.Mobile.Components.Component
                 }
                 catch (Exception ex)
                 {
-
+                    ToastService.ShowError(ex.Message);
                 }
                 finally
                 {
@@ -283,8 +283,8 @@ namespace Allevik.Scoms.Mobile.Components.Component
             if (!ShowSpinner)
             {
                 // Every student-specific parameter comes from this first detail row. When it is
-                // null, the casts to a non-nullable type throw, but the ones to a nullable type
-                // only pass null.
+                // null, the children that need it are skipped, and the ones that take a nullable
+                // type only pass null.
                 var firstStudentDetail = StudentDetail?.FirstOrDefault();
                 // The method group is converted once, so every child gets the same delegate
                 // instance.
@@ -298,6 +298,14 @@ namespace Allevik.Scoms.Mobile.Components.Component
                     // other name goes to DynamicComponent, which resolves the type by reflection.
                     switch (component?.ComponentName)
                     {
+                        case "StudentExamRoutineComponent" or "StudentProfileTransactionComponent" or "StudentAcademicDetailsComponent"
+                            or "StudentResultComponent" or "StudentActivityComponent" or "TransportationHistoryComponent"
+                            or "DsbrHistoryComponent" or "PreviousAcademicDetailsComponent" or "StudentDocumentsComponent"
+                            or "StudentHomeworkComponent" or "StudentLibraryComponent" or "StudentTeacherSubjectComponent"
+                            or "BusRouteMapComponent" or "StudentLearningComponent" or "StudentInventoryComponent"
+                            when firstStudentDetail == null:
+                            // These children need the first detail row, so they are not rendered without it.
+                            break;
                         case "StudentExamRoutineComponent":
                             builder.OpenComponent<StudentExamRoutineComponent>(0);
                             // Substring(1) drops the first character of the URL, so "/students"
@@ -521,8 +529,8 @@ namespace Allevik.Scoms.Mobile.Components.Component
                             builder.AddComponentParameter(151, "StudentId", (int)firstStudentDetail?.StudentId);
                             builder.AddComponentParameter(152, "MenuUrl", MainMenuUrl?.Substring(1));
                             // Unlike the other parameters, this one dereferences
-                            // firstStudentDetail without ?., so a missing detail row throws
-                            // NullReferenceException before the cast.
+                            // firstStudentDetail without ?., which relies on the detail row
+                            // check at the top of the switch.
                             builder.AddComponentParameter(153, "StudentBusRouteId", (int)firstStudentDetail.BusRouteId);
                             builder.AddComponentParameter(154, "SubMenuId", (Guid)SubMenu?.SubMenuId);
                             builder.AddComponentParameter(155, "ApplicationUrl", ApplicationUrl?.Substring(1));

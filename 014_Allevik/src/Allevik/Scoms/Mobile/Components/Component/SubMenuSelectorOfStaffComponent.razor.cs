@@ -158,10 +158,12 @@ public partial class SubMenuSelectorOfStaffComponent : ComponentBase
             StorageClient = new StorageClient(httpClient);
             // The delay gives the previewer time to stop reading the file before it is removed.
             // Any error from the removal is not seen here.
+            var storageClient = StorageClient;
+            var pdfUrlToRemove = PdfUrl;
             Task.Run(async () =>
             {
                 await Task.Delay(5000);
-                await StorageClient.RemoveFileAsync(PdfUrl).ConfigureAwait(false);
+                await storageClient.RemoveFileAsync(pdfUrlToRemove).ConfigureAwait(false);
             });
             await InvokeAsync(StateHasChanged).ConfigureAwait(false);
             return;

@@ -80,9 +80,9 @@ namespace Allevik.Scoms.Mobile.Components.Component
 
                 // Order of the list is the order on screen: staff profile items, then
                 // marks/evaluation/exam attendance, homework, attendance, lesson plans.
-                SubMenus = staffProfileSubMenus;
-                // When the staff profile lookup returns null, SubMenus is null and every
-                // AddRange/Add below is skipped by ?. rather than throwing.
+                SubMenus = staffProfileSubMenus ?? new List<DtoForSubMenus>();
+                // When the staff profile lookup returns null, SubMenus starts empty and the
+                // items below are still added.
                 if (academicSubmissionMenus != null && academicSubmissionMenus.Any())
                     SubMenus?.AddRange(
                         academicSubmissionMenus.Where(x => x.Key is "marksEntry" or "evaluationEntry" or "examAttendanceEntry"));

@@ -124,14 +124,25 @@ namespace Allevik.Scoms.Shared.Components.AutoComplete
 
         public bool ShowDropdown { get; set; } = false;
 
+        private TValue _lastSelectedValue;
+        private IEnumerable<TItem> _lastDataSource;
+
         /// <summary>
         /// Runs on every parameter set, so each parent re-render replaces any local filter with the
         /// full DataSource. With OnInput, the parent supplies the matches through DataSource, and
-        /// they arrive here.
+        /// they arrive here. The text is recomputed when SelectedValue changes, or when DataSource
+        /// changes while the dropdown is closed.
         /// </summary>
         protected override void OnParametersSet()
         {
             FilteredData = DataSource ?? [];
+            if (!EqualityComparer<TValue>.Default.Equals(SelectedValue, _lastSelectedValue)
+                || (!ReferenceEquals(DataSource, _lastDataSource) && !ShowDropdown))
+            {
+                GetSelectedText();
+            }
+            _lastSelectedValue = SelectedValue;
+            _lastDataSource = DataSource;
         }
 
         public bool ShowSpinner { get; set; } = false;
@@ -145,6 +156,8 @@ namespace Allevik.Scoms.Shared.Components.AutoComplete
             MinCharacterErrorMessage = $"Please enter at least {MinCharacter} characters";
             FilteredData = DataSource ?? [];
             GetSelectedText();
+            _lastSelectedValue = SelectedValue;
+            _lastDataSource = DataSource;
         }
 
         protected override async Task OnAfterRenderAsync(bool firstRender)
@@ -166,7 +179,8 @@ namespace Allevik.Scoms.Shared.Components.AutoComplete
             if (e.Key == "Enter" && SelectedIndex >= 0)
             {
                 ShowDropdown = false;
-                var selectedItem = FilteredData.ElementAtOrDefault(SelectedIndex);
+                var selectedItem = GetRenderedItems().ElementAtOrDefault(SelectedIndex);
+                SelectedIndex = -1;
                 // ElementAtOrDefault returns default when the index is past the current filtered
                 // count, and then no value is reported.
                 if (selectedItem != null)
@@ -188,7 +202,7 @@ namespace Allevik.Scoms.Shared.Components.AutoComplete
             {
                 // With SelectedIndex starting at -1, the first ArrowDown highlights row 0. The
                 // last row is Count() - 1, so with 5 rows the highlight stops at 4.
-                if (SelectedIndex < FilteredData.Count() - 1)
+                if (SelectedIndex < (FilteredData?.Count() ?? 0) - 1)
                 {
                     SelectedIndex++;
                     await MoveScrollAsync().ConfigureAwait(false);
@@ -209,6 +223,15 @@ namespace Allevik.Scoms.Shared.Components.AutoComplete
         private async Task MoveScrollAsync()
         {
             await JsRuntime.InvokeVoidAsync("scrollView", SelectedIndex).ConfigureAwait(false);
+        }
+
+        private IEnumerable<TItem> GetRenderedItems()
+        {
+            if (FilteredData is null || string.IsNullOrWhiteSpace(GroupBy))
+                return FilteredData ?? [];
+            return FilteredData
+                .GroupBy(x => x.GetType().GetProperty(GroupBy)?.GetValue(x, null))
+                .SelectMany(group => group);
         }
 
         private void FilterData(string searchText)
@@ -234,6 +257,7 @@ namespace Allevik.Scoms.Shared.Components.AutoComplete
             // already closed.
             if (!ShowDropdown) return;
             ShowDropdown = false;
+            SelectedIndex = -1;
             // Interop calls may arrive off the renderer's context, so the re-render is dispatched
             // through InvokeAsync.
             InvokeAsync(StateHasChanged);
@@ -255,6 +279,7 @@ namespace Allevik.Scoms.Shared.Components.AutoComplete
         private async Task HandleInputAsync(ChangeEventArgs arg)
         {
             var searchValue = arg.Value?.ToString();
+            SelectedIndex = -1;
             // A null value compares false and hides the dropdown. With MinCharacter 0, an empty
             // string passes (0 >= 0), and the whole DataSource is shown.
             if (searchValue?.Length >= MinCharacter)
@@ -285,7 +310,7 @@ namespace Allevik.Scoms.Shared.Components.AutoComplete
 
         private void GetSelectedText()
         {
-            // A SelectedValue that is null or absent from DataSource clears the text and reports
+            // A SelectedValue that is null or absent from a non-empty DataSource clears the text and reports
             // default to the parent. That callback is not awaited, and it runs even when nothing
             // is bound.
             if (SelectedValue is not null && DataSource is not null && DataSource.Any())
@@ -307,7 +332,8 @@ namespace Allevik.Scoms.Shared.Components.AutoComplete
                 }
             }
             Value = string.Empty;
-            SelectedValueChanged.InvokeAsync(default);
+            if (SelectedValue is null)
+                SelectedValueChanged.InvokeAsync(default);
         }
 
         private async Task HandleItemClickAsync(TItem selectedItem)
@@ -317,6 +343,7 @@ namespace Allevik.Scoms.Shared.Components.AutoComplete
                 await SelectedValueChanged.InvokeAsync(SelectedValue).ConfigureAwait(false);
             GetSelectedText();
             ShowDropdown = false;
+            SelectedIndex = -1;
         }
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)

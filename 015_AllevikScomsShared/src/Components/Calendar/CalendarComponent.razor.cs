@@ -77,8 +77,8 @@ namespace Allevik.Scoms.Shared.Components.Calendar
             {
                 ShowSpinner = true;
 
-                // A null, empty or whitespace SelectedDate falls back to today.
-                SelectedNepaliDate = string.IsNullOrWhiteSpace(SelectedDate) ? DateTime.Now.ToNepaliDate() : NepaliDate.Parse(SelectedDate);
+                // A null, empty, whitespace or unparseable SelectedDate falls back to today.
+                SelectedNepaliDate = string.IsNullOrWhiteSpace(SelectedDate) || !NepaliDate.TryParse(SelectedDate, out var parsedDate) ? DateTime.Now.ToNepaliDate() : parsedDate;
                 MonthId = SelectedNepaliDate.Month;
                 Year = SelectedNepaliDate.Year;
                 Day = SelectedNepaliDate.Day;

@@ -40,7 +40,7 @@ public partial class ScomsGradientColorPicker : ComponentBase
             }
             _value = value;
             ValueChanged.InvokeAsync(value);
-            UpdateGradientFromValue();
+            UpdateGradientFromValue(value);
         }
     }
 
@@ -54,7 +54,9 @@ public partial class ScomsGradientColorPicker : ComponentBase
 
     protected override void OnInitialized()
     {
-        UpdateGradientFromValue();
+        // An unset or null value shows the default gradient without passing it to the parent,
+        // whose null value stands for the configured background.
+        UpdateGradientFromValue(string.IsNullOrWhiteSpace(Value) ? "linear-gradient(to right, #ff0000 0%, #0000ff 100%)" : Value);
     }
 
     protected override async Task OnAfterRenderAsync(bool firstRender)
@@ -117,12 +119,12 @@ public partial class ScomsGradientColorPicker : ComponentBase
     /// Example: "linear-gradient(to right, #ff0000 0%, #0000ff 100%)" gives Linear, direction "to
     /// right", and stops (#ff0000, 0) and (#0000ff, 100).
     /// </summary>
-    private void UpdateGradientFromValue()
+    private void UpdateGradientFromValue(string value)
     {
-        if (string.IsNullOrWhiteSpace(Value)) return;
-        if (!Value.Contains("gradient")) return;
+        if (string.IsNullOrWhiteSpace(value)) return;
+        if (!value.Contains("gradient")) return;
 
-        var type = Value.Split('(')[0];
+        var type = value.Split('(')[0];
         GradientType = type switch
         {
             "linear-gradient" => GradientType.Linear,
@@ -132,7 +134,7 @@ public partial class ScomsGradientColorPicker : ComponentBase
 
 
         // Taking the text up to the last ')' drops the trailing ';' that GetGradientStyle appends.
-        var gradientParams = Value.Substring(Value.IndexOf('(') + 1, (Value.LastIndexOf(')') - Value.IndexOf('(') - 1));
+        var gradientParams = value.Substring(value.IndexOf('(') + 1, (value.LastIndexOf(')') - value.IndexOf('(') - 1));
         var colorStopsPart = gradientParams.Split(',');
 
         try

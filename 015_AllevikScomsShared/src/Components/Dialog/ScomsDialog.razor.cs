@@ -15,6 +15,8 @@ public partial class ScomsDialog
 
     private bool _initialized = false;
 
+    private bool _primaryBtnFocused = false;
+
     #endregion
 
     #region Services
@@ -64,8 +66,14 @@ public partial class ScomsDialog
                 .ConfigureAwait(false);
         }
 
-        if (ShowDialog && FocusOnPrimaryBtn)
+        if (!ShowDialog)
         {
+            _primaryBtnFocused = false;
+        }
+
+        if (ShowDialog && FocusOnPrimaryBtn && !_primaryBtnFocused)
+        {
+            _primaryBtnFocused = true;
             // Same yield so PrimaryBtnRef is bound. The button exists only when the default footer
             // renders, not with ShowFooter false or a FooterTemplate.
             await Task.Delay(30)

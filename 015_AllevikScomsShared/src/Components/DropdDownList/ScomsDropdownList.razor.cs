@@ -9,7 +9,7 @@ namespace Allevik.Scoms.Shared.Components.DropdDownList
     using System.Linq;
     using System.Threading.Tasks;
 
-    public partial class ScomsDropdownList<TValue, TItem>
+    public partial class ScomsDropdownList<TValue, TItem> : IDisposable
     {
         [Inject]
         public IJSRuntime JsRuntime { get; set; }
@@ -73,6 +73,8 @@ namespace Allevik.Scoms.Shared.Components.DropdDownList
 
         private ElementReference ItemRef;
 
+        private DotNetObjectReference<ScomsDropdownList<TValue, TItem>> objRef;
+
         /// <summary>
         /// Runs on every parameter set, so a parent re-render resets the list to the full
         /// `DataSource` and drops any typed filter.
@@ -88,8 +90,15 @@ namespace Allevik.Scoms.Shared.Components.DropdDownList
             if (firstRender)
             {
                 // Register the component for outside click detection
-                await JsRuntime.InvokeVoidAsync("registerDropdownComponent", DotNetObjectReference.Create(this), Guid.NewGuid().ToString()).ConfigureAwait(false);
+                objRef = DotNetObjectReference.Create(this);
+                await JsRuntime.InvokeVoidAsync("registerDropdownComponent", objRef, Guid.NewGuid().ToString()).ConfigureAwait(false);
             }
+        }
+
+        public void Dispose()
+        {
+            objRef?.Dispose();
+            objRef = null;
         }
 
         private async Task HandleItemClickAsync(TItem selectedItem)

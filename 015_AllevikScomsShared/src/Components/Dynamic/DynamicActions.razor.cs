@@ -37,7 +37,7 @@ namespace Allevik.Scoms.Shared.Components.Dynamic
                     (this, () => OnActionClicked.InvokeAsync(action)));
                 // Evaluated on every render, so each button's disabled state follows the
                 // predicate's current result.
-                __builder.AddComponentParameter(7, "IsDisabled", IsActionDisable!.Invoke(action!));
+                __builder.AddComponentParameter(7, "IsDisabled", IsActionDisable?.Invoke(action!) ?? false);
                 __builder.AddAttribute(8, "ChildContent", (RenderFragment)(__builder2 =>
                 {
                     __builder2.OpenElement(9, "i");

@@ -110,9 +110,9 @@ public partial class ScomsFileUpload<T> : ComponentBase
 		}
 		else
 		{
-			// GetMultipleFiles throws if more than 10 files were picked. The cast needs T to
+			// GetMultipleFiles is given the picked count, so every picked file is returned. The cast needs T to
 			// accept the returned IReadOnlyList<IBrowserFile>, or it throws InvalidCastException.
-			Files = (T?)e.GetMultipleFiles(10);
+			Files = (T?)e.GetMultipleFiles(e.FileCount);
 
 			if (FilesChanged.HasDelegate)
 				await FilesChanged.InvokeAsync(Files).ConfigureAwait(false);

@@ -1,5 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
+using Microsoft.AspNetCore.Components.RenderTree;
 using Newtonsoft.Json;
 
 namespace Allevik.Scoms.Shared.Components.GanttChartView
@@ -101,33 +102,35 @@ namespace Allevik.Scoms.Shared.Components.GanttChartView
 
         public List<DateTime> TopTierDateRange { get; set; } = new();
 
+        private DateTime _startFromData, _endFromData;
+
         #endregion
 
         #region Life Cycle
 
-        protected override void OnInitialized()
+        protected override void OnParametersSet()
         {
             DataSource ??= new List<T>();
             // This assigns the same list instance, so changes to one list show in the other.
             FilteredDataSource = DataSource;
 
             // ProjectStartDateTime is taken from the data only when no value was passed in, since
-            // an unset DateTime parameter stays DateTime.MinValue. Every item must expose the
-            // named properties with values whose text DateTime.Parse accepts under the current
-            // culture.
-            if (ProjectStartDateTime == DateTime.MinValue && DataSource.Count > 0)
-                ProjectStartDateTime = DataSource.Min(x => DateTime.Parse(GetValue(x, StartDateTime).ToString()));
+            // an unset DateTime parameter stays DateTime.MinValue; a date taken from the data is
+            // taken again from each new list. Every item must expose the named properties with
+            // values whose text DateTime.Parse accepts under the current culture.
+            if ((ProjectStartDateTime == DateTime.MinValue || ProjectStartDateTime == _startFromData) && DataSource.Count > 0)
+                ProjectStartDateTime = _startFromData = DataSource.Min(x => DateTime.Parse(GetValue(x, StartDateTime).ToString()));
 
-            if (ProjectEndDateTime == DateTime.MinValue && DataSource.Count > 0)
-                ProjectEndDateTime = DataSource.Max(x => DateTime.Parse(GetValue(x, EndDateTime).ToString()));
+            if ((ProjectEndDateTime == DateTime.MinValue || ProjectEndDateTime == _endFromData) && DataSource.Count > 0)
+                ProjectEndDateTime = _endFromData = DataSource.Max(x => DateTime.Parse(GetValue(x, EndDateTime).ToString()));
 
-            // Clearing first keeps the columns from piling up if initialisation runs again.
+            // Clearing first keeps the columns from piling up when the parameters are set again.
             TopTierDateRange.Clear();
 
             // The end date is included, so each column is one step from the project start. For
             // example, Hour mode from 08:00 to 10:00 gives the three columns 08:00, 09:00 and
             // 10:00. An end earlier than the start gives no columns.
-            for (DateTime start = ProjectStartDateTime; start <= ProjectEndDateTime;
+            for (DateTime start = ProjectStartDateTime; ProjectStartDateTime != DateTime.MinValue && start <= ProjectEndDateTime;
                  start = AddDateRangeSplitterType(start, DateRangeSplitterType))
             {
                 TopTierDateRange.Add(start);
@@ -139,8 +142,7 @@ namespace Allevik.Scoms.Shared.Components.GanttChartView
         #region Rendering
 
         /// <summary>
-        /// The columns are built only in OnInitialized. If the dates or the splitter type change
-        /// later, this render still uses the earlier columns.
+        /// The columns are built in OnParametersSet, each time the parameters are set.
         /// </summary>
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
@@ -233,7 +235,7 @@ namespace Allevik.Scoms.Shared.Components.GanttChartView
                 if (BarTitleTemplate == null)
                     title = start.ToString(DateTimeFormat) + " - " + end.ToString(DateTimeFormat);
                 else
-                    title = BarTitleTemplate(item);
+                    title = GetFragmentText(BarTitleTemplate(item));
 
                 builder.OpenElement(40, "div");
                 builder.AddAttribute(41, "title", title);
@@ -268,6 +270,26 @@ namespace Allevik.Scoms.Shared.Components.GanttChartView
         private static object? GetValue(T item, string propertyName)
         {
             return item.GetType().GetProperty(propertyName)?.GetValue(item, null);
+        }
+
+        /// <summary>
+        /// Collects the text and markup content of a render fragment as plain text.
+        /// </summary>
+        private static string GetFragmentText(RenderFragment fragment)
+        {
+            using var fragmentBuilder = new RenderTreeBuilder();
+            fragment(fragmentBuilder);
+            var frames = fragmentBuilder.GetFrames();
+            var text = new System.Text.StringBuilder();
+            for (var i = 0; i < frames.Count; i++)
+            {
+                var frame = frames.Array[i];
+                if (frame.FrameType == RenderTreeFrameType.Text)
+                    text.Append(frame.TextContent);
+                else if (frame.FrameType == RenderTreeFrameType.Markup)
+                    text.Append(frame.MarkupContent);
+            }
+            return text.ToString();
         }
 
         /// <summary>

@@ -109,7 +109,8 @@ public partial class ScomsGrid<T>
 
     /// <summary>
     /// Rebuilds both filters from DataSource on every parameter update. Column terms are applied
-    /// after the free-text term, so each one narrows the result further. curPage is kept.
+    /// after the free-text term, so each one narrows the result further. curPage is kept within
+    /// the new page count.
     /// </summary>
     protected override void OnParametersSet()
     {
@@ -119,7 +120,7 @@ public partial class ScomsGrid<T>
         }
         else
         {
-            FilteredData = DataSource.Where(item =>
+            FilteredData = (DataSource ?? Enumerable.Empty<T>()).Where(item =>
                 item.GetType().GetProperties().Any(prop =>
                 {
                     var value = prop.GetValue(item);
@@ -158,9 +159,10 @@ public partial class ScomsGrid<T>
         }
 
         totalPages = (int)(Math.Ceiling((decimal)FilteredData.Count() / PageSize));
-        startPage = 1;
-        // The window is capped by the page count, e.g. 3 pages show buttons 1-3.
-        endPage = Math.Min(totalPages, pagerSize);
+        curPage = Math.Max(1, Math.Min(curPage, totalPages));
+        startPage = (curPage - 1) / pagerSize * pagerSize + 1;
+        // The window holding curPage is capped by the page count, e.g. 3 pages show buttons 1-3.
+        endPage = Math.Min(totalPages, startPage + pagerSize - 1);
 
         if (ShowPagination)
         {
@@ -300,8 +302,8 @@ public partial class ScomsGrid<T>
         {
             var lowerSearchTerm = SearchTerm.ToLower();
 
-            // With an empty source, FilteredData and ItemList are left as they were.
-            if (!DataSource?.Any() ?? false) return;
+            // With an empty or missing source, FilteredData and ItemList are left as they were.
+            if (!(DataSource?.Any() ?? false)) return;
 
             FilteredData = DataSource.Where(item =>
                 item.GetType().GetProperties().Any(prop =>
@@ -339,8 +341,8 @@ public partial class ScomsGrid<T>
 
     private void ApplyColumnSearch()
     {
-        // Starts from the full DataSource, so the free-text term is not applied on this path.
-        FilteredData = DataSource.ToList();
+        // Starts from DataSource narrowed by the free-text term, as OnParametersSet does.
+        FilteredData = DataSource.Where(item => string.IsNullOrWhiteSpace(SearchTerm) || MatchesSearchTerm(item)).ToList();
         if (ColumnSearchTerms?.Any() == true)
         {
             foreach (var (columnName, searchTerm) in ColumnSearchTerms)
@@ -366,6 +368,23 @@ public partial class ScomsGrid<T>
         endPage = Math.Min(totalPages, pagerSize);
         ItemList = FilteredData.Take(PageSize); // Update to show filtered data from the start
         InvokeAsync(StateHasChanged);
+    }
+
+    private bool MatchesSearchTerm(T item)
+    {
+        var lowerSearchTerm = SearchTerm.ToLower();
+        return item.GetType().GetProperties().Any(prop =>
+        {
+            var value = prop.GetValue(item);
+            if (value == null)
+                return false;
+
+            // Skip nested models (non-string objects)
+            if (value.GetType().IsClass && value.GetType() != typeof(string))
+                return false;
+
+            return value.ToString()!.ToLower().Contains(lowerSearchTerm);
+        });
     }
 
     public void ClearColumnSearch()

@@ -1,5 +1,6 @@
 namespace Allevik.Scoms.Shared.Components.ImagePopup
 {
+    using System;
     using Microsoft.AspNetCore.Components;
     using Microsoft.AspNetCore.Components.Rendering;
     using Microsoft.AspNetCore.Components.Web;
@@ -22,6 +23,8 @@ namespace Allevik.Scoms.Shared.Components.ImagePopup
 
         private bool ShowPopup { get; set; }
 
+        private string InstanceClass { get; } = "pp-img-" + Guid.NewGuid().ToString("N");
+
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             // Thumbnail that opens the popup while hovered
@@ -32,7 +35,7 @@ namespace Allevik.Scoms.Shared.Components.ImagePopup
             builder.AddAttribute(2, "onmouseout", EventCallback.Factory.Create<MouseEventArgs>(this, () => ShowPopup = false));
             builder.AddAttribute(3, "src", ImageUrl);
             builder.AddAttribute(4, "alt", "");
-            builder.AddAttribute(5, "class", "pp-img");
+            builder.AddAttribute(5, "class", "pp-img " + InstanceClass);
             builder.CloseElement();
 
             if (ShowPopup)
@@ -54,7 +57,7 @@ namespace Allevik.Scoms.Shared.Components.ImagePopup
                 "\n        .popup {\n            position: fixed;\n            top: 50%;\n            left: 50%;\n            transform: translate(-50%, -50%);\n" +
                 "            z-index: 9999;\n            background-color: rgba(255, 255, 255, 0.9);\n            border-radius: 5px;\n            padding: 10px;\n" +
                 "            width: 300px;\n            height: auto;\n            box-shadow: 0 0 10px rgba(0, 0, 0, 0.2);\n        }\n        \n" +
-                "        .popup img {\n            width: 100%;\n        }\n\n    .pp-img{\n        width: ");
+                "        .popup img {\n            width: 100%;\n        }\n\n    .pp-img." + InstanceClass + "{\n        width: ");
             // The size and radius parameters are written directly into the CSS. A null value
             // leaves its declaration empty, and the browser ignores it.
             builder.AddContent(13, ImageWidth);

@@ -168,7 +168,7 @@ namespace Allevik.Scoms.Shared.Components.JsonViewer
                     builder.AddMarkupContent(0, $"<span class=\"number\">{token}</span>");
                     break;
                 case JTokenType.Boolean:
-                    builder.AddMarkupContent(0, $"<span class=\"bool\">{token}</span>");
+                    builder.AddMarkupContent(0, $"<span class=\"bool\">{token.ToString(Formatting.None)}</span>");
                     break;
                 case JTokenType.Null:
                     builder.AddMarkupContent(0, "<span class=\"null\">null</span>");

@@ -67,7 +67,7 @@ public partial class FeedbackComponent
     /// Answering No returns to the feedback dialog with its current input rather than discarding
     /// it.
     /// </summary>
-    private void HandleFeedbackConfirmationDialog(bool status)
+    private async Task HandleFeedbackConfirmationDialog(bool status)
     {
         if (!status)
         {
@@ -84,9 +84,9 @@ public partial class FeedbackComponent
             Feedback.CreatedOn = DateTime.UtcNow;
             Feedback.FeedbackFor = ApplicationIds;
             Feedback.SubmitTo = IssueReportTo.Allevik;
-            // The send is not awaited, so a failure inside it never reaches this catch and the
-            // success toast shows regardless of the result.
-            Task.Run(async () => { await FeedbackClient.SendFeedbackAsync(Feedback).ConfigureAwait(false); });
+            // The send is awaited, so a failure inside it reaches this catch and the
+            // success toast shows only when it completes.
+            await FeedbackClient.SendFeedbackAsync(Feedback);
             ToastService.ShowSuccess("Feedback submitted successfully");
         }
         catch (Exception ex)

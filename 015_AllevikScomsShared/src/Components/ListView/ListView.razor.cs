@@ -66,6 +66,7 @@ public class ScomsListViewComponent<TItem>: ComponentBase
 
     private IEnumerable<TItem> FilteredData { get; set; }
     private int Skip { get; set; }
+    private string SearchTerm { get; set; }
     /// <summary>
     /// A fresh Id per instance makes the class names unique, so the style blocks of several lists
     /// on one page never clash.
@@ -91,14 +92,17 @@ public class ScomsListViewComponent<TItem>: ComponentBase
         
         if (EnablePagination)
         {
-            // This runs on every parameter update and rebuilds FilteredData from DataSource, so
-            // any active search result is dropped when the parent re-renders.
+            // This runs on every parameter update and rebuilds FilteredData from DataSource; an
+            // active search is applied again below.
             FilteredData = DataSource.Take(Skip);
         }
         else
         {
             FilteredData = DataSource;
         }
+
+        if (!string.IsNullOrWhiteSpace(SearchTerm))
+            OnSearchInput(new ChangeEventArgs { Value = SearchTerm });
     }
 
     private async Task HandleOnClickAsync(TItem item)
@@ -110,6 +114,7 @@ public class ScomsListViewComponent<TItem>: ComponentBase
     
     private void OnSearchInput(ChangeEventArgs args)
     {
+        SearchTerm = args?.Value?.ToString();
         if (string.IsNullOrWhiteSpace(args?.Value?.ToString()))
         {
             // A blank search restores the whole source and ignores Skip, so after clearing the
@@ -138,6 +143,7 @@ public class ScomsListViewComponent<TItem>: ComponentBase
             // In parent-driven mode the parent receives the count it should hold next. For
             // example, 10 loaded rows and a PageSize of 5 give 15. The call is not awaited.
             var skipValue = DataSource.Count() + PageSize;
+            Skip = skipValue;
             OnLoadMore.InvokeAsync(skipValue).ConfigureAwait(false);
         }
         else

@@ -34,6 +34,7 @@ namespace Allevik.Scoms.Shared.Components.Menu.NavBar
         protected override void OnParametersSet()
         {
             // Lets a layout change made elsewhere, such as ToggleMenu, re-render this bar.
+            DynamicLayoutStateHandler.OnChange -= StateHasChanged;
             DynamicLayoutStateHandler.OnChange += StateHasChanged;
         }
 

@@ -123,10 +123,12 @@ public class ScomsNumericTextBox<T> : ComponentBase
         
         if (isInvalidKey)
         {
-            // The 30 ms wait comes before Value is set to zero. ValueChanged is not raised here,
-            // so only the rendered value changes.
-            await Task.Delay(30).ConfigureAwait(false);
+            // The 30 ms wait comes before Value is set to zero. ValueChanged then passes the zero
+            // on to the parent.
+            await Task.Delay(30);
             Value = (T)Convert.ChangeType(0, typeof(T));
+            if (ValueChanged.HasDelegate)
+                await ValueChanged.InvokeAsync(Value);
         }
 
         if ( OnKeyDown.HasDelegate )

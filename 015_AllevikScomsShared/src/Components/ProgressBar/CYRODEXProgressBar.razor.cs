@@ -67,7 +67,7 @@ namespace Allevik.Scoms.Shared.Components.ProgressBar
         /// <summary>
         /// The Progressbar string for display
         /// </summary>
-        private string ProgressValueString => $"{ProgressValue}%";
+        private string ProgressValueString => $"{ProgressValue.ToString(System.Globalization.CultureInfo.InvariantCulture)}%";
 
         /// <summary>
         /// Renders the bar with the child content or the text laid over it

@@ -112,7 +112,7 @@ public partial class ScomsTabs : ComponentBase
             
             // The filter runs before Take, so matches are capped by the current window. With Skip
             // 10, at most 10 matches show.
-            FilteredPages = Pages.Where(x => x.Text.Contains(searchText, StringComparison.OrdinalIgnoreCase))
+            FilteredPages = Pages.Where(x => (x.Text ?? string.Empty).Contains(searchText, StringComparison.OrdinalIgnoreCase))
                 .Take(Skip).ToList();
         }
         else
@@ -123,7 +123,7 @@ public partial class ScomsTabs : ComponentBase
                 return;
             }
             
-            FilteredPages = Pages.Where(x => x.Text.Contains(searchText, StringComparison.OrdinalIgnoreCase)).ToList();
+            FilteredPages = Pages.Where(x => (x.Text ?? string.Empty).Contains(searchText, StringComparison.OrdinalIgnoreCase)).ToList();
         }
     }
 }

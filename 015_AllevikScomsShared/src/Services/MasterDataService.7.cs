@@ -58,10 +58,15 @@ namespace Allevik.Scoms.Shared.Services
 
             if (userOffices is null || !userOffices.Any())
             {
-                // The staff id is cast to short; the null-forgiving operator only silences the
-                // compiler, so a missing organisation, employee or staff id still fails at the
-                // cast.
-                userOffices = await _userOfficeClient.GetUserOfficesAsync((short)orgn?.EmployeeInfo?.StaffId!).ConfigureAwait(false);
+                // The staff id is cast to short; a missing organisation, employee or staff id
+                // yields an empty list without querying the server.
+                var staffId = orgn?.EmployeeInfo?.StaffId;
+                if (staffId is null)
+                {
+                    return new List<DtoForUserOffice>();
+                }
+
+                userOffices = await _userOfficeClient.GetUserOfficesAsync((short)staffId).ConfigureAwait(false);
 
                 await _localStorageService.SetItemAsync("userOffices", userOffices).ConfigureAwait(false);
             }

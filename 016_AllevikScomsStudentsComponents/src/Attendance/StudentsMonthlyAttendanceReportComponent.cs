@@ -537,7 +537,7 @@ namespace Allevik.Scoms.Students.Components.Attendance
                 // Sections are fetched per class. A null or empty result leaves ShiftSection null,
                 // which the check below reports.
                 ShiftSections = await StudentSectionClient.ShiftSectionAsync(ClassId).ConfigureAwait(false);
-                ShiftSection = ShiftSections?.FirstOrDefault();
+                ShiftSection = IsAllSections && ShiftSections?.Any() == true ? new DtoForShiftSection() : ShiftSections?.FirstOrDefault();
 
                 // Group type is checked before section, so a class with neither reports only the
                 // missing group type. An empty report replaces the earlier one, so the previous

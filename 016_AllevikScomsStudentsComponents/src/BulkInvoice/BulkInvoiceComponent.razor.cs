@@ -658,9 +658,10 @@ namespace Allevik.Scoms.Students.Components.BulkInvoice
         private void OpenBulkReprocessDialog(string requestId)
         {
             ShowBulkInvoiceReprocessConfirmation = true;
-            // The student id left from an earlier individual reprocess is not cleared here, so it
-            // is sent with the bulk request too.
+            // Any student id left from an earlier individual reprocess is cleared, so the bulk
+            // request covers the whole request.
             BulkInvoiceReProcess.RequestId = requestId;
+            BulkInvoiceReProcess.StudentId = default;
             BulkInvoiceReprocessConfirmationPrimaryBtnText = "Yes";
             DisableBulkInvoiceReprocessConfirmationPrimaryBtn = false;
         }

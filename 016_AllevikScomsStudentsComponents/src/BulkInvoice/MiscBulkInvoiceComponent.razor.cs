@@ -112,7 +112,7 @@ public class MiscBulkInvoiceComponent : ComponentBase
                 // the first student load, so the grid opens populated. This must come after
                 // Classes, Sections and GroupTypes are loaded, because the cascade filters those
                 // lists.
-                await OnLevelChangedAsync((short)Levels?.FirstOrDefault()?.LevelId).ConfigureAwait(false);
+                await OnLevelChangedAsync(Levels?.FirstOrDefault()?.LevelId ?? default).ConfigureAwait(false);
                 IncomeTypes = await IncomeTypeClient.GetIncomeTypesAsync().ConfigureAwait(false);
 
                 break;
@@ -185,7 +185,7 @@ public class MiscBulkInvoiceComponent : ComponentBase
     private async Task OnLevelChangedAsync(short levelId)
     {
         LevelId = levelId;
-        FilteredClasses = Classes.Where(x => x.TypeId == (int)OfficeDetail.TypeId && x.LevelId == LevelId).ToList();
+        FilteredClasses = Classes.Where(x => x.TypeId == (int?)OfficeDetail?.TypeId && x.LevelId == LevelId).ToList();
         // With no matching class, ClassId becomes 0 and the student query still runs with it.
         ClassId = FilteredClasses?.FirstOrDefault()?.ClassId ?? default;
         await OnClassChangedAsync(ClassId).ConfigureAwait(false);

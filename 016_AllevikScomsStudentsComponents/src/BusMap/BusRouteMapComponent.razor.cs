@@ -21,6 +21,7 @@ namespace Allevik.Scoms.Students.Components.BusMap
     public class BusRouteMapComponent : ComponentBase, IAsyncDisposable
     {
         private bool _isTracking;
+        private bool _isPolling;
         private CancellationTokenSource _cancellationTokenSource;
 
         [Inject] public IStudentInfoesClient StudentInfoesClient { get; set; }
@@ -155,12 +156,17 @@ namespace Allevik.Scoms.Students.Components.BusMap
 
                         // Each pass calls this method again, and that call sets _isTracking from
                         // the fresh result. A stopped bus or a null result ends this loop, and
-                        // disposal ends it through the flag or the token.
+                        // disposal ends it through the flag or the token. Only the first call runs the
+                        // loop, so a route change or refresh while polling does not start a second one.
+                        if (!_isPolling)
+                        {
+                        _isPolling = true;
+                        try
+                        {
                         while (_isTracking && !cancellationToken.IsCancellationRequested)
                         {
                             // Passing the token lets disposal cut the five-second wait short. The
-                            // cancelled wait then throws out of this method instead of reaching
-                            // the check below.
+                            // cancelled wait then throws instead of reaching the check below.
                             await Task.Delay(TimeSpan.FromSeconds(5), cancellationToken).ConfigureAwait(false);
 
                             // The token can be cancelled after the wait finishes, so this stops a
@@ -170,6 +176,12 @@ namespace Allevik.Scoms.Students.Components.BusMap
 
                             // Get bus tracking details
                             await GetBusTrackingAsync(cancellationToken).ConfigureAwait(false);
+                        }
+                        }
+                        finally
+                        {
+                            _isPolling = false;
+                        }
                         }
                     }
                     else
@@ -186,6 +198,10 @@ namespace Allevik.Scoms.Students.Components.BusMap
                 {
                     HandleException.HttpRequestException(ex, ToastService);
                 }
+            }
+            catch (OperationCanceledException) when (cancellationToken.IsCancellationRequested)
+            {
+                // Disposal cut the wait short, so there is nothing to report.
             }
             catch (Exception ex)
             {

@@ -57,9 +57,9 @@ namespace Allevik.Scoms.Students.Components.Overview
             try
             {
                 ShowSpinner = true;
-                // ConfigureAwait(false) lets the code below resume off the render context; the
-                // component re-renders only after OnInitializedAsync completes.
-                await LoadScomsDashboardAsync().ConfigureAwait(false);
+                // Awaiting on the render context keeps the code below on the dispatcher, since the
+                // framework may render while the load is pending.
+                await LoadScomsDashboardAsync();
                 // Chart type is set after loading so the picker defaults to "bar" whenever the
                 // load succeeds.
                 ChartTypeName = "bar";
@@ -126,7 +126,7 @@ namespace Allevik.Scoms.Students.Components.Overview
                     ShowSpinner = true;
                     // If every attempt fails, ScomsDashboard stays null and the Select in
                     // OnInitializedAsync throws, which its general catch turns into a toast.
-                    ScomsDashboard = await DashboardClient.ScomsDashboardAsync(ScomsConfig.UserYear!, ScomsConfig.OfficeId).ConfigureAwait(false);
+                    ScomsDashboard = await DashboardClient.ScomsDashboardAsync(ScomsConfig.UserYear!, ScomsConfig.OfficeId);
                 }
                 catch (HttpRequestException httpEx)
                 {

@@ -125,8 +125,8 @@ namespace Allevik.Scoms.Students.Components.ParentProfile
             }
             finally
             {
-                // The spinner is cleared even after a failure, so the form body is rendered
-                // whether or not Parent loaded.
+                // The spinner is cleared even after a failure, so the dialog leaves its loading
+                // state whether or not Parent loaded.
                 ShowEditDialogSpinner = false;
             }
         }
@@ -158,6 +158,12 @@ namespace Allevik.Scoms.Students.Components.ParentProfile
             {
                 builder.OpenComponent<ScomsSpinner>(0);
                 builder.CloseComponent();
+                return;
+            }
+
+            // When loading failed, Parent is null and the fields are not rendered.
+            if (Parent is null)
+            {
                 return;
             }
 

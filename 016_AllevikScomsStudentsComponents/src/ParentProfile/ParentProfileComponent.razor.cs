@@ -681,6 +681,7 @@ public class ParentProfileComponent : ComponentBase
             }
             else
             {
+                OnboardingStudent = null;
                 ShowStudentEntryFormDialog = true;
             }
         }
@@ -702,6 +703,8 @@ public class ParentProfileComponent : ComponentBase
         }
         else
         {
+            ShowStudentEntryFormDialog = false;
+
             // A true status means a student was added, so the profile is reloaded to include the
             // new child.
             await LoadParentData();

@@ -461,6 +461,11 @@ namespace Allevik.Scoms.Students.Components.Print
                 return;
             }
 
+            if (Certificate == null)
+            {
+                return;
+            }
+
             builder.OpenElement(1, "div");
             builder.AddAttribute(2, "class", "row");
 

@@ -263,11 +263,11 @@ namespace Allevik.Scoms.Students.Components.Reports
         {
             LevelId = levelId;
             FilteredClasses = Classes
-                ?.Where(x => x.TypeId == (int)OfficeDetail.TypeId && x.LevelId == LevelId)
+                ?.Where(x => OfficeDetail != null && x.TypeId == (int)OfficeDetail.TypeId && x.LevelId == LevelId)
                 .ToList();
-            // When the level has no classes, ClassId falls back to 0, the same value used for all
-            // classes.
-            ClassId = FilteredClasses?.FirstOrDefault()?.ClassId ?? 0;
+            // With All Classes checked, or when the level has no classes, ClassId is 0, the value
+            // used for all classes.
+            ClassId = IsAllClass ? (short)0 : (FilteredClasses?.FirstOrDefault()?.ClassId ?? 0);
             await OnClassChangedAsync(ClassId);
         }
 
@@ -525,7 +525,7 @@ namespace Allevik.Scoms.Students.Components.Reports
                         // The placeholders are filled in for each student. For example, a Balance
                         // of 1500 turns "Rs {amount}" into "Rs 1500".
                         var messageTemplate = MessageTemplate.Replace("{studentName}", student?.Name).Replace("{parentName}", student?.ParentName).Replace("{amount}", student?.Balance.ToString());
-                        var task = Task.Run(async () => await SmsService.SendSmsAsync([student?.ParentPhoneNo], messageTemplate));
+                        await SmsService.SendSmsAsync([student?.ParentPhoneNo], messageTemplate);
                     }
                     ToastService.ShowSuccess("Message sent successfully");
                     // Clearing the selection disables the SMS button until rows are checked again.

@@ -239,13 +239,13 @@ namespace Allevik.Scoms.Students.Components.Reports
                     var upcomingMonths = await BillingClient.GetUpCommingBilledMonthsAsync(StudentId, ScomsConfig.UserYear, LevelId, 0).ConfigureAwait(false);
                     // The preselected month is the first upcoming month reported for this student,
                     // year and level.
-                    SelectedMonthId = (short)upcomingMonths?.FirstOrDefault()?.MonthId;
+                    SelectedMonthId = (short)(upcomingMonths?.FirstOrDefault()?.MonthId ?? 0);
                 }
                 else
                 {
                     // Get Bill Month List and Current Month
                     Months = await BillingClient.GetUpCommingBilledMonthsAsync(studentId, ScomsConfig.UserYear, LevelId, 0).ConfigureAwait(false);
-                    SelectedMonthId = (short)Months?.FirstOrDefault()?.MonthId;
+                    SelectedMonthId = (short)(Months?.FirstOrDefault()?.MonthId ?? 0);
                 }
             }
             catch (HttpRequestException ex)

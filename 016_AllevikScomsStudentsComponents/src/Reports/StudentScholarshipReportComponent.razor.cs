@@ -252,7 +252,7 @@ public class StudentScholarshipReportComponent : ComponentBase
             };
             // One header per income head, named by AccountName, matching the per-head cells added
             // to each row.
-            header.AddRange(ScholarshipWrapper?.IncomeHeads.Select(item => item.AccountName)!);
+            header.AddRange(ScholarshipWrapper?.IncomeHeads?.Select(item => item.AccountName) ?? Enumerable.Empty<string>());
 
             return (header, data)!;
         }
@@ -396,7 +396,7 @@ public class StudentScholarshipReportComponent : ComponentBase
             builder.AddComponentParameter(64, "GetItemValue", new Func<DtoForIncomeHead, int>(item => item.IncomeTypeId));
             builder.AddComponentParameter(65, "GetItemText", new Func<DtoForIncomeHead, string>(item => item.AccountName));
             builder.AddComponentParameter(66, "Placeholder", "Select Income Head");
-            builder.AddComponentParameter(67, "DataSource", (IEnumerable<DtoForIncomeHead>?)ScholarshipWrapper?.IncomeHeads.ToList());
+            builder.AddComponentParameter(67, "DataSource", (IEnumerable<DtoForIncomeHead>?)ScholarshipWrapper?.IncomeHeads?.ToList());
             builder.AddComponentParameter(68, "SelectedValue", SelectedIncomeId);
             // Changing the head only updates SelectedIncomeId. The next render refilters the
             // detail grid from data already loaded.
@@ -444,7 +444,7 @@ public class StudentScholarshipReportComponent : ComponentBase
             builder.OpenComponent<ScomsGrid<DtoForStudentWrapper>>(125);
             // The detail grid lists students with any setup for the selected head, including those
             // whose discount is zero.
-            builder.AddComponentParameter(126, "DataSource", ScholarshipWrapper?.StudentWrappers.Where(x => x.StudentAccountSetups.Any(y => y.IncomeTypeId == SelectedIncomeId)));
+            builder.AddComponentParameter(126, "DataSource", ScholarshipWrapper?.StudentWrappers?.Where(x => x.StudentAccountSetups?.Any(y => y.IncomeTypeId == SelectedIncomeId) == true));
             builder.AddComponentParameter(127, "ShowPagination", true);
             builder.AddComponentParameter(129, "PageSize", PageSize);
             builder.AddComponentParameter(130, "AdditionalGridHeader", new RenderFragment(RenderDetailSubHeader));
@@ -553,7 +553,7 @@ public class StudentScholarshipReportComponent : ComponentBase
         builder.OpenElement(1, "th");
         // Spans the percent, amount and remarks columns of the detail sub-header.
         builder.AddAttribute(2, "colspan", "3");
-        builder.AddContent(3, ScholarshipWrapper?.IncomeHeads.FirstOrDefault(x => x.IncomeTypeId == SelectedIncomeId)?.AccountName);
+        builder.AddContent(3, ScholarshipWrapper?.IncomeHeads?.FirstOrDefault(x => x.IncomeTypeId == SelectedIncomeId)?.AccountName);
         builder.CloseElement();
     }
 

@@ -326,7 +326,7 @@ public class TransportationStudentsReport : ComponentBase
     #region Class Select
     /// <summary>
     /// Clearing the class, which gives 0, also clears the section. The section list is then rebuilt
-    /// for the new class before reloading.
+    /// for the new class, and another class gets its first section, before reloading.
     /// </summary>
     private async Task OnClassChangedAsync(short classId)
     {
@@ -336,6 +336,10 @@ public class TransportationStudentsReport : ComponentBase
             SectionId = 0;
         }
         FilteredSections = Sections.Where(x => x.ClassID == ClassId).ToList();
+        if (classId != 0)
+        {
+            SectionId = FilteredSections.FirstOrDefault()?.SectionID ?? 0;
+        }
         await RefreshTransportationStudentsListAsync().ConfigureAwait(false);
     }
 

@@ -148,7 +148,7 @@ public class BusRoutesComponent : ComponentBase
             // Search text is cleared on every reload so that the text box and the freshly bound
             // grid data start out consistent.
             SearchText = string.Empty;
-            BusRoutes = await BusRouteClient.GetBusRoutesAsync(ScomsConfig.OfficeId)
+            BusRoutes = await BusRouteClient.GetBusRoutesAsync(OfficeId)
             .ConfigureAwait(false);
 
             // Update Local store

@@ -334,7 +334,7 @@ public class BusStopsRateComponent : ComponentBase
         builder.AddAttribute(6, "class", "d-flex gap-1 flex-wrap align-items-center");
 
         // The static buttons call the methods here directly. The copy button is disabled by
-        // DisableCopyDialogPrimaryBtn, so it is greyed out while a copy is running.
+        // DisableCopyBtn, so it is greyed out once the year already has saved rates.
         if (ShowStaticActions)
         {
             builder.OpenComponent<ScomsButton>(7);
@@ -354,7 +354,7 @@ public class BusStopsRateComponent : ComponentBase
             builder.OpenComponent<ScomsButton>(21);
             builder.AddComponentParameter(22, "TooltipPosition", TooltipPosition.Bottom);
             builder.AddComponentParameter(23, "Title", "Submit Bus Stop Rates");
-            builder.AddComponentParameter(24, "IsDisabled", DisableCopyDialogPrimaryBtn);
+            builder.AddComponentParameter(24, "IsDisabled", DisableCopyBtn());
             builder.AddComponentParameter(25, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, OnCopyButtonClicked));
             builder.AddAttribute(26, "ChildContent", (RenderFragment)(icon => icon.AddMarkupContent(27, "<i class=\"fa fa-clipboard\"></i>")));
             builder.CloseComponent();

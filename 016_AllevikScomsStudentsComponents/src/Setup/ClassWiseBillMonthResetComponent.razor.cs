@@ -215,6 +215,7 @@ namespace Allevik.Scoms.Students.Components.Setup
 
                 ToastService.ShowSuccess("Billed month updated successfully");
                 ShowMonthUpdateForm = false;
+                await RefreshBilledMonthsAsync().ConfigureAwait(false);
             }
             catch (HttpRequestException ex)
             {

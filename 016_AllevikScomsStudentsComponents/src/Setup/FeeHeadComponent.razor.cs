@@ -154,9 +154,10 @@ public partial class FeeHeadComponent
 
     private void FilterIncomeTypes()
     {
-        // This is an exact match on Type, so choosing None lists only fee heads typed None, not
-        // all of them.
-        FilteredIncomeTypes = IncomeTypes.Where(x => x.Type == IncomeTypeForFilter).ToList();
+        // This is an exact match on Type. Choosing None lists all fee heads, as after a refresh.
+        FilteredIncomeTypes = IncomeTypeForFilter == CYRODEX.Shared.Enum.IncomeType.None
+            ? IncomeTypes
+            : IncomeTypes.Where(x => x.Type == IncomeTypeForFilter).ToList();
     }
 
     private async Task OnFeeHeadAddBtnClickedAsync()

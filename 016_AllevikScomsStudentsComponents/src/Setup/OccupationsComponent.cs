@@ -54,8 +54,8 @@ public class OccupationsComponent : ComponentBase
             ShowSpinner = true;
             SubMenu = MenuService.GetSubMenu("/" + ApplicationUrl, "/" + MenuUrl, SubMenuId);
             // A PageSize passed in by the caller takes priority. Only when it is null is the size
-            // taken from the browser through JS interop. The grid later reads PageSize!.Value, so
-            // this line must set it before the first render that shows the grid.
+            // taken from the browser through JS interop. The grid later reads PageSize when it has
+            // a value, and otherwise keeps its own default.
             PageSize = PageSize ?? await JsInteropService.GetDynamicPageSize().ConfigureAwait(false);
             await RefreshOccupationsAsync().ConfigureAwait(false);
         }
@@ -150,10 +150,12 @@ public class OccupationsComponent : ComponentBase
         }
         catch (HttpRequestException ex)
         {
+            ShowPanel = false;
             HandleException.HttpRequestException(ex, ToastService!);
         }
         catch (Exception ex)
         {
+            ShowPanel = false;
             ToastService?.ShowError(ex.Message);
         }
         finally
@@ -330,7 +332,8 @@ public class OccupationsComponent : ComponentBase
         {
             builder.OpenComponent<ScomsGridView<DtoForOccupation>>(41);
             builder.AddComponentParameter(42, "DataSource", (IEnumerable<DtoForOccupation>)OccupationList);
-            builder.AddComponentParameter(43, "PageSize", PageSize!.Value);
+            if (PageSize.HasValue)
+                builder.AddComponentParameter(43, "PageSize", PageSize.Value);
             builder.AddComponentParameter(44, "EnablePagination", true);
             builder.AddComponentParameter(45, "EnableSorting", true);
             builder.AddAttribute(46, "ChildContent", (RenderFragment)(grid =>

@@ -196,17 +196,21 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
             try
             {
                 ShowEditSpinner = true;
+                // This is reset on every open so that loading the record's sections does not
+                // clear its saved section and group.
+                InitializedClassDropdown = false;
                 StudentDetails = studentDetails;
                 EditDetailsDialogPrimaryBtnText = "Update";
                 DisableEditDetailsDialogPrimaryBtn = false;
                 ShowEditDetailsForm = true;
 
                 // A class id of 0 means no class, so no sections or groups are fetched and the
-                // Shift/Section dropdown keeps whatever it held before.
+                // Shift/Section list keeps whatever it held before.
                 if (StudentDetails.ClassId > 0)
                     await LoadSectionsAndGroupsByClassAsync(StudentDetails.ClassId).ConfigureAwait(false);
-                if (StudentDetails.SectionId > 0)
-                    ShiftSection = ShiftSections?.FirstOrDefault(x => x.SectionId == StudentDetails?.SectionId);
+                ShiftSection = StudentDetails.SectionId > 0
+                    ? ShiftSections?.FirstOrDefault(x => x.SectionId == StudentDetails?.SectionId)
+                    : null;
                 // This is null when no loaded route stop has the record's BusStopId. Validation
                 // does not stop a save in that case.
                 BusRouteStop = BusRouteStops?.FirstOrDefault(x => x.BusStopId == StudentDetails?.BusStopId);
@@ -236,9 +240,6 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
         /// </summary>
         private async Task HandleEditDetailsDialogAsync(bool status)
         {
-            // This is reset on every close so that the next dialog open loads sections without
-            // clearing the record's saved section and group.
-            InitializedClassDropdown = false;
             if (!status)
             {
                 // On cancel the dialog closes, but edits already made to the bound row stay in
@@ -261,9 +262,9 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
             try
             {
                 // The ids are copied from the selected dropdown objects. A missing selection
-                // becomes 0, and a stop id of 0 counts as no stop in the status below.
-                StudentDetails.BusRouteId = BusRouteStop?.RouteId ?? 0;
-                StudentDetails.BusStopId = BusRouteStop?.BusStopId ?? 0;
+                // keeps the record's bus ids, and a stop id of 0 counts as no stop in the status below.
+                StudentDetails.BusRouteId = BusRouteStop?.RouteId ?? StudentDetails.BusRouteId;
+                StudentDetails.BusStopId = BusRouteStop?.BusStopId ?? StudentDetails.BusStopId;
                 StudentDetails.SectionId = ShiftSection?.SectionId ?? 0;
                 StudentDetails.ShiftId = ShiftSection?.ShiftId ?? 0;
                 // This is the same object as StudentDetails, not a copy.
@@ -930,6 +931,7 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
             builder.AddComponentParameter(257, "GetItemValue", new Func<string, StudentClassChangeStatus>(item => (StudentClassChangeStatus)Enum.Parse(typeof(StudentClassChangeStatus), item)));
             builder.AddComponentParameter(258, "GetItemText", new Func<string, string>(item => EnumHelper.GetDescription((StudentClassChangeStatus)Enum.Parse(typeof(StudentClassChangeStatus), item))));
             builder.AddComponentParameter(259, "Placeholder", "Class Status");
+            builder.AddComponentParameter(260, "SelectedValueChanged", EventCallback.Factory.Create<StudentClassChangeStatus>(this, value => StudentDetails.ClassChangeStatus = value));
             builder.CloseComponent();
             builder.CloseElement();
 

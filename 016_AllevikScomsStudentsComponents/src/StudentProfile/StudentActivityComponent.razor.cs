@@ -18,6 +18,7 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using Allevik.Scoms.Shared.Components.Button;
+using Ganss.Xss;
 using NepDate.Extensions;
 using IToastService = CYRODEX.UI.Components.Interface.IToastService;
 
@@ -291,7 +292,9 @@ public class StudentActivityComponent : ComponentBase
                 itemBuilder.AddContent(50, context?.SubmittedBy);
                 itemBuilder.CloseElement();
                 itemBuilder.CloseElement();
-                itemBuilder.AddContent(52, (MarkupString)context?.Descriptions);
+                // The description is the rich editor's HTML. It is shown as markup, with script and
+                // event-handler content removed first.
+                itemBuilder.AddContent(52, (MarkupString)new HtmlSanitizer().Sanitize(context?.Descriptions ?? string.Empty));
                 itemBuilder.CloseElement();
             }));
             builder.AddComponentReferenceCapture(53, value => ActivitySchedule = (CYRODEXSchedule<DtoForActivities>)value);

@@ -186,6 +186,9 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
         /// </summary>
         private void PreviousMonthAsync()
         {
+            if (Year == NepaliDate.MinValue.Year && MonthId == 1)
+                return;
+
             SelectedDate = string.Empty;
             // MonthId drops to 0 only briefly and is set back to 12 below.
             MonthId--;
@@ -203,6 +206,20 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
             MonthEndDay = NepaliDate.MonthEndDay;
             MonthName = NepaliDate.MonthName.ToString();
             RefreshAttendancePieData();
+            _ = RefreshMonthlyCalendarsAsync();
+        }
+
+        private async Task RefreshMonthlyCalendarsAsync()
+        {
+            try
+            {
+                MonthlyCalendars = await MonthlyCalenderAsync().ConfigureAwait(false);
+            }
+            catch (Exception ex)
+            {
+                ToastService.ShowError(ex.Message, true);
+            }
+            await InvokeAsync(StateHasChanged).ConfigureAwait(false);
         }
 
         /// <summary>
@@ -241,6 +258,7 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
             MonthEndDay = nepaliDate.MonthEndDay;
             MonthName = nepaliDate.MonthName.ToString();
             RefreshAttendancePieData();
+            _ = RefreshMonthlyCalendarsAsync();
         }
 
         /// <summary>
@@ -283,6 +301,7 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
             MonthEndDay = NepaliDate.MonthEndDay;
             MonthName = NepaliDate.MonthName.ToString();
             RefreshAttendancePieData();
+            _ = RefreshMonthlyCalendarsAsync();
         }
 
         private void OnYearChanged(int year)

@@ -199,7 +199,7 @@ public class StudentDepositComponent(): DynamicMenuComponent
             builder.AddComponentParameter(22, "Placeholder", "Search");
             // The search box is rendered only when ForMobile is false, and it reaches the grid
             // through the captured reference.
-            builder.AddComponentParameter(23, "OnInput", EventCallback.Factory.Create<string>(this, new Action<string>(text => DepositsGridView.Search(text))));
+            builder.AddComponentParameter(23, "OnInput", EventCallback.Factory.Create<string>(this, new Action<string>(text => DepositsGridView?.Search(text))));
             builder.CloseComponent();
             builder.CloseElement();
             builder.CloseElement();
@@ -324,7 +324,7 @@ public class StudentDepositComponent(): DynamicMenuComponent
         builder.AddComponentParameter(84, "Width", "300px");
         builder.AddComponentParameter(85, "ShowDialog", ShowEntryPanel);
         builder.AddComponentParameter(86, "PrimaryButtonText", EntryPanelPrimaryBtnText);
-        builder.AddComponentParameter(87, "DisablePrimaryButton", DisableEntryPanelPrimaryBtn);
+        builder.AddComponentParameter(87, "DisablePrimaryButton", DisablePrimaryBtn());
         // The panel reports its close as a bool. True means the primary button was pressed and a
         // save is attempted. False means it was dismissed, and SubmitDepositAsync just hides the
         // panel.

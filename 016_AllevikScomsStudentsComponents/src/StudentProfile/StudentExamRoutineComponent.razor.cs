@@ -76,7 +76,7 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
         public DtoForSubMenus SubMenu { get; set; } = default!;
         public bool ShowSpinner { get; set; }
         public List<DtoForYear> Years { get; set; } = default!;
-        public List<ExamRoutineDto> ExamRoutines { get; set; } = default!;
+        public List<ExamRoutineDto> ExamRoutines { get; set; } = [];
         public ScomsGrid<ExamRoutineDto> ExamRoutineGrid { get; set; } = default!;
         public List<DtoForExamType> ExamTypes { get; set; } = default!;
         public short ExamTypeId { get; set; }
@@ -183,7 +183,7 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
             var data = ExamRoutines
                 .OrderBy(x => x.BsDate)
                 .Where(x => x.IsApplicable)
-                .Select(x => new { Date = x.BsDate, Subject = x.SubjectName, Time = TimeZoneHelper.GetLocalTimeFromUtc(x.eTime).ToString("h:mm:ss tt") })
+                .Select(x => new { Date = x.BsDate, Subject = x.SubjectName, Time = $"{TimeZoneHelper.GetLocalTimeFromUtc(x.StartTime).ToString(TimeFormat)} - {TimeZoneHelper.GetLocalTimeFromUtc(x.eTime).ToString(TimeFormat)}" })
                 .ToList<object>();
             List<string> columns = ["Date", "Subject", "Time"];
 

@@ -225,7 +225,7 @@ namespace CYRODEX.UI.Components.Components.TreeView
                             }
                         }
 
-                        await CheckboxChangedAsync(childNode, selected).ConfigureAwait(false);
+                        await CheckboxChangedAsync(childNode, selected);
                     }
                 }
             }

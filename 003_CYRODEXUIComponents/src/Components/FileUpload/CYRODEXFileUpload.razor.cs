@@ -352,7 +352,7 @@ namespace CYRODEX.UI.Components.Components.FileUpload
         {
             this.CaptureWidth = width;
 
-            this.AspectRatio = (float)this.CaptureWidth / (float)this.CaptureHeight;
+            this.AspectRatio = this.CaptureWidth > 0 && this.CaptureHeight > 0 ? (float)this.CaptureWidth / (float)this.CaptureHeight : 0;
 
             await this.StartVideoAsync().ConfigureAwait(false);
         }
@@ -361,7 +361,7 @@ namespace CYRODEX.UI.Components.Components.FileUpload
         {
             this.CaptureHeight = height;
 
-            this.AspectRatio = (float)this.CaptureWidth / (float)this.CaptureHeight;
+            this.AspectRatio = this.CaptureWidth > 0 && this.CaptureHeight > 0 ? (float)this.CaptureWidth / (float)this.CaptureHeight : 0;
 
             await this.StartVideoAsync().ConfigureAwait(false);
         }
@@ -372,7 +372,7 @@ namespace CYRODEX.UI.Components.Components.FileUpload
             this.CaptureWidth = ScannerWidth;
             this.CaptureHeight = ScannerHeight;
 
-            AspectRatio = (float)CaptureWidth / (float)CaptureHeight;
+            AspectRatio = CaptureWidth > 0 && CaptureHeight > 0 ? (float)CaptureWidth / (float)CaptureHeight : 0;
 
             await StartVideoAsync().ConfigureAwait(false);
         }

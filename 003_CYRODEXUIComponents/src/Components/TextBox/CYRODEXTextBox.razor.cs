@@ -46,7 +46,7 @@ namespace CYRODEX.UI.Components.Components.TextBox
                 if (e.Value.ToString()[^1] != ' ')
                 {
                     Value = e.Value?.ToString()[..^1];
-                    await ValueChanged.InvokeAsync(Value).ConfigureAwait(false);
+                    await ValueChanged.InvokeAsync(Value);
                     await JSRuntime.InvokeVoidAsync("setInputValue", _input, Value).ConfigureAwait(false);
                 }
             }
@@ -56,14 +56,14 @@ namespace CYRODEX.UI.Components.Components.TextBox
                 if (e.Value.ToString()[^1] != ' ' && e.Value.ToString()[^1] != '.' && e.Value.ToString()[^1] != '(' && e.Value.ToString()[^1] != ')')
                 {
                     Value = e.Value?.ToString()[..^1];
-                    await ValueChanged.InvokeAsync(Value).ConfigureAwait(false);
+                    await ValueChanged.InvokeAsync(Value);
                     await JSRuntime.InvokeVoidAsync("setInputValue", _input, Value).ConfigureAwait(false);
                 }
             }
             if (BlockNumericCharacter && e.Value?.ToString()?.Length > 0 && char.IsDigit(e.Value.ToString()[^1]))
             {
                 Value = e.Value?.ToString()[..^1];
-                await ValueChanged.InvokeAsync(Value).ConfigureAwait(false);
+                await ValueChanged.InvokeAsync(Value);
                 await JSRuntime.InvokeVoidAsync("setInputValue", _input, Value).ConfigureAwait(false);
             }
             if (EnableCharacterLimit)

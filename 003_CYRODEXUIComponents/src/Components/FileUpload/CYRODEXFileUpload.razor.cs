@@ -168,7 +168,7 @@ namespace CYRODEX.UI.Components.Components.FileUpload
 
                 if (FilesChanged.HasDelegate)
                 {
-                    await FilesChanged.InvokeAsync(Files).ConfigureAwait(false);
+                    await FilesChanged.InvokeAsync(Files);
                 }
 
                 if (OnFilesChanged.HasDelegate)

@@ -115,7 +115,7 @@ namespace CYRODEX.UI.Components.Components.AutoComplete
 
                     if (SelectedValueChanged.HasDelegate)
                     {
-                        await SelectedValueChanged.InvokeAsync(SelectedValue).ConfigureAwait(false);
+                        await SelectedValueChanged.InvokeAsync(SelectedValue);
                     }
                 }
 

@@ -67,4 +67,15 @@ public class DateRangePickerTests : BunitContext
         Assert.Equal("2080/05/25", applied.ToDate);
         Assert.Equal("2080/05/10 - 2080/05/25", picker.Find("input").GetAttribute("value"));
     }
+
+    [Fact]
+    public void WithoutAnEndDateTheFromCalendarLeavesEveryDayOpen()
+    {
+        var picker = Render<CYRODEXDateRangePicker>(p => p.Add(x => x.FromDate, new DateTime(2024, 3, 10)));
+
+        picker.Find("input").Click();
+
+        Assert.False(Day(picker.FindAll("div.card")[0], "5").HasAttribute("disabled"));
+        Assert.False(Day(picker.FindAll("div.card")[0], "21").HasAttribute("disabled"));
+    }
 }

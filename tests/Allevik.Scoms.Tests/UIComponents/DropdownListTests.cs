@@ -31,4 +31,19 @@ public class DropdownListTests : BunitContext
 
         Assert.True(onRendererThread);
     }
+
+    [Fact]
+    public async Task ArrowDownInAnOpenedListWhoseItemsHaveNotLoadedYetDoesNothing()
+    {
+        var dropdown = Render<CYRODEXDropdownList<int, int>>(p => p
+            .Add(x => x.DataSource, null)
+            .Add(x => x.GetItemValue, y => y)
+            .Add(x => x.GetItemText, y => y.ToString())
+            .Add(x => x.EnableFilter, true));
+        await dropdown.Find("input").ClickAsync(new MouseEventArgs());
+
+        await dropdown.Find("input[placeholder='Search...']").KeyUpAsync(new KeyboardEventArgs { Key = "ArrowDown" });
+
+        Assert.Empty(dropdown.FindAll("li"));
+    }
 }

@@ -900,6 +900,10 @@ public class DailyLessonPlansComponent : ComponentBase
         {
             NextButtonText = "Next";
         }
+        else
+        {
+            NextButtonText = "Save";
+        }
     }
 
     #endregion

@@ -92,10 +92,12 @@ public partial class BatchComponent : DynamicMenuComponent
         }
         catch (HttpRequestException ex)
         {
+            ShowPanel = false;
             ex.HttpRequestException(ToastService);
         }
         catch (Exception ex)
         {
+            ShowPanel = false;
             ToastService.ShowError(ex.Message);
         }
         finally

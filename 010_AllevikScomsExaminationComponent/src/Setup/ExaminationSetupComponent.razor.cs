@@ -193,10 +193,12 @@ namespace Allevik.Scoms.Examination.Components.Setup
             }
             catch (HttpRequestException ex)
             {
+                ShowPanel = false;
                 HandleException.HttpRequestException(ex, ToastService);
             }
             catch (Exception ex)
             {
+                ShowPanel = false;
                 ToastService.ShowError(ex.Message, true);
             }
             finally

@@ -181,10 +181,12 @@ namespace Allevik.Scoms.Examination.Components.Setup
             }
             catch (HttpRequestException ex)
             {
+                ShowPanel = false;
                 HandleException.HttpRequestException(ex, ToastService);
             }
             catch (Exception ex)
             {
+                ShowPanel = false;
                 ToastService.ShowError(ex.Message);
             }
             finally
@@ -195,7 +197,8 @@ namespace Allevik.Scoms.Examination.Components.Setup
 
         /// <summary>
         /// status false means the dialog was dismissed, so the panel closes and nothing is saved. A
-        /// validation error returns early while the finally still closes the panel.
+        /// validation error returns early while the finally still closes the panel; a save the
+        /// API rejects keeps it open with the user's input.
         /// </summary>
         private async Task HandlePanelSubmitAsync(bool status)
         {
@@ -205,6 +208,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 return;
             }
 
+            bool keepPanelOpen = false;
             try
             {
                 // Only the first message is shown, so the checks in ValidateSubject are reported
@@ -229,6 +233,9 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 var response = await SubjectService.SubmitSubjectAsync(Subject).ConfigureAwait(false);
                 if (!response.IsSuccess)
                 {
+                    keepPanelOpen = true;
+                    DisablePrimaryButton = false;
+                    PrimaryButtonText = Subject.SubjectId > 0 ? "Update" : "Add";
                     ToastService.ShowError(response.Message);
                     return;
                 }
@@ -250,7 +257,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
             }
             finally
             {
-                ShowPanel = false;
+                ShowPanel = keepPanelOpen;
             }
         }
 

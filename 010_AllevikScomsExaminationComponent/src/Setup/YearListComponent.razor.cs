@@ -167,6 +167,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
             }
             else
             {
+                bool keepPanelOpen = false;
                 try
                 {
                     // Disabling the button while the request runs stops the same pair from being
@@ -184,6 +185,9 @@ namespace Allevik.Scoms.Examination.Components.Setup
                         .ConfigureAwait(false);
                     if (!result.IsSuccess)
                     {
+                        keepPanelOpen = true;
+                        DisablePrimaryButton = false;
+                        PrimaryButtonText = "Add";
                         ToastService.ShowError(result.Message);
                     }
                     else
@@ -210,8 +214,9 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 }
                 finally
                 {
-                    // The panel closes in every case, including after a failed or rejected submit.
-                    ShowPanel = false;
+                    // The panel closes in every case, including after a failed submit, except a
+                    // submit the API rejected.
+                    ShowPanel = keepPanelOpen;
                 }
             }
         }

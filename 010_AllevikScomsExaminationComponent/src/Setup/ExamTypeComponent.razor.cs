@@ -339,6 +339,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 ShowPanel = false;
                 return;
             }
+            bool keepPanelOpen = false;
             try
             {
                 // Disabling the button blocks a second click while the request is in flight. The
@@ -352,8 +353,10 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 if (!response.IsSuccess)
                 {
                     ToastService.ShowError(response.Message, true);
-                    // Returning here still runs the finally block, so the panel closes after the
-                    // error toast as well.
+                    // The panel stays open with the user's input so it can be corrected.
+                    keepPanelOpen = true;
+                    DisablePrimaryButton = false;
+                    PrimaryButtonText = ExamType!.ExamTypeId > 0 ? "Update" : "Add";
                     return;
                 }
                 // The grid is reloaded from the service instead of being patched locally, so it
@@ -373,9 +376,9 @@ namespace Allevik.Scoms.Examination.Components.Setup
             }
             finally
             {
-                // The panel closes on every path after a submit attempt: success, an unsuccessful
-                // response or an exception.
-                ShowPanel = false;
+                // The panel closes on every path after a submit attempt, success or an exception,
+                // except a response the API rejected.
+                ShowPanel = keepPanelOpen;
             }
         }
 

@@ -256,10 +256,12 @@ namespace Allevik.Scoms.Examination.Components.Setup
                     ShowPanel = false;
                     return;
                 }
+                bool keepPanelOpen = false;
                 try
                 {
-                    // The primary button stays disabled from here on. It is re-enabled only when
-                    // the panel is next opened in ShowGroupTypesPanelAsync.
+                    // The primary button stays disabled from here on. It is re-enabled when the
+                    // API rejects the save or when the panel is next opened in
+                    // ShowGroupTypesPanelAsync.
                     DisablePrimaryButton = true;
                     PrimaryButtonText = GroupType.GroupID > 0 ? "Updating..." : "Adding...";
                     // The office id from local storage is stamped on every submit, for both new
@@ -270,8 +272,11 @@ namespace Allevik.Scoms.Examination.Components.Setup
                     if (!response.IsSuccess)
                     {
                         ToastService.ShowError(response.Message);
-                        // A rejected submission returns here, but the finally block still closes
-                        // the panel.
+                        // A rejected submission returns here and keeps the panel open with the
+                        // user's input.
+                        keepPanelOpen = true;
+                        DisablePrimaryButton = false;
+                        PrimaryButtonText = GroupType.GroupID > 0 ? "Update" : "Add";
                         return;
                     }
 
@@ -294,7 +299,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 }
                 finally
                 {
-                    ShowPanel = false;
+                    ShowPanel = keepPanelOpen;
                 }
             }
 

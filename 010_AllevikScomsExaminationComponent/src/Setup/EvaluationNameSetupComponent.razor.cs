@@ -182,18 +182,22 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 return;
             }
 
+            bool keepPanelOpen = false;
             try
             {
                 // Setting DisablePrimaryButton and the in-progress text blocks a second submit
-                // while the request runs; both are reset the next time the panel opens.
+                // while the request runs; both are reset when the API rejects the save or the
+                // next time the panel opens.
                 DisablePrimaryButton    = true;
                 PrimaryButtonText       = Evaluation.EvaluationId > 0 ? "Updating..." : "Adding...";
                 var response            = await EvaluationClient.SubmitEvaluationSubjectAsync(Evaluation).ConfigureAwait(false);
                 if (!response.IsSuccess)
                 {
                     ToastService.ShowError(response.Message);
-                    // On a rejected save the finally block still closes the panel, so the typed
-                    // name is not kept for another try and the message appears only as a toast.
+                    // A rejected save keeps the panel open with the typed name for another try.
+                    keepPanelOpen = true;
+                    DisablePrimaryButton = false;
+                    PrimaryButtonText = Evaluation.EvaluationId > 0 ? "Update" : "Add";
                     return;
                 }
 
@@ -216,7 +220,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
             }
             finally
             {
-                ShowPanel = false;
+                ShowPanel = keepPanelOpen;
             }
         }
         /// <summary>

@@ -115,4 +115,45 @@ public class ExaminationJobTests : SignedInScreenTest
         Assert.Equal([(short)1], saved!.Single().ClassIds);
         Assert.Empty(Toasts.Errors);
     }
+
+    [Fact]
+    public async Task AMarksDerivationSavedTwiceKeepsItsOneClass()
+    {
+        var cut = await OpenAsync(typeof(MarksDerivationComponent), "UpdateMarksDerivationAsync");
+        AddFirstTerminalRow(cut);
+        cut.WaitForAssertion(() => cut.Find("button.btn-UpdateMarksDerivationAsync").Click());
+        cut.WaitForAssertion(() => Assert.Contains("Marks derivation updated successfully", Toasts.Successes));
+
+        // The first save has reloaded the rows from the API before the second one starts.
+        cut.WaitForAssertion(() => Assert.False(cut.FindComponent<MarksDerivationComponent>().Instance.IsSubmitButtonDisabled));
+        cut.Find("button.btn-UpdateMarksDerivationAsync").Click();
+
+        cut.WaitForAssertion(() => Assert.Equal(2, Toasts.Successes.Count(s => s == "Marks derivation updated successfully")));
+        var saved = await Api.CreateClient().GetFromJsonAsync<List<CYRODEX.Shared.Scoms.DtoForMarkDerivation>>(
+            "examination/api/1/MarkDerivation/derivations?classId=1&examTypeId=1&officeId=1");
+        Assert.Equal([(short)1], saved!.Single().ClassIds);
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
+    public async Task AMarksDerivationNotYetSavedIsDeletedFromTheGridOnly()
+    {
+        var cut = await OpenAsync(typeof(MarksDerivationComponent), "UpdateMarksDerivationAsync");
+        AddFirstTerminalRow(cut);
+
+        cut.WaitForAssertion(() => cut.Find("button[title=Delete]").Click());
+
+        cut.WaitForAssertion(() => Assert.Empty(cut.FindAll("button[title=Delete]")));
+        Assert.DoesNotContain(Sent, s => s.StartsWith("POST /examination/api/1/MarkDerivation/delete"));
+        Assert.Empty(Toasts.Errors);
+    }
+
+    private static void AddFirstTerminalRow(IRenderedComponent<DynamicComponent> cut)
+    {
+        cut.WaitForAssertion(() => cut.Find("input[placeholder='Derived Exam Type']").Click());
+        cut.WaitForAssertion(() => cut.FindAll("li.dropdown-li").First(li => li.TextContent.Contains("First Terminal")).Click());
+        cut.WaitForAssertion(() => cut.Find("input[placeholder='Th']").Input("40"));
+        cut.Find("input[placeholder='Th']").Change("40");
+        cut.WaitForAssertion(() => cut.FindAll("button").Single(b => b.InnerHtml.Contains("fa-plus") && !b.HasAttribute("disabled")).Click());
+    }
 }

@@ -266,4 +266,20 @@ public class StudentsSetupScreenTests : SignedInScreenTest
         Assert.Empty(report.Instance.ScholarshipWrapper.StudentWrappers);
         Assert.True(report.Instance.DisableExportBtn());
     }
+
+    [Fact]
+    public async Task FeeHeadTypeFilterNoneListsEveryFeeHeadAgain()
+    {
+        var cut = await OpenAsync("Setup.FeeHeadComponent");
+        var screen = cut.FindComponent<Allevik.Scoms.Students.Components.Setup.FeeHeadComponent>();
+        cut.WaitForAssertion(() => Assert.NotEmpty(screen.Instance.FilteredIncomeTypes));
+
+        foreach (var type in new[] { "Bus", "None" })
+        {
+            cut.Find("input[placeholder='Income Type']").Click();
+            cut.WaitForAssertion(() => cut.FindAll("li.dropdown-li").First(li => li.TextContent.Trim() == type).Click());
+        }
+
+        Assert.Equal(screen.Instance.IncomeTypes.Count, screen.Instance.FilteredIncomeTypes.Count);
+    }
 }

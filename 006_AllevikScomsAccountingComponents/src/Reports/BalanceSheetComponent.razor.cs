@@ -146,8 +146,8 @@ namespace Allevik.Scoms.Accounting.Components.Reports
 		private async Task OnDateRangeChangedAsync(Allevik.Scoms.Shared.Components.DateRangePicker.CYRODEXDateRange dateRange)
 		{
 			// The grid reference only exists once the grid has rendered, which needs ShowSpinner
-			// to be false, so this handler relies on the first load having finished.
-			BalanceSheetGrid.ShowSpinner = true;
+			// to be false; during the first load it is null and its spinner is skipped.
+			BalanceSheetGrid?.ShowSpinner = true;
 			this.FromDate = dateRange.FromDate;
 			this.ToDate = dateRange.ToDate;
 			// The range is saved before the reload so that it survives a page revisit even when
@@ -155,7 +155,7 @@ namespace Allevik.Scoms.Accounting.Components.Reports
 			await LocalStorageService.SetItemAsync<string>("acFromDate", FromDate).ConfigureAwait(false);
 			await LocalStorageService.SetItemAsync<string>("acToDate", ToDate).ConfigureAwait(false);
 			await GetBalanceSheetListAsync().ConfigureAwait(false);
-			BalanceSheetGrid.ShowSpinner = false;
+			BalanceSheetGrid?.ShowSpinner = false;
 		}
 
 		/// <summary>

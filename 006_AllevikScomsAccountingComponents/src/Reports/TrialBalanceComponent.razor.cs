@@ -303,9 +303,10 @@ public class TrialBalanceComponent : ComponentBase
 
     private async Task OnDateRangeChangedAsync(CYRODEXDateRange dateRange)
     {
-        // This uses the spinner on the grid reference captured when the grid last rendered. The
-        // component-level spinner is also toggled inside the fetch.
-        TrialBalanceGrid.ShowSpinner = true;
+        // This uses the spinner on the grid reference captured when the grid last rendered; during
+        // the first load there is none yet. The component-level spinner is also toggled inside the
+        // fetch.
+        TrialBalanceGrid?.ShowSpinner = true;
         FromDate = dateRange.FromDate;
         ToDate = dateRange.ToDate;
 
@@ -316,7 +317,7 @@ public class TrialBalanceComponent : ComponentBase
 
         await GetTrialBalanceListAsync().ConfigureAwait(false);
 
-        TrialBalanceGrid.ShowSpinner = false;
+        TrialBalanceGrid?.ShowSpinner = false;
     }
     private async Task OnOfficeChangedAsync(short officeId)
     {

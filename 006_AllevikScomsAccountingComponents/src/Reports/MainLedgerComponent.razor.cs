@@ -319,7 +319,7 @@ public class MainLedgerComponent : ComponentBase
     
     private async Task OnDateRangeChangedAsync(CYRODEXDateRange dateRange)
     {
-        MainLedgersGrid.ShowSpinner = true;
+        MainLedgersGrid?.ShowSpinner = true;
         FromDate = dateRange.FromDate;
         ToDate = dateRange.ToDate;
         
@@ -328,7 +328,7 @@ public class MainLedgerComponent : ComponentBase
         await LocalStorageService.SetItemAsync("acFromDate", FromDate).ConfigureAwait(false);
         await LocalStorageService.SetItemAsync("acToDate", ToDate).ConfigureAwait(false);
         await GetMainLedgersAsync().ConfigureAwait(false);
-        MainLedgersGrid.ShowSpinner = false;
+        MainLedgersGrid?.ShowSpinner = false;
     }
     
     /// <summary>

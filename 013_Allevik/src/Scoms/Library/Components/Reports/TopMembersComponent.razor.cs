@@ -91,8 +91,11 @@ public partial class TopMembersComponent : DynamicMenuComponent
     private ExportDto<DtoForTopMembers> PrepareExportGridData()
     {
         var exportData = new ExportDto<DtoForTopMembers>();
-        // Exports the grid's sorted data source, so rows leave in the order the user sorted them.
-        exportData.Data = TopMembersGridView.SortedDataSource.ToList();
+        // Exports the grid's sorted data source, so rows leave in the order the user sorted them;
+        // in Graph view, where the grid is not rendered, the current TopMembers.
+        exportData.Data = ViewType == ViewType.Graph
+            ? (TopMembers ?? Enumerable.Empty<DtoForTopMembers>()).ToList()
+            : TopMembersGridView.SortedDataSource.ToList();
         exportData.Columns = TopMembersGridView.GetExportColumns();
         exportData.Note = $"Top {Top} Members ({FromDate} to {ToDate})";
         exportData.FileName = $"Top_Members_{FromDate}_{ToDate}";

@@ -79,11 +79,14 @@ public partial class TrendingSectorsComponent : DynamicMenuComponent
 
     /// <summary>
     /// Exports what the grid currently holds in its sorted order, so TrendingSectorsGridView must
-    /// be set, which only happens in table view.
+    /// be set, which only happens in table view. In Graph view the rows are the current
+    /// TrendingSectors, since the grid is no longer rendered.
     /// </summary>
     private ExportDto<CYRODEX.Shared.Scoms.Library.DtoForTrendingSectors> PrepareExportGridData() => new()
     {
-        Data = TrendingSectorsGridView.SortedDataSource.ToList(),
+        Data = ViewType == ViewType.Graph
+            ? (TrendingSectors ?? Enumerable.Empty<CYRODEX.Shared.Scoms.Library.DtoForTrendingSectors>()).ToList()
+            : TrendingSectorsGridView.SortedDataSource.ToList(),
         Columns = TrendingSectorsGridView.GetExportColumns(),
         Note = $@"Top {Top} Trending Sectors ({FromDate} to {ToDate})",
         FileName = $"Trending_Sectors_{FromDate}_{ToDate}"

@@ -101,10 +101,13 @@ public class TrendingBooksComponent : DynamicMenuComponent
     {
         // The export reads the grid's SortedDataSource, so the file follows the grid's current
         // sort and search rather than the raw TrendingBooks. This needs the grid to have rendered
-        // and been captured, which only happens in grid view.
+        // and been captured, which only happens in grid view. In Graph view the rows are the
+        // current TrendingBooks, since the grid is no longer rendered.
         var exportData = new ExportDto<DtoForTrendingBooks>
         {
-            Data = TrendingBooksGridView!.SortedDataSource!.ToList(),
+            Data = ViewType == ViewType.Graph
+                ? (TrendingBooks ?? Enumerable.Empty<DtoForTrendingBooks>()).ToList()
+                : TrendingBooksGridView!.SortedDataSource!.ToList(),
             Columns = TrendingBooksGridView!.GetExportColumns(),
             Note = $"Top {Top} Trending Books ({FromDate} to {ToDate})",
             FileName = $"Trending_Books_{FromDate}_{ToDate}"

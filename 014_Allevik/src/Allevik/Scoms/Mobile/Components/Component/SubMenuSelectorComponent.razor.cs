@@ -225,12 +225,12 @@ namespace Allevik.Scoms.Mobile.Components.Component
                 StorageClient = new StorageClient(httpClient);
                 // The delete is fire-and-forget and runs about 5 seconds later, so closing is not
                 // held up. Any exception it throws is never observed. PdfUrl is read when the
-                // delete runs, so a new export opened within those 5 seconds would change which
-                // URL is removed.
+                // dialog closes, so a new export opened within those 5 seconds is not removed.
+                var discardedPdfUrl = PdfUrl;
                 _ = Task.Run(async () =>
                 {
                     await Task.Delay(5000);
-                    await StorageClient.RemoveFileAsync(PdfUrl).ConfigureAwait(false);
+                    await StorageClient.RemoveFileAsync(discardedPdfUrl).ConfigureAwait(false);
                 });
                 await InvokeAsync(StateHasChanged).ConfigureAwait(false);
                 return;

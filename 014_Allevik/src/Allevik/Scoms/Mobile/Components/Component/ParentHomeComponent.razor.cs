@@ -142,9 +142,10 @@ namespace Allevik.Scoms.Mobile.Components.Component
 
                     if (string.IsNullOrWhiteSpace(studentsProfile?.Photo))
                     {
-                        // Initials take the first character of each name, so an empty first or
-                        // last name throws here.
-                        string initials = studentsProfile?.FirstName.Substring(0, 1) + studentsProfile?.LastName.Substring(0, 1);
+                        // Initials take the first character of each name; an empty or missing
+                        // name contributes no letter.
+                        string initials = (string.IsNullOrEmpty(studentsProfile?.FirstName) ? "" : studentsProfile.FirstName.Substring(0, 1))
+                            + (string.IsNullOrEmpty(studentsProfile?.LastName) ? "" : studentsProfile.LastName.Substring(0, 1));
                         builder.OpenElement(11, "center");
                         builder.OpenElement(13, "div");
                         builder.AddAttribute(14, "class", "name-initials mt-2 text-center");

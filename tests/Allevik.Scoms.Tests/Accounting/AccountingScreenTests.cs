@@ -127,6 +127,27 @@ public class AccountingScreenTests : SignedInScreenTest
         Assert.Empty(Toasts.Errors);
     }
 
+    [Theory]
+    [InlineData(typeof(ProfitLossAcComponent), "profitloss?")]
+    [InlineData(typeof(BalanceSheetComponent), "balancesheet?")]
+    public async Task AReportOutsideNepalAsksFromTheEnglishFromDateChosen(Type screen, string report)
+    {
+        await SignInAsync();
+        var org = Login.Deserialize<DtosForOrgnAuthResponse>(JsonSerializerOptions.Web)!;
+        org.TenantOfficesProfile.CountryId = 0;
+        Store("orgnInfo", org);
+        var cut = Open(screen);
+        cut.WaitForAssertion(() => Assert.DoesNotContain("class=\"spinner\"", cut.Markup));
+
+        cut.FindAll("input[type=date]")[0].Change("2025-08-17");
+        var office = cut.FindComponent<ScomsDropdownList<short, CYRODEX.Shared.Scoms.DtoForUserOffice>>();
+        await office.InvokeAsync(() => office.Instance.SelectedValueChanged.InvokeAsync((short)0));
+
+        var from = new NepDate.NepaliDate(new DateTime(2025, 8, 17)).ToString();
+        cut.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith($"GET /accounting/api/1/Reports/{report}fromDate={from}&")));
+        Assert.Empty(Toasts.Errors);
+    }
+
     [Fact]
     public async Task VoucherFormSavesOnlyABalancedVoucherWithNarration()
     {
@@ -260,6 +281,38 @@ public class AccountingScreenTests : SignedInScreenTest
         var saved = (await api.GetFromJsonAsync<List<VoucherListDto>>("accounting/api/1/Vouchers/vouchers"))!.Single(v => v.Narration == "Paper");
         Assert.Equal(voucherType, saved.VType);
         Assert.Equal([(debited, 750m, 0m), (credited, 0m, 750m)], saved.Ledgers.Select(l => (l.AccountId, l.DrAmount, l.CrAmount)));
+    }
+
+    [Fact]
+    public async Task AChequeExpenseDebitsTheAccountAndCreditsTheBank()
+    {
+        await SignInAsync();
+        var api = Api.CreateClient();
+        await SeedLedgersAsync((12, "5001", "Stationery"));
+        await api.PostAsJsonAsync("accounting/api/1/Banks/submitbank", new { AccountId = 0, CategoryId = 1, AcTypeId = (short)AccountTypes.Current, BankName = "Nabil Bank", AccountNo = "0101", Address = "Kathmandu" });
+        var bankId = (await api.GetFromJsonAsync<List<BankInfoDto>>("accounting/api/1/Banks/banks"))!.Single().AccountId;
+        var cut = Open(typeof(VouchersComponent));
+        cut.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith("GET /accounting/api/1/Vouchers/vouchers")));
+        cut.Find("button.btn-single").Click();
+
+        var transaction = cut.FindComponent<ScomsDropdownList<VoucherTransactionType, string>>();
+        await transaction.InvokeAsync(() => transaction.Instance.SelectedValueChanged.InvokeAsync(VoucherTransactionType.Expenses));
+        var payment = cut.FindComponent<ScomsDropdownList<VoucherPaymentType, string>>();
+        await payment.InvokeAsync(() => payment.Instance.SelectedValueChanged.InvokeAsync(VoucherPaymentType.Cheque));
+        cut.WaitForAssertion(() => Assert.Single(cut.FindComponents<ScomsDropdownList<int, BankInfoDto>>()));
+        var bank = cut.FindComponent<ScomsDropdownList<int, BankInfoDto>>();
+        await bank.InvokeAsync(() => bank.Instance.SelectedValueChanged.InvokeAsync(bankId));
+        var account = cut.FindComponents<ScomsDropdownList<int, SubLedgerDto>>().Single(d => d.Instance.Label == "Account");
+        await account.InvokeAsync(() => account.Instance.SelectedValueChanged.InvokeAsync(12));
+        var amount = cut.FindComponents<ScomsNumericTextBox<decimal>>().Single(b => b.Instance.Label == "Amount");
+        await amount.InvokeAsync(() => amount.Instance.ValueChanged.InvokeAsync(750m));
+        await Set(cut.FindComponents<ScomsTextBox>().Single(b => b.Instance.Label == "Narration"), b => b.ValueChanged, "Paper");
+        cut.FindAll("button").Single(b => b.TextContent.Trim() == "Create").Click();
+
+        cut.WaitForAssertion(() => Assert.Contains("Voucher saved successfully.", Toasts.Successes));
+        var saved = (await api.GetFromJsonAsync<List<VoucherListDto>>("accounting/api/1/Vouchers/vouchers"))!.Single(v => v.Narration == "Paper");
+        Assert.NotEqual(12, bankId);
+        Assert.Equal([(12, 750m, 0m), (bankId, 0m, 750m)], saved.Ledgers.Select(l => (l.AccountId, l.DrAmount, l.CrAmount)));
     }
 
     [Fact]

@@ -716,7 +716,7 @@ public class BookIssueDashboardComponent : ComponentBase
 
         // Toolbar buttons come from the sub-menu's configured actions. ActionService maps each
         // action's function and method names to a click handler and a disabled state.
-        foreach (var action in SubMenu.Actions)
+        foreach (var action in SubMenu?.Actions ?? [])
         {
             // Each button needs its own fragment, because the lambda captures the current action.
             RenderFragment icon = iconBuilder =>

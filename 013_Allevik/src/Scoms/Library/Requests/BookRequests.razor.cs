@@ -503,7 +503,7 @@ namespace Allevik.Scoms.Library.Requests
 
                 // SubMenu must be set by now. Each action button delegates its click and disabled
                 // state to ActionService by the action's name.
-                foreach (var action in SubMenu!.Actions)
+                foreach (var action in SubMenu?.Actions ?? [])
                 {
                     builder.OpenComponent<ScomsButton>(12);
                     builder.AddComponentParameter(13, "ButtonClass", action?.ButtonClass);

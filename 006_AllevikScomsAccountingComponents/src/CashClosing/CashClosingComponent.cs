@@ -288,7 +288,7 @@ public class CashClosingComponent : ComponentBase
       // SubMenu is resolved in OnInitializedAsync. The spinner is shown until then, so this loop
       // only runs after SubMenu is set. Button enablement and clicks are routed through
       // ActionService by name.
-      foreach (var action in SubMenu.Actions)
+      foreach (var action in SubMenu?.Actions ?? [])
       {
         builder.OpenComponent<ScomsButton>(23);
         builder.AddComponentParameter(24, "ButtonClass", action?.ButtonClass);

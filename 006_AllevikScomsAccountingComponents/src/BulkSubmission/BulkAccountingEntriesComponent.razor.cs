@@ -257,7 +257,7 @@ public class BulkAccountingEntriesComponent : ComponentBase
             builder.AddAttribute(3, "style", "border-top: 3px solid #002a5c");
             builder.OpenElement(4, "div");
             builder.AddAttribute(5, "class", "card-header py-1 px-2 d-flex gap-1");
-            foreach (var action in SubMenu.Actions)
+            foreach (var action in SubMenu?.Actions ?? [])
             {
                 builder.OpenComponent<ScomsButton>(6);
                 builder.AddComponentParameter(7, "ButtonClass", action?.ButtonClass);

@@ -93,7 +93,7 @@ public class AuthService : IAuthService
 
     public async Task<DtoForUserValidationResponse> UserVerifyAsync(string mobileNo, string tenantId)
     {
-        return await httpClient.GetFromJsonAsync<DtoForUserValidationResponse>($"authorization/api/1/Account/userverify?mobileNo={mobileNo}&tenantId={tenantId}").ConfigureAwait(false);
+        return await httpClient.GetFromJsonAsync<DtoForUserValidationResponse>($"authorization/api/1/Account/userverify?mobileNo={Uri.EscapeDataString(mobileNo ?? string.Empty)}&tenantId={tenantId}").ConfigureAwait(false);
     }
 
     public async Task<List<string>> GetUserRolesAsync(string userName)
@@ -108,7 +108,7 @@ public class AuthService : IAuthService
 
     public async Task<bool> UserExistAsync(string mobileNo, Guid tenantId)
     {
-        return await httpClient.GetFromJsonAsync<bool>($"authorization/api/1/Account/userexist?mobileNo={mobileNo}&tenantId={tenantId}").ConfigureAwait(false);
+        return await httpClient.GetFromJsonAsync<bool>($"authorization/api/1/Account/userexist?mobileNo={Uri.EscapeDataString(mobileNo ?? string.Empty)}&tenantId={tenantId}").ConfigureAwait(false);
     }
 
     public Task RoleWiseNavigationAsync()
@@ -208,7 +208,7 @@ public class AuthService : IAuthService
 
     public async Task SynchronizedUserProfileUpdateAsync(string mobileNo)
     {
-        var response = await httpClient.PutAsync($"authorization/api/1/Account/synchronizeduserprofile?mobileNo={mobileNo}", null).ConfigureAwait(false);
+        var response = await httpClient.PutAsync($"authorization/api/1/Account/synchronizeduserprofile?mobileNo={Uri.EscapeDataString(mobileNo ?? string.Empty)}", null).ConfigureAwait(false);
         response.EnsureSuccessStatusCode();
     }
 
@@ -220,7 +220,7 @@ public class AuthService : IAuthService
 
     public async Task<TenantWiseStudentProfile> StudentsProfileByTenantAsync(string mobileNo, string dob)
     {
-        return await httpClient.GetFromJsonAsync<TenantWiseStudentProfile>($"authorization/api/1/Account/studentsprofilebytenant?mobileNo={mobileNo}&dob={dob}").ConfigureAwait(false);
+        return await httpClient.GetFromJsonAsync<TenantWiseStudentProfile>($"authorization/api/1/Account/studentsprofilebytenant?mobileNo={Uri.EscapeDataString(mobileNo ?? string.Empty)}&dob={dob}").ConfigureAwait(false);
     }
 
     public async Task<List<TenantRolesDto>> GetTenantRolesAsync(List<Guid> roleIds)

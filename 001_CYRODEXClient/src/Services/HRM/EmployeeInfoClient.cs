@@ -40,9 +40,9 @@ public class EmployeeInfoClient : IEmployeeInfoClient
     {
         try
         {
-            // The mobile number is interpolated without URL encoding, so characters such as '+' or
-            // '&' reach the server altered.
-            using HttpResponseMessage response = await httpClient.GetAsync($"/allevikhrm/api/1/EmployeeInfo/employeeinfobymobile?mobileNo={mobileNo}").ConfigureAwait(false);
+            // The mobile number is URL encoded, so characters such as '+' or '&' reach the server
+            // unaltered.
+            using HttpResponseMessage response = await httpClient.GetAsync($"/allevikhrm/api/1/EmployeeInfo/employeeinfobymobile?mobileNo={Uri.EscapeDataString(mobileNo ?? string.Empty)}").ConfigureAwait(false);
             if (response.StatusCode == HttpStatusCode.NoContent)
             {
                 return null;

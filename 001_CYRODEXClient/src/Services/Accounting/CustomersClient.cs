@@ -62,7 +62,7 @@ public class CustomersClient : ICustomersClient
     {
         try
         {
-            return await httpClient.GetFromJsonAsync<DtoForProviders>($"accounting/api/1/Customers/providerbyphoneno?phoneNo={phoneNo}").ConfigureAwait(false);
+            return await httpClient.GetFromJsonAsync<DtoForProviders>($"accounting/api/1/Customers/providerbyphoneno?phoneNo={Uri.EscapeDataString(phoneNo ?? string.Empty)}").ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)

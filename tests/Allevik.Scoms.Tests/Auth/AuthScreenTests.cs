@@ -216,6 +216,27 @@ public class AuthScreenTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task RolePermissionsOfTheGivenTenantSaveUnderThatTenant()
+    {
+        ScomsConfig.RestrictedRoles = ["Super Admin", "Orgn Admin"];
+        ScomsConfig.CurrentProductId = Guid.NewGuid().ToString();
+        await SignInAsync("admin", "Admin@123");
+        var (client, role) = (Guid.NewGuid(), Guid.NewGuid());
+        await Api.CreateClient().PostAsJsonAsync("authorization/api/1/TenantRoles/createtenantrole",
+            new TenantRolesDto { RoleId = role, RoleName = "Cashier", TenantId = client, IsActive = true, UpdatedDate = DateTime.UtcNow });
+
+        var screen = Render<RolesComponent>(p => p.Add(c => c.ShowStaticActions, true).Add(c => c.TenantId, client.ToString()));
+        screen.WaitForAssertion(() => screen.FindAll("tr").First(r => r.TextContent.Contains("Cashier"))
+            .QuerySelectorAll("button").First(b => b.InnerHtml.Contains("fa-shield-alt")).Click());
+        screen.WaitForAssertion(() => Assert.Contains("Human Resource", screen.Markup));
+        screen.FindAll("button").Single(b => b.TextContent.Trim() == "Save").Click();
+
+        screen.WaitForAssertion(() => Assert.Contains("Permission updated successfully", Toasts.Successes));
+        var saved = await Api.CreateClient().GetFromJsonAsync<System.Text.Json.Nodes.JsonObject>($"authorization/api/1/Permissions/rolepermissions?roleId={role}");
+        Assert.Equal(client.ToString(), (string?)saved!["tenantId"]);
+    }
+
+    [Fact]
     public async Task RoleUsersSetupListsAndAddsTheUsersOfTheClickedRoleInTheSignedInTenant()
     {
         ScomsConfig.RestrictedRoles = ["Super Admin", "Orgn Admin"];

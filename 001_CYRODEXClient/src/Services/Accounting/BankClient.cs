@@ -24,7 +24,13 @@ public class BankClient : IBankClient
     {
         try
         {
-            return await httpClient.GetFromJsonAsync<List<BankInfoDto>>($"accounting/api/1/Banks/banks?officeId={officeId}").ConfigureAwait(false);
+            using var response = await httpClient.GetAsync($"accounting/api/1/Banks/banks?officeId={officeId}").ConfigureAwait(false);
+            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+            {
+                return new List<BankInfoDto>();
+            }
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadFromJsonAsync<List<BankInfoDto>>().ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)

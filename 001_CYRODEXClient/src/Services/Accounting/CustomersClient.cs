@@ -25,7 +25,13 @@ public class CustomersClient : ICustomersClient
     {
         try
         {
-            return await httpClient.GetFromJsonAsync<List<CustomersDto>>("accounting/api/1/Customers/customers").ConfigureAwait(false);
+            using var response = await httpClient.GetAsync("accounting/api/1/Customers/customers").ConfigureAwait(false);
+            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+            {
+                return new List<CustomersDto>();
+            }
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadFromJsonAsync<List<CustomersDto>>().ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -49,7 +55,13 @@ public class CustomersClient : ICustomersClient
     {
         try
         {
-            return await httpClient.GetFromJsonAsync<DtoForProviders>($"accounting/api/1/Customers/providerbypanno?panNo={panNo}").ConfigureAwait(false);
+            using var response = await httpClient.GetAsync($"accounting/api/1/Customers/providerbypanno?panNo={panNo}").ConfigureAwait(false);
+            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+            {
+                return null;
+            }
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadFromJsonAsync<DtoForProviders>().ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -62,7 +74,13 @@ public class CustomersClient : ICustomersClient
     {
         try
         {
-            return await httpClient.GetFromJsonAsync<DtoForProviders>($"accounting/api/1/Customers/providerbyphoneno?phoneNo={Uri.EscapeDataString(phoneNo ?? string.Empty)}").ConfigureAwait(false);
+            using var response = await httpClient.GetAsync($"accounting/api/1/Customers/providerbyphoneno?phoneNo={Uri.EscapeDataString(phoneNo ?? string.Empty)}").ConfigureAwait(false);
+            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+            {
+                return null;
+            }
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadFromJsonAsync<DtoForProviders>().ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)

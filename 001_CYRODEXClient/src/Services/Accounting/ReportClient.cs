@@ -22,7 +22,13 @@ public class ReportClient : IReportClient
     {
         try
         {
-            return await httpClient.GetFromJsonAsync<List<RepTrialBalanceDto>>($"accounting/api/1/Reports/trialbalance?fromDate={fromDate}&toDate={toDate}&officeId={officeId}&isOpening={isOpening}").ConfigureAwait(false);
+            using var response = await httpClient.GetAsync($"accounting/api/1/Reports/trialbalance?fromDate={fromDate}&toDate={toDate}&officeId={officeId}&isOpening={isOpening}").ConfigureAwait(false);
+            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+            {
+                return new List<RepTrialBalanceDto>();
+            }
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadFromJsonAsync<List<RepTrialBalanceDto>>().ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -35,7 +41,13 @@ public class ReportClient : IReportClient
     {
         try
         {
-            return await httpClient.GetFromJsonAsync<List<RepBalancesheetDto>>($"accounting/api/1/Reports/balancesheet?fromDate={fromDate}&toDate={toDate}&officeId={officeId}&isOpening={isOpening}").ConfigureAwait(false);
+            using var response = await httpClient.GetAsync($"accounting/api/1/Reports/balancesheet?fromDate={fromDate}&toDate={toDate}&officeId={officeId}&isOpening={isOpening}").ConfigureAwait(false);
+            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+            {
+                return new List<RepBalancesheetDto>();
+            }
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadFromJsonAsync<List<RepBalancesheetDto>>().ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -48,7 +60,13 @@ public class ReportClient : IReportClient
     {
         try
         {
-            return await httpClient.GetFromJsonAsync<List<RepProfitLossDto>>($"accounting/api/1/Reports/profitloss?fromDate={fromDate}&toDate={toDate}&officeId={officeId}&isOpening={isOpening}").ConfigureAwait(false);
+            using var response = await httpClient.GetAsync($"accounting/api/1/Reports/profitloss?fromDate={fromDate}&toDate={toDate}&officeId={officeId}&isOpening={isOpening}").ConfigureAwait(false);
+            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+            {
+                return new List<RepProfitLossDto>();
+            }
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadFromJsonAsync<List<RepProfitLossDto>>().ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -61,7 +79,13 @@ public class ReportClient : IReportClient
     {
         try
         {
-            return await httpClient.GetFromJsonAsync<List<RepMainLedgerDto>>($"accounting/api/1/Reports/mainledger?mainLedgerId={mainLedgerId}&fromDate={fromDate}&toDate={toDate}&officeId={officeId}&isOpening={isOpening}").ConfigureAwait(false);
+            using var response = await httpClient.GetAsync($"accounting/api/1/Reports/mainledger?mainLedgerId={mainLedgerId}&fromDate={fromDate}&toDate={toDate}&officeId={officeId}&isOpening={isOpening}").ConfigureAwait(false);
+            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+            {
+                return new List<RepMainLedgerDto>();
+            }
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadFromJsonAsync<List<RepMainLedgerDto>>().ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -74,7 +98,13 @@ public class ReportClient : IReportClient
     {
         try
         {
-            return await httpClient.GetFromJsonAsync<List<RepSubLedgerDto>>($"accounting/api/1/Reports/subledger?accountId={accountId}&fromDate={fromDate}&toDate={toDate}&officeId={officeId}&isOpening={isOpening}").ConfigureAwait(false);
+            using var response = await httpClient.GetAsync($"accounting/api/1/Reports/subledger?accountId={accountId}&fromDate={fromDate}&toDate={toDate}&officeId={officeId}&isOpening={isOpening}").ConfigureAwait(false);
+            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+            {
+                return new List<RepSubLedgerDto>();
+            }
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadFromJsonAsync<List<RepSubLedgerDto>>().ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -87,7 +117,13 @@ public class ReportClient : IReportClient
     {
         try
         {
-            return await httpClient.GetFromJsonAsync<List<UserTransactionDto>>($"accounting/api/1/Reports/usertransactions?saveDate={saveDate}&userId={userId}&officeId={officeId}").ConfigureAwait(false);
+            using var response = await httpClient.GetAsync($"accounting/api/1/Reports/usertransactions?saveDate={saveDate}&userId={userId}&officeId={officeId}").ConfigureAwait(false);
+            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+            {
+                return new List<UserTransactionDto>();
+            }
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadFromJsonAsync<List<UserTransactionDto>>().ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -100,7 +136,13 @@ public class ReportClient : IReportClient
     {
         try
         {
-            return await httpClient.GetFromJsonAsync<List<DashboardFeesDto>>($"accounting/api/1/Reports/dashboardfees?year={year}&officeId={officeId}").ConfigureAwait(false);
+            using var response = await httpClient.GetAsync($"accounting/api/1/Reports/dashboardfees?year={year}&officeId={officeId}").ConfigureAwait(false);
+            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+            {
+                return new List<DashboardFeesDto>();
+            }
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadFromJsonAsync<List<DashboardFeesDto>>().ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -113,7 +155,13 @@ public class ReportClient : IReportClient
     {
         try
         {
-            return await httpClient.GetFromJsonAsync<List<DashboardPlBlDto>>($"accounting/api/1/Reports/dashboardplbl?fiscalYearId={fiscalYearId}&officeId={officeId}").ConfigureAwait(false);
+            using var response = await httpClient.GetAsync($"accounting/api/1/Reports/dashboardplbl?fiscalYearId={fiscalYearId}&officeId={officeId}").ConfigureAwait(false);
+            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+            {
+                return new List<DashboardPlBlDto>();
+            }
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadFromJsonAsync<List<DashboardPlBlDto>>().ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -126,7 +174,13 @@ public class ReportClient : IReportClient
     {
         try
         {
-            return await httpClient.GetFromJsonAsync<List<DashboardCbDto>>($"accounting/api/1/Reports/dashboardcb?fiscalYearId={fiscalYearId}&officeId={officeId}").ConfigureAwait(false);
+            using var response = await httpClient.GetAsync($"accounting/api/1/Reports/dashboardcb?fiscalYearId={fiscalYearId}&officeId={officeId}").ConfigureAwait(false);
+            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+            {
+                return new List<DashboardCbDto>();
+            }
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadFromJsonAsync<List<DashboardCbDto>>().ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)

@@ -24,7 +24,13 @@ public class VoucherClient : IVoucherClient
     {
         try
         {
-            return await httpClient.GetFromJsonAsync<List<VoucherListDto>>($"accounting/api/1/Vouchers/vouchers?fromDate={fromDate}&toDate={toDate}&officeId={officeId}").ConfigureAwait(false);
+            using var response = await httpClient.GetAsync($"accounting/api/1/Vouchers/vouchers?fromDate={fromDate}&toDate={toDate}&officeId={officeId}").ConfigureAwait(false);
+            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+            {
+                return new List<VoucherListDto>();
+            }
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadFromJsonAsync<List<VoucherListDto>>().ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -37,7 +43,13 @@ public class VoucherClient : IVoucherClient
     {
         try
         {
-            return await httpClient.GetFromJsonAsync<VoucherSaveDto>($"accounting/api/1/Vouchers/voucher?masterId={masterId}&officeId={officeId}").ConfigureAwait(false);
+            using var response = await httpClient.GetAsync($"accounting/api/1/Vouchers/voucher?masterId={masterId}&officeId={officeId}").ConfigureAwait(false);
+            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+            {
+                return null;
+            }
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadFromJsonAsync<VoucherSaveDto>().ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -56,7 +68,13 @@ public class VoucherClient : IVoucherClient
     {
         try
         {
-            return await httpClient.GetFromJsonAsync<List<SubLedgerDto>>($"accounting/api/1/Vouchers/subledgers?mainLedgerId={mainLedgerId}&officeId={officeId}").ConfigureAwait(false);
+            using var response = await httpClient.GetAsync($"accounting/api/1/Vouchers/subledgers?mainLedgerId={mainLedgerId}&officeId={officeId}").ConfigureAwait(false);
+            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+            {
+                return new List<SubLedgerDto>();
+            }
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadFromJsonAsync<List<SubLedgerDto>>().ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -69,7 +87,13 @@ public class VoucherClient : IVoucherClient
     {
         try
         {
-            return await httpClient.GetFromJsonAsync<List<MainLedgerDto>>($"accounting/api/1/Vouchers/mainledgers?officeId={officeId}").ConfigureAwait(false);
+            using var response = await httpClient.GetAsync($"accounting/api/1/Vouchers/mainledgers?officeId={officeId}").ConfigureAwait(false);
+            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+            {
+                return new List<MainLedgerDto>();
+            }
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadFromJsonAsync<List<MainLedgerDto>>().ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)

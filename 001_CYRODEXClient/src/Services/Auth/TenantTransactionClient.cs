@@ -24,7 +24,13 @@ public class TenantTransactionClient : ITenantTransactionClient
     {
         try
         {
-            return await httpClient.GetFromJsonAsync<List<DtoForClientTransaction>>($"authorization/api/1/TenantTransactions/transactions?tenantId={tenantId}&fiscalId={fiscalId}").ConfigureAwait(false);
+            using var response = await httpClient.GetAsync($"authorization/api/1/TenantTransactions/transactions?tenantId={tenantId}&fiscalId={fiscalId}").ConfigureAwait(false);
+            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+            {
+                return new List<DtoForClientTransaction>();
+            }
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadFromJsonAsync<List<DtoForClientTransaction>>().ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -37,7 +43,13 @@ public class TenantTransactionClient : ITenantTransactionClient
     {
         try
         {
-            return await httpClient.GetFromJsonAsync<DtoForClientTransaction>($"authorization/api/1/TenantTransactions/transaction?tenantId={tenantId}&transactionId={transactionId}").ConfigureAwait(false);
+            using var response = await httpClient.GetAsync($"authorization/api/1/TenantTransactions/transaction?tenantId={tenantId}&transactionId={transactionId}").ConfigureAwait(false);
+            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+            {
+                return null;
+            }
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadFromJsonAsync<DtoForClientTransaction>().ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)

@@ -64,8 +64,13 @@ namespace CYRODEX.Client.Services.General
             {
                 // The Guid is written in its default hyphenated form of 32 hex digits in
                 // 8-4-4-4-12 groups. A 404 gives null, so callers must null-check the result.
-                return await httpClient.GetFromJsonAsync<DtoForLeaveRequest>($"general/api/1/LeaveRequest/getleaverequest?requestId={requestId}")
-                                       .ConfigureAwait(false);
+                using var response = await httpClient.GetAsync($"general/api/1/LeaveRequest/getleaverequest?requestId={requestId}").ConfigureAwait(false);
+                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+                {
+                    return null;
+                }
+                response.EnsureSuccessStatusCode();
+                return await response.Content.ReadFromJsonAsync<DtoForLeaveRequest>().ConfigureAwait(false);
             }
             catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                                  ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -146,8 +151,13 @@ namespace CYRODEX.Client.Services.General
             {
                 // Enum values are interpolated by name, not number, e.g. requesterType=Employee,
                 // so the API has to accept names.
-                return await httpClient.GetFromJsonAsync<List<DtoForLeaveRequest>>($"general/api/1/LeaveRequest/getleaverequestsbyrequester?requesterId={requesterId}&requesterType={requesterType}")
-                                       .ConfigureAwait(false);
+                using var response = await httpClient.GetAsync($"general/api/1/LeaveRequest/getleaverequestsbyrequester?requesterId={requesterId}&requesterType={requesterType}").ConfigureAwait(false);
+                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+                {
+                    return new List<DtoForLeaveRequest>();
+                }
+                response.EnsureSuccessStatusCode();
+                return await response.Content.ReadFromJsonAsync<List<DtoForLeaveRequest>>().ConfigureAwait(false);
             }
             catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                                  ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -165,8 +175,13 @@ namespace CYRODEX.Client.Services.General
         {
             try
             {
-                return await httpClient.GetFromJsonAsync<List<DtoForLeaveRequest>>($"general/api/1/LeaveRequest/getleaverequestsbyapprover?approverId={approverId}")
-                                       .ConfigureAwait(false);
+                using var response = await httpClient.GetAsync($"general/api/1/LeaveRequest/getleaverequestsbyapprover?approverId={approverId}").ConfigureAwait(false);
+                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+                {
+                    return new List<DtoForLeaveRequest>();
+                }
+                response.EnsureSuccessStatusCode();
+                return await response.Content.ReadFromJsonAsync<List<DtoForLeaveRequest>>().ConfigureAwait(false);
             }
             catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                                  ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -185,8 +200,13 @@ namespace CYRODEX.Client.Services.General
             try
             {
                 // status is sent as its LeaveStatus member name via ToString.
-                return await httpClient.GetFromJsonAsync<List<DtoForLeaveRequest>>($"general/api/1/LeaveRequest/getleaverequestsbystatus?status={status}")
-                                       .ConfigureAwait(false);
+                using var response = await httpClient.GetAsync($"general/api/1/LeaveRequest/getleaverequestsbystatus?status={status}").ConfigureAwait(false);
+                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+                {
+                    return new List<DtoForLeaveRequest>();
+                }
+                response.EnsureSuccessStatusCode();
+                return await response.Content.ReadFromJsonAsync<List<DtoForLeaveRequest>>().ConfigureAwait(false);
             }
             catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                                  ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -207,8 +227,13 @@ namespace CYRODEX.Client.Services.General
             {
                 // fromDate and toDate are inserted verbatim, without URL encoding. They must
                 // already be in a format the API parses and contain no '&', '#' or spaces.
-                return await httpClient.GetFromJsonAsync<List<DtoForLeaveRequest>>($"general/api/1/LeaveRequest/getleaverequestsbydaterange?fromDate={fromDate}&toDate={toDate}")
-                                       .ConfigureAwait(false);
+                using var response = await httpClient.GetAsync($"general/api/1/LeaveRequest/getleaverequestsbydaterange?fromDate={fromDate}&toDate={toDate}").ConfigureAwait(false);
+                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+                {
+                    return new List<DtoForLeaveRequest>();
+                }
+                response.EnsureSuccessStatusCode();
+                return await response.Content.ReadFromJsonAsync<List<DtoForLeaveRequest>>().ConfigureAwait(false);
             }
             catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                                  ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -230,8 +255,13 @@ namespace CYRODEX.Client.Services.General
             {
                 // Uses the same endpoint as the plain date range query, with status as an extra
                 // query parameter.
-                return await httpClient.GetFromJsonAsync<List<DtoForLeaveRequest>>($"general/api/1/LeaveRequest/getleaverequestsbydaterange?fromDate={fromDate}&toDate={toDate}&status={status}")
-                                       .ConfigureAwait(false);
+                using var response = await httpClient.GetAsync($"general/api/1/LeaveRequest/getleaverequestsbydaterange?fromDate={fromDate}&toDate={toDate}&status={status}").ConfigureAwait(false);
+                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+                {
+                    return new List<DtoForLeaveRequest>();
+                }
+                response.EnsureSuccessStatusCode();
+                return await response.Content.ReadFromJsonAsync<List<DtoForLeaveRequest>>().ConfigureAwait(false);
             }
             catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                                  ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -254,8 +284,13 @@ namespace CYRODEX.Client.Services.General
             {
                 // Same rules as the other date queries: the dates go in unencoded and
                 // requesterType goes in by name.
-                return await httpClient.GetFromJsonAsync<List<DtoForLeaveRequest>>($"general/api/1/LeaveRequest/getleaverequestsbydaterangeandrequester?fromDate={fromDate}&toDate={toDate}&requesterId={requesterId}&requesterType={requesterType}")
-                                       .ConfigureAwait(false);
+                using var response = await httpClient.GetAsync($"general/api/1/LeaveRequest/getleaverequestsbydaterangeandrequester?fromDate={fromDate}&toDate={toDate}&requesterId={requesterId}&requesterType={requesterType}").ConfigureAwait(false);
+                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+                {
+                    return new List<DtoForLeaveRequest>();
+                }
+                response.EnsureSuccessStatusCode();
+                return await response.Content.ReadFromJsonAsync<List<DtoForLeaveRequest>>().ConfigureAwait(false);
             }
             catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                                  ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -277,8 +312,13 @@ namespace CYRODEX.Client.Services.General
             {
                 // approverId is an int, so it needs no encoding, but the dates still go in as
                 // given.
-                return await httpClient.GetFromJsonAsync<List<DtoForLeaveRequest>>($"general/api/1/LeaveRequest/getleaverequestsbydaterangeandapprover?fromDate={fromDate}&toDate={toDate}&approverId={approverId}")
-                                       .ConfigureAwait(false);
+                using var response = await httpClient.GetAsync($"general/api/1/LeaveRequest/getleaverequestsbydaterangeandapprover?fromDate={fromDate}&toDate={toDate}&approverId={approverId}").ConfigureAwait(false);
+                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+                {
+                    return new List<DtoForLeaveRequest>();
+                }
+                response.EnsureSuccessStatusCode();
+                return await response.Content.ReadFromJsonAsync<List<DtoForLeaveRequest>>().ConfigureAwait(false);
             }
             catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                                  ex.StatusCode == System.Net.HttpStatusCode.NoContent)

@@ -82,8 +82,13 @@ namespace CYRODEX.Client.Services.General
             {
                 // A 404 yields null rather than an exception, so callers must check the result
                 // before use.
-                return await httpClient.GetFromJsonAsync<DtoForLeaveType>($"general/api/1/LeaveType/leavetype?leaveTypeId={leaveTypeId}")
-                                       .ConfigureAwait(false);
+                using var response = await httpClient.GetAsync($"general/api/1/LeaveType/leavetype?leaveTypeId={leaveTypeId}").ConfigureAwait(false);
+                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+                {
+                    return null;
+                }
+                response.EnsureSuccessStatusCode();
+                return await response.Content.ReadFromJsonAsync<DtoForLeaveType>().ConfigureAwait(false);
             }
             catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                                  ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -102,8 +107,13 @@ namespace CYRODEX.Client.Services.General
             try
             {
                 // Returns an empty list, not null, when the categories endpoint answers 404.
-                return await httpClient.GetFromJsonAsync<List<DtoForLeaveCategory>>("general/api/1/LeaveType/leavecategory")
-                                        .ConfigureAwait(false);
+                using var response = await httpClient.GetAsync("general/api/1/LeaveType/leavecategory").ConfigureAwait(false);
+                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+                {
+                    return new List<DtoForLeaveCategory>();
+                }
+                response.EnsureSuccessStatusCode();
+                return await response.Content.ReadFromJsonAsync<List<DtoForLeaveCategory>>().ConfigureAwait(false);
             }
             catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                                  ex.StatusCode == System.Net.HttpStatusCode.NoContent)

@@ -126,7 +126,13 @@ namespace CYRODEX.Client.Services.General
         {
             try
             {
-                var template = await httpClient.GetFromJsonAsync<DtoForMessageTemplate>($"general/api/1/TemplateDesign/messagetemplate?id={id}").ConfigureAwait(false);
+                using var response = await httpClient.GetAsync($"general/api/1/TemplateDesign/messagetemplate?id={id}").ConfigureAwait(false);
+                if (response.StatusCode == HttpStatusCode.NoContent)
+                {
+                    return new DtoForMessageTemplate();
+                }
+                response.EnsureSuccessStatusCode();
+                var template = await response.Content.ReadFromJsonAsync<DtoForMessageTemplate>().ConfigureAwait(false);
                 return template;
             } catch (HttpRequestException ex) when (ex.StatusCode == HttpStatusCode.NotFound || ex.StatusCode == HttpStatusCode.NoContent)
             {

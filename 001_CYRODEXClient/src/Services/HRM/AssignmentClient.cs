@@ -44,8 +44,13 @@ public class AssignmentClient : IAssignmentClient
     {
         try
         {
-            return await httpClient.GetFromJsonAsync<List<DtoForClassTeacherInfo>>($"allevikhrm/api/1/Assignment/teacherassignments?yearid={yearId}&staffid={staffId}")
-            .ConfigureAwait(false);
+            using var response = await httpClient.GetAsync($"allevikhrm/api/1/Assignment/teacherassignments?yearid={yearId}&staffid={staffId}").ConfigureAwait(false);
+            if (response.StatusCode == HttpStatusCode.NoContent)
+            {
+                return default;
+            }
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadFromJsonAsync<List<DtoForClassTeacherInfo>>().ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == HttpStatusCode.NotFound || ex.StatusCode == HttpStatusCode.NoContent)
         {
@@ -71,7 +76,13 @@ public class AssignmentClient : IAssignmentClient
     {
         try
         {
-            return await httpClient.GetFromJsonAsync<List<DtoForStudentClasses>>($"allevikhrm/api/1/Assignment/teacherassignedclass?staffId={staffId}&yearId={yearId}").ConfigureAwait(false);
+            using var response = await httpClient.GetAsync($"allevikhrm/api/1/Assignment/teacherassignedclass?staffId={staffId}&yearId={yearId}").ConfigureAwait(false);
+            if (response.StatusCode == HttpStatusCode.NoContent)
+            {
+                return [];
+            }
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadFromJsonAsync<List<DtoForStudentClasses>>().ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == HttpStatusCode.NotFound || ex.StatusCode == HttpStatusCode.NoContent)
         {
@@ -88,7 +99,13 @@ public class AssignmentClient : IAssignmentClient
     {
         try
         {
-            return await httpClient.GetFromJsonAsync<List<DtoForStudentSection>>($"allevikhrm/api/1/Assignment/teacherassignedclasssection?staffId={staffId}&yearId={yearId}&classId={classId}").ConfigureAwait(false);
+            using var response = await httpClient.GetAsync($"allevikhrm/api/1/Assignment/teacherassignedclasssection?staffId={staffId}&yearId={yearId}&classId={classId}").ConfigureAwait(false);
+            if (response.StatusCode == HttpStatusCode.NoContent)
+            {
+                return [];
+            }
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadFromJsonAsync<List<DtoForStudentSection>>().ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == HttpStatusCode.NotFound || ex.StatusCode == HttpStatusCode.NoContent)
         {
@@ -105,7 +122,13 @@ public class AssignmentClient : IAssignmentClient
     {
         try
         {
-            return await httpClient.GetFromJsonAsync<List<DtoForSubjectsWithMark>>($"allevikhrm/api/1/Assignment/teachersubjectsformarkentry?classId={classId}&sectionId={sectionId}&examTypeId={examTypeId}&yearId={yearId}&staffId={staffId}").ConfigureAwait(false);
+            using var response = await httpClient.GetAsync($"allevikhrm/api/1/Assignment/teachersubjectsformarkentry?classId={classId}&sectionId={sectionId}&examTypeId={examTypeId}&yearId={yearId}&staffId={staffId}").ConfigureAwait(false);
+            if (response.StatusCode == HttpStatusCode.NoContent)
+            {
+                return default;
+            }
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadFromJsonAsync<List<DtoForSubjectsWithMark>>().ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == HttpStatusCode.NotFound || ex.StatusCode == HttpStatusCode.NoContent)
         {
@@ -125,7 +148,13 @@ public class AssignmentClient : IAssignmentClient
     {
         try
         {
-            return await httpClient.GetFromJsonAsync<IEnumerable<DtoForTeacherSchedule>>($"allevikhrm/api/1/assignment/teacherschedule?classId={classId}&sectionId={sectionId}&officeId={officeId}&yearId={yearId}").ConfigureAwait(false);
+            using var response = await httpClient.GetAsync($"allevikhrm/api/1/assignment/teacherschedule?classId={classId}&sectionId={sectionId}&officeId={officeId}&yearId={yearId}").ConfigureAwait(false);
+            if (response.StatusCode == HttpStatusCode.NoContent)
+            {
+                return new List<DtoForTeacherSchedule>();
+            }
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadFromJsonAsync<IEnumerable<DtoForTeacherSchedule>>().ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == HttpStatusCode.NotFound || ex.StatusCode == HttpStatusCode.NoContent)
         {
@@ -146,7 +175,13 @@ public class AssignmentClient : IAssignmentClient
     {
         try
         {
-            return await httpClient.GetFromJsonAsync<IEnumerable<DtoForTeacherSchedule>>($"allevikhrm/api/1/assignment/teacherchedule?yearId={yearId}&staffId={staffId}&officeId={officeId}").ConfigureAwait(false);
+            using var response = await httpClient.GetAsync($"allevikhrm/api/1/assignment/teacherchedule?yearId={yearId}&staffId={staffId}&officeId={officeId}").ConfigureAwait(false);
+            if (response.StatusCode == HttpStatusCode.NoContent)
+            {
+                return new List<DtoForTeacherSchedule>();
+            }
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadFromJsonAsync<IEnumerable<DtoForTeacherSchedule>>().ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == HttpStatusCode.NotFound || ex.StatusCode == HttpStatusCode.NoContent)
         {

@@ -24,7 +24,13 @@ public class DocumentsClient : IDocumentsClient
     {
         try
         {
-            return await httpClient.GetFromJsonAsync<IEnumerable<DtoForStaffDocument>>($"allevikhrm/api/1/Documents/staffdocuments?staffId={staffId}").ConfigureAwait(false);
+            using var response = await httpClient.GetAsync($"allevikhrm/api/1/Documents/staffdocuments?staffId={staffId}").ConfigureAwait(false);
+            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+            {
+                return new List<DtoForStaffDocument>();
+            }
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadFromJsonAsync<IEnumerable<DtoForStaffDocument>>().ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -37,7 +43,13 @@ public class DocumentsClient : IDocumentsClient
     {
         try
         {
-            return await httpClient.GetFromJsonAsync<DtoForStaffDocument>($"allevikhrm/api/1/Documents/document?documentId={documentId}").ConfigureAwait(false);
+            using var response = await httpClient.GetAsync($"allevikhrm/api/1/Documents/document?documentId={documentId}").ConfigureAwait(false);
+            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+            {
+                return null;
+            }
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadFromJsonAsync<DtoForStaffDocument>().ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)

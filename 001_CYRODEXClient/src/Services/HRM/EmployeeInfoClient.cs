@@ -65,7 +65,13 @@ public class EmployeeInfoClient : IEmployeeInfoClient
     {
         try
         {
-            return await httpClient.GetFromJsonAsync<StaffMainDto>($"/allevikhrm/api/1/EmployeeInfo/employeeinfobyid?employeeid={employeeId}").ConfigureAwait(false);
+            using HttpResponseMessage response = await httpClient.GetAsync($"/allevikhrm/api/1/EmployeeInfo/employeeinfobyid?employeeid={employeeId}").ConfigureAwait(false);
+            if (response.StatusCode == HttpStatusCode.NoContent)
+            {
+                return null;
+            }
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadFromJsonAsync<StaffMainDto>().ConfigureAwait(false);
         }
         catch (HttpRequestException ex)
         {

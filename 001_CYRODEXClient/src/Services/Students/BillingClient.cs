@@ -248,14 +248,19 @@ namespace CYRODEX.Client.Services.Students
         {
             try
             {
-                return await httpClient.GetFromJsonAsync<DtoForIncomeType>($"scomsbilling/api/1/IncomeTypes/incometypebytype?incomeType={incomeType}").ConfigureAwait(false);
+                using var response = await httpClient.GetAsync($"scomsbilling/api/1/IncomeTypes/incometypebytype?incomeType={incomeType}").ConfigureAwait(false);
+                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+                {
+                    return null;
+                }
+                response.EnsureSuccessStatusCode();
+                return await response.Content.ReadFromJsonAsync<DtoForIncomeType>().ConfigureAwait(false);
 
             }
             catch (HttpRequestException ex)
             {
-                // NoContent is checked as well, but GetFromJsonAsync only throws for non-success
-                // codes. A 204 instead fails while reading the empty body, as a JsonException,
-                // which is not caught here.
+                // A 204 is answered with null above, before the empty body is read; a 404 becomes
+                // null here as well.
                 if (ex.StatusCode == System.Net.HttpStatusCode.NotFound || ex.StatusCode == System.Net.HttpStatusCode.NoContent)
                 {
                     return null;
@@ -291,7 +296,13 @@ namespace CYRODEX.Client.Services.Students
         {
             try
             {
-                return await httpClient.GetFromJsonAsync<List<DtoForBilledMonthReset>>($"/scomsbilling/api/1/Setup/studentslastbilledmonth?yearId={yearId}&classId={classId}&sectionId={sectionId}").ConfigureAwait(false);
+                using var response = await httpClient.GetAsync($"/scomsbilling/api/1/Setup/studentslastbilledmonth?yearId={yearId}&classId={classId}&sectionId={sectionId}").ConfigureAwait(false);
+                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+                {
+                    return [];
+                }
+                response.EnsureSuccessStatusCode();
+                return await response.Content.ReadFromJsonAsync<List<DtoForBilledMonthReset>>().ConfigureAwait(false);
 
             }
             catch (HttpRequestException ex)

@@ -33,7 +33,13 @@ namespace CYRODEX.Client.Services.Students
         {
             try
             {
-                return await httpClient.GetFromJsonAsync<DtoForCertificateDash>($"scomsinfo/api/1/Certificate/getcertificate?certificateId={certificateId}").ConfigureAwait(false);
+                using var response = await httpClient.GetAsync($"scomsinfo/api/1/Certificate/getcertificate?certificateId={certificateId}").ConfigureAwait(false);
+                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+                {
+                    return null;
+                }
+                response.EnsureSuccessStatusCode();
+                return await response.Content.ReadFromJsonAsync<DtoForCertificateDash>().ConfigureAwait(false);
             }
             catch (HttpRequestException ex)
             {

@@ -59,13 +59,19 @@ namespace CYRODEX.Client.Services.Students
         {
             try
             {
-                var profile = await httpClient.GetFromJsonAsync<DtoForParent>($"scomsinfo/api/1/Parents/profilebyid?parentId={parentId}").ConfigureAwait(false);
+                using var response = await httpClient.GetAsync($"scomsinfo/api/1/Parents/profilebyid?parentId={parentId}").ConfigureAwait(false);
+                if (response.StatusCode == HttpStatusCode.NoContent)
+                {
+                    return null!;
+                }
+                response.EnsureSuccessStatusCode();
+                var profile = await response.Content.ReadFromJsonAsync<DtoForParent>().ConfigureAwait(false);
                 return profile!;
             }
             catch (HttpRequestException ex)
             {
-                // GetFromJsonAsync throws on non-success, so missing-parent responses are detected
-                // through the exception's status code.
+                // A 204 is answered with null above, before the empty body is read; a 404 throws,
+                // so it is detected through the exception's status code.
                 if (ex.StatusCode == HttpStatusCode.NotFound || ex.StatusCode == HttpStatusCode.NoContent)
                 {
                     return null!;
@@ -128,8 +134,13 @@ namespace CYRODEX.Client.Services.Students
         {
             try
             {
-                var parent = await httpClient.GetFromJsonAsync<DtoForParentShortProfile>($"scomsinfo/api/1/Parents/parentshortprofile?studentId={studentId}")
-                    .ConfigureAwait(false);
+                using var response = await httpClient.GetAsync($"scomsinfo/api/1/Parents/parentshortprofile?studentId={studentId}").ConfigureAwait(false);
+                if (response.StatusCode == HttpStatusCode.NoContent)
+                {
+                    return null!;
+                }
+                response.EnsureSuccessStatusCode();
+                var parent = await response.Content.ReadFromJsonAsync<DtoForParentShortProfile>().ConfigureAwait(false);
 
                 return parent!;
             }
@@ -188,7 +199,13 @@ namespace CYRODEX.Client.Services.Students
         {
             try
             {
-                var parents = await httpClient.GetFromJsonAsync<IEnumerable<DtoForParentDashboard>>("scomsinfo/api/1/Parents/parents").ConfigureAwait(false);
+                using var response = await httpClient.GetAsync("scomsinfo/api/1/Parents/parents").ConfigureAwait(false);
+                if (response.StatusCode == HttpStatusCode.NoContent)
+                {
+                    return Enumerable.Empty<DtoForParentDashboard>();
+                }
+                response.EnsureSuccessStatusCode();
+                var parents = await response.Content.ReadFromJsonAsync<IEnumerable<DtoForParentDashboard>>().ConfigureAwait(false);
                 return parents!;
             }
             catch (HttpRequestException ex)
@@ -219,10 +236,13 @@ namespace CYRODEX.Client.Services.Students
             {
                 // Zero for office, class or section is sent as-is; how the server treats zero as a
                 // filter is decided there.
-                var parents = await httpClient
-                    .GetFromJsonAsync<IEnumerable<DtoForParentWithStudent>>(
-                        $"scomsinfo/api/1/Parents/parentswithstudents?yearId={yearId}&officeId={officeId}&classId={classId}&sectionId={sectionId}"
-                    ).ConfigureAwait(false);
+                using var response = await httpClient.GetAsync($"scomsinfo/api/1/Parents/parentswithstudents?yearId={yearId}&officeId={officeId}&classId={classId}&sectionId={sectionId}").ConfigureAwait(false);
+                if (response.StatusCode == HttpStatusCode.NoContent)
+                {
+                    return Enumerable.Empty<DtoForParentWithStudent>();
+                }
+                response.EnsureSuccessStatusCode();
+                var parents = await response.Content.ReadFromJsonAsync<IEnumerable<DtoForParentWithStudent>>().ConfigureAwait(false);
 
                 return parents!;
             }

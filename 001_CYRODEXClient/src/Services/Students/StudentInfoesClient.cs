@@ -64,12 +64,16 @@ public class StudentInfoesClient : IStudentInfoesClient
     {
         try
         {
-            return await httpClient
-               .GetFromJsonAsync<DtoForStudentMain>($"/scomsinfo/api/1/studentinfoes/studentinfo?studentId={studentId}")
-                .ConfigureAwait(false);
+            using var response = await httpClient.GetAsync($"/scomsinfo/api/1/studentinfoes/studentinfo?studentId={studentId}").ConfigureAwait(false);
+            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+            {
+                return new DtoForStudentMain();
+            }
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadFromJsonAsync<DtoForStudentMain>().ConfigureAwait(false);
         }catch(HttpRequestException ex)
         {
-            //if there is no content this will throw an exception, as it is based on the api call result.
+            //no content (204) is answered above without reading the empty body; a 404 throws here.
             if(ex.StatusCode == System.Net.HttpStatusCode.NoContent || ex.StatusCode == System.Net.HttpStatusCode.NotFound)
             {
                 // A missing record yields a default DtoForStudentMain, never null, so callers have
@@ -84,12 +88,16 @@ public class StudentInfoesClient : IStudentInfoesClient
     {
         try
         {
-            return await httpClient
-               .GetFromJsonAsync<DtoForStudentMain>("/scomsinfo/api/1/studentinfoes/studentinfobybarcode?uniqueidentity="+uniqueIdentity)
-                .ConfigureAwait(false);
+            using var response = await httpClient.GetAsync("/scomsinfo/api/1/studentinfoes/studentinfobybarcode?uniqueidentity="+uniqueIdentity).ConfigureAwait(false);
+            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+            {
+                return new DtoForStudentMain();
+            }
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadFromJsonAsync<DtoForStudentMain>().ConfigureAwait(false);
         }catch(HttpRequestException ex)
         {
-            //if there is no content this will throw an exception, as it is based on the api call result.
+            //no content (204) is answered above without reading the empty body; a 404 throws here.
             if(ex.StatusCode == System.Net.HttpStatusCode.NoContent || ex.StatusCode == System.Net.HttpStatusCode.NotFound)
             {
                 return new DtoForStudentMain();
@@ -102,12 +110,16 @@ public class StudentInfoesClient : IStudentInfoesClient
     {
         try
         {
-            return await httpClient
-               .GetFromJsonAsync<DtoForStudentMain>($"/scomsinfo/api/1/studentinfoes/getstudentmaininfo?studentId={studentId}")
-                .ConfigureAwait(false);
+            using var response = await httpClient.GetAsync($"/scomsinfo/api/1/studentinfoes/getstudentmaininfo?studentId={studentId}").ConfigureAwait(false);
+            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+            {
+                return new DtoForStudentMain();
+            }
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadFromJsonAsync<DtoForStudentMain>().ConfigureAwait(false);
         }catch(HttpRequestException ex)
         {
-            //if there is no content this will throw an exception, as it is based on the api call result.
+            //no content (204) is answered above without reading the empty body; a 404 throws here.
             if(ex.StatusCode == System.Net.HttpStatusCode.NoContent || ex.StatusCode == System.Net.HttpStatusCode.NotFound)
             {
                 return new DtoForStudentMain();
@@ -119,12 +131,16 @@ public class StudentInfoesClient : IStudentInfoesClient
     {
         try
         {
-            return await httpClient
-               .GetFromJsonAsync<DtoForStudentProfile>($"/scoms/api/1/studentinfoes/studentprofilebyid?studentId={studentId}")
-                .ConfigureAwait(false);
+            using var response = await httpClient.GetAsync($"/scoms/api/1/studentinfoes/studentprofilebyid?studentId={studentId}").ConfigureAwait(false);
+            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+            {
+                return null;
+            }
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadFromJsonAsync<DtoForStudentProfile>().ConfigureAwait(false);
         }catch(HttpRequestException ex)
         {
-            //if there is no content this will throw an exception, as it is based on the api call result.
+            //no content (204) is answered above without reading the empty body; a 404 throws here.
             if(ex.StatusCode == System.Net.HttpStatusCode.NoContent || ex.StatusCode == System.Net.HttpStatusCode.NotFound)
             {
                 // Unlike the other single-record reads, this one returns null when nothing is
@@ -162,13 +178,17 @@ public class StudentInfoesClient : IStudentInfoesClient
      {
          try
          {
-           return await httpClient
-                  .GetFromJsonAsync<List<DtoForStudentInfo>>($"/scomsinfo/api/1/StudentInfoes/studentinfolist?yearId={yearId}&officeId={officeId}&classId={classId}&groupId={groupId}&sectionId={sectionId}")
-                   .ConfigureAwait(false);  
+           using var response = await httpClient.GetAsync($"/scomsinfo/api/1/StudentInfoes/studentinfolist?yearId={yearId}&officeId={officeId}&classId={classId}&groupId={groupId}&sectionId={sectionId}").ConfigureAwait(false);
+           if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+           {
+               return new List<DtoForStudentInfo>();
+           }
+           response.EnsureSuccessStatusCode();
+           return await response.Content.ReadFromJsonAsync<List<DtoForStudentInfo>>().ConfigureAwait(false);
         }
          catch (HttpRequestException ex)
         {
-            //if there is no content this will throw an exception, as it is based on the api call result.
+            //no content (204) is answered above without reading the empty body; a 404 throws here.
             if(ex.StatusCode == System.Net.HttpStatusCode.NoContent || ex.StatusCode == System.Net.HttpStatusCode.NotFound)
             {
                 return new List<DtoForStudentInfo>();
@@ -237,11 +257,16 @@ public class StudentInfoesClient : IStudentInfoesClient
     public async Task<List<DtoForStudentTransportationHistory>> GetTransportationHistoryAsync(int studentId)
     {
         try{
-            return await this.httpClient.GetFromJsonAsync<List<DtoForStudentTransportationHistory>>($"/scomsinfo/api/1/StudentInfoes/transportationhistory?studentID={studentId}")
-            .ConfigureAwait(false);
+            using var response = await this.httpClient.GetAsync($"/scomsinfo/api/1/StudentInfoes/transportationhistory?studentID={studentId}").ConfigureAwait(false);
+            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+            {
+                return null;
+            }
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadFromJsonAsync<List<DtoForStudentTransportationHistory>>().ConfigureAwait(false);
         }catch (HttpRequestException ex)
         {
-            //if there is no content this will throw an exception, as it is based on the api call result.
+            //no content (204) is answered above without reading the empty body; any failed status throws here.
             if(ex.StatusCode == System.Net.HttpStatusCode.NoContent)
             {
                 // Callers get null, not an empty list, when no history comes back.
@@ -321,13 +346,17 @@ public class StudentInfoesClient : IStudentInfoesClient
        {
          try
          {
-           return await httpClient
-                  .GetFromJsonAsync<List<DtoForStudentInfoDisplayInDashboard>>($"scomsinfo/api/1/StudentInfoes/getstudentinfoes?yearId={yearId}&officeId={officeId}&classId={classId}&groupId={groupId}&sectionId={sectionId}")
-                   .ConfigureAwait(false);  
+           using var response = await httpClient.GetAsync($"scomsinfo/api/1/StudentInfoes/getstudentinfoes?yearId={yearId}&officeId={officeId}&classId={classId}&groupId={groupId}&sectionId={sectionId}").ConfigureAwait(false);
+           if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+           {
+               return new List<DtoForStudentInfoDisplayInDashboard>();
+           }
+           response.EnsureSuccessStatusCode();
+           return await response.Content.ReadFromJsonAsync<List<DtoForStudentInfoDisplayInDashboard>>().ConfigureAwait(false);
         }
          catch (HttpRequestException ex)
         {
-            //if there is no content this will throw an exception, as it is based on the api call result.
+            //no content (204) is answered above without reading the empty body; a 404 throws here.
             if(ex.StatusCode == System.Net.HttpStatusCode.NoContent || ex.StatusCode == System.Net.HttpStatusCode.NotFound)
             {
                 return new List<DtoForStudentInfoDisplayInDashboard>();
@@ -344,13 +373,17 @@ public class StudentInfoesClient : IStudentInfoesClient
        {
          try
          {
-           return await httpClient
-                  .GetFromJsonAsync<List<DtoForTransportationStudents>>($"scomsinfo/api/1/StudentInfoes/transportationstudents?yearId={yearId}&officeId={officeId}&classId={classId}&sectionId={sectionId}")
-                   .ConfigureAwait(false);  
+           using var response = await httpClient.GetAsync($"scomsinfo/api/1/StudentInfoes/transportationstudents?yearId={yearId}&officeId={officeId}&classId={classId}&sectionId={sectionId}").ConfigureAwait(false);
+           if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+           {
+               return new List<DtoForTransportationStudents>();
+           }
+           response.EnsureSuccessStatusCode();
+           return await response.Content.ReadFromJsonAsync<List<DtoForTransportationStudents>>().ConfigureAwait(false);
         }
          catch (HttpRequestException ex)
         {
-            //if there is no content this will throw an exception, as it is based on the api call result.
+            //no content (204) is answered above without reading the empty body; a 404 throws here.
             if(ex.StatusCode == System.Net.HttpStatusCode.NoContent || ex.StatusCode == System.Net.HttpStatusCode.NotFound)
             {
                 return new List<DtoForTransportationStudents>();
@@ -367,9 +400,13 @@ public class StudentInfoesClient : IStudentInfoesClient
      {
          try
          {
-           return await httpClient
-                  .GetFromJsonAsync<List<DtoForStudentInfo>>($"scomsinfo/api/1/StudentInfoes/todaybirthdaylist?yearId={yearId}&officeId={officeId}&fromDate={fromDate}&toDate={toDate}")
-                   .ConfigureAwait(false);
+           using var response = await httpClient.GetAsync($"scomsinfo/api/1/StudentInfoes/todaybirthdaylist?yearId={yearId}&officeId={officeId}&fromDate={fromDate}&toDate={toDate}").ConfigureAwait(false);
+           if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+           {
+               return new List<DtoForStudentInfo>();
+           }
+           response.EnsureSuccessStatusCode();
+           return await response.Content.ReadFromJsonAsync<List<DtoForStudentInfo>>().ConfigureAwait(false);
         }
          catch (HttpRequestException ex)
         {

@@ -121,7 +121,13 @@ namespace CYRODEX.Client.Services.Students
         {
             try
             {
-                return await httpClient.GetFromJsonAsync<List<DtoForStudentDuesList>>($"scomsbilling/api/1/Transactions/dueslist?yearId={yearId}&officeId={officeId}&classId={classId}&sectionId={sectionId}&groupId={groupId}&dueDate={dueDate}").ConfigureAwait(false);
+                using var response = await httpClient.GetAsync($"scomsbilling/api/1/Transactions/dueslist?yearId={yearId}&officeId={officeId}&classId={classId}&sectionId={sectionId}&groupId={groupId}&dueDate={dueDate}").ConfigureAwait(false);
+                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+                {
+                    return new List<DtoForStudentDuesList>();
+                }
+                response.EnsureSuccessStatusCode();
+                return await response.Content.ReadFromJsonAsync<List<DtoForStudentDuesList>>().ConfigureAwait(false);
             }
             catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound || ex.StatusCode == System.Net.HttpStatusCode.NoContent)
             {
@@ -133,7 +139,13 @@ namespace CYRODEX.Client.Services.Students
         {
             try
             {
-                return await httpClient.GetFromJsonAsync<List<DtoForStudentDuesList>>($"scomsbilling/api/1/Transactions/notadmittedstudents?yearId={yearId}&officeId={officeId}&classId={classId}&sectionId={sectionId}&groupId={groupId}").ConfigureAwait(false);
+                using var response = await httpClient.GetAsync($"scomsbilling/api/1/Transactions/notadmittedstudents?yearId={yearId}&officeId={officeId}&classId={classId}&sectionId={sectionId}&groupId={groupId}").ConfigureAwait(false);
+                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+                {
+                    return new List<DtoForStudentDuesList>();
+                }
+                response.EnsureSuccessStatusCode();
+                return await response.Content.ReadFromJsonAsync<List<DtoForStudentDuesList>>().ConfigureAwait(false);
 
             }
             catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound || ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -151,7 +163,13 @@ namespace CYRODEX.Client.Services.Students
         {
             try
             {
-                return await httpClient.GetFromJsonAsync<DtoForTransactions>($"scomsbilling/api/1/transactions/getstudentransactions?fromDate={fromDate}&toDate={toDate}&classId={classId}&sectionId={sectionId}&officeId={officeId}&yearId={yearId}").ConfigureAwait(false);
+                using var response = await httpClient.GetAsync($"scomsbilling/api/1/transactions/getstudentransactions?fromDate={fromDate}&toDate={toDate}&classId={classId}&sectionId={sectionId}&officeId={officeId}&yearId={yearId}").ConfigureAwait(false);
+                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+                {
+                    return null;
+                }
+                response.EnsureSuccessStatusCode();
+                return await response.Content.ReadFromJsonAsync<DtoForTransactions>().ConfigureAwait(false);
             }
             catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                                   ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -164,7 +182,13 @@ namespace CYRODEX.Client.Services.Students
         {
             try
             {
-                return await httpClient.GetFromJsonAsync<DtoForStudentScholarshipWrapper>($"scomsbilling/api/1/transactions/getscholarshipdetail?yearId={yearId}&officeId={officeId}&classId={classId}&sectionId={sectionId}").ConfigureAwait(false);
+                using var response = await httpClient.GetAsync($"scomsbilling/api/1/transactions/getscholarshipdetail?yearId={yearId}&officeId={officeId}&classId={classId}&sectionId={sectionId}").ConfigureAwait(false);
+                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+                {
+                    return null;
+                }
+                response.EnsureSuccessStatusCode();
+                return await response.Content.ReadFromJsonAsync<DtoForStudentScholarshipWrapper>().ConfigureAwait(false);
             }
             catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                                   ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -177,7 +201,13 @@ namespace CYRODEX.Client.Services.Students
         {
             try
             {
-                return await httpClient.GetFromJsonAsync<List<DtoForMaterializedViews>>($"scomsbilling/api/1/transactions/getmaterializedviews?officeId={officeId}&fromDate={fromDate}&toDate={toDate}").ConfigureAwait(false);
+                using var response = await httpClient.GetAsync($"scomsbilling/api/1/transactions/getmaterializedviews?officeId={officeId}&fromDate={fromDate}&toDate={toDate}").ConfigureAwait(false);
+                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+                {
+                    return null;
+                }
+                response.EnsureSuccessStatusCode();
+                return await response.Content.ReadFromJsonAsync<List<DtoForMaterializedViews>>().ConfigureAwait(false);
             }
             catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                                   ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -206,7 +236,13 @@ namespace CYRODEX.Client.Services.Students
         {
             try
             {
-                return await httpClient.GetFromJsonAsync<List<DtoForStudentStatement>>($"scomsbilling/api/1/Transactions/getstatement?studentId={studentId}").ConfigureAwait(false);
+                using var response = await httpClient.GetAsync($"scomsbilling/api/1/Transactions/getstatement?studentId={studentId}").ConfigureAwait(false);
+                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+                {
+                    return new List<DtoForStudentStatement>();
+                }
+                response.EnsureSuccessStatusCode();
+                return await response.Content.ReadFromJsonAsync<List<DtoForStudentStatement>>().ConfigureAwait(false);
 
             }
             catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound || ex.StatusCode == System.Net.HttpStatusCode.NoContent)

@@ -152,10 +152,12 @@ namespace Allevik.Scoms.HRM.Components.Setup
             }
             catch (HttpRequestException ex)
             {
+                ShowPanel = false;
                 HandleException.HttpRequestException(ex, ToastService);
             }
             catch (Exception e)
             {
+                ShowPanel = false;
                 ToastService.ShowError(e.Message);
             }
             finally

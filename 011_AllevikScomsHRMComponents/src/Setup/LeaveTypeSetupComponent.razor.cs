@@ -185,10 +185,12 @@ namespace Allevik.Scoms.HRM.Components.Setup
 			}
 			catch (HttpRequestException ex)
 			{
+				ShowPanel = false;
 				HandleException.HttpRequestException(ex, ToastService, null);
 			}
 			catch (Exception ex)
 			{
+				ShowPanel = false;
 				ToastService.ShowError(ex.Message);
 			}
 			finally

@@ -108,8 +108,8 @@ public partial class ItemsCategoryComponent : ComponentBase
             ExistingType = (Category?.Type).Value;
             ExistingAssetsId = (Category?.AssetsId).Value;
         }
-        catch (HttpRequestException ex) { HandleException.HttpRequestException(ex, ToastService!); }
-        catch (Exception ex) { ToastService!.ShowError(ex.Message); }
+        catch (HttpRequestException ex) { ShowPanel = false; HandleException.HttpRequestException(ex, ToastService!); }
+        catch (Exception ex) { ShowPanel = false; ToastService!.ShowError(ex.Message); }
         finally
         {
             ShowPanelSpinner = false;

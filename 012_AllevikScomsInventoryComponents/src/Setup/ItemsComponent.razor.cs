@@ -144,16 +144,18 @@ namespace Allevik.Scoms.Inventory.Components.Setup
             }
             catch (HttpRequestException ex)
             {
+                ShowPanel = false;
                 ex.HttpRequestException(ToastService);
             }
             catch (Exception ex)
             {
+                ShowPanel = false;
                 ToastService.ShowError(ex.Message, true);
             }
             finally
             {
                 // The panel spinner clears even when loading the category fails. The panel itself
-                // stays open in that case.
+                // is closed in that case.
                 ShowPanelSpinner = false;
                 InvokeAsync(StateHasChanged);
             }

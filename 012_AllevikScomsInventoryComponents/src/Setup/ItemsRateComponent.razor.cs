@@ -132,10 +132,12 @@ public partial class ItemsRateComponent : ComponentBase
         }
         catch (HttpRequestException ex)
         {
+            ShowPanel = false;
             HandleException.HttpRequestException(ex, ToastService);
         }
         catch (Exception ex)
         {
+            ShowPanel = false;
             ToastService.ShowError(ex.Message, useAlertContainer: false);
         }
         finally

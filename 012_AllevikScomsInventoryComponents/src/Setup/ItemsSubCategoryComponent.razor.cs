@@ -161,10 +161,12 @@ public partial class ItemsSubCategoryComponent : ComponentBase
         }
         catch (HttpRequestException ex)
         {
+            ShowPanel = false;
             HandleException.HttpRequestException(ex, ToastService);
         }
         catch (Exception ex)
         {
+            ShowPanel = false;
             ToastService.ShowError(ex.Message);
         }
         finally

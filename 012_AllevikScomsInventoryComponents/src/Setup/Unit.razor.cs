@@ -134,10 +134,12 @@ public class UnitsComponent : ComponentBase
         }
         catch (HttpRequestException ex)
         {
+            ShowPanel = false;
             HandleException.HttpRequestException(ex, ToastService);
         }
         catch (Exception ex)
         {
+            ShowPanel = false;
             ToastService.ShowError(ex.Message);
         }
         finally

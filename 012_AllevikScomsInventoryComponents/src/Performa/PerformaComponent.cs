@@ -317,12 +317,12 @@ namespace Allevik.Scoms.Inventory.Components.Performa
                 // with 25 rows loaded means the other 225 rows still have to be fetched.
                 if (((PerformaMasters?.FirstOrDefault())?.TotalCount > PerformaMasters?.Count()))
                 {
-                    // Copies the current filter but sets the page size to the full total, so a
-                    // single request returns every row.
+                    // Copies the current filter but sets the page size to the full total and the
+                    // page to the first, so a single request returns every row.
                     PerformaFilter performaFilter = new()
                     {
                         PageSize = (PerformaMasters?.FirstOrDefault())?.TotalCount ?? 0,
-                        PageNumber = PerformaFilter?.PageNumber ?? 0,
+                        PageNumber = 1,
                         GlobalSearch = PerformaFilter?.GlobalSearch,
                         OfficeId = (int)ScomsConfig.VOfficeId,
                         SortBy = PerformaFilter?.SortBy ?? default,
@@ -333,6 +333,7 @@ namespace Allevik.Scoms.Inventory.Components.Performa
                     // This replaces PerformaMasters, so after an export the grid is bound to the
                     // full result set instead of one page.
                     PerformaMasters = await PerformaClient.GetPerformaMastersAsync(performaFilter).ConfigureAwait(false);
+                    await InvokeAsync(StateHasChanged);
                 }
                 // Columns marked Exportable="false", such as Action, are expected to be left out
                 // by GetVisibleColumns.

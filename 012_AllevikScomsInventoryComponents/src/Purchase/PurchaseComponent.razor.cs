@@ -295,7 +295,7 @@ public class PurchaseComponent : ComponentBase
                 var exportFilter = new PurchaseFilter
                 {
                     PageSize = PurchaseMasters?.FirstOrDefault()?.TotalCount ?? 0,
-                    PageNumber = PurchaseFilter.PageNumber,
+                    PageNumber = 1,
                     GlobalSearch = PurchaseFilter?.GlobalSearch,
                     OfficeId = (int)ScomsConfig.VOfficeId,
                     SortBy = PurchaseFilter.SortBy,
@@ -306,6 +306,7 @@ public class PurchaseComponent : ComponentBase
 
                 // This replaces the list held by the page with the wider result set.
                 PurchaseMasters = await PurchaseClient.GetPurchaseMasterAsync(exportFilter).ConfigureAwait(false);
+                await InvokeAsync(StateHasChanged);
             }
 
 

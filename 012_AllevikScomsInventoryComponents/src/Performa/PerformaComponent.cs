@@ -181,6 +181,7 @@ namespace Allevik.Scoms.Inventory.Components.Performa
         {
             PerformaFilter.FromDate = dateRange.FromDate;
             PerformaFilter.ToDate = dateRange.ToDate;
+            PerformaFilter.PageNumber = 1;
             await RefreshPerformaMastersAsync().ConfigureAwait(false);
         }
 
@@ -234,6 +235,7 @@ namespace Allevik.Scoms.Inventory.Components.Performa
                 SortingMode.Descending => SortType.Desc,
                 _ => SortType.None
             };
+            PerformaFilter.PageNumber = 1;
             await RefreshPerformaMastersAsync().ConfigureAwait(false);
         }
 
@@ -252,6 +254,7 @@ namespace Allevik.Scoms.Inventory.Components.Performa
             // The search text is stored at once, but the reload is debounced by 500 ms, so only
             // the last keystroke in a burst triggers a request.
             PerformaFilter.GlobalSearch = searchValue;
+            PerformaFilter.PageNumber = 1;
             await DebounceService.DebounceAsync(async () =>
             {
                 await RefreshPerformaMastersAsync().ConfigureAwait(false);

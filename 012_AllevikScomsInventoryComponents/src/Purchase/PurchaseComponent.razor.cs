@@ -165,6 +165,7 @@ public class PurchaseComponent : ComponentBase
     {
         PurchaseFilter.FromDate = dateRange.FromDate;
         PurchaseFilter.ToDate = dateRange.ToDate;
+        PurchaseFilter.PageNumber = 1;
 
         await RefreshPurchaseMastersAsync().ConfigureAwait(false);
     }
@@ -224,6 +225,7 @@ public class PurchaseComponent : ComponentBase
             SortingMode.Descending => SortType.Descending,
             _ => SortType.None
         };
+        PurchaseFilter.PageNumber = 1;
 
         await RefreshPurchaseMastersAsync().ConfigureAwait(false);
     }
@@ -241,6 +243,7 @@ public class PurchaseComponent : ComponentBase
     private async Task PurchaseGlobalSearchAsync(string searchValue)
     {
         PurchaseFilter.GlobalSearch = searchValue;
+        PurchaseFilter.PageNumber = 1;
 
         // Refreshes wait until typing pauses for 500 ms, so a burst of keystrokes leads to one
         // request.

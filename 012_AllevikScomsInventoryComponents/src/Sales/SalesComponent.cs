@@ -217,13 +217,14 @@ namespace Allevik.Scoms.Inventory.Components.Sales
             }
         }
         /// <summary>
-        /// The page number is left as it is, so a new range keeps showing the page that was open
-        /// before.
+        /// The page number goes back to the first page, so a narrower range never opens on a page
+        /// past its end.
         /// </summary>
         private async Task OnDateRangeChangedAsync(CYRODEXDateRange dateRange)
         {
             SalesFilter.FromDate = dateRange.FromDate;
             SalesFilter.ToDate = dateRange.ToDate;
+            SalesFilter.PageNumber = 1;
 
             await RefreshSalesMastersAsync();
         }
@@ -306,6 +307,7 @@ namespace Allevik.Scoms.Inventory.Components.Sales
                 SortingMode.Descending => CYRODEX.Shared.Enum.SortType.Descending,
                 _ => CYRODEX.Shared.Enum.SortType.None,
             };
+            SalesFilter.PageNumber = 1;
 
             await RefreshSalesMastersAsync();
         }
@@ -318,11 +320,12 @@ namespace Allevik.Scoms.Inventory.Components.Sales
 
         /// <summary>
         /// The search text is stored at once, but the reload waits 500 ms of quiet, so fast typing
-        /// sends one request. The page number is not reset.
+        /// sends one request. The page number goes back to the first page.
         /// </summary>
         private async Task SalesGlobalSearchAsync(string searchValue)
         {
             SalesFilter.GlobalSearch = searchValue;
+            SalesFilter.PageNumber = 1;
             await DebounceService.DebounceAsync(async () =>
             {
                 await RefreshSalesMastersAsync();

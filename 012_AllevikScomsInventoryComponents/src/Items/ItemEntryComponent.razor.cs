@@ -177,8 +177,8 @@ namespace Allevik.Scoms.Inventory.Components.Items
                 // If no staff id was read from local storage, .Value throws
                 // InvalidOperationException. The general catch below then shows that message and
                 // nothing is submitted.
-                Item.CreatedBy = (AuthResponse?.EmployeeInfo?.StaffId).Value;
                 Item.LastUpdatedBy = (AuthResponse?.EmployeeInfo?.StaffId).Value;
+                if (Item.ItemsId <= 0) Item.CreatedBy = Item.LastUpdatedBy;
 
                 var response = await ItemClient.SubmitItemAsync(Item);
 

@@ -283,8 +283,8 @@ private async Task OnGridDiscountInputAsync(decimal discount, DtoForPerformaDeta
             }
             // The staff id comes from the organisation info kept in local storage when the form
             // loads.
-            PerformaMaster.CreatedBy = (int)AuthResponse?.EmployeeInfo?.StaffId;
             PerformaMaster.LastUpdatedBy = (int)AuthResponse?.EmployeeInfo?.StaffId;
+            if (MasterId <= 0) PerformaMaster.CreatedBy = PerformaMaster.LastUpdatedBy;
             PerformaMaster.YearId = ScomsConfig.UserYear;
             PerformaMaster.OfficeId = ScomsConfig.VOfficeId;
             var response = await PerformaClient.SubmitPerformaAsync(PerformaMaster);

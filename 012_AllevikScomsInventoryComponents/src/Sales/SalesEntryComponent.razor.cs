@@ -251,8 +251,8 @@ public partial class SalesEntryComponent : ComponentBase
                 return;
             }
             // If the staff id is null, this cast throws and the error goes to the general catch.
-            SalesMaster.CreatedBy = (int)AuthResponse?.EmployeeInfo?.StaffId;
             SalesMaster.LastUpdatedBy = (int)AuthResponse?.EmployeeInfo?.StaffId;
+            if (MasterId <= 0) SalesMaster.CreatedBy = SalesMaster.LastUpdatedBy;
             SalesMaster.YearId = ScomsConfig.UserYear;
             SalesMaster.OfficeId = ScomsConfig.VOfficeId;
             SalesMaster.VOfficeId = ScomsConfig.VOfficeId;

@@ -310,6 +310,9 @@ public class HrmScreenTests : SignedInScreenTest
         screen.FindAll("button").Single(b => b.TextContent.Trim() == "Submit").Click();
 
         screen.WaitForAssertion(() => Assert.Contains("You don't have enough leave balance. Your available leave balance is 2days.", Toasts.Errors));
+        // The panel stays open with its button back on "Submit", and nothing was sent.
+        screen.WaitForAssertion(() => Assert.Single(screen.FindAll("button"), b => b.TextContent.Trim() == "Submit"));
+        Assert.Empty(Toasts.Successes);
     }
 
     [Fact]

@@ -368,4 +368,21 @@ public class InventoryScreenTests : SignedInScreenTest
         var saved = await Api.CreateClient().GetFromJsonAsync<List<DtoForItemsRate>>("pos/api/1/ItemsRate/getrates");
         Assert.Contains(saved!, x => x.ItemsId == 9 && x.PurchaseRate == 40 && x.SalesRate == 50);
     }
+
+    [Fact]
+    public async Task AnEditedRateKeepsTheStaffWhoCreatedIt()
+    {
+        await SignInAsync("admin", "Admin@123");
+        await SeedAsync("pos/api/1/Item/submititem", new DtoForItems { ItemsId = 9, ItemsName = "Chalk" });
+        await SeedAsync("pos/api/1/ItemsRate/submitrate", new DtoForItemsRate { RateId = 3, ItemsId = 9, PurchaseRate = 40, SalesRate = 50, CreatedBy = 77 });
+
+        var cut = Open(typeof(ItemsRateComponent));
+        cut.WaitForAssertion(() => cut.FindAll("tr").Single(r => r.TextContent.Contains("Chalk")).QuerySelector("button")!.Click());
+        cut.WaitForAssertion(() => cut.Find("input[placeholder='Sales Rate']").Input("55"));
+        cut.Find("button.btn-primary").Click();
+
+        cut.WaitForAssertion(() => Assert.Contains("Items rate submitted successfully", Toasts.Successes));
+        var saved = await Api.CreateClient().GetFromJsonAsync<DtoForItemsRate>("pos/api/1/ItemsRate/getrate?rateId=3");
+        Assert.Equal((55m, 77), (saved!.SalesRate, saved.CreatedBy));
+    }
 }

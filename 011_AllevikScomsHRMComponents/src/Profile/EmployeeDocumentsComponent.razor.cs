@@ -83,8 +83,7 @@ namespace Allevik.Scoms.HRM.Components.Profile
             {
                 ShowSpinner = true;
                 // The menu and application URLs are given a leading slash before the lookup. The
-                // markup reads SubMenu.Actions and OperationPermissions without a null check, so
-                // this lookup must return a submenu.
+                // markup shows no actions or row buttons when this lookup returns no submenu.
                 SubMenu = MenuService.GetSubMenu($"/{ApplicationUrl}", $"/{MenuUrl}", SubMenuId);
                 // The cached org auth info under the "orgnInfo" key supplies the StaffId that is
                 // stamped on saves.

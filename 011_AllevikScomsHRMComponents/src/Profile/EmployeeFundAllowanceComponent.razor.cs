@@ -134,7 +134,7 @@ public class EmployeeFundAllowanceComponent : ComponentBase
                 builder.AddComponentParameter(17, "Width", "200px");
                 builder.AddComponentParameter(18, "Placeholder", "Search");
                 builder.AddComponentParameter(19, "OnInput",
-                    EventCallback.Factory.Create<string>(this, (string e) => FundAllowGrid.Search(e)));
+                    EventCallback.Factory.Create<string>(this, (string e) => FundAllowGrid?.Search(e)));
                 builder.CloseComponent();
             }
             builder.CloseElement();

@@ -437,6 +437,7 @@ public class EmployeeAttendanceSubmissionComponent : ComponentBase
         builder.OpenElement(7, "div");
         // One button per configured action. The click and disabled state are resolved through
         // ActionService by the action's Function and Method names.
+        if (SubMenu?.Actions != null)
         foreach (var action in SubMenu.Actions)
         {
             builder.OpenComponent<ScomsButton>(8);

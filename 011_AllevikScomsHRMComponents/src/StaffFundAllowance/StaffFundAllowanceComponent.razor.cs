@@ -380,6 +380,7 @@ public class StaffFundAllowanceComponent : ComponentBase
         builder.AddAttribute(11, "class", "d-flex gap-1");
         // One button per action configured for this submenu. Clicks and the disabled state are
         // resolved by ActionService from the action's Function and Method names.
+        if (SubMenu?.Actions != null)
         foreach (DtoForActions action in SubMenu.Actions)
         {
             builder.OpenComponent<ScomsButton>(12);

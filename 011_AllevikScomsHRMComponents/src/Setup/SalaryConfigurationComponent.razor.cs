@@ -659,9 +659,10 @@ public class SalaryConfigurationComponent : ComponentBase
                 builder.OpenElement(6, "div");
                 builder.AddAttribute(7, "class", "d-flex gap-1 flex-column flex-md-row");
                 builder.OpenElement(8, "div");
-                // This loop runs once per submenu action. A null SubMenu or null Actions throws
-                // here.
-                foreach (var action in SubMenu?.Actions)
+                // This loop runs once per submenu action. A null SubMenu or null Actions renders
+                // no buttons.
+                if (SubMenu?.Actions != null)
+                foreach (var action in SubMenu.Actions)
                 {
                     builder.OpenComponent<ScomsButton>(9);
                     builder.AddComponentParameter(10, "ButtonClass", action?.ButtonClass);
@@ -722,7 +723,7 @@ public class SalaryConfigurationComponent : ComponentBase
 
                             // The View button appears only with View permission. Reprocess and
                             // Post need Update permission and an unposted run.
-                            if (SubMenu.OperationPermissions?.Contains(PermissionType.View) ?? false)
+                            if (SubMenu?.OperationPermissions?.Contains(PermissionType.View) ?? false)
                             {
                                 cell.OpenComponent<ScomsButton>(41);
                                 cell.AddComponentParameter(42, "ButtonClass", "m-0 p-0 brand-color");
@@ -732,7 +733,7 @@ public class SalaryConfigurationComponent : ComponentBase
                                 cell.CloseComponent();
                             }
 
-                            if (SubMenu.OperationPermissions?.Contains(PermissionType.Update) ?? false)
+                            if (SubMenu?.OperationPermissions?.Contains(PermissionType.Update) ?? false)
                             {
                                 // This reads the row without a null check. The row is assumed to
                                 // be a DtoForSalaryMain.

@@ -90,8 +90,8 @@ public partial class BasicSalarySetupComponent : ComponentBase
         }
         finally
         {
-            // The markup reads SubMenu.Actions once the spinner hides, so a failure before SubMenu
-            // is set leaves it null.
+            // The markup reads SubMenu.Actions once the spinner hides; a failure before SubMenu is
+            // set leaves it null, and no actions are shown.
             ShowSpinner = false;
         }
     }

@@ -283,9 +283,10 @@ namespace Allevik.Scoms.HRM.Components.Setup
 
         private void BuildActionButtons(RenderTreeBuilder builder)
         {
-            // Relies on SubMenu and its Actions being present. If no submenu was found, the
-            // foreach throws while rendering.
-            foreach (var action in SubMenu?.Actions!)
+            // One button per action of SubMenu. If no submenu or action list was found, no
+            // buttons are rendered.
+            if (SubMenu?.Actions != null)
+            foreach (var action in SubMenu.Actions)
             {
                 builder.OpenComponent<ScomsButton>(0);
                 builder.AddComponentParameter(1, "Title", action.Title);

@@ -272,13 +272,14 @@ namespace Allevik.Scoms.HRM.Components.Profile
         }
 
         /// <summary>
-        /// One button is rendered per submenu action. SubMenu must be non-null here, otherwise the
-        /// foreach throws.
+        /// One button is rendered per submenu action. A null SubMenu or action list renders no
+        /// buttons.
         /// </summary>
         private void RenderMenuActions(RenderTreeBuilder builder)
         {
             builder.OpenElement(6, "div");
             builder.AddAttribute(7, "class", "d-flex flex-row");
+            if (SubMenu?.Actions != null)
             foreach (var action in SubMenu.Actions)
             {
                 builder.OpenComponent<ScomsButton>(8);

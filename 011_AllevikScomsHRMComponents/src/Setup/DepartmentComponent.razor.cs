@@ -38,7 +38,7 @@ namespace Allevik.Scoms.HRM.Components.Setup
         [Parameter] public bool ShowStaticActions { get; set; }
         /// <summary>
         /// When the parent leaves this null, it is filled from the browser during initialization.
-        /// The markup reads PageSize.Value.
+        /// While it is null, the grid keeps its own page size of 10.
         /// </summary>
         [Parameter] public int? PageSize { get; set; } // Allow dynamic page size override
 

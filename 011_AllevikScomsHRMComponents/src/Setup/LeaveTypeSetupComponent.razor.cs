@@ -96,8 +96,8 @@ namespace Allevik.Scoms.HRM.Components.Setup
 				ShowSpinner = true;
 				SubMenu = MenuService.GetSubMenu($"/{ApplicationUrl}", $"/{MenuUrl}", SubMenuId);
 
-				// An explicit PageSize parameter wins. Otherwise the size comes from the screen,
-				// and the grid reads PageSize.Value, so it must be set before rendering.
+				// An explicit PageSize parameter wins. Otherwise the size comes from the screen;
+				// while it is unset, the grid keeps its own page size of 10.
 				PageSize = PageSize ?? await JsInteropService.GetDynamicPageSize();
 
 				// The stored organisation info supplies the StaffId that is stamped on saves. It

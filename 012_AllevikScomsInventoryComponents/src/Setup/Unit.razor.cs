@@ -228,7 +228,8 @@ public class UnitsComponent : ComponentBase
             builder.AddAttribute(7, "class", "d-flex gap-1 align-items-md-center");
             // One toolbar button is rendered per action of the sub-menu. Clicks and the disabled
             // state are routed through ActionService with the action's function and method.
-            foreach (DtoForActions action in SubMenu?.Actions)
+            if (SubMenu?.Actions != null)
+            foreach (DtoForActions action in SubMenu.Actions)
             {
                 builder.OpenComponent<ScomsButton>(8);
                 builder.AddComponentParameter(9, "Title", action.Title);
@@ -278,8 +279,8 @@ public class UnitsComponent : ComponentBase
                     columnsBuilder.AddComponentParameter(38, "Field", "UnitName");
                     columnsBuilder.CloseComponent();
                     // The edit column appears only when the sub-menu grants Update permission. A
-                    // null permission list hides it.
-                    if (SubMenu.OperationPermissions?.Contains(PermissionType.Update) ?? false)
+                    // null sub-menu or permission list hides it.
+                    if (SubMenu?.OperationPermissions?.Contains(PermissionType.Update) ?? false)
                     {
                         columnsBuilder.OpenComponent<GridColumn>(39);
                         columnsBuilder.AddComponentParameter(40, "Heading", "Action");

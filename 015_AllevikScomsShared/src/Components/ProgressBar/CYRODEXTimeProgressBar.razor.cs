@@ -107,7 +107,7 @@ namespace Allevik.Scoms.Shared.Components.ProgressBar
             builder.OpenElement(2, "div");
             // The fill is absolute inside the relative, overflow-hidden track, so a percentage
             // above 100 is clipped to the track.
-            builder.AddAttribute(3, "style", "width: " + ProgressValue.ToString()
+            builder.AddAttribute(3, "style", "width: " + ProgressValue.ToString(System.Globalization.CultureInfo.InvariantCulture)
                 + "%; height: 100%; top: 0px; left: 0px; position: absolute; transition: width 0.3s ease-in-out; background-color: "
                 + BarColor + ";");
             builder.CloseElement();

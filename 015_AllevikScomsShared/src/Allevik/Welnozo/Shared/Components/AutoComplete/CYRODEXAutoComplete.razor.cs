@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace Allevik.Scoms.Shared.Components.AutoComplete
 {
-    public class CYRODEXAutoComplete<TValue, TItem> : ComponentBase
+    public class CYRODEXAutoComplete<TValue, TItem> : ComponentBase, IDisposable
     {
         private const string DropdownStyles =
             "<style>\n" +
@@ -160,6 +160,10 @@ namespace Allevik.Scoms.Shared.Components.AutoComplete
             _lastDataSource = DataSource;
         }
 
+        private DotNetObjectReference<CYRODEXAutoComplete<TValue, TItem>> objRef;
+
+        public void Dispose() => objRef?.Dispose();
+
         protected override async Task OnAfterRenderAsync(bool firstRender)
         {
             // Registers this instance with the page script once, under a new GUID for each
@@ -167,7 +171,7 @@ namespace Allevik.Scoms.Shared.Components.AutoComplete
             if (firstRender)
             {
                 // Call the JavaScript function
-                await JsRuntime.InvokeVoidAsync("registerDropdownComponent", DotNetObjectReference.Create(this), Guid.NewGuid().ToString()).ConfigureAwait(false);
+                await JsRuntime.InvokeVoidAsync("registerDropdownComponent", objRef = DotNetObjectReference.Create(this), Guid.NewGuid().ToString()).ConfigureAwait(false);
             }
         }
 

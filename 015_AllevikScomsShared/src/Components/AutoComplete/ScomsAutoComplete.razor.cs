@@ -5,7 +5,7 @@ using Allevik.Scoms.Shared.Components.Spinner;
 
 namespace Allevik.Scoms.Shared.Components.AutoComplete
 {
-    public partial class ScomsAutoComplete<TValue, TItem>
+    public partial class ScomsAutoComplete<TValue, TItem> : IDisposable
     {
         #region Injects and Parameters
 
@@ -76,13 +76,17 @@ namespace Allevik.Scoms.Shared.Components.AutoComplete
             GetSelectedText();
         }
 
+        private DotNetObjectReference<ScomsAutoComplete<TValue, TItem>> objRef;
+
+        public void Dispose() => objRef?.Dispose();
+
         protected override async Task OnAfterRenderAsync(bool firstRender)
         {
             if (firstRender)
             {
                 // Runs once per instance and registers it with a fresh id. HideDropdown is marked
                 // JSInvokable, so script holding this reference can call it.
-                await JsRuntime.InvokeVoidAsync("registerDropdownComponent", DotNetObjectReference.Create(this), Guid.NewGuid().ToString()).ConfigureAwait(false);
+                await JsRuntime.InvokeVoidAsync("registerDropdownComponent", objRef = DotNetObjectReference.Create(this), Guid.NewGuid().ToString()).ConfigureAwait(false);
             }
         }
 

@@ -5,7 +5,7 @@ using Allevik.Scoms.Shared.Enums;
 
 namespace Allevik.Scoms.Shared.Components.ColorPicker;
 
-public partial class ScomsGradientColorPicker : ComponentBase
+public partial class ScomsGradientColorPicker : ComponentBase, IDisposable
 {
     /// <summary>
     /// Injected; used on first render to register this instance with the page script.
@@ -59,6 +59,10 @@ public partial class ScomsGradientColorPicker : ComponentBase
         UpdateGradientFromValue(string.IsNullOrWhiteSpace(Value) ? "linear-gradient(to right, #ff0000 0%, #0000ff 100%)" : Value);
     }
 
+    private DotNetObjectReference<ScomsGradientColorPicker> objRef;
+
+    public void Dispose() => objRef?.Dispose();
+
     protected override async Task OnAfterRenderAsync(bool firstRender)
     {
         if (firstRender)
@@ -66,7 +70,7 @@ public partial class ScomsGradientColorPicker : ComponentBase
             // Hands the page script a reference to this instance so it can call
             // HideColorPickerPanelMenu.
             await JSRuntime.InvokeVoidAsync("registerColorPickerComponent",
-                DotNetObjectReference.Create(this)).ConfigureAwait(false);
+                objRef = DotNetObjectReference.Create(this)).ConfigureAwait(false);
         }
     }
 

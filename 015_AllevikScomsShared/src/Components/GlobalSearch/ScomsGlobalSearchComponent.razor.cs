@@ -6,7 +6,7 @@ using Allevik.Scoms.Shared.Services;
 
 namespace Allevik.Scoms.Shared.Components.GlobalSearch;
 
-public partial class ScomsGlobalSearchComponent<TItem> : ComponentBase
+public partial class ScomsGlobalSearchComponent<TItem> : ComponentBase, IDisposable
 {
     [Inject] public IJSRuntime JSRuntime { get; set; }
     [Inject] public ShortcutService ShortcutService { get; set; }
@@ -40,13 +40,17 @@ public partial class ScomsGlobalSearchComponent<TItem> : ComponentBase
         }
     }
 
+    private DotNetObjectReference<ScomsGlobalSearchComponent<TItem>> objRef;
+
+    public void Dispose() => objRef?.Dispose();
+
     protected override async Task OnAfterRenderAsync(bool firstRender)
     {
 
         if (firstRender)
         {
             // Script interop and the text box reference are only available after the first render.
-            await JSRuntime.InvokeVoidAsync("registerGlobalSearchComponent", DotNetObjectReference.Create(this)).ConfigureAwait(false);
+            await JSRuntime.InvokeVoidAsync("registerGlobalSearchComponent", objRef = DotNetObjectReference.Create(this)).ConfigureAwait(false);
             if (AutoFocus)
             {
                 await GlobalSearchTextBox.FocusAsync().ConfigureAwait(false);

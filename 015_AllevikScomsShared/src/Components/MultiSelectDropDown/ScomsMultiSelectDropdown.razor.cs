@@ -4,7 +4,7 @@ using Microsoft.JSInterop;
 
 namespace Allevik.Scoms.Shared.Components.MultiSelectDropDown;
 
-public partial class ScomsMultiSelectDropdown<TValue,TItem>: ComponentBase{
+public partial class ScomsMultiSelectDropdown<TValue,TItem>: ComponentBase, IDisposable{
     private ElementReference dropdown;
     private ElementReference searchInput;
     public IEnumerable<TItem> FilteredData { get; set; }
@@ -60,6 +60,10 @@ public partial class ScomsMultiSelectDropdown<TValue,TItem>: ComponentBase{
         FilteredData = DataSource;
     }
 
+    private DotNetObjectReference<ScomsMultiSelectDropdown<TValue, TItem>> objRef;
+
+    public void Dispose() => objRef?.Dispose();
+
     /// <summary>
     /// Registering on first render only gives the script one handle per component instance, which
     /// it uses to call HideDropdown.
@@ -69,7 +73,7 @@ public partial class ScomsMultiSelectDropdown<TValue,TItem>: ComponentBase{
         if (firstRender)
         {
             await JsRuntime.InvokeVoidAsync("registerMultiDropdownComponent",
-                DotNetObjectReference.Create(this),
+                objRef = DotNetObjectReference.Create(this),
                 Guid.NewGuid().ToString()).ConfigureAwait(false);
         }
     }

@@ -7,7 +7,7 @@ namespace Allevik.Scoms.Shared.Components.Note;
 /// Button that toggles a panel holding NotesComponent. Page script can close the panel through
 /// HideBladeNote.
 /// </summary>
-public class NotesBladeComponent : ComponentBase
+public class NotesBladeComponent : ComponentBase, IDisposable
 {
     [Parameter]
     public bool ShowBlade { get; set; }
@@ -15,13 +15,17 @@ public class NotesBladeComponent : ComponentBase
     [Inject]
     public IJSRuntime JSRuntime { get; set; }
 
+    private DotNetObjectReference<NotesBladeComponent> objRef;
+
+    public void Dispose() => objRef?.Dispose();
+
     protected override async Task OnAfterRenderAsync(bool firstRender)
     {
         if (firstRender)
         {
             // Gives page script a reference it can use to call HideBladeNote. It is registered
             // once, on the first render.
-            await JSRuntime.InvokeVoidAsync("registerNotesBladeComponent", DotNetObjectReference.Create(this)).ConfigureAwait(false);
+            await JSRuntime.InvokeVoidAsync("registerNotesBladeComponent", objRef = DotNetObjectReference.Create(this)).ConfigureAwait(false);
         }
     }
 

@@ -45,4 +45,15 @@ public class MasterDataServiceTests : BunitContext
         Assert.Equal(LocalStorageConstant.FiscalYears, store.Arguments[0]);
         Assert.Contains("2081/82", (string)store.Arguments[1]!);
     }
+
+    [Fact]
+    public async Task OfficesAreAnEmptyListWhenNoStaffIdIsStored()
+    {
+        Services.AddBlazoredLocalStorage();
+        var service = new MasterDataService(null!, null!, null!, null!, null!, null!, null!, null!, null!, null!, null!, null!, null!,
+            null!, null!, null!, null!, null!, null!, null!, null!, null!, Services.GetRequiredService<ILocalStorageService>());
+        JSInterop.Mode = JSRuntimeMode.Loose;
+
+        Assert.Empty(await service.GetUserOfficesAsync());
+    }
 }

@@ -1,3 +1,4 @@
+using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Components.Grid;
 using Allevik.Scoms.Shared.Services;
 using Bunit;
@@ -51,5 +52,24 @@ public class ScomsGridViewTests : BunitContext
 
         grid.Find("thead input").Input("pupil 7");
         Assert.Equal(new[] { "Pupil 7" }, Names(grid));
+    }
+
+    [Fact]
+    public void AGridOnALaterPageShowsItsLastPageWhenTheRowsShrink()
+    {
+        ScomsConfig.ColorPalette ??= new ColorPalette();
+        var grid = Render<ScomsGrid<Pupil>>(p => p
+            .Add(x => x.DataSource, Pupils)
+            .Add(x => x.PageSize, 1)
+            .Add(x => x.ShowPagination, true)
+            .Add(x => x.GridRow, pupil => b => { b.OpenElement(0, "td"); b.AddContent(1, pupil.Name); b.CloseElement(); }));
+        for (var i = 0; i < 5; i++)
+            grid.FindAll("button").Single(b => b.TextContent == "Next").Click();
+        Assert.Contains("Page 6 of 7", grid.Markup);
+
+        grid.Render(p => p.Add(x => x.DataSource, Pupils.Take(3).ToList()));
+
+        Assert.Contains("Page 3 of 3", grid.Markup);
+        Assert.Equal("Pupil 3", grid.Find("tbody tr td").TextContent);
     }
 }

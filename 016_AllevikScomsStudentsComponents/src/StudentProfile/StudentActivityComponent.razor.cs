@@ -236,6 +236,8 @@ public class StudentActivityComponent : ComponentBase
                 dateBuilder.AddContent(14, context.ToNepaliDate().MonthName);
                 dateBuilder.CloseElement();
             }));
+            // CreatedDateTime is an English DateTime, not a Nepali date string.
+            builder.AddComponentParameter(12, "NepaliDateDataSource", false);
             builder.AddAttribute(15, "HeaderItemsTemplate", (RenderFragment)(headerBuilder =>
             {
                 headerBuilder.OpenElement(16, "div");

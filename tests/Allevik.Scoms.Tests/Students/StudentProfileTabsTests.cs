@@ -74,6 +74,19 @@ public class StudentProfileTabsTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task ASavedActivityIsListedOnItsDayWithItsFormatting()
+    {
+        await SignInAsync("admin", "Admin@123");
+        await Api.CreateClient().PostAsJsonAsync("scomsinfo/api/1/Activities/submitactivities", new DtoForActivities
+            { StudentID = 7, DisableParentView = true, CreatedDateTime = DateTime.Now, SubmittedBy = "Asha", Descriptions = "<p><strong>Helpful</strong> in class</p>" });
+
+        var screen = Open(typeof(StudentActivityComponent), "StudentId", 7);
+
+        screen.WaitForAssertion(() => Assert.Contains("<strong>Helpful</strong> in class", screen.Markup));
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
     public async Task PastAcademicHistoryShowsTheFirstMissingFieldAndSavesOnceComplete()
     {
         await SignInAsync("admin", "Admin@123");

@@ -120,22 +120,7 @@ public partial class ScomsGrid<T>
         }
         else
         {
-            FilteredData = (DataSource ?? Enumerable.Empty<T>()).Where(item =>
-                item.GetType().GetProperties().Any(prop =>
-                {
-                    var value = prop.GetValue(item);
-                    if (value == null)
-                        return false;
-
-                    // Skip nested models (non-string objects)
-                    if (value.GetType().IsClass && value.GetType() != typeof(string))
-                        return false;
-
-                    // Case-insensitive substring match on the text form, so numbers and dates
-                    // match by how they print.
-                    return value.ToString()!.ToLower().Contains(SearchTerm.ToLower());
-                })
-            ).ToList();
+            FilteredData = (DataSource ?? Enumerable.Empty<T>()).Where(MatchesSearchTerm).ToList();
         }
 
 
@@ -300,25 +285,10 @@ public partial class ScomsGrid<T>
         }
         else
         {
-            var lowerSearchTerm = SearchTerm.ToLower();
-
             // With an empty or missing source, FilteredData and ItemList are left as they were.
             if (!(DataSource?.Any() ?? false)) return;
 
-            FilteredData = DataSource.Where(item =>
-                item.GetType().GetProperties().Any(prop =>
-                {
-                    var value = prop.GetValue(item);
-                    if (value == null)
-                        return false;
-
-                    // Skip nested models (non-string objects)
-                    if (value.GetType().IsClass && value.GetType() != typeof(string))
-                        return false;
-
-                    return value.ToString()!.ToLower().Contains(lowerSearchTerm);
-                })
-            ).ToList();
+            FilteredData = DataSource.Where(MatchesSearchTerm).ToList();
 
             ItemList = FilteredData.Skip((curPage - 1) * PageSize).Take(PageSize);
         }
@@ -383,6 +353,8 @@ public partial class ScomsGrid<T>
             if (value.GetType().IsClass && value.GetType() != typeof(string))
                 return false;
 
+            // Case-insensitive substring match on the text form, so numbers and dates
+            // match by how they print.
             return value.ToString()!.ToLower().Contains(lowerSearchTerm);
         });
     }

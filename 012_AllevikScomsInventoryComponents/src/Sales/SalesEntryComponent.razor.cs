@@ -418,8 +418,8 @@ public partial class SalesEntryComponent : ComponentBase
         if (arg.Key == "Enter")
         {
             // Pressing Enter in the remarks box submits the sale; this check stops a second submit
-            // while one is already running.
-            if (DisablePrimaryBtn)
+            // while one is already running, or one that fails the primary button's check.
+            if (DisablePrimaryBtn || DisableSubmitBtn())
                 return;
             await OnDialogSubmitAsync(true).ConfigureAwait(false);
         }

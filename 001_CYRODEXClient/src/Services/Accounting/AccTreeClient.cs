@@ -22,13 +22,7 @@ public class AccTreeClient : IAccTreeClient
     {
         try
         {
-            using var response = await httpClient.GetAsync($"accounting/api/1/AccTree/acctrees?typeId={typeId}").ConfigureAwait(false);
-            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-            {
-                return new List<AccountTreeDto>();
-            }
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<List<AccountTreeDto>>().ConfigureAwait(false);
+            return await httpClient.GetFromJsonOrAsync<List<AccountTreeDto>>($"accounting/api/1/AccTree/acctrees?typeId={typeId}", new List<AccountTreeDto>()).ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)

@@ -24,13 +24,7 @@ public class BankClient : IBankClient
     {
         try
         {
-            using var response = await httpClient.GetAsync($"accounting/api/1/Banks/banks?officeId={officeId}").ConfigureAwait(false);
-            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-            {
-                return new List<BankInfoDto>();
-            }
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<List<BankInfoDto>>().ConfigureAwait(false);
+            return await httpClient.GetFromJsonOrAsync<List<BankInfoDto>>($"accounting/api/1/Banks/banks?officeId={officeId}", new List<BankInfoDto>()).ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)

@@ -25,13 +25,7 @@ public class CustomersClient : ICustomersClient
     {
         try
         {
-            using var response = await httpClient.GetAsync("accounting/api/1/Customers/customers").ConfigureAwait(false);
-            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-            {
-                return new List<CustomersDto>();
-            }
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<List<CustomersDto>>().ConfigureAwait(false);
+            return await httpClient.GetFromJsonOrAsync<List<CustomersDto>>("accounting/api/1/Customers/customers", new List<CustomersDto>()).ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -55,13 +49,7 @@ public class CustomersClient : ICustomersClient
     {
         try
         {
-            using var response = await httpClient.GetAsync($"accounting/api/1/Customers/providerbypanno?panNo={panNo}").ConfigureAwait(false);
-            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-            {
-                return null;
-            }
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<DtoForProviders>().ConfigureAwait(false);
+            return await httpClient.GetFromJsonOrAsync<DtoForProviders>($"accounting/api/1/Customers/providerbypanno?panNo={panNo}", null).ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -74,13 +62,7 @@ public class CustomersClient : ICustomersClient
     {
         try
         {
-            using var response = await httpClient.GetAsync($"accounting/api/1/Customers/providerbyphoneno?phoneNo={Uri.EscapeDataString(phoneNo ?? string.Empty)}").ConfigureAwait(false);
-            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-            {
-                return null;
-            }
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<DtoForProviders>().ConfigureAwait(false);
+            return await httpClient.GetFromJsonOrAsync<DtoForProviders>($"accounting/api/1/Customers/providerbyphoneno?phoneNo={Uri.EscapeDataString(phoneNo ?? string.Empty)}", null).ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)

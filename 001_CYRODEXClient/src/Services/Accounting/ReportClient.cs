@@ -22,13 +22,7 @@ public class ReportClient : IReportClient
     {
         try
         {
-            using var response = await httpClient.GetAsync($"accounting/api/1/Reports/trialbalance?fromDate={fromDate}&toDate={toDate}&officeId={officeId}&isOpening={isOpening}").ConfigureAwait(false);
-            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-            {
-                return new List<RepTrialBalanceDto>();
-            }
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<List<RepTrialBalanceDto>>().ConfigureAwait(false);
+            return await httpClient.GetFromJsonOrAsync<List<RepTrialBalanceDto>>($"accounting/api/1/Reports/trialbalance?fromDate={fromDate}&toDate={toDate}&officeId={officeId}&isOpening={isOpening}", new List<RepTrialBalanceDto>()).ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -41,13 +35,7 @@ public class ReportClient : IReportClient
     {
         try
         {
-            using var response = await httpClient.GetAsync($"accounting/api/1/Reports/balancesheet?fromDate={fromDate}&toDate={toDate}&officeId={officeId}&isOpening={isOpening}").ConfigureAwait(false);
-            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-            {
-                return new List<RepBalancesheetDto>();
-            }
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<List<RepBalancesheetDto>>().ConfigureAwait(false);
+            return await httpClient.GetFromJsonOrAsync<List<RepBalancesheetDto>>($"accounting/api/1/Reports/balancesheet?fromDate={fromDate}&toDate={toDate}&officeId={officeId}&isOpening={isOpening}", new List<RepBalancesheetDto>()).ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -60,13 +48,7 @@ public class ReportClient : IReportClient
     {
         try
         {
-            using var response = await httpClient.GetAsync($"accounting/api/1/Reports/profitloss?fromDate={fromDate}&toDate={toDate}&officeId={officeId}&isOpening={isOpening}").ConfigureAwait(false);
-            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-            {
-                return new List<RepProfitLossDto>();
-            }
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<List<RepProfitLossDto>>().ConfigureAwait(false);
+            return await httpClient.GetFromJsonOrAsync<List<RepProfitLossDto>>($"accounting/api/1/Reports/profitloss?fromDate={fromDate}&toDate={toDate}&officeId={officeId}&isOpening={isOpening}", new List<RepProfitLossDto>()).ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -79,13 +61,7 @@ public class ReportClient : IReportClient
     {
         try
         {
-            using var response = await httpClient.GetAsync($"accounting/api/1/Reports/mainledger?mainLedgerId={mainLedgerId}&fromDate={fromDate}&toDate={toDate}&officeId={officeId}&isOpening={isOpening}").ConfigureAwait(false);
-            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-            {
-                return new List<RepMainLedgerDto>();
-            }
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<List<RepMainLedgerDto>>().ConfigureAwait(false);
+            return await httpClient.GetFromJsonOrAsync<List<RepMainLedgerDto>>($"accounting/api/1/Reports/mainledger?mainLedgerId={mainLedgerId}&fromDate={fromDate}&toDate={toDate}&officeId={officeId}&isOpening={isOpening}", new List<RepMainLedgerDto>()).ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -98,13 +74,7 @@ public class ReportClient : IReportClient
     {
         try
         {
-            using var response = await httpClient.GetAsync($"accounting/api/1/Reports/subledger?accountId={accountId}&fromDate={fromDate}&toDate={toDate}&officeId={officeId}&isOpening={isOpening}").ConfigureAwait(false);
-            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-            {
-                return new List<RepSubLedgerDto>();
-            }
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<List<RepSubLedgerDto>>().ConfigureAwait(false);
+            return await httpClient.GetFromJsonOrAsync<List<RepSubLedgerDto>>($"accounting/api/1/Reports/subledger?accountId={accountId}&fromDate={fromDate}&toDate={toDate}&officeId={officeId}&isOpening={isOpening}", new List<RepSubLedgerDto>()).ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -117,13 +87,7 @@ public class ReportClient : IReportClient
     {
         try
         {
-            using var response = await httpClient.GetAsync($"accounting/api/1/Reports/usertransactions?saveDate={saveDate}&userId={userId}&officeId={officeId}").ConfigureAwait(false);
-            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-            {
-                return new List<UserTransactionDto>();
-            }
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<List<UserTransactionDto>>().ConfigureAwait(false);
+            return await httpClient.GetFromJsonOrAsync<List<UserTransactionDto>>($"accounting/api/1/Reports/usertransactions?saveDate={saveDate}&userId={userId}&officeId={officeId}", new List<UserTransactionDto>()).ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -136,13 +100,7 @@ public class ReportClient : IReportClient
     {
         try
         {
-            using var response = await httpClient.GetAsync($"accounting/api/1/Reports/dashboardfees?year={year}&officeId={officeId}").ConfigureAwait(false);
-            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-            {
-                return new List<DashboardFeesDto>();
-            }
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<List<DashboardFeesDto>>().ConfigureAwait(false);
+            return await httpClient.GetFromJsonOrAsync<List<DashboardFeesDto>>($"accounting/api/1/Reports/dashboardfees?year={year}&officeId={officeId}", new List<DashboardFeesDto>()).ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -155,13 +113,7 @@ public class ReportClient : IReportClient
     {
         try
         {
-            using var response = await httpClient.GetAsync($"accounting/api/1/Reports/dashboardplbl?fiscalYearId={fiscalYearId}&officeId={officeId}").ConfigureAwait(false);
-            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-            {
-                return new List<DashboardPlBlDto>();
-            }
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<List<DashboardPlBlDto>>().ConfigureAwait(false);
+            return await httpClient.GetFromJsonOrAsync<List<DashboardPlBlDto>>($"accounting/api/1/Reports/dashboardplbl?fiscalYearId={fiscalYearId}&officeId={officeId}", new List<DashboardPlBlDto>()).ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -174,13 +126,7 @@ public class ReportClient : IReportClient
     {
         try
         {
-            using var response = await httpClient.GetAsync($"accounting/api/1/Reports/dashboardcb?fiscalYearId={fiscalYearId}&officeId={officeId}").ConfigureAwait(false);
-            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-            {
-                return new List<DashboardCbDto>();
-            }
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<List<DashboardCbDto>>().ConfigureAwait(false);
+            return await httpClient.GetFromJsonOrAsync<List<DashboardCbDto>>($"accounting/api/1/Reports/dashboardcb?fiscalYearId={fiscalYearId}&officeId={officeId}", new List<DashboardCbDto>()).ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)

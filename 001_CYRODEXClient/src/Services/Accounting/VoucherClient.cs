@@ -24,13 +24,7 @@ public class VoucherClient : IVoucherClient
     {
         try
         {
-            using var response = await httpClient.GetAsync($"accounting/api/1/Vouchers/vouchers?fromDate={fromDate}&toDate={toDate}&officeId={officeId}").ConfigureAwait(false);
-            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-            {
-                return new List<VoucherListDto>();
-            }
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<List<VoucherListDto>>().ConfigureAwait(false);
+            return await httpClient.GetFromJsonOrAsync<List<VoucherListDto>>($"accounting/api/1/Vouchers/vouchers?fromDate={fromDate}&toDate={toDate}&officeId={officeId}", new List<VoucherListDto>()).ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -43,13 +37,7 @@ public class VoucherClient : IVoucherClient
     {
         try
         {
-            using var response = await httpClient.GetAsync($"accounting/api/1/Vouchers/voucher?masterId={masterId}&officeId={officeId}").ConfigureAwait(false);
-            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-            {
-                return null;
-            }
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<VoucherSaveDto>().ConfigureAwait(false);
+            return await httpClient.GetFromJsonOrAsync<VoucherSaveDto>($"accounting/api/1/Vouchers/voucher?masterId={masterId}&officeId={officeId}", null).ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -68,13 +56,7 @@ public class VoucherClient : IVoucherClient
     {
         try
         {
-            using var response = await httpClient.GetAsync($"accounting/api/1/Vouchers/subledgers?mainLedgerId={mainLedgerId}&officeId={officeId}").ConfigureAwait(false);
-            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-            {
-                return new List<SubLedgerDto>();
-            }
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<List<SubLedgerDto>>().ConfigureAwait(false);
+            return await httpClient.GetFromJsonOrAsync<List<SubLedgerDto>>($"accounting/api/1/Vouchers/subledgers?mainLedgerId={mainLedgerId}&officeId={officeId}", new List<SubLedgerDto>()).ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -87,13 +69,7 @@ public class VoucherClient : IVoucherClient
     {
         try
         {
-            using var response = await httpClient.GetAsync($"accounting/api/1/Vouchers/mainledgers?officeId={officeId}").ConfigureAwait(false);
-            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-            {
-                return new List<MainLedgerDto>();
-            }
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<List<MainLedgerDto>>().ConfigureAwait(false);
+            return await httpClient.GetFromJsonOrAsync<List<MainLedgerDto>>($"accounting/api/1/Vouchers/mainledgers?officeId={officeId}", new List<MainLedgerDto>()).ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)

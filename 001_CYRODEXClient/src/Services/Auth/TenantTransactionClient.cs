@@ -24,13 +24,7 @@ public class TenantTransactionClient : ITenantTransactionClient
     {
         try
         {
-            using var response = await httpClient.GetAsync($"authorization/api/1/TenantTransactions/transactions?tenantId={tenantId}&fiscalId={fiscalId}").ConfigureAwait(false);
-            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-            {
-                return new List<DtoForClientTransaction>();
-            }
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<List<DtoForClientTransaction>>().ConfigureAwait(false);
+            return await httpClient.GetFromJsonOrAsync<List<DtoForClientTransaction>>($"authorization/api/1/TenantTransactions/transactions?tenantId={tenantId}&fiscalId={fiscalId}", new List<DtoForClientTransaction>()).ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -43,13 +37,7 @@ public class TenantTransactionClient : ITenantTransactionClient
     {
         try
         {
-            using var response = await httpClient.GetAsync($"authorization/api/1/TenantTransactions/transaction?tenantId={tenantId}&transactionId={transactionId}").ConfigureAwait(false);
-            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-            {
-                return null;
-            }
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<DtoForClientTransaction>().ConfigureAwait(false);
+            return await httpClient.GetFromJsonOrAsync<DtoForClientTransaction>($"authorization/api/1/TenantTransactions/transaction?tenantId={tenantId}&transactionId={transactionId}", null).ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)

@@ -98,13 +98,7 @@ namespace CYRODEX.Client.Services.Examination
 		{
 			try
 			{
-				using var result = await httpClient.GetAsync($"examination/api/1/MarkProcessing/processingrequeststatus?requestId={requestId}").ConfigureAwait(false);
-				if (result.StatusCode == HttpStatusCode.NoContent)
-				{
-					return null;
-				}
-				result.EnsureSuccessStatusCode();
-				return await result.Content.ReadFromJsonAsync<DtoForMarkProcessing>().ConfigureAwait(false);
+				return await httpClient.GetFromJsonOrAsync<DtoForMarkProcessing>($"examination/api/1/MarkProcessing/processingrequeststatus?requestId={requestId}", null).ConfigureAwait(false);
 			}
 			catch(HttpRequestException ex)
 			{
@@ -132,13 +126,7 @@ namespace CYRODEX.Client.Services.Examination
 		{
 			try
 			{
-				using var result = await httpClient.GetAsync($"examination/api/1/MarkProcessing/processingrequests?yearId={yearId}&officeId={officeId}&examTypeId={examTypeId}").ConfigureAwait(false);
-				if (result.StatusCode == HttpStatusCode.NoContent)
-				{
-					return Enumerable.Empty<DtoForMarkProcessing>();
-				}
-				result.EnsureSuccessStatusCode();
-				return await result.Content.ReadFromJsonAsync<IEnumerable<DtoForMarkProcessing>>().ConfigureAwait(false);
+				return await httpClient.GetFromJsonOrAsync<IEnumerable<DtoForMarkProcessing>>($"examination/api/1/MarkProcessing/processingrequests?yearId={yearId}&officeId={officeId}&examTypeId={examTypeId}", Enumerable.Empty<DtoForMarkProcessing>()).ConfigureAwait(false);
 			}
 			catch (HttpRequestException ex)
 			{

@@ -8,6 +8,7 @@ using CYRODEX.Client.Interface.General;
 using CYRODEX.Shared.Dtos.Response;
 using CYRODEX.Shared.Enum;
 using CYRODEX.Shared.HRM.Leave;
+using CYRODEX.Client.Helpers;
 
 namespace CYRODEX.Client.Services.General
 {
@@ -35,15 +36,7 @@ namespace CYRODEX.Client.Services.General
                 // A path starting with "/" resolves from the host root of BaseAddress and drops
                 // any path segment the base carries. Paths without it resolve under that base
                 // path.
-                using var response = await httpClient.GetAsync("/general/api/1/LeaveRequest/getleaverequests")
-                                                     .ConfigureAwait(false);
-                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-                {
-                    return new List<DtoForLeaveRequest>();
-                }
-                response.EnsureSuccessStatusCode();
-                return await response.Content.ReadFromJsonAsync<List<DtoForLeaveRequest>>()
-                                             .ConfigureAwait(false);
+                return await httpClient.GetFromJsonOrAsync<List<DtoForLeaveRequest>>("/general/api/1/LeaveRequest/getleaverequests", new List<DtoForLeaveRequest>()).ConfigureAwait(false);
             }
             catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                                  ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -64,13 +57,7 @@ namespace CYRODEX.Client.Services.General
             {
                 // The Guid is written in its default hyphenated form of 32 hex digits in
                 // 8-4-4-4-12 groups. A 404 gives null, so callers must null-check the result.
-                using var response = await httpClient.GetAsync($"general/api/1/LeaveRequest/getleaverequest?requestId={requestId}").ConfigureAwait(false);
-                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-                {
-                    return null;
-                }
-                response.EnsureSuccessStatusCode();
-                return await response.Content.ReadFromJsonAsync<DtoForLeaveRequest>().ConfigureAwait(false);
+                return await httpClient.GetFromJsonOrAsync<DtoForLeaveRequest>($"general/api/1/LeaveRequest/getleaverequest?requestId={requestId}", null).ConfigureAwait(false);
             }
             catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                                  ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -151,13 +138,7 @@ namespace CYRODEX.Client.Services.General
             {
                 // Enum values are interpolated by name, not number, e.g. requesterType=Employee,
                 // so the API has to accept names.
-                using var response = await httpClient.GetAsync($"general/api/1/LeaveRequest/getleaverequestsbyrequester?requesterId={requesterId}&requesterType={requesterType}").ConfigureAwait(false);
-                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-                {
-                    return new List<DtoForLeaveRequest>();
-                }
-                response.EnsureSuccessStatusCode();
-                return await response.Content.ReadFromJsonAsync<List<DtoForLeaveRequest>>().ConfigureAwait(false);
+                return await httpClient.GetFromJsonOrAsync<List<DtoForLeaveRequest>>($"general/api/1/LeaveRequest/getleaverequestsbyrequester?requesterId={requesterId}&requesterType={requesterType}", new List<DtoForLeaveRequest>()).ConfigureAwait(false);
             }
             catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                                  ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -175,13 +156,7 @@ namespace CYRODEX.Client.Services.General
         {
             try
             {
-                using var response = await httpClient.GetAsync($"general/api/1/LeaveRequest/getleaverequestsbyapprover?approverId={approverId}").ConfigureAwait(false);
-                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-                {
-                    return new List<DtoForLeaveRequest>();
-                }
-                response.EnsureSuccessStatusCode();
-                return await response.Content.ReadFromJsonAsync<List<DtoForLeaveRequest>>().ConfigureAwait(false);
+                return await httpClient.GetFromJsonOrAsync<List<DtoForLeaveRequest>>($"general/api/1/LeaveRequest/getleaverequestsbyapprover?approverId={approverId}", new List<DtoForLeaveRequest>()).ConfigureAwait(false);
             }
             catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                                  ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -200,13 +175,7 @@ namespace CYRODEX.Client.Services.General
             try
             {
                 // status is sent as its LeaveStatus member name via ToString.
-                using var response = await httpClient.GetAsync($"general/api/1/LeaveRequest/getleaverequestsbystatus?status={status}").ConfigureAwait(false);
-                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-                {
-                    return new List<DtoForLeaveRequest>();
-                }
-                response.EnsureSuccessStatusCode();
-                return await response.Content.ReadFromJsonAsync<List<DtoForLeaveRequest>>().ConfigureAwait(false);
+                return await httpClient.GetFromJsonOrAsync<List<DtoForLeaveRequest>>($"general/api/1/LeaveRequest/getleaverequestsbystatus?status={status}", new List<DtoForLeaveRequest>()).ConfigureAwait(false);
             }
             catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                                  ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -227,13 +196,7 @@ namespace CYRODEX.Client.Services.General
             {
                 // fromDate and toDate are inserted verbatim, without URL encoding. They must
                 // already be in a format the API parses and contain no '&', '#' or spaces.
-                using var response = await httpClient.GetAsync($"general/api/1/LeaveRequest/getleaverequestsbydaterange?fromDate={fromDate}&toDate={toDate}").ConfigureAwait(false);
-                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-                {
-                    return new List<DtoForLeaveRequest>();
-                }
-                response.EnsureSuccessStatusCode();
-                return await response.Content.ReadFromJsonAsync<List<DtoForLeaveRequest>>().ConfigureAwait(false);
+                return await httpClient.GetFromJsonOrAsync<List<DtoForLeaveRequest>>($"general/api/1/LeaveRequest/getleaverequestsbydaterange?fromDate={fromDate}&toDate={toDate}", new List<DtoForLeaveRequest>()).ConfigureAwait(false);
             }
             catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                                  ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -255,13 +218,7 @@ namespace CYRODEX.Client.Services.General
             {
                 // Uses the same endpoint as the plain date range query, with status as an extra
                 // query parameter.
-                using var response = await httpClient.GetAsync($"general/api/1/LeaveRequest/getleaverequestsbydaterange?fromDate={fromDate}&toDate={toDate}&status={status}").ConfigureAwait(false);
-                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-                {
-                    return new List<DtoForLeaveRequest>();
-                }
-                response.EnsureSuccessStatusCode();
-                return await response.Content.ReadFromJsonAsync<List<DtoForLeaveRequest>>().ConfigureAwait(false);
+                return await httpClient.GetFromJsonOrAsync<List<DtoForLeaveRequest>>($"general/api/1/LeaveRequest/getleaverequestsbydaterange?fromDate={fromDate}&toDate={toDate}&status={status}", new List<DtoForLeaveRequest>()).ConfigureAwait(false);
             }
             catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                                  ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -284,13 +241,7 @@ namespace CYRODEX.Client.Services.General
             {
                 // Same rules as the other date queries: the dates go in unencoded and
                 // requesterType goes in by name.
-                using var response = await httpClient.GetAsync($"general/api/1/LeaveRequest/getleaverequestsbydaterangeandrequester?fromDate={fromDate}&toDate={toDate}&requesterId={requesterId}&requesterType={requesterType}").ConfigureAwait(false);
-                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-                {
-                    return new List<DtoForLeaveRequest>();
-                }
-                response.EnsureSuccessStatusCode();
-                return await response.Content.ReadFromJsonAsync<List<DtoForLeaveRequest>>().ConfigureAwait(false);
+                return await httpClient.GetFromJsonOrAsync<List<DtoForLeaveRequest>>($"general/api/1/LeaveRequest/getleaverequestsbydaterangeandrequester?fromDate={fromDate}&toDate={toDate}&requesterId={requesterId}&requesterType={requesterType}", new List<DtoForLeaveRequest>()).ConfigureAwait(false);
             }
             catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                                  ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -312,13 +263,7 @@ namespace CYRODEX.Client.Services.General
             {
                 // approverId is an int, so it needs no encoding, but the dates still go in as
                 // given.
-                using var response = await httpClient.GetAsync($"general/api/1/LeaveRequest/getleaverequestsbydaterangeandapprover?fromDate={fromDate}&toDate={toDate}&approverId={approverId}").ConfigureAwait(false);
-                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-                {
-                    return new List<DtoForLeaveRequest>();
-                }
-                response.EnsureSuccessStatusCode();
-                return await response.Content.ReadFromJsonAsync<List<DtoForLeaveRequest>>().ConfigureAwait(false);
+                return await httpClient.GetFromJsonOrAsync<List<DtoForLeaveRequest>>($"general/api/1/LeaveRequest/getleaverequestsbydaterangeandapprover?fromDate={fromDate}&toDate={toDate}&approverId={approverId}", new List<DtoForLeaveRequest>()).ConfigureAwait(false);
             }
             catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                                  ex.StatusCode == System.Net.HttpStatusCode.NoContent)

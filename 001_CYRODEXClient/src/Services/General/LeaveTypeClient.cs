@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using CYRODEX.Client.Interface.General;
 using CYRODEX.Shared.Dtos.Response;
 using CYRODEX.Shared.HRM.Leave;
+using CYRODEX.Client.Helpers;
 
 namespace CYRODEX.Client.Services.General
 {
@@ -53,15 +54,7 @@ namespace CYRODEX.Client.Services.General
             // HttpRequestException.
             try
             {
-                using var response = await httpClient.GetAsync("/general/api/1/LeaveType/leavetypes")
-                                                     .ConfigureAwait(false);
-                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-                {
-                    return new List<DtoForLeaveType>();
-                }
-                response.EnsureSuccessStatusCode();
-                return await response.Content.ReadFromJsonAsync<List<DtoForLeaveType>>()
-                                     .ConfigureAwait(false);
+                return await httpClient.GetFromJsonOrAsync<List<DtoForLeaveType>>("/general/api/1/LeaveType/leavetypes", new List<DtoForLeaveType>()).ConfigureAwait(false);
             }
             catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                                  ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -82,13 +75,7 @@ namespace CYRODEX.Client.Services.General
             {
                 // A 404 yields null rather than an exception, so callers must check the result
                 // before use.
-                using var response = await httpClient.GetAsync($"general/api/1/LeaveType/leavetype?leaveTypeId={leaveTypeId}").ConfigureAwait(false);
-                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-                {
-                    return null;
-                }
-                response.EnsureSuccessStatusCode();
-                return await response.Content.ReadFromJsonAsync<DtoForLeaveType>().ConfigureAwait(false);
+                return await httpClient.GetFromJsonOrAsync<DtoForLeaveType>($"general/api/1/LeaveType/leavetype?leaveTypeId={leaveTypeId}", null).ConfigureAwait(false);
             }
             catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                                  ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -107,13 +94,7 @@ namespace CYRODEX.Client.Services.General
             try
             {
                 // Returns an empty list, not null, when the categories endpoint answers 404.
-                using var response = await httpClient.GetAsync("general/api/1/LeaveType/leavecategory").ConfigureAwait(false);
-                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-                {
-                    return new List<DtoForLeaveCategory>();
-                }
-                response.EnsureSuccessStatusCode();
-                return await response.Content.ReadFromJsonAsync<List<DtoForLeaveCategory>>().ConfigureAwait(false);
+                return await httpClient.GetFromJsonOrAsync<List<DtoForLeaveCategory>>("general/api/1/LeaveType/leavecategory", new List<DtoForLeaveCategory>()).ConfigureAwait(false);
             }
             catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                                  ex.StatusCode == System.Net.HttpStatusCode.NoContent)

@@ -5,6 +5,7 @@ using System.Text.Json;
 using System.Threading.Tasks;
 using CYRODEX.Client.Interface.General;
 using CYRODEX.Shared.Scoms;
+using CYRODEX.Client.Helpers;
 
 namespace CYRODEX.Client.Services.General
 {
@@ -29,13 +30,7 @@ namespace CYRODEX.Client.Services.General
             try
             {
                 // The empty list on 404 lets callers bind the result without a null check.
-                using var response = await httpClient.GetAsync("general/api/1/Levels/levels").ConfigureAwait(false);
-                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-                {
-                    return new List<DtoForLevels>();
-                }
-                response.EnsureSuccessStatusCode();
-                return await response.Content.ReadFromJsonAsync<List<DtoForLevels>>().ConfigureAwait(false);
+                return await httpClient.GetFromJsonOrAsync<List<DtoForLevels>>("general/api/1/Levels/levels", new List<DtoForLevels>()).ConfigureAwait(false);
             }
             catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                                  ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -57,13 +52,7 @@ namespace CYRODEX.Client.Services.General
                 // Unlike GetLevelsAsync, a 404 here returns null rather than an empty list, so
                 // callers must handle both null and empty. typeId is a short, written as a plain
                 // decimal number.
-                using var response = await httpClient.GetAsync($"general/api/1/Levels/level?typeId={typeId}").ConfigureAwait(false);
-                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-                {
-                    return null;
-                }
-                response.EnsureSuccessStatusCode();
-                return await response.Content.ReadFromJsonAsync<List<DtoForLevels>>().ConfigureAwait(false);
+                return await httpClient.GetFromJsonOrAsync<List<DtoForLevels>>($"general/api/1/Levels/level?typeId={typeId}", null).ConfigureAwait(false);
             }
             catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                                  ex.StatusCode == System.Net.HttpStatusCode.NoContent)

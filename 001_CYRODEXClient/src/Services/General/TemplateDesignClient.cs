@@ -107,13 +107,7 @@ namespace CYRODEX.Client.Services.General
         {
             try
             {
-                var response = await httpClient.GetAsync("general/api/1/TemplateDesign/messagetemplates").ConfigureAwait(false);
-                if (response.StatusCode == HttpStatusCode.NoContent)
-                {
-                    return new List<DtoForMessageTemplate>();
-                }
-                response.EnsureSuccessStatusCode();
-                var templates = await response.Content.ReadFromJsonAsync<List<DtoForMessageTemplate>>().ConfigureAwait(false);
+                var templates = await httpClient.GetFromJsonOrAsync<List<DtoForMessageTemplate>>("general/api/1/TemplateDesign/messagetemplates", new List<DtoForMessageTemplate>()).ConfigureAwait(false);
                 return templates;
             }
             catch (HttpRequestException ex)  when (ex.StatusCode == HttpStatusCode.NotFound || ex.StatusCode == HttpStatusCode.NoContent)
@@ -126,13 +120,7 @@ namespace CYRODEX.Client.Services.General
         {
             try
             {
-                using var response = await httpClient.GetAsync($"general/api/1/TemplateDesign/messagetemplate?id={id}").ConfigureAwait(false);
-                if (response.StatusCode == HttpStatusCode.NoContent)
-                {
-                    return new DtoForMessageTemplate();
-                }
-                response.EnsureSuccessStatusCode();
-                var template = await response.Content.ReadFromJsonAsync<DtoForMessageTemplate>().ConfigureAwait(false);
+                var template = await httpClient.GetFromJsonOrAsync<DtoForMessageTemplate>($"general/api/1/TemplateDesign/messagetemplate?id={id}", new DtoForMessageTemplate()).ConfigureAwait(false);
                 return template;
             } catch (HttpRequestException ex) when (ex.StatusCode == HttpStatusCode.NotFound || ex.StatusCode == HttpStatusCode.NoContent)
             {

@@ -44,13 +44,7 @@ public class AssignmentClient : IAssignmentClient
     {
         try
         {
-            using var response = await httpClient.GetAsync($"allevikhrm/api/1/Assignment/teacherassignments?yearid={yearId}&staffid={staffId}").ConfigureAwait(false);
-            if (response.StatusCode == HttpStatusCode.NoContent)
-            {
-                return default;
-            }
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<List<DtoForClassTeacherInfo>>().ConfigureAwait(false);
+            return await httpClient.GetFromJsonOrAsync<List<DtoForClassTeacherInfo>>($"allevikhrm/api/1/Assignment/teacherassignments?yearid={yearId}&staffid={staffId}", default).ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == HttpStatusCode.NotFound || ex.StatusCode == HttpStatusCode.NoContent)
         {
@@ -76,13 +70,7 @@ public class AssignmentClient : IAssignmentClient
     {
         try
         {
-            using var response = await httpClient.GetAsync($"allevikhrm/api/1/Assignment/teacherassignedclass?staffId={staffId}&yearId={yearId}").ConfigureAwait(false);
-            if (response.StatusCode == HttpStatusCode.NoContent)
-            {
-                return [];
-            }
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<List<DtoForStudentClasses>>().ConfigureAwait(false);
+            return await httpClient.GetFromJsonOrAsync<List<DtoForStudentClasses>>($"allevikhrm/api/1/Assignment/teacherassignedclass?staffId={staffId}&yearId={yearId}", []).ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == HttpStatusCode.NotFound || ex.StatusCode == HttpStatusCode.NoContent)
         {
@@ -99,13 +87,7 @@ public class AssignmentClient : IAssignmentClient
     {
         try
         {
-            using var response = await httpClient.GetAsync($"allevikhrm/api/1/Assignment/teacherassignedclasssection?staffId={staffId}&yearId={yearId}&classId={classId}").ConfigureAwait(false);
-            if (response.StatusCode == HttpStatusCode.NoContent)
-            {
-                return [];
-            }
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<List<DtoForStudentSection>>().ConfigureAwait(false);
+            return await httpClient.GetFromJsonOrAsync<List<DtoForStudentSection>>($"allevikhrm/api/1/Assignment/teacherassignedclasssection?staffId={staffId}&yearId={yearId}&classId={classId}", []).ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == HttpStatusCode.NotFound || ex.StatusCode == HttpStatusCode.NoContent)
         {
@@ -122,13 +104,7 @@ public class AssignmentClient : IAssignmentClient
     {
         try
         {
-            using var response = await httpClient.GetAsync($"allevikhrm/api/1/Assignment/teachersubjectsformarkentry?classId={classId}&sectionId={sectionId}&examTypeId={examTypeId}&yearId={yearId}&staffId={staffId}").ConfigureAwait(false);
-            if (response.StatusCode == HttpStatusCode.NoContent)
-            {
-                return default;
-            }
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<List<DtoForSubjectsWithMark>>().ConfigureAwait(false);
+            return await httpClient.GetFromJsonOrAsync<List<DtoForSubjectsWithMark>>($"allevikhrm/api/1/Assignment/teachersubjectsformarkentry?classId={classId}&sectionId={sectionId}&examTypeId={examTypeId}&yearId={yearId}&staffId={staffId}", default).ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == HttpStatusCode.NotFound || ex.StatusCode == HttpStatusCode.NoContent)
         {
@@ -148,13 +124,7 @@ public class AssignmentClient : IAssignmentClient
     {
         try
         {
-            using var response = await httpClient.GetAsync($"allevikhrm/api/1/assignment/teacherschedule?classId={classId}&sectionId={sectionId}&officeId={officeId}&yearId={yearId}").ConfigureAwait(false);
-            if (response.StatusCode == HttpStatusCode.NoContent)
-            {
-                return new List<DtoForTeacherSchedule>();
-            }
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<IEnumerable<DtoForTeacherSchedule>>().ConfigureAwait(false);
+            return await httpClient.GetFromJsonOrAsync<IEnumerable<DtoForTeacherSchedule>>($"allevikhrm/api/1/assignment/teacherschedule?classId={classId}&sectionId={sectionId}&officeId={officeId}&yearId={yearId}", new List<DtoForTeacherSchedule>()).ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == HttpStatusCode.NotFound || ex.StatusCode == HttpStatusCode.NoContent)
         {
@@ -175,13 +145,7 @@ public class AssignmentClient : IAssignmentClient
     {
         try
         {
-            using var response = await httpClient.GetAsync($"allevikhrm/api/1/assignment/teacherchedule?yearId={yearId}&staffId={staffId}&officeId={officeId}").ConfigureAwait(false);
-            if (response.StatusCode == HttpStatusCode.NoContent)
-            {
-                return new List<DtoForTeacherSchedule>();
-            }
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<IEnumerable<DtoForTeacherSchedule>>().ConfigureAwait(false);
+            return await httpClient.GetFromJsonOrAsync<IEnumerable<DtoForTeacherSchedule>>($"allevikhrm/api/1/assignment/teacherchedule?yearId={yearId}&staffId={staffId}&officeId={officeId}", new List<DtoForTeacherSchedule>()).ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == HttpStatusCode.NotFound || ex.StatusCode == HttpStatusCode.NoContent)
         {

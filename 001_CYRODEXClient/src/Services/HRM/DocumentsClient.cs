@@ -24,13 +24,7 @@ public class DocumentsClient : IDocumentsClient
     {
         try
         {
-            using var response = await httpClient.GetAsync($"allevikhrm/api/1/Documents/staffdocuments?staffId={staffId}").ConfigureAwait(false);
-            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-            {
-                return new List<DtoForStaffDocument>();
-            }
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<IEnumerable<DtoForStaffDocument>>().ConfigureAwait(false);
+            return await httpClient.GetFromJsonOrAsync<IEnumerable<DtoForStaffDocument>>($"allevikhrm/api/1/Documents/staffdocuments?staffId={staffId}", new List<DtoForStaffDocument>()).ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -43,13 +37,7 @@ public class DocumentsClient : IDocumentsClient
     {
         try
         {
-            using var response = await httpClient.GetAsync($"allevikhrm/api/1/Documents/document?documentId={documentId}").ConfigureAwait(false);
-            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-            {
-                return null;
-            }
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<DtoForStaffDocument>().ConfigureAwait(false);
+            return await httpClient.GetFromJsonOrAsync<DtoForStaffDocument>($"allevikhrm/api/1/Documents/document?documentId={documentId}", null).ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)

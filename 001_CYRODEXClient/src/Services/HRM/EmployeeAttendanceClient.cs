@@ -25,13 +25,7 @@ public class EmployeeAttendanceClient : IEmployeeAttendanceClient
     {
         try
         {
-            using var response = await httpClient.GetAsync($"allevikhrm/api/1/StaffAttendance/todayattendance?staffId={staffId}&today={today}").ConfigureAwait(false);
-            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-            {
-                return null;
-            }
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<DtoForStaffAttendance>().ConfigureAwait(false);
+            return await httpClient.GetFromJsonOrAsync<DtoForStaffAttendance>($"allevikhrm/api/1/StaffAttendance/todayattendance?staffId={staffId}&today={today}", null).ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                              ex.StatusCode == System.Net.HttpStatusCode.NoContent)

@@ -42,13 +42,7 @@ public class EmployeeInfoClient : IEmployeeInfoClient
         {
             // The mobile number is URL encoded, so characters such as '+' or '&' reach the server
             // unaltered.
-            using HttpResponseMessage response = await httpClient.GetAsync($"/allevikhrm/api/1/EmployeeInfo/employeeinfobymobile?mobileNo={Uri.EscapeDataString(mobileNo ?? string.Empty)}").ConfigureAwait(false);
-            if (response.StatusCode == HttpStatusCode.NoContent)
-            {
-                return null;
-            }
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<StaffMainDto>().ConfigureAwait(false);
+            return await httpClient.GetFromJsonOrAsync<StaffMainDto>($"/allevikhrm/api/1/EmployeeInfo/employeeinfobymobile?mobileNo={Uri.EscapeDataString(mobileNo ?? string.Empty)}", null).ConfigureAwait(false);
         }
         catch (HttpRequestException ex)
         {
@@ -65,13 +59,7 @@ public class EmployeeInfoClient : IEmployeeInfoClient
     {
         try
         {
-            using HttpResponseMessage response = await httpClient.GetAsync($"/allevikhrm/api/1/EmployeeInfo/employeeinfobyid?employeeid={employeeId}").ConfigureAwait(false);
-            if (response.StatusCode == HttpStatusCode.NoContent)
-            {
-                return null;
-            }
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<StaffMainDto>().ConfigureAwait(false);
+            return await httpClient.GetFromJsonOrAsync<StaffMainDto>($"/allevikhrm/api/1/EmployeeInfo/employeeinfobyid?employeeid={employeeId}", null).ConfigureAwait(false);
         }
         catch (HttpRequestException ex)
         {
@@ -179,12 +167,7 @@ public class EmployeeInfoClient : IEmployeeInfoClient
     {
         try
         {
-            using HttpResponseMessage response = await httpClient.GetAsync($"allevikhrm/api/1/EmployeeInfo/staffbusroutes?staffId={staffId}")
-                .ConfigureAwait(false);
-            if (response.StatusCode == HttpStatusCode.NoContent)
-                return null;
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<List<DtoForBusRoute>>().ConfigureAwait(false);
+            return await httpClient.GetFromJsonOrAsync<List<DtoForBusRoute>>($"allevikhrm/api/1/EmployeeInfo/staffbusroutes?staffId={staffId}", null).ConfigureAwait(false);
         }
         catch (HttpRequestException ex)
         {
@@ -201,14 +184,7 @@ public class EmployeeInfoClient : IEmployeeInfoClient
     {
         try
         {
-            using HttpResponseMessage response = await httpClient
-                .GetAsync(
-                    $"allevikhrm/api/1/EmployeeInfo/staffbusroutestops?staffId={staffId}&routeId={routeId}")
-                .ConfigureAwait(false);
-            if (response.StatusCode == HttpStatusCode.NoContent)
-                return null;
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<DtoForBusRouteStopTracking>().ConfigureAwait(false);
+            return await httpClient.GetFromJsonOrAsync<DtoForBusRouteStopTracking>($"allevikhrm/api/1/EmployeeInfo/staffbusroutestops?staffId={staffId}&routeId={routeId}", null).ConfigureAwait(false);
         }
         catch (HttpRequestException ex)
         {
@@ -227,11 +203,7 @@ public class EmployeeInfoClient : IEmployeeInfoClient
     {
         try
         {
-            using HttpResponseMessage response = await httpClient.GetAsync($"allevikhrm/api/1/EmployeeInfo/employeesbirthday?fromDate={fromDate}&toDate={toDate}").ConfigureAwait(false);
-            if (response.StatusCode == HttpStatusCode.NoContent)
-                return null;
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<List<StaffMainDto>>().ConfigureAwait(false);
+            return await httpClient.GetFromJsonOrAsync<List<StaffMainDto>>($"allevikhrm/api/1/EmployeeInfo/employeesbirthday?fromDate={fromDate}&toDate={toDate}", null).ConfigureAwait(false);
         }
         catch (HttpRequestException ex)
         {

@@ -3,6 +3,7 @@ using System.Net.Http.Json;
 using CYRODEX.Shared.Dtos.Response;
 using CYRODEX.Shared.Scoms;
 using CYRODEX.Client.Interface.General;
+using CYRODEX.Client.Helpers;
 namespace CYRODEX.Client.Services.HRM;
 
 public class ScholarshipTypeClient(HttpClient httpClient) : IScholarshipTypeClient
@@ -28,11 +29,7 @@ public class ScholarshipTypeClient(HttpClient httpClient) : IScholarshipTypeClie
     {
         try
         {
-            using var response = await httpClient.GetAsync(@"/general/api/1/ScholarshipType/getscholarshiptypes").ConfigureAwait(false);
-            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-                return new List<DtoForScholarshipType>();
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<List<DtoForScholarshipType>>().ConfigureAwait(false);
+            return await httpClient.GetFromJsonOrAsync<List<DtoForScholarshipType>>(@"/general/api/1/ScholarshipType/getscholarshiptypes", new List<DtoForScholarshipType>()).ConfigureAwait(false);
         }
         catch (HttpRequestException e) when (e.StatusCode == System.Net.HttpStatusCode.NotFound || e.StatusCode == System.Net.HttpStatusCode.NoContent)
         {
@@ -52,11 +49,7 @@ public class ScholarshipTypeClient(HttpClient httpClient) : IScholarshipTypeClie
     {
         try
         {
-            using var response = await httpClient.GetAsync(@$"/general/api/1/ScholarshipType/getscholarshiptype?id={id}").ConfigureAwait(false);
-            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-                return null;
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<DtoForScholarshipType>().ConfigureAwait(false);
+            return await httpClient.GetFromJsonOrAsync<DtoForScholarshipType>(@$"/general/api/1/ScholarshipType/getscholarshiptype?id={id}", null).ConfigureAwait(false);
         }
         catch (HttpRequestException e) when (e.StatusCode == System.Net.HttpStatusCode.NotFound || e.StatusCode == System.Net.HttpStatusCode.NoContent)
         {

@@ -23,13 +23,7 @@ public class UserActivityClient : IUserActivityClient
         {
             // The DateTime values are formatted with the current culture's default pattern, so the
             // server must accept that form.
-            using var response = await httpClient.GetAsync($"communication/api/1/AuditTrial/useractivity?tenantId={tenantId}&applicationId={applicationId}&fromDate={fromDate}&toDate={toDate}").ConfigureAwait(false);
-            if (response.StatusCode == HttpStatusCode.NoContent)
-            {
-                return new List<DtoForUserActivityDash>();
-            }
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<List<DtoForUserActivityDash>>().ConfigureAwait(false);
+            return await httpClient.GetFromJsonOrAsync<List<DtoForUserActivityDash>>($"communication/api/1/AuditTrial/useractivity?tenantId={tenantId}&applicationId={applicationId}&fromDate={fromDate}&toDate={toDate}", new List<DtoForUserActivityDash>()).ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == HttpStatusCode.NotFound || ex.StatusCode == HttpStatusCode.NoContent)
         {

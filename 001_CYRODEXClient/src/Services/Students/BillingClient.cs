@@ -248,13 +248,7 @@ namespace CYRODEX.Client.Services.Students
         {
             try
             {
-                using var response = await httpClient.GetAsync($"scomsbilling/api/1/IncomeTypes/incometypebytype?incomeType={incomeType}").ConfigureAwait(false);
-                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-                {
-                    return null;
-                }
-                response.EnsureSuccessStatusCode();
-                return await response.Content.ReadFromJsonAsync<DtoForIncomeType>().ConfigureAwait(false);
+                return await httpClient.GetFromJsonOrAsync<DtoForIncomeType>($"scomsbilling/api/1/IncomeTypes/incometypebytype?incomeType={incomeType}", null).ConfigureAwait(false);
 
             }
             catch (HttpRequestException ex)
@@ -296,13 +290,7 @@ namespace CYRODEX.Client.Services.Students
         {
             try
             {
-                using var response = await httpClient.GetAsync($"/scomsbilling/api/1/Setup/studentslastbilledmonth?yearId={yearId}&classId={classId}&sectionId={sectionId}").ConfigureAwait(false);
-                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-                {
-                    return [];
-                }
-                response.EnsureSuccessStatusCode();
-                return await response.Content.ReadFromJsonAsync<List<DtoForBilledMonthReset>>().ConfigureAwait(false);
+                return await httpClient.GetFromJsonOrAsync<List<DtoForBilledMonthReset>>($"/scomsbilling/api/1/Setup/studentslastbilledmonth?yearId={yearId}&classId={classId}&sectionId={sectionId}", []).ConfigureAwait(false);
 
             }
             catch (HttpRequestException ex)

@@ -2,6 +2,7 @@ using CYRODEX.Client.Interface.Students;
 using CYRODEX.Shared.Scoms;
 using System.Net.Http.Json;
 using System.Text.Json;
+using CYRODEX.Client.Helpers;
 
 namespace CYRODEX.Client.Services.Students
 {
@@ -33,13 +34,7 @@ namespace CYRODEX.Client.Services.Students
         {
             try
             {
-                using var response = await httpClient.GetAsync($"scomsinfo/api/1/Certificate/getcertificate?certificateId={certificateId}").ConfigureAwait(false);
-                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-                {
-                    return null;
-                }
-                response.EnsureSuccessStatusCode();
-                return await response.Content.ReadFromJsonAsync<DtoForCertificateDash>().ConfigureAwait(false);
+                return await httpClient.GetFromJsonOrAsync<DtoForCertificateDash>($"scomsinfo/api/1/Certificate/getcertificate?certificateId={certificateId}", null).ConfigureAwait(false);
             }
             catch (HttpRequestException ex)
             {

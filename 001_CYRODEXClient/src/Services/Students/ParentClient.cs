@@ -5,6 +5,7 @@ using Blazored.LocalStorage;
 using CYRODEX.Client.Interface.Students;
 using CYRODEX.Shared.Dtos.Response;
 using CYRODEX.Shared.Scoms;
+using CYRODEX.Client.Helpers;
 
 namespace CYRODEX.Client.Services.Students
 {
@@ -59,13 +60,7 @@ namespace CYRODEX.Client.Services.Students
         {
             try
             {
-                using var response = await httpClient.GetAsync($"scomsinfo/api/1/Parents/profilebyid?parentId={parentId}").ConfigureAwait(false);
-                if (response.StatusCode == HttpStatusCode.NoContent)
-                {
-                    return null!;
-                }
-                response.EnsureSuccessStatusCode();
-                var profile = await response.Content.ReadFromJsonAsync<DtoForParent>().ConfigureAwait(false);
+                var profile = await httpClient.GetFromJsonOrAsync<DtoForParent>($"scomsinfo/api/1/Parents/profilebyid?parentId={parentId}", null!).ConfigureAwait(false);
                 return profile!;
             }
             catch (HttpRequestException ex)
@@ -134,13 +129,7 @@ namespace CYRODEX.Client.Services.Students
         {
             try
             {
-                using var response = await httpClient.GetAsync($"scomsinfo/api/1/Parents/parentshortprofile?studentId={studentId}").ConfigureAwait(false);
-                if (response.StatusCode == HttpStatusCode.NoContent)
-                {
-                    return null!;
-                }
-                response.EnsureSuccessStatusCode();
-                var parent = await response.Content.ReadFromJsonAsync<DtoForParentShortProfile>().ConfigureAwait(false);
+                var parent = await httpClient.GetFromJsonOrAsync<DtoForParentShortProfile>($"scomsinfo/api/1/Parents/parentshortprofile?studentId={studentId}", null!).ConfigureAwait(false);
 
                 return parent!;
             }
@@ -199,13 +188,7 @@ namespace CYRODEX.Client.Services.Students
         {
             try
             {
-                using var response = await httpClient.GetAsync("scomsinfo/api/1/Parents/parents").ConfigureAwait(false);
-                if (response.StatusCode == HttpStatusCode.NoContent)
-                {
-                    return Enumerable.Empty<DtoForParentDashboard>();
-                }
-                response.EnsureSuccessStatusCode();
-                var parents = await response.Content.ReadFromJsonAsync<IEnumerable<DtoForParentDashboard>>().ConfigureAwait(false);
+                var parents = await httpClient.GetFromJsonOrAsync<IEnumerable<DtoForParentDashboard>>("scomsinfo/api/1/Parents/parents", Enumerable.Empty<DtoForParentDashboard>()).ConfigureAwait(false);
                 return parents!;
             }
             catch (HttpRequestException ex)
@@ -236,13 +219,7 @@ namespace CYRODEX.Client.Services.Students
             {
                 // Zero for office, class or section is sent as-is; how the server treats zero as a
                 // filter is decided there.
-                using var response = await httpClient.GetAsync($"scomsinfo/api/1/Parents/parentswithstudents?yearId={yearId}&officeId={officeId}&classId={classId}&sectionId={sectionId}").ConfigureAwait(false);
-                if (response.StatusCode == HttpStatusCode.NoContent)
-                {
-                    return Enumerable.Empty<DtoForParentWithStudent>();
-                }
-                response.EnsureSuccessStatusCode();
-                var parents = await response.Content.ReadFromJsonAsync<IEnumerable<DtoForParentWithStudent>>().ConfigureAwait(false);
+                var parents = await httpClient.GetFromJsonOrAsync<IEnumerable<DtoForParentWithStudent>>($"scomsinfo/api/1/Parents/parentswithstudents?yearId={yearId}&officeId={officeId}&classId={classId}&sectionId={sectionId}", Enumerable.Empty<DtoForParentWithStudent>()).ConfigureAwait(false);
 
                 return parents!;
             }

@@ -4,6 +4,7 @@ using CYRODEX.Shared.Dtos.Response;
 using CYRODEX.Shared.Scoms;
 using Blazored.LocalStorage;
 using System.Net.Http.Headers;
+using CYRODEX.Client.Helpers;
 
 namespace CYRODEX.Client.Services.Students;
 
@@ -64,13 +65,7 @@ public class StudentInfoesClient : IStudentInfoesClient
     {
         try
         {
-            using var response = await httpClient.GetAsync($"/scomsinfo/api/1/studentinfoes/studentinfo?studentId={studentId}").ConfigureAwait(false);
-            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-            {
-                return new DtoForStudentMain();
-            }
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<DtoForStudentMain>().ConfigureAwait(false);
+            return await httpClient.GetFromJsonOrAsync<DtoForStudentMain>($"/scomsinfo/api/1/studentinfoes/studentinfo?studentId={studentId}", new DtoForStudentMain()).ConfigureAwait(false);
         }catch(HttpRequestException ex)
         {
             //no content (204) is answered above without reading the empty body; a 404 throws here.
@@ -88,13 +83,7 @@ public class StudentInfoesClient : IStudentInfoesClient
     {
         try
         {
-            using var response = await httpClient.GetAsync("/scomsinfo/api/1/studentinfoes/studentinfobybarcode?uniqueidentity="+uniqueIdentity).ConfigureAwait(false);
-            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-            {
-                return new DtoForStudentMain();
-            }
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<DtoForStudentMain>().ConfigureAwait(false);
+            return await httpClient.GetFromJsonOrAsync<DtoForStudentMain>("/scomsinfo/api/1/studentinfoes/studentinfobybarcode?uniqueidentity="+uniqueIdentity, new DtoForStudentMain()).ConfigureAwait(false);
         }catch(HttpRequestException ex)
         {
             //no content (204) is answered above without reading the empty body; a 404 throws here.
@@ -110,13 +99,7 @@ public class StudentInfoesClient : IStudentInfoesClient
     {
         try
         {
-            using var response = await httpClient.GetAsync($"/scomsinfo/api/1/studentinfoes/getstudentmaininfo?studentId={studentId}").ConfigureAwait(false);
-            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-            {
-                return new DtoForStudentMain();
-            }
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<DtoForStudentMain>().ConfigureAwait(false);
+            return await httpClient.GetFromJsonOrAsync<DtoForStudentMain>($"/scomsinfo/api/1/studentinfoes/getstudentmaininfo?studentId={studentId}", new DtoForStudentMain()).ConfigureAwait(false);
         }catch(HttpRequestException ex)
         {
             //no content (204) is answered above without reading the empty body; a 404 throws here.
@@ -131,13 +114,7 @@ public class StudentInfoesClient : IStudentInfoesClient
     {
         try
         {
-            using var response = await httpClient.GetAsync($"/scoms/api/1/studentinfoes/studentprofilebyid?studentId={studentId}").ConfigureAwait(false);
-            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-            {
-                return null;
-            }
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<DtoForStudentProfile>().ConfigureAwait(false);
+            return await httpClient.GetFromJsonOrAsync<DtoForStudentProfile>($"/scoms/api/1/studentinfoes/studentprofilebyid?studentId={studentId}", null).ConfigureAwait(false);
         }catch(HttpRequestException ex)
         {
             //no content (204) is answered above without reading the empty body; a 404 throws here.
@@ -178,13 +155,7 @@ public class StudentInfoesClient : IStudentInfoesClient
      {
          try
          {
-           using var response = await httpClient.GetAsync($"/scomsinfo/api/1/StudentInfoes/studentinfolist?yearId={yearId}&officeId={officeId}&classId={classId}&groupId={groupId}&sectionId={sectionId}").ConfigureAwait(false);
-           if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-           {
-               return new List<DtoForStudentInfo>();
-           }
-           response.EnsureSuccessStatusCode();
-           return await response.Content.ReadFromJsonAsync<List<DtoForStudentInfo>>().ConfigureAwait(false);
+           return await httpClient.GetFromJsonOrAsync<List<DtoForStudentInfo>>($"/scomsinfo/api/1/StudentInfoes/studentinfolist?yearId={yearId}&officeId={officeId}&classId={classId}&groupId={groupId}&sectionId={sectionId}", new List<DtoForStudentInfo>()).ConfigureAwait(false);
         }
          catch (HttpRequestException ex)
         {
@@ -257,13 +228,7 @@ public class StudentInfoesClient : IStudentInfoesClient
     public async Task<List<DtoForStudentTransportationHistory>> GetTransportationHistoryAsync(int studentId)
     {
         try{
-            using var response = await this.httpClient.GetAsync($"/scomsinfo/api/1/StudentInfoes/transportationhistory?studentID={studentId}").ConfigureAwait(false);
-            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-            {
-                return null;
-            }
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadFromJsonAsync<List<DtoForStudentTransportationHistory>>().ConfigureAwait(false);
+            return await this.httpClient.GetFromJsonOrAsync<List<DtoForStudentTransportationHistory>>($"/scomsinfo/api/1/StudentInfoes/transportationhistory?studentID={studentId}", null).ConfigureAwait(false);
         }catch (HttpRequestException ex)
         {
             //no content (204) is answered above without reading the empty body; any failed status throws here.
@@ -346,13 +311,7 @@ public class StudentInfoesClient : IStudentInfoesClient
        {
          try
          {
-           using var response = await httpClient.GetAsync($"scomsinfo/api/1/StudentInfoes/getstudentinfoes?yearId={yearId}&officeId={officeId}&classId={classId}&groupId={groupId}&sectionId={sectionId}").ConfigureAwait(false);
-           if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-           {
-               return new List<DtoForStudentInfoDisplayInDashboard>();
-           }
-           response.EnsureSuccessStatusCode();
-           return await response.Content.ReadFromJsonAsync<List<DtoForStudentInfoDisplayInDashboard>>().ConfigureAwait(false);
+           return await httpClient.GetFromJsonOrAsync<List<DtoForStudentInfoDisplayInDashboard>>($"scomsinfo/api/1/StudentInfoes/getstudentinfoes?yearId={yearId}&officeId={officeId}&classId={classId}&groupId={groupId}&sectionId={sectionId}", new List<DtoForStudentInfoDisplayInDashboard>()).ConfigureAwait(false);
         }
          catch (HttpRequestException ex)
         {
@@ -373,13 +332,7 @@ public class StudentInfoesClient : IStudentInfoesClient
        {
          try
          {
-           using var response = await httpClient.GetAsync($"scomsinfo/api/1/StudentInfoes/transportationstudents?yearId={yearId}&officeId={officeId}&classId={classId}&sectionId={sectionId}").ConfigureAwait(false);
-           if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-           {
-               return new List<DtoForTransportationStudents>();
-           }
-           response.EnsureSuccessStatusCode();
-           return await response.Content.ReadFromJsonAsync<List<DtoForTransportationStudents>>().ConfigureAwait(false);
+           return await httpClient.GetFromJsonOrAsync<List<DtoForTransportationStudents>>($"scomsinfo/api/1/StudentInfoes/transportationstudents?yearId={yearId}&officeId={officeId}&classId={classId}&sectionId={sectionId}", new List<DtoForTransportationStudents>()).ConfigureAwait(false);
         }
          catch (HttpRequestException ex)
         {
@@ -400,13 +353,7 @@ public class StudentInfoesClient : IStudentInfoesClient
      {
          try
          {
-           using var response = await httpClient.GetAsync($"scomsinfo/api/1/StudentInfoes/todaybirthdaylist?yearId={yearId}&officeId={officeId}&fromDate={fromDate}&toDate={toDate}").ConfigureAwait(false);
-           if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-           {
-               return new List<DtoForStudentInfo>();
-           }
-           response.EnsureSuccessStatusCode();
-           return await response.Content.ReadFromJsonAsync<List<DtoForStudentInfo>>().ConfigureAwait(false);
+           return await httpClient.GetFromJsonOrAsync<List<DtoForStudentInfo>>($"scomsinfo/api/1/StudentInfoes/todaybirthdaylist?yearId={yearId}&officeId={officeId}&fromDate={fromDate}&toDate={toDate}", new List<DtoForStudentInfo>()).ConfigureAwait(false);
         }
          catch (HttpRequestException ex)
         {

@@ -121,13 +121,7 @@ namespace CYRODEX.Client.Services.Students
         {
             try
             {
-                using var response = await httpClient.GetAsync($"scomsbilling/api/1/Transactions/dueslist?yearId={yearId}&officeId={officeId}&classId={classId}&sectionId={sectionId}&groupId={groupId}&dueDate={dueDate}").ConfigureAwait(false);
-                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-                {
-                    return new List<DtoForStudentDuesList>();
-                }
-                response.EnsureSuccessStatusCode();
-                return await response.Content.ReadFromJsonAsync<List<DtoForStudentDuesList>>().ConfigureAwait(false);
+                return await httpClient.GetFromJsonOrAsync<List<DtoForStudentDuesList>>($"scomsbilling/api/1/Transactions/dueslist?yearId={yearId}&officeId={officeId}&classId={classId}&sectionId={sectionId}&groupId={groupId}&dueDate={dueDate}", new List<DtoForStudentDuesList>()).ConfigureAwait(false);
             }
             catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound || ex.StatusCode == System.Net.HttpStatusCode.NoContent)
             {
@@ -139,13 +133,7 @@ namespace CYRODEX.Client.Services.Students
         {
             try
             {
-                using var response = await httpClient.GetAsync($"scomsbilling/api/1/Transactions/notadmittedstudents?yearId={yearId}&officeId={officeId}&classId={classId}&sectionId={sectionId}&groupId={groupId}").ConfigureAwait(false);
-                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-                {
-                    return new List<DtoForStudentDuesList>();
-                }
-                response.EnsureSuccessStatusCode();
-                return await response.Content.ReadFromJsonAsync<List<DtoForStudentDuesList>>().ConfigureAwait(false);
+                return await httpClient.GetFromJsonOrAsync<List<DtoForStudentDuesList>>($"scomsbilling/api/1/Transactions/notadmittedstudents?yearId={yearId}&officeId={officeId}&classId={classId}&sectionId={sectionId}&groupId={groupId}", new List<DtoForStudentDuesList>()).ConfigureAwait(false);
 
             }
             catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound || ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -163,13 +151,7 @@ namespace CYRODEX.Client.Services.Students
         {
             try
             {
-                using var response = await httpClient.GetAsync($"scomsbilling/api/1/transactions/getstudentransactions?fromDate={fromDate}&toDate={toDate}&classId={classId}&sectionId={sectionId}&officeId={officeId}&yearId={yearId}").ConfigureAwait(false);
-                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-                {
-                    return null;
-                }
-                response.EnsureSuccessStatusCode();
-                return await response.Content.ReadFromJsonAsync<DtoForTransactions>().ConfigureAwait(false);
+                return await httpClient.GetFromJsonOrAsync<DtoForTransactions>($"scomsbilling/api/1/transactions/getstudentransactions?fromDate={fromDate}&toDate={toDate}&classId={classId}&sectionId={sectionId}&officeId={officeId}&yearId={yearId}", null).ConfigureAwait(false);
             }
             catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                                   ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -182,13 +164,7 @@ namespace CYRODEX.Client.Services.Students
         {
             try
             {
-                using var response = await httpClient.GetAsync($"scomsbilling/api/1/transactions/getscholarshipdetail?yearId={yearId}&officeId={officeId}&classId={classId}&sectionId={sectionId}").ConfigureAwait(false);
-                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-                {
-                    return null;
-                }
-                response.EnsureSuccessStatusCode();
-                return await response.Content.ReadFromJsonAsync<DtoForStudentScholarshipWrapper>().ConfigureAwait(false);
+                return await httpClient.GetFromJsonOrAsync<DtoForStudentScholarshipWrapper>($"scomsbilling/api/1/transactions/getscholarshipdetail?yearId={yearId}&officeId={officeId}&classId={classId}&sectionId={sectionId}", null).ConfigureAwait(false);
             }
             catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                                   ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -201,13 +177,7 @@ namespace CYRODEX.Client.Services.Students
         {
             try
             {
-                using var response = await httpClient.GetAsync($"scomsbilling/api/1/transactions/getmaterializedviews?officeId={officeId}&fromDate={fromDate}&toDate={toDate}").ConfigureAwait(false);
-                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-                {
-                    return null;
-                }
-                response.EnsureSuccessStatusCode();
-                return await response.Content.ReadFromJsonAsync<List<DtoForMaterializedViews>>().ConfigureAwait(false);
+                return await httpClient.GetFromJsonOrAsync<List<DtoForMaterializedViews>>($"scomsbilling/api/1/transactions/getmaterializedviews?officeId={officeId}&fromDate={fromDate}&toDate={toDate}", null).ConfigureAwait(false);
             }
             catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound ||
                                                   ex.StatusCode == System.Net.HttpStatusCode.NoContent)
@@ -236,13 +206,7 @@ namespace CYRODEX.Client.Services.Students
         {
             try
             {
-                using var response = await httpClient.GetAsync($"scomsbilling/api/1/Transactions/getstatement?studentId={studentId}").ConfigureAwait(false);
-                if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
-                {
-                    return new List<DtoForStudentStatement>();
-                }
-                response.EnsureSuccessStatusCode();
-                return await response.Content.ReadFromJsonAsync<List<DtoForStudentStatement>>().ConfigureAwait(false);
+                return await httpClient.GetFromJsonOrAsync<List<DtoForStudentStatement>>($"scomsbilling/api/1/Transactions/getstatement?studentId={studentId}", new List<DtoForStudentStatement>()).ConfigureAwait(false);
 
             }
             catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound || ex.StatusCode == System.Net.HttpStatusCode.NoContent)

@@ -111,15 +111,7 @@ namespace CYRODEX.UI.Components.Components.Grid
             if (string.IsNullOrWhiteSpace(SearchTerm)) {
                 FilteredData = DataSource ?? Enumerable.Empty<T>();
             } else {
-                FilteredData = DataSource.Where(item =>
-                    item.GetType().GetProperties().Any(prop => {
-                        var value = prop.GetValue(item);
-                        if (value == null) return false;
-                        // Reference types other than string are skipped so nested objects never
-                        // match through their ToString.
-                        if (value.GetType().IsClass && value.GetType() != typeof(string)) return false;
-                        return value.ToString().ToLower().Contains(SearchTerm.ToLower());
-                    })).ToList();
+                FilteredData = DataSource.Where(MatchesSearchTerm).ToList();
             }
 
             // Then apply column search if present
@@ -248,32 +240,22 @@ namespace CYRODEX.UI.Components.Components.Grid
             SearchTerm = searchTerm;
             curPage = 1;
 
-            if (string.IsNullOrWhiteSpace(SearchTerm)) {
-                FilteredData = DataSource;
-                ApplyColumnSearch();
+            // With a term and an empty or missing source, FilteredData and ItemList are left as they were.
+            if (!string.IsNullOrWhiteSpace(SearchTerm) && (DataSource == null || !DataSource.Any())) {
                 return;
-            } else {
-                var lowerSearchTerm = SearchTerm.ToLower();
-                if (DataSource == null || !DataSource.Any()) {
-                    return;
-                }
-                FilteredData = DataSource.Where(item => {
-                    var props = item.GetType().GetProperties();
-                    return props.Any(prop => {
-                        var value = prop.GetValue(item);
-                        if (value == null) {
-                            return false;
-                        }
-
-                        if (value.GetType().IsClass && value.GetType() != typeof(string)) {
-                            return false; // Exclude nested objects
-                        }
-
-                        return value.ToString().ToLower().Contains(lowerSearchTerm);
-                    });
-                }).ToList();
             }
             ApplyColumnSearch();
+        }
+        private bool MatchesSearchTerm(T item) {
+            var lowerSearchTerm = SearchTerm.ToLower();
+            return item.GetType().GetProperties().Any(prop => {
+                var value = prop.GetValue(item);
+                if (value == null) return false;
+                // Reference types other than string are skipped so nested objects never
+                // match through their ToString.
+                if (value.GetType().IsClass && value.GetType() != typeof(string)) return false;
+                return value.ToString().ToLower().Contains(lowerSearchTerm);
+            });
         }
         private void ColumnSearchChanged(ChangeEventArgs e, string columnName) {
             // Lower-cased once on input. A blank value removes that column's filter instead of
@@ -294,13 +276,7 @@ namespace CYRODEX.UI.Components.Components.Grid
             // column term is reapplied from scratch.
             FilteredData = (DataSource ?? Enumerable.Empty<T>()).ToList();
             if (!string.IsNullOrWhiteSpace(SearchTerm)) {
-                var lowerSearchTerm = SearchTerm.ToLower();
-                FilteredData = FilteredData.Where(item => item.GetType().GetProperties().Any(prop => {
-                    var value = prop.GetValue(item);
-                    if (value == null) return false;
-                    if (value.GetType().IsClass && value.GetType() != typeof(string)) return false;
-                    return value.ToString().ToLower().Contains(lowerSearchTerm);
-                })).ToList();
+                FilteredData = FilteredData.Where(MatchesSearchTerm).ToList();
             }
             if (ColumnSearchTerms.Any()) {
                 // Each pass narrows the previous result, so all column terms must match. This is

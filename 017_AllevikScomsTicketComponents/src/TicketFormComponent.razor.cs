@@ -50,6 +50,7 @@ public partial class TicketFormComponent : ComponentBase
 
     //Refs
     public ScomsTextBox? TitleTextBox { get; set; }
+    private bool titleFocused;
 
     protected override async Task OnInitializedAsync()
     {
@@ -85,7 +86,15 @@ public partial class TicketFormComponent : ComponentBase
         {
             ShowSpinner = false;
             await InvokeAsync(StateHasChanged);
-            await TitleTextBox!.FocusAsync().ConfigureAwait(false);
+        }
+    }
+    protected override async Task OnAfterRenderAsync(bool firstRender)
+    {
+        // The title box is there once a render after the load has run, which need not be the one asked for above.
+        if (!titleFocused && TitleTextBox != null)
+        {
+            titleFocused = true;
+            await TitleTextBox.FocusAsync().ConfigureAwait(false);
         }
     }
     private async Task HandleTicketCreationDialogAsync(bool status)

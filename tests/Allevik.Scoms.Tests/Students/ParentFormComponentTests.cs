@@ -32,7 +32,7 @@ public class ParentFormComponentTests : BunitContext
         var closed = new List<bool>();
 
         var cut = Render<ParentFormComponent>(p => p.Add(x => x.ParentId, 5).Add(x => x.DialogClose, (bool status) => closed.Add(status)));
-        cut.WaitForAssertion(() => Assert.Contains("Update", cut.Markup));
+        cut.WaitForAssertion(() => Assert.Contains("value=\"ram\"", cut.Markup));
         await cut.InvokeAsync(() => cut.FindAll("button").First(b => b.TextContent == "Update").Click());
 
         Assert.Equal(("ShowError", "Father's Phone Number is not valid"), (toast.Calls.Last().Name, toast.Calls.Last().Args[0]));

@@ -47,7 +47,7 @@ public class StudentsScreenTests : SignedInScreenTest
     private static IRenderedComponent<StudentFormComponent> SearchParent(IRenderedComponent<StudentsComponent> screen, string mobile)
     {
         screen.Find("button:has(i.fa-check)").Click();
-        Button(screen, "Proceed").Click();
+        screen.WaitForAssertion(() => Button(screen, "Proceed").Click());
         screen.WaitForAssertion(() => screen.Find("input[placeholder='Mobile Number']").Input(mobile));
         Button(screen, "Search").Click();
         screen.WaitForAssertion(() => Button(screen, "Yes").Click());

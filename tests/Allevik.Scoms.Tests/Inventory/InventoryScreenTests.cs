@@ -172,7 +172,7 @@ public class InventoryScreenTests : SignedInScreenTest
         Line(cut, "Chalk")[0].Input("2");
         Line(cut, "Chalk")[2].Input("10");
         string Total(string label) => cut.Find($"input[placeholder='{label}']").GetAttribute("value")!;
-        Assert.Equal(("100", "10", "11.7", "101.7"), (Total("Gross Total"), Total("Discount"), Total("VAT"), Total("Net Total")));
+        cut.WaitForAssertion(() => Assert.Equal(("100", "10", "11.7", "101.7"), (Total("Gross Total"), Total("Discount"), Total("VAT"), Total("Net Total"))));
 
         Line(cut, "Chalk")[2].Input("150");
         cut.WaitForAssertion(() => Assert.Contains("Discount can't be greater than sub total", Toasts.Errors));

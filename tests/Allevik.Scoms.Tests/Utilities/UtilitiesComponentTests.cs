@@ -18,6 +18,7 @@ using CYRODEX.Shared.HRM;
 using CYRODEX.Shared.Meeting;
 using CYRODEX.Shared.Scoms;
 using Microsoft.AspNetCore.Components;
+using Microsoft.JSInterop;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.Extensions.DependencyInjection;
 using IToastService = CYRODEX.UI.Components.Interface.IToastService;
@@ -55,6 +56,8 @@ public class UtilitiesComponentTests : BunitContext
     {
         ScomsConfig.ColorPalette ??= new ColorPalette();
         JSInterop.Mode = JSRuntimeMode.Loose;
+        // As in SignedInScreenTest: the focus entry of bunit's unsafe call log is made before dialogs focus off the renderer's thread.
+        _ = JSInterop.JSRuntime.InvokeVoidAsync("Blazor._internal.domWrapper.focus");
         Services.AddNEAPESUI();
         var (toast, fake) = Fake.Of<IToastService>();
         _toast = fake;

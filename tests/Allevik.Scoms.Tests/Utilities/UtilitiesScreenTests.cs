@@ -147,7 +147,7 @@ public class UtilitiesScreenTests : SignedInScreenTest
         void ClickRow(string title, string icon) => screen.WaitForAssertion(() => screen.FindAll("tr").Single(r => r.TextContent.Contains(title)).QuerySelector(icon)!.ParentElement!.Click());
         void Publish(int published)
         {
-            screen.FindAll("button").Single(b => b.TextContent.Trim() == "Publish").Click();
+            screen.WaitForAssertion(() => screen.FindAll("button").Single(b => b.TextContent.Trim() == "Publish").Click());
             screen.WaitForAssertion(() => Assert.Equal(published, Toasts.Successes.Count(t => t == "Notice published successfully")));
         }
         ClickRow("Sports day", "i.fa-edit");

@@ -20,7 +20,9 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
         {
             // The amount in words is set on the first student entry before rendering, so the PDF
             // script receives it along with the rest of StudentInfos.
-            response.IntimationInfo.StudentInfos.FirstOrDefault().InWords = Allevik.Scoms.Shared.Helper.StringHelper.AmountToWords((long)response?.IntimationInfo?.StudentInfos?.FirstOrDefault()?.IntimationMaster?.TenderAmount);
+            var firstStudentInfo = response?.IntimationInfo?.StudentInfos?.FirstOrDefault();
+            if (firstStudentInfo?.IntimationMaster?.TenderAmount is { } tenderAmount)
+                firstStudentInfo.InWords = Allevik.Scoms.Shared.Helper.StringHelper.AmountToWords((long)tenderAmount);
             if (response?.IntimationInfo?.TransactionTemplate == null)
             {
                 // The office default is used only when the response carries no template of its
@@ -28,8 +30,8 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
                 var defaultTemplate = await TemplateClient.GetDefaultTemplateAsync(OfficeId, TemplateType.StudentReceipt, "").ConfigureAwait(false);
                 response.IntimationInfo.TransactionTemplate =new TransactionTemplate()
                 {
-                    TemplateMaster =defaultTemplate.TemplateMaster, 
-                    ReceiptTemplate = defaultTemplate.ReceiptTemplate
+                    TemplateMaster =defaultTemplate?.TemplateMaster, 
+                    ReceiptTemplate = defaultTemplate?.ReceiptTemplate
                 };
                 // This check runs only when the office default was used. A template already
                 // attached to the response goes straight to rendering without it.

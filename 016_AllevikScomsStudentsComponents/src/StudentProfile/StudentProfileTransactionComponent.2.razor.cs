@@ -459,11 +459,11 @@ public partial class StudentProfileTransactionComponent : ComponentBase
                 if (paymentResponse?.ResponseMessage.IsSuccess == true)
                 {
                     ToastService.ShowSuccess("Fee received transaction successfull");
-                    // On success the receipt details are fetched first, then the list is
-                    // refreshed, then the dialog closes.
-                    await TransactionDetailsAsync(paymentResponse.CashReceiveId!, "R", ClassId).ConfigureAwait(false);
-
+                    // On success the list is refreshed first, then the receipt details are
+                    // fetched, then the dialog closes.
                     await RefreshTransactionAsync().ConfigureAwait(false);
+
+                    await TransactionDetailsAsync(paymentResponse.CashReceiveId!, "R", ClassId).ConfigureAwait(false);
                     ShowFeeRecieveDialog = false;
 
                     if (OnBillDialogClose.HasDelegate) await InvokeAsync(() => OnBillDialogClose.InvokeAsync()).ConfigureAwait(false);
@@ -534,6 +534,7 @@ public partial class StudentProfileTransactionComponent : ComponentBase
             {
                 // At or below the non-rebate balances no discount applies.
                 FeeReceiveDiscountAmount = decimal.Zero;
+                NetAmount = DueAmount - FeeReceiveDiscountAmount;
             }
         }
 
@@ -739,16 +740,16 @@ public partial class StudentProfileTransactionComponent : ComponentBase
         DtoForIntimationInfo intimationInfo = StudentTransaction!.Transactions!.ToList().First
             (x => x.MasterId == masterId && x.Ref == transactionRef).Intimation!;
 
-        // The print count is recorded before the details are fetched. A ref equal to the Bill enum
-        // name is sent as Bill, and any other ref as Receive.
-        RePrint(masterId, intimationInfo, transactionRef == IntimationType.Bill.ToString()
+        // The print count is recorded before the details are fetched. A ref of "B" is sent as
+        // Bill, and any other ref as Receive.
+        RePrint(masterId, intimationInfo, transactionRef == "B"
             ? IntimationType.Bill
             : IntimationType.Receive);
 
         IntimationInfo = await TransactionClient.GetTransactionDetailsAsync(
             masterId,
             masterId,
-            transactionRef == IntimationType.Bill.ToString() ? IntimationType.Bill : IntimationType.Receive,
+            transactionRef == "B" ? IntimationType.Bill : IntimationType.Receive,
             true,
             classId,
             OfficeId);
@@ -934,15 +935,15 @@ public partial class StudentProfileTransactionComponent : ComponentBase
     #region Helpers
 
     /// <summary>
-    /// Cancel rows are light red, bills light blue and receipts light green; any other ref is pale
-    /// yellow.
+    /// Cancel rows are light red, bills ("B") light blue and receipts ("P") light green; any other
+    /// ref is pale yellow.
     /// </summary>
     private static string TransactionGridRowColorProvider(DtoForStudentTransactions transaction) =>
         transaction.Ref == IntimationType.Cancel.ToString()
             ? "#FFEBEB"
-            : IntimationType.Bill.ToString() == transaction.Ref
+            : "B" == transaction.Ref
                 ? "#f0f8ff"
-                : IntimationType.Receive.ToString() == transaction.Ref
+                : "P" == transaction.Ref
                     ? "#E0FFE0"
                     : "#fef5c2";
 

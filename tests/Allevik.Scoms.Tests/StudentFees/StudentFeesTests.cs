@@ -111,6 +111,25 @@ public class StudentFeesTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task RebateNetReturnsToTheDueWhenTheAmountFallsToTheNonRebateDues()
+    {
+        await SignInAsync("admin", "Admin@123");
+        ScomsConfig.DevTenantId = (string)Login["OrgnId"]!;
+        // The server's payment initialization: 1000 due, of which 400 earns no rebate, and 30 rebate to start with.
+        await Api.CreateClient().PostAsJsonAsync("scomsbilling/api/1/PaymentProcessing/submitpayment", new DtoForScomsPaymentInitialization
+        {
+            PaymentCalculation = new() { StudentId = 7, DuesAmount = 1000, Rebeat = 30, UnPaidAccounts = [new() { Balance = 400 }, new() { Balance = 600, RebeatApplicable = true }] }
+        });
+        var screen = await OpenAsync(1000);
+
+        screen.Find("button.btn-fee").Click();
+        screen.WaitForAssertion(() => Assert.Equal("970", screen.Find("input[placeholder='Net Amount']").GetAttribute("value")));
+        screen.FindAll("input[type=number]").Last().Change(300);
+
+        screen.WaitForAssertion(() => Assert.Equal("1000", screen.Find("input[placeholder='Net Amount']").GetAttribute("value")));
+    }
+
+    [Fact]
     public async Task IndividualBillIsGeneratedForTheAddedMonth()
     {
         // A fee head kept as not applicable to the student: the bill is made of the months added.

@@ -51,9 +51,9 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
                 TotalPaidAmount = (transactionDetails?.StudentInfos?.FirstOrDefault()?.IntimationMaster?.CrAmount).Value;
                 // Due amount rebuilds the invoice's gross total from the stored split: balance
                 // plus paid plus discount. For example, balance 200, paid 700 and discount 100
-                // give 1000, which the dialog then treats as the net amount before any edit.
+                // give 1000, and the net amount before any edit is that less the discount, 900.
                 DueAmount = (transactionDetails?.StudentInfos?.FirstOrDefault()?.IntimationMaster?.Balance).Value + TotalPaidAmount + (transactionDetails?.StudentInfos?.FirstOrDefault()?.IntimationMaster?.Discount).Value;
-                NetAmount = DueAmount;
+                NetAmount = DueAmount - (transactionDetails?.StudentInfos?.FirstOrDefault()?.IntimationMaster?.Discount).Value;
                 ReturnAmount = decimal.Zero;
                 AdvanceAmount = decimal.Zero;
                 TenderAmount = decimal.Zero;

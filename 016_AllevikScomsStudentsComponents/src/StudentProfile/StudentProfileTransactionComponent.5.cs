@@ -62,8 +62,8 @@ public partial class StudentProfileTransactionComponent : ComponentBase
                     TransactionTemplate? defualtInvoiceTemplate = await TemplateClient.GetDefaultTemplateAsync(OfficeId, TemplateType.Receipt).ConfigureAwait(false);
                     transactionDetails.TransactionTemplate = new TransactionTemplate
                     {
-                        TemplateMaster = defualtInvoiceTemplate.TemplateMaster,
-                        ReceiptTemplate = defualtInvoiceTemplate.ReceiptTemplate,
+                        TemplateMaster = defualtInvoiceTemplate?.TemplateMaster,
+                        ReceiptTemplate = defualtInvoiceTemplate?.ReceiptTemplate,
                     };
                     // A default without a TemplateMaster cannot be rendered, so the user is told
                     // and no PDF is built.
@@ -112,8 +112,8 @@ public partial class StudentProfileTransactionComponent : ComponentBase
                     TransactionTemplate? defualtInvoiceTemplate = await TemplateClient.GetDefaultTemplateAsync(OfficeId, TemplateType.Invoice).ConfigureAwait(false);
                     transactionDetails.TransactionTemplate = new TransactionTemplate
                     {
-                        TemplateMaster = defualtInvoiceTemplate.TemplateMaster,
-                        ReceiptTemplate = defualtInvoiceTemplate.ReceiptTemplate,
+                        TemplateMaster = defualtInvoiceTemplate?.TemplateMaster,
+                        ReceiptTemplate = defualtInvoiceTemplate?.ReceiptTemplate,
                     };
                     if (transactionDetails?.TransactionTemplate?.TemplateMaster is null)
                     {

@@ -516,8 +516,8 @@ public partial class StudentProfileTransactionComponent : ComponentBase
         {
             context.Discount = discountAmount;
             // The percent is derived back from the amount. For example, 125.50 on Rate 1255 gives
-            // 10.00, and 100 on Rate 300 gives 33.33.
-            context.DiscountPercent = Math.Round(discountAmount / context.Rate * 100, 2);
+            // 10.00, and 100 on Rate 300 gives 33.33. A Rate of 0 gives 0.
+            context.DiscountPercent = context.Rate == 0 ? 0 : Math.Round(discountAmount / context.Rate * 100, 2);
         }
 
         InvokeAsync(StateHasChanged);

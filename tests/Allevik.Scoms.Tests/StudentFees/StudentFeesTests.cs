@@ -186,6 +186,20 @@ public class StudentFeesTests : SignedInScreenTest
         screen.WaitForAssertion(() => Assert.Contains("Discount amount can't be greater than rate", Toasts.Errors));
     }
 
+    [Fact]
+    public async Task ABillRowWithoutARateTakesAZeroDiscount()
+    {
+        await Api.CreateClient().PostAsJsonAsync("scomsbilling/api/1/Setup/setbilledmonth", new { IncomeTypeId = 1, AccountName = "Tuition", Period = "Monthly", Rate = 0, MonthId = 5, MonthName = "Bhadra" });
+        var screen = await OpenAsync(0);
+
+        screen.Find("button.btn-bill").Click();
+        screen.WaitForElement("button.btn-primary > i.fa-plus");
+        screen.FindAll("td input[type=number]")[1].Input(0);
+
+        screen.WaitForAssertion(() => Assert.Equal("0", screen.FindAll("td input[type=number]")[0].GetAttribute("value")));
+        Assert.Empty(Toasts.Errors);
+    }
+
     private sealed class AsyncRecorder(System.Collections.Concurrent.ConcurrentQueue<string> sent) : DelegatingHandler
     {
         protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)

@@ -296,7 +296,7 @@ public partial class StudentTeacherSubjectComponent : ComponentBase, IDisposable
         ClassId = FilteredClasses.FirstOrDefault()?.ClassId ?? default!;
         if (!(ClassId > 0))
         {
-            TeacherSchedules?.ToList().Clear();
+            TeacherSchedules = new List<DtoForTeacherSchedule>();
             ToastService.ShowWarning("No class found for the selected level.");
             return;
         }
@@ -313,7 +313,7 @@ public partial class StudentTeacherSubjectComponent : ComponentBase, IDisposable
         SectionId = FilteredSections.FirstOrDefault()?.SectionID ?? default!;
         if (!(SectionId > 0))
         {
-            TeacherSchedules?.ToList().Clear();
+            TeacherSchedules = new List<DtoForTeacherSchedule>();
             ToastService.ShowWarning("No section found for the selected class.");
             return;
         }

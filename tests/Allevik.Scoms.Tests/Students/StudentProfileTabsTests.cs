@@ -74,6 +74,28 @@ public class StudentProfileTabsTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task ALevelWithoutClassesLeavesNoScheduleOfTheClassBefore()
+    {
+        await SignInAsync("admin", "Admin@123");
+        Store("officeDetails", new DtoForOfficeDetail { OfficeId = 1, TypeId = AcademicOfficeType.School });
+        RecordingStub.Add<Allevik.Scoms.Shared.Interface.IMasterDataService>(Services, s =>
+        {
+            s.Results["GetLevelsAsync"] = new List<DtoForLevels> { new() { LevelId = 1, LevelName = "Primary", TypeId = AcademicOfficeType.School }, new() { LevelId = 2, LevelName = "Secondary", TypeId = AcademicOfficeType.School } };
+            s.Results["GetClassesAsync"] = new List<DtoForStudentClasses> { new() { ClassId = 1, ClassName = "One", LevelId = 1, TypeId = 1 } };
+            s.Results["GetSectionsAsync"] = new List<DtoForStudentSection> { new() { SectionID = 1, SectionName = "A", ClassID = 1 } };
+        });
+        await Api.CreateClient().PostAsJsonAsync("examination/api/1/ClassSubject/submitteachersubject", new { ClassId = 1, SectionId = 1, SubjectId = 1, StaffId = 1, DayId = 1, PeriodId = 1 });
+        var screen = Open(typeof(StudentTeacherSubjectComponent), "MenuUrl", "profile");
+        screen.WaitForAssertion(() => Assert.Contains("Period 1", screen.Markup));
+
+        screen.Find("input[placeholder='Level']").Click();
+        screen.WaitForAssertion(() => screen.FindAll("li.dropdown-li").First(li => li.TextContent.Contains("Secondary")).Click());
+
+        screen.WaitForAssertion(() => Assert.Contains("No class found for the selected level.", Toasts.Errors));
+        screen.WaitForAssertion(() => Assert.DoesNotContain("Period 1", screen.Markup));
+    }
+
+    [Fact]
     public async Task ASavedActivityIsListedOnItsDayWithItsFormatting()
     {
         await SignInAsync("admin", "Admin@123");

@@ -26,6 +26,7 @@ using Allevik.Scoms.Shared.Enums;
 using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Interface.IssueReport;
 using Allevik.Scoms.Shared.Services;
+using Ganss.Xss;
 using System.Net.Http.Json;
 
 using System.Linq;
@@ -150,7 +151,9 @@ public class TicketComponent : ComponentBase
 
             UserRoles = await AuthService.GetScomsUserRolesAsync((AuthResponse?.EmployeeInfo?.StaffId).Value).ConfigureAwait(false);
 
-            if (UserRoles.Contains("Orgn Admin") || UserRoles.Contains("School Admin"))
+            if (TicketFilterType != TicketFilterType.All)
+                await TicketFilterTypeChangedAsync(TicketFilterType).ConfigureAwait(false);
+            else if (UserRoles.Contains("Orgn Admin") || UserRoles.Contains("School Admin"))
                 IssueReportList = await IssueReportClient.GetIssueReportsAsync().ConfigureAwait(false);
             else
                 IssueReportList = await IssueReportClient.GetIssueReportsAsync(AuthResponse?.UserId).ConfigureAwait(false);
@@ -615,7 +618,7 @@ public class TicketComponent : ComponentBase
                         accordionBuilder.AddAttribute(150, "ChildContent", (RenderFragment)(itemBuilder =>
                         {
                             itemBuilder.OpenElement(151, "div");
-                            itemBuilder.AddContent(152, (MarkupString)IssueReportDetails?.IssueDescription);
+                            itemBuilder.AddContent(152, (MarkupString)new HtmlSanitizer().Sanitize(IssueReportDetails?.IssueDescription ?? string.Empty));
                             itemBuilder.CloseElement();
                         }));
                         accordionBuilder.CloseComponent();
@@ -709,7 +712,7 @@ public class TicketComponent : ComponentBase
                         builder.OpenElement(205, "p");
                         builder.AddAttribute(206, "class", "m-0");
                         builder.AddAttribute(207, "style", "color: #0a0a0a");
-                        builder.AddContent(208, (MarkupString)response?.Response);
+                        builder.AddContent(208, (MarkupString)new HtmlSanitizer().Sanitize(response?.Response ?? string.Empty));
                         builder.CloseElement();
                         builder.CloseElement();
                         builder.CloseElement();
@@ -750,7 +753,7 @@ public class TicketComponent : ComponentBase
         {
             dialogBuilder.OpenElement(222, "div");
             dialogBuilder.AddAttribute(223, "style", "max-height: 40vh; overflow-y: auto");
-            dialogBuilder.AddContent(224, (MarkupString)IssueReportDetails?.IssueDescription);
+            dialogBuilder.AddContent(224, (MarkupString)new HtmlSanitizer().Sanitize(IssueReportDetails?.IssueDescription ?? string.Empty));
             dialogBuilder.CloseElement();
         }));
         builder.CloseComponent();

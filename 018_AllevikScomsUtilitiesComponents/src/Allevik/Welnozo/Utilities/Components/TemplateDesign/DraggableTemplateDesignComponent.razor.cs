@@ -24,7 +24,7 @@ namespace Allevik.Scoms.Utilities.Components.TemplateDesign;
 /// Page editor for a print template. It lists items by type, draws the active ones on a page sized
 /// in mm, moves them on drops reported by script, and saves each change as it is made.
 /// </summary>
-public class DraggableTemplateDesignComponent : ComponentBase
+public class DraggableTemplateDesignComponent : ComponentBase, IDisposable
 {
     #region Parameters
 
@@ -68,6 +68,11 @@ public class DraggableTemplateDesignComponent : ComponentBase
     /// </summary>
     private TemplateDetailDto? TemplateDetail { get; set; } = null!;
 
+    /// <summary>
+    /// The reference handed to script for drops; released when the component is disposed.
+    /// </summary>
+    private DotNetObjectReference<DraggableTemplateDesignComponent>? ComponentReference { get; set; }
+
     #endregion
 
     #region Methods
@@ -104,7 +109,8 @@ public class DraggableTemplateDesignComponent : ComponentBase
             // Hands script a reference to this component so it can call UpdateElementPosition
             // after a drop. This runs after the first render, once the template container is in
             // the page.
-            await JsRuntime.InvokeVoidAsync("initializeDragDrop", DotNetObjectReference.Create(this)).ConfigureAwait(false);
+            ComponentReference = DotNetObjectReference.Create(this);
+            await JsRuntime.InvokeVoidAsync("initializeDragDrop", ComponentReference).ConfigureAwait(false);
 
             // A stored value of 0, the default, counts as unset. A stored zoom is used only for
             // paper size 4; every other size starts at 1.
@@ -116,6 +122,8 @@ public class DraggableTemplateDesignComponent : ComponentBase
             await JsRuntime.InvokeVoidAsync("zoomTemplate", Scale).ConfigureAwait(false);
         }
     }
+
+    public void Dispose() => ComponentReference?.Dispose();
 
     /// <summary>
     /// Called from script through the reference given to initializeDragDrop. left and top are
@@ -605,8 +613,8 @@ public class DraggableTemplateDesignComponent : ComponentBase
             switch (detail.Type)
             {
                 case 10:
-                    // The background image sits at z-index 99, above the other elements; FontSize
-                    // sets its border in px.
+                    // The background image sits at z-index 99, below the other elements at 100;
+                    // FontSize sets its border in px.
                     RenderImageElement(builder, 100, detail, isSelected, detail.ImageUrl,
                         $"position: absolute; border: {detail.FontSize}px solid {detail.FontColor}!important; top: {detail.TopAlign}mm!important; height: {detail.Height}mm!important; z-index: 99!important; width: {detail.Width}mm!important; left: {detail.LeftAlign}mm!important;");
                     break;
@@ -621,17 +629,17 @@ public class DraggableTemplateDesignComponent : ComponentBase
 
                 case 6:
                     RenderShapeElement(builder, 120, detail, isSelected,
-                        $"position: absolute; font-size: {detail.FontSize}pt!important; top: {detail.TopAlign}mm!important; text-align: {detail.TextAlign}!important; border: {detail.FontSize}px solid {detail.FontColor}!important; height: {detail.Height}mm!important; width: {detail.Width}mm!important; left: {detail.LeftAlign}mm!important;");
+                        $"position: absolute; z-index: 100; font-size: {detail.FontSize}pt!important; top: {detail.TopAlign}mm!important; text-align: {detail.TextAlign}!important; border: {detail.FontSize}px solid {detail.FontColor}!important; height: {detail.Height}mm!important; width: {detail.Width}mm!important; left: {detail.LeftAlign}mm!important;");
                     break;
 
                 case 3:
                     RenderShapeElement(builder, 130, detail, isSelected,
-                        $"position: absolute; font-size: {detail.FontSize}pt!important; top: {detail.TopAlign}mm!important; text-align: {detail.TextAlign}!important; border-top: {detail.FontSize}px solid {detail.FontColor}!important; width: {detail.Width}mm!important; left: {detail.LeftAlign}mm!important;");
+                        $"position: absolute; z-index: 100; font-size: {detail.FontSize}pt!important; top: {detail.TopAlign}mm!important; text-align: {detail.TextAlign}!important; border-top: {detail.FontSize}px solid {detail.FontColor}!important; width: {detail.Width}mm!important; left: {detail.LeftAlign}mm!important;");
                     break;
 
                 case 4:
                     RenderShapeElement(builder, 140, detail, isSelected,
-                        $"position: absolute; font-size: {detail.FontSize}pt!important; top: {detail.TopAlign}mm!important; text-align: {detail.TextAlign}!important; border-left: {detail.FontSize}px solid {detail.FontColor}!important; height: {detail.Height}mm!important; left: {detail.LeftAlign}mm!important;");
+                        $"position: absolute; z-index: 100; font-size: {detail.FontSize}pt!important; top: {detail.TopAlign}mm!important; text-align: {detail.TextAlign}!important; border-left: {detail.FontSize}px solid {detail.FontColor}!important; height: {detail.Height}mm!important; left: {detail.LeftAlign}mm!important;");
                     break;
 
                 case 5:
@@ -657,7 +665,7 @@ public class DraggableTemplateDesignComponent : ComponentBase
                     }
 
                     RenderImageElement(builder, 150, detail, isSelected, source,
-                        $"position: absolute; border: {detail.FontSize}px solid {detail.FontColor}!important; top: {detail.TopAlign}mm!important; height: {detail.Height}mm!important; width: {detail.Width}mm!important; left: {detail.LeftAlign}mm!important;");
+                        $"position: absolute; z-index: 100; border: {detail.FontSize}px solid {detail.FontColor}!important; top: {detail.TopAlign}mm!important; height: {detail.Height}mm!important; width: {detail.Width}mm!important; left: {detail.LeftAlign}mm!important;");
                     break;
             }
         }
@@ -707,7 +715,7 @@ public class DraggableTemplateDesignComponent : ComponentBase
         // UpdateElementPosition adds both back when it stores a drop, so these two places must
         // change together.
         builder.AddAttribute(116, "style",
-            $"position: absolute!important; {fontStyle}!important; font-size: {detail.FontSize}pt!important; top: {detail.TopAlign - PtIntoMm(detail.FontSize)}mm!important; color: {detail.FontColor}!important; left: {GetAlignedLeft(detail)}mm!important;");
+            $"position: absolute!important; z-index: 100; {fontStyle}!important; font-size: {detail.FontSize}pt!important; top: {detail.TopAlign - PtIntoMm(detail.FontSize)}mm!important; color: {detail.FontColor}!important; left: {GetAlignedLeft(detail)}mm!important;");
         builder.AddContent(117, detail.TextFormat switch
         {
             CYRODEX.Shared.Enum.TextFormat.Upper => text.ToUpper(),

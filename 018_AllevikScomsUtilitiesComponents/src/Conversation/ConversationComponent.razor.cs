@@ -48,7 +48,7 @@ namespace Allevik.Scoms.Utilities.Components.Conversation
     /// <summary>
     /// Represents the ConversationComponent.
     /// </summary>
-    public class ConversationComponent : ComponentBase
+    public class ConversationComponent : ComponentBase, IAsyncDisposable
     {
         /// <summary>
         /// Lets long unbroken words wrap inside a message bubble instead of widening it.
@@ -117,6 +117,7 @@ namespace Allevik.Scoms.Utilities.Components.Conversation
         private int MessageIdForToggle { get; set; }
         private int ScreenWidth { get; set; }
         private ElementReference MessageBoxRef { get; set; }
+        private DotNetObjectReference<ConversationComponent> ComponentReference { get; set; }
         private int SelectedUserId { get; set; }
         private UserType SelectedUserType { get; set; }
         private int LoggedInId { get; set; }
@@ -209,7 +210,8 @@ namespace Allevik.Scoms.Utilities.Components.Conversation
             {
                 // Registered once, on the first render, so script code can call WindowResized and
                 // OnScrollToTopAsync on this instance.
-                await JSRuntime.InvokeVoidAsync("registerInboxComponent", DotNetObjectReference.Create(this)).ConfigureAwait(false);
+                ComponentReference = DotNetObjectReference.Create(this);
+                await JSRuntime.InvokeVoidAsync("registerInboxComponent", ComponentReference).ConfigureAwait(false);
             }
         }
         private async Task RefreshConversationsAsync()
@@ -254,15 +256,21 @@ namespace Allevik.Scoms.Utilities.Components.Conversation
                 ShowSpinner = false;
             }
         }
-        private async Task RefreshMessagesAsync()
+        /// <summary>
+        /// With nextPage the loaded messages are kept and the page after them is fetched;
+        /// otherwise the list is cleared and the first page is fetched.
+        /// </summary>
+        private async Task RefreshMessagesAsync(bool nextPage = false)
         {
             try
             {
                 ShowMessageSpinner = true;
-                Messages.Clear();
-                OffSetMessageValue = 0;
-                // The offset was just reset to 0, so this always asks for the first page of
-                // LimitMessageValue messages (15 by default).
+                if (!nextPage)
+                {
+                    Messages.Clear();
+                    OffSetMessageValue = 0;
+                }
+                // Each request asks for LimitMessageValue messages (15 by default) from the offset.
                 var paginatedMessages = await ConversationService.GetMessagesByConversationIdAsync(CurrentConversation.ConversationId, LoggedInId, LoggedInUserType, OffSetMessageValue, LimitMessageValue).ConfigureAwait(false);
                 PaginatedMessages = paginatedMessages;
                 DescMessages = PaginatedMessages?.Messages?.ToList();
@@ -675,7 +683,7 @@ namespace Allevik.Scoms.Utilities.Components.Conversation
         }
         /// <summary>
         /// Called by the script side after the window size changes. Below MinScreenWidth the
-        /// message panel is hidden. At or above it, both panes are shown.
+        /// message panel is hidden unless a conversation is open. At or above it, both panes are shown.
         /// </summary>
         [JSInvokable("WindowResized")]
         public async Task WindowResized()
@@ -684,8 +692,11 @@ namespace Allevik.Scoms.Utilities.Components.Conversation
             await InvokeAsync(StateHasChanged).ConfigureAwait(false);
             if (ScreenWidth < MinScreenWidth)
             {
-                ShowMsgList = false;
-                ShowMsgBackBtn = false;
+                if (ShowMsgSidebar)
+                {
+                    ShowMsgList = false;
+                    ShowMsgBackBtn = false;
+                }
                 return;
             }
             ShowMsgSidebar = true;
@@ -695,20 +706,20 @@ namespace Allevik.Scoms.Utilities.Components.Conversation
         }
         /// <summary>
         /// Called from the script side through the reference registered in OnAfterRenderAsync. The
-        /// work goes through RefreshMessagesAsync, which clears the list and resets the offset
-        /// before fetching.
+        /// work goes through RefreshMessagesAsync, which keeps the loaded messages and fetches the
+        /// next page from the current offset.
         /// </summary>
         [JSInvokable]
         public async Task OnScrollToTopAsync()
         {
             // Stops once the loaded count has reached the server total. For example, 15 loaded of
-            // 15 total means nothing is fetched. PaginatedMessages is only set by
-            // RefreshMessagesAsync.
-            if (OffSetMessageValue >= PaginatedMessages.TotalRows)
+            // 15 total means nothing is fetched. Before any page request PaginatedMessages is null
+            // and the next page is fetched.
+            if (PaginatedMessages != null && OffSetMessageValue >= PaginatedMessages.TotalRows)
             {
                 return;
             }
-            await RefreshMessagesAsync().ConfigureAwait(false);
+            await RefreshMessagesAsync(nextPage: true).ConfigureAwait(false);
             await InvokeAsync(StateHasChanged).ConfigureAwait(false);
         }
         /// <summary>
@@ -717,6 +728,7 @@ namespace Allevik.Scoms.Utilities.Components.Conversation
         /// </summary>
         public async ValueTask DisposeAsync()
         {
+            ComponentReference?.Dispose();
             await JSRuntime.InvokeVoidAsync("disposeScrollListener", MessageBoxRef);
         }
         private async Task SelectedSectionChangedAsync(short sectionId)

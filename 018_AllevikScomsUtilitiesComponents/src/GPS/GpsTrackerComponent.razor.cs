@@ -49,6 +49,7 @@ public partial class GpsTrackerComponent : ComponentBase, IAsyncDisposable
     private List<string> SelectedGpsDeviceIds { get; set; } = [];
     private Task _fetchingTask;
     private CancellationTokenSource _fetchingCts = new();
+    private DotNetObjectReference<GpsTrackerComponent> _componentReference;
     private GpsHistoryRequestDto GpsHistoryRequest { get; set; } = new();
     private HistoryPlaybackState HistoryState { get; set; } = HistoryPlaybackState.Idle;
     private readonly Dictionary<string, GpsDataDto> _lastPlottedPoints = new();
@@ -73,9 +74,8 @@ public partial class GpsTrackerComponent : ComponentBase, IAsyncDisposable
                 : await OfficeClient.GetOfficeDetailAsync((short)OfficeId);
             
             // An office stored at (0, 0) counts as having no position and falls back to the
-            // configured default centre. A null OfficeDetail takes the else branch, where casting
-            // the null latitude to double throws and lands in the catch below.
-            if (OfficeDetail != null && OfficeDetail.Latitude == 0 && OfficeDetail.Longitude == 0)
+            // configured default centre. A null OfficeDetail uses the same default centre.
+            if (OfficeDetail == null || (OfficeDetail.Latitude == 0 && OfficeDetail.Longitude == 0))
             {
                 InitialLatitude = ScomsConfig.DefaultLat;
                 InitialLongitude = ScomsConfig.DefaultLng;
@@ -116,7 +116,8 @@ public partial class GpsTrackerComponent : ComponentBase, IAsyncDisposable
 
             // Gives the "map" div time to render before the script looks for it.
             await Task.Delay(1000);
-            await MapInteropService.InitializeMapAsync(DotNetObjectReference.Create(this), "map", InitialLatitude,
+            _componentReference = DotNetObjectReference.Create(this);
+            await MapInteropService.InitializeMapAsync(_componentReference, "map", InitialLatitude,
                 InitialLongitude, 15);
 
             if (SelectedGpsDeviceIds.Count <= 0)
@@ -165,14 +166,23 @@ public partial class GpsTrackerComponent : ComponentBase, IAsyncDisposable
 
                 // A copy of the selection list is sent, so checkbox changes during the await do
                 // not alter the request.
-                var data = await BusTrackerService.GetRealTimeGpsDataAsync(new RealTimeGpsRequest
+                var request = BusTrackerService.GetRealTimeGpsDataAsync(new RealTimeGpsRequest
                 {
                     DeviceIds = SelectedGpsDeviceIds.ToList(),
                     Count = 1
                 });
+                Dictionary<string, IEnumerable<GpsDataDto>>? data = null;
+                try
+                {
+                    data = await request;
+                }
+                catch (HttpRequestException ex)
+                {
+                    HandleException.HttpRequestException(ex, ToastService);
+                }
 
-                // A null reply means no data this round; wait the normal 5 s poll interval and try
-                // again.
+                // A null reply or a failed request means no data this round; wait the normal 5 s
+                // poll interval and try again.
                 if (data is null)
                 {
                     await Task.Delay(5000, token);
@@ -362,7 +372,7 @@ public partial class GpsTrackerComponent : ComponentBase, IAsyncDisposable
             
             // Restart polling only if it has stopped, for example after every device was
             // unchecked. This avoids running two loops at once.
-            if (_fetchingTask is null || _fetchingTask.IsCompleted)
+            if (_fetchingTask is null || _fetchingTask.IsCompleted || _fetchingCts.IsCancellationRequested)
             {
                 _fetchingCts = new CancellationTokenSource();
                 _fetchingTask = StartFetchingAsync(_fetchingCts.Token);
@@ -409,6 +419,7 @@ public partial class GpsTrackerComponent : ComponentBase, IAsyncDisposable
         }
 
         await MapInteropService.DisposeMapAsync();
+        _componentReference?.Dispose();
     }
 
     private void ShowHistoryPanel(string deviceId)

@@ -146,9 +146,9 @@ namespace Allevik.Scoms.Utilities.Components.Meeting
                 if (this.MeetingId <= 0)
                 {
                     this.Meeting = new DtoForMeeting();
-                    // A new meeting defaults to the Nepali date of the current UTC instant and the
-                    // current local time.
-                    this.MeetingDate = (DateTime.UtcNow).ToNepaliDate().ToString();
+                    // A new meeting defaults to the Nepali date and the time of the current local
+                    // instant.
+                    this.MeetingDate = (DateTime.UtcNow).ToLocalTime().ToNepaliDate().ToString();
                     this.MeetingStartTime = DateTime.UtcNow.ToLocalTime();
                 }
                 else
@@ -158,12 +158,19 @@ namespace Allevik.Scoms.Utilities.Components.Meeting
                     // meeting.
                     this.Meeting = await this.MeetingService.GetMeetingAsync(this.MeetingId).ConfigureAwait(false);
                     this.SelectedClass = this.StudentClasses?.FirstOrDefault(x => x.ClassId == this.Meeting.ClassId);
-                    this.MeetingDate = this.Meeting.StartTime.ToNepaliDate().ToString();
+                    this.MeetingDate = this.Meeting.StartTime.ToLocalTime().ToNepaliDate().ToString();
                     // StartTime is saved in UTC by SubmitMeetingAsync, so it is converted back to
                     // local time for the time input. The date on the line above is derived from
-                    // the stored value without that conversion.
+                    // the same local value.
                     this.MeetingStartTime = this.Meeting.StartTime.ToLocalTime();
-                    this.StudentSections = await this.AssignmentClient.GetTeacherAssignedSectionAsync((short)this.AuthResponse?.EmployeeInfo?.StaffId, ScomsConfig.UserYear, (this.SelectedClass?.ClassId).Value).ConfigureAwait(false);
+                    if (this.UserRoles.Contains("Orgn Admin"))
+                    {
+                        this.StudentSections = this.Sections.Where(x => x.ClassID == this.Meeting.ClassId).ToList();
+                    }
+                    else
+                    {
+                        this.StudentSections = await this.AssignmentClient.GetTeacherAssignedSectionAsync((short)this.AuthResponse?.EmployeeInfo?.StaffId, ScomsConfig.UserYear, (this.SelectedClass?.ClassId).Value).ConfigureAwait(false);
+                    }
 
                     // Subjects are fetched only for a positive LevelId. Otherwise the subject list
                     // stays empty.
@@ -250,6 +257,8 @@ namespace Allevik.Scoms.Utilities.Components.Meeting
                 // ClassId is set before the async loads. This way validation and the dropdown
                 // reflect the new class even if the section or subject fetch fails.
                 this.Meeting.ClassId = classId;
+                this.Meeting.SectionId = 0;
+                this.Meeting.SubjectId = 0;
                 // While this flag is true, the section and subject dropdowns are replaced by
                 // skeletons. This keeps stale lists from being picked during the reload.
                 this.ShowSubjectSpinner = true;
@@ -322,8 +331,9 @@ namespace Allevik.Scoms.Utilities.Components.Meeting
             }));
             builder.AddAttribute(10, "ChildContent", (RenderFragment)(contentBuilder =>
             {
-                // The form reads Meeting directly, so it is rendered only after loading finishes.
-                if (this.DialogSpinner)
+                // The form reads Meeting directly, so it is rendered only after loading finishes
+                // and Meeting is available.
+                if (this.DialogSpinner || this.Meeting == null)
                 {
                     contentBuilder.OpenComponent<ScomsSpinner>(11);
                     contentBuilder.CloseComponent();

@@ -165,6 +165,7 @@ public class ZoomAppComponent : ComponentBase
             IsDisableDeleteBtn = true;
             DeletePrimaryBtnText = "Deleting";
             await ZoomAppService.DeleteZoomAppAsync(AppIdToDelete).ConfigureAwait(false);
+            ShowDeleteZoomAppConfirmationDialog = false;
             await RefreshZoomAppListAsync().ConfigureAwait(false);
         }
         catch (Exception ex)

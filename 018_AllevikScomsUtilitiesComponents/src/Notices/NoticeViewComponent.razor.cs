@@ -81,9 +81,7 @@ public class NoticeViewComponent : ComponentBase
             IsMobileDevice = await JsRuntime.InvokeAsync<bool>("isMobileDevice").ConfigureAwait(false);
             UserRoles = await AuthService.GetRolesFromClaimAsync(AuthStateProvider).ConfigureAwait(false);
             List<DtoForNotice?>? notices = await NoticeService.NoticesAsync("", "").ConfigureAwait(false);
-            var publishedNotices = TotalNotices.HasValue
-                ? notices.Where(x => x.IsPublished).Take(TotalNotices.Value).ToList()
-                : notices.Where(x => x.IsPublished).ToList();
+            var publishedNotices = notices.Where(x => x.IsPublished).ToList();
 
             if (UserRoles.Contains("Orgn Admin") || UserRoles.Contains("School Admin"))
             {
@@ -107,6 +105,11 @@ public class NoticeViewComponent : ComponentBase
             else
             {
                 this.Notices = new List<DtoForNotice?>();
+            }
+
+            if (TotalNotices.HasValue)
+            {
+                this.Notices = this.Notices.Take(TotalNotices.Value).ToList();
             }
 
         }

@@ -108,7 +108,7 @@ public class UtilitiesComponentTests : BunitContext
         var staff = Render<NoticeViewComponent>(p => p.Add(x => x.TotalNotices, 2));
         staff.WaitForAssertion(() => Assert.Contains("For staff", staff.Markup));
         Assert.DoesNotContain("For parents", staff.Markup);
-        Assert.DoesNotContain("For all", staff.Markup);
+        Assert.Contains("For all", staff.Markup);
 
         roles[0] = "Student";
         var other = Render<NoticeViewComponent>();

@@ -209,10 +209,21 @@ public partial class SmsSenderComponent : ComponentBase
     #region Office, class and section changed
     private async Task OnOfficeChangedAsync(short officeId)
     {
-        OfficeId = officeId;
-        OfficeDetail = await OfficeClient.GetOfficeDetailAsync(OfficeId).ConfigureAwait(false);
-        FilteredClasses = Classes.Where(x => x.TypeId == (int)OfficeDetail.TypeId).ToList();
-        await LoadParentsWithStudentsAsync().ConfigureAwait(false);
+        try
+        {
+            OfficeId = officeId;
+            OfficeDetail = await OfficeClient.GetOfficeDetailAsync(OfficeId).ConfigureAwait(false);
+            FilteredClasses = Classes.Where(x => x.TypeId == (int)OfficeDetail.TypeId).ToList();
+            await LoadParentsWithStudentsAsync().ConfigureAwait(false);
+        }
+        catch (HttpRequestException ex)
+        {
+            HandleException.HttpRequestException(ex, ToastService);
+        }
+        catch (Exception ex)
+        {
+            ToastService.ShowError(ex.Message, useAlertContainer: true);
+        }
     }
     private async Task AllOfficeCheckedAsync(bool isChecked)
     {
@@ -439,8 +450,8 @@ public partial class SmsSenderComponent : ComponentBase
     {
         if (isChecked)
         {
-            // This selects every loaded parent, including rows hidden by the bus-stop filter.
-            ListOfSelectedParents = ParentWithStudents.ToList();
+            // This selects every parent visible after the bus-stop filter.
+            ListOfSelectedParents = FilteredParentWithStudents.ToList();
         }
         else
         {
@@ -626,20 +637,24 @@ public partial class SmsSenderComponent : ComponentBase
 
 
             #region Send SMS
+            var allSent = true;
             foreach (var smsMessage in groupedMessages)
             {
-                // Each group's send is started on the thread pool and never awaited, so the
-                // success toast below appears before any send finishes. A failed send or an error
-                // response is neither caught here nor shown to the user.
-                _ = Task.Run(async () =>
+                // Each group's send is awaited in turn. An error response is shown to the user
+                // and the remaining groups are still sent.
+                SmsResponseDto response = await SmsService.SendSmsAsync(smsMessage?.PhoneNumbers, smsMessage?.Message).ConfigureAwait(false);
+                if (response.Error)
                 {
-                    SmsResponseDto response = await SmsService.SendSmsAsync(smsMessage?.PhoneNumbers, smsMessage?.Message).ConfigureAwait(false);
-                    return response;
-                });
+                    allSent = false;
+                    ToastService.ShowError(response.Message, useAlertContainer: true);
+                }
             }
             #endregion
 
-            ToastService.ShowSuccess("SMS sent successfully.");
+            if (allSent)
+            {
+                ToastService.ShowSuccess("SMS sent successfully.");
+            }
         }
         catch (Exception e)
         {
@@ -647,8 +662,7 @@ public partial class SmsSenderComponent : ComponentBase
         }
         finally
         {
-            // The list is cleared even if a send is still running. The group lists were copied by
-            // ToList above, so the queued sends do not read PhoneNumberAndSMSList.
+            // The list is cleared once the sends are done, or after the first one that throws.
             ShowImportSmsPanel = false;
             DisableImportSmsPanelPrimaryBtn = false;
             ImportSmsPanelPrimaryBtnText = "Import";

@@ -161,6 +161,8 @@ public partial class StudentUpgradeComponent : ComponentBase
             return;
         }
         ShowUpgradeDialog = false;
+        StudentIds?.Clear();
+        SelectAll = false;
         // After a confirmed upgrade the list is reloaded from the server with the same filter,
         // showing students that are still in the source class.
         await LoadStudentInfoesAsync().ConfigureAwait(false);

@@ -189,14 +189,15 @@ namespace Allevik.Scoms.Utilities.Components.TemplateDesign
                     TemplateDetail.TextStyle = TextStyle.Normal.ToString();
                     TemplateDetail.IsActive = true;
                     templateDetail.FontSize = (short)ScomsConfig.DefaultTemplateFontSize;
+                    ExistingTemplateImage = null;
                     // New rows take the type currently selected in the filter, so a saved row
                     // lands in the list being viewed. This overrides the cast a few lines above.
                     TemplateDataType = TemplateDataTypeForFilter;
                 }
                 else
                 {
-                    // The current image URL is remembered so a later successful upload can remove
-                    // the old file.
+                    // The current image URL is remembered so a successful save after a new upload
+                    // can remove the old file.
                     ExistingTemplateImage = TemplateDetail?.ImageUrl;
                 }
 
@@ -250,6 +251,17 @@ namespace Allevik.Scoms.Utilities.Components.TemplateDesign
                 }
                 ShowDetailTemplateEntryForm = false;
                 ToastService.ShowSuccess("Detail Template saved successfully.");
+                if (!string.IsNullOrWhiteSpace(ExistingTemplateImage) && ExistingTemplateImage != TemplateDetail.ImageUrl)
+                {
+                    // The old file is removed in the background without awaiting it, and any
+                    // error it throws is never observed. This runs only after the detail that
+                    // points at the new image has been saved.
+                    var oldImage = ExistingTemplateImage;
+                    _ = System.Threading.Tasks.Task.Run(async () =>
+                    {
+                        await StorageClient.RemoveFileAsync(oldImage).ConfigureAwait(false);
+                    });
+                }
                 // The list is reloaded from the server after a save, so new IDs and server-side
                 // changes appear in both views.
                 await RefreshDetailTemplates().ConfigureAwait(false);
@@ -303,18 +315,6 @@ namespace Allevik.Scoms.Utilities.Components.TemplateDesign
                 var response = await StorageClient.UploadFileAsync(dataContext).ConfigureAwait(false);
                 if (response.IsSuccess)
                 {
-                    if (!string.IsNullOrWhiteSpace(ExistingTemplateImage))
-                    {
-                        // The old file is removed in the background without awaiting it, and any
-                        // error it throws is never observed. This runs as soon as the upload
-                        // succeeds, before the detail itself is saved. A failed upload never
-                        // reaches this branch, so the old image is kept.
-                        _ = System.Threading.Tasks.Task.Run(async () =>
-                        {
-                            await StorageClient.RemoveFileAsync(ExistingTemplateImage).ConfigureAwait(false);
-                        });
-                    }
-
                     // Only the in-memory detail changes here. The new URL is persisted when the
                     // panel's primary button submits it.
                     TemplateDetail.ImageUrl = response?.MediaUrl;

@@ -23,6 +23,22 @@ public class TicketScreenTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task RefreshKeepsTheChosenFilter()
+    {
+        Services.AddScoped<IIssueReportService, IssueReportService>();
+        await SignInAsync("teacher", "Teacher@123");
+
+        var screen = Render<TicketComponent>();
+        screen.WaitForAssertion(() => screen.Find("input[placeholder='Filter']").Click());
+        screen.FindAll("li.dropdown-li").Single(li => li.TextContent.Trim() == "Mentioned").Click();
+        screen.WaitForAssertion(() => Assert.Contains(Sent, s => s.Contains("IssueReports/mentioneduserissues")));
+        screen.FindAll("button").First(b => b.InnerHtml.Contains("fa-refresh")).Click();
+
+        screen.WaitForAssertion(() => Assert.Equal(2, Sent.Count(s => s.Contains("IssueReports/mentioneduserissues"))));
+        Assert.Single(Sent, s => s.Contains("IssueReports/userissues"));
+    }
+
+    [Fact]
     public async Task RaisingATicketSavesItClosesTheFormAndReloadsTheTickets()
     {
         Services.AddScoped<IIssueReportService, IssueReportService>();

@@ -1,7 +1,10 @@
 using System.Net.Http.Json;
 using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Components.Button;
+using Allevik.Scoms.Shared.Components.Checkbox;
 using Allevik.Scoms.Shared.Components.DropdDownList;
+using Allevik.Scoms.Shared.Components.Grid;
+using Allevik.Scoms.Shared.Components.ListView;
 using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Services;
 using Allevik.Scoms.Utilities.Components.Conversation;
@@ -12,9 +15,13 @@ using Allevik.Scoms.Shared.Dtos;
 using Allevik.Scoms.Utilities.Components.StudentUpgrade;
 using Bunit;
 using CYRODEX.Shared.Dtos.Auth;
+using CYRODEX.Shared.Conversation;
 using CYRODEX.Shared.Enum;
+using CYRODEX.Shared.ExcelService;
+using CYRODEX.Shared.Meeting;
 using CYRODEX.Shared.Scoms;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace Allevik.Scoms.Tests;
@@ -96,6 +103,40 @@ public class UtilitiesScreenTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task AMeetingsSectionAndSubjectArePickedAgainWhenItsClassChanges()
+    {
+        await SignInAsAdminAsync();
+
+        var dialog = Render<MeetingEntryDialogComponent>();
+        var classes = dialog.FindComponent<ScomsDropdownList<short, DtoForStudentClasses>>();
+        dialog.WaitForAssertion(() => Assert.NotEmpty(classes.Instance.DataSource!));
+        dialog.Find("input[placeholder='Enter your topic']").Input("Parents' day");
+        await dialog.InvokeAsync(() => classes.Instance.SelectedValueChanged.InvokeAsync(1));
+        await dialog.InvokeAsync(() => dialog.FindComponent<ScomsDropdownList<short, DtoForStudentSection>>().Instance.SelectedValueChanged.InvokeAsync(1));
+        await dialog.InvokeAsync(() => dialog.FindComponent<ScomsDropdownList<short, DtoForSubject>>().Instance.SelectedValueChanged.InvokeAsync(1));
+        bool SaveDisabled() => dialog.FindAll("button").Single(b => b.TextContent.Trim() == "Save").HasAttribute("disabled");
+        dialog.WaitForAssertion(() => Assert.False(SaveDisabled()));
+
+        // Section A and the subject belong to class One: Two needs its own.
+        await dialog.InvokeAsync(() => classes.Instance.SelectedValueChanged.InvokeAsync(2));
+        dialog.WaitForAssertion(() => Assert.True(SaveDisabled()));
+    }
+
+    [Fact]
+    public async Task AnAdminEditingAMeetingIsOfferedTheSectionsOfItsClassAndAnUnreadMeetingShowsNoForm()
+    {
+        await SignInAsAdminAsync();
+        var unread = Render<MeetingEntryDialogComponent>(p => p.Add(x => x.MeetingId, 9L));
+        unread.WaitForAssertion(() => Assert.NotEmpty(Toasts.Errors));
+        Assert.Empty(unread.FindAll("input[placeholder='Enter your topic']"));
+
+        await Api.CreateClient().PostAsJsonAsync("communication/api/1/zoom/submitmeeting",
+            new DtoForMeeting { Topic = "Parents' day", ClassId = 1, SectionId = 1, SubjectId = 1, StaffId = 2, StartTime = DateTime.UtcNow });
+        var dialog = Render<MeetingEntryDialogComponent>(p => p.Add(x => x.MeetingId, 1L));
+        dialog.WaitForAssertion(() => Assert.Equal(["A"], dialog.FindComponent<ScomsDropdownList<short, DtoForStudentSection>>().Instance.DataSource!.Select(s => s.SectionName)));
+    }
+
+    [Fact]
     public async Task TheFeedOpensForStaffAndForParents()
     {
         await SignInAsAdminAsync();
@@ -131,6 +172,34 @@ public class UtilitiesScreenTests : SignedInScreenTest
         screen.WaitForAssertion(() => Assert.DoesNotContain("Sending...", screen.Find("#chatbox").TextContent));
         Assert.DoesNotContain("Not delivered", screen.Markup);
         Assert.Contains("POST /communication/api/1/Conversation/submitmessage", Sent);
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
+    public async Task ScrollingToTheTopOfTheChatLoadsTheOlderMessages()
+    {
+        await SignInAsAdminAsync();
+        JSInterop.Setup<int>("getScreenWidth").SetResult(1200);
+        var http = Api.CreateClient();
+        await http.PostAsJsonAsync("communication/api/1/conversation/submitconversation",
+            new DtoForConversation { ConversationId = 1, SenderId = 2, SenderType = UserType.Staff, ReceiverId = 1, ReceiverType = UserType.Parent, ReferenceId = 1 });
+        foreach (var (content, minute) in new[] { ("Older note", 1), ("Newer note", 2) })
+            await http.PostAsJsonAsync("communication/api/1/Conversation/submitmessage",
+                new DtoForMessage { ConversationId = 1, Content = content, MsgSenderId = 2, MsgSenderType = UserType.Staff, SentAt = DateTime.UtcNow.AddMinutes(minute) });
+        AnswerLater = true;
+
+        var screen = Open(typeof(ConversationComponent), new() { ["StaffId"] = 2, ["LimitMessageValue"] = 1 });
+        screen.WaitForAssertion(() => Assert.Contains("Older note", screen.Find("#chatbox").TextContent));
+        var chat = screen.FindComponent<ConversationComponent>();
+        // The script calls this when the chat box reaches its top: here before any conversation is clicked.
+        await chat.InvokeAsync(chat.Instance.OnScrollToTopAsync);
+        var list = screen.FindComponent<ScomsListViewComponent<DtoForConversation>>();
+        await list.InvokeAsync(() => list.Instance.OnListItemClick.InvokeAsync(list.Instance.DataSource!.First()));
+        Assert.DoesNotContain("Older note", screen.Find("#chatbox").TextContent);
+
+        await chat.InvokeAsync(chat.Instance.OnScrollToTopAsync);
+        screen.WaitForAssertion(() => Assert.Contains("Older note", screen.Find("#chatbox").TextContent));
+        Assert.Contains("Newer note", screen.Find("#chatbox").TextContent);
         Assert.Empty(Toasts.Errors);
     }
 
@@ -213,6 +282,100 @@ public class UtilitiesScreenTests : SignedInScreenTest
         var portal = Open(typeof(SmsPortalComponent));
         portal.WaitForAssertion(() => Assert.Contains("9800000003", portal.Find("table").TextContent));
         Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
+    public async Task WithTransportationOnlyTickedSelectAllSendsToTheParentsShownOnly()
+    {
+        await SignInAsAdminAsync();
+        ScomsConfig.DevTenantId = Guid.NewGuid().ToString();
+        RecordingStub.Add<CYRODEX.Client.Interface.Students.IParentClient>(Services).Results["GetParentsWithStudentsAsync"] =
+            new List<DtoForParentWithStudent> { new() { FatherName = "Bus rider", FatherMobileNo = "9800000011", BusStopId = 1 }, new() { FatherName = "Walker", FatherMobileNo = "9800000012" } };
+        var gateway = RecordingStub.Add<ISmsService>(Services);
+        gateway.Results["SendSmsAsync"] = new SmsResponseDto { Message = "1 SMS sent" };
+
+        var sender = Open(typeof(SmsSenderComponent));
+        sender.WaitForAssertion(() => Assert.NotEmpty(sender.FindAll("textarea")));
+        await sender.InvokeAsync(() => sender.FindComponent<ScomsDropdownList<Audience, string>>().Instance.SelectedValueChanged.InvokeAsync(Audience.Father));
+        sender.WaitForAssertion(() => Assert.Contains("Walker", sender.Markup));
+        sender.FindComponents<ScomsCheckbox>().Single(c => c.Instance.Label == "Transportation Only").Find("input").Change(true);
+        sender.WaitForAssertion(() => Assert.DoesNotContain("Walker", sender.Markup));
+        sender.FindComponent<ScomsGridView<DtoForParentWithStudent>>().Find("input[type=checkbox]").Change(true);
+        sender.Find("textarea").Input("The bus leaves at three");
+        Click(sender, "Send");
+
+        sender.WaitForAssertion(() => Assert.Contains("1 SMS sent", Toasts.Successes));
+        Assert.Equal(["9800000011"], (List<string>)Assert.Single(gateway.Calls, c => c.Name == "SendSmsAsync").Args[0]!);
+    }
+
+    [Fact]
+    public async Task AnImportedSmsTheGatewayRefusesIsReportedAndNotCalledSent()
+    {
+        await SignInAsAdminAsync();
+        ScomsConfig.DevTenantId = (string)Login["OrgnId"]!;
+        RecordingStub.Add<ISmsService>(Services).Results["SendSmsAsync"] = new SmsResponseDto { Error = true, Message = "No credit left" };
+        var (excel, sheet) = UtilitiesComponentTests.Fake.Of<IExcelFileManager>();
+        CellData Cell(string column, string data) => new() { Column = new() { ColumnName = column }, Data = data };
+        sheet.Answer = (_, _) => new List<ExcelSheetData> { new() { Rows = [new() { Cells = [Cell("PhoneNumber*", "9800000001"), Cell("Message*", "Fees are due")] }] } };
+        Services.AddSingleton(excel);
+
+        var sender = Open(typeof(SmsSenderComponent));
+        sender.WaitForAssertion(() => Click(sender, "Import SMS data from Excel"));
+        sender.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromText("sheet", "sms.xlsx"));
+        AngleSharp.Dom.IElement Import() => sender.FindAll("button").Single(b => b.TextContent.Trim() == "Import");
+        sender.WaitForAssertion(() => Assert.False(Import().HasAttribute("disabled")));
+        Import().Click();
+
+        sender.WaitForAssertion(() => Assert.Contains("No credit left", Toasts.Errors));
+        Assert.DoesNotContain("SMS sent successfully.", Toasts.Successes);
+    }
+
+    [Fact]
+    public async Task AfterAnUpgradeNoStudentStaysTickedForTheNext()
+    {
+        await SignInAsAdminAsync();
+
+        var screen = Open(typeof(StudentUpgradeComponent));
+        screen.WaitForAssertion(() => Assert.Contains("Sita", screen.Markup));
+        screen.FindAll("td input[type=checkbox]")[0].Change(true);
+        Click(screen, "Upgrade");
+        var form = screen.FindComponent<StudentUpgradeFormComponent>();
+        // As the form reports an upgrade the server took.
+        await form.InvokeAsync(() => form.Instance.OnDialogClose.InvokeAsync(true));
+        screen.WaitForAssertion(() => Assert.Empty(screen.FindComponents<StudentUpgradeFormComponent>()));
+
+        Click(screen, "Upgrade");
+        Assert.Contains("Please select at least one student to upgrade.", Toasts.Errors);
+        Assert.Empty(screen.FindComponents<StudentUpgradeFormComponent>());
+    }
+
+    [Fact]
+    public async Task AnUploadedTemplateImageLeavesTheStoredImagesUntilItsRowIsSaved()
+    {
+        Services.AddScoped<DynamicLayoutStateHandler>();
+        var templates = RecordingStub.Add<CYRODEX.Client.Interface.General.ITemplateDesignClient>(Services);
+        templates.Results["GetTemplateDetailByMasterIdAsync"] = new List<CYRODEX.Shared.General.TemplateDetailDto>
+            { new() { DetailId = 1, MasterId = 1, Type = (short)TemplateDataType.Image, DisplayName = "Logo", Caption = "logo", ImageUrl = "/files/logo.png", IsActive = true } };
+        templates.Results["SubmitTemplateDetailAsync"] = new CYRODEX.Shared.Dtos.Response.Response { IsSuccess = true };
+        var storage = RecordingStub.Add<CYRODEX.Client.Interface.General.IStorageClient>(Services);
+        storage.Results["UploadFileAsync"] = new CYRODEX.Shared.Dtos.Response.Response { IsSuccess = true, MediaUrl = "/files/new.png" };
+        var screen = Render<Allevik.Scoms.Utilities.Components.TemplateDesign.DetailTemplateDesignComponent>(p => p.Add(x => x.MasterId, (short)1).Add(x => x.PageSize, 10));
+        await screen.InvokeAsync(() => screen.FindComponent<ScomsDropdownList<TemplateDataType, string>>().Instance.SelectedValueChanged.InvokeAsync(TemplateDataType.Image));
+        void Upload() => screen.WaitForAssertion(() => screen.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromText("png", "new.png", contentType: "image/png")));
+
+        // The logo's row gets a new image, and the panel is closed without saving it.
+        screen.WaitForAssertion(() => screen.Find("i.fa-edit").ParentElement!.Click());
+        Upload();
+        screen.WaitForAssertion(() => Assert.Single(Toasts.Successes));
+        screen.Find("i.fa-close").ParentElement!.Click();
+        // A new row gets an image and is saved.
+        Click(screen, "Add Template Details");
+        Upload();
+        screen.WaitForAssertion(() => Assert.Equal(2, Toasts.Successes.Count));
+        screen.FindAll("button").Single(b => b.TextContent.Trim() == "Add").Click();
+        screen.WaitForAssertion(() => Assert.Contains("Detail Template saved successfully.", Toasts.Successes));
+
+        Assert.DoesNotContain(storage.Calls, c => c.Name == "RemoveFileAsync");
     }
 
     [Fact]

@@ -66,11 +66,12 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
 
         public async Task DisplayBillPaymentSuccessDialog(FeePaymentResponse feePaymentResponse)
         {
-            var studentInfo = feePaymentResponse.IntimationInfo.StudentInfos.FirstOrDefault();
+            var studentInfo = feePaymentResponse.IntimationInfo?.StudentInfos?.FirstOrDefault();
 
             var tenderAmount = feePaymentResponse.IntimationInfo?.StudentInfos?.FirstOrDefault()?.IntimationMaster?.TenderAmount;
 
-            studentInfo.InWords = StringHelper.AmountToWords((long)tenderAmount);
+            if (tenderAmount is not null)
+                studentInfo.InWords = StringHelper.AmountToWords((long)tenderAmount);
 
 
             // When the response carries no transaction template, the office default is fetched; if
@@ -80,8 +81,8 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
                 var transaction = await TemplateClient.GetDefaultTemplateAsync(OfficeId, TemplateType.Receipt).ConfigureAwait(false);
                 feePaymentResponse.IntimationInfo.TransactionTemplate = new()
                 {
-                    TemplateMaster = transaction.TemplateMaster,
-                    ReceiptTemplate = transaction.ReceiptTemplate
+                    TemplateMaster = transaction?.TemplateMaster,
+                    ReceiptTemplate = transaction?.ReceiptTemplate
                 };
 
                 if (feePaymentResponse?.IntimationInfo?.TransactionTemplate?.TemplateMaster is null)
@@ -200,6 +201,9 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
                 {
                     ToastService.ShowSuccess("Misc bill transaction successfull");
 
+                    // The list is refreshed first, so the new receipt or bill is in it when its
+                    // details are looked up below.
+                    await RefreshTransactionAsync().ConfigureAwait(false);
 
                     //showing success dialog
                     if (IsMiscBillPayment)
@@ -214,10 +218,6 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
                         await TransactionDetailsAsync(response.InvoiceId!, "B", ClassId).ConfigureAwait(false);
 
                     }
-                    // Transactions are refreshed only after the receipt dialog has been prepared,
-                    // and the dialog closes only on success, so the user can retry after a
-                    // failure.
-                    await RefreshTransactionAsync().ConfigureAwait(false);
 
                     ShowMiscBillDialog = false;
 

@@ -83,11 +83,11 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
 
 						GenerateIndividualInvoiceConfirmation = false;
 
-						// The new invoice's details are loaded before the dialog closes and the
-						// transaction list refreshes.
+						// The transaction list is refreshed first, so the new invoice is in it when
+						// its details are loaded; the dialog then closes.
+						await RefreshTransactionAsync().ConfigureAwait(false);
 						await TransactionDetailsAsync(response.InvoiceId, "B", ClassId).ConfigureAwait(false);
 						ShowIndividualBillDialog = false;
-						await RefreshTransactionAsync().ConfigureAwait(false);
 					}
 				}
 				else

@@ -450,12 +450,13 @@ namespace Allevik.Scoms.Shared.Services
                                         _ => CYRODEX.Shared.Enum.TemplateType.Intimation
                                     }).ConfigureAwait(false);
 
-                    // If transactionDetails or the fetched template is null, this line throws
-                    // NullReferenceException. The general catch shows its message.
+                    // If transactionDetails is null, this line throws NullReferenceException and the
+                    // general catch shows its message. A missing template leaves both parts null,
+                    // which the check below reports.
                     transactionDetails.TransactionTemplate = new TransactionTemplate
                     {
-                        TemplateMaster = transactionTemplate.TemplateMaster,
-                        ReceiptTemplate = transactionTemplate.ReceiptTemplate
+                        TemplateMaster = transactionTemplate?.TemplateMaster,
+                        ReceiptTemplate = transactionTemplate?.ReceiptTemplate
                     };
                 }
 

@@ -99,9 +99,8 @@ public partial class SalesEntryComponent : ComponentBase
                 SalesMaster.SalesDetails.ForEach(x => {
                     // Existing details store only the discount amount, so the percentage is
                     // rebuilt for the grid. Example: discount 50 on a subtotal of 200 gives 25%. A
-                    // row with a zero subtotal makes this division throw, and that lands in the
-                    // general catch.
-                    x.DiscountPercent = (x.Discount * 100) / x.SubTotal;
+                    // row with a zero subtotal gives 0%.
+                    x.DiscountPercent = x.SubTotal == 0 ? 0 : (x.Discount * 100) / x.SubTotal;
                 });
                 CalculateGrossAndNetAmt();
                 SoldStocks = SalesMaster.SalesDetails
@@ -132,7 +131,7 @@ public partial class SalesEntryComponent : ComponentBase
                     Tax = x.Tax,
                     NetAmount = x.NetAmount,
                     Discount = x.Discount,
-                    DiscountPercent = (x.Discount * 100) / x.SubTotal,
+                    DiscountPercent = x.SubTotal == 0 ? 0 : (x.Discount * 100) / x.SubTotal,
                     Remarks = x.Remarks
                 }).ToList();
             } 
@@ -214,8 +213,7 @@ public partial class SalesEntryComponent : ComponentBase
     private async Task OnGridDiscountInputAsync(decimal discount, DtoForSalesDetail item)
     {
         // A discount larger than the subtotal resets the row's discount to zero instead of capping
-        // it. When the subtotal is zero and the discount is within it, the percentage division
-        // below throws.
+        // it. When the subtotal is zero and the discount is within it, the percentage is 0.
         if (item.SubTotal < discount)
         {
             ToastService.ShowError("Discount can't be greater than sub total");
@@ -226,7 +224,7 @@ public partial class SalesEntryComponent : ComponentBase
         else
         {
             item.Discount = discount; 
-            item.DiscountPercent = (item.Discount*100) / item.SubTotal;
+            item.DiscountPercent = item.SubTotal == 0 ? 0 : (item.Discount*100) / item.SubTotal;
         }
         item.Tax = item.IsTaxable ? ((item.SubTotal - item.Discount) * 13) / 100 : 0;
         item.NetAmount = item.SubTotal - item.Discount + item.Tax;

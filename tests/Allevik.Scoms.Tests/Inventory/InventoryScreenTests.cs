@@ -291,6 +291,20 @@ public class InventoryScreenTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task ASalesLineAtRateZeroTakesADiscountOfZero()
+    {
+        await SignInAsync("admin", "Admin@123");
+        await SeedAsync("pos/api/1/Item/submititem", new DtoForItems { ItemsId = 9, ItemsName = "Chalk", SalesRate = 0 });
+        await SeedAsync("pos/api/1/Purchase/submitpurchase", new { PurchaseType = 3, PurchaseDetails = new[] { new { ItemsId = 9, Quantity = 2, Rate = 40 } } });
+
+        var cut = Render<SalesEntryComponent>();
+        await PickAsync(cut, "Chalk");
+        cut.WaitForAssertion(() => Line(cut, "Chalk")[2].Input("0"));
+
+        Assert.Equal("0", Line(cut, "Chalk")[3].GetAttribute("value"));
+    }
+
+    [Fact]
     public async Task PurchaseNetIsSubtotalLessDiscountPlusVatAndFreight()
     {
         await SignInAsync("admin", "Admin@123");

@@ -571,7 +571,9 @@ public partial class Api(RouteTable routes, Store store)
                 Fill(entry, name[(name.IndexOf('.') + 1)..], source);
             return;
         }
-        if (Field(item, name) is JsonValue held && !Store.IsBlank(Store.Text(held))) return;
+        // A value the item holds stands, unless it names another store's row: that row's value is
+        // the current one (a record saved again under another id names the new row).
+        if (!source.Contains('/') && Field(item, name) is JsonValue held && !Store.IsBlank(Store.Text(held))) return;
         var target = Store.Key(item, name) ?? name;
         JsonObject? from = item;
         if (source.Contains('/'))

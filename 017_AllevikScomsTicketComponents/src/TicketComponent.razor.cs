@@ -151,9 +151,11 @@ public class TicketComponent : ComponentBase
 
             UserRoles = await AuthService.GetScomsUserRolesAsync((AuthResponse?.EmployeeInfo?.StaffId).Value).ConfigureAwait(false);
 
-            if (TicketFilterType != TicketFilterType.All)
-                await TicketFilterTypeChangedAsync(TicketFilterType).ConfigureAwait(false);
-            else if (UserRoles.Contains("Orgn Admin") || UserRoles.Contains("School Admin"))
+            // The chosen filter decides the list, as TicketFilterTypeChangedAsync loads it; All lists
+            // every ticket for an admin and the user's own for anyone else.
+            if (TicketFilterType == TicketFilterType.Mentioned)
+                IssueReportList = await IssueReportService.GetMentionedUserIssues(AuthResponse?.UserId).ConfigureAwait(false);
+            else if (TicketFilterType == TicketFilterType.All && (UserRoles.Contains("Orgn Admin") || UserRoles.Contains("School Admin")))
                 IssueReportList = await IssueReportClient.GetIssueReportsAsync().ConfigureAwait(false);
             else
                 IssueReportList = await IssueReportClient.GetIssueReportsAsync(AuthResponse?.UserId).ConfigureAwait(false);

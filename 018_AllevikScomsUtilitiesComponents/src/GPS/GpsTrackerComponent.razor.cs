@@ -166,15 +166,14 @@ public partial class GpsTrackerComponent : ComponentBase, IAsyncDisposable
 
                 // A copy of the selection list is sent, so checkbox changes during the await do
                 // not alter the request.
-                var request = BusTrackerService.GetRealTimeGpsDataAsync(new RealTimeGpsRequest
-                {
-                    DeviceIds = SelectedGpsDeviceIds.ToList(),
-                    Count = 1
-                });
                 Dictionary<string, IEnumerable<GpsDataDto>>? data = null;
                 try
                 {
-                    data = await request;
+                    data = await BusTrackerService.GetRealTimeGpsDataAsync(new RealTimeGpsRequest
+                    {
+                        DeviceIds = SelectedGpsDeviceIds.ToList(),
+                        Count = 1
+                    });
                 }
                 catch (HttpRequestException ex)
                 {

@@ -183,7 +183,7 @@ namespace Allevik.Scoms.Library.Requests
                 // Only visible columns are exported, so any columns the user hid in the grid are
                 // left out. The Action column is marked Exportable false below.
                 var columns = BookRequestsGridView.GetVisibleColumns()?
-                    .Select(x => (string)x.Heading).ToList();
+                    .Select(x => x.Heading).ToList();
 
                 var data = BookRequestsGridView.GetVisibleData();
                 return (columns, data);

@@ -41,8 +41,8 @@ namespace CYRODEX.Shared.ExcelService
                     // Keys cells by zero-based column index so that gaps for empty cells keep the
                     // mapping right, for example "C5" becomes 2. Two cells with the same reference
                     // would make ToDictionary throw.
-                    Dictionary<int, Cell> cell = cells.ToDictionary(cell => (int)GetColumnIndex(cell.CellReference), cell => cell);
-                    var dobString = GetCellValue(document, cell.ContainsKey(8) ? cell[8] : null);
+                    Dictionary<int, Cell> cellsByColumn = cells.ToDictionary(cell => (int)GetColumnIndex(cell.CellReference), cell => cell);
+                    var dobString = GetCellValue(document, cellsByColumn.ContainsKey(8) ? cellsByColumn[8] : null);
                     if (!string.IsNullOrWhiteSpace(dobString))
                     {
                         dobString = StringConvertToNepaliDate(dobString);
@@ -51,30 +51,30 @@ namespace CYRODEX.Shared.ExcelService
                     {
                         response.Add(new DoForStudentImport()
                         {
-                            FirstName = GetCellValue(document, cell.ContainsKey(0) ? cell[0] : null),
-                            LastName = GetCellValue(document, cell.ContainsKey(1) ? cell[1] : null),
-                            RollNo = FormatRollNo(GetCellValue(document, cell.ContainsKey(2) ? cell[2] : null)),
-                            ClassName = GetCellValue(document, cell.ContainsKey(3) ? cell[3] : null),
-                            SectionName = GetCellValue(document, cell.ContainsKey(4) ? cell[4] : null),
-                            ShiftName = GetCellValue(document, cell.ContainsKey(5) ? cell[5] : null),
-                            GroupType = GetCellValue(document, cell.ContainsKey(6) ? cell[6] : null),
-                            BusStop = GetCellValue(document, cell.ContainsKey(7) ? cell[7] : null),
+                            FirstName = GetCellValue(document, cellsByColumn.ContainsKey(0) ? cellsByColumn[0] : null),
+                            LastName = GetCellValue(document, cellsByColumn.ContainsKey(1) ? cellsByColumn[1] : null),
+                            RollNo = FormatRollNo(GetCellValue(document, cellsByColumn.ContainsKey(2) ? cellsByColumn[2] : null)),
+                            ClassName = GetCellValue(document, cellsByColumn.ContainsKey(3) ? cellsByColumn[3] : null),
+                            SectionName = GetCellValue(document, cellsByColumn.ContainsKey(4) ? cellsByColumn[4] : null),
+                            ShiftName = GetCellValue(document, cellsByColumn.ContainsKey(5) ? cellsByColumn[5] : null),
+                            GroupType = GetCellValue(document, cellsByColumn.ContainsKey(6) ? cellsByColumn[6] : null),
+                            BusStop = GetCellValue(document, cellsByColumn.ContainsKey(7) ? cellsByColumn[7] : null),
                             Dob = dobString,
-                            Gender = GetCellValue(document, cell.ContainsKey(9) ? cell[9] : null),
-                            FatherFirstName = GetCellValue(document, cell.ContainsKey(10) ? cell[10] : null),
-                            FatherLastName = GetCellValue(document, cell.ContainsKey(11) ? cell[11] : null),
-                            MotherFirstName = GetCellValue(document, cell.ContainsKey(12) ? cell[12] : null),
-                            MotherLastName = GetCellValue(document, cell.ContainsKey(13) ? cell[13] : null),
-                            FatherContactNo = FormatPhoneNumber(GetCellValue(document, cell.ContainsKey(14) ? cell[14] : null)),
-                            MotherContactNo = FormatPhoneNumber(GetCellValue(document, cell.ContainsKey(15) ? cell[15] : null)),
-                            TelephoneNo = FormatPhoneNumber(GetCellValue(document, cell.ContainsKey(16) ? cell[16] : null)),
-                            DuesAmount = GetCellValue(document, cell.ContainsKey(17) ? cell[17] : null),
-                            AdvancePay = GetCellValue(document, cell.ContainsKey(18) ? cell[18] : null),
-                            Year = FormatYear(GetCellValue(document, cell.ContainsKey(19) ? cell[19] : null)),
-                            Office = GetCellValue(document, cell.ContainsKey(20) ? cell[20] : null),
-                            Zone = GetCellValue(document, cell.ContainsKey(21) ? cell[21] : null),
-                            District = GetCellValue(document, cell.ContainsKey(22) ? cell[22] : null),
-                            Vdc = GetCellValue(document, cell.ContainsKey(23) ? cell[23] : null),
+                            Gender = GetCellValue(document, cellsByColumn.ContainsKey(9) ? cellsByColumn[9] : null),
+                            FatherFirstName = GetCellValue(document, cellsByColumn.ContainsKey(10) ? cellsByColumn[10] : null),
+                            FatherLastName = GetCellValue(document, cellsByColumn.ContainsKey(11) ? cellsByColumn[11] : null),
+                            MotherFirstName = GetCellValue(document, cellsByColumn.ContainsKey(12) ? cellsByColumn[12] : null),
+                            MotherLastName = GetCellValue(document, cellsByColumn.ContainsKey(13) ? cellsByColumn[13] : null),
+                            FatherContactNo = FormatPhoneNumber(GetCellValue(document, cellsByColumn.ContainsKey(14) ? cellsByColumn[14] : null)),
+                            MotherContactNo = FormatPhoneNumber(GetCellValue(document, cellsByColumn.ContainsKey(15) ? cellsByColumn[15] : null)),
+                            TelephoneNo = FormatPhoneNumber(GetCellValue(document, cellsByColumn.ContainsKey(16) ? cellsByColumn[16] : null)),
+                            DuesAmount = GetCellValue(document, cellsByColumn.ContainsKey(17) ? cellsByColumn[17] : null),
+                            AdvancePay = GetCellValue(document, cellsByColumn.ContainsKey(18) ? cellsByColumn[18] : null),
+                            Year = FormatYear(GetCellValue(document, cellsByColumn.ContainsKey(19) ? cellsByColumn[19] : null)),
+                            Office = GetCellValue(document, cellsByColumn.ContainsKey(20) ? cellsByColumn[20] : null),
+                            Zone = GetCellValue(document, cellsByColumn.ContainsKey(21) ? cellsByColumn[21] : null),
+                            District = GetCellValue(document, cellsByColumn.ContainsKey(22) ? cellsByColumn[22] : null),
+                            Vdc = GetCellValue(document, cellsByColumn.ContainsKey(23) ? cellsByColumn[23] : null),
                         });
                     }
                     catch (Exception ex)
@@ -142,12 +142,12 @@ namespace CYRODEX.Shared.ExcelService
                             while (headerRow.MoveNext())
                             {
                                 var headerExcelCellData = ReadExcelCell(headerRow.Current, workbookPart).Trim();
-                                bool isReuired = false;
+                                bool isRequired = false;
                                 if (headerExcelCellData.EndsWith("*", StringComparison.InvariantCultureIgnoreCase))
                                 {
-                                    isReuired = true;
+                                    isRequired = true;
                                 }
-                                sheetData.Headers.Add(new ColumnData { ColumnName = headerExcelCellData, IsRequired = isReuired });
+                                sheetData.Headers.Add(new ColumnData { ColumnName = headerExcelCellData, IsRequired = isRequired });
                             }
                         }
                         // A sheet is added to the result only when it has at least one data row
@@ -263,8 +263,8 @@ namespace CYRODEX.Shared.ExcelService
                     // The offset of 2 turns an Excel serial into a date, covering both day 1 being
                     // 1900-01-01 and Excel's phantom 1900-02-29. For example, serial 45000 gives
                     // 2023-03-15.
-                    var me = baseDate.AddDays(number - 2);
-                    dob = me.ToString("yyyy/MM/dd");
+                    var date = baseDate.AddDays(number - 2);
+                    dob = date.ToString("yyyy/MM/dd");
                 }
 
                 // After conversion, only the fixed yyyy/MM/dd layout with 4, 2 and 2 digit parts
@@ -345,9 +345,9 @@ namespace CYRODEX.Shared.ExcelService
 
             for (int i = 0; i < chars.Length; i++)
             {
-                int currentPower = chars[i] - 'A' + 1; // A is not zero but one
+                int letterValue = chars[i] - 'A' + 1; // A is not zero but one
 
-                num += currentPower * (int)Math.Pow(26, i);
+                num += letterValue * (int)Math.Pow(26, i);
             }
 
             return num;

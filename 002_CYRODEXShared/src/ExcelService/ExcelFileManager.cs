@@ -131,8 +131,7 @@ namespace CYRODEX.Shared.ExcelService
                         };
 
                         var workSheet = ((WorksheetPart)workbookPart.GetPartById(sheet.Id)).Worksheet;
-                        var colCongigs = workSheet.Descendants<Columns>().FirstOrDefault();
-                        sheetData.ColumnsConfigurations = colCongigs;
+                        sheetData.ColumnsConfigurations = workSheet.Descendants<Columns>().FirstOrDefault();
                         var rowsList = workSheet.Elements<SheetData>().FirstOrDefault().Elements<DocumentFormat.OpenXml.Spreadsheet.Row>().ToList();
                         // The first row gives the headers, and a header ending in "*" marks a
                         // required column.
@@ -369,12 +368,11 @@ namespace CYRODEX.Shared.ExcelService
 
                 for (; currentCount < currentColumnIndex; currentCount++)
                 {
-                    var newExcelCell = new Cell()
+                    yield return new Cell()
                     {
                         DataType = null,
                         CellValue = new CellValue(string.Empty),
                     };
-                    yield return newExcelCell;
                 }
                 yield return cell;
                 currentCount++;

@@ -229,8 +229,8 @@ namespace Allevik.Scoms.Inventory.Components.Purchase
             {
                 // The match is by DetailId rather than by reference, which mirrors how the row
                 // checkbox decides whether it is ticked.
-                var temp = FilteredPurchaseDetails.FirstOrDefault(x => x.DetailId == item.DetailId);
-                FilteredPurchaseDetails.Remove(temp!);
+                var removingItem = FilteredPurchaseDetails.FirstOrDefault(x => x.DetailId == item.DetailId);
+                FilteredPurchaseDetails.Remove(removingItem!);
             }
         }
     }

@@ -231,9 +231,9 @@ private void OnSaveDateChanged(string date)
         CalculateGrossAndNetAmt();
     }
 
-    private void OnGridRateInput(decimal tax, DtoForPerformaDetail item)
+    private void OnGridRateInput(decimal rate, DtoForPerformaDetail item)
     {
-        item.Rate = tax;
+        item.Rate = rate;
         item.SubTotal = item.Quantity * item.Rate;
         item.Discount = item.DiscountPercent * item.SubTotal / 100;
         item.Tax = item.IsTaxable ? (item.SubTotal - item.Discount) * 13 / 100 : 0;

@@ -278,12 +278,9 @@ public class CreatePurchaseComponent:ComponentBase
 
         CalculateGrossAndNetAmt();
     }
-    /// <summary>
-    /// The parameter holds the new rate typed in the Rate cell.
-    /// </summary>
-    private void OnGridRateInput(decimal tax, DtoForPurchaseDetail item)
+    private void OnGridRateInput(decimal rate, DtoForPurchaseDetail item)
     {
-        item.Rate = tax;
+        item.Rate = rate;
 
         item.SubTotal = item.Quantity * item.Rate;
 

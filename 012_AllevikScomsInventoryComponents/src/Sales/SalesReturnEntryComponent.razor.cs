@@ -106,9 +106,9 @@ public class SalesReturnEntryComponent : ComponentBase
         item.ReturnedQuantity = quantity;
         item.SubTotal = item.Quantity * item.Rate;
     }
-    private static void OnGridRateInput(decimal tax, DtoForSalesDetail item)
+    private static void OnGridRateInput(decimal rate, DtoForSalesDetail item)
     {
-        item.Rate = tax;
+        item.Rate = rate;
         item.SubTotal = item.Quantity * item.Rate;
     }
     private async Task OnDialogSubmitAsync(bool status)

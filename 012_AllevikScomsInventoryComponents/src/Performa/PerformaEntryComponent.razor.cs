@@ -139,11 +139,11 @@ public partial class PerformaEntryComponent : ComponentBase
                 return customers.Where(x => x.Type == ((int)CustomerTypes.Customer).ToString()).ToList();
             });
 
-            var items = Task.Run(async () => await ItemClient.GetSalableItemsWithStockAsync(ScomsConfig.VOfficeId, TransactionStockType.Sales));
-            await Task.WhenAll(customersTask, items);
+            var itemsTask = Task.Run(async () => await ItemClient.GetSalableItemsWithStockAsync(ScomsConfig.VOfficeId, TransactionStockType.Sales));
+            await Task.WhenAll(customersTask, itemsTask);
 
             Customers = customersTask.Result;
-            IssueStocks = items.Result.ToList();
+            IssueStocks = itemsTask.Result.ToList();
 
             if (MasterId > 0)
             {

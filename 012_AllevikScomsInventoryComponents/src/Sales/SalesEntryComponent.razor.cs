@@ -89,10 +89,10 @@ public partial class SalesEntryComponent : ComponentBase
                 var customers = await CustomersClient.GetCusSupListAsync().ConfigureAwait(false);
                 return customers.Where(x => x.Type == ((int)CustomerTypes.Customer).ToString()).ToList();
             });
-            var items = Task.Run(async () => await ItemClient.GetSalableItemsWithStockAsync((int)ScomsConfig.VOfficeId, TransactionStockType.Sales).ConfigureAwait(false));
-            await Task.WhenAll(customersTask, items); 
+            var itemsTask = Task.Run(async () => await ItemClient.GetSalableItemsWithStockAsync((int)ScomsConfig.VOfficeId, TransactionStockType.Sales).ConfigureAwait(false));
+            await Task.WhenAll(customersTask, itemsTask); 
             Customers = customersTask.Result;            
-            IssueStocks = items.Result.ToList();
+            IssueStocks = itemsTask.Result.ToList();
             if (MasterId > 0)
             {
                 SalesMaster = await SalesClient.GetSalesAsync(MasterId).ConfigureAwait(false);

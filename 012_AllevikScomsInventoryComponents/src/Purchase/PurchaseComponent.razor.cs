@@ -198,11 +198,9 @@ public class PurchaseComponent : ComponentBase
         GridSort.SortingMode = gridSort.SortingMode;
         GridSort.Field = gridSort.Field;
 
-        PurchaseFilter purchaseFilter = this.PurchaseFilter;
-        string field = gridSort.Field;
         // A field with no matching case keeps the previous SortBy, so the request still goes out
         // with the last known order.
-        purchaseFilter.SortBy = field switch
+        PurchaseFilter.SortBy = gridSort.Field switch
         {
             "SaveDate" => PurchaseSortBy.SaveDate,
             "PurchaseBillNo" => PurchaseSortBy.PurchaseBillNo,
@@ -216,10 +214,8 @@ public class PurchaseComponent : ComponentBase
             _ => PurchaseFilter.SortBy
         };
 
-        PurchaseFilter purchaseFilter2 = this.PurchaseFilter;
-        SortingMode sortingMode = gridSort.SortingMode;
         // Any sorting mode other than Ascending or Descending is sent as SortType.None.
-        purchaseFilter2.SortType = sortingMode switch
+        PurchaseFilter.SortType = gridSort.SortingMode switch
         {
             SortingMode.Ascending => SortType.Ascending,
             SortingMode.Descending => SortType.Descending,

@@ -284,12 +284,12 @@ public class PurchaseComponent : ComponentBase
 
             //Set page size to total count to export all data from database
             int totalRows = PurchaseMasters?.FirstOrDefault()?.TotalCount ?? 0;
-            int totalCount = PurchaseMasters?.Count() ?? 0;
+            int loadedRows = PurchaseMasters?.Count() ?? 0;
 
             // The list is fetched again only when more rows match than are loaded. For example,
             // with 230 matches and 20 rows on the page, a single request asks for a page size of
             // 230.
-            if (totalRows > totalCount)
+            if (totalRows > loadedRows)
             {
                 var exportFilter = new PurchaseFilter
                 {

@@ -183,14 +183,14 @@ public partial class ItemsCategoryComponent : ComponentBase
             {
                 case ItemsType.Stock:
                     var stockhead = await AccTreeClient!.GetManageHeadAsync("STOCK").ConfigureAwait(false);
-                    AccTreeList = await AccTreeClient!.GetAccTreeListAsync((int)stockhead.AccountId).ConfigureAwait(false);
+                    AccTreeList = await AccTreeClient!.GetAccTreeListAsync(stockhead.AccountId).ConfigureAwait(false);
                     // Stock offers at most the first two accounts under the STOCK head.
                     AccTreeList = AccTreeList.Take(2).ToList();
                     break;
 
                 case ItemsType.Assets:
                     var assetshead = await AccTreeClient!.GetManageHeadAsync("FASSETS").ConfigureAwait(false);
-                    AccTreeList = await AccTreeClient!.GetAccTreeListAsync((int)assetshead.AccountId).ConfigureAwait(false);
+                    AccTreeList = await AccTreeClient!.GetAccTreeListAsync(assetshead.AccountId).ConfigureAwait(false);
                     break;
 
                 default:

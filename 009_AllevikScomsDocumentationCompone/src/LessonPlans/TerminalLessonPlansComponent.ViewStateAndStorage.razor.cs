@@ -32,10 +32,10 @@ namespace Allevik.Scoms.Documentation.Components.LessonPlans
         /// <summary>
         /// OfficeDetail must be loaded before this runs, or the null-forgiving access throws.
         /// </summary>
-        private bool gr(DtoForStudentClasses x) => x.TypeId == (int)OfficeDetail!.TypeId;
-        private bool gs(DtoForStudentSection x) => x.ClassID == TerminalLessonPlanFilter.ClassId;
-        private bool gt(DtoForGroupType x) => x.ClassID == TerminalLessonPlanFilter.ClassId;
+        private bool IsOfOfficeType(DtoForStudentClasses x) => x.TypeId == (int)OfficeDetail!.TypeId;
+        private bool IsSectionOfFilterClass(DtoForStudentSection x) => x.ClassID == TerminalLessonPlanFilter.ClassId;
+        private bool IsGroupTypeOfFilterClass(DtoForGroupType x) => x.ClassID == TerminalLessonPlanFilter.ClassId;
 
-        private bool gu(DtoForStudentClasses x) => x.ClassId == TerminalLessonPlanFilter.ClassId;
+        private bool IsFilterClass(DtoForStudentClasses x) => x.ClassId == TerminalLessonPlanFilter.ClassId;
     }
 }

@@ -90,7 +90,7 @@ public partial class TerminalLessonPlansComponent : ComponentBase
                 __builder.AddComponentParameter(29, "Clearable", true);
                 __builder.AddComponentParameter(30, "GetItemValue", new Func<DtoForStudentClasses, int>(item => item.ClassId));
                 __builder.AddComponentParameter(31, "GetItemText", new Func<DtoForStudentClasses, string>(item => item.ClassName));
-                __builder.AddComponentParameter(32, "SelectedValue", (int)TerminalLessonPlanFilter.ClassId);
+                __builder.AddComponentParameter(32, "SelectedValue", TerminalLessonPlanFilter.ClassId);
                 __builder.AddComponentParameter(33, "SelectedValueChanged", EventCallback.Factory.Create<int>(this, OnGridClassChangedAsync));
                 __builder.AddComponentParameter(34, "Placeholder", "Class");
                 __builder.AddComponentParameter(35, "DataSource", GridClasses.DistinctBy(x => x.ClassId));
@@ -114,7 +114,7 @@ public partial class TerminalLessonPlansComponent : ComponentBase
                     __builder.AddComponentParameter(45, "Clearable", true);
                     __builder.AddComponentParameter(46, "GetItemValue", new Func<DtoForExamType, int>(item => item.ExamTypeId));
                     __builder.AddComponentParameter(47, "GetItemText", new Func<DtoForExamType, string>(item => item.ExamType));
-                    __builder.AddComponentParameter(48, "SelectedValue", (int)TerminalLessonPlanFilter.ExamTypeId);
+                    __builder.AddComponentParameter(48, "SelectedValue", TerminalLessonPlanFilter.ExamTypeId);
                     __builder.AddComponentParameter(49, "SelectedValueChanged", EventCallback.Factory.Create<int>(this, OnExamTypeChangedAsync));
                     __builder.AddComponentParameter(50, "Placeholder", "Exam Type");
                     __builder.AddComponentParameter(51, "DataSource", GridExamTypes);
@@ -143,7 +143,7 @@ public partial class TerminalLessonPlansComponent : ComponentBase
                     __builder.AddComponentParameter(63, "Clearable", true);
                     __builder.AddComponentParameter(64, "GetItemValue", new Func<DtoForClassSubject, int>(item => item.SubjectId));
                     __builder.AddComponentParameter(65, "GetItemText", new Func<DtoForClassSubject, string>(item => item.SubjectName));
-                    __builder.AddComponentParameter(66, "SelectedValue", (int)TerminalLessonPlanFilter.SubjectId);
+                    __builder.AddComponentParameter(66, "SelectedValue", TerminalLessonPlanFilter.SubjectId);
                     __builder.AddComponentParameter(67, "SelectedValueChanged", EventCallback.Factory.Create<int>(this, OnGridSubjectChangedAsync));
                     __builder.AddComponentParameter(68, "Placeholder", "Subject");
                     __builder.AddComponentParameter(69, "DataSource", GridSubjects?.DistinctBy(x => x.SubjectId));
@@ -176,7 +176,7 @@ public partial class TerminalLessonPlansComponent : ComponentBase
                 __builder.AddComponentParameter(83, "Clearable", true);
                 __builder.AddComponentParameter(84, "GetItemValue", new Func<DtoForStudentClasses, int>(item => item.ClassId));
                 __builder.AddComponentParameter(85, "GetItemText", new Func<DtoForStudentClasses, string>(item => item.ClassName));
-                __builder.AddComponentParameter(86, "SelectedValue", (int)TerminalLessonPlanFilter.ClassId);
+                __builder.AddComponentParameter(86, "SelectedValue", TerminalLessonPlanFilter.ClassId);
                 __builder.AddComponentParameter(87, "SelectedValueChanged", EventCallback.Factory.Create<int>(this, OnGridClassChangedAsync));
                 __builder.AddComponentParameter(88, "Placeholder", "Class");
                 __builder.AddComponentParameter(89, "DataSource", GridClasses.DistinctBy(x => x.ClassId));
@@ -200,7 +200,7 @@ public partial class TerminalLessonPlansComponent : ComponentBase
                     __builder.AddComponentParameter(99, "Clearable", true);
                     __builder.AddComponentParameter(100, "GetItemValue", new Func<DtoForStudentSection, int>(item => item.SectionID));
                     __builder.AddComponentParameter(101, "GetItemText", new Func<DtoForStudentSection, string>(item => item.SectionName));
-                    __builder.AddComponentParameter(102, "SelectedValue", (int)TerminalLessonPlanFilter.SectionId);
+                    __builder.AddComponentParameter(102, "SelectedValue", TerminalLessonPlanFilter.SectionId);
                     __builder.AddComponentParameter(103, "SelectedValueChanged", EventCallback.Factory.Create<int>(this, OnGridSectionChangedAsync));
                     __builder.AddComponentParameter(104, "Placeholder", "Section");
                     __builder.AddComponentParameter(105, "DataSource", GridSections);
@@ -229,7 +229,7 @@ public partial class TerminalLessonPlansComponent : ComponentBase
                     __builder.AddComponentParameter(117, "Clearable", true);
                     __builder.AddComponentParameter(118, "GetItemValue", new Func<DtoForGroupType, int>(item => item.GroupID));
                     __builder.AddComponentParameter(119, "GetItemText", new Func<DtoForGroupType, string>(item => item.GroupType));
-                    __builder.AddComponentParameter(120, "SelectedValue", (int)TerminalLessonPlanFilter.GroupId);
+                    __builder.AddComponentParameter(120, "SelectedValue", TerminalLessonPlanFilter.GroupId);
                     __builder.AddComponentParameter(121, "SelectedValueChanged", EventCallback.Factory.Create<int>(this, OnGridGroupChangedAsync));
                     __builder.AddComponentParameter(122, "Placeholder", "Group Type");
                     __builder.AddComponentParameter(123, "DataSource", GridGroupTypes);
@@ -254,7 +254,7 @@ public partial class TerminalLessonPlansComponent : ComponentBase
                     __builder.AddComponentParameter(133, "Clearable", true);
                     __builder.AddComponentParameter(134, "GetItemValue", new Func<DtoForExamType, int>(item => item.ExamTypeId));
                     __builder.AddComponentParameter(135, "GetItemText", new Func<DtoForExamType, string>(item => item.ExamType));
-                    __builder.AddComponentParameter(136, "SelectedValue", (int)TerminalLessonPlanFilter.ExamTypeId);
+                    __builder.AddComponentParameter(136, "SelectedValue", TerminalLessonPlanFilter.ExamTypeId);
                     __builder.AddComponentParameter(137, "SelectedValueChanged", EventCallback.Factory.Create<int>(this, OnExamTypeChangedAsync));
                     __builder.AddComponentParameter(138, "Placeholder", "Exam Type");
                     __builder.AddComponentParameter(139, "DataSource", GridExamTypes);
@@ -283,7 +283,7 @@ public partial class TerminalLessonPlansComponent : ComponentBase
                     __builder.AddComponentParameter(151, "Clearable", true);
                     __builder.AddComponentParameter(152, "GetItemValue", new Func<DtoForClassSubject, int>(item => item.SubjectId));
                     __builder.AddComponentParameter(153, "GetItemText", new Func<DtoForClassSubject, string>(item => item.SubjectName));
-                    __builder.AddComponentParameter(154, "SelectedValue", (int)TerminalLessonPlanFilter.SubjectId);
+                    __builder.AddComponentParameter(154, "SelectedValue", TerminalLessonPlanFilter.SubjectId);
                     __builder.AddComponentParameter(155, "SelectedValueChanged", EventCallback.Factory.Create<int>(this, OnGridSubjectChangedAsync));
                     __builder.AddComponentParameter(156, "Placeholder", "Subject");
                     __builder.AddComponentParameter(157, "DataSource", GridSubjects?.DistinctBy(x => x.SubjectId));

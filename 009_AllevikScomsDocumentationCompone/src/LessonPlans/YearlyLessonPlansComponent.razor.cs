@@ -147,7 +147,7 @@ namespace Allevik.Scoms.Documentation.Components.LessonPlans
                 }
 
                 GridSubjects = await LoadSubjectsAsync(YearlyLessonPlanFilter.ClassId).ConfigureAwait(false);
-                YearlyLessonPlanFilter.SubjectId = (int)(GridSubjects?.FirstOrDefault()?.SubjectId ?? 0);
+                YearlyLessonPlanFilter.SubjectId = GridSubjects?.FirstOrDefault()?.SubjectId ?? 0;
 
                 await RefreshYearlyPlansAsync().ConfigureAwait(false);
             }
@@ -585,7 +585,7 @@ namespace Allevik.Scoms.Documentation.Components.LessonPlans
                         YearlyLessonPlanFilter.GroupId = (int)(GridGroupTypes?.FirstOrDefault()?.GroupID ?? 0);
                     }
 
-                    YearlyLessonPlanFilter.SubjectId = (int)(GridSubjects?.FirstOrDefault()?.SubjectId ?? 0);
+                    YearlyLessonPlanFilter.SubjectId = GridSubjects?.FirstOrDefault()?.SubjectId ?? 0;
                 }
                 else
                 {

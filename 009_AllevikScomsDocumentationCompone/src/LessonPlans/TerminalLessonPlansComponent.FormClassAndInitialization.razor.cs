@@ -177,8 +177,7 @@ public partial class TerminalLessonPlansComponent :
             }
             else
             {
-                var assignments = await HrmAssignmentClient.GetTeacherAssignedClassAsync((short)TeacherId, ScomsConfig.UserYear).ConfigureAwait(false);
-                GridClasses = assignments;
+                GridClasses = await HrmAssignmentClient.GetTeacherAssignedClassAsync((short)TeacherId, ScomsConfig.UserYear).ConfigureAwait(false);
             }
 
             // The filter cascade is ordered: the first class picks the sections, the groups, the
@@ -196,11 +195,10 @@ public partial class TerminalLessonPlansComponent :
                 else
                 {
                     // Teachers see only their assigned sections for the first class
-                    var teacherSections = await HrmAssignmentClient.GetTeacherAssignedSectionAsync(
+                    GridSections = await HrmAssignmentClient.GetTeacherAssignedSectionAsync(
                         (short)TeacherId,
                         ScomsConfig.UserYear,
                         (short)TerminalLessonPlanFilter.ClassId).ConfigureAwait(false);
-                    GridSections = teacherSections;
                 }
                 
                 // Selects the first visible section, or 0 when the list is null or empty.

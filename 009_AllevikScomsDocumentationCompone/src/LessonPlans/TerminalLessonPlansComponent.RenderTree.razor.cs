@@ -475,9 +475,7 @@ public partial class TerminalLessonPlansComponent : ComponentBase
                         columns.AddComponentParameter(303, "Heading", "Action");
                         columns.AddAttribute(304, "Template", (RenderFragment<object>)(context => cell =>
                         {
-                            var lessonPlanContext = context;
-
-                            if (lessonPlanContext is DtoForTerminalLessonPlan lessonPlan)
+                            if (context is DtoForTerminalLessonPlan lessonPlan)
                             {
                                 cell.OpenElement(305, "div");
                                 cell.AddAttribute(306, "class", "d-flex gap-1");

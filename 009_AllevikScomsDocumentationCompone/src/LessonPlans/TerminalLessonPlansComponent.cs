@@ -17,10 +17,9 @@ public partial class TerminalLessonPlansComponent:ComponentBase
     {
         GridSort.SortingMode = gridSort.SortingMode;
         GridSort.Field = gridSort.Field;
-        var filter = TerminalLessonPlanFilter;
         // Both switches write to the shared TerminalLessonPlanFilter, not to a copy; an unmapped
         // field keeps the previous SortBy.
-        filter.SortBy = gridSort.Field switch
+        TerminalLessonPlanFilter.SortBy = gridSort.Field switch
         {
             nameof(CYRODEX.Shared.Dtos.Students.Academic.DtoForTerminalLessonPlan.ClassName) => CYRODEX.Shared.Dtos.Students.Academic.TerminalLessonPlanSortBy.ClassName,
             nameof(CYRODEX.Shared.Dtos.Students.Academic.DtoForTerminalLessonPlan.SectionName) =>  CYRODEX.Shared.Dtos.Students.Academic.TerminalLessonPlanSortBy.SectionName,
@@ -34,9 +33,8 @@ public partial class TerminalLessonPlansComponent:ComponentBase
             nameof(CYRODEX.Shared.Dtos.Students.Academic.DtoForTerminalLessonPlan.EstimatedPeriod) => CYRODEX.Shared.Dtos.Students.Academic.TerminalLessonPlanSortBy.EstimatedPeriod,
             _ =>TerminalLessonPlanFilter.SortBy
         };
-        var filter1 = TerminalLessonPlanFilter;
         // Any mode other than Ascending or Descending sends None, leaving the order to the server.
-        filter1.SortType = gridSort.SortingMode switch
+        TerminalLessonPlanFilter.SortType = gridSort.SortingMode switch
         {
             Allevik.Scoms.Shared.Components.Grid.Enum.SortingMode.Ascending=>CYRODEX.Shared.Enum.SortType.Ascending,
             Allevik.Scoms.Shared.Components.Grid.Enum.SortingMode.Descending=>CYRODEX.Shared.Enum.SortType.Descending,

@@ -297,8 +297,7 @@ public partial class TerminalLessonPlansComponent : ComponentBase
     {
         if (IsAdmin)
         {
-            var subjects = await SubjectService.ClassWiseSubjectAsync((short)classId, ScomsConfig.UserYear, ScomsConfig.OfficeId).ConfigureAwait(false);
-            return subjects;
+            return await SubjectService.ClassWiseSubjectAsync((short)classId, ScomsConfig.UserYear, ScomsConfig.OfficeId).ConfigureAwait(false);
         }
         var teacherSubjects = await EmployeeInfoClient.GetTeacherSubjectsAsync((short)TeacherId, ScomsConfig.OfficeId, ScomsConfig.UserYear).ConfigureAwait(false);
         return teacherSubjects.Select(x => new DtoForClassSubject() { SubjectId = x.SubjectId, SubjectName = x.SubjectName, ClassId = x.ClassId }).Where(x => x.ClassId == classId).ToList();

@@ -234,13 +234,11 @@ public class DailyLessonPlansComponent : ComponentBase
 
             if (!ForStudentProfile)
             {
-                var teacherClasses = IsAdmin ? Classes.Where(x => x.TypeId == (int)OfficeDetail.TypeId).ToList() : await HrmAssignmentClient.GetTeacherAssignedClassAsync((short)TeacherId, ScomsConfig.UserYear).ConfigureAwait(false);
-                GridClasses = teacherClasses;
+                GridClasses = IsAdmin ? Classes.Where(x => x.TypeId == (int)OfficeDetail.TypeId).ToList() : await HrmAssignmentClient.GetTeacherAssignedClassAsync((short)TeacherId, ScomsConfig.UserYear).ConfigureAwait(false);
                 DailyLessonPlanFilter.ClassId = GridClasses?.FirstOrDefault()?.ClassId ?? 0;
                 if (EnableSectionGroupsSelection)
                 {
-                    var teacherSections = IsAdmin ? Sections.Where(x => x.ClassID == DailyLessonPlanFilter.ClassId).ToList() : await HrmAssignmentClient.GetTeacherAssignedSectionAsync((short)TeacherId, ScomsConfig.UserYear, (short)DailyLessonPlanFilter.ClassId).ConfigureAwait(false);
-                    GridSections = teacherSections;
+                    GridSections = IsAdmin ? Sections.Where(x => x.ClassID == DailyLessonPlanFilter.ClassId).ToList() : await HrmAssignmentClient.GetTeacherAssignedSectionAsync((short)TeacherId, ScomsConfig.UserYear, (short)DailyLessonPlanFilter.ClassId).ConfigureAwait(false);
                     DailyLessonPlanFilter.SectionId = GridSections?.FirstOrDefault()?.SectionID ?? 0;
 
                     GridGroupTypes = GroupTypes.Where(x => x.ClassID == DailyLessonPlanFilter.ClassId).ToList();

@@ -501,8 +501,7 @@ namespace Allevik.Scoms.Documentation.Components.LessonPlans
                 {
                     YearlyLessonPlanFilter.PageSize = YearlyLessonPlans?.FirstOrDefault()?.TotalCount ?? 0;
                     YearlyLessonPlanFilter.PageNumber = 1;
-                    var attendance = await LessonPlanClient.GetYearlyLessonPlansAsync(YearlyLessonPlanFilter).ConfigureAwait(false);
-                    YearlyLessonPlans = attendance;
+                    YearlyLessonPlans = await LessonPlanClient.GetYearlyLessonPlansAsync(YearlyLessonPlanFilter).ConfigureAwait(false);
                 }
 
                

@@ -804,9 +804,9 @@ public class DailyLessonPlansComponent : ComponentBase
     {
         if (ForStudentProfile)
         {
-            var fromDate = NepaliDate.Parse(dateRange.ToDate);
+            var toDate = NepaliDate.Parse(dateRange.ToDate);
             var nepaliNow = NepaliDate.Now;
-            if (fromDate > nepaliNow.AddDays(7))
+            if (toDate > nepaliNow.AddDays(7))
             {
                 ToastService.ShowError("You cannot select a date after 7 days from today.");
                 return;

@@ -494,10 +494,10 @@ namespace Allevik.Scoms.Documentation.Components.LessonPlans
             try
             {
                 ShowExportSpinner = true;
-                var count = YearlyLessonPlans?.FirstOrDefault()?.TotalCount;
-                var count2 = YearlyLessonPlans?.Count();
+                var totalCount = YearlyLessonPlans?.FirstOrDefault()?.TotalCount;
+                var loadedCount = YearlyLessonPlans?.Count();
 
-                if (count > count2)
+                if (totalCount > loadedCount)
                 {
                     YearlyLessonPlanFilter.PageSize = YearlyLessonPlans?.FirstOrDefault()?.TotalCount ?? 0;
                     YearlyLessonPlanFilter.PageNumber = 1;

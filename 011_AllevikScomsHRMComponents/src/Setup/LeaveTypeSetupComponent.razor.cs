@@ -180,7 +180,7 @@ namespace Allevik.Scoms.HRM.Components.Setup
 				// grid row. The form therefore edits its own object, and the grid row stays
 				// unchanged until the save succeeds and the list is reloaded.
 				LeaveType = leaveType.Id > 0
-					? await LeaveTypeClient.GetLeaveTypeAsync((int)leaveType.Id)
+					? await LeaveTypeClient.GetLeaveTypeAsync(leaveType.Id)
 					: new DtoForLeaveType();
 			}
 			catch (HttpRequestException ex)

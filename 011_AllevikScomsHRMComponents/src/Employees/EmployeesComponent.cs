@@ -91,7 +91,7 @@ public class EmployeesComponent : ComponentBase, IAsyncDisposable
         OfficeId = StaffGridFilter.OfficeId > 0 ? StaffGridFilter.OfficeId : ScomsConfig.OfficeId;
         // A zero job status means no status was kept, so status 1 is the starting choice; the
         // search panel also treats StatusId 1 as the normal working state.
-        StatusId = (int)StaffGridFilter.JobStatus > 0 ? (int)StaffGridFilter.JobStatus : 1;
+        StatusId = (int)StaffGridFilter.JobStatus > 0 ? (int)StaffGridFilter.JobStatus : (int)JobStatus.Continue;
 
         try
         {
@@ -436,7 +436,7 @@ public class EmployeesComponent : ComponentBase, IAsyncDisposable
 
             // A match outside status 1 is only reported; no form opens, so that record cannot be
             // edited from here.
-            if (staffInfo.StatusId != 1)
+            if (staffInfo.StatusId != (int)JobStatus.Continue)
             {
                 ToastService.ShowInfo(
                     $"Staff with phone number {StaffPhoneNo} already exists but not in continue status.");

@@ -201,7 +201,7 @@ public partial class EmployeeFormComponent : ComponentBase
                 EmployeeInfo.OfficeId = OfficeId;
                 // Status 1 is the value that hides the retire date field and skips the retire date
                 // check.
-                EmployeeInfo.StatusId = 1;
+                EmployeeInfo.StatusId = (int)JobStatus.Continue;
                 EmployeeInfo.WardNo = "0";
                 EmployeeInfo.MobileNo = PhoneNo;
                 EmployeeInfo.EmploymentType = EmploymentType.Permanent;
@@ -536,7 +536,7 @@ public partial class EmployeeFormComponent : ComponentBase
 
         // Any status other than 1 needs a retire date. OnStatusChanged pre-fills it with today's
         // date.
-        if (EmployeeInfo.StatusId != 1 && string.IsNullOrWhiteSpace(EmployeeInfo.RetireDate))
+        if (EmployeeInfo.StatusId != (int)JobStatus.Continue && string.IsNullOrWhiteSpace(EmployeeInfo.RetireDate))
         {
             ErrorMessage.Add("Retire date is required");
         }
@@ -655,6 +655,6 @@ public partial class EmployeeFormComponent : ComponentBase
     private void OnStatusChanged(int statusId)
     {
         EmployeeInfo.StatusId = statusId;
-        EmployeeInfo.RetireDate = statusId == 1 ? string.Empty : NepaliDate.Now.ToString();
+        EmployeeInfo.RetireDate = statusId == (int)JobStatus.Continue ? string.Empty : NepaliDate.Now.ToString();
     }
 }

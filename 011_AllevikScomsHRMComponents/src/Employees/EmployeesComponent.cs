@@ -298,7 +298,7 @@ public class EmployeesComponent : ComponentBase, IAsyncDisposable
         try
         {
             ShowPdfSpinner = true;
-            List<StaffIdCardDto> attendanceSheets = [];
+            List<StaffIdCardDto> idCards = [];
             foreach (var record in staffInfoes)
             {
                 // StaffId uses Value on a nullable, so a null record throws before any template is
@@ -332,7 +332,7 @@ public class EmployeesComponent : ComponentBase, IAsyncDisposable
                         { Value = record?.StaffId.ToString() }).ConfigureAwait(false),
                 };
 
-                attendanceSheets.Add(staffIdCard);
+                idCards.Add(staffIdCard);
             }
 
             // The template is fetched after all codes are generated. If the template is missing,
@@ -349,12 +349,12 @@ public class EmployeesComponent : ComponentBase, IAsyncDisposable
 
 
             // The script returns a value that is passed straight to the previewer as its source.
-            var branchName = await JSRuntime.InvokeAsync<string>("generateStaffIDCardPdf", attendanceSheets,
+            var pdfUrl = await JSRuntime.InvokeAsync<string>("generateStaffIDCardPdf", idCards,
                     transactionTemplate.TemplateMaster,
                     transactionTemplate.ReceiptTemplate)
                 .ConfigureAwait(true);
 
-            Previewer.OpenPreviewer(branchName, "ID Card");
+            Previewer.OpenPreviewer(pdfUrl, "ID Card");
         }
         catch (HttpRequestException ex)
         {

@@ -548,7 +548,7 @@ namespace Allevik.Scoms.HRM.Components.Profile
         {
             // A yearly export matches on the first four characters, the year, and a monthly one on
             // the year and month.
-            var fatteningFarmingDetails = IsExportMonthly ? FilterAttendanceByYearAndMonth() : Attendances.Where(x => x.AttendDate.Substring(0, 4) == $"{Year}").ToList();
+            var attendances = IsExportMonthly ? FilterAttendanceByYearAndMonth() : Attendances.Where(x => x.AttendDate.Substring(0, 4) == $"{Year}").ToList();
 
             var headerDetails = new string[][]
            {
@@ -559,7 +559,7 @@ namespace Allevik.Scoms.HRM.Components.Profile
            };
 
             // Any status other than Present or Absent is exported as "L".
-            var data = fatteningFarmingDetails.Select(x => new
+            var data = attendances.Select(x => new
             {
                 Date = x.AttendDate,
                 Status = x.Status switch

@@ -74,8 +74,8 @@ namespace Allevik.Scoms.HRM.Components.Setup
                 OfficeDetail = await LocalStorageService.GetItemAsync<CYRODEX.Shared.Scoms.DtoForOfficeDetail>("officeDetails").ConfigureAwait(false);
                 Years = await LocalStorageService.GetItemAsync<List<CYRODEX.Shared.Scoms.DtoForYear>>("years").ConfigureAwait(false);
 
-                var levles = await MasterDataService.GetLevelsAsync().ConfigureAwait(false);
-                Levels = levles.Where(x => x.TypeId == OfficeDetail.TypeId).ToList();
+                var levels = await MasterDataService.GetLevelsAsync().ConfigureAwait(false);
+                Levels = levels.Where(x => x.TypeId == OfficeDetail.TypeId).ToList();
                 // Takes the first level of the office's type as the default. If no level matches,
                 // .Value on the null result throws, the catch shows the message as a toast, and
                 // the first load is skipped.

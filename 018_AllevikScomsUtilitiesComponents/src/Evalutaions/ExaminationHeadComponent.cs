@@ -80,10 +80,8 @@ public class ExaminationHeadComponent : ComponentBase {
             OfficeId = await LocalStorageService.GetItemAsync<short>("officeId").ConfigureAwait(false);
             YearId = await LocalStorageService.GetItemAsync<short>("userYear").ConfigureAwait(false);
             UserRoles = await AuthService.GetRolesFromClaimAsync(AuthenticationStateProvider).ConfigureAwait(false);
-            // Task: Task 1 - Execute GetYearsAsync
             Years = await MasterDataService.GetYearsAsync().ConfigureAwait(false);
             OfficeDetail = await LocalStorageService.GetItemAsync<DtoForOfficeDetail>("officeDetails").ConfigureAwait(false);
-            // Task: Task 3 - Execute GetLevelsAsync
             var levels = await MasterDataService.GetLevelsAsync().ConfigureAwait(false);
             // Only levels whose TypeId matches the stored office details are offered.
             Levels = [.. levels.Where(x => x.TypeId == OfficeDetail.TypeId)];
@@ -93,7 +91,6 @@ public class ExaminationHeadComponent : ComponentBase {
                 LevelId = Levels.FirstOrDefault()?.LevelId ?? 0;
                 await LocalStorageService.SetItemAsync<short>("levelId", LevelId).ConfigureAwait(false);
             }
-            // Task: Task 4 - Execute GetClassesAsync
             if (ClassSectionByTeacher && !(UserRoles.Contains("School Admin") || UserRoles.Contains("Orgn Admin"))) {
                 // StaffId must be present in the stored orgnInfo for the cast to succeed.
                 Classes = await AssignmentClient.GetTeacherAssignedClassAsync((short)AuthResponse?.EmployeeInfo?.StaffId, YearId).ConfigureAwait(false);
@@ -110,7 +107,6 @@ public class ExaminationHeadComponent : ComponentBase {
                 ClassId = FilteredClasses.FirstOrDefault()?.ClassId ?? 0;
                 await LocalStorageService.SetItemAsync<short>("classId", ClassId).ConfigureAwait(false);
             }
-            // Task: Task 5 - Execute GetGroupTypesAsync
             GroupTypes = await MasterDataService.GetGroupTypesAsync().ConfigureAwait(false);
             FilteredGroupTypes = GroupTypes.Where(x => x.ClassID == ClassId).ToList();
             GroupTypeId = await LocalStorageService.GetItemAsync<short>("groupTypeId").ConfigureAwait(false);
@@ -131,7 +127,6 @@ public class ExaminationHeadComponent : ComponentBase {
                 SectionId = FilteredSections.FirstOrDefault()?.SectionID ?? 0;
                 await LocalStorageService.SetItemAsync<short>("sectionId", SectionId).ConfigureAwait(false);
             }
-            // Task: Task 7 - Execute LoadExamTypeAsync
             await LoadExamTypeAsync().ConfigureAwait(false);
             ExamTypeId = await LocalStorageService.GetItemAsync<short>("examTypeId").ConfigureAwait(false);
             //update ExamTypeId value according to the available  ExamType list suppose the School change  at runtime this increase the data accuracy

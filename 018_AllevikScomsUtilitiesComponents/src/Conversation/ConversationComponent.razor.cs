@@ -367,7 +367,7 @@ namespace Allevik.Scoms.Utilities.Components.Conversation
                     // server id, so the unsend menu and attachment rendering become available for
                     // it.
                     Messages.Remove(SendingMessage);
-                    SendingMessage.MessageId = (int)messageSendResult.Id;
+                    SendingMessage.MessageId = messageSendResult.Id;
                     Messages.Add(SendingMessage);
                     // Moves the current conversation to the top of the sidebar list and keeps the
                     // others in their existing order.

@@ -271,8 +271,7 @@ namespace Allevik.Scoms.Utilities.Components.Conversation
                     OffSetMessageValue = 0;
                 }
                 // Each request asks for LimitMessageValue messages (15 by default) from the offset.
-                var paginatedMessages = await ConversationService.GetMessagesByConversationIdAsync(CurrentConversation.ConversationId, LoggedInId, LoggedInUserType, OffSetMessageValue, LimitMessageValue).ConfigureAwait(false);
-                PaginatedMessages = paginatedMessages;
+                PaginatedMessages = await ConversationService.GetMessagesByConversationIdAsync(CurrentConversation.ConversationId, LoggedInId, LoggedInUserType, OffSetMessageValue, LimitMessageValue).ConfigureAwait(false);
                 DescMessages = PaginatedMessages?.Messages?.ToList();
                 Messages.AddRange(DescMessages);
                 Messages = Messages.OrderBy(x => x.SentAt).DistinctBy(x => x.MessageId).ToList();

@@ -429,8 +429,7 @@ namespace Allevik.Scoms.Utilities.Components.Events
         /// </summary>
         private DtoForOfficeCalender EventDay(string date)
         {
-            var day = FilteredOfficeCalenders?.FirstOrDefault(x => x.DateVS == date);
-            return day;
+            return FilteredOfficeCalenders?.FirstOrDefault(x => x.DateVS == date);
         }
 
         /// <summary>

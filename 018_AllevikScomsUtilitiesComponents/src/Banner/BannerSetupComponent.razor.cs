@@ -191,8 +191,8 @@ namespace Allevik.Scoms.Utilities.Components.Banner
                 // fileUrl is expected to be a data URL such as "data:image/jpeg;base64,AAAA"; the
                 // part after the first comma is the Base64 payload. A value with no comma throws
                 // here, and the general catch below shows that error.
-                var stringChars = fileUrl.Split(',')[1];
-                var bytes = Convert.FromBase64String(stringChars);
+                var base64Payload = fileUrl.Split(',')[1];
+                var bytes = Convert.FromBase64String(base64Payload);
                 var stream = new MemoryStream(bytes, 0, bytes.Length, true, true);
 
                 var fileContent = new StreamContent(stream);

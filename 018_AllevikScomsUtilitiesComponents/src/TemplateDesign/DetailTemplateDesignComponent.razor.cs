@@ -513,8 +513,8 @@ namespace Allevik.Scoms.Utilities.Components.TemplateDesign
                     // Dues reminders use the receipt sample data with their own duesReminderPdf
                     // function.
                     case TemplateType.DuesReminder:
-                        var dr = ScomsConfig.FakeDataForTemplateDesign.Receipt;
-                        pdfUrl = await JSRuntime.InvokeAsync<string>("duesReminderPdf", dr.StudentInfos, TemplateMaster, TemplateDetails);
+                        var duesReminder = ScomsConfig.FakeDataForTemplateDesign.Receipt;
+                        pdfUrl = await JSRuntime.InvokeAsync<string>("duesReminderPdf", duesReminder.StudentInfos, TemplateMaster, TemplateDetails);
                         break;
                     // Employee birthday cards share generateBirthdayCardPdf with student birthday
                     // cards but pass their own sample directly.
@@ -522,12 +522,12 @@ namespace Allevik.Scoms.Utilities.Components.TemplateDesign
                         pdfUrl = await JSRuntime.InvokeAsync<string>("generateBirthdayCardPdf", ScomsConfig.FakeDataForTemplateDesign.EmployeeBirthdayCard, TemplateMaster, TemplateDetails);
                         break;
                     case TemplateType.PurchaseOrder:
-                        var porder = ScomsConfig.FakeDataForTemplateDesign.Invoice;
-                        pdfUrl = await JSRuntime.InvokeAsync<string>("generateInvoicePdf", porder.StudentInfos, TemplateMaster, TemplateDetails);
+                        var purchaseOrder = ScomsConfig.FakeDataForTemplateDesign.Invoice;
+                        pdfUrl = await JSRuntime.InvokeAsync<string>("generateInvoicePdf", purchaseOrder.StudentInfos, TemplateMaster, TemplateDetails);
                         break;
                     case TemplateType.SalaryVoucher:
-                        var sVoucher = ScomsConfig.FakeDataForTemplateDesign.Invoice;
-                        pdfUrl = await JSRuntime.InvokeAsync<string>("generateInvoicePdf", sVoucher.StudentInfos, TemplateMaster, TemplateDetails);
+                        var salaryVoucher = ScomsConfig.FakeDataForTemplateDesign.Invoice;
+                        pdfUrl = await JSRuntime.InvokeAsync<string>("generateInvoicePdf", salaryVoucher.StudentInfos, TemplateMaster, TemplateDetails);
                         break;
                     // Contracts reuse the certificate sample and generateCertificatePdf, passing
                     // the sample object itself rather than a list.

@@ -79,8 +79,8 @@ public class DraggableTemplateDesignComponent : ComponentBase, IDisposable
 
     protected override void OnInitialized()
     {
-        // Paper size 4 takes its dimensions without regard to Orientation.
-        if (TemplateMaster.PaperSize == 4)
+        // The Custom paper size takes its dimensions without regard to Orientation.
+        if (TemplateMaster.PaperSize == (short)CYRODEX.Shared.Enum.PaperSize.Custom)
         {
             // An unlisted paper size gives 0 for both, which makes a page of zero size.
             TemplateMaster.TemplateHeight = (short)GetTemplateHeight((CYRODEX.Shared.Enum.PaperSize)TemplateMaster.PaperSize);
@@ -113,9 +113,9 @@ public class DraggableTemplateDesignComponent : ComponentBase, IDisposable
             await JsRuntime.InvokeVoidAsync("initializeDragDrop", ComponentReference).ConfigureAwait(false);
 
             // A stored value of 0, the default, counts as unset. A stored zoom is used only for
-            // paper size 4; every other size starts at 1.
+            // the Custom paper size; every other size starts at 1.
             Scale = await LocalStorageService.GetItemAsync<double>("scale").ConfigureAwait(false);
-            Scale = TemplateMaster.PaperSize == 4 && Scale != default ? Scale : 1;
+            Scale = TemplateMaster.PaperSize == (short)CYRODEX.Shared.Enum.PaperSize.Custom && Scale != default ? Scale : 1;
 
             // Zoom is applied in script only; Scale is not used in the markup, so no re-render is
             // needed.
@@ -793,12 +793,12 @@ public class DraggableTemplateDesignComponent : ComponentBase, IDisposable
         {
             // A horizontal line (3) gets no height control and a vertical line (4) no width
             // control, since they draw only a top or a left border.
-            if (TemplateDetail.Type != 3)
+            if (TemplateDetail.Type != (short)TemplateDataType.HorizontalLine)
             {
                 RenderSizeControl(builder, 260, "Height", TemplateDetail.Height, DecreaseHeight, HeightChanged, IncreaseHeight);
             }
 
-            if (TemplateDetail.Type != 4)
+            if (TemplateDetail.Type != (short)TemplateDataType.VerticalLine)
             {
                 RenderSizeControl(builder, 280, "Width", TemplateDetail.Width, DecreaseWidth, WidthChanged, IncreaseWidth);
             }

@@ -235,7 +235,7 @@ namespace Allevik.Scoms.Shared.Services
                 {
                     // Guid.Parse throws FormatException if ScomsConfig.AllevikTenantId is not a
                     // valid Guid. The general catch reports that as a toast.
-                    officeId = TenantId == Guid.Parse(ScomsConfig.AllevikTenantId) ? (int)ScomsConfig.AllevikOfficeId : ScomsConfig.OfficeId;
+                    officeId = TenantId == Guid.Parse(ScomsConfig.AllevikTenantId) ? ScomsConfig.AllevikOfficeId : ScomsConfig.OfficeId;
                 }
                 else
                 {
@@ -353,7 +353,7 @@ namespace Allevik.Scoms.Shared.Services
                 // selects AllevikOfficeId and anything else selects the caller's own OfficeId.
                 if (!String.IsNullOrWhiteSpace(requestTenantId) && Guid.TryParse(requestTenantId, out var TenantId))
                 {
-                    officeId = TenantId == Guid.Parse(ScomsConfig.AllevikTenantId) ? (int)ScomsConfig.AllevikOfficeId : ScomsConfig.OfficeId;
+                    officeId = TenantId == Guid.Parse(ScomsConfig.AllevikTenantId) ? ScomsConfig.AllevikOfficeId : ScomsConfig.OfficeId;
                 }
                 else
                 {

@@ -105,7 +105,7 @@ public class CYRODEXDateRangePicker : ComponentBase
     {
         __builder.OpenElement(0, "div");
         __builder.AddAttribute(1, "class", "datepicker");
-        __builder.AddAttribute(2, "style", "position:relative;background-color:white; width: " + ((string)Width) + ";");
+        __builder.AddAttribute(2, "style", "position:relative;background-color:white; width: " + Width + ";");
         __builder.OpenElement(3, "div");
         __builder.AddAttribute(4, "class", "input-group");
         __builder.OpenElement(5, "input");

@@ -26,8 +26,7 @@ public class SalesClient(HttpClient httpClient) : ISalesClient
         // list and may fail to deserialize.
         var httpResponseMessage =
             await httpClient.PostAsJsonAsync("pos/api/1/Sales/getsalesmasters", salesFilter).ConfigureAwait(false);
-        IEnumerable<DtoForSalesMaster> wfjmDto = await httpResponseMessage.Content.ReadFromJsonAsync<IEnumerable<DtoForSalesMaster>>().ConfigureAwait(false);
-        return wfjmDto;
+        return await httpResponseMessage.Content.ReadFromJsonAsync<IEnumerable<DtoForSalesMaster>>().ConfigureAwait(false);
     }
 
 

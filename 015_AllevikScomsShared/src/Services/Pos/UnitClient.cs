@@ -18,14 +18,12 @@ public class UnitClient : IUnitClient
     public async Task<List<DtoForUnitTable>> GetUnitsAsync()
     {
         // Throws HttpRequestException on a non-success status rather than returning null.
-        var r = await httpClient.GetFromJsonAsync<List<DtoForUnitTable>>("pos/api/1/UnitsTable/unit").ConfigureAwait(false);
-        return r;
+        return await httpClient.GetFromJsonAsync<List<DtoForUnitTable>>("pos/api/1/UnitsTable/unit").ConfigureAwait(false);
     }
     public async Task<DtoForUnitTable> GetUnitAsync(int unitId)
     {
         // Same route as the list call; only the unitId query value selects a single unit.
-        var r = await httpClient.GetFromJsonAsync<DtoForUnitTable>($"pos/api/1/UnitsTable/unit?unitId={unitId}").ConfigureAwait(false);
-        return r;
+        return await httpClient.GetFromJsonAsync<DtoForUnitTable>($"pos/api/1/UnitsTable/unit?unitId={unitId}").ConfigureAwait(false);
     }
    
     public async Task<Response> SubmitUnitAsync(DtoForUnitTable unit)
@@ -34,8 +32,7 @@ public class UnitClient : IUnitClient
         // The response body is parsed without checking the status code, so a failed submit still
         // yields a Response when the server returns a JSON body; an empty or non-JSON body throws
         // instead.
-        var b =await r.Content.ReadFromJsonAsync<Response>().ConfigureAwait(false);
-        return b;
+        return await r.Content.ReadFromJsonAsync<Response>().ConfigureAwait(false);
     }
    
 }

@@ -35,7 +35,6 @@ public class PublisherClient : IPublisherClient
     public async Task<Response> SubmitPublisherAsync(DtoForPublisher publisher)
     {
         var response = await httpClient.PostAsJsonAsync("library/api/1/Publisher/submitpublisher", publisher);
-        var respons =await response.Content.ReadFromJsonAsync<Response>();
-        return respons!;
+        return (await response.Content.ReadFromJsonAsync<Response>())!;
     }
 }

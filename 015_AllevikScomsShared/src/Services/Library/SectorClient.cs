@@ -36,7 +36,6 @@ public class SectorClient: ISectorClient
     public async Task<Response> SubmitSectorAsync(DtoForSector sector)
     {
         var response = await httpClient.PostAsJsonAsync("library/api/1/Sector/submitsector", sector);
-        var respons =await response.Content.ReadFromJsonAsync<Response>();
-        return respons!;
+        return (await response.Content.ReadFromJsonAsync<Response>())!;
     }
 }

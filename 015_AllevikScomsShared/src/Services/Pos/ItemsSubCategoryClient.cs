@@ -56,8 +56,6 @@ public class ItemsSubCategoryClient(HttpClient httpClient) : IItemsSubCategoryCl
 
       // The status code is not checked here, so the server's Response body comes back even for a
       // rejected save. A body that isn't JSON throws.
-      var promotion =  await response.Content.ReadFromJsonAsync<Response>().ConfigureAwait(false);
-
-        return promotion;
+      return await response.Content.ReadFromJsonAsync<Response>().ConfigureAwait(false);
     }
 }

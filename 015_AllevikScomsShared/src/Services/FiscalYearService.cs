@@ -31,14 +31,12 @@ public class FiscalYearService(IMasterDataService masterDataService) : IFiscalYe
         var startDate = NepaliDate.GetFiscalYearStartDate(Convert.ToInt32(fiscalYearStart)).ToString();
         var endDate = NepaliDate.GetFiscalYearEndDate(Convert.ToInt32(fiscalYearStart)).ToString();
 
-        FiscalYearResponse _res = new()
+        return new FiscalYearResponse
         {
             FiscalYearStartDate = startDate,
             FiscalYearEndDate = endDate,
             FiscalYear = currentFiscalYear
         };
-
-        return _res;
 
     }
 }

@@ -34,9 +34,7 @@ public class FileUploadService(IStorageClient storageClient) : IFileUploadServic
         // part.
         memoryContent.Add(content: new StringContent(JsonSerializer.Serialize(fileUpload)), "uploadRequest");
 
-        var content = await storageClient.UploadFileAsync(memoryContent).ConfigureAwait(false);
-
-        return content;
+        return await storageClient.UploadFileAsync(memoryContent).ConfigureAwait(false);
     }
 
     /// <summary>
@@ -60,8 +58,6 @@ public class FileUploadService(IStorageClient storageClient) : IFileUploadServic
         fileUpload.FileContentType = file.ContentType;
         fileUpload.FileContent = fileBytes;
 
-        var _res = await storageClient.UploadFileV2Async(fileUpload).ConfigureAwait(false);
-
-        return _res;
+        return await storageClient.UploadFileV2Async(fileUpload).ConfigureAwait(false);
     }
 }

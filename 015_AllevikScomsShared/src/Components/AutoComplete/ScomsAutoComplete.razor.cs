@@ -111,11 +111,11 @@ namespace Allevik.Scoms.Shared.Components.AutoComplete
         {
             if (SelectedValue != null && DataSource != null && DataSource.Any())
             {
-                var slctdItem = DataSource.FirstOrDefault(item => EqualityComparer<TValue>.Default.Equals(GetItemValue(item), SelectedValue));
+                var selectedItem = DataSource.FirstOrDefault(item => EqualityComparer<TValue>.Default.Equals(GetItemValue(item), SelectedValue));
 
-                if (slctdItem != null)
+                if (selectedItem != null)
                 {
-                    ValueChanged.InvokeAsync(GetItemText(slctdItem));
+                    ValueChanged.InvokeAsync(GetItemText(selectedItem));
                     return;
                 }
                 else

@@ -107,8 +107,8 @@ public partial class ScomsMultiSelectDropdown<TValue,TItem>: ComponentBase, IDis
 
     private bool IsItemSelected(TItem item)
     {
-        var valuea = GetItemValue(item);
-        return SelectedValues.Contains(valuea);
+        var itemValue = GetItemValue(item);
+        return SelectedValues.Contains(itemValue);
     }
 
     private void RemoveSelectedValue(TValue value)

@@ -6,19 +6,19 @@ namespace Allevik.Scoms.Shared.Services
     /// </summary>
     public class DynamicLayoutStateHandler
     {
-        private bool _isuMenuExpanded = true;
+        private bool _isMenuExpanded = true;
         private bool _showApplicationMenu = true;
         private bool _showNavigationBar = true;
         private bool _showFooter = true;
         private bool _showLeftNavigationBar = true;
         public bool IsMenuExpanded
         {
-            get => _isuMenuExpanded;
+            get => _isMenuExpanded;
             // Every set raises OnChange, even when the value is unchanged, so calling ExpandMenu
             // on an expanded menu still notifies subscribers.
             private set
             {
-                _isuMenuExpanded = value;
+                _isMenuExpanded = value;
                 NotifyStateChanged();
             }
         }

@@ -85,11 +85,9 @@ namespace Allevik.Scoms.Students.Components.Setup
                 // none was given.
                 PageSize ??= await JsInteropService.GetDynamicPageSize().ConfigureAwait(false);
 
-                var authin = await LocalStorageService.GetItemAsync<DtosForOrgnAuthResponse>("orgnInfo").ConfigureAwait(false);
-                AuthResponse = authin;
+                AuthResponse = await LocalStorageService.GetItemAsync<DtosForOrgnAuthResponse>("orgnInfo").ConfigureAwait(false);
 
-                var officeIn = await LocalStorageService.GetItemAsync<DtoForOfficeDetail>("officeDetails").ConfigureAwait(false);
-                OfficeDetail = officeIn;
+                OfficeDetail = await LocalStorageService.GetItemAsync<DtoForOfficeDetail>("officeDetails").ConfigureAwait(false);
                 var levelsIn = await MasterDataService.GetLevelsAsync().ConfigureAwait(false);
 
                 Levels = levelsIn.Where(x => x.TypeId == OfficeDetail.TypeId).ToList();

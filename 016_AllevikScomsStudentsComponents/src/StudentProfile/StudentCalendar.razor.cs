@@ -535,8 +535,7 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
         /// </summary>
         private bool DisablePunchBtnForDropout()
         {
-            var val = StudentStatus == "D";
-            return val;
+            return StudentStatus == "D";
         }
 
         /// <summary>

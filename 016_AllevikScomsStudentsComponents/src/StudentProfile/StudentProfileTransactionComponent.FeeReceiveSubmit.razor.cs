@@ -209,8 +209,7 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
             }
             catch (Exception exception)
             {
-                var exp = exception;
-                ToastService.ShowError(exp.Message);
+                ToastService.ShowError(exception.Message);
             }
             finally
             {

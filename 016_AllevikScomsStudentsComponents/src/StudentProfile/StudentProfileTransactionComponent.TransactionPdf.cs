@@ -43,9 +43,7 @@ public partial class StudentProfileTransactionComponent : ComponentBase
             }
 
             var isMobile = await JsRuntime.InvokeAsync<bool>("isMobileDevice").ConfigureAwait(false);
-            // Despite its name, this holds the same value as isMobile, so the download path is
-            // taken only on mobile devices when server storage is enabled.
-            bool notMobile = isMobile;
+            // The download path is taken only on mobile devices when server storage is enabled.
             if (transactionRef == IntimationType.Receipt.ToString())
             {
                 foreach (var item in transactionDetails.StudentInfos)
@@ -78,7 +76,7 @@ public partial class StudentProfileTransactionComponent : ComponentBase
                 // server-storage flag, and it returns the URL used by both the download and the
                 // preview.
                 var pdfUrl = await JsRuntime.InvokeAsync<string>("generateInvoicePdf", transactionDetails?.StudentInfos, transactionDetails?.TransactionTemplate?.TemplateMaster, transactionDetails?.TransactionTemplate?.ReceiptTemplate, new OrganizationInfoDto(), ScomsConfig.UseServerStorageInMobileForExport);
-                if (notMobile && ScomsConfig.UseServerStorageInMobileForExport)
+                if (isMobile && ScomsConfig.UseServerStorageInMobileForExport)
                     await PdfDownloadAsync(pdfUrl!).ConfigureAwait(false);
                 else
                     Previewer.OpenPreviewer(pdfUrl!, "Invoice", () => RemovePdfIframe(pdfUrl));
@@ -94,7 +92,7 @@ public partial class StudentProfileTransactionComponent : ComponentBase
                 }
 
                 var pdfUrl = await JsRuntime.InvokeAsync<string>("generateInvoicePdf", transactionDetails?.StudentInfos, transactionDetails?.TransactionTemplate?.TemplateMaster, transactionDetails?.TransactionTemplate?.ReceiptTemplate, new OrganizationInfoDto(), ScomsConfig.UseServerStorageInMobileForExport);
-                if (notMobile && ScomsConfig.UseServerStorageInMobileForExport)
+                if (isMobile && ScomsConfig.UseServerStorageInMobileForExport)
                     await PdfDownloadAsync(pdfUrl!).ConfigureAwait(false);
                 else
                     Previewer.OpenPreviewer(pdfUrl!, "Invoice Reverse", () => RemovePdfIframe(pdfUrl));
@@ -123,7 +121,7 @@ public partial class StudentProfileTransactionComponent : ComponentBase
                 }
 
                 var pdfUrl = await JsRuntime.InvokeAsync<string>("generateInvoicePdf", transactionDetails?.StudentInfos, transactionDetails?.TransactionTemplate?.TemplateMaster, transactionDetails?.TransactionTemplate?.ReceiptTemplate, new OrganizationInfoDto(), ScomsConfig.UseServerStorageInMobileForExport);
-                if (notMobile && ScomsConfig.UseServerStorageInMobileForExport)
+                if (isMobile && ScomsConfig.UseServerStorageInMobileForExport)
                     await PdfDownloadAsync(pdfUrl!).ConfigureAwait(false);
                 else
                     Previewer.OpenPreviewer(pdfUrl!, "Receipt", () => RemovePdfIframe(pdfUrl));

@@ -204,9 +204,9 @@ public partial class StudentBulkModificationComponent : ComponentBase
                 }
             }).ToList();
 
-            string out_puts = await JSRuntime!.InvokeAsync<string>("generateBusCardPdf", busCards, templateMaster, templateDetails);
+            string pdfUrl = await JSRuntime!.InvokeAsync<string>("generateBusCardPdf", busCards, templateMaster, templateDetails);
             Previewer!.OpenPreviewer(
-                           out_puts,
+                           pdfUrl,
                           "Bus Cards"
                        );
             // The count reflects rows sent to the generator, not pages rendered.

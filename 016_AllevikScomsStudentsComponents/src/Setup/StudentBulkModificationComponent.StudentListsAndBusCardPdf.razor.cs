@@ -60,7 +60,7 @@ public partial class StudentBulkModificationComponent : ComponentBase
 
         try
         {
-            var staffIdCards = new List<DtoForIdCard>();
+            var idCards = new List<DtoForIdCard>();
 
             // Generate barcodes
             foreach (var studentInfo in studentInfoes)
@@ -68,7 +68,7 @@ public partial class StudentBulkModificationComponent : ComponentBase
                 // Each field falls back through the null-conditional, so a null entry in the list
                 // still gives a card. Its names come out as a single space and its roll number and
                 // id as 0.
-                var staffIdCard = new DtoForIdCard
+                var idCard = new DtoForIdCard
                 {
                     BusStopName = studentInfo?.BusStopName,
                     FatherName = studentInfo?.FatherFirstName + " " + studentInfo?.FatherLastName,
@@ -104,7 +104,7 @@ public partial class StudentBulkModificationComponent : ComponentBase
                     })
                 };
 
-                staffIdCards.Add(staffIdCard);
+                idCards.Add(idCard);
             }
 
             var templateMasters = await TemplateClient.GetTemplateDesignListAsync(ScomsConfig.OfficeId);
@@ -136,7 +136,7 @@ public partial class StudentBulkModificationComponent : ComponentBase
             // script's result is handed on to the previewer as it is, and a null result ends the
             // job with no message.
             var callResult =
-                await JSRuntime.InvokeAsync<string>("generateIDCardPdf", staffIdCards, template!, templateDesign);
+                await JSRuntime.InvokeAsync<string>("generateIDCardPdf", idCards, template!, templateDesign);
             if (callResult is null)
             {
                 return;

@@ -498,15 +498,15 @@ public class StudentInventoryComponent : ComponentBase
 
                 // "B" prints a GST invoice for an issue. Any other ref prints a receipt, but the
                 // details are only fetched as MonthlyPayment when the ref is "P".
-                var transactionTemplate2 = await TemplateClient.GetDefaultTemplateAsync(ScomsConfig.VOfficeId, TemplateType.GstInvoice, "").ConfigureAwait(false);
-                if (transactionTemplate2 == null)
+                var gstInvoiceTemplate = await TemplateClient.GetDefaultTemplateAsync(ScomsConfig.VOfficeId, TemplateType.GstInvoice, "").ConfigureAwait(false);
+                if (gstInvoiceTemplate == null)
                 {
                     ToastService.ShowError("Invoice template is missing, please design the invoice template first, or contact with service provider.");
                     return;
                 }
-                var html2 = await JsRuntime.InvokeAsync<string>("generateInvoicePdf", transactionDetails?.StudentInfos, transactionTemplate2?.TemplateMaster, transactionTemplate2?.ReceiptTemplate);
+                var invoicePdfUrl = await JsRuntime.InvokeAsync<string>("generateInvoicePdf", transactionDetails?.StudentInfos, gstInvoiceTemplate?.TemplateMaster, gstInvoiceTemplate?.ReceiptTemplate);
 
-                Previewer.OpenPreviewer(html2, "Invoice", () =>
+                Previewer.OpenPreviewer(invoicePdfUrl, "Invoice", () =>
                 {
                     try
                     {
@@ -552,9 +552,9 @@ public class StudentInventoryComponent : ComponentBase
                 return;
             }
 
-            var html1 = await JsRuntime.InvokeAsync<string>("generateInvoicePdf", transactionDetails?.StudentInfos, transactionTemplate?.TemplateMaster, transactionTemplate?.ReceiptTemplate);
+            var receiptPdfUrl = await JsRuntime.InvokeAsync<string>("generateInvoicePdf", transactionDetails?.StudentInfos, transactionTemplate?.TemplateMaster, transactionTemplate?.ReceiptTemplate);
 
-            Previewer.OpenPreviewer(html1, "Receipt", () =>
+            Previewer.OpenPreviewer(receiptPdfUrl, "Receipt", () =>
             {
                 try
                 {

@@ -57,11 +57,11 @@ public partial class StudentProfileTransactionComponent : ComponentBase
                 // receipts is used only when no template is stored.
                 if (transactionDetails?.TransactionTemplate is null)
                 {
-                    TransactionTemplate? defualtInvoiceTemplate = await TemplateClient.GetDefaultTemplateAsync(OfficeId, TemplateType.Receipt).ConfigureAwait(false);
+                    TransactionTemplate? defaultReceiptTemplate = await TemplateClient.GetDefaultTemplateAsync(OfficeId, TemplateType.Receipt).ConfigureAwait(false);
                     transactionDetails.TransactionTemplate = new TransactionTemplate
                     {
-                        TemplateMaster = defualtInvoiceTemplate?.TemplateMaster,
-                        ReceiptTemplate = defualtInvoiceTemplate?.ReceiptTemplate,
+                        TemplateMaster = defaultReceiptTemplate?.TemplateMaster,
+                        ReceiptTemplate = defaultReceiptTemplate?.ReceiptTemplate,
                     };
                     // A default without a TemplateMaster cannot be rendered, so the user is told
                     // and no PDF is built.
@@ -107,11 +107,11 @@ public partial class StudentProfileTransactionComponent : ComponentBase
                 {
                     // The office's default invoice template is used only when the transaction has
                     // no template.
-                    TransactionTemplate? defualtInvoiceTemplate = await TemplateClient.GetDefaultTemplateAsync(OfficeId, TemplateType.Invoice).ConfigureAwait(false);
+                    TransactionTemplate? defaultInvoiceTemplate = await TemplateClient.GetDefaultTemplateAsync(OfficeId, TemplateType.Invoice).ConfigureAwait(false);
                     transactionDetails.TransactionTemplate = new TransactionTemplate
                     {
-                        TemplateMaster = defualtInvoiceTemplate?.TemplateMaster,
-                        ReceiptTemplate = defualtInvoiceTemplate?.ReceiptTemplate,
+                        TemplateMaster = defaultInvoiceTemplate?.TemplateMaster,
+                        ReceiptTemplate = defaultInvoiceTemplate?.ReceiptTemplate,
                     };
                     if (transactionDetails?.TransactionTemplate?.TemplateMaster is null)
                     {

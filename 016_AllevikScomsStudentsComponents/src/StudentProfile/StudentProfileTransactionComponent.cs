@@ -275,8 +275,8 @@ public partial class StudentProfileTransactionComponent : ComponentBase
         {
             // This relies on IncomeTypeId and InvoiceAmount still holding the values from the
             // rejected add. For example, an existing row of 200 plus a new 150 becomes 350.
-            var getAldExitsInvoiceAmt = InvoiceDetails.FirstOrDefault(x => x.Id == IncomeTypeId).Amount;
-            InvoiceDetails.FirstOrDefault(x => x.Id == IncomeTypeId).Amount = getAldExitsInvoiceAmt + InvoiceAmount;
+            var existingInvoiceAmount = InvoiceDetails.FirstOrDefault(x => x.Id == IncomeTypeId).Amount;
+            InvoiceDetails.FirstOrDefault(x => x.Id == IncomeTypeId).Amount = existingInvoiceAmount + InvoiceAmount;
             IncomeTypeAlreadyExistsDialog = false;
             InvoiceAmount = 0;
             IncomeTypeId = 0;

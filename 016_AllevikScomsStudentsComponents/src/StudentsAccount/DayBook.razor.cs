@@ -450,12 +450,12 @@ public class DayBookComponent : ComponentBase
     /// </summary>
     private void ShowSummary()
     {
-        var debitciteria = DayBookList!.Where(x => x.Ref == CYRODEX.Shared.Enum.IntimationType.StudentAdmission.ToString() || x.Ref == CYRODEX.Shared.Enum.IntimationType.CashReceipt.ToString())
+        var debitCriteria = DayBookList!.Where(x => x.Ref == CYRODEX.Shared.Enum.IntimationType.StudentAdmission.ToString() || x.Ref == CYRODEX.Shared.Enum.IntimationType.CashReceipt.ToString())
                                                     .GroupBy(y => y.Ledger)
                                                     .Select(data => new { Key = data.Key, Total = data.Sum(x => x.Total) })
                                                     .ToList();
 
-        var creditciteria = DayBookList!.Where(x => x.Ref == CYRODEX.Shared.Enum.IntimationType.Receipt.ToString()
+        var creditCriteria = DayBookList!.Where(x => x.Ref == CYRODEX.Shared.Enum.IntimationType.Receipt.ToString()
                                                                   || x.Ref == CYRODEX.Shared.Enum.IntimationType.OtherIntimation.ToString())
                                                     .GroupBy(y => y.Ledger)
                                                     .Select(data => new { Key = data.Key, Total = data.Sum(x => x.Total) })
@@ -465,9 +465,9 @@ public class DayBookComponent : ComponentBase
         // Only ledgers that have at least one amount row get a line. A ledger that has only
         // reverse rows does not appear. For example, amount 5000 and reverse 1200 give a balance
         // of 3800, and an amount with no reverse gives reverse 0.
-        foreach (var item in debitciteria)
+        foreach (var item in debitCriteria)
         {
-            var reverseItem = creditciteria.FirstOrDefault(x => x.Key == item.Key);
+            var reverseItem = creditCriteria.FirstOrDefault(x => x.Key == item.Key);
             DayBookSummaries.Add(new
                 DayBookSummaryDto
             {

@@ -82,7 +82,7 @@ public partial class StudentBulkModificationComponent : ComponentBase
             ShowPdfSpinner = true;
             List<TemplateMasterDto> templateMasters = await TemplateClient!.GetTemplateDesignListAsync(ScomsConfig.OfficeId).ConfigureAwait(false);
             // Only the default template of this type is used, as with the ID and bus cards.
-            TemplateMasterDto? templateMaster = templateMasters.FirstOrDefault(x => x.TemplateType == 1 && x.IsDefault);
+            TemplateMasterDto? templateMaster = templateMasters.FirstOrDefault(x => x.TemplateType == (short)TemplateType.AdmitCard && x.IsDefault);
             List<TemplateDetailDto>? templateDetails = await TemplateClient.GetTemplateDetailByMasterIdAsync((templateMaster?.MasterId)!.Value).ConfigureAwait(false);
             if (templateDetails?.Any() == false)
             {

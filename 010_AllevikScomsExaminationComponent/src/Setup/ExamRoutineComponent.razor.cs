@@ -192,7 +192,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 // Groups depend on the class, so changing class resets the group to its first
                 // entry, or 0 when the class has none.
                 FilteredGroups = Groups.Where(x => x.ClassID == ClassId).ToList();
-                GroupId = (short)(FilteredGroups.FirstOrDefault()?.GroupID ?? 0);
+                GroupId = FilteredGroups.FirstOrDefault()?.GroupID ?? 0;
 
                 ExamTypes = await ExamTypeService.GetAllExamTypesAsync(LevelId).ConfigureAwait(false);
                 // Only active exam types can be chosen. If there are none, the routines are not

@@ -639,8 +639,7 @@ public class EvaluationReportComponent : ComponentBase
         // For example, class "Five", section "A" and exam "Final" give
         // EvaluationReport_Five_A_Final. A name that isn't found leaves an empty segment, as in
         // EvaluationReport__A_Final.
-        var fileName = $"EvaluationReport_{className}_{sectionName}_{examType}";
-        return fileName;
+        return $"EvaluationReport_{className}_{sectionName}_{examType}";
     }
 
     #endregion

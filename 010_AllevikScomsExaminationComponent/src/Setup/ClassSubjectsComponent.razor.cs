@@ -158,8 +158,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
 
                 // A PageSize passed by the parent takes precedence. The resolved value is written
                 // back because the grids cast PageSize to int.
-                var pageSize = PageSize ?? await JsInteropService.GetDynamicPageSize().ConfigureAwait(false);
-                PageSize = pageSize;
+                PageSize = PageSize ?? await JsInteropService.GetDynamicPageSize().ConfigureAwait(false);
 
                 // All of these values come from local storage written elsewhere. An absent short
                 // key reads as 0, and a missing officeDetails makes the next line throw, which the

@@ -77,8 +77,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 // cached under "orgnInfo" is used.
                 if (string.IsNullOrWhiteSpace(TenantId))
                     TenantId = AuthResponse?.OrgnId.ToString();
-                var office = await LocalStorageService.GetItemAsync<DtoForOfficeDetail>("officeDetails").ConfigureAwait(false);
-                var officeDetail = office;
+                var officeDetail = await LocalStorageService.GetItemAsync<DtoForOfficeDetail>("officeDetails").ConfigureAwait(false);
                 Levels = await LevelsClient.GetLevelByTypeAsync((short)officeDetail.TypeId).ConfigureAwait(false);
                 // With no levels returned, LevelId falls back to 0 and the classes are loaded for
                 // that value.

@@ -20,7 +20,6 @@ using Allevik.Scoms.Shared.Helper;
 using Allevik.Scoms.Shared.Interface;
 using Allevik.Scoms.Shared.Services;
 using System.Net.Http;
-using System.Runtime.CompilerServices;
 
 namespace Allevik.Scoms.Examination.Components.EvaluationEntry
 {
@@ -101,8 +100,7 @@ namespace Allevik.Scoms.Examination.Components.EvaluationEntry
 
                 // The organisation info stored under "orgnInfo" supplies the staff id that the
                 // teacher branch of LoadSubjectsAsync uses.
-                ValueTask<DtosForOrgnAuthResponse?> itemAsync = LocalStorageService.GetItemAsync<DtosForOrgnAuthResponse?>("orgnInfo");
-                AuthResponse = await itemAsync.ConfigureAwait(false);
+                AuthResponse = await LocalStorageService.GetItemAsync<DtosForOrgnAuthResponse?>("orgnInfo").ConfigureAwait(false);
 
                 await LoadSubjectsAsync().ConfigureAwait(false);
             }
@@ -190,15 +188,13 @@ namespace Allevik.Scoms.Examination.Components.EvaluationEntry
                 // organisation info.
                 if (!UserRoles.Contains("School Admin") && !UserRoles.Contains("Orgn Admin"))
                 {
-                    ConfiguredTaskAwaitable<List<DtoForSubjectsWithMark>> itemAsync = AssignmentClient.GetTeacherSubjectsForMarkEntryAsync(
+                    Subjects = await AssignmentClient.GetTeacherSubjectsForMarkEntryAsync(
                         ClassId, SectionId, ExamTypeId, ScomsConfig.UserYear, (short)AuthResponse?.EmployeeInfo?.StaffId!).ConfigureAwait(false);
-                    Subjects = await itemAsync;
                 }
                 else
                 {
-                    ConfiguredTaskAwaitable<List<DtoForSubjectsWithMark>> itemAsync = SubjectService.SubjectsForMarkEntryAsync(
+                    Subjects = await SubjectService.SubjectsForMarkEntryAsync(
                         ClassId, ExamTypeId, ScomsConfig.UserYear).ConfigureAwait(false);
-                    Subjects = await itemAsync;
                     // Only admins have grade-type subjects removed here. The teacher list is used
                     // exactly as returned.
                     Subjects = [.. Subjects.Where(x => !x.IsGrade)];

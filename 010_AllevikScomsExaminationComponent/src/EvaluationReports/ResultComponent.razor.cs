@@ -325,8 +325,8 @@ public partial class ResultComponent : ComponentBase
                   // null when no template of this type is marked IsDefault.
                   if (TemplateMasters?.Any() == true)
                 {
-                    TemplateMasters = TemplateMasters?.Where(x => x.TemplateType == 7).ToList();
-                    TemplateMaster = TemplateMasters?.FirstOrDefault(x => x.TemplateType == 7 && x.IsDefault);
+                    TemplateMasters = TemplateMasters?.Where(x => x.TemplateType == (short)TemplateType.GradeSheet).ToList();
+                    TemplateMaster = TemplateMasters?.FirstOrDefault(x => x.TemplateType == (short)TemplateType.GradeSheet && x.IsDefault);
                 }
             }
             catch (HttpRequestException httpRequestException)

@@ -34,15 +34,15 @@ public class CYRODEXSkeleton : ComponentBase
     protected override void BuildRenderTree(RenderTreeBuilder __builder)
     {
         // Pulse gives the fade animation; any other AnimationType falls back to the wave animation.
-        string text1 = AnimationType == AnimationType.Pulse ? "fade" : "wave";
+        string animationName = AnimationType == AnimationType.Pulse ? "fade" : "wave";
         // Circle gets a 50% radius, so it is round only when Width equals Height. Every other type
         // gets 10px corners.
-        string text2 = Type == SkeletonType.Circle ? "50%" : "10px";
+        string borderRadius = Type == SkeletonType.Circle ? "50%" : "10px";
         __builder.OpenElement(0, "div");
         __builder.AddAttribute(1, "class", "skeleton");
         __builder.AddAttribute(2, "style",
-            "animation: " + text1 + " 2s linear infinite; background-color: " + BackgroundColor +
-            "; width: " + Width + ";height: " + Height + "; border-radius: " + text2);
+            "animation: " + animationName + " 2s linear infinite; background-color: " + BackgroundColor +
+            "; width: " + Width + ";height: " + Height + "; border-radius: " + borderRadius);
         __builder.CloseElement();
         __builder.AddMarkupContent(3, "\n\n");
         // Keyframe names are global, and each skeleton emits identical definitions, so repeats do

@@ -54,11 +54,11 @@ namespace CYRODEX.UI.Components.Components.ProgressBar
         private double WidthPercentage()
         {
             DateTime CurrentTime = DateTime.Now;
-            TimeSpan TotalMinutes = EndTime - StartTime;
+            TimeSpan duration = EndTime - StartTime;
 
             // Start 10:00, end 11:00 and now 10:15 give 15 / 60 * 100 = 25. This is not clamped,
             // so it exceeds 100 after EndTime.
-            double Percentage = (CurrentTime - StartTime).TotalMinutes / TotalMinutes.TotalMinutes * 100;
+            double Percentage = (CurrentTime - StartTime).TotalMinutes / duration.TotalMinutes * 100;
 
             return Percentage;
         }

@@ -42,8 +42,7 @@ namespace CYRODEX.UI.Components.Components.ProgressBar
             BarFontColor = DateTime.Now > StartTime ? "white" : "black";
             while (DateTime.Now > StartTime)
             {
-                double newProgressValue = WidthPercentage();
-                ProgressValue = newProgressValue;
+                ProgressValue = WidthPercentage();
                 InvokeAsync(StateHasChanged);
 
                 // Wait for 1 seconds before updating again
@@ -58,9 +57,7 @@ namespace CYRODEX.UI.Components.Components.ProgressBar
 
             // Start 10:00, end 11:00 and now 10:15 give 15 / 60 * 100 = 25. This is not clamped,
             // so it exceeds 100 after EndTime.
-            double Percentage = (CurrentTime - StartTime).TotalMinutes / duration.TotalMinutes * 100;
-
-            return Percentage;
+            return (CurrentTime - StartTime).TotalMinutes / duration.TotalMinutes * 100;
         }
     }
 }

@@ -119,8 +119,7 @@ namespace CYRODEX.UI.Components.Components.FileUpload
                     Id = Guid.NewGuid().ToString();
             }
 
-            bool isMobile = await JSRuntime.InvokeAsync<bool>("isMobileDevice").ConfigureAwait(false);
-            this.IsMobile = isMobile;
+            this.IsMobile = await JSRuntime.InvokeAsync<bool>("isMobileDevice").ConfigureAwait(false);
 
             AspectRatio = CaptureWidth > 0 && CaptureHeight > 0 ? (float)CaptureWidth / (float)CaptureHeight : 0;
 
@@ -188,9 +187,7 @@ namespace CYRODEX.UI.Components.Components.FileUpload
             if (StartCamera != null)
             {
                 // Native Camera
-                var result = await StartCamera().ConfigureAwait(false);
-
-                CapturedImageUrl = result;
+                CapturedImageUrl = await StartCamera().ConfigureAwait(false);
 
                 if (string.IsNullOrWhiteSpace(CapturedImageUrl))
                 {
@@ -309,8 +306,7 @@ namespace CYRODEX.UI.Components.Components.FileUpload
         {
             if (status)
             {
-                var result = await this.JSRuntime.InvokeAsync<string>("getCroppedImage").ConfigureAwait(false);
-                this.CroppedImageUrl = result;
+                this.CroppedImageUrl = await this.JSRuntime.InvokeAsync<string>("getCroppedImage").ConfigureAwait(false);
                 this.ShowCroppingDialog = false;
                 this.ShowCroppedImageDialog = true;
             }
@@ -340,12 +336,12 @@ namespace CYRODEX.UI.Components.Components.FileUpload
 
         private async Task RotateCanvasLeft()
         {
-            var result = await this.JSRuntime.InvokeAsync<string>("rotateLeft").ConfigureAwait(false);
+            await this.JSRuntime.InvokeAsync<string>("rotateLeft").ConfigureAwait(false);
         }
 
         private async Task RotateCanvasRight()
         {
-            var result = await this.JSRuntime.InvokeAsync<string>("rotateRight").ConfigureAwait(false);
+            await this.JSRuntime.InvokeAsync<string>("rotateRight").ConfigureAwait(false);
         }
 
         private async Task WidthChangedAsync(int width)

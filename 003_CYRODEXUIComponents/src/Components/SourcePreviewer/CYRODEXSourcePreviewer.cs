@@ -38,8 +38,7 @@ namespace CYRODEX.UI.Components.Components.SourcePreviewer
         /// </summary>
         protected override async Task OnInitializedAsync()
         {
-            var result = await JsRuntime.InvokeAsync<bool>("isMobileDevice").ConfigureAwait(false);
-            IsMobile = result;
+            IsMobile = await JsRuntime.InvokeAsync<bool>("isMobileDevice").ConfigureAwait(false);
             // Suscribir al servicio
             PreviewerService.OnPreviewerStateChanged += HandlePreviewerStateChanged;
         }

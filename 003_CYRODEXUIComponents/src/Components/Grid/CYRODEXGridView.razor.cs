@@ -190,8 +190,7 @@ namespace CYRODEX.UI.Components.Components.Grid
                 ShowSpinner = true;
 
                 // Await the task from GetData() before assigning to DataSource
-                var data = await GetData().ConfigureAwait(false);
-                DataSource = data;
+                DataSource = await GetData().ConfigureAwait(false);
 
                 ShowSpinner = false;
             }
@@ -210,8 +209,7 @@ namespace CYRODEX.UI.Components.Components.Grid
                 ShowSpinner = true;
 
                 // Await the task from GetData() before assigning to DataSource
-                var data = await GetData().ConfigureAwait(false);
-                DataSource = data;
+                DataSource = await GetData().ConfigureAwait(false);
 
                 ShowSpinner = false;
             }
@@ -627,8 +625,7 @@ namespace CYRODEX.UI.Components.Components.Grid
 
                         if (values != null && values.Any())
                         {
-                            var sum = values.Sum();
-                            expando.Add(column.Field, sum);
+                            expando.Add(column.Field, values.Sum());
                         }
                         else
                         {

@@ -201,8 +201,7 @@ namespace CYRODEX.UI.Components.Components.MultiSelectDropDown
 
         private async Task HandleOnKeyDownAsync(KeyboardEventArgs e)
         {
-            var key = e.Key;
-            switch (key)
+            switch (e.Key)
             {
                 case "Enter":
                     // Enter closes the list and toggles the highlighted row. If the highlight is

@@ -171,8 +171,8 @@ public partial class TopMembersComponent : DynamicMenuComponent
     {
         // The item comes from Enum.GetNames(typeof(TopType)), so parsing it back always yields a
         // defined member.
-        var tp = (TopType)Enum.Parse(typeof(TopType), item);
-        if (tp == TopType.Custom)
+        var topType = (TopType)Enum.Parse(typeof(TopType), item);
+        if (topType == TopType.Custom)
             return "Custom";
         return $"{((TopType)Enum.Parse(typeof(TopType), item)).GetDescription()} Members";
     }

@@ -139,8 +139,8 @@ public partial class TrendingSectorsComponent : DynamicMenuComponent
     private static string GetItemText(string item)
     {
         // Item is one of Enum.GetNames(typeof(TopType)), so parsing cannot fail for list entries.
-        var top = (TopType)Enum.Parse(typeof(TopType), item);
-        if (top == TopType.Custom) return "Custom";
+        var topType = (TopType)Enum.Parse(typeof(TopType), item);
+        if (topType == TopType.Custom) return "Custom";
         return $"{EnumHelper.GetDescription((TopType)Enum.Parse(typeof(TopType), item))} Sectors";
     }
 

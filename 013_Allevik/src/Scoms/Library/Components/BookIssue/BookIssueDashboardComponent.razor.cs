@@ -396,10 +396,10 @@ public class BookIssueDashboardComponent : ComponentBase
                     break;
                 case MemberType.Staff:
                     var staffTask = EmployeeInfoClient.EmployeeInfoAsync(memberId);
-                    var bookFlowTask_ = BookFlowClient.GetBookIssuesByMemberIdAsync(memberId, MemberType.Staff);
-                    await Task.WhenAll(staffTask, bookFlowTask_).ConfigureAwait(false);
+                    var staffBookFlowTask = BookFlowClient.GetBookIssuesByMemberIdAsync(memberId, MemberType.Staff);
+                    await Task.WhenAll(staffTask, staffBookFlowTask).ConfigureAwait(false);
                     Staff = staffTask.Result;
-                    BookFlows = bookFlowTask_.Result;
+                    BookFlows = staffBookFlowTask.Result;
                     // Member types other than Student and Staff fall through, leaving Student,
                     // Staff and BookFlows as they were.
                     break;

@@ -279,16 +279,16 @@ namespace Allevik.Scoms.Library.Components.Books
             try
             {
                 ShowBarCodeSpinner = true;
-                List<string> barCodeNos = new();
+                List<string> barCodeImageUrls = new();
                 foreach (var book in IndividualBooks)
                 {
-                    string barCodeNo = string.Empty;
+                    string barCodeImageUrl = string.Empty;
                     // A copy with no stored barcode is labelled with its BookId instead, so every
                     // copy gets a label.
                     var barCodeValue = !string.IsNullOrWhiteSpace(book.BarCode) ? book.BarCode : book.BookId.ToString();
                     try
                     {
-                        barCodeNo = await BarCodeService.GenerateBarCodeAsync(new BarCode
+                        barCodeImageUrl = await BarCodeService.GenerateBarCodeAsync(new BarCode
                         {
                             DisplayValue = true,
                             Value = barCodeValue,
@@ -302,7 +302,7 @@ namespace Allevik.Scoms.Library.Components.Books
                         // If CODE128 generation throws, the same value is tried again as CODE39;
                         // an exception from this second attempt is not caught per book and ends
                         // the whole run.
-                        barCodeNo = await BarCodeService.GenerateBarCodeAsync(new BarCode
+                        barCodeImageUrl = await BarCodeService.GenerateBarCodeAsync(new BarCode
                         {
                             DisplayValue = true,
                             Value = barCodeValue,
@@ -312,16 +312,16 @@ namespace Allevik.Scoms.Library.Components.Books
                         });
                     }
                     // Blank images are skipped, so the PDF may hold fewer labels than copies.
-                    if (!string.IsNullOrWhiteSpace(barCodeNo))
+                    if (!string.IsNullOrWhiteSpace(barCodeImageUrl))
                     {
-                        barCodeNos.Add(barCodeNo);
+                        barCodeImageUrls.Add(barCodeImageUrl);
                     }
                 }
-                if (barCodeNos.Any())
+                if (barCodeImageUrls.Any())
                 {
                     // The PDF is built only when at least one image exists; the final argument 4
                     // is passed through to the interop call unchanged.
-                    var pdfUrl = await JsInteropService.ImagesToPdf(barCodeNos, ScomsConfig.BarcodeWidth, ScomsConfig.BarcodeHeight, 4).ConfigureAwait(false);
+                    var pdfUrl = await JsInteropService.ImagesToPdf(barCodeImageUrls, ScomsConfig.BarcodeWidth, ScomsConfig.BarcodeHeight, 4).ConfigureAwait(false);
                     Previewer.OpenPreviewer(pdfUrl, "BarCode");
                 }
             }

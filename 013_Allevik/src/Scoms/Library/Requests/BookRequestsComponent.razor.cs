@@ -292,13 +292,9 @@ namespace Allevik.Scoms.Library.Requests
             GridSort.SortingMode = gridSort.SortingMode;
             GridSort.Field = gridSort.Field;
 
-            // This is the same object as BookRequestFilter, not a copy, so assigning SortBy
-            // changes the shared filter used by every later refresh.
-            var filter = BookRequestFilter;
-
             // A field with no server-side sort key keeps the previous SortBy, so clicking such a
             // column does not reset the sort.
-            filter.SortBy = gridSort.Field switch
+            BookRequestFilter.SortBy = gridSort.Field switch
             {
                 nameof(DtoForBookRequest.BookId) => BookRequestSortBy.BookId,
                 nameof(DtoForBookRequest.BookTitle) => BookRequestSortBy.BookTitle,
@@ -313,11 +309,8 @@ namespace Allevik.Scoms.Library.Requests
                 _ => BookRequestFilter.SortBy
             };
 
-            // This also aliases BookRequestFilter. Any sorting mode other than ascending or
-            // descending maps to NoSorting.
-            var filterInfo = BookRequestFilter;
-
-            filterInfo.SortType = gridSort.SortingMode switch
+            // Any sorting mode other than ascending or descending maps to NoSorting.
+            BookRequestFilter.SortType = gridSort.SortingMode switch
             {
                 Allevik.Scoms.Shared.Components.Grid.Enum.SortingMode.Ascending => CYRODEX.Shared.Enum.SortType.Ascending,
                 Allevik.Scoms.Shared.Components.Grid.Enum.SortingMode.Descending => CYRODEX.Shared.Enum.SortType.Descending,

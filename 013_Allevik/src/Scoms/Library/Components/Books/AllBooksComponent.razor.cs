@@ -297,14 +297,9 @@ namespace Allevik.Scoms.Library.Components.Books
             GridSort.SortingMode = gridSort.SortingMode;
             GridSort.Field = gridSort.Field;
 
-            // This is the same instance as IndividualBookFilter, not a copy, so setting SortBy
-            // here changes the live filter.
-            var individualBookFilter = IndividualBookFilter;
-            var dynField = gridSort.Field;
-
             // A field with no server-side sort key, such as Authors, leaves the previous SortBy
             // unchanged.
-            individualBookFilter.SortBy = (dynField) switch
+            IndividualBookFilter.SortBy = gridSort.Field switch
             {
                 nameof(DtoForIndividualBook.BookId) => IndividualBookSortBy.BookId,
                 nameof(DtoForIndividualBook.BarCode) => IndividualBookSortBy.BarCode,
@@ -324,9 +319,8 @@ namespace Allevik.Scoms.Library.Components.Books
                 _ => IndividualBookFilter.SortBy,
             };
 
-            var individualBookFilter1 = IndividualBookFilter;
             // Any mode other than ascending or descending sends NoSort.
-            individualBookFilter1.SortType = gridSort.SortingMode switch
+            IndividualBookFilter.SortType = gridSort.SortingMode switch
             {
                 SortingMode.Ascending => SortType.Asc,
                 SortingMode.Descending => SortType.Desc,

@@ -61,8 +61,7 @@ public partial class MemberBookRequestsComponent : ComponentBase
             // Route segments get a leading slash before the lookup; the sub-menu supplies the
             // action buttons rendered in the header.
             SubMenu = MenuService.GetSubMenu($"/{ApplicationUrl}", $"/{MenuUrl}", SubMenuId);
-            var resp = LocalStorageService.GetItemAsync<DtosForOrgnAuthResponse>("orgnInfo");
-            AuthResponse = await resp.ConfigureAwait(false);
+            AuthResponse = await LocalStorageService.GetItemAsync<DtosForOrgnAuthResponse>("orgnInfo").ConfigureAwait(false);
 
             PageSize = await JsInteropService.GetDynamicPageSize().ConfigureAwait(false);
             await RefreshBookRequestsAsync().ConfigureAwait(false);
@@ -121,8 +120,7 @@ public partial class MemberBookRequestsComponent : ComponentBase
     /// </summary>
     private (List<string>? Columns, List<object>? Data) PrepareExportData()
     {
-        var visibleColumns = BookRequestsGridView.GetVisibleColumns();
-        var columns = visibleColumns?.Select(x => x.Heading).ToList() ;
+        var columns = BookRequestsGridView.GetVisibleColumns()?.Select(x => x.Heading).ToList() ;
        
         var data = BookRequestsGridView.GetVisibleData();
 

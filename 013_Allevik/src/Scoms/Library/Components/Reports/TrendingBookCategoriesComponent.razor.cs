@@ -118,7 +118,7 @@ public class TrendingBookCategoriesComponent : DynamicMenuComponent
     /// </summary>
     private ExportDto<DtoForTrendingBookCategories> PrepareExportGridData()
     {
-        ExportDto<DtoForTrendingBookCategories> gridData = new()
+        return new ExportDto<DtoForTrendingBookCategories>
         {
             Data = ViewType == ViewType.Graph
                 ? (TrendingCategories ?? Enumerable.Empty<DtoForTrendingBookCategories>()).ToList()
@@ -127,8 +127,6 @@ public class TrendingBookCategoriesComponent : DynamicMenuComponent
             Note = $"Top {Top} Trending Categories ({FromDate} to {ToDate})",
             FileName = $"Trending_Categories_{FromDate}_{ToDate}"
         };
-
-        return gridData;
     }
 
     private async Task ExportToPdfAsync()

@@ -103,7 +103,7 @@ public class TrendingBooksComponent : DynamicMenuComponent
         // sort and search rather than the raw TrendingBooks. This needs the grid to have rendered
         // and been captured, which only happens in grid view. In Graph view the rows are the
         // current TrendingBooks, since the grid is no longer rendered.
-        var exportData = new ExportDto<DtoForTrendingBooks>
+        return new ExportDto<DtoForTrendingBooks>
         {
             Data = ViewType == ViewType.Graph
                 ? (TrendingBooks ?? Enumerable.Empty<DtoForTrendingBooks>()).ToList()
@@ -112,8 +112,6 @@ public class TrendingBooksComponent : DynamicMenuComponent
             Note = $"Top {Top} Trending Books ({FromDate} to {ToDate})",
             FileName = $"Trending_Books_{FromDate}_{ToDate}"
         };
-
-        return exportData;
     }
 
     private async Task ExportToPdfAsync()
@@ -132,13 +130,9 @@ public class TrendingBooksComponent : DynamicMenuComponent
 
     private bool DisableExportBtn()
     {
-        var gridViewData = TrendingBooksGridView?.SortedDataSource;
-
         // "== true" turns a missing grid or data source into false. Export stays disabled until
         // the grid has at least one row.
-        var isDataExists = gridViewData?.Any() == true;
-
-        return !isDataExists;
+        return !(TrendingBooksGridView?.SortedDataSource?.Any() == true);
     }
 
     private async Task OnDateRangeChangedAsync(CYRODEXDateRange dateRange)

@@ -149,11 +149,11 @@ public class TrendingBooksComponent : DynamicMenuComponent
     {
         TopType = topType;
         // The enum's numeric value is the row count sent to the server. Each fixed option's value
-        // must therefore equal its count: the defaults pair TopTen with 10.
+        // must therefore equal its count: the defaults pair Top10 with 10.
         Top = (int)topType;
 
-        // TopN only reveals the custom count box. Fetching waits until the user enters a number,
-        // which TopValueChangedAsync then handles. Until then, Top holds TopN's own numeric value.
+        // Custom only reveals the custom count box. Fetching waits until the user enters a number,
+        // which TopValueChangedAsync then handles. Until then, Top holds Custom's own numeric value.
         if (TopType == TopType.Custom) return;
 
         await RefreshTrendingBooksAsync().ConfigureAwait(false);
@@ -167,7 +167,7 @@ public class TrendingBooksComponent : DynamicMenuComponent
     }
 
     /// <summary>
-    /// TopN is shown as "Custom". Every other option shows its enum description followed by "
+    /// Custom is shown as "Custom". Every other option shows its enum description followed by "
     /// Books".
     /// </summary>
     static string GetItemText(string item)
@@ -242,7 +242,7 @@ public class TrendingBooksComponent : DynamicMenuComponent
         builder.CloseComponent();
         builder.CloseElement();
 
-        // The custom count box exists only in TopN mode. Its OnChanged triggers a fetch with the
+        // The custom count box exists only in Custom mode. Its OnChanged triggers a fetch with the
         // entered number.
         if (TopType == TopType.Custom)
         {

@@ -67,8 +67,7 @@ public class ApplicationClient : IApplicationClient
             // GetFromJsonAsync throws on a non-success status, a network failure or malformed
             // JSON; every one of those cases is reported as null, so callers cannot tell "not
             // found" from "unreachable".
-            var application = await httpClient.GetFromJsonAsync<ApplicationDto>($"authorization/api/1/Applications/getapplication?applicationId={applicationId}").ConfigureAwait(false);
-            return application;
+            return await httpClient.GetFromJsonAsync<ApplicationDto>($"authorization/api/1/Applications/getapplication?applicationId={applicationId}").ConfigureAwait(false);
         }
         catch (Exception)
         {
@@ -81,8 +80,7 @@ public class ApplicationClient : IApplicationClient
         {
             // Null means the request failed, while an empty list means the server returned no
             // applications.
-            var application = await httpClient.GetFromJsonAsync<List<ApplicationDto>>("authorization/api/1/Applications/getapplications").ConfigureAwait(false);
-            return application;
+            return await httpClient.GetFromJsonAsync<List<ApplicationDto>>("authorization/api/1/Applications/getapplications").ConfigureAwait(false);
         }
         catch (Exception)
         {

@@ -71,22 +71,18 @@ namespace CYRODEX.Client.Services.Auth
         {
             // GetFromJsonAsync throws HttpRequestException on a non-success status. Unlike the
             // POST and PUT calls here, failures surface as exceptions, not as deserialized bodies.
-            var list = await httpClient.GetFromJsonAsync<List<DtoForScomsClientRegister>>
+            return await httpClient.GetFromJsonAsync<List<DtoForScomsClientRegister>>
                 ("authorization/api/1/client/clientlist")
                 .ConfigureAwait(false);
-
-            return list;
         }
 
         public async Task<DtoForScomsClientRegister>
             ClientInfoAsync(Guid id)
         {
             // The query key is orgnId, not id. The server binds by that exact name.
-            var list = await httpClient.GetFromJsonAsync<DtoForScomsClientRegister>
+            return await httpClient.GetFromJsonAsync<DtoForScomsClientRegister>
                 ($"authorization/api/1/client/clientinfo?orgnId={id}")
                 .ConfigureAwait(false);
-
-            return list;
         }
 
         public async Task<Shared.Dtos.Response.Response>
@@ -129,22 +125,18 @@ namespace CYRODEX.Client.Services.Auth
         public async Task<List<Shared.Tenant.DtoForTenantInfo>>
             GetTenantInfoesAsync()
         {
-            var tenants = await httpClient
+            return await httpClient
                 .GetFromJsonAsync<List<Shared.Tenant.DtoForTenantInfo>>("authorization/api/1/Client/tenantinfoes")
                 .ConfigureAwait(false);
-
-            return tenants;
         }
 
         public async Task<List<Shared.Tenant.DtoForTenantConfiguration>>
             GetTenantConfigurationsAsync(Guid tenantId)
         {
-            var configurations = await httpClient
+            return await httpClient
                 .GetFromJsonAsync<List<Shared.Tenant.DtoForTenantConfiguration>>
                     ($"authorization/api/1/Client/tenantconfigurations?tenantid={tenantId}")
                 .ConfigureAwait(false);
-
-            return configurations;
         }
 
         public async Task<Shared.Dtos.Response.Response>
@@ -186,24 +178,20 @@ namespace CYRODEX.Client.Services.Auth
         public async Task<Shared.Tenant.DtoForTenantConfiguration>
             GeTenantConfigurationAsync(Guid id)
         {
-            var configuration = await httpClient
+            return await httpClient
                 .GetFromJsonAsync<Shared.Tenant.DtoForTenantConfiguration>
                     ($"authorization/api/1/Client/tenantconfiguration?id={id}")
                 .ConfigureAwait(false);
-
-            return configuration;
         }
 
 
         public async Task<Shared.Tenant.DtoForTenantOfficesProfile>
             GetTenantOfficeProfileAsync(Guid tenantId)
         {
-            var profile = await httpClient
+            return await httpClient
                 .GetFromJsonAsync<Shared.Tenant.DtoForTenantOfficesProfile>
                     ($"authorization/api/1/client/tenantprofile?tenantId={tenantId}")
                 .ConfigureAwait(false);
-
-            return profile;
         }
 
         public async Task<Shared.Dtos.Response.Response>

@@ -35,11 +35,8 @@ namespace CYRODEX.Client.Services.Auth
         {
             try
             {
-                var components =
-                    await httpClient.GetFromJsonAsync<List<DtoForComponents>>("authorization/api/1/Components/getcomponents")
+                return await httpClient.GetFromJsonAsync<List<DtoForComponents>>("authorization/api/1/Components/getcomponents")
                     .ConfigureAwait(false);
-
-                return components;
             }
             catch (Exception ex)
             {
@@ -53,11 +50,8 @@ namespace CYRODEX.Client.Services.Auth
         {
             try
             {
-                var component =
-                    await httpClient.GetFromJsonAsync<DtoForComponents>($"authorization/api/1/Components/getcomponent?componentId={componentId}")
+                return await httpClient.GetFromJsonAsync<DtoForComponents>($"authorization/api/1/Components/getcomponent?componentId={componentId}")
                     .ConfigureAwait(false);
-
-                return component;
             }
             catch (Exception ex)
             {

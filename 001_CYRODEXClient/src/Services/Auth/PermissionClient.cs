@@ -33,11 +33,8 @@ namespace CYRODEX.Client.Services.Auth
         {
             try
             {
-                var permissions =
-                    await httpClient.GetFromJsonAsync<DtoForPermissions>($"authorization/api/1/Permissions/rolepermissions?roleId={roleId}&tenantId={tenantId}&productId={productId}&officeId={officeId}")
+                return await httpClient.GetFromJsonAsync<DtoForPermissions>($"authorization/api/1/Permissions/rolepermissions?roleId={roleId}&tenantId={tenantId}&productId={productId}&officeId={officeId}")
                     .ConfigureAwait(false);
-
-                return permissions;
             }
             catch (Exception ex)
             {
@@ -71,11 +68,8 @@ namespace CYRODEX.Client.Services.Auth
         {
             try
             {
-                var permissions =
-                    await httpClient.GetFromJsonAsync<List<OfficeApplicationsPermission>>($"authorization/api/1/Permissions/userpermissions?userId={userId}&tenantId={tenantId}&productId={productId}&officeId={officeId}")
+                return await httpClient.GetFromJsonAsync<List<OfficeApplicationsPermission>>($"authorization/api/1/Permissions/userpermissions?userId={userId}&tenantId={tenantId}&productId={productId}&officeId={officeId}")
                     .ConfigureAwait(false);
-
-                return permissions;
             }
             catch (Exception ex)
             {

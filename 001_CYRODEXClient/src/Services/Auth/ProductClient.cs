@@ -78,11 +78,8 @@ namespace CYRODEX.Client.Services.Auth
         {
             try
             {
-                var products =
-                    await httpClient.GetFromJsonAsync<List<DtoForProducts>>($"authorization/api/1/Products/getproducts")
+                return await httpClient.GetFromJsonAsync<List<DtoForProducts>>($"authorization/api/1/Products/getproducts")
                     .ConfigureAwait(false);
-
-                return products;
             }
             catch (Exception ex)
             {
@@ -95,11 +92,8 @@ namespace CYRODEX.Client.Services.Auth
         {
             try
             {
-                var product =
-                    await httpClient.GetFromJsonAsync<DtoForProducts>($"authorization/api/1/Products/getproduct?productId={productId}")
+                return await httpClient.GetFromJsonAsync<DtoForProducts>($"authorization/api/1/Products/getproduct?productId={productId}")
                     .ConfigureAwait(false);
-
-                return product;
             }
             catch (Exception ex)
             {
@@ -163,11 +157,8 @@ namespace CYRODEX.Client.Services.Auth
         {
             try
             {
-                var appProductConfigs =
-                    await httpClient.GetFromJsonAsync<List<DtoForAppProductConfig>>($"authorization/api/1/Products/getproductconfigs?productId={productId}")
+                return await httpClient.GetFromJsonAsync<List<DtoForAppProductConfig>>($"authorization/api/1/Products/getproductconfigs?productId={productId}")
                     .ConfigureAwait(false);
-
-                return appProductConfigs;
             }
             catch (Exception ex)
             {
@@ -180,11 +171,8 @@ namespace CYRODEX.Client.Services.Auth
         {
             try
             {
-                var tree =
-                    await httpClient.GetFromJsonAsync<DtoForProductTreeView>($"authorization/api/1/Products/treeview?productId={productId}")
+                return await httpClient.GetFromJsonAsync<DtoForProductTreeView>($"authorization/api/1/Products/treeview?productId={productId}")
                     .ConfigureAwait(false);
-
-                return tree;
             }
             catch (Exception ex)
             {
@@ -245,11 +233,8 @@ namespace CYRODEX.Client.Services.Auth
         {
             try
             {
-                var appProductConfigs =
-                    await httpClient.GetFromJsonAsync<List<DtoForTenantProductConfig>>($"authorization/api/1/Products/gettenantproductconfigs?tenantId={tenantId}")
+                return await httpClient.GetFromJsonAsync<List<DtoForTenantProductConfig>>($"authorization/api/1/Products/gettenantproductconfigs?tenantId={tenantId}")
                     .ConfigureAwait(false);
-
-                return appProductConfigs;
             }
             catch (Exception ex)
             {
@@ -267,11 +252,8 @@ namespace CYRODEX.Client.Services.Auth
         {
             try
             {
-                var tree =
-                    await httpClient.GetFromJsonAsync<DtoForProductTreeView>($"authorization/api/1/Products/tenantproducttreeview?tenantId={tenantId}&productId={productId}")
+                return await httpClient.GetFromJsonAsync<DtoForProductTreeView>($"authorization/api/1/Products/tenantproducttreeview?tenantId={tenantId}&productId={productId}")
                     .ConfigureAwait(false);
-
-                return tree;
             }
             catch (HttpRequestException ex)
             {

@@ -30,11 +30,8 @@ namespace CYRODEX.Client.Services.Auth
             {
                 // The tenant id is appended unescaped. A null id yields an empty tenantId
                 // parameter.
-                var user =
-                    await httpClient.GetFromJsonAsync<DtoForUsersReport>("authorization/api/1/Reports/overview?tenantId=" + tenantId)
+                return await httpClient.GetFromJsonAsync<DtoForUsersReport>("authorization/api/1/Reports/overview?tenantId=" + tenantId)
                     .ConfigureAwait(false);
-
-                return user;
             }
             catch (Exception ex)
             {
@@ -48,11 +45,8 @@ namespace CYRODEX.Client.Services.Auth
             {
                 // The user name is appended unescaped, so spaces, '&' or '+' in a name alter the
                 // query string.
-                var user =
-                    await httpClient.GetFromJsonAsync<List<DtoForUserActivity>>("authorization/api/1/Reports/activity?userName=" + userName)
+                return await httpClient.GetFromJsonAsync<List<DtoForUserActivity>>("authorization/api/1/Reports/activity?userName=" + userName)
                     .ConfigureAwait(false);
-
-                return user;
             }
             catch (Exception ex)
             {

@@ -48,11 +48,10 @@ namespace CYRODEX.Client.Services.Dashboard
 			// Deserialize throw.
 			var Result = await httpClient.PostAsJsonAsync("scomsinfo/api/1/Dashboards/studentdashboard", searchModel).ConfigureAwait(false);
 			var context = await Result.Content.ReadAsStringAsync();
-			var response = JsonSerializer.Deserialize<List<DtoForStudentInfoDisplayInDashboard>?>(context, new System.Text.Json.JsonSerializerOptions
+			return JsonSerializer.Deserialize<List<DtoForStudentInfoDisplayInDashboard>?>(context, new System.Text.Json.JsonSerializerOptions
 			{
 				PropertyNameCaseInsensitive = true
 			});
-			return response;
 		}
 		public async Task<List<DtoForCollectionHistory>?> CollectionHistoryMatrixAsync(DtoForCollectionHistoryRequest request)
 		{
@@ -60,11 +59,10 @@ namespace CYRODEX.Client.Services.Dashboard
 			// JsonException.
 			var Result = await httpClient.PostAsJsonAsync("scomsinfo/api/1/Dashboards/collectionhistorymatrix", request).ConfigureAwait(false);
 			var context = await Result.Content.ReadAsStringAsync();
-			var response = JsonSerializer.Deserialize<List<DtoForCollectionHistory>?>(context, new System.Text.Json.JsonSerializerOptions
+			return JsonSerializer.Deserialize<List<DtoForCollectionHistory>?>(context, new System.Text.Json.JsonSerializerOptions
 			{
 				PropertyNameCaseInsensitive = true			
 			});
-			return response;
 		}
 
 		public async Task<List<DtoForScomsDashboard>?> ScomsDashboardAsync(short yearId, short officeId)

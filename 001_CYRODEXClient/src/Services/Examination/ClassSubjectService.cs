@@ -42,14 +42,12 @@ namespace CYRODEX.Client.Services.Examination
 
         public async Task<List<DtoForClassSubject>> ClassSubjectsAsync(short ayearId)
         {
-            var classSubjects = await httpClient.GetFromJsonAsync<List<DtoForClassSubject>>($"examination/api/1/ClassSubject/classsubjects?yearId={ayearId}").ConfigureAwait(false);
-            return classSubjects;
+            return await httpClient.GetFromJsonAsync<List<DtoForClassSubject>>($"examination/api/1/ClassSubject/classsubjects?yearId={ayearId}").ConfigureAwait(false);
         }
 
         public async Task<DtoForClassSubject> ClassSubjectInfoAsync(short id)
         {
-            var classSubjects = await httpClient.GetFromJsonAsync<DtoForClassSubject>($"examination/api/1/ClassSubject/classsubjectinfo?id={id}").ConfigureAwait(false);
-            return classSubjects;
+            return await httpClient.GetFromJsonAsync<DtoForClassSubject>($"examination/api/1/ClassSubject/classsubjectinfo?id={id}").ConfigureAwait(false);
         }
 
         /// <summary>
@@ -58,20 +56,17 @@ namespace CYRODEX.Client.Services.Examination
         /// </summary>
         public async Task<List<DtoForClassSubject>> ClassSubjectsAsync(short ayearId, short classId)
         {
-            var classSubjects = await httpClient.GetFromJsonAsync<List<DtoForClassSubject>>($"examination/api/1/ClassSubject/classsubjectbyclass?yearId={ayearId}&classId={classId}").ConfigureAwait(false);
-            return classSubjects;
+            return await httpClient.GetFromJsonAsync<List<DtoForClassSubject>>($"examination/api/1/ClassSubject/classsubjectbyclass?yearId={ayearId}&classId={classId}").ConfigureAwait(false);
         }
 
         public async Task<List<DtoForClassSubject>> ClassSubjectsAsync(short ayearId, short classId, short examTypeId)
         {
-            var classSubjects = await httpClient.GetFromJsonAsync<List<DtoForClassSubject>>($"examination/api/1/ClassSubject/classsubjectbyexamtype?yearId={ayearId}&classId={classId}&examTypeId={examTypeId}").ConfigureAwait(false);
-            return classSubjects;
+            return await httpClient.GetFromJsonAsync<List<DtoForClassSubject>>($"examination/api/1/ClassSubject/classsubjectbyexamtype?yearId={ayearId}&classId={classId}&examTypeId={examTypeId}").ConfigureAwait(false);
         }
 
         public async Task<List<DtoForClassSubject>> ClassWiseSubjectAsync(short classId, short yearId, short officeId)
         {
-            var classSubjects = await httpClient.GetFromJsonAsync<List<DtoForClassSubject>>($"examination/api/1/ClassSubject/classwisesubects?classId={classId}&yearId={yearId}&officeId={officeId}").ConfigureAwait(false);
-            return classSubjects;
+            return await httpClient.GetFromJsonAsync<List<DtoForClassSubject>>($"examination/api/1/ClassSubject/classwisesubects?classId={classId}&yearId={yearId}&officeId={officeId}").ConfigureAwait(false);
         }
 
         public async Task<Response> DeleteClassSubjectAsync(short classId, short subjectId, short yearId, short officeId, short levelId)
@@ -93,14 +88,12 @@ namespace CYRODEX.Client.Services.Examination
 
         public async Task<List<DtoForOptionalSubjects>> OptionalClassSubjectsAsync(short classId, short yearId, short officeId)
         {
-            var classSubjects = await httpClient.GetFromJsonAsync<List<DtoForOptionalSubjects>>($"examination/api/1/ClassSubject/optionalclasssubjects?classId={classId}&yearId={yearId}&officeId={officeId}").ConfigureAwait(false);
-            return classSubjects;
+            return await httpClient.GetFromJsonAsync<List<DtoForOptionalSubjects>>($"examination/api/1/ClassSubject/optionalclasssubjects?classId={classId}&yearId={yearId}&officeId={officeId}").ConfigureAwait(false);
         }
 
         public async Task<List<StudentClassPeriodDto>> GetClassPeriodListAsync(int classId)
         {
-            var classPeriods = await httpClient.GetFromJsonAsync<List<StudentClassPeriodDto>>($"examination/api/1/StudentClass/listclassperiod?classId={classId}").ConfigureAwait(false);
-            return classPeriods;
+            return await httpClient.GetFromJsonAsync<List<StudentClassPeriodDto>>($"examination/api/1/StudentClass/listclassperiod?classId={classId}").ConfigureAwait(false);
         }
 
         public async Task<Response> SaveClassPeriodAsync(StudentClassPeriodDto classPeriod)
@@ -127,8 +120,7 @@ namespace CYRODEX.Client.Services.Examination
         /// </summary>
         public async Task<List<DtoForTeacherSubject>> GetClassSubjectsPeriodAsync(short classId, short sectionId, short officeId, short yearId)
         {
-            var teacherSubjects = await httpClient.GetFromJsonAsync<List<DtoForTeacherSubject>>($"examination/api/1/ClassSubject/getclasssubjectperiod?classId={classId}&sectionId={sectionId}&officeId={officeId}&yearId={yearId}").ConfigureAwait(false);
-            return teacherSubjects;
+            return await httpClient.GetFromJsonAsync<List<DtoForTeacherSubject>>($"examination/api/1/ClassSubject/getclasssubjectperiod?classId={classId}&sectionId={sectionId}&officeId={officeId}&yearId={yearId}").ConfigureAwait(false);
         }
 
         public async Task<Response> SubmitTeacherSubjectsAsync(DtoForTeacherSubject subjects)

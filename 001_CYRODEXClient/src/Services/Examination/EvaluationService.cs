@@ -103,14 +103,12 @@ namespace CYRODEX.Client.Services.Examination
         {
             // Read as object, so System.Text.Json returns a JsonElement whose shape is set by the
             // server. The caller must interpret it.
-            var response = await httpClient.GetFromJsonAsync<object>($"examination/api/1/Evaluation/studentevaluation?examTypeId={examTypeId}&classId={classId}&sectionId={sectionId}&officeId={officeId}&yearId={yearId}&isGrade={isGrade}&masterId={masterId}").ConfigureAwait(false);
-            return response;
+            return await httpClient.GetFromJsonAsync<object>($"examination/api/1/Evaluation/studentevaluation?examTypeId={examTypeId}&classId={classId}&sectionId={sectionId}&officeId={officeId}&yearId={yearId}&isGrade={isGrade}&masterId={masterId}").ConfigureAwait(false);
         }
         /// <inheritdoc />
         public async Task<object> GetStudentEvaluationLedgerAsync(short examTypeId, short classId, short sectionId, short officeId, int yearId, bool isGrade, int masterId)
         {
-            var response = await httpClient.GetFromJsonAsync<object>($"examination/api/1/Evaluation/studentevaluationledger?examTypeId={examTypeId}&classId={classId}&sectionId={sectionId}&officeId={officeId}&yearId={yearId}&isGrade={isGrade}&masterId={masterId}").ConfigureAwait(false);
-            return response;
+            return await httpClient.GetFromJsonAsync<object>($"examination/api/1/Evaluation/studentevaluationledger?examTypeId={examTypeId}&classId={classId}&sectionId={sectionId}&officeId={officeId}&yearId={yearId}&isGrade={isGrade}&masterId={masterId}").ConfigureAwait(false);
         }
 
         /// <inheritdoc />
@@ -123,8 +121,7 @@ namespace CYRODEX.Client.Services.Examination
         /// </summary>
         public async Task<EvaluationWrapperDto> GetStudentEvaluationMarksAsync(int classId, int sectionId, int examTypeId, int yearId, int officeId)
         {
-            var response = await httpClient.GetFromJsonAsync<EvaluationWrapperDto>($"examination/api/1/Evaluation/getevaluationmark?classId={classId}&sectionId={sectionId}&examTypeId={examTypeId}&yearId={yearId}&officeId={officeId}").ConfigureAwait(false);
-            return response;
+            return await httpClient.GetFromJsonAsync<EvaluationWrapperDto>($"examination/api/1/Evaluation/getevaluationmark?classId={classId}&sectionId={sectionId}&examTypeId={examTypeId}&yearId={yearId}&officeId={officeId}").ConfigureAwait(false);
         }
     }
 }

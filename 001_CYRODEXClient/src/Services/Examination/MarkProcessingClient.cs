@@ -36,11 +36,10 @@ namespace CYRODEX.Client.Services.Examination
 			var context = await Result.Content.ReadAsStringAsync();
 			// Case-insensitive matching lets camelCase JSON from the server bind to the PascalCase
 			// properties of Response.
-			var response = JsonSerializer.Deserialize<Response>(context, new JsonSerializerOptions
+			return JsonSerializer.Deserialize<Response>(context, new JsonSerializerOptions
 			{
 				PropertyNameCaseInsensitive = true
 			});
-			return response;
 		}
 		
 		public async Task<DtoForStudentMarkEntry?> GetMarksAsync(
@@ -56,33 +55,30 @@ namespace CYRODEX.Client.Services.Examination
 		{
 			var Result = await httpClient.PostAsJsonAsync("examination/api/1/MarkProcessing/markprocessing", markProcessing).ConfigureAwait(false);
 			var context = await Result.Content.ReadAsStringAsync();
-			var response = JsonSerializer.Deserialize<Response>(context, new JsonSerializerOptions
+			return JsonSerializer.Deserialize<Response>(context, new JsonSerializerOptions
 			{
 				PropertyNameCaseInsensitive = true
 			});
-			return response;
 		}
 
 		public async Task<Response> DeleteSubjectMarksAsync(DtoForDeleteMark markProcessing)
 		{
 			var Result = await httpClient.PostAsJsonAsync("examination/api/1/MarkProcessing/deletesubjectmark", markProcessing).ConfigureAwait(false);
 			var context = await Result.Content.ReadAsStringAsync();
-			var response = JsonSerializer.Deserialize<Response>(context, new JsonSerializerOptions
+			return JsonSerializer.Deserialize<Response>(context, new JsonSerializerOptions
 			{
 				PropertyNameCaseInsensitive = true
 			});
-			return response;
 		}
 
 		public async Task<Response> MoveStudentSubjectMarkAsync(DtoForMoveSubjectMark moveSubjectMark)
 		{
 			var Result = await httpClient.PostAsJsonAsync("examination/api/1/MarkProcessing/movemarks", moveSubjectMark).ConfigureAwait(false);
 			var context = await Result.Content.ReadAsStringAsync();
-			var response = JsonSerializer.Deserialize<Response>(context, new JsonSerializerOptions
+			return JsonSerializer.Deserialize<Response>(context, new JsonSerializerOptions
 			{
 				PropertyNameCaseInsensitive = true
 			});
-			return response;
 		}
 
 		public async Task<List<MarkSheetProcessNotificationsDto>> GetMarkSheetProcessNotifications(short yearId, short officeId)
@@ -149,21 +145,19 @@ namespace CYRODEX.Client.Services.Examination
 			// Response whatever the status code is.
 			var response = await httpClient.PutAsJsonAsync("examination/api/1/MarkProcessing/updatestatus", markProcessing).ConfigureAwait(false);
 			var context = await response.Content.ReadAsStringAsync();
-			var result = JsonSerializer.Deserialize<Response>(context, new JsonSerializerOptions
+			return JsonSerializer.Deserialize<Response>(context, new JsonSerializerOptions
 			{
 				PropertyNameCaseInsensitive = true
 			});
-			return result;
 		}
 		public async Task<Response> MarkProcessIndividualStudentAsync(DtoForMarkProcessing markProcessing)
 		{
 			var response = await httpClient.PostAsJsonAsync("examination/api/1/MarkProcessing/processindividualstudent", markProcessing).ConfigureAwait(false);
 			var context = await response.Content.ReadAsStringAsync();
-			var result = JsonSerializer.Deserialize<Response>(context, new JsonSerializerOptions
+			return JsonSerializer.Deserialize<Response>(context, new JsonSerializerOptions
 			{
 				PropertyNameCaseInsensitive = true
 			});
-			return result;
 		}
 	}
 }

@@ -35,21 +35,19 @@ namespace CYRODEX.Client.Services.Examination
 			// instead of returning null.
 			var Result = await httpClient.PostAsJsonAsync("examination/api/1/Published/publishresult", resultPublish).ConfigureAwait(false);
 			var context = await Result.Content.ReadAsStringAsync();
-			var response = JsonSerializer.Deserialize<Response>(context, new JsonSerializerOptions
+			return JsonSerializer.Deserialize<Response>(context, new JsonSerializerOptions
 			{
 				PropertyNameCaseInsensitive = true
 			});
-			return response;
 		}
 		public async Task<Response> GradeSheetIssueAsync(DtoForGradeSheetIssue gradeSheetIssue)
 		{
 			var Result = await httpClient.PostAsJsonAsync("examination/api/1/Published/issuegradesheet", gradeSheetIssue).ConfigureAwait(false);
 			var context = await Result.Content.ReadAsStringAsync();
-			var response = JsonSerializer.Deserialize<Response>(context, new JsonSerializerOptions
+			return JsonSerializer.Deserialize<Response>(context, new JsonSerializerOptions
 			{
 				PropertyNameCaseInsensitive = true
 			});
-			return response;
 		}
 	}
 }

@@ -38,11 +38,10 @@ namespace CYRODEX.Client.Services.Examination
 			// failure is all or nothing from this side.
 			var response = await httpClient.PostAsJsonAsync("examination/api/1/Attendance/submitattendance", attendanceList).ConfigureAwait(false);
 			var context = await response.Content.ReadAsStringAsync();
-			var result = JsonSerializer.Deserialize<Response>(context, new JsonSerializerOptions
+			return JsonSerializer.Deserialize<Response>(context, new JsonSerializerOptions
 			{
 				PropertyNameCaseInsensitive = true
 			});
-			return result;
 		}
 
 		/// <summary>

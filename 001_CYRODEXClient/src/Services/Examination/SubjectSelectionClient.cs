@@ -29,11 +29,10 @@ namespace CYRODEX.Client.Services.Examination
 			// base path instead.
 			var Result = await httpClient.PostAsJsonAsync("/examination/api/1/SubjectSelection/submitselection", studentSubject).ConfigureAwait(false);
 			var context = await Result.Content.ReadAsStringAsync();
-			var response = JsonSerializer.Deserialize<Response>(context, new JsonSerializerOptions
+			return JsonSerializer.Deserialize<Response>(context, new JsonSerializerOptions
 			{
 				PropertyNameCaseInsensitive = true
 			});
-			return response;
 		}
 
 		/// <summary>

@@ -28,11 +28,10 @@ namespace CYRODEX.Client.Services.Examination
 			// The two forms resolve to different URLs if BaseAddress contains a path.
 			var Result = await httpClient.PostAsJsonAsync("/examination/api/1/Subjects/submitsubject", subject).ConfigureAwait(false);
 			var context = await Result.Content.ReadAsStringAsync();
-			var response = JsonSerializer.Deserialize<Response>(context, new JsonSerializerOptions
+			return JsonSerializer.Deserialize<Response>(context, new JsonSerializerOptions
 			{
 				PropertyNameCaseInsensitive = true
 			});
-			return response;
 		}
 		/// <summary>
 		/// This overload takes no filter and returns every subject. The levelId overload below
@@ -65,11 +64,10 @@ namespace CYRODEX.Client.Services.Examination
 			// status code is.
 			var result = await httpClient.PostAsJsonAsync("/examination/api/1/Subjects/movesubjectstonextyear", moveRecords).ConfigureAwait(false);
 			var context = await result.Content.ReadAsStringAsync();
-			var response = JsonSerializer.Deserialize<Response>(context, new JsonSerializerOptions
+			return JsonSerializer.Deserialize<Response>(context, new JsonSerializerOptions
 			{
 				PropertyNameCaseInsensitive = true
 			});
-			return response;
 		}
 
 	}

@@ -31,11 +31,10 @@ namespace CYRODEX.Client.Services.Examination
 			// regardless of status.
 			var Result = await httpClient.PostAsJsonAsync("/examination/api/1/SymbolNo/submitsymbolno", symbolNos).ConfigureAwait(false);
 			var context = await Result.Content.ReadAsStringAsync();
-			var response = JsonSerializer.Deserialize<Response>(context, new JsonSerializerOptions
+			return JsonSerializer.Deserialize<Response>(context, new JsonSerializerOptions
 			{
 				PropertyNameCaseInsensitive = true
 			});
-			return response;
 		}
 		public async Task<List<DtoForSymbolNo>?> GetSymbolNoAsync(
 			short yearId, short officeId, short examTypeId, short classId, short sectionId = 0)

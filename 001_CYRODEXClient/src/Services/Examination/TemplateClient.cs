@@ -43,11 +43,10 @@ namespace CYRODEX.Client.Services.Examination
 			// the Response contents.
 			var Result = await httpClient.PostAsJsonAsync("examination/api/1/Templates/savetemplate", evaluationTemplate).ConfigureAwait(false);
 			var context = await Result.Content.ReadAsStringAsync();
-			var response = JsonSerializer.Deserialize<Response>(context, new JsonSerializerOptions
+			return JsonSerializer.Deserialize<Response>(context, new JsonSerializerOptions
 			{
 				PropertyNameCaseInsensitive = true
 			});
-			return response;
 		}
 	}
 }

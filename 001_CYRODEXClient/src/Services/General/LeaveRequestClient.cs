@@ -83,12 +83,10 @@ namespace CYRODEX.Client.Services.General
             var responseContext = await response.Content.ReadAsStringAsync();
 
             // Matching ignores case, so a camelCase reply still binds to the Response properties.
-            var deserializeResponse = JsonSerializer.Deserialize<Response>(responseContext, new JsonSerializerOptions
+            return JsonSerializer.Deserialize<Response>(responseContext, new JsonSerializerOptions
             {
                 PropertyNameCaseInsensitive = true
             });
-
-            return deserializeResponse;
         }
 
 
@@ -101,11 +99,10 @@ namespace CYRODEX.Client.Services.General
             var response = await httpClient.PostAsJsonAsync("/general/api/1/LeaveRequest/statusupdate", leaveRequest).ConfigureAwait(false);
             var responseContext = await response.Content.ReadAsStringAsync();
 
-            var deserializeResponse = JsonSerializer.Deserialize<Response>(responseContext, new JsonSerializerOptions
+            return JsonSerializer.Deserialize<Response>(responseContext, new JsonSerializerOptions
             {
                 PropertyNameCaseInsensitive = true
             });
-            return deserializeResponse;
         }
         
 

@@ -36,12 +36,10 @@ namespace CYRODEX.Client.Services.General
             var responseContext = await response.Content.ReadAsStringAsync();
 
             // Case-insensitive matching lets camelCase JSON fill the Response properties.
-            var deserializeResponse = JsonSerializer.Deserialize<Response>(responseContext, new JsonSerializerOptions
+            return JsonSerializer.Deserialize<Response>(responseContext, new JsonSerializerOptions
             {
                 PropertyNameCaseInsensitive = true
             });
-
-            return deserializeResponse;
         }
 
         /// <summary>

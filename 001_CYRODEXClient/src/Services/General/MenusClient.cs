@@ -33,11 +33,10 @@ namespace CYRODEX.Client.Services.General
                                           .ConfigureAwait(false);
             var responeResult = await respone.Content.ReadAsStringAsync();
 
-            var deserializeResult = JsonSerializer.Deserialize<Response>(responeResult, new JsonSerializerOptions
+            return JsonSerializer.Deserialize<Response>(responeResult, new JsonSerializerOptions
             {
                 PropertyNameCaseInsensitive = true
             });
-            return deserializeResult;
         }
 
 

@@ -40,11 +40,10 @@ namespace CYRODEX.Client.Services.General
             var responseContext = await response.Content.ReadAsStringAsync();
 
             // Case-insensitive matching lets camelCase names bind to the Response properties.
-            var deserlializeResponse = JsonSerializer.Deserialize<Response>(responseContext, new JsonSerializerOptions
+            return JsonSerializer.Deserialize<Response>(responseContext, new JsonSerializerOptions
             {
                 PropertyNameCaseInsensitive = true
             });
-            return deserlializeResponse;
         }
     }
 }

@@ -54,8 +54,7 @@ public class StorageClient : IStorageClient
     {
         try
         {
-            var response = await httpClient.GetFromJsonAsync<List<string>>($"general/api/1/Storage/filelist?routeName={containerName}").ConfigureAwait(false);
-            return response;
+            return await httpClient.GetFromJsonAsync<List<string>>($"general/api/1/Storage/filelist?routeName={containerName}").ConfigureAwait(false);
         }
         catch (HttpRequestException ex) when (ex.StatusCode == HttpStatusCode.NotFound)
         {

@@ -31,8 +31,7 @@ namespace CYRODEX.Client.Services.General
         {
             // An empty requestedTenant still sends the parameter with no value, e.g.
             // "...officeId=5&requestedTenant=".
-            var templates = await httpClient.GetFromJsonAsync<List<TemplateMasterDto>>($"general/api/1/TemplateDesign/list?officeId={officeId}&requestedTenant={requestedTenant}").ConfigureAwait(false);
-            return templates;
+            return await httpClient.GetFromJsonAsync<List<TemplateMasterDto>>($"general/api/1/TemplateDesign/list?officeId={officeId}&requestedTenant={requestedTenant}").ConfigureAwait(false);
         }
 
         public async Task<Response> SubmitTemplateDesignAsync(TemplateMasterDto tempDsn)
@@ -51,8 +50,7 @@ namespace CYRODEX.Client.Services.General
 
         public async Task<List<TemplateDetailDto>> GetTemplateDetailByMasterIdAsync(short masterId, string requestedTenant = "")
         {
-            var templates = await httpClient.GetFromJsonAsync<List<TemplateDetailDto>>($"general/api/1/TemplateDesign/detail?masterId={masterId}&requestedTenant={requestedTenant}").ConfigureAwait(false);
-            return templates;
+            return await httpClient.GetFromJsonAsync<List<TemplateDetailDto>>($"general/api/1/TemplateDesign/detail?masterId={masterId}&requestedTenant={requestedTenant}").ConfigureAwait(false);
         }
 
         public async Task<Response> SubmitTemplateDetailAsync(TemplateDetailDto detail)
@@ -64,8 +62,7 @@ namespace CYRODEX.Client.Services.General
 
         public async Task<List<TemplateData>> GetTemplateDataTypeAsync(short type, short typeId, string requestedTenant = "")
         {
-            var templates = await httpClient.GetFromJsonAsync<List<TemplateData>>($"general/api/1/TemplateDesign/getdatatype?type={type}&typeId={typeId}&requestedTenant={requestedTenant}").ConfigureAwait(false);
-            return templates;
+            return await httpClient.GetFromJsonAsync<List<TemplateData>>($"general/api/1/TemplateDesign/getdatatype?type={type}&typeId={typeId}&requestedTenant={requestedTenant}").ConfigureAwait(false);
         }
 
         public async Task<TransactionTemplate> GetDefaultTemplateAsync(short officeId, TemplateType templateType, string requestedTenant = "")
@@ -74,8 +71,7 @@ namespace CYRODEX.Client.Services.General
             {
                 // The enum is interpolated by its member name, not its number. For example, the
                 // query carries the name of the TemplateType value.
-                var template = await httpClient.GetFromJsonAsync<TransactionTemplate>($"general/api/1/TemplateDesign/defaulttemplate?officeId={officeId}&templateType={templateType}&requestedTenant={requestedTenant}").ConfigureAwait(false);
-                return template;
+                return await httpClient.GetFromJsonAsync<TransactionTemplate>($"general/api/1/TemplateDesign/defaulttemplate?officeId={officeId}&templateType={templateType}&requestedTenant={requestedTenant}").ConfigureAwait(false);
             }
             catch (HttpRequestException httpEx) when (httpEx.StatusCode == HttpStatusCode.NotFound)
             {
@@ -87,8 +83,7 @@ namespace CYRODEX.Client.Services.General
         {
             try
             {
-                var template = await httpClient.GetFromJsonAsync<TransactionTemplate>($"general/api/1/TemplateDesign/defaulttemplatebymasterid?officeId={officeId}&masterId={masterId}&requestedTenant={requestedTenant}").ConfigureAwait(false);
-                return template;
+                return await httpClient.GetFromJsonAsync<TransactionTemplate>($"general/api/1/TemplateDesign/defaulttemplatebymasterid?officeId={officeId}&masterId={masterId}&requestedTenant={requestedTenant}").ConfigureAwait(false);
             }
             catch (HttpRequestException httpEx) when (httpEx.StatusCode == HttpStatusCode.NotFound)
             {
@@ -107,8 +102,7 @@ namespace CYRODEX.Client.Services.General
         {
             try
             {
-                var templates = await httpClient.GetFromJsonOrAsync<List<DtoForMessageTemplate>>("general/api/1/TemplateDesign/messagetemplates", new List<DtoForMessageTemplate>()).ConfigureAwait(false);
-                return templates;
+                return await httpClient.GetFromJsonOrAsync<List<DtoForMessageTemplate>>("general/api/1/TemplateDesign/messagetemplates", new List<DtoForMessageTemplate>()).ConfigureAwait(false);
             }
             catch (HttpRequestException ex)  when (ex.StatusCode == HttpStatusCode.NotFound || ex.StatusCode == HttpStatusCode.NoContent)
             {
@@ -120,8 +114,7 @@ namespace CYRODEX.Client.Services.General
         {
             try
             {
-                var template = await httpClient.GetFromJsonOrAsync<DtoForMessageTemplate>($"general/api/1/TemplateDesign/messagetemplate?id={id}", new DtoForMessageTemplate()).ConfigureAwait(false);
-                return template;
+                return await httpClient.GetFromJsonOrAsync<DtoForMessageTemplate>($"general/api/1/TemplateDesign/messagetemplate?id={id}", new DtoForMessageTemplate()).ConfigureAwait(false);
             } catch (HttpRequestException ex) when (ex.StatusCode == HttpStatusCode.NotFound || ex.StatusCode == HttpStatusCode.NoContent)
             {
                 // A new, empty DTO comes back when nothing matches, so check its fields to tell it

@@ -31,8 +31,7 @@ namespace CYRODEX.Client.Services.General
 
         public async Task<List<DtoForUserOffice>> GetUserOfficesAsync(short scomsUserId)
         {
-            var userOffices = await httpClient.GetFromJsonAsync<List<DtoForUserOffice>>($"general/api/1/UserOffice/getuseroffices?scomsUserId={scomsUserId}").ConfigureAwait(false);
-            return userOffices;
+            return await httpClient.GetFromJsonAsync<List<DtoForUserOffice>>($"general/api/1/UserOffice/getuseroffices?scomsUserId={scomsUserId}").ConfigureAwait(false);
         }
 
         public async Task<Response> SubmitUserOfficeAsync(DtoForUserOffice userOffice)

@@ -21,8 +21,7 @@ namespace CYRODEX.Client.Services.General
             try
             {
                 // A JSON null or non-numeric body throws, because short cannot hold null.
-                var currentYearid = await httpClient.GetFromJsonAsync<short>("api/Year/CurrentYearId").ConfigureAwait(false);
-                return currentYearid;
+                return await httpClient.GetFromJsonAsync<short>("api/Year/CurrentYearId").ConfigureAwait(false);
             }
             catch (Exception ex)
             {

@@ -59,21 +59,18 @@ namespace CYRODEX.Client.Services.Students
         {
             // The date string is placed in the query without encoding, so callers must pass it in
             // a format the server accepts.
-            var response =  await httpClient.GetFromJsonAsync<List<DtoForStudentAttendanceStatus>>($"scomsinfo/api/1/Attendance/presentstudents?yearId={yearId}&date={date}&officeId={officeId}").ConfigureAwait(false);
-            return response;
+            return await httpClient.GetFromJsonAsync<List<DtoForStudentAttendanceStatus>>($"scomsinfo/api/1/Attendance/presentstudents?yearId={yearId}&date={date}&officeId={officeId}").ConfigureAwait(false);
         }
 
         public async Task<List<DtoForStudentAttendanceStatus>?> GetAbsentStudentsAsync(short yearId, string date, short officeId)
         {
-            var response = await httpClient.GetFromJsonAsync<List<DtoForStudentAttendanceStatus>>($"scomsinfo/api/1/Attendance/absenttudents?yearId={yearId}&date={date}&officeId={officeId}").ConfigureAwait(false);
-            return response;
+            return await httpClient.GetFromJsonAsync<List<DtoForStudentAttendanceStatus>>($"scomsinfo/api/1/Attendance/absenttudents?yearId={yearId}&date={date}&officeId={officeId}").ConfigureAwait(false);
         }
         public async Task<DtoForStudentAttendanceMatrix> StudentAttendanceMatrixAsync(short yearId, string date, short officeId)
         {
-            var response = await httpClient.GetFromJsonAsync<DtoForStudentAttendanceMatrix>
+            return await httpClient.GetFromJsonAsync<DtoForStudentAttendanceMatrix>
                 ($"scomsinfo/api/1/Attendance/attendancematrix?yearId={yearId}&date={date}&officeId={officeId}")
                 .ConfigureAwait(false);
-            return response;
         }
 
         /// <summary>

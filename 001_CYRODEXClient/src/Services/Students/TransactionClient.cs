@@ -45,16 +45,12 @@ namespace CYRODEX.Client.Services.Students
         /// </summary>
         public async Task<DtoForStudentTransaction> TransactionsAsync(int studentId, short officeId, RequestType requestType=RequestType.Admitted)
         {
-            var response = await httpClient.GetFromJsonAsync<DtoForStudentTransaction>($"scomsbilling/api/1/Transactions/transactions?studentId={studentId}&officeId={officeId}&requestType={requestType}").ConfigureAwait(false);
-
-            return response;
+            return await httpClient.GetFromJsonAsync<DtoForStudentTransaction>($"scomsbilling/api/1/Transactions/transactions?studentId={studentId}&officeId={officeId}&requestType={requestType}").ConfigureAwait(false);
         }
 
         public async Task<List<DtoForTransactionOverview>> TransactionsOverviewAsync(int studentId)
         {
-            var response = await httpClient.GetFromJsonAsync<List<DtoForTransactionOverview>>($"scomsbilling/api/1/Transactions/transactionoverview?studentId={studentId}").ConfigureAwait(false);
-
-            return response;
+            return await httpClient.GetFromJsonAsync<List<DtoForTransactionOverview>>($"scomsbilling/api/1/Transactions/transactionoverview?studentId={studentId}").ConfigureAwait(false);
         }
         
         /// <summary>
@@ -63,9 +59,7 @@ namespace CYRODEX.Client.Services.Students
         /// </summary>
         public async Task<double?> GetBalanceAsync(int studentId)
         {
-            var response = await httpClient.GetFromJsonAsync<double?>($"scomsbilling/api/1/Transactions/getduebalance?studentId={studentId}").ConfigureAwait(false);
-
-            return response;
+            return await httpClient.GetFromJsonAsync<double?>($"scomsbilling/api/1/Transactions/getduebalance?studentId={studentId}").ConfigureAwait(false);
         }
 
         /// <summary>

@@ -46,8 +46,8 @@ namespace CYRODEX.Client.Services.Dashboard
 			// The search model is sent in a POST body rather than a query string. The list is
 			// parsed from the body even on an error status, and an error object body makes
 			// Deserialize throw.
-			var Result = await httpClient.PostAsJsonAsync("scomsinfo/api/1/Dashboards/studentdashboard", searchModel).ConfigureAwait(false);
-			var context = await Result.Content.ReadAsStringAsync();
+			var response = await httpClient.PostAsJsonAsync("scomsinfo/api/1/Dashboards/studentdashboard", searchModel).ConfigureAwait(false);
+			var context = await response.Content.ReadAsStringAsync();
 			return JsonSerializer.Deserialize<List<DtoForStudentInfoDisplayInDashboard>?>(context, new System.Text.Json.JsonSerializerOptions
 			{
 				PropertyNameCaseInsensitive = true
@@ -57,8 +57,8 @@ namespace CYRODEX.Client.Services.Dashboard
 		{
 			// The response is parsed the same way: a body that is not a JSON array throws
 			// JsonException.
-			var Result = await httpClient.PostAsJsonAsync("scomsinfo/api/1/Dashboards/collectionhistorymatrix", request).ConfigureAwait(false);
-			var context = await Result.Content.ReadAsStringAsync();
+			var response = await httpClient.PostAsJsonAsync("scomsinfo/api/1/Dashboards/collectionhistorymatrix", request).ConfigureAwait(false);
+			var context = await response.Content.ReadAsStringAsync();
 			return JsonSerializer.Deserialize<List<DtoForCollectionHistory>?>(context, new System.Text.Json.JsonSerializerOptions
 			{
 				PropertyNameCaseInsensitive = true			

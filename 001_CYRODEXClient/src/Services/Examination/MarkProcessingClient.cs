@@ -32,8 +32,8 @@ namespace CYRODEX.Client.Services.Examination
 		{
 			// A non-success status does not throw here. Whatever body the server returns is parsed
 			// as a Response, and an empty or non-JSON body makes Deserialize throw JsonException.
-			var Result = await httpClient.PostAsJsonAsync("examination/api/1/MarkProcessing/submitmarkprocessing", markEntry).ConfigureAwait(false);
-			var context = await Result.Content.ReadAsStringAsync();
+			var response = await httpClient.PostAsJsonAsync("examination/api/1/MarkProcessing/submitmarkprocessing", markEntry).ConfigureAwait(false);
+			var context = await response.Content.ReadAsStringAsync();
 			// Case-insensitive matching lets camelCase JSON from the server bind to the PascalCase
 			// properties of Response.
 			return JsonSerializer.Deserialize<Response>(context, new JsonSerializerOptions
@@ -53,8 +53,8 @@ namespace CYRODEX.Client.Services.Examination
 
 		public async Task<Response> MarkProcessingAsync(DtoForMarkProcessing markProcessing)
 		{
-			var Result = await httpClient.PostAsJsonAsync("examination/api/1/MarkProcessing/markprocessing", markProcessing).ConfigureAwait(false);
-			var context = await Result.Content.ReadAsStringAsync();
+			var response = await httpClient.PostAsJsonAsync("examination/api/1/MarkProcessing/markprocessing", markProcessing).ConfigureAwait(false);
+			var context = await response.Content.ReadAsStringAsync();
 			return JsonSerializer.Deserialize<Response>(context, new JsonSerializerOptions
 			{
 				PropertyNameCaseInsensitive = true
@@ -63,8 +63,8 @@ namespace CYRODEX.Client.Services.Examination
 
 		public async Task<Response> DeleteSubjectMarksAsync(DtoForDeleteMark markProcessing)
 		{
-			var Result = await httpClient.PostAsJsonAsync("examination/api/1/MarkProcessing/deletesubjectmark", markProcessing).ConfigureAwait(false);
-			var context = await Result.Content.ReadAsStringAsync();
+			var response = await httpClient.PostAsJsonAsync("examination/api/1/MarkProcessing/deletesubjectmark", markProcessing).ConfigureAwait(false);
+			var context = await response.Content.ReadAsStringAsync();
 			return JsonSerializer.Deserialize<Response>(context, new JsonSerializerOptions
 			{
 				PropertyNameCaseInsensitive = true
@@ -73,8 +73,8 @@ namespace CYRODEX.Client.Services.Examination
 
 		public async Task<Response> MoveStudentSubjectMarkAsync(DtoForMoveSubjectMark moveSubjectMark)
 		{
-			var Result = await httpClient.PostAsJsonAsync("examination/api/1/MarkProcessing/movemarks", moveSubjectMark).ConfigureAwait(false);
-			var context = await Result.Content.ReadAsStringAsync();
+			var response = await httpClient.PostAsJsonAsync("examination/api/1/MarkProcessing/movemarks", moveSubjectMark).ConfigureAwait(false);
+			var context = await response.Content.ReadAsStringAsync();
 			return JsonSerializer.Deserialize<Response>(context, new JsonSerializerOptions
 			{
 				PropertyNameCaseInsensitive = true

@@ -33,8 +33,8 @@ namespace CYRODEX.Client.Services.Examination
 		{
 			// The body is parsed even for error statuses. An empty body throws JsonException
 			// instead of returning null.
-			var Result = await httpClient.PostAsJsonAsync("examination/api/1/Published/publishresult", resultPublish).ConfigureAwait(false);
-			var context = await Result.Content.ReadAsStringAsync();
+			var response = await httpClient.PostAsJsonAsync("examination/api/1/Published/publishresult", resultPublish).ConfigureAwait(false);
+			var context = await response.Content.ReadAsStringAsync();
 			return JsonSerializer.Deserialize<Response>(context, new JsonSerializerOptions
 			{
 				PropertyNameCaseInsensitive = true
@@ -42,8 +42,8 @@ namespace CYRODEX.Client.Services.Examination
 		}
 		public async Task<Response> GradeSheetIssueAsync(DtoForGradeSheetIssue gradeSheetIssue)
 		{
-			var Result = await httpClient.PostAsJsonAsync("examination/api/1/Published/issuegradesheet", gradeSheetIssue).ConfigureAwait(false);
-			var context = await Result.Content.ReadAsStringAsync();
+			var response = await httpClient.PostAsJsonAsync("examination/api/1/Published/issuegradesheet", gradeSheetIssue).ConfigureAwait(false);
+			var context = await response.Content.ReadAsStringAsync();
 			return JsonSerializer.Deserialize<Response>(context, new JsonSerializerOptions
 			{
 				PropertyNameCaseInsensitive = true

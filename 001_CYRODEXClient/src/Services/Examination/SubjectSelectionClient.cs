@@ -27,8 +27,8 @@ namespace CYRODEX.Client.Services.Examination
 			// Because the path starts with '/', it resolves against the host root of BaseAddress
 			// and drops any path segment in the base. Paths without the slash are appended to the
 			// base path instead.
-			var Result = await httpClient.PostAsJsonAsync("/examination/api/1/SubjectSelection/submitselection", studentSubject).ConfigureAwait(false);
-			var context = await Result.Content.ReadAsStringAsync();
+			var response = await httpClient.PostAsJsonAsync("/examination/api/1/SubjectSelection/submitselection", studentSubject).ConfigureAwait(false);
+			var context = await response.Content.ReadAsStringAsync();
 			return JsonSerializer.Deserialize<Response>(context, new JsonSerializerOptions
 			{
 				PropertyNameCaseInsensitive = true

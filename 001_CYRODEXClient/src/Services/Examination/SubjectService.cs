@@ -26,8 +26,8 @@ namespace CYRODEX.Client.Services.Examination
 		{
 			// The leading '/' makes this path root-relative, unlike the GET paths in this class.
 			// The two forms resolve to different URLs if BaseAddress contains a path.
-			var Result = await httpClient.PostAsJsonAsync("/examination/api/1/Subjects/submitsubject", subject).ConfigureAwait(false);
-			var context = await Result.Content.ReadAsStringAsync();
+			var response = await httpClient.PostAsJsonAsync("/examination/api/1/Subjects/submitsubject", subject).ConfigureAwait(false);
+			var context = await response.Content.ReadAsStringAsync();
 			return JsonSerializer.Deserialize<Response>(context, new JsonSerializerOptions
 			{
 				PropertyNameCaseInsensitive = true

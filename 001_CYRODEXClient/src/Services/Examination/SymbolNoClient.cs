@@ -29,8 +29,8 @@ namespace CYRODEX.Client.Services.Examination
 		{
 			// The whole list is posted in one request, and the result is parsed from the body
 			// regardless of status.
-			var Result = await httpClient.PostAsJsonAsync("/examination/api/1/SymbolNo/submitsymbolno", symbolNos).ConfigureAwait(false);
-			var context = await Result.Content.ReadAsStringAsync();
+			var response = await httpClient.PostAsJsonAsync("/examination/api/1/SymbolNo/submitsymbolno", symbolNos).ConfigureAwait(false);
+			var context = await response.Content.ReadAsStringAsync();
 			return JsonSerializer.Deserialize<Response>(context, new JsonSerializerOptions
 			{
 				PropertyNameCaseInsensitive = true

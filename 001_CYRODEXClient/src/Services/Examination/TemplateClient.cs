@@ -41,8 +41,8 @@ namespace CYRODEX.Client.Services.Examination
 		{
 			// The save result is taken from the body whatever the status, so callers must inspect
 			// the Response contents.
-			var Result = await httpClient.PostAsJsonAsync("examination/api/1/Templates/savetemplate", evaluationTemplate).ConfigureAwait(false);
-			var context = await Result.Content.ReadAsStringAsync();
+			var response = await httpClient.PostAsJsonAsync("examination/api/1/Templates/savetemplate", evaluationTemplate).ConfigureAwait(false);
+			var context = await response.Content.ReadAsStringAsync();
 			return JsonSerializer.Deserialize<Response>(context, new JsonSerializerOptions
 			{
 				PropertyNameCaseInsensitive = true

@@ -29,11 +29,11 @@ namespace CYRODEX.Client.Services.General
         {
             // The reply body is parsed whatever the status code, so the outcome is read from the
             // returned Response.
-            var respone = await httpClient.PostAsJsonAsync("/general/api/1/Menus/createapplicationmenu", applicationMenu)
+            var response = await httpClient.PostAsJsonAsync("/general/api/1/Menus/createapplicationmenu", applicationMenu)
                                           .ConfigureAwait(false);
-            var responeResult = await respone.Content.ReadAsStringAsync();
+            var responseContext = await response.Content.ReadAsStringAsync();
 
-            return JsonSerializer.Deserialize<Response>(responeResult, new JsonSerializerOptions
+            return JsonSerializer.Deserialize<Response>(responseContext, new JsonSerializerOptions
             {
                 PropertyNameCaseInsensitive = true
             });

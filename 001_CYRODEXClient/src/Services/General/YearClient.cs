@@ -83,8 +83,6 @@ namespace CYRODEX.Client.Services.General
                     // This catch takes every HttpRequestException, unlike the other two overloads.
                     // A non-500 failure leaves success true, so the loop ends and null is returned
                     // instead of an exception.
-                    var statusCode = ex.StatusCode;
-                    var errorMessage = ex.Message;
                     if (ex.StatusCode == HttpStatusCode.InternalServerError)
                     {
                         retryCount++;

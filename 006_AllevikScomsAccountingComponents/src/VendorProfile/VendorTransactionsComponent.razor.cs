@@ -739,7 +739,7 @@ public class VendorTransactionsComponent : ComponentBase
     {
         // StaticActions grants the PDF buttons even when the sub-menu lacks the Print permission
         // or is null.
-        return ((DtoForMenuDetails)SubMenu)?.OperationPermissions?.Contains(PermissionType.Print) == true || StaticActions;
+        return SubMenu?.OperationPermissions?.Contains(PermissionType.Print) == true || StaticActions;
     }
 
     private void RenderLedgerActions(RenderTreeBuilder builder, RepSubLedgerDto ledger)

@@ -291,8 +291,7 @@ public partial class VouchersComponent : ComponentBase
     {
         // Export is disabled when the grid is not yet rendered or holds no rows after sorting and
         // filtering.
-        var dset = VoucherGridView?.SortedDataSource?.Any() == true;
-        return !dset;
+        return !(VoucherGridView?.SortedDataSource?.Any() == true);
     }
     private void OpenVoucherEntryForm(int masterId)
     {

@@ -174,9 +174,7 @@ public class TrialBalanceComponent : ComponentBase
 
             // IsOpening decides whether opening balances are requested along with the range and
             // office.
-            var response = await ReportClient.GetTrialBalanceReportsAsync(FromDate, ToDate, OfficeId,IsOpening).ConfigureAwait(false);
-
-            TrialBalanceList = response;
+            TrialBalanceList = await ReportClient.GetTrialBalanceReportsAsync(FromDate, ToDate, OfficeId,IsOpening).ConfigureAwait(false);
 
         }
         catch (HttpRequestException ex)

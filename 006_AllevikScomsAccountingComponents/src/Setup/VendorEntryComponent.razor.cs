@@ -192,14 +192,13 @@ public class VendorEntryComponent : ComponentBase
         // With a null CustomerSupplier the lifted TypeId comparison is false, but every
         // IsNullOrWhiteSpace check is true, so the button still stays disabled. A TypeId of 0 or
         // less, as left by a failed manage-head lookup, also blocks submit.
-        var canDisable = CustomerSupplier?.TypeId <= 0 ||
+        return CustomerSupplier?.TypeId <= 0 ||
                          DisableFormDialogPrimaryBtn ||
                          string.IsNullOrWhiteSpace(CustomerSupplier?.Name) ||
                          string.IsNullOrWhiteSpace(CustomerSupplier?.Address) ||
                          string.IsNullOrWhiteSpace(CustomerSupplier?.PanNo) ||
                          string.IsNullOrWhiteSpace(CustomerSupplier?.ContactPerson) ||
                          string.IsNullOrWhiteSpace(CustomerSupplier?.ContactNo);
-        return canDisable;
     }
 
     private async Task SearchProviderWithFeedbackAsync(bool isNewSupplier)

@@ -137,8 +137,7 @@ public partial class VendorProfileComponent : ComponentBase
             // The "settings" sub menu is held apart for the setting actions and is skipped when
             // the tabs are drawn.
             SettingsSubMenu = SubMenus?.FirstOrDefault(x => x.Key == "settings");
-            var authResponseTask = LocalStorageService.GetItemAsync<DtosForOrgnAuthResponse>("orgnInfo");
-            AuthResponse = await authResponseTask.ConfigureAwait(false);
+            AuthResponse = await LocalStorageService.GetItemAsync<DtosForOrgnAuthResponse>("orgnInfo").ConfigureAwait(false);
             await RefreshVendorAsync().ConfigureAwait(false);
         }
         catch (HttpRequestException ex)
@@ -245,10 +244,9 @@ public partial class VendorProfileComponent : ComponentBase
         // Only assemblies already loaded into the domain are searched; the first one that defines
         // the full name wins, and null is returned when none does.
         var assemblies = AppDomain.CurrentDomain.GetAssemblies();
-        var type = assemblies
+        return assemblies
                 .Select(assembly => assembly.GetType(typeName))
                 .FirstOrDefault(type => type != null);
-        return type;
     }
 
     /// <summary>

@@ -121,10 +121,10 @@ public partial class VendorProfileComponent : ComponentBase
             ShowSpinner = true;
             if (IdFromLocalStorage)
             {
-                var localEmployeeId = await ContainerService.GetValueAsync("vendorId").ConfigureAwait(false);
+                var storedVendorId = await ContainerService.GetValueAsync("vendorId").ConfigureAwait(false);
                 // A blank or missing stored value keeps the Id parameter; a non-numeric value
                 // throws and is reported by the general catch below.
-                Id = string.IsNullOrWhiteSpace(localEmployeeId) ? Id : int.Parse(localEmployeeId!);
+                Id = string.IsNullOrWhiteSpace(storedVendorId) ? Id : int.Parse(storedVendorId!);
             }
 
             // Navigation back does not stop this method; the sub menus and the vendor lookup below

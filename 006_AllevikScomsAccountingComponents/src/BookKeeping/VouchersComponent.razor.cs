@@ -209,7 +209,7 @@ public partial class VouchersComponent : ComponentBase
             // supplies them directly. Otherwise both English inputs are converted on every fetch.
             // Because they default to DateTime.UtcNow, the first load then covers only today, and
             // the month-start default set during initialisation is overwritten.
-            if (AuthResponse?.TenantOfficesProfile?.CountryId != 152)
+            if (AuthResponse?.TenantOfficesProfile?.CountryId != (int)Countries.Nepal)
             {
                 FromDate = FromEnglishDate.ToNepaliDate().ToString();
                 ToDate = ToEnglishDate.ToNepaliDate().ToString();

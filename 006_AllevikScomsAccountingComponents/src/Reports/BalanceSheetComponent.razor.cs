@@ -114,7 +114,7 @@ namespace Allevik.Scoms.Accounting.Components.Reports
 				// BuildRenderTree picks the Nepali range picker over the two native date inputs.
 				// Both places must change together or the shown controls and the dates sent will
 				// disagree.
-				if (AuthResponse?.TenantOfficesProfile?.CountryId != 152)
+				if (AuthResponse?.TenantOfficesProfile?.CountryId != (int)Countries.Nepal)
 				{
 					// Outside the Nepali path the From and To dates come from the English date
 					// inputs, converted here to Nepali date strings, so the report call always
@@ -297,7 +297,7 @@ namespace Allevik.Scoms.Accounting.Components.Reports
 
 			builder.OpenElement(26, "div");
 			builder.AddAttribute(27, "class", "flex-grow-1 flex-md-grow-0");
-			if (AuthResponse?.TenantOfficesProfile?.CountryId == 152)
+			if (AuthResponse?.TenantOfficesProfile?.CountryId == (int)Countries.Nepal)
 			{
 				builder.OpenComponent<Allevik.Scoms.Shared.Components.DateRangePicker.CYRODEXDateRangePicker>(28);
 				builder.AddComponentParameter(29, "OnDateRangeChanged", EventCallback.Factory.Create<Allevik.Scoms.Shared.Components.DateRangePicker.CYRODEXDateRange>(this, OnDateRangeChangedAsync));

@@ -156,7 +156,7 @@ public class MainLedgerComponent : ComponentBase
             // inputs are in use: the Nepali FromDate and ToDate are rebuilt from FromEnglishDate
             // and ToEnglishDate before every fetch, so a range chosen in the picker does not apply
             // there.
-            if (AuthResponse?.TenantOfficesProfile?.CountryId != 152)
+            if (AuthResponse?.TenantOfficesProfile?.CountryId != (int)Countries.Nepal)
             {
                 FromDate = FromEnglishDate.ToNepaliDate().ToString();
                 ToDate = ToEnglishDate.ToNepaliDate().ToString();
@@ -418,7 +418,7 @@ public class MainLedgerComponent : ComponentBase
             // Country 152 uses the Nepali range picker bound to the Nepali strings. Any other
             // country uses two Gregorian date inputs, which GetMainLedgersAsync converts to
             // Nepali.
-            if (AuthResponse?.TenantOfficesProfile?.CountryId == 152)
+            if (AuthResponse?.TenantOfficesProfile?.CountryId == (int)Countries.Nepal)
             {
                 builder.OpenComponent<CYRODEXDateRangePicker>(31);
                 builder.AddComponentParameter(32, "OnDateRangeChanged", EventCallback.Factory.Create<CYRODEXDateRange>(this, OnDateRangeChangedAsync));

@@ -153,7 +153,7 @@ namespace Allevik.Scoms.Accounting.Components.Reports
                 // ToDate is rebuilt from ToEnglishDate on every fetch. That way the report client
                 // always receives a Nepali date string. This branch depends on AuthResponse, so
                 // AuthResponse has to be loaded before the first fetch.
-                if (AuthResponse?.TenantOfficesProfile?.CountryId != 152)
+                if (AuthResponse?.TenantOfficesProfile?.CountryId != (int)Countries.Nepal)
                 {
                     ToDate = ToEnglishDate.ToNepaliDate().ToString();
                 }
@@ -357,7 +357,7 @@ namespace Allevik.Scoms.Accounting.Components.Reports
             builder.AddAttribute(27, "class", "flex-grow-1 flex-md-grow-0");
             // Tenants with country id 152 get the Nepali date-range picker. Everyone else gets two
             // English date inputs.
-            if (AuthResponse?.TenantOfficesProfile?.CountryId == 152)
+            if (AuthResponse?.TenantOfficesProfile?.CountryId == (int)Countries.Nepal)
             {
                 builder.OpenComponent<CYRODEXDateRangePicker>(28);
                 builder.AddComponentParameter(29, "OnDateRangeChanged", EventCallback.Factory.Create<CYRODEXDateRange>(this, OnDateRangeChangedAsync));

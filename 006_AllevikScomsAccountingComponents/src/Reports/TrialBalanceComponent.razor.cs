@@ -166,7 +166,7 @@ public class TrialBalanceComponent : ComponentBase
             // missing auth response or profile counts too, because null != 152. Both dates are
             // converted to the local calendar and overwrite FromDate and ToDate before the
             // request, so the report request always gets local-calendar strings.
-            if(countryId != 152)
+            if(countryId != (int)Countries.Nepal)
             {
                 FromDate = FromEnglishDate.ToNepaliDate().ToString();
                 ToDate = ToEnglishDate.ToNepaliDate().ToString();
@@ -395,7 +395,7 @@ public class TrialBalanceComponent : ComponentBase
         // This is the same 152 test as in the fetch. With 152 the range picker edits FromDate and
         // ToDate directly. Otherwise the date inputs edit FromEnglishDate and ToEnglishDate, which
         // the fetch converts later.
-        if (AuthResponse?.TenantOfficesProfile?.CountryId == 152)
+        if (AuthResponse?.TenantOfficesProfile?.CountryId == (int)Countries.Nepal)
         {
             builder.OpenComponent<CYRODEXDateRangePicker>(28);
             builder.AddComponentParameter(29, "OnDateRangeChanged", EventCallback.Factory.Create<CYRODEXDateRange>(this, OnDateRangeChangedAsync));

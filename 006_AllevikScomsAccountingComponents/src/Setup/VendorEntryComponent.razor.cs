@@ -308,7 +308,7 @@ public class VendorEntryComponent : ComponentBase
 
         // The label reads "Pan No." only when CountryId is exactly 152. Any other country, or a
         // missing AuthResponse or office profile, falls back to "TIN".
-        var panLabel = AuthResponse?.TenantOfficesProfile?.CountryId != 152 ? "TIN" : "Pan No.";
+        var panLabel = AuthResponse?.TenantOfficesProfile?.CountryId != (int)Countries.Nepal ? "TIN" : "Pan No.";
 
         builder.OpenElement(1, "div");
 

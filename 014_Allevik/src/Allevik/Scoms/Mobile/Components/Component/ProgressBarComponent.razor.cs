@@ -61,8 +61,7 @@ namespace Allevik.Scoms.Mobile.Components.Component
                 if (DateTime.Now > StartTime)
                 {
                     BarFontColor = "white";
-                    double newWidth = WidthPercentage();
-                    ProgressValue = newWidth;
+                    ProgressValue = WidthPercentage();
                     StateHasChanged();
                     if (DateTime.Now > EndTime) break;
                 }
@@ -83,9 +82,7 @@ namespace Allevik.Scoms.Mobile.Components.Component
 
             // When EndTime equals StartTime the total duration is zero and the division gives
             // infinity or NaN.
-            var widthPercentage = ((currentTime - StartTime).TotalMinutes / totalDuration.TotalMinutes) * 100;
-
-            return widthPercentage;
+            return ((currentTime - StartTime).TotalMinutes / totalDuration.TotalMinutes) * 100;
         }
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)

@@ -236,7 +236,6 @@ namespace Allevik.Scoms.Mobile.Components.Component
                 ShowAttendanceSpinner = true;
                // The scanned text is passed as-is as the student lookup key.
                var  studentInfoSave = await StudentInfoesClient.GetStudentInfoAsync(studentInfo).ConfigureAwait(false);
-               var getStudentInfo = studentInfoSave;
                 // Attendance
                var dtoForAttendances = new List<DtoForAttendance>
                 {
@@ -244,12 +243,12 @@ namespace Allevik.Scoms.Mobile.Components.Component
                     {
                         // If the lookup returns null this throws, and the catch shows the generic
                         // error toast.
-                        StudentID = Convert.ToInt32(getStudentInfo.StudentID),
+                        StudentID = Convert.ToInt32(studentInfoSave.StudentID),
                         InTime = DateTime.UtcNow.ToString("HH:mm:ss"),
                         InBy = AuthResponse?.EmployeeInfo?.StaffId ?? 0,
                         Status = AttendanceStatusType.Present,
                         BsDate = NepaliDate.Now.ToString(),
-                        ClassId = getStudentInfo?.StudentDetails?.FirstOrDefault()?.ClassId ?? 0,
+                        ClassId = studentInfoSave?.StudentDetails?.FirstOrDefault()?.ClassId ?? 0,
                         OfficeId = ScomsConfig.OfficeId,
                         YearId = ScomsConfig.UserYear,
                         Remarks = "Present"

@@ -226,13 +226,11 @@ public class ParentProfile : ComponentBase
     {
         // Falls back to id 0 only if the profile is missing. The caller invokes this only after
         // checking ParentId > 0.
-        DtoForParentProfile studentDetail = await ParentClient.ParentWithStudentsProfileAsync(AuthResponse?.ParentProfile?.ParentId ?? 0).ConfigureAwait(false);
-        return studentDetail;
+        return await ParentClient.ParentWithStudentsProfileAsync(AuthResponse?.ParentProfile?.ParentId ?? 0).ConfigureAwait(false);
     }
     private async Task<StaffMainDto> GetStaffDetails()
     {
-        StaffMainDto studentDetail = await EmployeeInfoClient.EmployeeInfoAsync(AuthResponse?.ScomsStaffProfile?.StaffId ?? 0).ConfigureAwait(false);
-        return studentDetail;
+        return await EmployeeInfoClient.EmployeeInfoAsync(AuthResponse?.ScomsStaffProfile?.StaffId ?? 0).ConfigureAwait(false);
     }
     void RenderSubMenu(Guid? submenuId, string componentName)
     {

@@ -51,16 +51,14 @@ public class UserInfoComponent : ComponentBase
             ShowSpinner = true;
             // ConfigureAwait(false) lets the rest of this method run off the renderer's context;
             // the properties set here are read later in BuildRenderTree.
-            DtosForOrgnAuthResponse orgnAuthResponse = await LocalStorageService.GetItemAsync<DtosForOrgnAuthResponse>("orgnInfo").ConfigureAwait(false);
-            AuthResponse = orgnAuthResponse;
+            AuthResponse = await LocalStorageService.GetItemAsync<DtosForOrgnAuthResponse>("orgnInfo").ConfigureAwait(false);
             // Only a pure Parent user loads a parent profile; StaffAndParent is rendered from the
             // staff branch instead.
             if(ScomsMobileConfig.MobileUserType is MobileUserType.Parent)
             {
                 // Throws if no parent id is stored; the catch below turns that into an error toast
                 // and the card renders with empty fields.
-                DtoForParent parent = await ParentClient.ParentProfileAsync((AuthResponse?.Parent?.ParentId)!.Value).ConfigureAwait(false);
-                Parent = parent;
+                Parent = await ParentClient.ParentProfileAsync((AuthResponse?.Parent?.ParentId)!.Value).ConfigureAwait(false);
             }
         }
         catch (Exception ex)

@@ -56,7 +56,7 @@ public class HomeComponent : ComponentBase
                 // either one ends up in the catch blocks below through Task.WhenAll.
                 var imagesTask = Task.Run(async () => await StorageClient.FetchFilesAsync("Banner"));
 
-                var todayEvents = Task.Run(async () =>
+                var todayEventsTask = Task.Run(async () =>
                 {
                     try
                     {
@@ -71,12 +71,12 @@ public class HomeComponent : ComponentBase
                     }
                 });
 
-                await Task.WhenAll(imagesTask, todayEvents).ConfigureAwait(false);
+                await Task.WhenAll(imagesTask, todayEventsTask).ConfigureAwait(false);
 
                 // Reading .Result here does not block, because WhenAll has already finished both
                 // tasks.
                 Images = imagesTask.Result;
-                TodayEvents = todayEvents.Result;
+                TodayEvents = todayEventsTask.Result;
             }
             catch (HttpRequestException responseEx)
             {

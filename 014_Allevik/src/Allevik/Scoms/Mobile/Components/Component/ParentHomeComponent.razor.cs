@@ -42,7 +42,7 @@ namespace Allevik.Scoms.Mobile.Components.Component
             // Roles are read before the load so the empty-state message can tell a parent-only
             // account from other accounts.
             Roles = await AuthService.GetRolesFromClaimAsync(AuthenticationStateProvider).ConfigureAwait(false);
-            bool isAttachedRetryForm = false;
+            bool hasUnauthorizedRetry = false;
             bool retry;
             // The load runs at most twice: a first HttpRequestException switches to a second
             // client and retries once, and a second one shows a toast and stops.
@@ -66,7 +66,7 @@ namespace Allevik.Scoms.Mobile.Components.Component
                 }
                 catch (HttpRequestException hre)
                 {
-                    if (isAttachedRetryForm)
+                    if (hasUnauthorizedRetry)
                     {
                         HandleException.HttpRequestException(hre, ToastService);
                         return;
@@ -74,7 +74,7 @@ namespace Allevik.Scoms.Mobile.Components.Component
                     // The retry client is built from the StudentInfoApi URL and the bearer token
                     // kept in local storage instead of going through HttpClientHelper.
                     retry = true;
-                    isAttachedRetryForm = true;
+                    hasUnauthorizedRetry = true;
                     var retryClient = new HttpClient();
                     retryClient.BaseAddress = new Uri(ScomsMobileConfig.ApiUrls.StudentInfoApi);
                     retryClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", AuthResponse?.Token);

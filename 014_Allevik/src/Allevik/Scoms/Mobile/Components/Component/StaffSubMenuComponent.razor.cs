@@ -100,11 +100,11 @@ namespace Allevik.Scoms.Mobile.Components.Component
 			// loaded first, since a module whose types nothing has used yet is not loaded.
 			for (var name = typeName; name.Contains('.'); name = name[..name.LastIndexOf('.')])
 				try { Assembly.Load(name); break; } catch (IOException) { }
-			Assembly[] getAssemblies = AppDomain.CurrentDomain.GetAssemblies();
+			Assembly[] assemblies = AppDomain.CurrentDomain.GetAssemblies();
 
 			// Assemblies are searched in load order and the first match is returned. If no loaded
 			// assembly defines the name, the result is null.
-			return getAssemblies.Select(assembly => assembly.GetType(typeName)).FirstOrDefault(type => type != null);
+			return assemblies.Select(assembly => assembly.GetType(typeName)).FirstOrDefault(type => type != null);
 		}
 
 		/// <summary>

@@ -95,10 +95,10 @@ namespace Allevik.Scoms.Mobile.Components.Component
         }
         private void RedirectToSubMenu(CYRODEX.Shared.Dtos.Auth.DtoForSubMenus subMenu)
         {
-            var checkBusMap = MenuService.GetSubMenuIdFromKey("students", "studentProfile", "busMap");
+            var busMapSubMenuId = MenuService.GetSubMenuIdFromKey("students", "studentProfile", "busMap");
             // Forces a full page load only for the bus map entry; other entries use in-app
             // navigation.
-            NavigationManager.NavigateTo($"submenudetails/{StudentId}/{subMenu.SubMenuId}/{OfficeId}/{YearId}", checkBusMap == subMenu.SubMenuId);
+            NavigationManager.NavigateTo($"submenudetails/{StudentId}/{subMenu.SubMenuId}/{OfficeId}/{YearId}", busMapSubMenuId == subMenu.SubMenuId);
         }
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)

@@ -177,9 +177,9 @@ public partial class SubMenuSelectorOfStaffComponent : ComponentBase
             // A non-success response produces no toast; the dialog still closes in finally.
             if (pdfResponse.IsSuccessStatusCode)
             {
-                var connectByteArray = await pdfResponse.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
+                var pdfBytes = await pdfResponse.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
 
-                using var stream = new MemoryStream(connectByteArray);
+                using var stream = new MemoryStream(pdfBytes);
                 // The user picks the location, and "export.pdf" is only the suggested name.
                 var fileSaver = await FileSaver.Default.SaveAsync("export.pdf", stream).ConfigureAwait(false);
 

@@ -227,15 +227,15 @@ namespace Allevik.Scoms.Mobile.Components.Component
         {
             try
             {
-                var studentInfo = result.Value;
-                if (string.IsNullOrWhiteSpace(studentInfo))
+                var scannedValue = result.Value;
+                if (string.IsNullOrWhiteSpace(scannedValue))
                 {
                     ToastService.ShowError("Invalid Bar code");
                     return;
                 }
                 ShowAttendanceSpinner = true;
                // The scanned text is passed as-is as the student lookup key.
-               var  studentInfoSave = await StudentInfoesClient.GetStudentInfoAsync(studentInfo).ConfigureAwait(false);
+               var  studentInfo = await StudentInfoesClient.GetStudentInfoAsync(scannedValue).ConfigureAwait(false);
                 // Attendance
                var dtoForAttendances = new List<DtoForAttendance>
                 {
@@ -243,12 +243,12 @@ namespace Allevik.Scoms.Mobile.Components.Component
                     {
                         // If the lookup returns null this throws, and the catch shows the generic
                         // error toast.
-                        StudentID = Convert.ToInt32(studentInfoSave.StudentID),
+                        StudentID = Convert.ToInt32(studentInfo.StudentID),
                         InTime = DateTime.UtcNow.ToString("HH:mm:ss"),
                         InBy = AuthResponse?.EmployeeInfo?.StaffId ?? 0,
                         Status = AttendanceStatusType.Present,
                         BsDate = NepaliDate.Now.ToString(),
-                        ClassId = studentInfoSave?.StudentDetails?.FirstOrDefault()?.ClassId ?? 0,
+                        ClassId = studentInfo?.StudentDetails?.FirstOrDefault()?.ClassId ?? 0,
                         OfficeId = ScomsConfig.OfficeId,
                         YearId = ScomsConfig.UserYear,
                         Remarks = "Present"
@@ -256,10 +256,10 @@ namespace Allevik.Scoms.Mobile.Components.Component
                 };
                 // The spinner is cleared in finally on every path, including failure results and
                 // exceptions.
-                var result1 = await AttendanceClient.StudentsInAttendance(dtoForAttendances).ConfigureAwait(false);
-                if (!result1.IsSuccess)
+                var submitResult = await AttendanceClient.StudentsInAttendance(dtoForAttendances).ConfigureAwait(false);
+                if (!submitResult.IsSuccess)
                 {
-                    ToastService.ShowError(result1.Message);
+                    ToastService.ShowError(submitResult.Message);
                     return;
                 }
                 ToastService.ShowSuccess("Attendance submitted successfully");

@@ -250,10 +250,10 @@ public class ParentProfile : ComponentBase
     }
     private void RenderSelectedSubMenu(Guid? submenuId)
     {
-        var editSubmenu = MenuService.GetSubMenuIdFromKey("hr", "staffProfile", "gpsTracker");
+        var gpsTrackerSubmenuId = MenuService.GetSubMenuIdFromKey("hr", "staffProfile", "gpsTracker");
         // Forces a full page load only for the gpsTracker submenu. Every other staff submenu uses
         // in-app navigation.
-        NavigationManager.NavigateTo($"/submenudetailsstaff/{submenuId}", editSubmenu == submenuId ? true : false);
+        NavigationManager.NavigateTo($"/submenudetailsstaff/{submenuId}", gpsTrackerSubmenuId == submenuId ? true : false);
     }
     private void NavigateToSubMenu(string applicationUrl, string mainMenuUrl, Guid subMenuId, string baseUrl)
     {

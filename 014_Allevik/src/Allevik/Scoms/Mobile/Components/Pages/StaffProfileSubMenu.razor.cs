@@ -29,12 +29,12 @@ namespace Allevik.Scoms.Mobile.Components.Pages
         #region Lifecycle Hooks
         protected override void OnInitialized()
         {
-            var mainMenuUrl = MenuService.GetApplicationUrl("hr");
-            var subMenuUrl = MenuService.GetMainMenuUrl("hr", "staffProfile");
+            var applicationUrl = MenuService.GetApplicationUrl("hr");
+            var mainMenuUrl = MenuService.GetMainMenuUrl("hr", "staffProfile");
 
             // Guid.Parse throws if the segment is not a Guid, because the route has no guid
             // constraint.
-            var subMenu = MenuService.GetSubMenu(mainMenuUrl, subMenuUrl, Guid.Parse(SubMenuId));
+            var subMenu = MenuService.GetSubMenu(applicationUrl, mainMenuUrl, Guid.Parse(SubMenuId));
 
             // A missing sub-menu passes null as the title rather than throwing here.
             this.TitleState.SetTitle(subMenu?.DisplayName!);

@@ -39,10 +39,10 @@ namespace Allevik.Scoms.Mobile.Components.Pages
         #region Lifecycle Hooks
         protected override void OnInitialized()
         {
-            var mainMenuUrl = MenuService.GetApplicationUrl("students");
-            var subMenuUrl = MenuService.GetMainMenuUrl("students", "studentProfile");
+            var applicationUrl = MenuService.GetApplicationUrl("students");
+            var mainMenuUrl = MenuService.GetMainMenuUrl("students", "studentProfile");
 
-            var subMenu = MenuService.GetSubMenu(mainMenuUrl, subMenuUrl, SubMenuId);
+            var subMenu = MenuService.GetSubMenu(applicationUrl, mainMenuUrl, SubMenuId);
 
             // Unlike the staff page, this dereferences subMenu without a null check, so an unknown
             // SubMenuId throws during initialization.

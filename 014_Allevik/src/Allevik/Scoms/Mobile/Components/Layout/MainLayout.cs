@@ -725,7 +725,7 @@ public class MainLayout : LayoutComponentBase
     private void CheckConnectivity()
     {
         IsConnected = Connectivity.NetworkAccess is NetworkAccess.Internet;
-        Connectivity.ConnectivityChanged += ConnectivityConnectivityChanged;
+        Connectivity.ConnectivityChanged += OnConnectivityChanged;
     }
 
     /// <summary>
@@ -733,7 +733,7 @@ public class MainLayout : LayoutComponentBase
     /// Otherwise it just retries syncing stored locations. The change handler may run off the
     /// render thread.
     /// </summary>
-    private void ConnectivityConnectivityChanged(object? sender, ConnectivityChangedEventArgs e)
+    private void OnConnectivityChanged(object? sender, ConnectivityChangedEventArgs e)
     {
         IsConnected = e.NetworkAccess is NetworkAccess.Internet;
         if (IsConnected)

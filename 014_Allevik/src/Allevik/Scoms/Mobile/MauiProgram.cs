@@ -100,7 +100,7 @@ using ItemsTypeClient = Allevik.Scoms.Shared.Services.Pos.ItemsTypeClient;
 using IItemClient = Allevik.Scoms.Shared.Interface.Pos.IItemClient;
 using IItemsRateClient = Allevik.Scoms.Shared.Interface.Pos.IItemsRateClient;
 using IItemsTypeClient = Allevik.Scoms.Shared.Interface.Pos.IItemsTypeClient;
-using IngHobbiesClient = CYRODEX.Client.Services.General.HobbiesClient;
+using HobbiesClient = CYRODEX.Client.Services.General.HobbiesClient;
 using IStockClient = Allevik.Scoms.Shared.Interface.Pos.IStockClient;
 using StockClient = Allevik.Scoms.Shared.Services.Pos.StockClient;
 using ISearchClient = CYRODEX.Client.Interface.Search.ISearchClient;
@@ -301,9 +301,7 @@ public static class MauiProgram
 		builder.Services.AddScoped<INationalityClient, NationalityClient>();
 		builder.Services.AddScoped<IStudentCastClient, StudentCastClient>();
 		builder.Services.AddScoped<IFreeTypeClient, FreeTypeClient>();
-		// The HobbiesClient implementation is reached through the IngHobbiesClient alias declared
-		// in the usings.
-		builder.Services.AddScoped<IHobbiesClient, IngHobbiesClient>();
+		builder.Services.AddScoped<IHobbiesClient, HobbiesClient>();
 		builder.Services.AddScoped<IShiftClient, ShiftClient>();
 		builder.Services.AddScoped<IBusRouteClient, BusRouteClient>();
 

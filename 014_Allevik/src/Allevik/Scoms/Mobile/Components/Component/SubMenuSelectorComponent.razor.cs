@@ -250,8 +250,8 @@ namespace Allevik.Scoms.Mobile.Components.Component
                     var fileStream = new MemoryStream(content);
                     // The MAUI file saver asks the user where to save, and the name it suggests is
                     // always "export.pdf". A cancelled save is reported as unsuccessful.
-                    var fileSaver = await CommunityToolkit.Maui.Storage.FileSaver.Default.SaveAsync("export.pdf", fileStream).ConfigureAwait(false);
-                    if (fileSaver.IsSuccessful)
+                    var saveResult = await CommunityToolkit.Maui.Storage.FileSaver.Default.SaveAsync("export.pdf", fileStream).ConfigureAwait(false);
+                    if (saveResult.IsSuccessful)
                     {
                         ToastService.ShowSuccess("PDF downloaded successfully.");
                     }

@@ -181,9 +181,9 @@ public partial class SubMenuSelectorOfStaffComponent : ComponentBase
 
                 using var stream = new MemoryStream(pdfBytes);
                 // The user picks the location, and "export.pdf" is only the suggested name.
-                var fileSaver = await FileSaver.Default.SaveAsync("export.pdf", stream).ConfigureAwait(false);
+                var saveResult = await FileSaver.Default.SaveAsync("export.pdf", stream).ConfigureAwait(false);
 
-                if (fileSaver.IsSuccessful)
+                if (saveResult.IsSuccessful)
                 {
                     ToastService.ShowSuccess("PDF downloaded successfully.");
                 }

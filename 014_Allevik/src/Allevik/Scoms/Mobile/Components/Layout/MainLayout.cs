@@ -284,19 +284,19 @@ public class MainLayout : LayoutComponentBase
                         // The bus tracker route is remembered so that the offline screen can be
                         // skipped on that page. It is the only page that stays usable without
                         // internet.
-                        var busTrackerUrlKey = MenuService.GetSubMenuIdFromKey("hr", "staffProfile", "gpsTracker");
-                        BusTrackerUrl = $"/submenudetailsstaff/{busTrackerUrlKey}";
+                        var gpsTrackerSubmenuId = MenuService.GetSubMenuIdFromKey("hr", "staffProfile", "gpsTracker");
+                        BusTrackerUrl = $"/submenudetailsstaff/{gpsTrackerSubmenuId}";
                         // Marks a completed load. After this, a restored connection only resyncs
                         // locations and no longer reloads the page.
                         MainPageInitialized = true;
 
                         var lastModifiedDate = AuthResponse?.TenantOfficesProfile?.ParentModifyDate;
-                        var modifiedDate = DateTime.Now;
+                        var now = DateTime.Now;
 
                         // The parent profile form opens only when the stored parent modify date
                         // lies in the future, a parent id exists, and the profile is not yet
                         // marked as updated. A null date makes the comparison false.
-                        if (lastModifiedDate > modifiedDate
+                        if (lastModifiedDate > now
                             && AuthResponse?.Parent?.ParentId > 0
                             && !(AuthResponse?.Parent?.ProfileUpdated ?? false)
                            )

@@ -114,7 +114,7 @@ public class ParentProfile : ComponentBase
                     "students",
                     "studentAttendance"
                 );
-                var attendanceSubmenuKey = MenuService.GetSubMenuIdFromKey(
+                var attendanceSubmenuId = MenuService.GetSubMenuIdFromKey(
                     "students",
                     "studentAttendance",
                     "studentSubmitAttendace"
@@ -123,7 +123,7 @@ public class ParentProfile : ComponentBase
                 AttendanceSubMenu = MenuService.GetSubMenu(
                     attendanceUrl,
                     attendanceMainMenuUrl,
-                    attendanceSubmenuKey
+                    attendanceSubmenuId
                 );
 
                 // A user can hold both roles, so both flags are set independently instead of

@@ -202,7 +202,7 @@ namespace Allevik.OnBoarding.Components.Students
             // A newly typed institution has no server id yet, so it is attached to the form as an
             // object along with its IId; validation accepts either a positive InstitutionId or a
             // non-blank institution Name.
-            StudentEntranceForm.InstitutionId = (short)Institution.IId;
+            StudentEntranceForm.InstitutionId = Institution.IId;
             StudentEntranceForm.Institution = Institution;
             StudentEntranceForm.Institution.OfficeId = ScomsConfig.OfficeId;
             StudentEntranceForm.Institution.YearId = ScomsConfig.UserYear;

@@ -196,8 +196,7 @@ public partial class ClientFormComponent : ComponentBase
         }
         catch (Exception ex)
         {
-            var exception = ex;
-            ToastService.ShowError(exception.Message);
+            ToastService.ShowError(ex.Message);
         }
         finally
         {

@@ -665,8 +665,7 @@ public class TenantTransactionsComponent : ComponentBase
     {
         // Treats a missing grid or a null sorted source the same as an empty one, disabling
         // export.
-        var disable = ClientTransactionsGrid?.SortedDataSource?.Any() != true;
-        return disable;
+        return ClientTransactionsGrid?.SortedDataSource?.Any() != true;
     }
     #endregion
 

@@ -386,9 +386,9 @@ public class RolesComponent : ComponentBase
 
             MapTreeViewFlatProductDataSource();
 
-            var selectedNodes = SelectedNodes.Select(x => x.Id).ToList();
+            var selectedNodeIds = SelectedNodes.Select(x => x.Id).ToList();
             var selectedNodesData =
-                TreeViewFlatDataSource.Where(x => selectedNodes.Contains(x.Id)).ToList();
+                TreeViewFlatDataSource.Where(x => selectedNodeIds.Contains(x.Id)).ToList();
 
             SelectedNodes = selectedNodesData;
             PreviousSelectedNodes = SelectedNodes.ToList();
@@ -754,9 +754,9 @@ public class RolesComponent : ComponentBase
     private void OnSelectedNodesChanged(List<TreeViewFlatDataSourceDto> selectedNodes)
     {
         var newlyAddedNodes = selectedNodes.Where(selectedNode => !PreviousSelectedNodes.Any(x => x.Id == selectedNode.Id)).ToList();
-        foreach (var nodes in newlyAddedNodes)
+        foreach (var node in newlyAddedNodes)
         {
-            nodes.OperationPermissions =
+            node.OperationPermissions =
             [
                 PermissionType.All,
                 PermissionType.View,

@@ -432,17 +432,17 @@ public class UserComponent : ComponentBase
 
     /// <summary>
     /// The dialog opens at once with a spinner, and the report is looked up by the user's mobile
-    /// number. The parameter named User hides the User property inside this method.
+    /// number.
     /// </summary>
-    private async Task OpenUserActivityDialogAsync(DtoForUserInfo User)
+    private async Task OpenUserActivityDialogAsync(DtoForUserInfo user)
     {
         try
         {
             ShowUserActivityDialog = true;
             ShowUserActivityDialogSpinner = true;
-            UserActivityDialogTitle = $"Activity Report of {User.UserFullName}";
+            UserActivityDialogTitle = $"Activity Report of {user.UserFullName}";
 
-            UserActivities = await ReportService.GetUserActivityReportAsync(User.MobileNo)
+            UserActivities = await ReportService.GetUserActivityReportAsync(user.MobileNo)
                 .ConfigureAwait(false);
         }
         catch (HttpRequestException ex)

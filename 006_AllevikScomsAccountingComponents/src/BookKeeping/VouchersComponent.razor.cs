@@ -291,7 +291,7 @@ public partial class VouchersComponent : ComponentBase
     {
         // Export is disabled when the grid is not yet rendered or holds no rows after sorting and
         // filtering.
-        return !(VoucherGridView?.SortedDataSource?.Any() == true);
+        return VoucherGridView?.SortedDataSource?.Any() != true;
     }
     private void OpenVoucherEntryForm(int masterId)
     {

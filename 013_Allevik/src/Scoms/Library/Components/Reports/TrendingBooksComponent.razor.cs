@@ -132,7 +132,7 @@ public class TrendingBooksComponent : DynamicMenuComponent
     {
         // "== true" turns a missing grid or data source into false. Export stays disabled until
         // the grid has at least one row.
-        return !(TrendingBooksGridView?.SortedDataSource?.Any() == true);
+        return TrendingBooksGridView?.SortedDataSource?.Any() != true;
     }
 
     private async Task OnDateRangeChangedAsync(CYRODEXDateRange dateRange)

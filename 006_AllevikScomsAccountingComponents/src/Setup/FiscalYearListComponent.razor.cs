@@ -158,8 +158,7 @@ namespace Allevik.Scoms.Accounting.Components.Setup
                 PrimaryButtonText = "Add";
                 DisablePrimaryButton = false;
                 ShowPanel = true;
-                // With no fiscal years loaded, LastFiscalYear keeps its earlier value, which may
-                // be null. The dialog then shows an empty year, and Add submits that same value.
+                // With no fiscal years loaded, the current fiscal year is proposed.
                 if (FiscalYears?.Any() == true)
                 {
                     // Ordering is by the whole FBsYear string, compared as text. This picks the
@@ -175,6 +174,11 @@ namespace Allevik.Scoms.Accounting.Components.Setup
                     // numeric. A non-numeric slice throws FormatException, which is shown as an
                     // error toast and leaves LastFiscalYear unchanged.
                     LastFiscalYear = $"{year}/{short.Parse(year) + 1}";
+                }
+                else
+                {
+                    int year = NepDate.NepaliDate.Now.FiscalYearStartDate().Year;
+                    LastFiscalYear = $"{year}/{year + 1}";
                 }
             }
             catch (HttpRequestException ex)

@@ -358,6 +358,20 @@ public class AccountingScreenTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task FiscalYearsProposeTheCurrentYearWhenNoneIsSetUpYet()
+    {
+        // A fresh setup: the server holds no fiscal year yet.
+        Services.AddScoped(_ => System.Reflection.DispatchProxy.Create<CYRODEX.Client.Interface.General.IFiscalYearClient, EmptyAnswers>());
+        await SignInAsync();
+        var cut = Open(typeof(FiscalYearListComponent));
+
+        cut.WaitForAssertion(() => cut.Find("button.btn-year").Click());
+
+        var year = NepDate.NepaliDate.Now.FiscalYearStartDate().Year;
+        cut.WaitForAssertion(() => Assert.Contains($"{year}/{year + 1}", cut.Markup));
+    }
+
+    [Fact]
     public async Task CashClosingRejectsAFutureDate()
     {
         await SignInAsync();

@@ -280,6 +280,27 @@ public class AuthScreenTests : SignedInScreenTest
         Assert.Contains("#E0FFE0", screen.FindAll("tr").Single(r => r.TextContent.Contains("RCPT-7")).GetAttribute("style"));
     }
 
+    [Fact]
+    public async Task TenantTransactionsAddressAnInvoiceToThePickedClient()
+    {
+        ScomsConfig.DevTenantId = Guid.NewGuid().ToString();
+        ScomsConfig.FiscalYearId = 1;
+        await SignInAsync("admin", "Admin@123");
+        var api = Api.CreateClient();
+        var school = Guid.NewGuid();
+        foreach (var (id, name) in new[] { (Tenant, "Everest School"), (school, "Himal Academy") })
+            await api.PostAsJsonAsync("authorization/api/1/client/scomsclientregister", new DtoForScomsClientRegister { OrgnId = id, OrgnName = name, Address = name + " Road" });
+        await api.PostAsJsonAsync("authorization/api/1/TenantTransactions/generateinvoice",
+            new DtoForClientTransaction { TenantId = school, FiscalId = 1, InvoiceNo = "INV-9", TransactionType = TenantTransactionType.Invoice, DrAmount = 1000, MonthId = 1 });
+
+        var screen = Render<TenantTransactionsComponent>(p => p.Add(c => c.ShowClientsDropdown, true));
+        screen.WaitForAssertion(() => screen.Find("input[placeholder='Select Client']").Click());
+        screen.FindAll("li").First(li => li.TextContent.Trim() == "Himal Academy").Click();
+        screen.WaitForAssertion(() => screen.FindAll("tr").Single(r => r.TextContent.Contains("INV-9")).QuerySelector("button")!.Click());
+
+        screen.WaitForAssertion(() => Assert.Contains("Himal Academy Road", (string)JSInterop.Invocations["htmlStringToPdf"].Single().Arguments[0]!));
+    }
+
     /// <summary>The screen that opens a panel: it shows the panel's answer, rendering again as a parent does.</summary>
     private sealed class Opener<TPanel> : ComponentBase where TPanel : IComponent
     {

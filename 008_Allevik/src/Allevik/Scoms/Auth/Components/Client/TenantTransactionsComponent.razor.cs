@@ -365,8 +365,8 @@ public class TenantTransactionsComponent : ComponentBase
             {
                 { "{{Logo}}", "/images/allevik-logo.png" },
                 { "{{Qr}}", "/images/allevik-qr.jpg" },
-                { "{{RecipientName}}", AuthResponse?.TenantOfficesProfile?.OrgnName },
-                { "{{RecipientAddress}}", AuthResponse?.TenantOfficesProfile?.Address },
+                { "{{RecipientName}}", Clients?.FirstOrDefault(c => c.OrgnId == TenantId)?.OrgnName ?? AuthResponse?.TenantOfficesProfile?.OrgnName },
+                { "{{RecipientAddress}}", Clients?.FirstOrDefault(c => c.OrgnId == TenantId)?.Address ?? AuthResponse?.TenantOfficesProfile?.Address },
                 { "{{InvoiceDate}}", NepaliDate.Now.ToString() },
                 { "{{InvoiceNo}}", PaymentProcessTransactionForPdf?.InvoiceNo },
                 { "{{BillAmount}}", PaymentProcessTransactionForPdf?.DrAmount.ToString() },
@@ -571,8 +571,8 @@ public class TenantTransactionsComponent : ComponentBase
             Dictionary<string, string> dictionary = new()
             {
                 { "{{Logo}}", "/images/allevik-logo.png" },
-                { "{{RecipientName}}", AuthResponse?.TenantOfficesProfile?.OrgnName },
-                { "{{RecipientAddress}}", AuthResponse?.TenantOfficesProfile?.Address },
+                { "{{RecipientName}}", Clients?.FirstOrDefault(c => c.OrgnId == TenantId)?.OrgnName ?? AuthResponse?.TenantOfficesProfile?.OrgnName },
+                { "{{RecipientAddress}}", Clients?.FirstOrDefault(c => c.OrgnId == TenantId)?.Address ?? AuthResponse?.TenantOfficesProfile?.Address },
                 { "{{InvoiceDate}}", NepaliDate.Now.ToString() },
                 { "{{InvoiceNo}}", PaymentProcessTransactionForPdf?.InvoiceNo },
                 { "{{BillAmount}}", PaymentProcessTransactionForPdf?.CrAmount.ToString() },

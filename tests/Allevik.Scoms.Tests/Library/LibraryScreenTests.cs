@@ -96,6 +96,18 @@ public class LibraryScreenTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task PublisherEntryOfAPublisherNoLongerThereOpensWithoutFields()
+    {
+        await SignInAsync("admin", "Admin@123");
+
+        var screen = Render<PublisherEntryComponent>(p => p.Add(c => c.PublisherId, 999).Add(c => c.OnClose, _ => { }));
+
+        screen.WaitForAssertion(() => Assert.Contains("Edit Publisher", screen.Markup));
+        Assert.Empty(screen.FindAll("input"));
+        Assert.True(screen.FindAll("button").Single(b => b.TextContent.Trim() == "Update").HasAttribute("disabled"));
+    }
+
+    [Fact]
     public async Task OverviewLoadsFromTheApi()
     {
         await SignInAsync("admin", "Admin@123");

@@ -170,6 +170,12 @@ public class PublisherEntryComponent : ComponentBase
                 return;
             }
 
+            // A failed load leaves Publisher null: the panel then shows no fields to bind.
+            if (Publisher is null)
+            {
+                return;
+            }
+
             contentBuilder.OpenComponent<ScomsTextBox>(11);
             contentBuilder.AddComponentParameter(12, "AlphabetsOnly", true);
             contentBuilder.AddComponentParameter(13, "Label", "Name");

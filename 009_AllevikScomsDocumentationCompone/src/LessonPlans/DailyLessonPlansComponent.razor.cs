@@ -1765,7 +1765,7 @@ public class DailyLessonPlansComponent : ComponentBase
         builder.AddMarkupContent(sequence + 2, $"<div class=\"card-header p-1\"><h6><i class=\"{icon}\"></i> {heading}</h6></div>");
         builder.OpenElement(sequence + 3, "div");
         builder.AddAttribute(sequence + 4, "class", "card-body p-1");
-        builder.AddContent(sequence + 5, (MarkupString)content);
+        builder.AddContent(sequence + 5, (MarkupString)new Ganss.Xss.HtmlSanitizer().Sanitize(content ?? string.Empty));
         builder.CloseElement();
         builder.CloseElement();
     }

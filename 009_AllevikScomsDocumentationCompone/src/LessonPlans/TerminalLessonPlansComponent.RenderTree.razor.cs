@@ -881,7 +881,7 @@ public partial class TerminalLessonPlansComponent : ComponentBase
             details.AddMarkupContent(607, "<div class=\"card-header p-1\"><h6><i class=\"fa fa-chalkboard\"></i> Project Work/Activity</h6></div>");
             details.OpenElement(608, "div");
             details.AddAttribute(609, "class", "card-body p-1");
-            details.AddContent(610, (MarkupString)LessonPlanDetails.ProjectWork);
+            details.AddContent(610, (MarkupString)new Ganss.Xss.HtmlSanitizer().Sanitize(LessonPlanDetails.ProjectWork ?? string.Empty));
             details.CloseElement();
             details.CloseElement();
 
@@ -890,7 +890,7 @@ public partial class TerminalLessonPlansComponent : ComponentBase
             details.AddMarkupContent(614, "<div class=\"card-header p-1\"><h6><i class=\"fa fa-shapes\"></i> Experiment</h6></div>");
             details.OpenElement(615, "div");
             details.AddAttribute(616, "class", "card-body p-1");
-            details.AddContent(617, (MarkupString)LessonPlanDetails.Experiment);
+            details.AddContent(617, (MarkupString)new Ganss.Xss.HtmlSanitizer().Sanitize(LessonPlanDetails.Experiment ?? string.Empty));
             details.CloseElement();
             details.CloseElement();
 

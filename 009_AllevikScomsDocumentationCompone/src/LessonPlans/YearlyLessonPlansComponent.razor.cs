@@ -1216,7 +1216,7 @@ namespace Allevik.Scoms.Documentation.Components.LessonPlans
             builder.AddMarkupContent(10, "<div class=\"card-header p-1\"><h6><i class=\"fa fa-chalkboard\"></i> Project Work/Activity</h6></div>");
             builder.OpenElement(11, "div");
             builder.AddAttribute(12, "class", "card-body p-1");
-            builder.AddContent(13, (MarkupString)LessonPlanDetails?.Lesson);
+            builder.AddContent(13, (MarkupString)new Ganss.Xss.HtmlSanitizer().Sanitize(LessonPlanDetails?.Lesson ?? string.Empty));
             builder.CloseElement();
             builder.CloseElement();
 

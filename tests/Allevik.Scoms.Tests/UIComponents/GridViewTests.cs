@@ -64,4 +64,20 @@ public class GridViewTests : BunitContext
         Assert.Contains("1 of 1 pages", grid.Find("div.card-footer p").TextContent);
         Assert.Contains("(3 Items)", grid.Find("div.card-footer p").TextContent);
     }
+
+    [Fact]
+    public void NextPagerSectionOfTenPagesShowsPagesSixToTen()
+    {
+        var grid = Render<CYRODEXGridView<Pupil>>(p => p
+            .Add(x => x.DataSource, Enumerable.Range(1, 50).Select(i => new Pupil($"Pupil {i:00}", i)).ToList())
+            .Add(x => x.PageSize, 5)
+            .Add(x => x.EnablePagination, true)
+            .Add(x => x.Columns, new List<GridColumn> { new() { Field = "Name", Heading = "Name" } }));
+
+        grid.Find("button:has(i.fa-ellipsis)").Click();
+
+        Assert.Equal(new[] { "Pupil 26", "Pupil 27", "Pupil 28", "Pupil 29", "Pupil 30" }, Names(grid));
+        Assert.Equal(new[] { "6", "7", "8", "9", "10" },
+            grid.FindAll("div.pagination-container button").Select(b => b.TextContent.Trim()).Where(t => t.Length > 0).ToArray());
+    }
 }

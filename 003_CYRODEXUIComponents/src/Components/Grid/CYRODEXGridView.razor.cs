@@ -782,8 +782,8 @@ namespace CYRODEX.UI.Components.Components.Grid
             if (_endPage == _totalPages)
             {
                 // Reaching the end uses the same rule as LastPage. For example, 12 pages show
-                // 11..12; otherwise the window is the 5 pages ending at _endPage.
-                _startPage = _totalPages - _totalPages % _pagerSize + 1;
+                // 11..12 and 10 pages show 6..10; otherwise the window is the 5 pages ending at _endPage.
+                _startPage = _totalPages - (_totalPages - 1) % _pagerSize;
             }
             else
             {

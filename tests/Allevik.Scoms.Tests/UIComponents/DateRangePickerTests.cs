@@ -78,4 +78,18 @@ public class DateRangePickerTests : BunitContext
         Assert.False(Day(picker.FindAll("div.card")[0], "5").HasAttribute("disabled"));
         Assert.False(Day(picker.FindAll("div.card")[0], "21").HasAttribute("disabled"));
     }
+
+    [Fact]
+    public void NepaliCalendarStaysOnItsFirstMonthWhenSteppedBackFromIt()
+    {
+        var picker = Render<CYRODEXNepaliDateRangePicker>(p => p
+            .Add(x => x.FromDate, "2000/01/05")
+            .Add(x => x.ToDate, "2000/01/20"));
+        picker.Find("input").Click();
+
+        picker.FindAll("div.card")[0].QuerySelector("button:has(i.fa-arrow-left)").Click();
+
+        var shown = picker.FindAll("div.card")[0].QuerySelectorAll("input.form-select").Select(i => i.GetAttribute("value")).ToArray();
+        Assert.Equal(new[] { "2000", "Baishakh" }, shown);
+    }
 }

@@ -244,6 +244,9 @@ namespace CYRODEX.UI.Components.Components.Calendar
         /// </summary>
         private void PreviousMonth()
         {
+            // Stops at the first month of the library's minimum year, so the wrap below never
+            // builds a date before MinValue.
+            if (Year == NepDate.NepaliDate.MinValue.Year && MonthId == 1) return;
             // Only SelectedDate is cleared. SelectedNepaliDate keeps the last pick, so that day is
             // highlighted again when its month comes back into view.
             SelectedDate = string.Empty;

@@ -257,7 +257,7 @@ namespace Allevik.Scoms.HRM.Components.Profile
             return OfficeCalendars.Where(x => x.MonthId == MonthId).ToList();
         }
 
-        private void PreviousMonthAsync()
+        private async Task PreviousMonthAsync()
         {
             SelectedDate = string.Empty;
 
@@ -287,10 +287,12 @@ namespace Allevik.Scoms.HRM.Components.Profile
 
             MonthName = NepaliDate.MonthName.ToString();
 
+            MonthlyCalendars = await MonthlyCalenderAsync().ConfigureAwait(false);
+
             RefreshAttendancePieData();
         }
 
-        private void NextMonthAsync()
+        private async Task NextMonthAsync()
         {
             // Stop at the last month NepaliDate can represent, because stepping past it would
             // build a date outside the supported range.
@@ -324,6 +326,8 @@ namespace Allevik.Scoms.HRM.Components.Profile
 
             MonthName = nepaliDate.MonthName.ToString();
 
+            MonthlyCalendars = await MonthlyCalenderAsync().ConfigureAwait(false);
+
             RefreshAttendancePieData();
         }
 
@@ -353,10 +357,11 @@ namespace Allevik.Scoms.HRM.Components.Profile
         }
 
         /// <summary>
-        /// This rebuilds the day cells, the first weekday, the month length, the name and the chart
-        /// for the current Year and MonthId. The month and year dropdowns share it.
+        /// This rebuilds the day cells, the first weekday, the month length, the name, the office
+        /// calendar entries and the chart for the current Year and MonthId. The month and year
+        /// dropdowns share it.
         /// </summary>
-        private void ChangeYearMonth()
+        private async Task ChangeYearMonthAsync()
         {
             NepaliDate = new(Year, MonthId, 1);
 
@@ -373,21 +378,23 @@ namespace Allevik.Scoms.HRM.Components.Profile
 
             MonthName = NepaliDate.MonthName.ToString();
 
+            MonthlyCalendars = await MonthlyCalenderAsync().ConfigureAwait(false);
+
             RefreshAttendancePieData();
         }
 
-        private void OnYearChanged(int year) 
+        private async Task OnYearChanged(int year) 
         {
             Year = year;
 
-            ChangeYearMonth();
+            await ChangeYearMonthAsync().ConfigureAwait(false);
         }
 
-        private void OnMonthChanged(int monthId) 
+        private async Task OnMonthChanged(int monthId) 
         {
             MonthId = monthId;
 
-            ChangeYearMonth();
+            await ChangeYearMonthAsync().ConfigureAwait(false);
         }
 
         private async Task OnPunchInBtnClickedAsync()

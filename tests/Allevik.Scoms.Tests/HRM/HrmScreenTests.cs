@@ -486,6 +486,25 @@ public class HrmScreenTests : SignedInScreenTest
         Assert.Contains(saved!, a => (a.StaffId, a.ClassId, a.SectionId) == (2, 2, 2));
     }
 
+    /// <summary>The calendar's next arrow shows the office's holidays of the month it turns to.</summary>
+    [Fact]
+    public async Task CalendarTurnedToTheNextMonthShowsThatMonthsHolidays()
+    {
+        await SignInAsAdminAsync();
+        var next = NepDate.NepaliDate.Now.AddMonths(1);
+        var holiday = new NepDate.NepaliDate(next.Year, next.Month, 10);
+        if (holiday.DayOfWeek == DayOfWeek.Saturday) holiday = new NepDate.NepaliDate(next.Year, next.Month, 11);
+        await Api.CreateClient().PostAsJsonAsync("general/api/1/OfficeCalendar/submitevent",
+            new DtoForOfficeCalender { DateVS = holiday.ToString(), MonthId = holiday.Month, IsClosed = true, EventName = "School Day Off", OfficeId = 1 });
+        var screen = Open(typeof(EmployeeCalendar), new() { ["StaffId"] = "2", ["ShowStaticActionsOnly"] = true });
+        screen.WaitForAssertion(() => Assert.NotEmpty(screen.FindAll("section.grid-container h6")));
+
+        screen.FindComponents<ScomsButton>().Where(b => b.Instance.ButtonClass.Contains("calendar-btn")).Last().Find("button").Click();
+
+        screen.WaitForAssertion(() => Assert.Equal("holidayCircle", screen.FindAll("section.grid-container h6").Single(h => h.TextContent == $"{holiday.Day}").ClassName));
+        Assert.Empty(Toasts.Errors);
+    }
+
     /// <summary>Clicks the screen's button of that title.</summary>
     private static void Click(IRenderedComponent<IComponent> screen, string title) =>
         screen.FindComponents<ScomsButton>().First(b => b.Instance.Title == title).Find("button").Click();

@@ -203,6 +203,8 @@ namespace Allevik.Scoms.HRM.Components.Profile
             finally
             {
                 ShowEntryPanelSpinner = false;
+                DisableEntryPanelPrimaryBtn = false;
+                EntryPanelPrimaryBtnText = "Submit";
             }
         }
 

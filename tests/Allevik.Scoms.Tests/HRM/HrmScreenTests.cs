@@ -505,6 +505,41 @@ public class HrmScreenTests : SignedInScreenTest
         Assert.Empty(Toasts.Errors);
     }
 
+    /// <summary>A leave request the server refuses keeps its panel open with Submit ready for another try.</summary>
+    [Fact]
+    public async Task LeaveRequestRefusedOnceIsSubmittedAgainFromItsPanel()
+    {
+        await SignInAsAdminAsync();
+        Services.AddScoped<IHttpClientHelper>(_ => new StandInClients(Api.CreateDefaultClient(new RefusesFirstLeaveRequest())));
+        var screen = Open(typeof(EmployeeLeaveRequestComponent), new() { ["EmployeeId"] = 2 });
+        screen.WaitForAssertion(() => Assert.NotEmpty(screen.FindComponents<ScomsButton>()));
+        Click(screen, "Request Leave");
+        var leaveTypes = screen.WaitForComponent<ScomsDropdownList<int, CYRODEX.Shared.HRM.Leave.DtoForLeaveType>>().Instance;
+        await screen.InvokeAsync(() => leaveTypes.SelectedValueChanged.InvokeAsync(1));
+        screen.Find("textarea").Input("Family function");
+        screen.FindAll("button").Single(b => b.TextContent.Trim() == "Submit").Click();
+        screen.WaitForAssertion(() => Assert.Equal(["The dates overlap an earlier request."], Toasts.Errors));
+
+        screen.WaitForAssertion(() => Assert.False(screen.FindAll("button").Single(b => b.TextContent.Trim() == "Submit").HasAttribute("disabled")));
+        screen.FindAll("button").Single(b => b.TextContent.Trim() == "Submit").Click();
+
+        screen.WaitForAssertion(() => Assert.Contains("Leave request submitted successfully.", Toasts.Successes));
+        var saved = await Api.CreateClient().GetFromJsonAsync<List<CYRODEX.Shared.HRM.Leave.DtoForLeaveRequest>>("general/api/1/LeaveRequest/getleaverequests");
+        Assert.Single(saved!, r => r.RequesterId == 2);
+    }
+
+    /// <summary>The server's refusal of the first leave request sent; later ones reach the stand-in.</summary>
+    private sealed class RefusesFirstLeaveRequest : DelegatingHandler
+    {
+        private bool refused;
+        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+        {
+            if (refused || !request.RequestUri!.AbsolutePath.EndsWith("/submitleaverequest")) return base.SendAsync(request, cancellationToken);
+            refused = true;
+            return Task.FromResult(new HttpResponseMessage(System.Net.HttpStatusCode.OK) { Content = JsonContent.Create(new { IsSuccess = false, Message = "The dates overlap an earlier request." }) });
+        }
+    }
+
     /// <summary>Clicks the screen's button of that title.</summary>
     private static void Click(IRenderedComponent<IComponent> screen, string title) =>
         screen.FindComponents<ScomsButton>().First(b => b.Instance.Title == title).Find("button").Click();

@@ -16,6 +16,7 @@ using Allevik.Scoms.Shared.Enums;
 using Allevik.Scoms.Shared.Services;
 
 using System.Net.Http;
+using System.Text.Json;
 
 namespace Allevik.Scoms.HRM.Components.Setup;
 
@@ -165,11 +166,10 @@ public partial class ClassTeacherSetupComponent
 
             this.ShowEntryPanelSpinner = true;
             
-            // A StaffId above zero marks an existing assignment, which is edited in place, so the
-            // grid row object changes as the user picks values even if the panel is then
-            // cancelled. A new assignment defaults to the first allowed class, or 0 when there are
-            // none.
-            this.ClassTeacher = classTeacher.StaffId > 0 ? classTeacher : new DtoForClassTeacherInfo { ClassId = this.Classes.FirstOrDefault()?.ClassId ?? 0 };
+            // A StaffId above zero marks an existing assignment, which is edited on a copy, so the
+            // grid row object keeps its values when the panel is cancelled. A new assignment
+            // defaults to the first allowed class, or 0 when there are none.
+            this.ClassTeacher = classTeacher.StaffId > 0 ? JsonSerializer.Deserialize<DtoForClassTeacherInfo>(JsonSerializer.Serialize(classTeacher)) : new DtoForClassTeacherInfo { ClassId = this.Classes.FirstOrDefault()?.ClassId ?? 0 };
             this.Teachers = await this.EmployeeInfoClient.EmployeeInfoesAsync(ScomsConfig.OfficeId, 0).ConfigureAwait(false);
 
             this.FilteredSections = this.Sections.Where(x => x.ClassID == this.ClassTeacher.ClassId).ToList();

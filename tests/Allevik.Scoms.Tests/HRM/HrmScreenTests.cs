@@ -540,6 +540,27 @@ public class HrmScreenTests : SignedInScreenTest
         }
     }
 
+    /// <summary>Class Teacher Setup: an assignment opened, changed and cancelled opens again as it was saved.</summary>
+    [Fact]
+    public async Task ClassTeacherAssignmentChangedAndCancelledOpensAgainAsSaved()
+    {
+        await SignInAsAdminAsync();
+        var screen = Open(typeof(ClassTeacherSetupComponent));
+        screen.WaitForAssertion(() => Assert.Contains("<td>One</td>", screen.Markup));
+        screen.Find("i.fa-pen-to-square").Click();
+        var classes = screen.WaitForComponent<ScomsDropdownList<short, DtoForStudentClasses>>();
+        Assert.Equal((short)1, classes.Instance.SelectedValue);
+
+        await screen.InvokeAsync(() => classes.Instance.SelectedValueChanged.InvokeAsync(2));
+        screen.FindAll("button").Single(b => b.TextContent.Trim() == "Cancel").Click();
+        screen.WaitForAssertion(() => Assert.Empty(screen.FindComponents<ScomsDropdownList<short, DtoForStudentClasses>>()));
+        screen.Find("i.fa-pen-to-square").Click();
+
+        screen.WaitForAssertion(() => Assert.Equal((short)1, screen.FindComponent<ScomsDropdownList<short, DtoForStudentClasses>>().Instance.SelectedValue));
+        Assert.Empty(Toasts.Errors);
+        Assert.DoesNotContain(Sent, s => s.StartsWith("POST"));
+    }
+
     /// <summary>Clicks the screen's button of that title.</summary>
     private static void Click(IRenderedComponent<IComponent> screen, string title) =>
         screen.FindComponents<ScomsButton>().First(b => b.Instance.Title == title).Find("button").Click();

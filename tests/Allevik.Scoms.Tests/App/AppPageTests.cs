@@ -359,6 +359,43 @@ public class AppPageTests : SignedInScreenTest
         public Task<HttpClient> GetHttpClient(Allevik.Scoms.Shared.Enums.Apis apis) => Task.FromResult(client);
     }
 
+    /// <summary>The API refuses the helper's clients: the app's direct clients, built from the stored token, reach the
+    /// API stand-in on its own port at the addresses of the settings.</summary>
+    private IDisposable RefuseTheHelpersClients()
+    {
+        Services.AddScoped<Allevik.Scoms.Shared.Interface.IHttpClientHelper>(_ => new StandInClients(new HttpClient(new Refused()) { BaseAddress = new Uri("http://localhost/") }));
+        var server = new Microsoft.AspNetCore.Mvc.Testing.WebApplicationFactory<Program>();
+        server.UseKestrel(0);
+        server.StartServer();
+        var urls = ScomsMobileConfig.ApiUrls;
+        ScomsMobileConfig.ApiUrls = new() { StudentInfoApi = server.ClientOptions.BaseAddress.ToString(), HrmApi = server.ClientOptions.BaseAddress.ToString() };
+        return new Restore(() => { ScomsMobileConfig.ApiUrls = urls; server.Dispose(); });
+    }
+
+    private sealed class Refused : HttpMessageHandler
+    {
+        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken) =>
+            Task.FromResult(new HttpResponseMessage(System.Net.HttpStatusCode.Unauthorized));
+    }
+
+    private sealed class Restore(Action restore) : IDisposable
+    {
+        public void Dispose() => restore();
+    }
+
+    [Fact]
+    public async Task ParentHomeLoadsTheChildrenThroughTheRetryClientWhenTheFirstClientIsRefused()
+    {
+        await SignInAsStaffAsync("parent", "Parent@123");
+        Store("authToken", Login["Token"]!.GetValue<string>());
+        using var api = RefuseTheHelpersClients();
+
+        var cut = Render<ParentHomeComponent>();
+
+        cut.WaitForAssertion(() => Assert.Contains("Sita", cut.Markup));
+        Assert.Empty(Toasts.Errors);
+    }
+
     [Fact]
     public async Task EveryScreenOfTheMenusResolvesAndHasItsServicesRegistered()
     {

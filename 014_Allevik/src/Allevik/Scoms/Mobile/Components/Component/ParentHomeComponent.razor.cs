@@ -57,8 +57,12 @@ namespace Allevik.Scoms.Mobile.Components.Component
                     // so Parent stays null and the page renders the empty branch.
                     if (AuthResponse?.ParentProfile?.ParentId > 0)
                     {
-                        var httpClient = await HttpClientHelper.GetHttpClient(Apis.Info).ConfigureAwait(false);
-                        ParentClient = new ParentClient(httpClient);
+                        // The retry pass keeps the client the catch block built.
+                        if (!hasUnauthorizedRetry)
+                        {
+                            var httpClient = await HttpClientHelper.GetHttpClient(Apis.Info).ConfigureAwait(false);
+                            ParentClient = new ParentClient(httpClient);
+                        }
                         // The cast is reached only after the id check above, so the nullable chain
                         // has a value here.
                         Parent = await this.ParentClient.ParentWithStudentsProfileAsync((int)AuthResponse?.ParentProfile?.ParentId).ConfigureAwait(false);

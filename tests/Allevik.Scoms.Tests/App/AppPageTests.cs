@@ -397,6 +397,19 @@ public class AppPageTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task ProfilePageShowsTheStaffMembersCard()
+    {
+        await SignInAsStaffAsync("teacher", "Teacher@123");
+        Store("authToken", Login["Token"]!.GetValue<string>());
+
+        var cut = Render<ParentProfile>();
+
+        cut.WaitForAssertion(() => Assert.Equal(Login["ScomsStaffId"]!.ToString(), cut.Instance.StaffDetail?.StaffId.ToString()));
+        cut.WaitForAssertion(() => Assert.Contains(cut.Instance.StaffDetail!.FirstName, cut.Markup));
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
     public async Task EveryScreenOfTheMenusResolvesAndHasItsServicesRegistered()
     {
         var registered = StartApp().Select(d => d.ServiceType).ToHashSet();

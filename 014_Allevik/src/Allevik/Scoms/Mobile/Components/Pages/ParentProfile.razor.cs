@@ -325,7 +325,7 @@ public class ParentProfile : ComponentBase
                 20,
                 StaffDetail?.FirstName,
                 StaffDetail?.LastName,
-                StringHelper.GenerateAddress(StaffDetail?.ZoneName, StaffDetail?.DistrictName, StaffDetail?.VdcName, StaffDetail?.WardNo.ToString() ?? "", StaffDetail?.Tole ?? ""),
+                StringHelper.GenerateAddress(StaffDetail?.ZoneName, StaffDetail?.DistrictName, StaffDetail?.VdcName, StaffDetail?.WardNo?.ToString() ?? "", StaffDetail?.Tole ?? ""),
                 StaffDetail?.MobileNo,
                 StaffDetail?.Email,
                 picture

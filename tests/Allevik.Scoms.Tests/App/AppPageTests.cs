@@ -410,6 +410,19 @@ public class AppPageTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task ProfilePageLoadsTheStaffMemberThroughTheRetryClientWhenTheFirstClientIsRefused()
+    {
+        await SignInAsStaffAsync("teacher", "Teacher@123");
+        Store("authToken", Login["Token"]!.GetValue<string>());
+        using var api = RefuseTheHelpersClients();
+
+        var cut = Render<ParentProfile>();
+
+        cut.WaitForAssertion(() => Assert.Equal(Login["ScomsStaffId"]!.ToString(), cut.Instance.StaffDetail?.StaffId.ToString()));
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
     public async Task EveryScreenOfTheMenusResolvesAndHasItsServicesRegistered()
     {
         var registered = StartApp().Select(d => d.ServiceType).ToHashSet();

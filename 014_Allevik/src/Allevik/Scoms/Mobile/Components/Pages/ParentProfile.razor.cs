@@ -145,11 +145,15 @@ public class ParentProfile : ComponentBase
                 // when both ids are positive and both roles are present.
                 if ((AuthResponse?.ParentProfile?.ParentId > 0) && AuthResponse?.ScomsStaffProfile != null && AuthResponse?.ScomsStaffProfile?.StaffId > 0 && IsStaff && IsParent)
                 {
-                    var studentHttpClient = await HttpClientHelper.GetHttpClient(Apis.Info).ConfigureAwait(false);
-                    ParentClient = new ParentClient(studentHttpClient, null);
+                    // The retry pass keeps the clients the catch block built.
+                    if (!retried)
+                    {
+                        var studentHttpClient = await HttpClientHelper.GetHttpClient(Apis.Info).ConfigureAwait(false);
+                        ParentClient = new ParentClient(studentHttpClient, null);
 
-                    var hrmHttpClient = await HttpClientHelper.GetHttpClient(Apis.Hrm).ConfigureAwait(false);
-                    EmployeeInfoClient = new EmployeeInfoClient(hrmHttpClient, null);
+                        var hrmHttpClient = await HttpClientHelper.GetHttpClient(Apis.Hrm).ConfigureAwait(false);
+                        EmployeeInfoClient = new EmployeeInfoClient(hrmHttpClient, null);
+                    }
 
                     // The two requests go to different APIs and do not depend on each other, so
                     // they run in parallel. If either throws, WhenAll rethrows, and an
@@ -164,14 +168,20 @@ public class ParentProfile : ComponentBase
 
                 } else if (AuthResponse?.ParentProfile?.ParentId > 0 && IsParent)
                 {
-                    var studentHttpClient = await HttpClientHelper.GetHttpClient(Apis.Info).ConfigureAwait(false);
-                    ParentClient = new ParentClient(studentHttpClient, null);
+                    if (!retried)
+                    {
+                        var studentHttpClient = await HttpClientHelper.GetHttpClient(Apis.Info).ConfigureAwait(false);
+                        ParentClient = new ParentClient(studentHttpClient, null);
+                    }
                     Parent = await ParentClient.ParentWithStudentsProfileAsync(AuthResponse.ParentProfile.ParentId).ConfigureAwait(false);
                 }
                 else if (AuthResponse?.ScomsStaffProfile != null && AuthResponse?.ScomsStaffProfile?.StaffId > 0 && IsStaff)
                 {
-                    var hrmHttpClient = await HttpClientHelper.GetHttpClient(Apis.Hrm).ConfigureAwait(false);
-                    EmployeeInfoClient = new EmployeeInfoClient(hrmHttpClient, null);
+                    if (!retried)
+                    {
+                        var hrmHttpClient = await HttpClientHelper.GetHttpClient(Apis.Hrm).ConfigureAwait(false);
+                        EmployeeInfoClient = new EmployeeInfoClient(hrmHttpClient, null);
+                    }
                     StaffDetail = await EmployeeInfoClient.EmployeeInfoAsync(AuthResponse.ScomsStaffProfile.StaffId).ConfigureAwait(false);
                 }
                 var hrUrl = MenuService.GetApplicationUrl("hr");

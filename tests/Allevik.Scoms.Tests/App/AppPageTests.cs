@@ -423,6 +423,28 @@ public class AppPageTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task StudentMenuLoadsTheStudentThroughTheRetryClientWhenTheFirstClientIsRefused()
+    {
+        await SignInAsStaffAsync();
+        using var api = RefuseTheHelpersClients();
+
+        var cut = Render<SubMenuSelectorComponent>(p => p.Add(x => x.StudentId, "1").Add(x => x.SubMenuid, SubMenuId("students", "studentProfile", "calendar").ToString()).Add(x => x.OfficeId, (short)1));
+
+        cut.WaitForAssertion(() => Assert.Equal("Sita", cut.Instance.StudentInfoes.FirstName));
+    }
+
+    [Fact]
+    public async Task StaffMenuLoadsTheStaffMemberThroughTheRetryClientWhenTheFirstClientIsRefused()
+    {
+        await SignInAsStaffAsync("teacher", "Teacher@123");
+        using var api = RefuseTheHelpersClients();
+
+        var cut = Render<SubMenuSelectorOfStaffComponent>(p => p.Add(x => x.SubMenuId, SubMenuId("hr", "staffProfile", "calendar").ToString()));
+
+        cut.WaitForAssertion(() => Assert.Equal(Login["ScomsStaffId"]!.ToString(), cut.Instance.EmployeeInfo?.StaffId.ToString()));
+    }
+
+    [Fact]
     public async Task EveryScreenOfTheMenusResolvesAndHasItsServicesRegistered()
     {
         var registered = StartApp().Select(d => d.ServiceType).ToHashSet();

@@ -103,10 +103,12 @@ namespace Allevik.Scoms.Mobile.Components.Component
                     SubMenu = string.IsNullOrEmpty(this.SubMenuid) ? MenuService.GetSubMenus(ApplicationUrl, MainMenuUrl).FirstOrDefault() : MenuService.GetSubMenu(ApplicationUrl, MainMenuUrl, Guid.Parse(this.SubMenuid));
 
 
-                    // On every pass this replaces any client that the retry handler built, so the
-                    // second attempt also ends up using the helper's client.
-                    var httpClient = await HttpClientHelper.GetHttpClient(Shared.Enums.Apis.Info).ConfigureAwait(false);
-                    StudentInfoesClient = new StudentInfoesClient(httpClient);
+                    // The retry pass keeps the client the retry handler built.
+                    if (!hasUnauthorizedRetry)
+                    {
+                        var httpClient = await HttpClientHelper.GetHttpClient(Shared.Enums.Apis.Info).ConfigureAwait(false);
+                        StudentInfoesClient = new StudentInfoesClient(httpClient);
+                    }
                     // StudentId must be numeric text. A FormatException from int.Parse is handled
                     // by the general catch, so nothing is loaded and no retry happens.
                     StudentInfoes = await StudentInfoesClient.GetStudentInfoAsync(int.Parse(StudentId)).ConfigureAwait(false);
@@ -135,8 +137,8 @@ namespace Allevik.Scoms.Mobile.Components.Component
                     retry = true;
                     hasUnauthorizedRetry = true;
 
-                    // This client is built from config plus the stored token. On the next pass it
-                    // is replaced at the point where the helper client is created.
+                    // This client is built from config plus the stored token, and the next pass
+                    // uses it.
                     var httpClient = new HttpClient();
                     httpClient.BaseAddress = new Uri(ScomsMobileConfig.ApiUrls.StudentInfoApi);
                     httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", AuthResponse?.Token);

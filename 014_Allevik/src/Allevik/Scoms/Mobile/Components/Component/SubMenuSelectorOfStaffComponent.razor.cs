@@ -57,8 +57,11 @@ public partial class SubMenuSelectorOfStaffComponent : ComponentBase
             {
                 ShowSpinner = true;
                 AuthResponse = await LocalStorageService.GetItemAsync<DtosForOrgnAuthResponse>("orgnInfo").ConfigureAwait(false);
-                var client = await HttpClientHelper.GetHttpClient(Apis.Hrm).ConfigureAwait(false);
-                EmployeeInfoClient = new EmployeeInfoClient(client);
+                if (!hasUnauthorizedRetry)
+                {
+                    var client = await HttpClientHelper.GetHttpClient(Apis.Hrm).ConfigureAwait(false);
+                    EmployeeInfoClient = new EmployeeInfoClient(client);
+                }
                 // .Value throws InvalidOperationException when no staff id is stored. That
                 // exception lands in the general catch, so the page shows a toast and loads
                 // nothing further.
@@ -80,8 +83,7 @@ public partial class SubMenuSelectorOfStaffComponent : ComponentBase
                 retry = true;
                 hasUnauthorizedRetry = true;
                 // The rebuilt client sends the stored token as a Bearer header against the HRM
-                // base URL. The next pass still calls GetHttpClient and replaces
-                // EmployeeInfoClient before it is used.
+                // base URL, and the next pass uses it.
                 HttpClient client = new HttpClient();
                 client.BaseAddress = new(ScomsMobileConfig.ApiUrls.HrmApi);
                 client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", AuthResponse?.Token);

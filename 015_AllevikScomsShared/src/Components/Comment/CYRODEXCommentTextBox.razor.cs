@@ -154,9 +154,9 @@ public class CYRODEXCommentTextBox : ComponentBase
 
     private async Task SelectUserMention(MentionUser user)
     {
-        var mentionTag = $"<span class='mention'>{user.Username}</span>";
+        var mentionTag = $"<span class='mention'>{System.Net.WebUtility.HtmlEncode(user.Username)}</span>";
         // Replace swaps every occurrence of "@" plus the mention, not just the last one, so "@bo
-        // hi @bo" becomes two spans. The span holds the bare Username.
+        // hi @bo" becomes two spans. The span holds the Username encoded as HTML text.
         Value = Value.Replace("@" + _currentMention, mentionTag);
         await ValueChanged.InvokeAsync(Value);
 

@@ -856,7 +856,7 @@ public class SubscriptionsComponent : ComponentBase
         builder.AddAttribute(73, "style", "max-height: " + MaxGridHeight + "; overflow: auto; background-color: white");
         builder.OpenComponent<ScomsListViewComponent<DtoForSubscriptionDetail>>(74);
         builder.AddComponentParameter(75, "DataSource", Subscriptions);
-        builder.AddComponentParameter(76, "ChildContent", (RenderFragment<DtoForSubscriptionDetail>)(context => itemBuilder => BuildSubscriptionListItem(itemBuilder, context)));
+        builder.AddComponentParameter(76, "Template", (RenderFragment<DtoForSubscriptionDetail>)(context => itemBuilder => BuildSubscriptionListItem(itemBuilder, context)));
         builder.CloseComponent();
         builder.CloseElement();
     }

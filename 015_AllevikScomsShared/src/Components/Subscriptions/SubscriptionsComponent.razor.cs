@@ -255,10 +255,16 @@ public class SubscriptionsComponent : ComponentBase
     /// <summary>
     /// Columns and rows both come from the grid's visible state, so export matches the current
     /// search, sort and column visibility. Columns marked Exportable false are expected to be left
-    /// out.
+    /// out. In client-profile mode no grid renders, so the list's rows are exported under its labels.
     /// </summary>
     private (List<string>? columns, List<object>? data) PrepareExportData()
     {
+        if (ForClientProfile)
+        {
+            return (new List<string> { "Status", "Subscription Type", "No. of Students", "Price", "Start Date", "End Date", "Invoice Amt", "Tax Amt", "Net Amt", "Payment Method" },
+                (Subscriptions ?? new List<DtoForSubscriptionDetail>()).Select(x => (object)new { PaymentStatus = x.PaymentStatus.ToString(), SubscriptionType = x.SubscriptionType.ToString(), x.NosOfStudent, x.SubscriptionPrice, x.StartDate, x.EndDate, x.InvoiceAmount, x.TaxAmount, NetAmount = x.InvoiceAmount + x.TaxAmount, PaymentMethod = x.PaymentMethod.ToString() }).ToList());
+        }
+
         var columns = SubscriptionsGrid?.GetVisibleColumns()?.Select(x => x.Heading).ToList();
         var data = SubscriptionsGrid?.GetVisibleData();
         return (columns, data);

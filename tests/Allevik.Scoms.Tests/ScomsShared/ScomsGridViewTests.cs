@@ -55,6 +55,20 @@ public class ScomsGridViewTests : BunitContext
     }
 
     [Fact]
+    public void NextPagerSectionOfTenPagesShowsPagesSixToTen()
+    {
+        var grid = Render<ScomsGridView<Pupil>>(p => p
+            .Add(x => x.DataSource, Enumerable.Range(1, 30).Select(i => new Pupil($"Pupil {i:00}", i)).ToList())
+            .Add(x => x.PageSize, 3)
+            .Add(x => x.EnablePagination, true)
+            .AddChildContent<GridColumn>(c => c.Add(x => x.Field, "Name").Add(x => x.Heading, "Name")));
+
+        grid.Find("button:has(i.fa-ellipsis)").Click();
+
+        Assert.Equal(new[] { "Pupil 16", "Pupil 17", "Pupil 18" }, Names(grid));
+    }
+
+    [Fact]
     public void AGridOnALaterPageShowsItsLastPageWhenTheRowsShrink()
     {
         ScomsConfig.ColorPalette ??= new ColorPalette();

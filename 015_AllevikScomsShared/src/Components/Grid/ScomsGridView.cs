@@ -336,11 +336,11 @@ public class ScomsGridView<TValue> : ComponentBase, IAsyncDisposable
         if (_endPage >= _totalPages) return;
 
         // Advances the window by _pagerSize, clamped to the last page, and shows its first page.
-        // With 12 pages, 1–5 becomes 6–10, then 11–12.
+        // With 12 pages, 1–5 becomes 6–10, then 11–12; with 10 pages, 1–5 becomes 6–10.
         _endPage = Math.Min(_totalPages, _endPage + _pagerSize);
         if (_endPage == _totalPages)
         {
-            _startPage = _totalPages - (_totalPages % _pagerSize) + 1;
+            _startPage = _totalPages - (_totalPages - 1) % _pagerSize;
         }
         else
         {

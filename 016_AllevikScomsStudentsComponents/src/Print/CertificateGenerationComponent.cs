@@ -191,7 +191,7 @@ namespace Allevik.Scoms.Students.Components.Print
                 builder.AddComponentParameter(33, "EnableFilter", true);
                 builder.AddComponentParameter(34, "SelectedValue", CertificateFilter.Type);
                 builder.AddComponentParameter(35, "Clearable", true);
-                builder.AddComponentParameter(36, "SelectedValueChanged", EventCallback.Factory.Create<int>(this, OnCertificateTypeChanged));
+                builder.AddComponentParameter(36, "SelectedValueChanged", EventCallback.Factory.Create<int>(this, CertificateTypeChangedAsync));
                 builder.AddComponentParameter(37, "DataSource", (IEnumerable<TemplateMasterDto>)Templates);
                 builder.AddComponentParameter(38, "GetItemValue", new Func<TemplateMasterDto, int>(item => item.MasterId));
                 builder.AddComponentParameter(39, "GetItemText", new Func<TemplateMasterDto, string>(item => item.TemplateName));
@@ -504,9 +504,8 @@ namespace Allevik.Scoms.Students.Components.Print
         }
         /// <summary>
         /// Fetches certificates for the current filter and shows the newest first by Id. Calling
-        /// OnCertificateTypeChanged(0) then copies every row into the displayed list, and it also
-        /// resets CertificateFilter.Type to 0. So after any refresh the next request is no longer
-        /// limited by type.
+        /// OnCertificateTypeChanged with the filter's type then keeps the displayed list, and the
+        /// next request, limited to the chosen type.
         /// </summary>
         private async Task RefreshCertificatesAsync()
         {
@@ -515,7 +514,7 @@ namespace Allevik.Scoms.Students.Components.Print
                 ShowSpinner = true;
                 GeneratedCertificates = await CertificateClient.GetCertificatesAsync(CertificateFilter);
                 GeneratedCertificates.Certificates = GeneratedCertificates.Certificates?.OrderByDescending(x => x.Id).ToList();
-                OnCertificateTypeChanged(0);
+                OnCertificateTypeChanged(CertificateFilter.Type);
             }
             catch (HttpRequestException e)
             {

@@ -157,6 +157,30 @@ public class StudentReportsJobTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task TheCertificateTypeChosenKeepsToItsCertificatesWhenTheDateRangeChanges()
+    {
+        // Sita's Character Certificate (template 13) and a certificate of another type.
+        var certificates = new CYRODEX.Client.Services.Students.CertificateClient(Api.CreateClient());
+        foreach (var type in new[] { 13, 14 })
+            await certificates.GenerateCertificateAsync(new DtoForCertificateDash { Type = type, StudentId = 1, OfficeId = 1, IssuedDate = NepDate.NepaliDate.Now.ToString() });
+        var cut = await OpenAsync("certificates");
+        var screen = cut.FindComponent<Allevik.Scoms.Students.Components.Print.CertificateGenerationComponent>();
+
+        cut.WaitForElement("input[placeholder='Certificate Type']").Click();
+        cut.WaitForAssertion(() => cut.FindAll("li.dropdown-li").First(li => li.TextContent.Trim() == "Character Certificate").Click());
+        foreach (var _ in new[] { 1, 2 })
+        {
+            IRenderedComponent<Allevik.Scoms.Shared.Components.DateRangePicker.CYRODEXDateRangePicker>? picker = null;
+            cut.WaitForAssertion(() => picker = cut.FindComponent<Allevik.Scoms.Shared.Components.DateRangePicker.CYRODEXDateRangePicker>());
+            await cut.InvokeAsync(() => picker!.Instance.OnDateRangeChanged.InvokeAsync(new() { FromDate = screen.Instance.CertificateFilter.FromDate, ToDate = screen.Instance.CertificateFilter.ToDate }));
+        }
+
+        cut.WaitForAssertion(() => Assert.Equal(13, Assert.Single(screen.Instance.FilteredGeneratedCertificates).Type));
+        Assert.Equal(13, screen.Instance.CertificateFilter.Type);
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
     public async Task ACertificatesPrintDrawsItWithItsReferenceNumberAndItsStudentsClassBirthDayAndGender()
     {
         await new CYRODEX.Client.Services.Students.CertificateClient(Api.CreateClient()).GenerateCertificateAsync(

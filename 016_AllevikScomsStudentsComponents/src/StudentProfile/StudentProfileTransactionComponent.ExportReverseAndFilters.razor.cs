@@ -152,15 +152,21 @@ namespace Allevik.Scoms.Students.Components.StudentProfile
 
         private bool DisableExportBtn()
         {
-            // The OnlinePayments view defers to its child component. Every other view, including
-            // Statements and DiscountReport, checks only the transactions grid, so export stays
-            // disabled whenever that grid has no rows.
+            // The OnlinePayments and ExternalStatements views defer to their child components.
+            // Every other view checks the grid it shows, so export stays disabled whenever that
+            // grid has no rows.
             if (TransactionType == StudentProfileTransactionType.OnlinePayments && OnlinePaymentsComponent is not null)
             {
                 return OnlinePaymentsComponent?.DisableExportBtn() ?? true;
             }
 
-            return !StudentTransactionsGridView?.SortedDataSource?.Any() ?? true;
+            return TransactionType switch
+            {
+                StudentProfileTransactionType.Statements => !StudentStatementsGridView?.SortedDataSource?.Any() ?? true,
+                StudentProfileTransactionType.DiscountReport => !DiscountReportsGridView?.SortedDataSource?.Any() ?? true,
+                StudentProfileTransactionType.ExternalStatements => ExternalStatementsComponent?.DisableExportBtn() ?? true,
+                _ => !StudentTransactionsGridView?.SortedDataSource?.Any() ?? true
+            };
         }
 
         private async Task OnTransactionsItemClickedAsync(DtoForStudentTransactions transaction)

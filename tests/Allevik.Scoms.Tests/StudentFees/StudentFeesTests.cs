@@ -42,7 +42,7 @@ public class StudentFeesTests : SignedInScreenTest
         ];
     }
 
-    private async Task<IRenderedComponent<StudentProfileTransactionComponent>> OpenAsync(decimal balance)
+    private async Task<IRenderedComponent<StudentProfileTransactionComponent>> OpenAsync(decimal balance, bool staticActionsOnly = false)
     {
         await SignInAsync("admin", "Admin@123");
         Store("officeId", (short)1);
@@ -56,7 +56,7 @@ public class StudentFeesTests : SignedInScreenTest
         var screen = Render<StudentProfileTransactionComponent>(p => p
             .Add(c => c.StudentId, 7).Add(c => c.ParentId, 3).Add(c => c.ClassId, (short)4)
             .Add(c => c.SubMenuId, SubMenuId).Add(c => c.ApplicationUrl, "fees").Add(c => c.MenuUrl, "transactions")
-            .Add(c => c.OnBalanceAmountRefresh, b => refreshedBalance = b));
+            .Add(c => c.OnBalanceAmountRefresh, b => refreshedBalance = b).Add(c => c.ShowStaticActionsOnly, staticActionsOnly));
         screen.WaitForAssertion(() => Assert.Contains("Baisakh fees", screen.Markup));
         return screen;
     }
@@ -75,6 +75,22 @@ public class StudentFeesTests : SignedInScreenTest
 
         Assert.Contains("GET /scomsbilling/api/1/Transactions/transactions?studentId=7&officeId=1&requestType=Add", Sent);
         Assert.Equal(1500, refreshedBalance);
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
+    public async Task ExportFollowsTheRowsOfTheViewShown()
+    {
+        var screen = await OpenAsync(1500, staticActionsOnly: true);
+        AngleSharp.Dom.IElement Pdf() => screen.Find("button:has(i.fa-file-pdf)");
+        screen.WaitForAssertion(() => Assert.False(Pdf().HasAttribute("disabled")));
+
+        // The student has no discounts: her discount report holds nothing to export.
+        screen.Find("input[placeholder='Transaction Type']").Click();
+        screen.WaitForAssertion(() => screen.FindAll("li.dropdown-li").First(li => li.TextContent.Trim() == "Discount Report").Click());
+
+        screen.WaitForAssertion(() => Assert.Contains("No records to display", screen.Markup));
+        Assert.True(Pdf().HasAttribute("disabled"));
         Assert.Empty(Toasts.Errors);
     }
 

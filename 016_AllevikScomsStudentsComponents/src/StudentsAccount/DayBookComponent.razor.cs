@@ -313,15 +313,15 @@ public class DayBookComponent : ComponentBase
          Allevik.Scoms.Shared.Services.MenuService.GetApplicationAndMainMenuUrl("students", "studentProfile") ?? "");
     }
     /// <summary>
-    /// A value of zero or below, which is what a cleared dropdown gives, restores the full list.
-    /// Note that it restores DayBookList, which is not narrowed by transaction type.
+    /// A value of zero or below, which is what a cleared dropdown gives, restores the list of the
+    /// selected transaction type.
     /// </summary>
     private void OnFilterByChanged(int userId)
     {
         SelectedUserId = userId;
         FilteredDayBookList = userId <= 0
-                            ? DayBookList
-                            : DayBookList?.Where(x => x.UserId == userId).ToList();
+                            ? FilteredDayBook(DayBookList!)
+                            : FilteredDayBook(DayBookList!).Where(x => x.UserId == userId).ToList();
     }
     /// <summary>
     /// True only when the list is loaded and empty. While the list is null the button stays

@@ -105,6 +105,28 @@ public class StudentsSetupScreenTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task TheDayBooksFilterByClearedKeepsToTheTransactionTypeChosen()
+    {
+        await new CYRODEX.Client.Services.Students.BillingClient(Api.CreateClient()).GenerateIndividualBillAsync(new CYRODEX.Shared.Scoms.DtoForTransactionProcessing
+            { StudentId = 1, ClassId = 1, YearId = 1, GroupId = 1, ShiftId = 1, OfficeId = 1, MonthName = "Baishakh", InvoiceDetails = [new() { Id = 1, MonthId = 1, Amount = 2500 }] });
+        var cut = await OpenAsync("StudentsAccount.DayBookComponent");
+        AnswerLater = true;
+
+        // The bill is an intimation of another type than Admission: the Admission view lists none.
+        cut.WaitForElement("input[placeholder='Transaction Type']").Click();
+        cut.WaitForAssertion(() => cut.FindAll("li.dropdown-li").First(li => li.TextContent.Trim() == "Admission").Click());
+        cut.WaitForElement("input[placeholder='Filter By']");
+        Assert.DoesNotContain("B-1", cut.Find("tbody").TextContent);
+
+        // Filter By cleared.
+        var filterBy = cut.FindComponents<Allevik.Scoms.Shared.Components.DropdDownList.ScomsDropdownList<int, KeyValuePair<int, string>>>().Single(d => d.Instance.Placeholder == "Filter By");
+        await cut.InvokeAsync(() => filterBy.Instance.SelectedValueChanged.InvokeAsync(0));
+
+        Assert.DoesNotContain("B-1", cut.Find("tbody").TextContent);
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
     public async Task ABusStopsPencilOpensItForEditing()
     {
         await Api.CreateClient().PostAsJsonAsync("general/api/1/BusStop/submitbusstop", new CYRODEX.Shared.Scoms.DtoForBusStop { BusStopName = "Chabahil" });

@@ -4,6 +4,7 @@ namespace CYRODEX.Shared.Scoms;
 
 public class DtoForFileUpload
 {
+    public int Id { get; set; }
     public string FileName { get; set; }
     public string FileExtension { get; set; }
     public string FileSize { get; set; }

@@ -196,6 +196,7 @@ public class StudentDocumentsComponent : ComponentBase
 
             var uploadRequest = new DtoForFileUpload
             {
+                Id = this.IsUpdate ? this.StudentDocument?.Sno ?? 0 : 0,
                 RequestFor = FileRequestFor.Student,
                 SubRequestType = FileSubRequestType.StudentDocuments,
                 Value = this.StudentId.ToString(),

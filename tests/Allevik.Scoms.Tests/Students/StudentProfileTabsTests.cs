@@ -46,6 +46,27 @@ public class StudentProfileTabsTests : SignedInScreenTest
         return Render<DynamicComponent>(p => p.Add(x => x.Type, tab).Add(x => x.Parameters, parameters));
     }
 
+    [Fact]
+    public async Task AnEditedDocumentIsUpdatedAndNotAddedAgain()
+    {
+        await SignInAsync("admin", "Admin@123");
+        await new CYRODEX.Client.Services.General.StorageClient(Api.CreateClient()).UploadFileAsync(new MultipartFormDataContent
+        {
+            { new ByteArrayContent([1, 2, 3]), "\"files\"", "birth.pdf" },
+            { new StringContent(System.Text.Json.JsonSerializer.Serialize(new DtoForFileUpload { RequestFor = FileRequestFor.Student,
+                SubRequestType = FileSubRequestType.StudentDocuments, Value = "7", Description = "Birth certificate", ShowStudentProfile = true })), "uploadRequest" }
+        });
+
+        var tab = Open(typeof(StudentDocumentsComponent), "StudentId", 7);
+        tab.WaitForAssertion(() => tab.Find("button:has(i.fa-edit)").Click());
+        tab.Find("textarea").Input("Birth certificate, attested");
+        tab.FindAll("button").Single(b => b.TextContent.Trim() == "Update").Click();
+
+        tab.WaitForAssertion(() => Assert.Contains("Document uploaded successfully!", Toasts.Successes));
+        var document = Assert.Single(await new CYRODEX.Client.Services.Students.StudentInfoesClient(Api.CreateClient()).GetDocumentsAsync(7));
+        Assert.Equal("Birth certificate, attested", document.Description);
+    }
+
     [Theory]
     [InlineData(typeof(StudentAcademicDetailsComponent), "StudentId", 7, "GET /scomsinfo/api/1/studentinfoes/academicdetails?studentId=7")]
     [InlineData(typeof(StudentActivityComponent), "StudentId", 7, "GET /scomsinfo/api/1/Activities/getactivities?StudentId=7")]

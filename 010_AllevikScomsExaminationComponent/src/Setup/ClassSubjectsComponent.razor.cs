@@ -345,19 +345,12 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 ClassSubject.LevelId = LevelId;
 
                 // Only a change from marks to grade on a loaded subject takes this branch, because
-                // IsGrade holds the flag as it was when the panel opened. The marks and credit
-                // hours are cleared and the save waits for the user's answer in the grade
-                // confirmation dialog.
+                // IsGrade holds the flag as it was when the panel opened. The save waits for the
+                // user's answer in the grade confirmation dialog, and the marks and credit hours
+                // are cleared only once the user confirms.
                 if (ClassSubject.IsGrade && !IsGrade)
                 {
                     ShowPanel = false;
-
-                    ClassSubject.TheoryFm = 0;
-                    ClassSubject.TheoryPm = 0;
-                    ClassSubject.PracticalFm = 0;
-                    ClassSubject.PracticalPm = 0;
-                    ClassSubject.CrHrTh = 0;
-                    ClassSubject.CrHrPr = 0;
 
                     ShowMarksGradeConfirmationDialog = true;
                     return;
@@ -490,8 +483,15 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 UpdateMarksGradeConfirmationDialogPrimaryBtnText = "Updating...";
                 DisableMarksGradeUpdateConfirmationDialogPrimaryBtn = true;
 
+                ClassSubject.TheoryFm = 0;
+                ClassSubject.TheoryPm = 0;
+                ClassSubject.PracticalFm = 0;
+                ClassSubject.PracticalPm = 0;
+                ClassSubject.CrHrTh = 0;
+                ClassSubject.CrHrPr = 0;
+
                 // ClassSubject already carries the office, year, class and level filled in by
-                // HandlePanelSubmitAsync, and its marks are zeroed, so it is sent as it is.
+                // HandlePanelSubmitAsync, and its marks are now zeroed, so it is sent as it is.
                 Response? response = await ClassSubjectService.SubmitClassSubjectAsync(ClassSubject).ConfigureAwait(false);
                 if (!response.IsSuccess)
                 {

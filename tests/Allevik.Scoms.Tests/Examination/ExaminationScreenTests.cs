@@ -138,6 +138,27 @@ public class ExaminationScreenTests : SignedInScreenTest
         Assert.Contains("Project Work", cut.Markup);
     }
 
+    [Fact]
+    public async Task ClassSubjectKeepsItsMarksWhenTheChangeToGradeIsDeclined()
+    {
+        var classSubjects = new CYRODEX.Client.Services.Examination.ClassSubjectService(Api.CreateClient());
+        await classSubjects.SubmitClassSubjectAsync(new DtoForClassSubject { SubjectId = 1, ClassId = 1, YearId = 1, OfficeId = 1, TheoryFm = 75, TheoryPm = 30, CrHrTh = 4 });
+        Store("userYear", 1);
+        var cut = await OpenAsync(typeof(ClassSubjectsComponent));
+        cut.WaitForAssertion(() => cut.Find("button[title=Edit]").Click());
+        cut.WaitForAssertion(() => cut.Find("#grade").Change(true));
+
+        cut.FindAll("button").First(b => b.TextContent.Trim() == "Update").Click();
+        cut.WaitForAssertion(() => Assert.Contains("from Marks to Grade?", cut.Markup));
+        cut.FindAll("button").First(b => b.TextContent.Trim() == "No").Click();
+        cut.WaitForAssertion(() => cut.Find("#grade").Change(false));
+        cut.FindAll("button").First(b => b.TextContent.Trim() == "Update").Click();
+
+        cut.WaitForAssertion(() => Assert.Contains("Class Subject updated successfully", Toasts.Successes));
+        var saved = (await classSubjects.ClassWiseSubjectAsync(1, 1, 1)).Single();
+        Assert.Equal((false, 75, 30, 4), (saved.IsGrade, saved.TheoryFm, saved.TheoryPm, saved.CrHrTh));
+    }
+
     [Theory]
     [InlineData(typeof(SchoolAttendanceComponent), "Mark entry examination setup is incomplete")]
     [InlineData(typeof(EvaluationEntryComponent), "Mark entry examination setup is incomplete")]

@@ -142,8 +142,8 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 ExamRoutines = await ExamRoutineService.ExamRoutineListAsync(ScomsConfig.OfficeId, ScomsConfig.UserYear, ExamTypeId, ClassId, GroupId).ConfigureAwait(false);
                 //show time in local timezone
                 ExamRoutines.ForEach(x => {
-                    // Times arrive from the service and are shown in local time. New rows are
-                    // turned back to UTC when they are saved.
+                    // Times arrive from the service and are shown in local time. They are turned
+                    // back to UTC when they are saved.
                     x.eTime = x.eTime.ToLocalTime();
                     x.StartTime = x.StartTime.ToLocalTime();
                 }
@@ -277,16 +277,18 @@ namespace Allevik.Scoms.Examination.Components.Setup
                     if (x.eTime == DateTime.MinValue)
                         x.eTime = default;
 
-                    // Rows that already have a creator keep their creation fields and skip the UTC
-                    // conversion. Only rows being created for the first time get cUserId, cDate
-                    // and UTC times.
+                    // Every row was turned to local time when it was loaded, so every row is sent
+                    // back in UTC.
+                    x.StartTime = x.StartTime.ToUniversalTime();
+                    x.eTime = x.eTime.ToUniversalTime();
+
+                    // Rows that already have a creator keep their creation fields. Only rows being
+                    // created for the first time get cUserId and cDate.
                     if (x.cUserId > 0)
                         return;
 
                     x.cUserId = (short)AuthResponse?.EmployeeInfo?.StaffId!;
                     x.cDate = DateTime.UtcNow;
-                    x.StartTime = x.StartTime.ToUniversalTime();
-                    x.eTime = x.eTime.ToUniversalTime();
                 });
 
                 // before submitting, check all exam routine have date selected

@@ -401,6 +401,41 @@ public class ExaminationScreenTests : SignedInScreenTest
         cut.WaitForAssertion(() => Assert.Equal(["Sita Parent", "1", "8", "17"], Assert.Single(cut.FindAll("#EvaluationGridView tbody > tr")).Children.Select(c => c.TextContent.Trim())));
     }
 
+    [Fact]
+    public async Task ExamRoutineKeepsTheTimeEnteredOnASavedRoutine()
+    {
+        // The device is in Nepal: its local time is UTC+05:45.
+        var zone = Environment.GetEnvironmentVariable("TZ");
+        Environment.SetEnvironmentVariable("TZ", "Asia/Kathmandu");
+        TimeZoneInfo.ClearCachedData();
+        try
+        {
+            ScomsConfig.UserYear = ScomsConfig.OfficeId = 1;
+            ScomsConfig.OfficeApplicationsPermissions[0].ApplicationMenus[0].ApplicationSubMenus[0].Actions.Add(
+                new DtoForActions { Title = "Update", Function = "OpenUpdateConfirmationDialog", ButtonClass = "btn-update" });
+            // English's routine of class One's Final Examination, saved before: 10:00 to 13:00 local time.
+            await new CYRODEX.Client.Services.Examination.ClassSubjectService(Api.CreateClient()).SubmitClassSubjectAsync(new DtoForClassSubject { SubjectId = 1, ClassId = 1, YearId = 1, OfficeId = 1 });
+            await new CYRODEX.Client.Services.Examination.ExamRoutineService(Api.CreateClient()).SubmitRuotineAsync([new CYRODEX.Shared.Examination.ExamRoutineDto { SubjectId = 1, ClassId = 1, ExamTypeId = 2, AyearId = 1, OfficeId = 1,
+                BsDate = "2083/09/10", IsApplicable = true, cUserId = 1, StartTime = new DateTime(2026, 12, 17, 4, 15, 0, DateTimeKind.Utc), eTime = new DateTime(2026, 12, 17, 7, 15, 0, DateTimeKind.Utc) }]);
+            var cut = await OpenOnTheFinalExaminationAsync(typeof(ExamRoutineComponent), "Exam Type");
+            var screen = cut.FindComponent<ExamRoutineComponent>();
+            cut.WaitForAssertion(() => Assert.Equal(new TimeSpan(10, 0, 0), screen.Instance.ExamRoutines!.Single().StartTime.TimeOfDay));
+
+            cut.Find("input[type=time]").Change("10:30:00");
+            cut.Find("button.btn-update").Click();
+            cut.FindAll("button").First(b => b.TextContent.Trim() == "Yes").Click();
+
+            cut.WaitForAssertion(() => Assert.Contains("Exam routine updated successfully", Toasts.Successes));
+            cut.WaitForAssertion(() => Assert.Equal((new TimeSpan(10, 30, 0), new TimeSpan(13, 0, 0)),
+                (screen.Instance.ExamRoutines!.Single().StartTime.TimeOfDay, screen.Instance.ExamRoutines!.Single().eTime.TimeOfDay)));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("TZ", zone);
+            TimeZoneInfo.ClearCachedData();
+        }
+    }
+
     /// <summary>The screen opened by the admin on the school's master data from the API, its exam type dropdown set to the Final Examination.</summary>
     private async Task<IRenderedComponent<DynamicComponent>> OpenOnTheFinalExaminationAsync(Type screen, string examTypePlaceholder)
     {

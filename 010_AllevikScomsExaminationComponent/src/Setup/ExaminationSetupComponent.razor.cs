@@ -400,7 +400,7 @@ namespace Allevik.Scoms.Examination.Components.Setup
                         builder.AddComponentParameter(24, "Title", action.Title);
                         builder.AddComponentParameter(25, "TooltipPosition", TooltipPosition.Bottom);
                         builder.AddComponentParameter(26, "ButtonClass", action.ButtonClass);
-                        builder.AddComponentParameter(27, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Action(() => ActionService.HandleActionClick(this, action?.Function))));
+                        builder.AddComponentParameter(27, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(() => ActionService.HandleActionClick(this, action?.Function))));
                         builder.AddComponentParameter(28, "IsDisabled", ActionService.DisableBtn(this, action?.Method));
                         builder.AddAttribute(29, "ChildContent", (RenderFragment)(iconBuilder =>
                         {

@@ -117,6 +117,22 @@ public class ExaminationScreenTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task ExaminationSetupShowsItsListAgainAfterARefresh()
+    {
+        ScomsConfig.UserYear = ScomsConfig.OfficeId = 1;
+        ScomsConfig.OfficeApplicationsPermissions[0].ApplicationMenus[0].ApplicationSubMenus[0].Actions.Add(
+            new DtoForActions { Title = "Refresh", Function = "RefreshExamTypesAsync", ButtonClass = "btn-refresh" });
+        var cut = await OpenAsync(typeof(ExaminationSetupComponent));
+        cut.WaitForAssertion(() => Assert.Contains("Exam Type", cut.Markup));
+
+        AnswerLater = true;
+        cut.Find("button.btn-refresh").Click();
+
+        cut.WaitForAssertion(() => Assert.Contains("Exam Type", cut.Markup));
+        Assert.DoesNotContain("spinner", cut.Markup);
+    }
+
+    [Fact]
     public async Task EvaluationClassSetupListsAndSavesTheEvaluationsByName()
     {
         ScomsConfig.UserYear = ScomsConfig.OfficeId = 1;

@@ -92,8 +92,8 @@ namespace Allevik.Scoms.Examination.Components.Setup
                 await OnLevelChangedAsync((Levels.FirstOrDefault()?.LevelId)!.Value).ConfigureAwait(false);
                 // Called again after OnLevelChangedAsync, because RefreshExaminationSetupsAsync
                 // filtered with the ExamTypeId from before RefreshExamTypesAsync picked the first
-                // active type. Without this second call the grid would filter on the old id, 0 on
-                // first load.
+                // active type, 0 on first load. RefreshExamTypesAsync already filtered on the new
+                // id, so this filters on the same id once more.
                 OnExaminationChanged(ExamTypeId);
             }
             catch (HttpRequestException ex)
@@ -147,11 +147,11 @@ namespace Allevik.Scoms.Examination.Components.Setup
             {
                 ShowSpinner = true;
                 ExamTypes = await ExamTypeService.GetAllExamTypesAsync(LevelId).ConfigureAwait(false);
-                // Only active exam types are offered, and the first one becomes the default. If
-                // none are active, ExamTypeId becomes 0 and the grid filter matches no setups that
-                // carry a real type.
+                // Only active exam types are offered, and the first one becomes the default, the
+                // grid filtered on it. If none are active, ExamTypeId becomes 0 and the grid
+                // filter matches no setups that carry a real type.
                 ExamTypes = ExamTypes.Where(x => x.IsActive).ToList();
-                ExamTypeId = (short)(ExamTypes.FirstOrDefault()?.ExamTypeId ?? 0);
+                OnExaminationChanged((short)(ExamTypes.FirstOrDefault()?.ExamTypeId ?? 0));
             }
             catch (HttpRequestException ex)
             {

@@ -133,6 +133,24 @@ public class ExaminationScreenTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task ExaminationSetupListsTheSetupsOfTheExamTypeShownAfterARefresh()
+    {
+        ScomsConfig.UserYear = ScomsConfig.OfficeId = 1;
+        ScomsConfig.OfficeApplicationsPermissions[0].ApplicationMenus[0].ApplicationSubMenus[0].Actions.Add(
+            new DtoForActions { Title = "Refresh", Function = "RefreshExamTypesAsync", ButtonClass = "btn-refresh" });
+        var cut = await OpenAsync(typeof(ExaminationSetupComponent));
+        cut.WaitForAssertion(() => cut.Find("input[placeholder='Exam Type']").Click());
+        cut.FindAll("li.dropdown-li").First(li => li.TextContent.Contains("Final Examination")).Click();
+        // The seed's setup of class One's Final Examination.
+        cut.WaitForAssertion(() => Assert.Contains("2084/12/30", cut.Markup));
+
+        cut.Find("button.btn-refresh").Click();
+
+        cut.WaitForAssertion(() => Assert.Equal("First Terminal", cut.Find("input[placeholder='Exam Type']").GetAttribute("value")));
+        Assert.DoesNotContain("2084/12/30", cut.Markup);
+    }
+
+    [Fact]
     public async Task EvaluationClassSetupListsAndSavesTheEvaluationsByName()
     {
         ScomsConfig.UserYear = ScomsConfig.OfficeId = 1;

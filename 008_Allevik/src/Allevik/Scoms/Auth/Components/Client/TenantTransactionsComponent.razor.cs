@@ -89,6 +89,8 @@ public class TenantTransactionsComponent : ComponentBase
     private DtosForOrgnAuthResponse AuthResponse { get; set; }
 
     public List<DtoForScomsClientRegister> Clients { get; set; }
+    // The client picked in the dropdown, whose invoices and receipts are addressed to it; null without a client list.
+    private DtoForScomsClientRegister? SelectedClient => Clients?.FirstOrDefault(c => c.OrgnId == TenantId);
     private ScomsGridView<DtoForClientTransaction> ClientTransactionsGrid { get; set; }
 
     private bool ShowProcessPaymentPanel { get; set; }
@@ -365,8 +367,8 @@ public class TenantTransactionsComponent : ComponentBase
             {
                 { "{{Logo}}", "/images/allevik-logo.png" },
                 { "{{Qr}}", "/images/allevik-qr.jpg" },
-                { "{{RecipientName}}", Clients?.FirstOrDefault(c => c.OrgnId == TenantId)?.OrgnName ?? AuthResponse?.TenantOfficesProfile?.OrgnName },
-                { "{{RecipientAddress}}", Clients?.FirstOrDefault(c => c.OrgnId == TenantId)?.Address ?? AuthResponse?.TenantOfficesProfile?.Address },
+                { "{{RecipientName}}", SelectedClient?.OrgnName ?? AuthResponse?.TenantOfficesProfile?.OrgnName },
+                { "{{RecipientAddress}}", SelectedClient?.Address ?? AuthResponse?.TenantOfficesProfile?.Address },
                 { "{{InvoiceDate}}", NepaliDate.Now.ToString() },
                 { "{{InvoiceNo}}", PaymentProcessTransactionForPdf?.InvoiceNo },
                 { "{{BillAmount}}", PaymentProcessTransactionForPdf?.DrAmount.ToString() },
@@ -571,8 +573,8 @@ public class TenantTransactionsComponent : ComponentBase
             Dictionary<string, string> dictionary = new()
             {
                 { "{{Logo}}", "/images/allevik-logo.png" },
-                { "{{RecipientName}}", Clients?.FirstOrDefault(c => c.OrgnId == TenantId)?.OrgnName ?? AuthResponse?.TenantOfficesProfile?.OrgnName },
-                { "{{RecipientAddress}}", Clients?.FirstOrDefault(c => c.OrgnId == TenantId)?.Address ?? AuthResponse?.TenantOfficesProfile?.Address },
+                { "{{RecipientName}}", SelectedClient?.OrgnName ?? AuthResponse?.TenantOfficesProfile?.OrgnName },
+                { "{{RecipientAddress}}", SelectedClient?.Address ?? AuthResponse?.TenantOfficesProfile?.Address },
                 { "{{InvoiceDate}}", NepaliDate.Now.ToString() },
                 { "{{InvoiceNo}}", PaymentProcessTransactionForPdf?.InvoiceNo },
                 { "{{BillAmount}}", PaymentProcessTransactionForPdf?.CrAmount.ToString() },

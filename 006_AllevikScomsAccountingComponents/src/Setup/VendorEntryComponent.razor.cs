@@ -77,6 +77,8 @@ public class VendorEntryComponent : ComponentBase
         {
             ShowFormSpinner = true;
             AuthResponse = await LocalStorageService.GetItemAsync<CYRODEX.Shared.Dtos.Auth.DtosForOrgnAuthResponse>("orgnInfo");
+            OfficeId = await LocalStorageService.GetItemAsync<short>("officeId").ConfigureAwait(false);
+            YearId = await LocalStorageService.GetItemAsync<short>("userYear").ConfigureAwait(false);
 
             // An AccountId of zero or less means a new record. Every add/update branch in this
             // class uses the same test.

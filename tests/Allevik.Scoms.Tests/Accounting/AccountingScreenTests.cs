@@ -511,6 +511,8 @@ public class AccountingScreenTests : SignedInScreenTest
         AnswerLater = true;
         ScomsConfig.ManageHead = new ManageHead { Customer = "Sundry Debtors", Supplier = "Sundry Creditors" };
         await SignInAsync();
+        Store("officeId", 1);
+        Store("userYear", 1);
         var cut = Open(typeof(CustomerSuppliersComponent));
         cut.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith("GET /accounting/api/1/Customers/customers")));
         var type = cut.FindComponent<ScomsDropdownList<CustomerTypes, string>>();
@@ -531,8 +533,8 @@ public class AccountingScreenTests : SignedInScreenTest
         Assert.Contains("Customer/Supplier added successfully.", Toasts.Successes);
         cut.WaitForAssertion(() => Assert.Contains("Himal Stationers", cut.Markup));
         var saved = await Api.CreateClient().GetFromJsonAsync<List<CustomersDto>>("accounting/api/1/Customers/customers");
-        // Purchases list the suppliers of this type, and book them under the suppliers' head.
-        Assert.Equal((((int)CustomerTypes.Suppliers).ToString(), 4), saved!.Single(c => c.Name == "Himal Stationers") is var c ? (c.Type, c.TypeId) : default);
+        // Purchases list the suppliers of this type, and book them under the suppliers' head, in the signed-in office and year.
+        Assert.Equal((((int)CustomerTypes.Suppliers).ToString(), 4, 1, 1), saved!.Single(c => c.Name == "Himal Stationers") is var c ? (c.Type, c.TypeId, c.OfficeId, c.YearId) : default);
     }
 
     [Fact]

@@ -29,7 +29,8 @@ public class LibraryScreenTests : SignedInScreenTest
                 Application = new ApplicationDto { Url = "/library", Key = "library" },
                 ApplicationMenus = [new DtoForMainMenus { Url = "/setup", Key = "setup", IsActive = true, ShowInNavMenu = true,
                     ApplicationSubMenus = [new DtoForSubMenus { SubMenuId = SubMenuId, IsActive = true,
-                        Actions = [new DtoForActions { Title = "Add", Function = "OnAddBtnClicked", ButtonClass = "btn-add" }] }] }]
+                        Actions = [new DtoForActions { Title = "Add", Function = "OnAddBtnClicked", ButtonClass = "btn-add" },
+                            new DtoForActions { Title = "Excel", Function = "ExportToExcelAsync", ButtonClass = "btn-excel" }] }] }]
             }
         ];
     }
@@ -105,6 +106,28 @@ public class LibraryScreenTests : SignedInScreenTest
         screen.WaitForAssertion(() => Assert.Contains("Edit Publisher", screen.Markup));
         Assert.Empty(screen.FindAll("input"));
         Assert.True(screen.FindAll("button").Single(b => b.TextContent.Trim() == "Update").HasAttribute("disabled"));
+    }
+
+    [Fact]
+    public async Task BookRequestsExportHoldsTheRequestsOfEveryPage()
+    {
+        AnswerLater = true;
+        JSInterop.Setup<int>("calculatePageSize").SetResult(2);
+        var export = RecordingStub.Add<Allevik.Scoms.Shared.Interface.IExportService>(Services);
+        await SignInAsync("admin", "Admin@123");
+        foreach (var memberId in new[] { 1, 2, 3 })
+            await Api.CreateClient().PostAsJsonAsync("library/api/1/BookRequest/SubmitBookRequest", new DtoForBookRequest { DetailId = 1, MemberId = memberId });
+
+        var screen = Open(typeof(Allevik.Scoms.Library.Requests.BookRequestsComponent));
+        screen.WaitForAssertion(() => Assert.Equal(2, screen.FindAll("tbody tr").Count));
+        var grid = screen.FindComponent<Allevik.Scoms.Shared.Components.Grid.ScomsGridView<DtoForBookRequest>>();
+        await grid.InvokeAsync(() => grid.Instance.OnPageChanged.InvokeAsync(2));
+        screen.WaitForAssertion(() => Assert.Single(screen.FindAll("tbody tr")));
+        screen.Find("button.btn-excel").Click();
+
+        screen.WaitForAssertion(() => Assert.Equal(3, ((IEnumerable<object>)export.Calls.Single(c => c.Name == "ExportToExcelAsync").Args[1]).Count()));
+        // The grid shows the page it showed before the export.
+        screen.WaitForAssertion(() => Assert.Single(screen.FindAll("tbody tr")));
     }
 
     [Fact]

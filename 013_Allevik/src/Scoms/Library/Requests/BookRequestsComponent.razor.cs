@@ -155,6 +155,7 @@ namespace Allevik.Scoms.Library.Requests
             try
             {
                 ShowExportSpinner = true;
+                var shownRows = BookRequests;
 
                 // Re-fetches only when the server reports more rows than the current page holds.
                 // TotalCount is read from the first row, so an empty result never triggers the
@@ -175,9 +176,11 @@ namespace Allevik.Scoms.Library.Requests
                         SortType = BookRequestFilter.SortType
                     };
 
-                    // This replaces BookRequests, the field the grid is bound to. The export then
-                    // reads the grid's visible data rather than this variable.
+                    // This replaces BookRequests, the field the grid is bound to. The export reads
+                    // the grid's visible data, so the grid takes the full rows before it is read,
+                    // and is given back the page it showed afterwards.
                     BookRequests = await BookRequestClient.GetBookRequestsAsync(exportFilter).ConfigureAwait(false);
+                    await InvokeAsync(StateHasChanged);
                 }
 
                 // Only visible columns are exported, so any columns the user hid in the grid are
@@ -186,6 +189,7 @@ namespace Allevik.Scoms.Library.Requests
                     .Select(x => x.Heading).ToList();
 
                 var data = BookRequestsGridView.GetVisibleData();
+                BookRequests = shownRows;
                 return (columns, data);
             }
             catch (Exception e)

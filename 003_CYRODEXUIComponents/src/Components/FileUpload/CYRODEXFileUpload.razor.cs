@@ -163,7 +163,7 @@ namespace CYRODEX.UI.Components.Components.FileUpload
             }
             else
             {
-                Files = (T)(object)e.GetMultipleFiles(10);
+                Files = (T)(object)e.GetMultipleFiles(e.FileCount);
 
                 if (FilesChanged.HasDelegate)
                 {

@@ -80,4 +80,20 @@ public class GridViewTests : BunitContext
         Assert.Equal(new[] { "6", "7", "8", "9", "10" },
             grid.FindAll("div.pagination-container button").Select(b => b.TextContent.Trim()).Where(t => t.Length > 0).ToArray());
     }
+
+    [Fact]
+    public void PagerListsEveryPageAfterTheDataShrinksFromPageSixToThreePages()
+    {
+        var grid = Render<CYRODEXGridView<Pupil>>(p => p
+            .Add(x => x.DataSource, Enumerable.Range(1, 50).Select(i => new Pupil($"Pupil {i:00}", i)).ToList())
+            .Add(x => x.PageSize, 5)
+            .Add(x => x.EnablePagination, true)
+            .Add(x => x.Columns, new List<GridColumn> { new() { Field = "Name", Heading = "Name" } }));
+        grid.Find("button:has(i.fa-ellipsis)").Click();
+
+        grid.Render(p => p.Add(x => x.DataSource, Pupils));
+
+        Assert.Equal(new[] { "1", "2", "3" },
+            grid.FindAll("div.pagination-container button").Select(b => b.TextContent.Trim()).Where(t => t.Length > 0).ToArray());
+    }
 }

@@ -281,7 +281,7 @@ namespace CYRODEX.UI.Components.Components.Grid
             _currentPage = EnableDynamicPagination ? CurrentPage : 1;
             // The pager shows at most _pagerSize (5) number buttons. With more pages than that,
             // the window resets to 1..5; otherwise it covers 1.._totalPages.
-            _startPage = _totalPages > _pagerSize ? 1 : _startPage;
+            _startPage = 1;
             _endPage = _totalPages > _pagerSize ? _pagerSize : _totalPages;
 
             GeneratePageSizeList();
@@ -459,7 +459,7 @@ namespace CYRODEX.UI.Components.Components.Grid
                 _totalPages = (int)Math.Ceiling((FilteredDataSource?.Count() ?? 0) / (decimal)PageSize);
             }
 
-            _startPage = _totalPages > _pagerSize ? 1 : _startPage;
+            _startPage = 1;
             _endPage = _totalPages > _pagerSize ? _pagerSize : _totalPages;
             _currentPage = 1;
             GetItemsForPage(_currentPage);
@@ -528,7 +528,7 @@ namespace CYRODEX.UI.Components.Components.Grid
             {
                 _totalPages = (int)Math.Ceiling((FilteredDataSource?.Count() ?? 0) / (decimal)PageSize);
             }
-            _startPage = _totalPages > _pagerSize ? 1 : _startPage;
+            _startPage = 1;
             _endPage = _totalPages > _pagerSize ? _pagerSize : _totalPages;
             _currentPage = 1;
             GetItemsForPage(_currentPage);
@@ -841,7 +841,7 @@ namespace CYRODEX.UI.Components.Components.Grid
 
             // Changing the page size recomputes the page count and returns to page 1.
             _totalPages = (int)Math.Ceiling(FilteredDataSource.Count() / (decimal)PageSize);
-            _startPage = _totalPages > _pagerSize ? 1 : _startPage;
+            _startPage = 1;
             _endPage = _totalPages > _pagerSize ? _pagerSize : _totalPages;
             _currentPage = 1;
             GetItemsForPage(_currentPage);

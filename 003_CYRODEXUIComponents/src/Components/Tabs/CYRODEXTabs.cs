@@ -155,8 +155,8 @@ namespace CYRODEX.UI.Components.Components.Tabs
                     content.OpenElement(7, "div");
                     content.AddAttribute(8, "class", "d-flex flex-md-column gap-2");
                     content.AddAttribute(9, "style", "overflow-y: auto");
-                    // The vertical layout lists only pages with Show set. The horizontal one lists
-                    // every page but adds a title tooltip.
+                    // Both layouts list only pages with Show set. The horizontal one also adds a
+                    // title tooltip.
                     foreach (var tabPage in Pages.Where(x => x.Show))
                     {
                         content.OpenElement(10, "button");
@@ -202,7 +202,7 @@ namespace CYRODEX.UI.Components.Components.Tabs
                     content.OpenElement(26, "div");
                     content.AddAttribute(27, "class", "btn-group");
                     content.AddAttribute(28, "role", "group");
-                    foreach (var tabPage in Pages)
+                    foreach (var tabPage in Pages.Where(x => x.Show))
                     {
                         content.OpenElement(29, "button");
                         content.AddAttribute(30, "type", "button");

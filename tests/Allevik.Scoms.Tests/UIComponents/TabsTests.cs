@@ -1,0 +1,33 @@
+using Bunit;
+using CYRODEX.UI.Components.Components.Tabs;
+using Microsoft.AspNetCore.Components;
+
+namespace Allevik.Scoms.Tests;
+
+public class TabsTests : BunitContext
+{
+    private static RenderFragment Pages(bool showSecond, bool keepSecond = true) => b =>
+    {
+        b.OpenComponent<CYRODEXTab>(0);
+        b.AddAttribute(1, "Text", "First");
+        b.CloseComponent();
+        if (keepSecond)
+        {
+            b.OpenComponent<CYRODEXTab>(2);
+            b.AddAttribute(3, "Text", "Second");
+            b.AddAttribute(4, "Show", showSecond);
+            b.CloseComponent();
+        }
+    };
+
+    private static string[] Buttons(IRenderedComponent<CYRODEXTabs> tabs) =>
+        tabs.FindAll("button").Select(b => b.TextContent.Trim()).ToArray();
+
+    [Fact]
+    public void HorizontalTabsLeaveOutAPageNotShown()
+    {
+        var tabs = Render<CYRODEXTabs>(p => p.Add(x => x.ChildContent, Pages(showSecond: false)));
+
+        Assert.Equal(new[] { "First" }, Buttons(tabs));
+    }
+}

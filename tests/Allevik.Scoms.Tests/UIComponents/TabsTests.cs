@@ -30,4 +30,15 @@ public class TabsTests : BunitContext
 
         Assert.Equal(new[] { "First" }, Buttons(tabs));
     }
+
+    [Fact]
+    public void APageRemovedAndRenderedAgainHasOneButton()
+    {
+        var tabs = Render<CYRODEXTabs>(p => p.Add(x => x.ChildContent, Pages(showSecond: true)));
+
+        tabs.Render(p => p.Add(x => x.ChildContent, Pages(showSecond: true, keepSecond: false)));
+        tabs.Render(p => p.Add(x => x.ChildContent, Pages(showSecond: true)));
+
+        Assert.Equal(new[] { "First", "Second" }, Buttons(tabs));
+    }
 }

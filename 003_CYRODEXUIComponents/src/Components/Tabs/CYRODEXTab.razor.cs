@@ -2,7 +2,7 @@ using Microsoft.AspNetCore.Components;
 
 namespace CYRODEX.UI.Components.Components.Tabs
 {
-    public partial class CYRODEXTab
+    public partial class CYRODEXTab : IDisposable
     {
         [CascadingParameter]
         private CYRODEXTabs Parent { get; set; }
@@ -33,6 +33,14 @@ namespace CYRODEX.UI.Components.Components.Tabs
         {
             // Needs a cascading CYRODEXTabs ancestor; without one Parent is null and this throws.
             Parent.AddPage(this);
+        }
+
+        /// <summary>
+        /// Leaves the enclosing tab set when this page is removed from the render tree.
+        /// </summary>
+        public void Dispose()
+        {
+            Parent.RemovePage(this);
         }
     }
 }

@@ -111,6 +111,18 @@ namespace CYRODEX.UI.Components.Components.Tabs
         }
 
         /// <summary>
+        /// Removes a tab page that has left the render tree, so that a page rendered again is
+        /// listed once.
+        /// Triggers state change to update the UI.
+        /// </summary>
+        /// <param name="welnozoTab">The tab page to remove.</param>
+        internal void RemovePage(CYRODEXTab welnozoTab)
+        {
+            Pages.Remove(welnozoTab);
+            InvokeAsync(StateHasChanged);
+        }
+
+        /// <summary>
         /// Returns the CSS class for the tab button based on its active state.
         /// </summary>
         /// <param name="page">The tab page to evaluate.</param>

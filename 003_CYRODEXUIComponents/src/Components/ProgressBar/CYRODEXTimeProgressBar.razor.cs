@@ -37,9 +37,14 @@ namespace CYRODEX.UI.Components.Components.ProgressBar
 
         private async Task UpdateProgressEverySecond()
         {
-            // The font colour and the loop condition are checked only at start. If StartTime is
-            // still ahead, the loop never runs and the bar stays at 0.
+            // While StartTime is still ahead, the bar stays at 0 with black text and the start is
+            // checked every second. From StartTime on, the text is white over the fill.
             BarFontColor = DateTime.Now > StartTime ? "white" : "black";
+            while (DateTime.Now <= StartTime)
+            {
+                await Task.Delay(1000);
+            }
+            BarFontColor = "white";
             while (DateTime.Now > StartTime)
             {
                 ProgressValue = WidthPercentage();

@@ -35,6 +35,10 @@ public partial class CYRODEXListView<TItem> : ComponentBase
     /// </summary>
     private string Id { get; } = Guid.NewGuid().ToString();
     private int Skip { get; set; }
+    /// <summary>
+    /// The matches of the last search, so that See More can tell a search result from a page.
+    /// </summary>
+    private IEnumerable<TItem> SearchResult { get; set; }
     protected override void OnInitialized()
     {
         // Skip is set once from PageSize here and then only grows in LoadMore, so later PageSize
@@ -71,7 +75,7 @@ public partial class CYRODEXListView<TItem> : ComponentBase
         var lowerSearchTerm = args?.Value?.ToString()?.ToLower();
         // Case-insensitive match on any public property's ToString; null values are skipped. "ann"
         // matches a Name of "Joanne".
-        FilteredData = DataSource
+        FilteredData = SearchResult = DataSource
             .Where(item => item.GetType().GetProperties()
                 .Where(prop => prop.GetIndexParameters().Length == 0)
                 .Any(prop =>
@@ -91,7 +95,8 @@ public partial class CYRODEXListView<TItem> : ComponentBase
         else
         {
             // Local paging: with 12 items and PageSize 5, the list shows 5, then 10, then all 12.
-            if (FilteredData.Count() < DataSource.Count())
+            // A search result already shows every match, so it is kept.
+            if (FilteredData != SearchResult && FilteredData.Count() < DataSource.Count())
             {
                 Skip += PageSize;
                 FilteredData = DataSource.Take(Skip);

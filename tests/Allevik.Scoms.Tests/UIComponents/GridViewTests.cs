@@ -96,4 +96,16 @@ public class GridViewTests : BunitContext
         Assert.Equal(new[] { "1", "2", "3" },
             grid.FindAll("div.pagination-container button").Select(b => b.TextContent.Trim()).Where(t => t.Length > 0).ToArray());
     }
+
+    [Fact]
+    public void SortingFromPageTwoStartsTheSortedRowsAtPageOne()
+    {
+        var grid = RenderGrid();
+        grid.Find("button:has(i.fa-angle-right)").Click();
+
+        grid.FindAll("thead th")[1].Click();
+        grid.Find("button:has(i.fa-angle-right)").Click();
+
+        Assert.Equal(new[] { "Pupil 11", "Pupil 12", "Pupil 10", "Pupil 08", "Pupil 06" }, Names(grid));
+    }
 }

@@ -943,7 +943,14 @@ namespace CYRODEX.UI.Components.Components.Grid
                 SortingMode.Descending => FilteredDataSource.OrderByDescending(item => GetFieldValue(item, field)),
                 _ => FilteredDataSource
             };
-            // After sorting, the view shows the first PageSize rows of the sorted order.
+            // After sorting, the view shows the first PageSize rows of the sorted order. With local
+            // paging those are page 1, so the pager returns to page 1 as well.
+            if (!EnableDynamicPagination)
+            {
+                _currentPage = 1;
+                _startPage = 1;
+                _endPage = Math.Min(_totalPages, _pagerSize);
+            }
             ItemList = SortedDataSource.Take(PageSize);
         }
     }

@@ -318,9 +318,10 @@ namespace Allevik.Scoms.HRM.Components.Profile
             }
             finally
             {
-                // The panel closes in every case, even after a failed save or an exception, so the
-                // entered values are dropped and must be re-entered.
-                ShowPanel = false;
+                // The panel stays open after a failed save or an exception, so the entered values
+                // can be sent again; the button comes back as "Add" or "Update".
+                DisablePrimaryButton = false;
+                PrimaryButtonText = Document.Id > 0 ? "Update" : "Add";
             }
 
         }

@@ -540,6 +540,41 @@ public class HrmScreenTests : SignedInScreenTest
         }
     }
 
+    /// <summary>A document's edit the server refuses keeps its panel open with the new description and Update ready.</summary>
+    [Fact]
+    public async Task DocumentEditRefusedOnceIsUpdatedAgainFromItsPanel()
+    {
+        await SignInAsAdminAsync();
+        await Api.CreateClient().PostAsJsonAsync("allevikhrm/api/1/Documents/adddocument",
+            new CYRODEX.Shared.HRM.Staff.DtoForStaffDocument { StaffId = 2, SaveDate = "2083/08/01", DocUrl = "/files/letter.png", Description = "Appointment letter" });
+        Services.AddScoped(_ => Api.CreateDefaultClient(new RefusesFirstDocumentUpdate()));
+        var screen = Open(typeof(EmployeeDocumentsComponent), new() { ["EmployeeId"] = 2 });
+        screen.WaitForAssertion(() => screen.Find("i.fa-edit").ParentElement!.Click());
+        screen.WaitForAssertion(() => screen.Find("textarea").Input("Appointment letter, signed"));
+        screen.FindAll("button").Single(b => b.TextContent.Trim() == "Update").Click();
+        screen.WaitForAssertion(() => Assert.Equal(["The document is locked."], Toasts.Errors));
+
+        screen.WaitForAssertion(() => Assert.False(screen.FindAll("button").Single(b => b.TextContent.Trim() == "Update").HasAttribute("disabled")));
+        Assert.Equal("Appointment letter, signed", screen.Find("textarea").GetAttribute("value"));
+        screen.FindAll("button").Single(b => b.TextContent.Trim() == "Update").Click();
+
+        screen.WaitForAssertion(() => Assert.Contains("Document saved successfully!", Toasts.Successes));
+        var saved = await Api.CreateClient().GetFromJsonAsync<List<CYRODEX.Shared.HRM.Staff.DtoForStaffDocument>>("allevikhrm/api/1/Documents/staffdocuments?staffId=2");
+        Assert.Equal("Appointment letter, signed", Assert.Single(saved!).Description);
+    }
+
+    /// <summary>The server's refusal of the first document update sent; later ones reach the stand-in.</summary>
+    private sealed class RefusesFirstDocumentUpdate : DelegatingHandler
+    {
+        private bool refused;
+        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+        {
+            if (refused || !request.RequestUri!.AbsolutePath.EndsWith("/updatedocument")) return base.SendAsync(request, cancellationToken);
+            refused = true;
+            return Task.FromResult(new HttpResponseMessage(System.Net.HttpStatusCode.OK) { Content = JsonContent.Create(new { IsSuccess = false, Message = "The document is locked." }) });
+        }
+    }
+
     /// <summary>Class Teacher Setup: an assignment opened, changed and cancelled opens again as it was saved.</summary>
     [Fact]
     public async Task ClassTeacherAssignmentChangedAndCancelledOpensAgainAsSaved()

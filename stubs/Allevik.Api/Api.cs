@@ -404,7 +404,11 @@ public partial class Api(RouteTable routes, Store store)
                 last.TryAdd("IsSuccess", true);
                 last.TryAdd("Message", "Saved successfully");
                 return last;
-            default: return Result(saved.Count > 0, saved.Count > 0 ? "Saved successfully" : "Nothing to save", id);
+            default:
+                var answer = Result(saved.Count > 0, saved.Count > 0 ? "Saved successfully" : "Nothing to save", id);
+                // An uploaded file: the address it is served at.
+                if (last?["fileUrl"] is { } url) answer["MediaUrl"] = url.DeepClone();
+                return answer;
         }
     }
 

@@ -540,6 +540,23 @@ public class HrmScreenTests : SignedInScreenTest
         }
     }
 
+    /// <summary>A staff document is added from its panel: the file picked is uploaded and the document keeps its address.</summary>
+    [Fact]
+    public async Task StaffDocumentAddedKeepsTheAddressOfItsUploadedFile()
+    {
+        await SignInAsAdminAsync();
+        var screen = Open(typeof(EmployeeDocumentsComponent), new() { ["EmployeeId"] = 2 });
+        Click(screen, "Request Leave");
+        screen.WaitForAssertion(() => screen.FindComponent<Microsoft.AspNetCore.Components.Forms.InputFile>().UploadFiles(InputFileContent.CreateFromText("png", "letter.png", contentType: "image/png")));
+        screen.WaitForAssertion(() => Assert.Contains("Document uploaded successfully!", Toasts.Successes));
+        screen.Find("textarea").Input("Appointment letter");
+        screen.FindAll("button").Single(b => b.TextContent.Trim() == "Add").Click();
+
+        screen.WaitForAssertion(() => Assert.Contains("Document saved successfully!", Toasts.Successes));
+        var saved = await Api.CreateClient().GetFromJsonAsync<List<CYRODEX.Shared.HRM.Staff.DtoForStaffDocument>>("allevikhrm/api/1/Documents/staffdocuments?staffId=2");
+        Assert.EndsWith("/letter.png", Assert.Single(saved!).DocUrl);
+    }
+
     /// <summary>A document's edit the server refuses keeps its panel open with the new description and Update ready.</summary>
     [Fact]
     public async Task DocumentEditRefusedOnceIsUpdatedAgainFromItsPanel()

@@ -10,6 +10,7 @@ namespace Allevik.Scoms.Tests;
 public class ScomsGridViewTests : BunitContext
 {
     public record Pupil(string Name, int Marks);
+    public record Applicant(string Name, int? Rank);
 
     private static readonly List<Pupil> Pupils =
         Enumerable.Range(1, 7).Select(i => new Pupil($"Pupil {i}", i % 2 == 0 ? 100 - i : i)).ToList();
@@ -52,6 +53,20 @@ public class ScomsGridViewTests : BunitContext
 
         grid.Find("thead input").Input("pupil 7");
         Assert.Equal(new[] { "Pupil 7" }, Names(grid));
+    }
+
+    [Fact]
+    public void ANumberColumnWithEmptyCellsSortsThemFirst()
+    {
+        var grid = Render<ScomsGridView<Applicant>>(p => p
+            .Add(x => x.DataSource, new List<Applicant> { new("Asha", 2), new("Bimal", null), new("Chandra", 1) })
+            .Add(x => x.EnableSorting, true)
+            .AddChildContent<GridColumn>(c => c.Add(x => x.Field, "Name").Add(x => x.Heading, "Name"))
+            .AddChildContent<GridColumn>(c => c.Add(x => x.Field, "Rank").Add(x => x.Heading, "Rank").Add(x => x.Sortable, true)));
+
+        grid.FindAll("thead th")[1].Click();
+
+        Assert.Equal(new[] { "Bimal", "Chandra", "Asha" }, grid.FindAll("tbody tr").Select(r => r.QuerySelector("td")!.TextContent.Trim()));
     }
 
     [Fact]

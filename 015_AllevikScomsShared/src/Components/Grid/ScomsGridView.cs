@@ -174,14 +174,14 @@ public class ScomsGridView<TValue> : ComponentBase, IAsyncDisposable
 
     /// <summary>
     /// Dictionary rows are looked up by key, and a missing key gives null. Other rows are read by
-    /// public property name, and a missing property or a null value gives an empty string.
+    /// public property name, and a missing property or a null value gives null, which sorts first.
     /// </summary>
     private static object GetFieldValue(TValue item, string field)
     {
         if (item is IDictionary<string, object?> dict)
             return dict.TryGetValue(field, out var value) ? value! : null!;
 
-        return item?.GetType().GetProperty(field)?.GetValue(item) ?? string.Empty;
+        return item?.GetType().GetProperty(field)?.GetValue(item)!;
     }
 
     private void Sort(string field)

@@ -138,14 +138,12 @@ public partial class HomeSelectionListComponent
 
     private async Task ChangeOfficeIdAsync(int officeId)
     {
-        // The new value is compared with the stored value rather than with UserOffice. Picking the
-        // stored office again leaves UserOffice untouched even if another office was chosen
-        // before.
+        // UserOffice always takes the pick. The new value is compared with the stored value, so
+        // picking the stored office again keeps the filter keys below.
         var localOfficeId = await LocalStorageService.GetItemAsync<short>("officeId").ConfigureAwait(false);
+        UserOffice.SOfficeId = (short)officeId;
 
         if (localOfficeId == officeId) return;
-
-        UserOffice.SOfficeId = (short)officeId;
 
         // These filter keys belong to the previous office. They are removed as soon as a different
         // office is picked, even before Save is pressed.
@@ -159,17 +157,16 @@ public partial class HomeSelectionListComponent
     private async Task ChangeUserWorkingYearAsync(int yearId)
     {
         var localUserYear = await LocalStorageService.GetItemAsync<short>("userYear").ConfigureAwait(false);
-        if (localUserYear == yearId) return;
         UserOffice.AyearId = (short)yearId;
+        if (localUserYear == yearId) return;
     }
 
     private async Task ChangeFiscalYearAsync(int fiscalYearId)
     {
         var localFiscalYear = await LocalStorageService.GetItemAsync<short>("fiscalYearId").ConfigureAwait(false);
+        UserOffice.FAyearId = (short)fiscalYearId;
 
         if (localFiscalYear == fiscalYearId) return;
-
-        UserOffice.FAyearId = (short)fiscalYearId;
     }
 
     /// <summary>

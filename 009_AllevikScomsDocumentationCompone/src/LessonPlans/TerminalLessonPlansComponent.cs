@@ -50,21 +50,40 @@ public partial class TerminalLessonPlansComponent:ComponentBase
         try
         {
             ShowExportSpinner = true;
+            var pageRows = TerminalLessonPlans;
             // Runs only when the first row's TotalCount exceeds the rows held, i.e. the grid shows
             // a single page; a null or empty list compares false and the loaded rows are exported
             // as they are.
             if (TerminalLessonPlans?.FirstOrDefault()?.TotalCount > TerminalLessonPlans?.Count())
             {
                 // Asks for one page as large as the whole result set, so a total of 230 gives
-                // PageSize 230 and PageNumber 1. These values stay on the shared filter and apply
-                // to later reloads too.
-                TerminalLessonPlanFilter.PageSize=TerminalLessonPlans?.FirstOrDefault()?.TotalCount??0;
-                TerminalLessonPlanFilter.PageNumber = 1;
-                TerminalLessonPlans =await LessonPlanClient.GetTerminalLessonPlansAsync(TerminalLessonPlanFilter).ConfigureAwait(false);
+                // PageSize 230 and PageNumber 1. These values go on a copy of the filter, so the
+                // grid's page size and page stay as they were for later reloads.
+                var exportFilter = new CYRODEX.Shared.Dtos.Students.Academic.TerminalLessonPlanFilter
+                {
+                    OfficeId = TerminalLessonPlanFilter.OfficeId,
+                    TeacherId = TerminalLessonPlanFilter.TeacherId,
+                    ClassId = TerminalLessonPlanFilter.ClassId,
+                    SectionId = TerminalLessonPlanFilter.SectionId,
+                    GroupId = TerminalLessonPlanFilter.GroupId,
+                    ExamTypeId = TerminalLessonPlanFilter.ExamTypeId,
+                    SubjectId = TerminalLessonPlanFilter.SubjectId,
+                    GlobalSearch = TerminalLessonPlanFilter.GlobalSearch,
+                    SortBy = TerminalLessonPlanFilter.SortBy,
+                    SortType = TerminalLessonPlanFilter.SortType,
+                    PageSize=TerminalLessonPlans?.FirstOrDefault()?.TotalCount??0,
+                    PageNumber = 1
+                };
+                TerminalLessonPlans =await LessonPlanClient.GetTerminalLessonPlansAsync(exportFilter).ConfigureAwait(false);
+                // The grid takes the whole list only when it renders, so it renders before its
+                // rows are read below.
+                await InvokeAsync(StateHasChanged).ConfigureAwait(false);
             }
             // Takes the rows in the grid's current sort order rather than the fetched order, so
             // the report matches what the user sees.
             ExportDto.Data = TerminalLessonPlansGridView?.SortedDataSource?.ToList();
+            // The grid gets back the page it showed; the render in finally draws it again.
+            TerminalLessonPlans = pageRows;
             ExportDto.Columns = TerminalLessonPlansGridView?.GetExportColumns();
             ExportDto.FileName = "Terminal_Lesson_Plans";
             ExportDto.Note = "Terminal Lesson Plans Report";

@@ -68,4 +68,45 @@ public class TerminalLessonPlansComponentTests : BunitContext
         Assert.Equal((9, 4, 7, 0), (filter.ClassId, filter.SubjectId, filter.ExamTypeId, filter.TeacherId));
         Assert.Equal((short)6, examTypes.Calls.Single().Args[0]);
     }
+
+    [Fact]
+    public async Task AnExportFromPageTwoTakesEveryPlanAndTheGridKeepsPagingByTen()
+    {
+        static List<DtoForTerminalLessonPlan> Plans(int from, int to) =>
+            Enumerable.Range(from, to - from + 1).Select(i => new DtoForTerminalLessonPlan { Id = i, Lesson = $"Lesson {i}", TotalCount = 25, EditDataLogs = [] }).ToList();
+        Services.AddNEAPESUI();
+        Services.AddScoped<GridColumnsStateHandler>();
+        Services.AddScoped<JsInteropService>();
+        Services.AddScoped<DebounceService>();
+        RecordingStub.Add<ILocalStorageService>(Services);
+        AddAuthorization();
+        JSInterop.Mode = JSRuntimeMode.Loose;
+        JSInterop.Setup<int>("calculatePageSize").SetResult(10);
+        RecordingStub.Add<IToastService>(Services);
+        RecordingStub.Add<IPreviewer>(Services);
+        var export = RecordingStub.Add<IExportService>(Services);
+        RecordingStub.Add<IAssignmentClient>(Services);
+        RecordingStub.Add<IEmployeeInfoClient>(Services);
+        RecordingStub.Add<IAuthService>(Services, s => s.Results["GetRolesFromClaimAsync"] = new List<string> { RolesOfUser.ExamController.GetDescription() });
+        RecordingStub.Add<IMasterDataService>(Services, s => s.Results["GetClassesAsync"] = new List<DtoForStudentClasses> { new() { ClassId = 9, ClassName = "Nine", LevelId = 6 } });
+        RecordingStub.Add<IExamTypeService>(Services, s => s.Results["GetAllExamTypesAsync"] = new List<DtoForExamType> { new() { ExamTypeId = 7 } });
+        RecordingStub.Add<IClassSubjectService>(Services, s => s.Results["ClassWiseSubjectAsync"] = new List<DtoForClassSubject> { new() { SubjectId = 4 } });
+        var plans = RecordingStub.Add<ILessonPlanClient>(Services, s => s.Results["GetTerminalLessonPlansAsync"] = Plans(1, 10));
+        var cut = Render<TerminalLessonPlansComponent>(p => p.Add(x => x.ApplicationUrl, "academic").Add(x => x.MenuUrl, "lessonplans"));
+        cut.WaitForAssertion(() => Assert.Contains("Lesson 10", cut.Markup));
+        plans.Results["GetTerminalLessonPlansAsync"] = Plans(11, 20);
+        cut.FindAll(".pagination-container button").First(b => b.TextContent == "2").Click();
+        cut.WaitForAssertion(() => Assert.Contains("Lesson 11", cut.Markup));
+
+        plans.Results["GetTerminalLessonPlansAsync"] = Plans(1, 25);
+        // As the menu's Export Excel does; called outside a click so that, as after the app's awaited fetch, a render is not held back.
+        await cut.InvokeAsync(cut.Instance.ExportToExcelAsync);
+        Assert.Equal(25, ((ExportDto<DtoForTerminalLessonPlan>)export.Calls.Single().Args[0]!).Data.Count);
+        Assert.Contains("Lesson 11", cut.Find("tbody tr").TextContent);
+
+        plans.Results["GetTerminalLessonPlansAsync"] = Plans(21, 25);
+        cut.FindAll(".pagination-container button").First(b => b.InnerHtml.Contains("fa-angle-right")).Click();
+        var filter = (TerminalLessonPlanFilter)plans.Calls.Last().Args[0]!;
+        Assert.Equal((10, 3), (filter.PageSize, filter.PageNumber));
+    }
 }

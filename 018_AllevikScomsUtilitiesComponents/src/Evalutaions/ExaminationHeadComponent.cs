@@ -131,7 +131,7 @@ public class ExaminationHeadComponent : ComponentBase {
             ExamTypeId = await LocalStorageService.GetItemAsync<short>("examTypeId").ConfigureAwait(false);
             //update ExamTypeId value according to the available  ExamType list suppose the School change  at runtime this increase the data accuracy
             if (ExamTypeId <= 0 || !ExamTypes?.Any(x => x.ExamTypeId == ExamTypeId) == true) {
-                ExamTypeId = (short)(ExamTypes.FirstOrDefault()?.ExamTypeId ?? 0);
+                ExamTypeId = (short)(ExamTypes?.FirstOrDefault()?.ExamTypeId ?? 0);
                 await LocalStorageService.SetItemAsync<short>("examTypeId", ExamTypeId).ConfigureAwait(false);
             }
             // Sends the settled selection to the host once loading is done.
@@ -265,7 +265,7 @@ public class ExaminationHeadComponent : ComponentBase {
         var groupTypeName = FilteredGroupTypes?.FirstOrDefault(x => x.GroupID == GroupTypeId)?.GroupType;
         // OnRefresh must be set by the host; it is invoked on every change and on the refresh
         // button.
-        await OnRefresh.Invoke(LevelId, ClassId, SectionId, ExamTypeId, YearId, GroupTypeId, className, sectionName, examTypeName, year, groupTypeName, FilteredClasses, ExamTypes, ExamTypes.FirstOrDefault(x => x.ExamTypeId == ExamTypeId)).ConfigureAwait(false);
+        await OnRefresh.Invoke(LevelId, ClassId, SectionId, ExamTypeId, YearId, GroupTypeId, className, sectionName, examTypeName, year, groupTypeName, FilteredClasses, ExamTypes, ExamTypes?.FirstOrDefault(x => x.ExamTypeId == ExamTypeId)).ConfigureAwait(false);
     }
     protected override void BuildRenderTree(RenderTreeBuilder builder) {
         builder.OpenElement(0, "div");

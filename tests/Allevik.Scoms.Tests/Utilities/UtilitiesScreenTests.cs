@@ -422,6 +422,24 @@ public class UtilitiesScreenTests : SignedInScreenTest
         Assert.Empty(Toasts.Errors);
     }
 
+    [Fact]
+    public async Task TheExamHeadStillRefreshesItsHostWhenTheExamTypesFailedToLoad()
+    {
+        await SignInAsAdminAsync();
+        var (examTypes, fake) = UtilitiesComponentTests.Fake.Of<CYRODEX.Client.Interface.Examination.IExamTypeService>();
+        fake.Answer = (_, _) => Task.FromException<List<DtoForExamType>>(new HttpRequestException("No connection"));
+        Services.AddSingleton(examTypes);
+        var classes = new List<short>();
+
+        var head = Render<Allevik.Scoms.Utilities.Components.Evalutaions.ExaminationHeadComponent>(p => p.Add(x => x.OnRefresh,
+            (_, classId, _, _, _, _, _, _, _, _, _, _, _, _) => { classes.Add(classId); return Task.CompletedTask; }));
+        head.WaitForAssertion(() => Assert.NotEmpty(head.FindComponents<ScomsButton>()));
+        head.FindComponents<ScomsButton>().Single().Find("button").Click();
+
+        // Once when loaded, once on Refresh: class One, with no exam type.
+        Assert.Equal([1, 1], classes);
+    }
+
     /// <summary>The master data of the API stand-in, with the office list (#28.5: the form asks for offices by a
     /// name that answers none).</summary>
     public class WithOffices : System.Reflection.DispatchProxy

@@ -155,7 +155,7 @@ public class NoticeComponent : ComponentBase
         if (!Notification.AllSections)
             Notification.SectionId = SectionsByClass.FirstOrDefault()?.SectionID ?? 0;
 
-        await OnSectionChangedAsync(SectionsByClass.FirstOrDefault()!.SectionID).ConfigureAwait(false);
+        await OnSectionChangedAsync((short)Notification.SectionId).ConfigureAwait(false);
     }
 
     private async Task OnSectionChangedAsync(short sectionId)

@@ -240,6 +240,22 @@ public class UtilitiesScreenTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task WithAllSectionsTickedANoticeStaysForEverySectionOfTheClassPickedNext()
+    {
+        await SignInAsAdminAsync();
+        await Api.CreateClient().PostAsJsonAsync("general/api/1/notifications/submitnotice",
+            new DtoForNotice { Title = "Sports day", Notice = "<p>Friday</p>", Audience = Audience.Parent, ImageUrls = [], OfficeId = 1, YearId = 1 });
+
+        var screen = Open(typeof(NoticeComponent));
+        screen.WaitForAssertion(() => screen.FindAll("tr").Single(r => r.TextContent.Contains("Sports day")).QuerySelector("i.fa-upload")!.ParentElement!.Click());
+        screen.WaitForAssertion(() => screen.FindComponents<ScomsCheckbox>().Single(c => c.Instance.Label == "All Sections").Find("input").Change(true));
+        await screen.InvokeAsync(() => screen.FindComponent<ScomsDropdownList<short, DtoForStudentClasses>>().Instance.SelectedValueChanged.InvokeAsync(2));
+
+        screen.WaitForAssertion(() => Assert.Contains("GET /scomsinfo/api/1/Parents/parentswithstudents?yearId=1&officeId=1&classId=2&sectionId=0", Sent));
+        Assert.Equal(0, screen.FindComponent<ScomsDropdownList<short, DtoForStudentSection>>().Instance.SelectedValue);
+    }
+
+    [Fact]
     public async Task ANotificationOpenedIsReadForTheUserWhoOpenedIt()
     {
         var http = Api.CreateClient();

@@ -164,6 +164,7 @@ public class GpsDeviceComponent : ComponentBase
             return;
         }
 
+        var speedLimit = GpsDevice.MaxSpeedLimit;
         try
         {
             DisablePrimaryButton = true;
@@ -175,8 +176,9 @@ public class GpsDeviceComponent : ComponentBase
             GpsDevice.UpdatedBy = (int)AuthResponse?.EmployeeInfo?.StaffId;
             // This converts the km/h value typed in the panel back to knots just before sending,
             // so the stored value is always in knots. The conversion writes into GpsDevice itself
-            // rather than into a copy.
-            GpsDevice.MaxSpeedLimit = (decimal)UnitHelper.KmHToKnot((double)GpsDevice.MaxSpeedLimit);
+            // rather than into a copy, so the typed value is put back once the send is over: a
+            // panel left open after a failed save shows km/h and converts it once again.
+            GpsDevice.MaxSpeedLimit = (decimal)UnitHelper.KmHToKnot((double)speedLimit);
 
             var response = await GpsDeviceClient.SubmitGpsDeviceAsync(GpsDevice).ConfigureAwait(false);
             if (!response.IsSuccess)
@@ -204,6 +206,7 @@ public class GpsDeviceComponent : ComponentBase
         }
         finally
         {
+            GpsDevice.MaxSpeedLimit = speedLimit;
             DisablePrimaryButton = false;
             // The button label goes back to its resting text whatever the outcome. The text
             // depends on whether the device being edited is a saved one or a new one.

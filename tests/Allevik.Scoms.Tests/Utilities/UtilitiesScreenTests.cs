@@ -456,6 +456,38 @@ public class UtilitiesScreenTests : SignedInScreenTest
         Assert.Equal([1, 1], classes);
     }
 
+    [Fact]
+    public async Task AGpsDeviceSavedAgainAfterARefusalKeepsTheSpeedLimitTyped()
+    {
+        await SignInAsAdminAsync();
+        var (devices, fake) = UtilitiesComponentTests.Fake.Of<Allevik.Scoms.Shared.Interface.BusTracker.IGpsDeviceClient>();
+        var replies = new Queue<bool>([false, true]);
+        var sent = new List<decimal>();
+        CYRODEX.Shared.GPS.GpsDeviceDto Device() => new() { Id = 1, DeviceId = "GPS-1", MaxSpeedLimit = 20 };
+        Task<CYRODEX.Shared.Dtos.Response.Response> Submit(CYRODEX.Shared.GPS.GpsDeviceDto device)
+        {
+            sent.Add(device.MaxSpeedLimit);
+            return Task.FromResult(new CYRODEX.Shared.Dtos.Response.Response { IsSuccess = replies.Dequeue(), Message = "Device busy" });
+        }
+        fake.Answer = (name, args) => name switch
+        {
+            "GetGpsDevicesAsync" => Task.FromResult<IEnumerable<CYRODEX.Shared.GPS.GpsDeviceDto>?>([Device()]),
+            "GetGpsDeviceAsync" => Task.FromResult<CYRODEX.Shared.GPS.GpsDeviceDto?>(Device()),
+            _ => Submit((CYRODEX.Shared.GPS.GpsDeviceDto)args[0]!),
+        };
+        Services.AddSingleton(devices);
+
+        var screen = Open(typeof(Allevik.Scoms.Utilities.Components.GPS.GpsDeviceComponent));
+        screen.WaitForAssertion(() => screen.Find("i.fa-edit").ParentElement!.Click());
+        AngleSharp.Dom.IElement Update() => screen.FindAll("button").Single(b => b.TextContent.Trim() == "Update");
+        screen.WaitForAssertion(() => Update().Click());
+        screen.WaitForAssertion(() => Assert.Contains("Device busy", Toasts.Errors));
+        screen.WaitForAssertion(() => Update().Click());
+
+        // 20 knots, shown as 37.04 km/h, are sent as 20 knots both times.
+        screen.WaitForAssertion(() => Assert.Equal([20m, 20m], sent.Select(s => Math.Round(s, 2))));
+    }
+
     /// <summary>The master data of the API stand-in, with the office list (#28.5: the form asks for offices by a
     /// name that answers none).</summary>
     public class WithOffices : System.Reflection.DispatchProxy

@@ -164,8 +164,8 @@ namespace Allevik.Scoms.Utilities.Components.Events
                             Date = new NepaliDate(Year, MonthId, x)
                         }));
 
-                    // The whole year's events are fetched once here. Month navigation and the
-                    // year/month dropdowns only re-filter this list and never call the server.
+                    // The whole year's events are fetched here. Month navigation and the month
+                    // dropdown only re-filter this list; a change of year loads again.
                     OfficeCalenders = await CalenderClient.OfficeCalenderAsync(Year.ToString()).ConfigureAwait(false);
                     FilterOfficeCalenders();
                     // The finally block still runs on break, so the spinner is cleared on every
@@ -254,7 +254,7 @@ namespace Allevik.Scoms.Utilities.Components.Events
             }
         }
 
-        private void PreviousMonth()
+        private async Task PreviousMonth()
         {
             // Clearing the selection stops a date from the previous month from being submitted
             // with the new MonthId.
@@ -287,9 +287,13 @@ namespace Allevik.Scoms.Utilities.Components.Events
             MonthName = NepaliDate.MonthName.ToString();
 
             FilterOfficeCalenders();
+
+            // Stepped back into the previous year: its events are fetched.
+            if (MonthId == 12)
+                await OnInitializedAsync().ConfigureAwait(false);
         }
 
-        private void NextMonth()
+        private async Task NextMonth()
         {
             // This stops at the last month of the library's maximum year, since the next
             // first-of-month date would fall outside the supported range.
@@ -323,6 +327,10 @@ namespace Allevik.Scoms.Utilities.Components.Events
             MonthName = NepaliDate.MonthName.ToString();
 
             FilterOfficeCalenders();
+
+            // Stepped on into the next year: its events are fetched.
+            if (MonthId == 1)
+                await OnInitializedAsync().ConfigureAwait(false);
         }
 
         private void ChangeYearMonth()
@@ -358,10 +366,11 @@ namespace Allevik.Scoms.Utilities.Components.Events
             FilteredOfficeCalenders = OfficeCalenders?.Where(x => x.DateVS.Substring(0, 4) == Year.ToString() && x.MonthId == MonthId).ToList();
         }
 
-        private void OnYearChanged(int year)
+        private async Task OnYearChanged(int year)
         {
             Year = year;
             ChangeYearMonth();
+            await OnInitializedAsync().ConfigureAwait(false);
         }
 
         private void OnMonthChanged(int monthId)

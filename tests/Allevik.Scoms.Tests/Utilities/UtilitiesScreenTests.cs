@@ -488,6 +488,20 @@ public class UtilitiesScreenTests : SignedInScreenTest
         screen.WaitForAssertion(() => Assert.Equal([20m, 20m], sent.Select(s => Math.Round(s, 2))));
     }
 
+    [Fact]
+    public void TheCalendarSteppedIntoTheNextYearShowsThatYearsEvents()
+    {
+        var (calendar, fake) = UtilitiesComponentTests.Fake.Of<CYRODEX.Client.Interface.General.IOfficeCalendarClient>();
+        // The server answers the events of the year asked for.
+        fake.Answer = (_, args) => Task.FromResult(new List<DtoForOfficeCalender> { new() { DateVS = $"{args[0]}/01/05", MonthId = 1, EventName = $"Fair of {args[0]}" } });
+        Services.AddSingleton(calendar);
+
+        var cut = Render<Allevik.Scoms.Utilities.Components.Events.EventCalendarComponent>(p => p.Add(x => x.Year, 2083).Add(x => x.MonthId, 12));
+        cut.WaitForAssertion(() => cut.FindAll("button").Single(b => b.InnerHtml.Contains("fa-arrow-right")).Click());
+
+        cut.WaitForAssertion(() => Assert.Contains("Fair of 2084", cut.Markup));
+    }
+
     /// <summary>The master data of the API stand-in, with the office list (#28.5: the form asks for offices by a
     /// name that answers none).</summary>
     public class WithOffices : System.Reflection.DispatchProxy

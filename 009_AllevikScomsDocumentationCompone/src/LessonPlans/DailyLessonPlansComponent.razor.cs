@@ -616,15 +616,34 @@ public class DailyLessonPlansComponent : ComponentBase
         var exportData = new ExportDto<DtoForDailyLessonPlan>();
         try
         {
-            // Load all lesson plan 
+            var pageRows = DailyLessonPlans;
+            // Load all lesson plan on a copy of the filter, so the grid keeps its page size and page
             if ((DailyLessonPlans?.FirstOrDefault()?.TotalCount ?? 0) > (DailyLessonPlans?.Count() ?? 0))
             {
-                DailyLessonPlanFilter.PageSize = DailyLessonPlans?.FirstOrDefault()?.TotalCount ?? 0;
-                DailyLessonPlanFilter.PageNumber = 1;
-                DailyLessonPlans = await LessonPlanClient.GetDailyLessonPlansAsync(DailyLessonPlanFilter).ConfigureAwait(false);
+                var exportFilter = new DailyLessonPlanFilter
+                {
+                    ClassId = DailyLessonPlanFilter.ClassId,
+                    SectionId = DailyLessonPlanFilter.SectionId,
+                    GroupId = DailyLessonPlanFilter.GroupId,
+                    SubjectId = DailyLessonPlanFilter.SubjectId,
+                    GlobalSearch = DailyLessonPlanFilter.GlobalSearch,
+                    SortBy = DailyLessonPlanFilter.SortBy,
+                    SortType = DailyLessonPlanFilter.SortType,
+                    FromDate = DailyLessonPlanFilter.FromDate,
+                    ToDate = DailyLessonPlanFilter.ToDate,
+                    OfficeId = DailyLessonPlanFilter.OfficeId,
+                    TeacherId = DailyLessonPlanFilter.TeacherId,
+                    PageSize = DailyLessonPlans?.FirstOrDefault()?.TotalCount ?? 0,
+                    PageNumber = 1
+                };
+                DailyLessonPlans = await LessonPlanClient.GetDailyLessonPlansAsync(exportFilter).ConfigureAwait(false);
+                // The grid takes the whole list only when it renders, so it renders before its rows are read below
+                await InvokeAsync(StateHasChanged).ConfigureAwait(false);
             }
 
             exportData.Data = DailyLessonPlansGridView?.SortedDataSource?.ToList();
+            // The grid gets back the page it showed; the render in finally draws it again
+            DailyLessonPlans = pageRows;
             exportData.Columns = DailyLessonPlansGridView?.GetExportColumns();
             exportData.FileName = "Daily_Lesson_Plans";
             exportData.Note = $"Daily Lesson Plans Report for {DailyLessonPlanFilter?.FromDate} to {DailyLessonPlanFilter?.ToDate}";

@@ -496,16 +496,34 @@ namespace Allevik.Scoms.Documentation.Components.LessonPlans
                 ShowExportSpinner = true;
                 var totalCount = YearlyLessonPlans?.FirstOrDefault()?.TotalCount;
                 var loadedCount = YearlyLessonPlans?.Count();
+                var pageRows = YearlyLessonPlans;
 
                 if (totalCount > loadedCount)
                 {
-                    YearlyLessonPlanFilter.PageSize = YearlyLessonPlans?.FirstOrDefault()?.TotalCount ?? 0;
-                    YearlyLessonPlanFilter.PageNumber = 1;
-                    YearlyLessonPlans = await LessonPlanClient.GetYearlyLessonPlansAsync(YearlyLessonPlanFilter).ConfigureAwait(false);
+                    // All plans are asked for on a copy of the filter, so the grid keeps its page size and page.
+                    var exportFilter = new YearlyLessonPlanFilter
+                    {
+                        ClassId = YearlyLessonPlanFilter.ClassId,
+                        SectionId = YearlyLessonPlanFilter.SectionId,
+                        GroupId = YearlyLessonPlanFilter.GroupId,
+                        SubjectId = YearlyLessonPlanFilter.SubjectId,
+                        GlobalSearch = YearlyLessonPlanFilter.GlobalSearch,
+                        SortBy = YearlyLessonPlanFilter.SortBy,
+                        SortType = YearlyLessonPlanFilter.SortType,
+                        OfficeId = YearlyLessonPlanFilter.OfficeId,
+                        TeacherId = YearlyLessonPlanFilter.TeacherId,
+                        PageSize = YearlyLessonPlans?.FirstOrDefault()?.TotalCount ?? 0,
+                        PageNumber = 1
+                    };
+                    YearlyLessonPlans = await LessonPlanClient.GetYearlyLessonPlansAsync(exportFilter).ConfigureAwait(false);
+                    // The grid takes the whole list only when it renders, so it renders before its rows are read below.
+                    await InvokeAsync(StateHasChanged).ConfigureAwait(false);
                 }
 
                
                 export.Data = YearlyLessonPlansGridView?.SortedDataSource?.ToList();
+                // The grid gets back the page it showed; the render in finally draws it again.
+                YearlyLessonPlans = pageRows;
                 export.Columns = YearlyLessonPlansGridView?.GetExportColumns();
                 export.FileName = "Yearly_Lesson_Plans";
                 export.Note = "Yearly Lesson Plans Report";

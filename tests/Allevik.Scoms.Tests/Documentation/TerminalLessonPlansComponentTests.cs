@@ -148,4 +148,43 @@ public class TerminalLessonPlansComponentTests : BunitContext
         var filter = (DailyLessonPlanFilter)plans.Calls.Last().Args[0]!;
         Assert.Equal((10, 3), (filter.PageSize, filter.PageNumber));
     }
+
+    [Fact]
+    public async Task AYearlyExportFromPageTwoTakesEveryPlanAndTheGridKeepsPagingByTen()
+    {
+        static List<DtoForYearlyLessonPlan> Plans(int from, int to) =>
+            Enumerable.Range(from, to - from + 1).Select(i => new DtoForYearlyLessonPlan { Id = i, ClassName = $"Class {i}", TotalCount = 25 }).ToList();
+        Services.AddNEAPESUI();
+        Services.AddScoped<GridColumnsStateHandler>();
+        Services.AddScoped<JsInteropService>();
+        Services.AddScoped<DebounceService>();
+        RecordingStub.Add<ILocalStorageService>(Services);
+        AddAuthorization();
+        JSInterop.Mode = JSRuntimeMode.Loose;
+        JSInterop.Setup<int>("calculatePageSize").SetResult(10);
+        RecordingStub.Add<IToastService>(Services);
+        RecordingStub.Add<IPreviewer>(Services);
+        var export = RecordingStub.Add<IExportService>(Services);
+        RecordingStub.Add<IAssignmentClient>(Services, s => s.Results["GetTeacherAssignedClassAsync"] = new List<DtoForStudentClasses> { new() { ClassId = 1, ClassName = "One" } });
+        RecordingStub.Add<IEmployeeInfoClient>(Services, s => s.Results["GetTeacherSubjectsAsync"] = new List<DtoForTeacherSubject> { new() { ClassId = 1, SubjectId = 1 } });
+        RecordingStub.Add<IAuthService>(Services);
+        RecordingStub.Add<IMasterDataService>(Services);
+        RecordingStub.Add<IClassSubjectService>(Services);
+        var plans = RecordingStub.Add<ILessonPlanClient>(Services, s => s.Results["GetYearlyLessonPlansAsync"] = Plans(1, 10));
+        var cut = Render<YearlyLessonPlansComponent>(p => p.Add(x => x.ApplicationUrl, "academic").Add(x => x.MenuUrl, "lessonplans"));
+        cut.WaitForAssertion(() => Assert.Contains("Class 10", cut.Markup));
+        plans.Results["GetYearlyLessonPlansAsync"] = Plans(11, 20);
+        await cut.InvokeAsync(() => cut.FindAll(".pagination-container button").First(b => b.TextContent == "2").Click());
+        cut.WaitForAssertion(() => Assert.Contains("Class 11", cut.Markup));
+
+        plans.Results["GetYearlyLessonPlansAsync"] = Plans(1, 25);
+        await cut.InvokeAsync(cut.Instance.ExportToExcelAsync);
+        Assert.Equal(25, ((ExportDto<DtoForYearlyLessonPlan>)export.Calls.Single().Args[0]!).Data.Count);
+        Assert.Contains("Class 11", cut.Find("tbody tr").TextContent);
+
+        plans.Results["GetYearlyLessonPlansAsync"] = Plans(21, 25);
+        await cut.InvokeAsync(() => cut.FindAll(".pagination-container button").First(b => b.InnerHtml.Contains("fa-angle-right")).Click());
+        var filter = (YearlyLessonPlanFilter)plans.Calls.Last().Args[0]!;
+        Assert.Equal((10, 3), (filter.PageSize, filter.PageNumber));
+    }
 }

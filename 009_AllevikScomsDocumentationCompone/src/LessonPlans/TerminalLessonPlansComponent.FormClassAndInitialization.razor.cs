@@ -211,9 +211,9 @@ public partial class TerminalLessonPlansComponent :
             // Prepare all remaining tasks for parallel execution
             var gridSubjectsTask = LoadSubjectsAsync(TerminalLessonPlanFilter.ClassId);
             // The exam types depend on the level of the chosen class, which is looked up from
-            // GridClasses by the ClassId that has just been set.
-            var examTypesTask = ExamTypeService.GetAllExamTypesAsync(
-                (short)GridClasses?.FirstOrDefault(x => x.ClassId == TerminalLessonPlanFilter.ClassId)?.LevelId);
+            // GridClasses by the ClassId that has just been set; without a class there are none.
+            var levelId = GridClasses?.FirstOrDefault(x => x.ClassId == TerminalLessonPlanFilter.ClassId)?.LevelId;
+            var examTypesTask = levelId is null ? Task.FromResult<List<DtoForExamType>>([]) : ExamTypeService.GetAllExamTypesAsync((short)levelId);
 
             // Execute all tasks simultaneously
             await Task.WhenAll([gridSubjectsTask, examTypesTask]).ConfigureAwait(false);

@@ -187,4 +187,35 @@ public class TerminalLessonPlansComponentTests : BunitContext
         var filter = (YearlyLessonPlanFilter)plans.Calls.Last().Args[0]!;
         Assert.Equal((10, 3), (filter.PageSize, filter.PageNumber));
     }
+
+    [Fact]
+    public void AUserWithoutClassesWhoIsNoAdminHereStillGetsThePlansListed()
+    {
+        Services.AddNEAPESUI();
+        Services.AddScoped<GridColumnsStateHandler>();
+        Services.AddScoped<JsInteropService>();
+        Services.AddScoped<DebounceService>();
+        RecordingStub.Add<ILocalStorageService>(Services);
+        AddAuthorization();
+        JSInterop.Mode = JSRuntimeMode.Loose;
+        JSInterop.Setup<int>("calculatePageSize").SetResult(10);
+        var toast = RecordingStub.Add<IToastService>(Services);
+        RecordingStub.Add<IPreviewer>(Services);
+        RecordingStub.Add<IExportService>(Services);
+        RecordingStub.Add<IAssignmentClient>(Services);
+        RecordingStub.Add<IEmployeeInfoClient>(Services);
+        RecordingStub.Add<IAuthService>(Services, s => s.Results["GetRolesFromClaimAsync"] = new List<string> { RolesOfUser.Admin.GetDescription() });
+        RecordingStub.Add<IMasterDataService>(Services);
+        RecordingStub.Add<IExamTypeService>(Services);
+        RecordingStub.Add<IClassSubjectService>(Services);
+        RecordingStub.Add<ILessonPlanClient>(Services, s => s.Results["GetTerminalLessonPlansAsync"] = new List<DtoForTerminalLessonPlan>
+        {
+            new() { Id = 3, ClassName = "Nine", Lesson = "Cells", TotalCount = 1, EditDataLogs = [] }
+        });
+
+        var cut = Render<TerminalLessonPlansComponent>(p => p.Add(x => x.ApplicationUrl, "academic").Add(x => x.MenuUrl, "lessonplans"));
+
+        cut.WaitForAssertion(() => Assert.Contains("Cells", cut.Markup));
+        Assert.DoesNotContain(toast.Calls, c => c.Name == "ShowError");
+    }
 }

@@ -95,7 +95,7 @@ public class TerminalLessonPlansComponentTests : BunitContext
         var cut = Render<TerminalLessonPlansComponent>(p => p.Add(x => x.ApplicationUrl, "academic").Add(x => x.MenuUrl, "lessonplans"));
         cut.WaitForAssertion(() => Assert.Contains("Lesson 10", cut.Markup));
         plans.Results["GetTerminalLessonPlansAsync"] = Plans(11, 20);
-        cut.FindAll(".pagination-container button").First(b => b.TextContent == "2").Click();
+        await cut.InvokeAsync(() => cut.FindAll(".pagination-container button").First(b => b.TextContent == "2").Click());
         cut.WaitForAssertion(() => Assert.Contains("Lesson 11", cut.Markup));
 
         plans.Results["GetTerminalLessonPlansAsync"] = Plans(1, 25);
@@ -105,7 +105,7 @@ public class TerminalLessonPlansComponentTests : BunitContext
         Assert.Contains("Lesson 11", cut.Find("tbody tr").TextContent);
 
         plans.Results["GetTerminalLessonPlansAsync"] = Plans(21, 25);
-        cut.FindAll(".pagination-container button").First(b => b.InnerHtml.Contains("fa-angle-right")).Click();
+        await cut.InvokeAsync(() => cut.FindAll(".pagination-container button").First(b => b.InnerHtml.Contains("fa-angle-right")).Click());
         var filter = (TerminalLessonPlanFilter)plans.Calls.Last().Args[0]!;
         Assert.Equal((10, 3), (filter.PageSize, filter.PageNumber));
     }

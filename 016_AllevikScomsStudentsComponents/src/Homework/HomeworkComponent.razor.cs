@@ -428,11 +428,15 @@ public class HomeworkComponent : ComponentBase
                 
 
                 var jsonString = JsonSerializer.Serialize(Assignment);
-                DataContext.Add(new StringContent(jsonString), "assignment"); //named part
+                // Each save sends a new form of the picked photos and this assignment, so a save
+                // pressed again after an error sends the assignment once.
+                var content = new MultipartFormDataContent();
+                foreach (var part in DataContext) content.Add(part);
+                content.Add(new StringContent(jsonString), "assignment"); //named part
                 
                 var response = Assignment.AssignmentId > 0
-                    ? await AssignmentClient.UpdateAssignmentAsync(DataContext).ConfigureAwait(false)
-                    : await AssignmentClient.SubmitAssignmentAsync(DataContext).ConfigureAwait(false);
+                    ? await AssignmentClient.UpdateAssignmentAsync(content).ConfigureAwait(false)
+                    : await AssignmentClient.SubmitAssignmentAsync(content).ConfigureAwait(false);
 
                 if (!response.IsSuccess)
                 {
@@ -464,7 +468,7 @@ public class HomeworkComponent : ComponentBase
             }
         }
         
-        private void OnInputFileChanged(InputFileChangeEventArgs e)
+        private async Task OnInputFileChanged(InputFileChangeEventArgs e)
         {
             var maxAllowedFiles = 10;
             var maxFileSize = 5120000;
@@ -473,6 +477,8 @@ public class HomeworkComponent : ComponentBase
 
             var content = new StreamContent(file.OpenReadStream(maxFileSize));
             content.Headers.ContentType = new MediaTypeHeaderValue(file.ContentType);
+            // Read in once, so the file is sent again by a save pressed again after an error.
+            await content.LoadIntoBufferAsync().ConfigureAwait(false);
             DataContext.Add(content, "\"files\"", file.Name);
         }
 

@@ -159,6 +159,8 @@ public partial class StudentTeacherSubjectComponent : ComponentBase, IDisposable
             EntryDialogPrimaryBtnText = teacherAssignment.Id > 0 ? "Update" : "Add";
             DisableEntryDialogPrimaryBtn = false;
             ShowEntryDialogSpinner = true;
+            // Days picked in an earlier dialog are not carried into this one.
+            DayIds = new List<Days>();
             // Subjects and staff are fetched in parallel before the dialog form is filled.
             var subjectsTask = Task.Run(async () => await ClassSubjectService.ClassSubjectsAsync(YearId, ClassId).ConfigureAwait(false));
             var teachersTask = Task.Run(async () => await EmployeeInfoClient.EmployeeInfoesAsync(OfficeId).ConfigureAwait(false));

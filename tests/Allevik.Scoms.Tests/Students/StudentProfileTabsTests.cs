@@ -117,6 +117,36 @@ public class StudentProfileTabsTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task AnEditedEntryKeepsItsOwnDayAfterDaysWerePickedForAnAdd()
+    {
+        await SignInAsync("admin", "Admin@123");
+        Store("officeDetails", new DtoForOfficeDetail { OfficeId = 1, TypeId = AcademicOfficeType.School });
+        RecordingStub.Add<Allevik.Scoms.Shared.Interface.IMasterDataService>(Services, s =>
+        {
+            s.Results["GetLevelsAsync"] = new List<DtoForLevels> { new() { LevelId = 1, LevelName = "Primary", TypeId = AcademicOfficeType.School } };
+            s.Results["GetClassesAsync"] = new List<DtoForStudentClasses> { new() { ClassId = 1, ClassName = "One", LevelId = 1, TypeId = 1 } };
+            s.Results["GetSectionsAsync"] = new List<DtoForStudentSection> { new() { SectionID = 1, SectionName = "A", ClassID = 1 } };
+        });
+        await Api.CreateClient().PostAsJsonAsync("examination/api/1/ClassSubject/submitteachersubject", new { ClassId = 1, SectionId = 1, SubjectId = 1, StaffId = 1, DayId = 1, PeriodId = 1 });
+        var screen = Open(typeof(StudentTeacherSubjectComponent), "MenuUrl", "profile");
+        screen.WaitForElement("td[id='1_1'] .draggable-container");
+
+        // Add: Monday and Tuesday picked, then the dialog cancelled.
+        await screen.InvokeAsync(() => screen.FindComponent<StudentTeacherSubjectComponent>().Instance.OnTeacherSubjectAddBtnClickedAsync());
+        var days = screen.WaitForComponent<Allevik.Scoms.Shared.Components.MultiSelectDropDown.ScomsMultiSelectDropdown<Days, string>>();
+        await screen.InvokeAsync(() => days.Instance.SelectedValuesChanged.InvokeAsync([Days.Monday, Days.Tuesday]));
+        screen.FindAll("button").Single(b => b.TextContent.Trim() == "Cancel").Click();
+
+        // The Sunday entry edited and updated as it is.
+        screen.Find("td[id='1_1'] button:has(i.fa-edit)").Click();
+        screen.WaitForAssertion(() => screen.FindAll("button").Single(b => b.TextContent.Trim() == "Update" && !b.HasAttribute("disabled")).Click());
+
+        screen.WaitForAssertion(() => Assert.Contains("Daily routine saved successfully.", Toasts.Successes));
+        screen.WaitForAssertion(() => Assert.Single(screen.FindAll("td[id='1_1'] .draggable-container")));
+        Assert.Empty(screen.FindAll("td[id='2_1'] .draggable-container, td[id='3_1'] .draggable-container"));
+    }
+
+    [Fact]
     public async Task ASavedActivityIsListedOnItsDayWithItsFormatting()
     {
         await SignInAsync("admin", "Admin@123");

@@ -89,7 +89,8 @@ public class StudentDocumentsComponent : ComponentBase
     public DtoForStudentDocuments? StudentDocument { get; set; }
     /// <summary>
     /// This holds the multipart form built across UploadDocument and HandlePanelSubmitAsync. It
-    /// persists between those calls until a successful upload replaces it.
+    /// persists between those calls until the panel is opened again or a successful upload
+    /// replaces it.
     /// </summary>
     public MultipartFormDataContent DataContext { get; set; } = new();
     public DtosForOrgnAuthResponse? AuthResponse { get; set; }
@@ -178,6 +179,9 @@ public class StudentDocumentsComponent : ComponentBase
         this.PrimaryButtonText = studentDocument.Sno > 0 ? "Update" : "Add";
         this.IsUpdate = studentDocument.Sno > 0;
         this.StudentDocument = studentDocument;
+        // Each opening starts an empty form, so no file of a cancelled or failed upload is sent
+        // with this document.
+        this.DataContext = new MultipartFormDataContent();
         this.ShowPanel = true;
     }
 
@@ -230,9 +234,9 @@ public class StudentDocumentsComponent : ComponentBase
             this.ShowPanel = false;
 
             await this.LoadStudentDocumentsAsync().ConfigureAwait(false);
-            // The form is replaced only after a successful upload and reload, so the next upload
-            // starts with no leftover parts. After an error or a failed response, the parts
-            // already added stay in the form.
+            // The form is replaced after a successful upload and reload, and again when the panel
+            // opens, so the next upload starts with no leftover parts. After an error or a failed
+            // response, the parts already added stay in the form until then.
             this.DataContext = new MultipartFormDataContent();
         }
         catch (HttpRequestException ex)

@@ -67,6 +67,36 @@ public class StudentProfileTabsTests : SignedInScreenTest
         Assert.Equal("Birth certificate, attested", document.Description);
     }
 
+    [Fact]
+    public async Task AFilePickedInACancelledAddIsNotUploadedWithTheNextDocument()
+    {
+        await SignInAsync("admin", "Admin@123");
+        await new CYRODEX.Client.Services.General.StorageClient(Api.CreateClient()).UploadFileAsync(new MultipartFormDataContent
+        {
+            { new ByteArrayContent([1, 2, 3]), "\"files\"", "birth.pdf" },
+            { new StringContent(System.Text.Json.JsonSerializer.Serialize(new DtoForFileUpload { RequestFor = FileRequestFor.Student,
+                SubRequestType = FileSubRequestType.StudentDocuments, Value = "7", Description = "Birth certificate", ShowStudentProfile = true })), "uploadRequest" }
+        });
+        ScomsConfig.OfficeApplicationsPermissions[0].ApplicationMenus[0].ApplicationSubMenus[0].Actions.Add(
+            new DtoForActions { Title = "Add Document", Function = "OnAddBtnClicked", ButtonClass = "btn-add-document" });
+        var tab = Open(typeof(StudentDocumentsComponent), "StudentId", 7);
+        tab.WaitForElement("button:has(i.fa-edit)");
+
+        // Add, a file picked, then the panel cancelled.
+        tab.Find("button.btn-add-document").Click();
+        tab.FindComponent<Microsoft.AspNetCore.Components.Forms.InputFile>().UploadFiles(InputFileContent.CreateFromText("report", "report.pdf", contentType: "application/pdf"));
+        tab.FindAll("button").Single(b => b.TextContent.Trim() == "Cancel").Click();
+
+        // The birth certificate's description edited.
+        tab.Find("button:has(i.fa-edit)").Click();
+        tab.Find("textarea").Input("Birth certificate, attested");
+        tab.FindAll("button").Single(b => b.TextContent.Trim() == "Update").Click();
+
+        tab.WaitForAssertion(() => Assert.Contains("Document uploaded successfully!", Toasts.Successes));
+        var document = Assert.Single(await new CYRODEX.Client.Services.Students.StudentInfoesClient(Api.CreateClient()).GetDocumentsAsync(7));
+        Assert.EndsWith("birth.pdf", document.DocUrl);
+    }
+
     [Theory]
     [InlineData(typeof(StudentAcademicDetailsComponent), "StudentId", 7, "GET /scomsinfo/api/1/studentinfoes/academicdetails?studentId=7")]
     [InlineData(typeof(StudentActivityComponent), "StudentId", 7, "GET /scomsinfo/api/1/Activities/getactivities?StudentId=7")]

@@ -395,7 +395,8 @@ namespace Allevik.Scoms.Students.Components.Parents
 
         /// <summary>
         /// Starts a new DtoForParent with the mobile number that was searched, so the add form
-        /// begins with the checked number. The address lists and selections are not reset here.
+        /// begins with the checked number. The address selections are cleared with it, as the new
+        /// parent holds no address ids; the address lists are not reset here.
         /// </summary>
         private void OpenAddParentForm()
         {
@@ -404,6 +405,10 @@ namespace Allevik.Scoms.Students.Components.Parents
             AddParentFormPrimaryBtnText = "Add Parent";
 
             Parent = new DtoForParent { MobileNo = MobileNo };
+            SelectedPermanentAddress = null;
+            SelectedTemporaryAddress = null;
+            PermanentAddressValue = null;
+            TemporaryAddressValue = null;
         }
 
         /// <summary>

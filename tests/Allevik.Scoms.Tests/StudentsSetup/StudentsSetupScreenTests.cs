@@ -277,6 +277,37 @@ public class StudentsSetupScreenTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task TheAddParentFormOpensWithNoAddressOfTheParentAddedBefore()
+    {
+        ScomsConfig.OfficeApplicationsPermissions[0].ApplicationMenus[0].ApplicationSubMenus[0].Actions.Add(
+            new DtoForActions { Title = "Mobile Form", Function = "OpenMobileConfirmationForm", ButtonClass = "btn-mobile-form", IsActive = true, ShowInNavMenu = true });
+        var cut = await OpenAsync("Parents.ParentsComponent");
+        cut.WaitForAssertion(() => Assert.Contains(Sent, s => s.StartsWith("GET /scomsinfo/api/1/Parents/dashboard?")));
+        Allevik.Scoms.Shared.Components.AutoComplete.CYRODEXAutoComplete<CYRODEX.Shared.Dtos.Address.DtoFoGetAddress, CYRODEX.Shared.Dtos.Address.DtoFoGetAddress> PermanentAddress() =>
+            cut.FindComponents<Allevik.Scoms.Shared.Components.AutoComplete.CYRODEXAutoComplete<CYRODEX.Shared.Dtos.Address.DtoFoGetAddress, CYRODEX.Shared.Dtos.Address.DtoFoGetAddress>>()
+                .Select(c => c.Instance).First(c => c.Placeholder == "Enter Permanent Address");
+        void OpenAddForm(string mobile)
+        {
+            cut.Find("button.btn-mobile-form").Click();
+            cut.WaitForElement("input[placeholder='Mobile Number']").Input(mobile);
+            cut.WaitForAssertion(() => cut.FindAll("button").Single(b => b.TextContent.Trim() == "Search" && !b.HasAttribute("disabled")).Click());
+            cut.WaitForElement("input[placeholder=\"Father's First Name\"]");
+        }
+
+        // A parent added with her address.
+        OpenAddForm("9822222222");
+        await cut.InvokeAsync(() => PermanentAddress().SelectedValueChanged.InvokeAsync(new() { ZoneId = 3, DistrictId = 27, VdcId = 1, Address = "Kathmandu" }));
+        cut.Find("input[placeholder=\"Father's First Name\"]").Input("Ram");
+        cut.FindAll("button").Single(b => b.TextContent.Trim() == "Add Parent").Click();
+        cut.WaitForAssertion(() => Assert.Contains("Parent added successfully.", Toasts.Successes));
+
+        // The form opened again for the next parent, whose address is not chosen yet.
+        OpenAddForm("9833333333");
+        Assert.Null(PermanentAddress().SelectedValue);
+        Assert.True(string.IsNullOrEmpty(PermanentAddress().Value));
+    }
+
+    [Fact]
     public async Task ScholarshipReportOpensEmptyWhenNoScholarshipIsKept()
     {
         var cut = await OpenAsync("Reports.StudentScholarshipReportComponent");

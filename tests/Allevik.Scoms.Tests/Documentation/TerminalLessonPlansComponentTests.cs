@@ -110,11 +110,9 @@ public class TerminalLessonPlansComponentTests : BunitContext
         Assert.Equal((10, 3), (filter.PageSize, filter.PageNumber));
     }
 
-    [Fact]
-    public async Task ADailyExportFromPageTwoTakesEveryPlanAndTheGridKeepsPagingByTen()
+    /// <summary>The services the daily and yearly plans take, as class One's teacher has them, ten plans a page; returns the export's recorder.</summary>
+    private RecordingStub AddServicesOfClassOnesTeacher()
     {
-        static List<DtoForDailyLessonPlan> Plans(int from, int to) =>
-            Enumerable.Range(from, to - from + 1).Select(i => new DtoForDailyLessonPlan { Id = i, Lesson = $"Lesson {i}", TotalCount = 25 }).ToList();
         Services.AddNEAPESUI();
         Services.AddScoped<GridColumnsStateHandler>();
         Services.AddScoped<JsInteropService>();
@@ -131,6 +129,15 @@ public class TerminalLessonPlansComponentTests : BunitContext
         RecordingStub.Add<IAuthService>(Services);
         RecordingStub.Add<IMasterDataService>(Services);
         RecordingStub.Add<IClassSubjectService>(Services);
+        return export;
+    }
+
+    [Fact]
+    public async Task ADailyExportFromPageTwoTakesEveryPlanAndTheGridKeepsPagingByTen()
+    {
+        static List<DtoForDailyLessonPlan> Plans(int from, int to) =>
+            Enumerable.Range(from, to - from + 1).Select(i => new DtoForDailyLessonPlan { Id = i, Lesson = $"Lesson {i}", TotalCount = 25 }).ToList();
+        var export = AddServicesOfClassOnesTeacher();
         var plans = RecordingStub.Add<ILessonPlanClient>(Services, s => s.Results["GetDailyLessonPlansAsync"] = Plans(1, 10));
         var cut = Render<DailyLessonPlansComponent>(p => p.Add(x => x.ApplicationUrl, "academic").Add(x => x.MenuUrl, "lessonplans"));
         cut.WaitForAssertion(() => Assert.Contains("Lesson 10", cut.Markup));
@@ -154,22 +161,7 @@ public class TerminalLessonPlansComponentTests : BunitContext
     {
         static List<DtoForYearlyLessonPlan> Plans(int from, int to) =>
             Enumerable.Range(from, to - from + 1).Select(i => new DtoForYearlyLessonPlan { Id = i, ClassName = $"Class {i}", TotalCount = 25 }).ToList();
-        Services.AddNEAPESUI();
-        Services.AddScoped<GridColumnsStateHandler>();
-        Services.AddScoped<JsInteropService>();
-        Services.AddScoped<DebounceService>();
-        RecordingStub.Add<ILocalStorageService>(Services);
-        AddAuthorization();
-        JSInterop.Mode = JSRuntimeMode.Loose;
-        JSInterop.Setup<int>("calculatePageSize").SetResult(10);
-        RecordingStub.Add<IToastService>(Services);
-        RecordingStub.Add<IPreviewer>(Services);
-        var export = RecordingStub.Add<IExportService>(Services);
-        RecordingStub.Add<IAssignmentClient>(Services, s => s.Results["GetTeacherAssignedClassAsync"] = new List<DtoForStudentClasses> { new() { ClassId = 1, ClassName = "One" } });
-        RecordingStub.Add<IEmployeeInfoClient>(Services, s => s.Results["GetTeacherSubjectsAsync"] = new List<DtoForTeacherSubject> { new() { ClassId = 1, SubjectId = 1 } });
-        RecordingStub.Add<IAuthService>(Services);
-        RecordingStub.Add<IMasterDataService>(Services);
-        RecordingStub.Add<IClassSubjectService>(Services);
+        var export = AddServicesOfClassOnesTeacher();
         var plans = RecordingStub.Add<ILessonPlanClient>(Services, s => s.Results["GetYearlyLessonPlansAsync"] = Plans(1, 10));
         var cut = Render<YearlyLessonPlansComponent>(p => p.Add(x => x.ApplicationUrl, "academic").Add(x => x.MenuUrl, "lessonplans"));
         cut.WaitForAssertion(() => Assert.Contains("Class 10", cut.Markup));

@@ -1216,6 +1216,10 @@ public class MainLayout : LayoutComponentBase
                 builder.OpenComponent<CYRODEXAlertContainer>(90);
                 builder.AddComponentParameter(91, "Id", "generalAlertContainer");
                 builder.CloseComponent();
+                // The alerts of the app's own ToastService (Allevik.Scoms.Shared) are held by its
+                // own AlertStateHandler, and shown here beside the CYRODEX ones.
+                builder.OpenComponent<Allevik.Scoms.Shared.Components.Alert.AlertContainer>(143);
+                builder.CloseComponent();
                 builder.AddMarkupContent(92, "\n            ");
                 builder.AddContent(93, Body);
                 builder.CloseElement();

@@ -17,8 +17,11 @@ public class GridViewTests : BunitContext
         JSInterop.Mode = JSRuntimeMode.Loose;
     }
 
-    private IRenderedComponent<CYRODEXGridView<Pupil>> RenderGrid() => Render<CYRODEXGridView<Pupil>>(p => p
-        .Add(x => x.DataSource, Pupils)
+    /// <summary>Ten pages of pupils, five a page: two sections of the pager.</summary>
+    private static readonly List<Pupil> FiftyPupils = Enumerable.Range(1, 50).Select(i => new Pupil($"Pupil {i:00}", i)).ToList();
+
+    private IRenderedComponent<CYRODEXGridView<Pupil>> RenderGrid(List<Pupil>? pupils = null) => Render<CYRODEXGridView<Pupil>>(p => p
+        .Add(x => x.DataSource, pupils ?? Pupils)
         .Add(x => x.PageSize, 5)
         .Add(x => x.EnablePagination, true)
         .Add(x => x.EnableSorting, true)
@@ -68,11 +71,7 @@ public class GridViewTests : BunitContext
     [Fact]
     public void NextPagerSectionOfTenPagesShowsPagesSixToTen()
     {
-        var grid = Render<CYRODEXGridView<Pupil>>(p => p
-            .Add(x => x.DataSource, Enumerable.Range(1, 50).Select(i => new Pupil($"Pupil {i:00}", i)).ToList())
-            .Add(x => x.PageSize, 5)
-            .Add(x => x.EnablePagination, true)
-            .Add(x => x.Columns, new List<GridColumn> { new() { Field = "Name", Heading = "Name" } }));
+        var grid = RenderGrid(FiftyPupils);
 
         grid.Find("button:has(i.fa-ellipsis)").Click();
 
@@ -84,11 +83,7 @@ public class GridViewTests : BunitContext
     [Fact]
     public void PagerListsEveryPageAfterTheDataShrinksFromPageSixToThreePages()
     {
-        var grid = Render<CYRODEXGridView<Pupil>>(p => p
-            .Add(x => x.DataSource, Enumerable.Range(1, 50).Select(i => new Pupil($"Pupil {i:00}", i)).ToList())
-            .Add(x => x.PageSize, 5)
-            .Add(x => x.EnablePagination, true)
-            .Add(x => x.Columns, new List<GridColumn> { new() { Field = "Name", Heading = "Name" } }));
+        var grid = RenderGrid(FiftyPupils);
         grid.Find("button:has(i.fa-ellipsis)").Click();
 
         grid.Render(p => p.Add(x => x.DataSource, Pupils));

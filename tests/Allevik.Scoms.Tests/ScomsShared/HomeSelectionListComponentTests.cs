@@ -25,9 +25,9 @@ public class HomeSelectionListComponentTests : SignedInScreenTest
         screen.WaitForAssertion(() => Assert.Equal("Main Campus", screen.Find("input").GetAttribute("value")));
 
         screen.Find("input").Click();
-        screen.FindAll("li.dropdown-li").Single(li => li.TextContent.Trim() == "Branch Campus").Click();
+        screen.WaitForAssertion(() => screen.FindAll("li.dropdown-li").Single(li => li.TextContent.Trim() == "Branch Campus").Click());
         screen.Find("input").Click();
-        screen.FindAll("li.dropdown-li").Single(li => li.TextContent.Trim() == "Main Campus").Click();
+        screen.WaitForAssertion(() => screen.FindAll("li.dropdown-li").Single(li => li.TextContent.Trim() == "Main Campus").Click());
         screen.FindAll("button").Single(b => b.TextContent.Contains("Save")).Click();
 
         screen.WaitForAssertion(() => Assert.Contains(JSInterop.Invocations["localStorage.setItem"], i => (string)i.Arguments[0]! == "officeId"));

@@ -303,10 +303,9 @@ namespace Allevik.Scoms.Examination.Components.EvaluationReports
         {
             if (_resultMaster != null)
             {
-                // The issue date is overwritten on every save, including publish-only saves. It is
-                // built from today's year, month and day passed to NepaliDate, then formatted and
-                // parsed back as MM/dd/yyyy.
-                _resultMaster.IssueDate = Convert.ToDateTime(new NepaliDate(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day).ToString("MM/dd/yyyy"));
+                // The issue date is overwritten on every save, including publish-only saves, with
+                // today's date: the English date of today's NepaliDate.
+                _resultMaster.IssueDate = NepaliDate.Now.EnglishDate;
                 var result = await resultMasterClient.ResultMasterSaveAsync(_resultMaster);
                 // Print logs are written only when the save succeeds.
                 if (result.Success)

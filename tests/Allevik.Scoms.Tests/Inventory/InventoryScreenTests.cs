@@ -123,6 +123,33 @@ public class InventoryScreenTests : SignedInScreenTest
         Assert.Empty(Toasts.Errors);
     }
 
+    /// <summary>A unit the server fails to send for editing opens no panel, and the unit typed into a cancelled add is not offered for saving.</summary>
+    [Fact]
+    public async Task UnitEditWhoseFetchFailsLeavesNoPanelOpen()
+    {
+        await SignInAsync("admin", "Admin@123");
+        Services.AddScoped(_ => Api.CreateDefaultClient(new FailsUnitFetch()));
+        var cut = Open(typeof(UnitsComponent));
+        cut.WaitForAssertion(() => cut.Find("button.btn-add").Click());
+        cut.WaitForAssertion(() => cut.Find("input[placeholder='Name'], textarea[placeholder='Name']").Input("Dozen"));
+        cut.FindAll("button").Single(b => b.TextContent.Trim() == "Cancel").Click();
+
+        cut.WaitForAssertion(() => cut.FindAll("tr").Single(r => r.TextContent.Contains("Piece")).QuerySelector("button")!.Click());
+
+        cut.WaitForAssertion(() => Assert.Equal(["Something went wrong on the server. Please try again later."], Toasts.Errors));
+        Assert.DoesNotContain("Edit Unit", cut.Markup);
+        Assert.Empty(cut.FindAll("input[placeholder='Name'], textarea[placeholder='Name']"));
+    }
+
+    /// <summary>The server fails every fetch of one unit; the list and saves reach the stand-in.</summary>
+    private sealed class FailsUnitFetch : DelegatingHandler
+    {
+        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken) =>
+            request.RequestUri!.Query.Contains("unitId=")
+                ? Task.FromResult(new HttpResponseMessage(System.Net.HttpStatusCode.InternalServerError))
+                : base.SendAsync(request, cancellationToken);
+    }
+
     [Fact]
     public async Task StockReloadsForTheRangeAppliedInItsDatePicker()
     {

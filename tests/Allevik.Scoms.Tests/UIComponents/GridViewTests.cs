@@ -93,6 +93,19 @@ public class GridViewTests : BunitContext
     }
 
     [Fact]
+    public void LargerPageSizeChosenFromPageSixListsEveryPage()
+    {
+        var grid = RenderGrid(FiftyPupils);
+        grid.Find("button:has(i.fa-ellipsis)").Click();
+
+        grid.Find("div.card-footer select").Change("25");
+
+        Assert.Equal(new[] { "1", "2" },
+            grid.FindAll("div.pagination-container button").Select(b => b.TextContent.Trim()).Where(t => t.Length > 0).ToArray());
+        Assert.Equal("Pupil 01", Names(grid)[0]);
+    }
+
+    [Fact]
     public void SortingFromPageTwoStartsTheSortedRowsAtPageOne()
     {
         var grid = RenderGrid();

@@ -106,6 +106,27 @@ public class GridViewTests : BunitContext
     }
 
     [Fact]
+    public void PagerSectionsOfServerPagedPupilsAskForTheirFirstPage()
+    {
+        var asked = new List<int>();
+        var grid = Render<CYRODEXGridView<Pupil>>(p => p
+            .Add(x => x.DataSource, FiftyPupils.Take(5).ToList())
+            .Add(x => x.PageSize, 5)
+            .Add(x => x.EnablePagination, true)
+            .Add(x => x.EnableDynamicPagination, true)
+            .Add(x => x.TotalRows, 50)
+            .Add(x => x.CurrentPage, 1)
+            .Add(x => x.OnPageChanged, page => asked.Add(page))
+            .Add(x => x.Columns, new List<GridColumn> { new() { Field = "Name", Heading = "Name" } }));
+
+        grid.Find("button:has(i.fa-ellipsis)").Click();
+        Assert.Equal(new[] { 6 }, asked);
+
+        grid.FindAll("button:has(i.fa-ellipsis)")[0].Click();
+        Assert.Equal(new[] { 6, 1 }, asked);
+    }
+
+    [Fact]
     public void SortingFromPageTwoStartsTheSortedRowsAtPageOne()
     {
         var grid = RenderGrid();

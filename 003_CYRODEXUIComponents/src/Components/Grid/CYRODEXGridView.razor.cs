@@ -768,6 +768,10 @@ namespace CYRODEX.UI.Components.Components.Grid
             // to 6..10, and the first page of the new window is shown.
             _startPage = Math.Max(1, _startPage - _pagerSize);
             _endPage = _startPage + _pagerSize - 1;
+            if (EnableDynamicPagination && OnPageChanged.HasDelegate)
+            {
+                OnPageChanged.InvokeAsync(_startPage);
+            }
             GetItemsForPage(_startPage);
         }
 
@@ -788,6 +792,10 @@ namespace CYRODEX.UI.Components.Components.Grid
             else
             {
                 _startPage = _endPage - _pagerSize + 1;
+            }
+            if (EnableDynamicPagination && OnPageChanged.HasDelegate)
+            {
+                OnPageChanged.InvokeAsync(_startPage);
             }
             GetItemsForPage(_startPage);
         }

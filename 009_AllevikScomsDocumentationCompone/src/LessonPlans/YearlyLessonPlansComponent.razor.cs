@@ -451,6 +451,7 @@ namespace Allevik.Scoms.Documentation.Components.LessonPlans
         private async Task LessonPlanGlobalSearchAsync(string searchValue)
         {
             YearlyLessonPlanFilter.GlobalSearch = searchValue;
+            YearlyLessonPlanFilter.PageNumber = 1;
             await DebounceService.DebounceAsync(async () => await RefreshYearlyPlansAsync().ConfigureAwait(false), 500);
         }
 
@@ -563,6 +564,7 @@ namespace Allevik.Scoms.Documentation.Components.LessonPlans
         {
             ShowGridFilterSpinner = true;
             YearlyLessonPlanFilter.ClassId = classId;
+            YearlyLessonPlanFilter.PageNumber = 1;
             YearlyLessonPlansGridView.ShowSpinner = true;
             try
             {
@@ -632,12 +634,14 @@ namespace Allevik.Scoms.Documentation.Components.LessonPlans
         private async Task OnGridSectionChangedAsync(int sectionId)
         {
             YearlyLessonPlanFilter.SectionId = sectionId;
+            YearlyLessonPlanFilter.PageNumber = 1;
             await RefreshYearlyPlansAsync().ConfigureAwait(false);
         }
 
         private async Task OnGridGroupChangedAsync(int groupId)
         {
             YearlyLessonPlanFilter.GroupId = groupId;
+            YearlyLessonPlanFilter.PageNumber = 1;
             await RefreshYearlyPlansAsync().ConfigureAwait(false);
         }
 
@@ -692,6 +696,7 @@ namespace Allevik.Scoms.Documentation.Components.LessonPlans
         private async Task OnGridSubjectChangedAsync(int subjectId) 
         {
             YearlyLessonPlanFilter.SubjectId = subjectId;
+            YearlyLessonPlanFilter.PageNumber = 1;
             await RefreshYearlyPlansAsync();
         }
 

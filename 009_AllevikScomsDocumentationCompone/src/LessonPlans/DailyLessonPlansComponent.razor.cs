@@ -568,6 +568,7 @@ public class DailyLessonPlansComponent : ComponentBase
     private async Task LessonPlanGlobalSearchAsync(string searchValue)
     {
         DailyLessonPlanFilter.GlobalSearch = searchValue;
+        DailyLessonPlanFilter.PageNumber = 1;
         await DebounceService.DebounceAsync(async () =>
         {
             await RefreshLessonPlansAsync().ConfigureAwait(false);
@@ -680,6 +681,7 @@ public class DailyLessonPlansComponent : ComponentBase
     {
         ShowGridFilterSpinner = true;
         DailyLessonPlanFilter.ClassId = classId;
+        DailyLessonPlanFilter.PageNumber = 1;
         DailyLessonPlansGridView.ShowSpinner = true;
         try
         {
@@ -748,12 +750,14 @@ public class DailyLessonPlansComponent : ComponentBase
     private async Task OnGridSectionChangedAsync(int sectionId)
     {
         DailyLessonPlanFilter.SectionId = sectionId;
+        DailyLessonPlanFilter.PageNumber = 1;
         await RefreshLessonPlansAsync().ConfigureAwait(false);
     }
 
     private async Task OnGridGroupChangedAsync(int groupId)
     {
         DailyLessonPlanFilter.GroupId = groupId;
+        DailyLessonPlanFilter.PageNumber = 1;
         await RefreshLessonPlansAsync().ConfigureAwait(false);
     }
 
@@ -816,6 +820,7 @@ public class DailyLessonPlansComponent : ComponentBase
     private async Task OnGridSubjectChangedAsync(int subjectId)
     {
         DailyLessonPlanFilter.SubjectId = subjectId;
+        DailyLessonPlanFilter.PageNumber = 1;
         await RefreshLessonPlansAsync();
     }
 
@@ -834,6 +839,7 @@ public class DailyLessonPlansComponent : ComponentBase
 
         DailyLessonPlanFilter.FromDate = dateRange.FromDate;
         DailyLessonPlanFilter.ToDate = dateRange.ToDate;
+        DailyLessonPlanFilter.PageNumber = 1;
         await RefreshLessonPlansAsync().ConfigureAwait(false);
     }
 

@@ -215,6 +215,40 @@ public class TerminalLessonPlansComponentTests : BunitContext
     }
 
     [Fact]
+    public async Task ADailySearchTypedOrSubjectPickedOnPageTwoListsTheFirstPageOfItsPlans()
+    {
+        static List<DtoForDailyLessonPlan> Plans(int count, int total) =>
+            Enumerable.Range(1, count).Select(i => new DtoForDailyLessonPlan { Id = i, Lesson = $"Lesson {i}", TotalCount = total }).ToList();
+        AddServicesOfClassOnesTeacher();
+        RecordingStub.Add<IEmployeeInfoClient>(Services, s => s.Results["GetTeacherSubjectsAsync"] = new List<DtoForTeacherSubject>
+        {
+            new() { ClassId = 1, SubjectId = 1, SubjectName = "English" },
+            new() { ClassId = 1, SubjectId = 2, SubjectName = "Mathematics" }
+        });
+        var plans = RecordingStub.Add<ILessonPlanClient>(Services, s => s.Results["GetDailyLessonPlansAsync"] = Plans(10, 25));
+        var cut = Render<DailyLessonPlansComponent>(p => p.Add(x => x.ApplicationUrl, "academic").Add(x => x.MenuUrl, "lessonplans"));
+        cut.WaitForAssertion(() => Assert.Contains("Lesson 10", cut.Markup));
+        DailyLessonPlanFilter LastFilter() => (DailyLessonPlanFilter)plans.Calls.Last().Args[0]!;
+
+        await cut.InvokeAsync(() => cut.FindAll(".pagination-container button").First(b => b.TextContent == "2").Click());
+        cut.WaitForAssertion(() => Assert.Contains("2 of 3 pages", cut.Markup));
+        plans.Results["GetDailyLessonPlansAsync"] = Plans(10, 21);
+        await cut.InvokeAsync(() => cut.Find("input[placeholder=Search]").Input("Lesson"));
+        cut.WaitForAssertion(() => Assert.Equal("Lesson", LastFilter().GlobalSearch), TimeSpan.FromSeconds(3));
+        Assert.Equal(1, LastFilter().PageNumber);
+        cut.WaitForAssertion(() => Assert.Contains("1 of 3 pages", cut.Markup));
+
+        await cut.InvokeAsync(() => cut.FindAll(".pagination-container button").First(b => b.TextContent == "2").Click());
+        cut.WaitForAssertion(() => Assert.Contains("2 of 3 pages", cut.Markup));
+        // Mathematics has three plans: one page, the first.
+        plans.Results["GetDailyLessonPlansAsync"] = Plans(3, 3);
+        await cut.InvokeAsync(() => cut.Find("input[placeholder=Subject]").Click());
+        await cut.InvokeAsync(() => cut.FindAll("li.dropdown-li").First(li => li.TextContent.Trim() == "Mathematics").Click());
+        cut.WaitForAssertion(() => Assert.Contains("1 of 1 pages", cut.Markup));
+        Assert.Equal((2, 1), (LastFilter().SubjectId, LastFilter().PageNumber));
+    }
+
+    [Fact]
     public void AUserWithoutClassesWhoIsNoAdminHereStillGetsThePlansListed()
     {
         Services.AddNEAPESUI();

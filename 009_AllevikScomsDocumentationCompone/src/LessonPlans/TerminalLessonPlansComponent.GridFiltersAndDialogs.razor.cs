@@ -23,6 +23,7 @@ namespace Allevik.Scoms.Documentation.Components.LessonPlans
         {
             ShowGridFilterSpinner = true;
             TerminalLessonPlanFilter.ClassId = classId;
+            TerminalLessonPlanFilter.PageNumber = 1;
             TerminalLessonPlansGridView.ShowSpinner = true;
 
             try
@@ -113,12 +114,14 @@ namespace Allevik.Scoms.Documentation.Components.LessonPlans
         private async Task OnGridSectionChangedAsync(int sectionId)
         {
             TerminalLessonPlanFilter.SectionId = sectionId;
+            TerminalLessonPlanFilter.PageNumber = 1;
             await RefreshLessonPlansAsync().ConfigureAwait(false);
         }
 
         private async Task OnGridGroupChangedAsync(int groupId)
         {
             TerminalLessonPlanFilter.GroupId = groupId;
+            TerminalLessonPlanFilter.PageNumber = 1;
             await RefreshLessonPlansAsync().ConfigureAwait(false);
         }
 
@@ -179,11 +182,13 @@ namespace Allevik.Scoms.Documentation.Components.LessonPlans
         private async Task OnGridSubjectChangedAsync(int subjectId)
         {
             TerminalLessonPlanFilter.SubjectId = subjectId;
+            TerminalLessonPlanFilter.PageNumber = 1;
             await RefreshLessonPlansAsync();
         }
         private async Task OnExamTypeChangedAsync(int examTypeId)
         {
             TerminalLessonPlanFilter.ExamTypeId = examTypeId;
+            TerminalLessonPlanFilter.PageNumber = 1;
             await RefreshLessonPlansAsync().ConfigureAwait(false);
         }
 

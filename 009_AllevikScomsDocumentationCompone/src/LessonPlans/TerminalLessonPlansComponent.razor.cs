@@ -365,6 +365,7 @@ public partial class TerminalLessonPlansComponent : ComponentBase
     {
         // The filter is set at once, so whichever refresh runs reads the latest text.
         TerminalLessonPlanFilter.GlobalSearch = searchValue;
+        TerminalLessonPlanFilter.PageNumber = 1;
         await DebounceService.DebounceAsync(async () =>
         {
             await RefreshLessonPlansAsync().ConfigureAwait(false);

@@ -110,6 +110,51 @@ public class TerminalLessonPlansComponentTests : BunitContext
         Assert.Equal((10, 3), (filter.PageSize, filter.PageNumber));
     }
 
+    [Fact]
+    public async Task ASearchTypedOrSubjectPickedOnPageTwoListsTheFirstPageOfItsPlans()
+    {
+        static List<DtoForTerminalLessonPlan> Plans(int count, int total) =>
+            Enumerable.Range(1, count).Select(i => new DtoForTerminalLessonPlan { Id = i, Lesson = $"Lesson {i}", TotalCount = total, EditDataLogs = [] }).ToList();
+        Services.AddNEAPESUI();
+        Services.AddScoped<GridColumnsStateHandler>();
+        Services.AddScoped<JsInteropService>();
+        Services.AddScoped<DebounceService>();
+        RecordingStub.Add<ILocalStorageService>(Services);
+        AddAuthorization();
+        JSInterop.Mode = JSRuntimeMode.Loose;
+        JSInterop.Setup<int>("calculatePageSize").SetResult(10);
+        RecordingStub.Add<IToastService>(Services);
+        RecordingStub.Add<IPreviewer>(Services);
+        RecordingStub.Add<IExportService>(Services);
+        RecordingStub.Add<IAssignmentClient>(Services);
+        RecordingStub.Add<IEmployeeInfoClient>(Services);
+        RecordingStub.Add<IAuthService>(Services, s => s.Results["GetRolesFromClaimAsync"] = new List<string> { RolesOfUser.ExamController.GetDescription() });
+        RecordingStub.Add<IMasterDataService>(Services, s => s.Results["GetClassesAsync"] = new List<DtoForStudentClasses> { new() { ClassId = 9, ClassName = "Nine", LevelId = 6 } });
+        RecordingStub.Add<IExamTypeService>(Services, s => s.Results["GetAllExamTypesAsync"] = new List<DtoForExamType> { new() { ExamTypeId = 7 } });
+        RecordingStub.Add<IClassSubjectService>(Services, s => s.Results["ClassWiseSubjectAsync"] = new List<DtoForClassSubject> { new() { SubjectId = 4, SubjectName = "Science" }, new() { SubjectId = 5, SubjectName = "Mathematics" } });
+        var plans = RecordingStub.Add<ILessonPlanClient>(Services, s => s.Results["GetTerminalLessonPlansAsync"] = Plans(10, 25));
+        var cut = Render<TerminalLessonPlansComponent>(p => p.Add(x => x.ApplicationUrl, "academic").Add(x => x.MenuUrl, "lessonplans"));
+        cut.WaitForAssertion(() => Assert.Contains("Lesson 10", cut.Markup));
+        TerminalLessonPlanFilter LastFilter() => (TerminalLessonPlanFilter)plans.Calls.Last().Args[0]!;
+
+        await cut.InvokeAsync(() => cut.FindAll(".pagination-container button").First(b => b.TextContent == "2").Click());
+        cut.WaitForAssertion(() => Assert.Contains("2 of 3 pages", cut.Markup));
+        plans.Results["GetTerminalLessonPlansAsync"] = Plans(10, 21);
+        await cut.InvokeAsync(() => cut.Find("input[placeholder=Search]").Input("Lesson"));
+        cut.WaitForAssertion(() => Assert.Equal("Lesson", LastFilter().GlobalSearch), TimeSpan.FromSeconds(3));
+        Assert.Equal(1, LastFilter().PageNumber);
+        cut.WaitForAssertion(() => Assert.Contains("1 of 3 pages", cut.Markup));
+
+        await cut.InvokeAsync(() => cut.FindAll(".pagination-container button").First(b => b.TextContent == "2").Click());
+        cut.WaitForAssertion(() => Assert.Contains("2 of 3 pages", cut.Markup));
+        // Mathematics has three plans: one page, the first.
+        plans.Results["GetTerminalLessonPlansAsync"] = Plans(3, 3);
+        await cut.InvokeAsync(() => cut.Find("input[placeholder=Subject]").Click());
+        await cut.InvokeAsync(() => cut.FindAll("li.dropdown-li").First(li => li.TextContent.Trim() == "Mathematics").Click());
+        cut.WaitForAssertion(() => Assert.Contains("1 of 1 pages", cut.Markup));
+        Assert.Equal((5, 1), (LastFilter().SubjectId, LastFilter().PageNumber));
+    }
+
     /// <summary>The services the daily and yearly plans take, as class One's teacher has them, ten plans a page; returns the export's recorder.</summary>
     private RecordingStub AddServicesOfClassOnesTeacher()
     {

@@ -65,6 +65,8 @@ namespace Allevik.Scoms.HRM.Components.Profile
         public List<DtoForBusRoute> BusRoutes { get; set; } = default!;
 
         private bool                 _isTracking;
+        // The screen whose loop records positions; a screen opened again takes the loop over.
+        private static EmployeeGpsLocationComponent? _trackingScreen;
         public int                   RouteId           { get; set; }
         public int                   BusTrackingId     { get; set; }
         private GeolocationPosition? _currentPosition;
@@ -163,6 +165,7 @@ namespace Allevik.Scoms.HRM.Components.Profile
         private async Task StartTrackingAsync()
         {
             _isTracking = true;
+            _trackingScreen = this;
 
             if (!_mapInitialized)
             {
@@ -177,7 +180,7 @@ namespace Allevik.Scoms.HRM.Components.Profile
             await InvokeAsync(StateHasChanged).ConfigureAwait(false);
 
             // Continuous tracking loop
-            while (_isTracking)
+            while (_isTracking && _trackingScreen == this)
             {
                 var location = await GetCurrentLocationAsync().ConfigureAwait(false);
                 if (location != null)
@@ -306,7 +309,7 @@ namespace Allevik.Scoms.HRM.Components.Profile
         public async ValueTask DisposeAsync()
         {
             // Disposal does not change _isTracking, so the loop keeps recording after the screen
-            // closes.
+            // closes, until the screen is opened again and tracks.
             if (_isTracking)
             {
                 ToastService.ShowInfo("Tracking is still ongoing in the background, even though the screen is no longer visible.");

@@ -613,6 +613,40 @@ public class HrmScreenTests : SignedInScreenTest
         Assert.DoesNotContain(Sent, s => s.StartsWith("POST"));
     }
 
+    /// <summary>GPS Tracker left while tracking and opened again to track: the bus's position is read and sent once every 15 seconds, not once per screen opened.</summary>
+    [Fact]
+    public async Task GpsTrackerOpenedAgainWhileTrackingSendsEachPositionOnce()
+    {
+        await SignInAsAdminAsync();
+        await Api.CreateClient().PostAsJsonAsync("general/api/1/BusRoute/submitbusroute", new DtoForBusRoute { RouteName = "Route 1", OfficeName = "Main Campus", OfficeId = 1, StaffId = 2 });
+        var fixes = new int[2];
+        async Task<IRenderedComponent<DynamicComponent>> TrackAsync(int visit)
+        {
+            var screen = Open(typeof(EmployeeGpsLocationComponent), new() { ["StaffId"] = 2, ["GetCurrentLocation"] = (Func<Task<Allevik.Scoms.Shared.Dtos.GeolocationPosition>>)(() =>
+            {
+                fixes[visit]++;
+                return Task.FromResult(new Allevik.Scoms.Shared.Dtos.GeolocationPosition { Coordinates = new() { Latitude = 27.7, Longitude = 85.3 } });
+            }) });
+            var routes = screen.WaitForComponent<ScomsDropdownList<int, DtoForBusRoute>>();
+            screen.WaitForAssertion(() => Assert.NotEmpty(routes.Instance.DataSource));
+            await screen.InvokeAsync(() => routes.Instance.SelectedValueChanged.InvokeAsync(1));
+            screen.FindAll("button").Single(b => b.TextContent.Trim() == "Start").Click();
+            screen.WaitForAssertion(() => Assert.Equal(visit + 1, Sent.Count(s => s.StartsWith("POST /bustracker/api/1/BusTracker/submitlocation"))));
+            return screen;
+        }
+
+        await TrackAsync(0);
+        await DisposeComponentsAsync();
+        var again = await TrackAsync(1);
+        // Past the next position of each: the screen left sends none of its own once the one opened again tracks.
+        await Task.Delay(TimeSpan.FromSeconds(17));
+        again.FindAll("button").Single(b => b.TextContent.Trim() == "Stop").Click();
+
+        Assert.Equal([1, 2], fixes);
+        Assert.Equal(3, Sent.Count(s => s.StartsWith("POST /bustracker/api/1/BusTracker/submitlocation")));
+        Assert.Empty(Toasts.Errors);
+    }
+
     /// <summary>Clicks the screen's button of that title.</summary>
     private static void Click(IRenderedComponent<IComponent> screen, string title) =>
         screen.FindComponents<ScomsButton>().First(b => b.Instance.Title == title).Find("button").Click();

@@ -73,7 +73,8 @@ namespace Allevik.Scoms.Shared.Components.AutoComplete
         {
             // An empty collection keeps FilteredData non-null when no DataSource is given.
             FilteredData = DataSource ?? [];
-            GetSelectedText();
+            // With no items yet the bound value cannot be looked up, so it is kept as given.
+            if (FilteredData.Any()) GetSelectedText();
         }
 
         private DotNetObjectReference<ScomsAutoComplete<TValue, TItem>> objRef;

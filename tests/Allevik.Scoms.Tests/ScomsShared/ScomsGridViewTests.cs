@@ -84,6 +84,23 @@ public class ScomsGridViewTests : BunitContext
     }
 
     [Fact]
+    public void PagerListsEveryPageWhenAFilterFromPageSixLeavesThreePages()
+    {
+        var grid = Render<ScomsGridView<Pupil>>(p => p
+            .Add(x => x.DataSource, Enumerable.Range(1, 30).Select(i => new Pupil($"Pupil {i:00}", i)).ToList())
+            .Add(x => x.PageSize, 3)
+            .Add(x => x.EnablePagination, true)
+            .AddChildContent<GridColumn>(c => c.Add(x => x.Field, "Name").Add(x => x.Heading, "Name").Add(x => x.Filterable, true)));
+        grid.Find("button:has(i.fa-ellipsis)").Click();
+
+        grid.Find("thead input").Input("pupil 0");
+
+        Assert.Equal(new[] { "1", "2", "3" },
+            grid.FindAll("div.pagination-container button").Select(b => b.TextContent.Trim()).Where(t => t.Length > 0).ToArray());
+        Assert.Equal(new[] { "Pupil 01", "Pupil 02", "Pupil 03" }, Names(grid));
+    }
+
+    [Fact]
     public void AGridOnALaterPageShowsItsLastPageWhenTheRowsShrink()
     {
         ScomsConfig.ColorPalette ??= new ColorPalette();

@@ -166,8 +166,8 @@ public class ScomsGridView<TValue> : ComponentBase, IAsyncDisposable
         // Client paging always restarts at page 1 on new data; server paging follows CurrentPage.
         _currentPage = EnableDynamicPagination ? CurrentPage : 1;
         // At most _pagerSize page buttons are shown. With more pages, the window is 1–5; with
-        // fewer, the window ends at the last page and its start is kept.
-        _startPage = _totalPages > _pagerSize ? 1 : _startPage;
+        // fewer, it runs from 1 to the last page.
+        _startPage = 1;
         _endPage = _totalPages > _pagerSize ? _pagerSize : _totalPages;
         GeneratePageSizeList();
     }
@@ -413,7 +413,7 @@ public class ScomsGridView<TValue> : ComponentBase, IAsyncDisposable
         _totalPages =
             EnableDynamicPagination && TotalPages is
                 not null ? TotalPages.Value : (int)Math.Ceiling((decimal)FilteredDataSource?.Count()! / PageSize);
-        _startPage = _totalPages > _pagerSize ? 1 : _startPage;
+        _startPage = 1;
         _endPage = _totalPages > _pagerSize ? _pagerSize : _totalPages;
         _currentPage = 1;
         GetItemsForPage(_currentPage);
@@ -451,7 +451,7 @@ public class ScomsGridView<TValue> : ComponentBase, IAsyncDisposable
         // generated from. Paging restarts at page 1.
         PageSize = Convert.ToInt32(args.Value);
         _totalPages = (int)Math.Ceiling((decimal)FilteredDataSource.Count() / (decimal)PageSize);
-        _startPage = _totalPages > _pagerSize ? 1 : _startPage;
+        _startPage = 1;
         _endPage = _totalPages > _pagerSize ? _pagerSize : _totalPages;
         _currentPage = 1;
         GetItemsForPage(_currentPage);
@@ -632,7 +632,7 @@ public class ScomsGridView<TValue> : ComponentBase, IAsyncDisposable
         _totalPages =
             EnableDynamicPagination && TotalPages is
                 not null ? TotalPages.Value : (int)Math.Ceiling((decimal)FilteredDataSource?.Count()! / PageSize);
-        _startPage = _totalPages > _pagerSize ? 1 : _startPage;
+        _startPage = 1;
         _endPage = _totalPages > _pagerSize ? _pagerSize : _totalPages;
         _currentPage = 1;
         GetItemsForPage(_currentPage);

@@ -1,6 +1,7 @@
 using Allevik.Scoms.Shared.Components.AutoComplete;
 using Bunit;
 using CYRODEX.Shared.Dtos.Address;
+using Microsoft.AspNetCore.Components.Web;
 
 namespace Allevik.Scoms.Tests;
 
@@ -24,5 +25,23 @@ public class ScomsAutoCompleteTests : BunitContext
 
         Assert.Same(saved, selected);
         Assert.Equal("Kathmandu", text);
+    }
+
+    [Fact]
+    public void ArrowDownAndEnterBeforeTheAddressListLoadsLeaveTheBoxWorking()
+    {
+        JSInterop.Mode = JSRuntimeMode.Loose;
+        DtoFoGetAddress? selected = null;
+        var box = Render<ScomsAutoComplete<DtoFoGetAddress, DtoFoGetAddress>>(p => p
+            .Add(x => x.GetItemValue, item => item)
+            .Add(x => x.GetItemText, item => item.Address)
+            .Add(x => x.SelectedValueChanged, (DtoFoGetAddress address) => selected = address));
+
+        box.Find("input").Input("Ka");
+        box.Find("input").KeyUp(new KeyboardEventArgs { Key = "ArrowDown" });
+        box.Find("input").KeyUp(new KeyboardEventArgs { Key = "Enter" });
+
+        Assert.Null(selected);
+        Assert.Empty(box.FindAll("li"));
     }
 }

@@ -199,13 +199,13 @@ namespace Allevik.Scoms.Shared.Components.AutoComplete
         {
             if (string.IsNullOrWhiteSpace(searchText))
             {
-                FilteredData = DataSource;
+                FilteredData = DataSource ?? [];
             }
             else
             {
                 // Case-insensitive substring match, so "ab" matches "Cable". Where is lazy and is
                 // evaluated again by every Count, ElementAtOrDefault and render.
-                FilteredData = DataSource?.Where(item => GetItemText(item).ToLower().Contains(searchText.ToLower()));
+                FilteredData = DataSource?.Where(item => GetItemText(item).ToLower().Contains(searchText.ToLower())) ?? [];
             }
         }
 

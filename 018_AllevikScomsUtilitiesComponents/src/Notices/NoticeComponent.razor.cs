@@ -285,13 +285,20 @@ public class NoticeComponent : ComponentBase
     {
         int maxFileSize = 1024 * 5000;
 
-        IBrowserFile file = e.GetMultipleFiles(10).FirstOrDefault()!;
+        try
+        {
+            IBrowserFile file = e.GetMultipleFiles(10).FirstOrDefault()!;
 
-        var fileContent = new StreamContent(file.OpenReadStream(maxFileSize));
+            var fileContent = new StreamContent(file.OpenReadStream(maxFileSize));
 
-        fileContent.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue(file.ContentType);
+            fileContent.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue(file.ContentType);
 
-        DataContext.Add(content: fileContent, name: "\"files\"", fileName: file.Name);
+            DataContext.Add(content: fileContent, name: "\"files\"", fileName: file.Name);
+        }
+        catch (Exception ex)
+        {
+            ToastService.ShowError(ex.Message);
+        }
     }
 
     private void OpenDeleteConfirmationDialog(DtoForNotice notice)

@@ -255,6 +255,33 @@ public class UtilitiesScreenTests : SignedInScreenTest
         Assert.Equal(0, screen.FindComponent<ScomsDropdownList<short, DtoForStudentSection>>().Instance.SelectedValue);
     }
 
+    private async Task<IRenderedComponent<DynamicComponent>> EditSportsDayAsync()
+    {
+        await SignInAsAdminAsync();
+        await Api.CreateClient().PostAsJsonAsync("general/api/1/notifications/submitnotice",
+            new DtoForNotice { Title = "Sports day", Notice = "<p>Friday</p>", Audience = Audience.Parent, ImageUrls = [], OfficeId = 1, YearId = 1 });
+        var screen = Open(typeof(NoticeComponent));
+        screen.WaitForAssertion(() => screen.FindAll("tr").Single(r => r.TextContent.Contains("Sports day")).QuerySelector("i.fa-edit")!.ParentElement!.Click());
+        screen.WaitForAssertion(() => Assert.NotNull(screen.FindComponent<InputFile>()));
+        return screen;
+    }
+
+    private async Task<DtoForNotice> SavedSportsDayAsync() =>
+        (await new CYRODEX.Client.Services.Notification.NoticeService(Api.CreateClient()).NoticesAsync()).Single(n => n.Title == "Sports day");
+
+    [Fact]
+    public async Task AFileTooLargeForANoticeIsRefusedWithAMessage()
+    {
+        var screen = await EditSportsDayAsync();
+
+        screen.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary(new byte[6_000_000], "poster.png", contentType: "image/png"));
+
+        screen.WaitForAssertion(() => Assert.Contains(Toasts.Errors, e => e.Contains("exceeds the maximum")));
+        // The notice itself is still saved.
+        screen.FindAll("button").Single(b => b.TextContent.Trim() == "Update").Click();
+        screen.WaitForAssertion(() => Assert.Contains("Notice updated successfully", Toasts.Successes));
+    }
+
     [Fact]
     public async Task ANotificationOpenedIsReadForTheUserWhoOpenedIt()
     {

@@ -287,13 +287,14 @@ public class NoticeComponent : ComponentBase
 
         try
         {
-            IBrowserFile file = e.GetMultipleFiles(10).FirstOrDefault()!;
+            foreach (IBrowserFile file in e.GetMultipleFiles(10))
+            {
+                var fileContent = new StreamContent(file.OpenReadStream(maxFileSize));
 
-            var fileContent = new StreamContent(file.OpenReadStream(maxFileSize));
+                fileContent.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue(file.ContentType);
 
-            fileContent.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue(file.ContentType);
-
-            DataContext.Add(content: fileContent, name: "\"files\"", fileName: file.Name);
+                DataContext.Add(content: fileContent, name: "\"files\"", fileName: file.Name);
+            }
         }
         catch (Exception ex)
         {

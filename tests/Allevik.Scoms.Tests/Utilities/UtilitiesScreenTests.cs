@@ -270,6 +270,20 @@ public class UtilitiesScreenTests : SignedInScreenTest
         (await new CYRODEX.Client.Services.Notification.NoticeService(Api.CreateClient()).NoticesAsync()).Single(n => n.Title == "Sports day");
 
     [Fact]
+    public async Task EveryFilePickedForANoticeIsSavedWithIt()
+    {
+        var screen = await EditSportsDayAsync();
+
+        screen.FindComponent<InputFile>().UploadFiles(
+            InputFileContent.CreateFromText("track", "track.png", contentType: "image/png"),
+            InputFileContent.CreateFromText("field", "field.png", contentType: "image/png"));
+        screen.FindAll("button").Single(b => b.TextContent.Trim() == "Update").Click();
+
+        screen.WaitForAssertion(() => Assert.Contains("Notice updated successfully", Toasts.Successes));
+        Assert.Equal(["track.png", "field.png"], (await SavedSportsDayAsync()).ImageUrls.Select(u => u.Split('/').Last()));
+    }
+
+    [Fact]
     public async Task AFileTooLargeForANoticeIsRefusedWithAMessage()
     {
         var screen = await EditSportsDayAsync();

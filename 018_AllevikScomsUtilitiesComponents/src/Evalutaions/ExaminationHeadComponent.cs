@@ -174,10 +174,11 @@ public class ExaminationHeadComponent : ComponentBase {
             // Falls to the first class of the new level, or 0 when the level has none. That value
             // then cascades to group type and section.
             ClassId = FilteredClasses.FirstOrDefault()?.ClassId ?? 0;
-            // The class cascade refreshes the host before the exam types for the new level are
-            // loaded.
-            await OnClassChangedAsync(ClassId).ConfigureAwait(false);
+            // The exam types of the new level are loaded, and its exam type settled, before the
+            // class cascade refreshes the host.
             await LoadExamTypeAsync().ConfigureAwait(false);
+            ExamTypeId = (short)((ExamTypes?.FirstOrDefault(x => x.ExamTypeId == ExamTypeId) ?? ExamTypes?.FirstOrDefault())?.ExamTypeId ?? 0);
+            await OnClassChangedAsync(ClassId).ConfigureAwait(false);
         } catch (HttpRequestException httpRequestEx) {
             HandleException.HttpRequestException(httpRequestEx, ToastService);
         } catch (Exception ex) {

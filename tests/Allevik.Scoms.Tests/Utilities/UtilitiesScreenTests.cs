@@ -498,6 +498,37 @@ public class UtilitiesScreenTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task TheExamHeadRefreshesItsHostWithTheExamTypeOfTheLevelPicked()
+    {
+        await SignInAsAdminAsync();
+        var (examTypes, fake) = UtilitiesComponentTests.Fake.Of<CYRODEX.Client.Interface.Examination.IExamTypeService>();
+        // Each level has its own exam types.
+        fake.Answer = (_, args) => Task.FromResult((short)args[0]! == 1
+            ? new List<DtoForExamType> { new() { ExamTypeId = 1, ExamType = "First Terminal", IsActive = true } }
+            : new List<DtoForExamType> { new() { ExamTypeId = 3, ExamType = "Board Preparation", IsActive = true } });
+        Services.AddSingleton(examTypes);
+        // The school has a second level, Secondary.
+        Services.AddScoped(s =>
+        {
+            var (master, levels) = UtilitiesComponentTests.Fake.Of<IMasterDataService>();
+            var inner = s.GetRequiredService<MasterDataService>();
+            levels.Answer = (name, args) => name == nameof(IMasterDataService.GetLevelsAsync)
+                ? Task.FromResult(new List<DtoForLevels> { new() { LevelId = 1, LevelName = "Primary", TypeId = AcademicOfficeType.School }, new() { LevelId = 2, LevelName = "Secondary", TypeId = AcademicOfficeType.School } })
+                : typeof(IMasterDataService).GetMethod(name)!.Invoke(inner, args);
+            return master;
+        });
+        var refreshes = new List<(short, string)>();
+
+        var head = Render<Allevik.Scoms.Utilities.Components.Evalutaions.ExaminationHeadComponent>(p => p.Add(x => x.OnRefresh,
+            (_, _, _, examTypeId, _, _, _, _, examTypeName, _, _, _, _, _) => { refreshes.Add((examTypeId, examTypeName)); return Task.CompletedTask; }));
+        head.WaitForAssertion(() => Assert.NotEmpty(head.FindComponents<ScomsButton>()));
+        await head.InvokeAsync(() => head.FindComponent<ScomsDropdownList<short, DtoForLevels>>().Instance.SelectedValueChanged.InvokeAsync(2));
+
+        // Loaded on Primary's First Terminal, then refreshed on Secondary's own exam type.
+        head.WaitForAssertion(() => Assert.Equal([(1, "First Terminal"), (3, "Board Preparation")], refreshes));
+    }
+
+    [Fact]
     public async Task AGpsDeviceSavedAgainAfterARefusalKeepsTheSpeedLimitTyped()
     {
         await SignInAsAdminAsync();

@@ -816,9 +816,9 @@ namespace Allevik.Scoms.Utilities.Components.Events
                 builder.OpenComponent<ScomsButton>(27);
                 builder.AddComponentParameter(28, "ButtonClass", "btn-primary w-100");
                 builder.AddComponentParameter(29, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, SubmitEventAsync));
-                // Saving is blocked while a request is in flight or while the name is empty or
-                // whitespace.
-                builder.AddComponentParameter(30, "IsDisabled", DisableEventPrimaryButton || string.IsNullOrWhiteSpace(OfficeCalender.EventName));
+                // Saving is blocked while a request is in flight, while the name is empty or
+                // whitespace, or for a past day when DisablePastEventCreation is set.
+                builder.AddComponentParameter(30, "IsDisabled", DisableEventPrimaryButton || DisableEventCreation() || string.IsNullOrWhiteSpace(OfficeCalender.EventName));
                 builder.AddAttribute(31, "ChildContent", (RenderFragment)(content =>
                 {
                     content.AddMarkupContent(32, "<i class=\"fa fa-floppy-disk\"></i> ");

@@ -574,6 +574,25 @@ public class UtilitiesScreenTests : SignedInScreenTest
         cut.WaitForAssertion(() => Assert.Contains("Fair of 2084", cut.Markup));
     }
 
+    [Fact]
+    public void WithPastEventCreationDisabledAnEventCanBeAddedOnADayToComeButNotOnAPastOne()
+    {
+        var (calendar, fake) = UtilitiesComponentTests.Fake.Of<CYRODEX.Client.Interface.General.IOfficeCalendarClient>();
+        fake.Answer = (_, _) => Task.FromResult(new List<DtoForOfficeCalender>());
+        Services.AddSingleton(calendar);
+        bool AddDisabledOnTheFirstOf(int year)
+        {
+            var cut = Render<Allevik.Scoms.Utilities.Components.Events.EventCalendarComponent>(p => p.Add(x => x.Year, year).Add(x => x.MonthId, 1).Add(x => x.DisablePastEventCreation, true));
+            cut.WaitForAssertion(() => cut.FindAll("h3").First(h => h.TextContent == "1").ParentElement!.Click());
+            cut.WaitForAssertion(() => cut.Find("textarea").Input("School fair"));
+            var add = cut.FindAll("button").Single(b => b.TextContent.Trim() == "Add");
+            return add.HasAttribute("disabled");
+        }
+
+        Assert.True(AddDisabledOnTheFirstOf(2080));
+        Assert.False(AddDisabledOnTheFirstOf(2099));
+    }
+
     /// <summary>The master data of the API stand-in, with the office list (#28.5: the form asks for offices by a
     /// name that answers none).</summary>
     public class WithOffices : System.Reflection.DispatchProxy

@@ -285,6 +285,9 @@ public class NoticeComponent : ComponentBase
     {
         int maxFileSize = 1024 * 5000;
 
+        // A new pick replaces the files of an earlier one, as the input shows.
+        DataContext = new MultipartFormDataContent();
+
         try
         {
             foreach (IBrowserFile file in e.GetMultipleFiles(10))

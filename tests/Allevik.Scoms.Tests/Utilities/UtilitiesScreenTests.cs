@@ -284,6 +284,19 @@ public class UtilitiesScreenTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task AFilePickedAgainForANoticeReplacesTheOneBefore()
+    {
+        var screen = await EditSportsDayAsync();
+
+        screen.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromText("track", "track.png", contentType: "image/png"));
+        screen.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromText("field", "field.png", contentType: "image/png"));
+        screen.FindAll("button").Single(b => b.TextContent.Trim() == "Update").Click();
+
+        screen.WaitForAssertion(() => Assert.Contains("Notice updated successfully", Toasts.Successes));
+        Assert.Equal(["field.png"], (await SavedSportsDayAsync()).ImageUrls.Select(u => u.Split('/').Last()));
+    }
+
+    [Fact]
     public async Task AFileTooLargeForANoticeIsRefusedWithAMessage()
     {
         var screen = await EditSportsDayAsync();

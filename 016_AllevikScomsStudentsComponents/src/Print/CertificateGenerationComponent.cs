@@ -124,8 +124,8 @@ namespace Allevik.Scoms.Students.Components.Print
             finally
             {
                 // Clearing the spinner here lets the page render its content even when loading
-                // failed. In that case GeneratedCertificates may still be null, and the grid reads
-                // its RowCount.
+                // failed. In that case GeneratedCertificates may still be null, and the grid is
+                // given no rows.
                 ShowSpinner = false;
             }
         }
@@ -209,7 +209,7 @@ namespace Allevik.Scoms.Students.Components.Print
                 builder.AddComponentParameter(42, "DataSource", (IEnumerable<DtoForCertificateDash>)FilteredGeneratedCertificates);
                 builder.AddComponentParameter(43, "EnableDynamicPagination", EnableServerSidePagination);
                 builder.AddComponentParameter(44, "EnableSorting", true);
-                builder.AddComponentParameter(45, "TotalRows", GeneratedCertificates.RowCount);
+                builder.AddComponentParameter(45, "TotalRows", GeneratedCertificates?.RowCount ?? 0);
                 builder.AddComponentParameter(46, "PageSize", CertificateFilter.PageSize);
                 builder.AddComponentParameter(47, "CurrentPage", CertificateFilter.PageNumber);
                 builder.AddComponentParameter(48, "OnPageChanged", EventCallback.Factory.Create<int>(this, OnPageChangedAsync));

@@ -196,6 +196,18 @@ public class StudentReportsJobTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task TheCertificatesScreenOpensWithNoCertificateListedWhenTheServerCannotBeReached()
+    {
+        // The school's server is down: nothing listens where the screen's requests go.
+        Services.AddScoped(_ => new HttpClient { BaseAddress = new Uri("http://127.0.0.1:9/") });
+
+        var cut = await OpenAsync("certificates");
+
+        cut.WaitForAssertion(() => Assert.Contains("No records to display", cut.Markup));
+        Assert.NotEmpty(Toasts.Errors);
+    }
+
+    [Fact]
     public async Task RegistrationAndSymbolNumbersUpdateTheStudent()
     {
         var cut = await OpenAsync("registrationsymbolNumbers");

@@ -581,9 +581,8 @@ namespace Allevik.Scoms.Students.Components.Print
         }
         private async Task OnStudentIdInputAsync(string studentId)
         {
-            // Convert.ToInt32 throws on text that is not a number or is out of Int32 range. Blank
-            // text means no filter (0).
-            CertificateFilter.StudentId = string.IsNullOrWhiteSpace(studentId) ? 0 : Convert.ToInt32(studentId);
+            // Blank text, or text that is no whole number, means no filter (0).
+            CertificateFilter.StudentId = int.TryParse(studentId, out var id) ? id : 0;
             await DebounceService.DebounceAsync(async () =>
             {
                 await RefreshCertificatesAsync().ConfigureAwait(false);

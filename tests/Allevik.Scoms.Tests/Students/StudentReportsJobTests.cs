@@ -22,6 +22,9 @@ public class StudentReportsJobTests : SignedInScreenTest
         ScomsConfig.UserYear = 1;
     }
 
+    /// <summary>Handed to the screens that page on the server (the certificates) when set.</summary>
+    private bool serverSidePagination;
+
     /// <summary>The screen the staff menu names by its key, with the parameters the menu hands it (and the actions given).</summary>
     private async Task<IRenderedComponent<DynamicComponent>> OpenAsync(string key, params DtoForActions[] actions)
     {
@@ -35,7 +38,8 @@ public class StudentReportsJobTests : SignedInScreenTest
         MenuService.GetSubMenu("/hr", "/staffprofile", subMenuId)!.Actions.AddRange(actions);
         var component = MenuService.GetSubMenu("/hr", "/staffprofile", subMenuId)!.Components[0];
         var type = typeof(Allevik.Scoms.Students.Components.Setup.Relations).Assembly.GetType($"{component.Type}.{component.ComponentName}", true)!;
-        var parameters = new Dictionary<string, object> { ["ApplicationUrl"] = "hr", ["MenuUrl"] = "staffprofile", ["ShowStaticActionsOnly"] = true, ["SubMenuId"] = subMenuId, ["EmployeeId"] = 1 }
+        var parameters = new Dictionary<string, object> { ["ApplicationUrl"] = "hr", ["MenuUrl"] = "staffprofile", ["ShowStaticActionsOnly"] = true, ["SubMenuId"] = subMenuId, ["EmployeeId"] = 1,
+                ["EnableServerSidePagination"] = serverSidePagination }
             .Where(p => type.GetProperty(p.Key)?.IsDefined(typeof(ParameterAttribute), true) == true).ToDictionary(p => p.Key, p => p.Value);
         AnswerLater = true;
         return Render<DynamicComponent>(p => p.Add(x => x.Type, type).Add(x => x.Parameters, parameters));
@@ -205,6 +209,34 @@ public class StudentReportsJobTests : SignedInScreenTest
 
         cut.WaitForAssertion(() => Assert.Contains("No records to display", cut.Markup));
         Assert.NotEmpty(Toasts.Errors);
+    }
+
+    /// <summary>Sita's Character Certificate (reference number 1), listed on the certificates screen paging on the server.</summary>
+    private async Task<IRenderedComponent<DynamicComponent>> OpenServerPagedCertificatesAsync()
+    {
+        await new CYRODEX.Client.Services.Students.CertificateClient(Api.CreateClient()).GenerateCertificateAsync(
+            new DtoForCertificateDash { Type = 13, StudentId = 1, OfficeId = 1, IssuedDate = NepDate.NepaliDate.Now.ToString() });
+        serverSidePagination = true;
+        var cut = await OpenAsync("certificates");
+        cut.WaitForAssertion(() => Assert.Contains(cut.FindAll("tbody tr"), r => r.TextContent.Contains("Sita Parent")));
+        return cut;
+    }
+
+    [Theory]
+    [InlineData("Student ID", "abc")]
+    public async Task TextThatIsNoNumberInANumberFilterOfTheCertificatesFiltersNothing(string column, string text)
+    {
+        var cut = await OpenServerPagedCertificatesAsync();
+        var screen = cut.FindComponent<Allevik.Scoms.Students.Components.Print.CertificateGenerationComponent>();
+        var fetched = Sent.Count(s => s.Contains("Certificate/getcertificates"));
+
+        // Typed once the list has settled: a render in between gives the box a new handler.
+        cut.WaitForAssertion(() => cut.Find($"input[placeholder='{column}']").Input(text));
+
+        cut.WaitForAssertion(() => Assert.True(Sent.Count(s => s.Contains("Certificate/getcertificates")) > fetched), TimeSpan.FromSeconds(5));
+        Assert.Equal((0, (short)0), (screen.Instance.CertificateFilter.StudentId, screen.Instance.CertificateFilter.RefNo));
+        cut.WaitForAssertion(() => Assert.Contains(cut.FindAll("tbody tr"), r => r.TextContent.Contains("Sita Parent")));
+        Assert.Empty(Toasts.Errors);
     }
 
     [Fact]

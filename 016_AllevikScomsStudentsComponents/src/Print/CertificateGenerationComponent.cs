@@ -591,9 +591,9 @@ namespace Allevik.Scoms.Students.Components.Print
         }
         private async Task OnRefNoInputAsync(string refNo)
         {
-            // The parsed value is narrowed to short without a check. For example, 40000 becomes
-            // -25536.
-            CertificateFilter.RefNo = (short)(string.IsNullOrWhiteSpace(refNo) ? 0 : Convert.ToInt32(refNo));
+            // Blank text, or text that is no number in the short range (e.g. 40000), means no
+            // filter (0).
+            CertificateFilter.RefNo = short.TryParse(refNo, out var number) ? number : (short)0;
             await DebounceService.DebounceAsync(async () =>
             {
                 await RefreshCertificatesAsync().ConfigureAwait(false);

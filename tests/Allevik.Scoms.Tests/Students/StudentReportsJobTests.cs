@@ -224,6 +224,7 @@ public class StudentReportsJobTests : SignedInScreenTest
 
     [Theory]
     [InlineData("Student ID", "abc")]
+    [InlineData("Ref No", "R-1")]
     public async Task TextThatIsNoNumberInANumberFilterOfTheCertificatesFiltersNothing(string column, string text)
     {
         var cut = await OpenServerPagedCertificatesAsync();

@@ -99,6 +99,8 @@ public class ExternalStatementsComponent : ComponentBase
             TransactionSummaryGridFilter.OfficeId = (int)ScomsConfig.OfficeId;
             TransactionSummaryGridFilter.RefId = RefId;
             TransactionSummaryGridFilter.RefType = TransactionRefTypes.FiscalSubLedger;
+            // The measured page size is sent with every request, so the server pages the result.
+            TransactionSummaryGridFilter.PageSize = PageSize;
             // NepaliDate.Parse throws on a missing or malformed date string. The general catch
             // turns that into a toast, and no data is loaded.
             TransactionSummaryGridFilter.FromTransactionDate = NepaliDate.Parse(FromDate).EnglishDate;

@@ -216,6 +216,34 @@ public class StudentFeesTests : SignedInScreenTest
         Assert.Empty(Toasts.Errors);
     }
 
+    /// <summary>
+    /// Student 7's external statement of twelve entries (Ext 1 to Ext 12, each counting them all), opened as the
+    /// External Statements view opens it, paging by ten.
+    /// </summary>
+    private async Task<IRenderedComponent<Allevik.Scoms.Students.Components.Reports.ExternalStatementsComponent>> OpenExternalStatementsAsync()
+    {
+        await SignInAsync("admin", "Admin@123");
+        ScomsConfig.OfficeId = 1;
+        var client = Api.CreateClient();
+        foreach (var i in Enumerable.Range(1, 12))
+            await client.PostAsJsonAsync("scomsbilling/api/1/Transactions/feepaymentprocess", new { id = Guid.NewGuid(), refId = 7, transactionType = $"Ext {i}", debitAmount = i * 10, totalCount = 12 });
+        var today = NepDate.NepaliDate.Now.ToString();
+        return Render<Allevik.Scoms.Students.Components.Reports.ExternalStatementsComponent>(p => p.Add(c => c.RefId, 7).Add(c => c.FromDate, today).Add(c => c.ToDate, today));
+    }
+
+    /// <summary>The Transaction Type of each row the external statement grid shows.</summary>
+    private static List<string> StatementTypes(IRenderedComponent<Allevik.Scoms.Students.Components.Reports.ExternalStatementsComponent> screen) =>
+        screen.FindAll("tbody tr").Select(r => r.Children[1].TextContent.Trim()).ToList();
+
+    [Fact]
+    public async Task ExternalStatementsListTheFirstTenEntriesOfTheStudent()
+    {
+        var screen = await OpenExternalStatementsAsync();
+
+        screen.WaitForAssertion(() => Assert.Equal(Enumerable.Range(1, 10).Select(i => $"Ext {i}"), StatementTypes(screen)));
+        Assert.Empty(Toasts.Errors);
+    }
+
     private sealed class AsyncRecorder(System.Collections.Concurrent.ConcurrentQueue<string> sent) : DelegatingHandler
     {
         protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)

@@ -264,21 +264,37 @@ public class ExternalStatementsComponent : ComponentBase
             ShowExportSpinner = true; // Show spinner while exporting
             var recordCount = TransactionSummaries?.FirstOrDefault()?.TotalCount;
             var currentRecordCount = TransactionSummaries?.Count();
+            var pageRows = TransactionSummaries;
             // Both counts are nullable, so when nothing is loaded the comparison is false and no
             // refetch is made. The refetch only runs when the server reports more rows than the
             // current page holds.
             if (recordCount > currentRecordCount)
             {
                 // Widens the page to the full total so a single request returns every row, e.g.
-                // TotalCount 240 with a page of 20 gives PageSize 240. The filter keeps this size
-                // afterwards, so later refreshes also ask for every row.
-                TransactionSummaryGridFilter.PageSize = TransactionSummaries?.FirstOrDefault().TotalCount ?? 0; // Set page size to total count
-                TransactionSummaryGridFilter.PageNumber = 1; // Reset to first page
-                TransactionSummaries = await TransactionClient.GetExternalStatementAsync(TransactionSummaryGridFilter).ConfigureAwait(false);
+                // TotalCount 240 with a page of 20 gives PageSize 240. It is asked for on a copy of
+                // the filter, so the grid keeps its page size and page.
+                var exportFilter = new TransactionSummaryGridFilter
+                {
+                    OfficeId = TransactionSummaryGridFilter.OfficeId,
+                    RefId = TransactionSummaryGridFilter.RefId,
+                    RefType = TransactionSummaryGridFilter.RefType,
+                    FromTransactionDate = TransactionSummaryGridFilter.FromTransactionDate,
+                    ToTransactionDate = TransactionSummaryGridFilter.ToTransactionDate,
+                    GlobalSearch = TransactionSummaryGridFilter.GlobalSearch,
+                    SortBy = TransactionSummaryGridFilter.SortBy,
+                    SortType = TransactionSummaryGridFilter.SortType,
+                    PageSize = TransactionSummaries?.FirstOrDefault().TotalCount ?? 0, // Set page size to total count
+                    PageNumber = 1 // Reset to first page
+                };
+                TransactionSummaries = await TransactionClient.GetExternalStatementAsync(exportFilter).ConfigureAwait(false);
+                // The grid takes the whole list only when it renders, so it renders before its rows are read below.
+                await InvokeAsync(StateHasChanged).ConfigureAwait(false);
             }
             // The rows come from the grid's sorted view rather than from TransactionSummaries, so
             // the export follows the order the grid shows.
             exportData.Data = TransactionSummariesGridView?.SortedDataSource?.ToList(); // Get the sorted data source
+            // The grid gets back the page it showed; the render in finally draws it again.
+            TransactionSummaries = pageRows;
             exportData.Columns = TransactionSummariesGridView?.GetExportColumns();
             exportData.FileName = "ExternalStatements"; // Set the file name
             exportData.Note = "External Statements"; // Set the note

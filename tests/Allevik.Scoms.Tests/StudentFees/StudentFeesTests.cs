@@ -244,6 +244,26 @@ public class StudentFeesTests : SignedInScreenTest
         Assert.Empty(Toasts.Errors);
     }
 
+    [Fact]
+    public async Task ExternalStatementsExportHoldsEveryPageAndTheGridPagesOnByTen()
+    {
+        var export = RecordingStub.Add<IExportService>(Services);
+        var screen = await OpenExternalStatementsAsync();
+        screen.WaitForAssertion(() => Assert.Equal(10, StatementTypes(screen).Count));
+        var grid = screen.FindComponent<Allevik.Scoms.Shared.Components.Grid.ScomsGridView<CYRODEX.Shared.Trade.Dtos.Products.Reports.DtoForTransactionSummaryGrid>>();
+        await grid.InvokeAsync(() => grid.Instance.OnPageChanged.InvokeAsync(2));
+        screen.WaitForAssertion(() => Assert.Equal(["Ext 11", "Ext 12"], StatementTypes(screen)));
+
+        await screen.InvokeAsync(screen.Instance.ExportToExcelAsync);
+
+        screen.WaitForAssertion(() => Assert.Equal(12, ((ExportDto<CYRODEX.Shared.Trade.Dtos.Products.Reports.DtoForTransactionSummaryGrid>)export.Calls.Single().Args[0]!).Data.Count));
+        // The grid shows the page it showed, and the first page holds the first ten.
+        screen.WaitForAssertion(() => Assert.Equal(["Ext 11", "Ext 12"], StatementTypes(screen)));
+        await grid.InvokeAsync(() => grid.Instance.OnPageChanged.InvokeAsync(1));
+        screen.WaitForAssertion(() => Assert.Equal(Enumerable.Range(1, 10).Select(i => $"Ext {i}"), StatementTypes(screen)));
+        Assert.Empty(Toasts.Errors);
+    }
+
     private sealed class AsyncRecorder(System.Collections.Concurrent.ConcurrentQueue<string> sent) : DelegatingHandler
     {
         protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)

@@ -334,7 +334,9 @@ public class ExternalStatementsComponent : ComponentBase
     public async Task SearchExternalStatementsAsync(string searchValue)
     {
         TransactionSummaryGridFilter.GlobalSearch = searchValue;
-        // Only the filter value is set here; the fetch is delayed 500 ms by the debounce service,
+        // The matches are listed from their first page; a later page may hold none of them.
+        TransactionSummaryGridFilter.PageNumber = 1;
+        // Only the filter values are set here; the fetch is delayed 500 ms by the debounce service,
         // so quick typing sends one request with the latest text.
         await DebounceService.DebounceAsync(async () => await RefreshExternalStatements().ConfigureAwait(false), 500);
     }
@@ -377,6 +379,7 @@ public class ExternalStatementsComponent : ComponentBase
         // (Gregorian) equivalents.
         TransactionSummaryGridFilter.FromTransactionDate = NepaliDate.Parse(dateRange.FromDate).EnglishDate;
         TransactionSummaryGridFilter.ToTransactionDate = NepaliDate.Parse(dateRange.ToDate).EnglishDate;
+        TransactionSummaryGridFilter.PageNumber = 1;
         await RefreshExternalStatements().ConfigureAwait(false);
     }
 

@@ -264,6 +264,22 @@ public class StudentFeesTests : SignedInScreenTest
         Assert.Empty(Toasts.Errors);
     }
 
+    [Fact]
+    public async Task AnExternalStatementsSearchFromALaterPageListsItsMatchesFromTheFirstPage()
+    {
+        var screen = await OpenExternalStatementsAsync();
+        screen.WaitForAssertion(() => Assert.Equal(10, StatementTypes(screen).Count));
+        var grid = screen.FindComponent<Allevik.Scoms.Shared.Components.Grid.ScomsGridView<CYRODEX.Shared.Trade.Dtos.Products.Reports.DtoForTransactionSummaryGrid>>();
+        await grid.InvokeAsync(() => grid.Instance.OnPageChanged.InvokeAsync(2));
+        screen.WaitForAssertion(() => Assert.Equal(["Ext 11", "Ext 12"], StatementTypes(screen)));
+
+        // Typed in the view's search box. Every entry is an "Ext" one: the matches are listed from the first.
+        await screen.InvokeAsync(() => screen.Instance.SearchExternalStatementsAsync("Ext"));
+
+        screen.WaitForAssertion(() => Assert.Equal(Enumerable.Range(1, 10).Select(i => $"Ext {i}"), StatementTypes(screen)), TimeSpan.FromSeconds(5));
+        Assert.Empty(Toasts.Errors);
+    }
+
     private sealed class AsyncRecorder(System.Collections.Concurrent.ConcurrentQueue<string> sent) : DelegatingHandler
     {
         protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)

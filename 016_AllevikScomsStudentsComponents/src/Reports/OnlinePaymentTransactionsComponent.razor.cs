@@ -134,23 +134,38 @@ namespace Allevik.Scoms.Students.Components.Reports
             try
             {
                 ShowExportSpinner = true;
+                var pageRows = PaymentTransactions;
 
                 // When the server's TotalCount exceeds the rows held, the whole set is refetched
                 // as one page so the export covers every row, not just the current page. Example:
                 // TotalCount 230 with 20 rows loaded sets PageSize 230 and PageNumber 1.
                 if ((PaymentTransactions?.FirstOrDefault()?.TotalCount ?? 0)>(PaymentTransactions?.Count()??0))
                 {
-                    // PageSize and PageNumber stay changed after export, so later refreshes keep
-                    // requesting the full set until the user pages or the filter is rebuilt.
-                    PaymentTransactionFilter.PageSize = PaymentTransactions?.FirstOrDefault()?.TotalCount ?? 0;
-                    PaymentTransactionFilter.PageNumber = 1;
-                    PaymentTransactions = await PaymentClient.GetPaymentTransactionsAsync(PaymentTransactionFilter).ConfigureAwait(false);
+                    // The whole set is asked for on a copy of the filter, so the grid keeps its
+                    // page size and page.
+                    var exportFilter = new PaymentTransactionFilter
+                    {
+                        FromDate = PaymentTransactionFilter.FromDate,
+                        ToDate = PaymentTransactionFilter.ToDate,
+                        TenantId = PaymentTransactionFilter.TenantId,
+                        GlobalSearch = PaymentTransactionFilter.GlobalSearch,
+                        SortBy = PaymentTransactionFilter.SortBy,
+                        SortType = PaymentTransactionFilter.SortType,
+                        PaymentStatus = PaymentTransactionFilter.PaymentStatus,
+                        PageSize = PaymentTransactions?.FirstOrDefault()?.TotalCount ?? 0,
+                        PageNumber = 1
+                    };
+                    PaymentTransactions = await PaymentClient.GetPaymentTransactionsAsync(exportFilter).ConfigureAwait(false);
+                    // The grid takes the whole list only when it renders, so it renders before its rows are read below.
+                    await InvokeAsync(StateHasChanged).ConfigureAwait(false);
                 }
 
                 // Data comes from the grid's sorted view, not from PaymentTransactions, so the
                 // export follows the order the grid shows; with no grid reference Data and Columns
                 // are null.
                 exportData.Data = PaymentTransactionsGridView?.SortedDataSource?.ToList();
+                // The grid gets back the page it showed; the render in finally draws it again.
+                PaymentTransactions = pageRows;
                 exportData.Columns = PaymentTransactionsGridView?.GetExportColumns();
                 exportData.FileName = "PaymentTransactions";
                 exportData.Note = "Online Payment Transactions";

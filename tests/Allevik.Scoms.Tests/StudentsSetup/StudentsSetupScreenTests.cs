@@ -335,4 +335,39 @@ public class StudentsSetupScreenTests : SignedInScreenTest
 
         Assert.Equal(screen.Instance.IncomeTypes.Count, screen.Instance.FilteredIncomeTypes.Count);
     }
+
+    /// <summary>Twenty-five online payments kept by the payment API, TXN-1 to TXN-25, each counting them all.</summary>
+    private async Task KeepOnlinePaymentsAsync()
+    {
+        var client = Api.CreateClient();
+        foreach (var i in Enumerable.Range(1, 25))
+            await client.PostAsJsonAsync("payment/api/v1/payment/submitpaymenttransaction", new CYRODEX.Shared.Payment.ConnectIps.PaymentTransactionDto
+                { MerchantId = $"M-{i}", TransactionId = $"TXN-{i}", StudentName = $"Student {i}", Amount = i * 100, PaymentStatus = CYRODEX.Shared.Payment.ConnectIps.OnlinePaymentStatus.Initialized, TotalCount = 25 });
+    }
+
+    /// <summary>The Transaction ID of each row the online payments grid shows.</summary>
+    private static List<string> TransactionIds(IRenderedComponent<DynamicComponent> cut) =>
+        cut.FindAll("tbody tr").Select(r => r.Children[3].TextContent.Trim()).ToList();
+
+    [Fact]
+    public async Task OnlinePaymentsExportHoldsEveryPageAndTheGridPagesOnByTen()
+    {
+        await KeepOnlinePaymentsAsync();
+        var export = RecordingStub.Add<Allevik.Scoms.Shared.Interface.IExportService>(Services);
+        var cut = await OpenAsync("Reports.OnlinePaymentTransactionsComponent");
+        cut.WaitForAssertion(() => Assert.Equal(10, TransactionIds(cut).Count));
+        var grid = cut.FindComponent<Allevik.Scoms.Shared.Components.Grid.ScomsGridView<CYRODEX.Shared.Payment.ConnectIps.PaymentTransactionDto>>();
+        await grid.InvokeAsync(() => grid.Instance.OnPageChanged.InvokeAsync(2));
+        cut.WaitForAssertion(() => Assert.Equal("TXN-11", TransactionIds(cut)[0]));
+
+        var screen = cut.FindComponent<Allevik.Scoms.Students.Components.Reports.OnlinePaymentTransactionsComponent>();
+        await cut.InvokeAsync(screen.Instance.ExportToExcelAsync);
+
+        Assert.Equal(25, ((Allevik.Scoms.Shared.Interface.ExportDto<CYRODEX.Shared.Payment.ConnectIps.PaymentTransactionDto>)export.Calls.Single().Args[0]!).Data.Count);
+        // The grid shows the page it showed, and the next page holds the next ten.
+        cut.WaitForAssertion(() => Assert.Equal("TXN-11", TransactionIds(cut)[0]));
+        await grid.InvokeAsync(() => grid.Instance.OnPageChanged.InvokeAsync(3));
+        cut.WaitForAssertion(() => Assert.Equal(["TXN-21", "TXN-22", "TXN-23", "TXN-24", "TXN-25"], TransactionIds(cut)));
+        Assert.Empty(Toasts.Errors);
+    }
 }

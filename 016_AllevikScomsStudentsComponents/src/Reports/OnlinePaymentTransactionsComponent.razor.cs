@@ -207,6 +207,8 @@ namespace Allevik.Scoms.Students.Components.Reports
         public async Task SearchPaymentTransactionAsync(string searchValue)
         {
             PaymentTransactionFilter.GlobalSearch = searchValue;
+            // The matches are listed from their first page; a later page may hold none of them.
+            PaymentTransactionFilter.PageNumber = 1;
             // Each keystroke updates GlobalSearch at once, but the server fetch waits for 500 ms
             // of no further input.
             await DebounceService.DebounceAsync(async () =>
@@ -219,12 +221,14 @@ namespace Allevik.Scoms.Students.Components.Reports
         {
             PaymentTransactionFilter.FromDate = dateRange.FromDate;
             PaymentTransactionFilter.ToDate = dateRange.ToDate;
+            PaymentTransactionFilter.PageNumber = 1;
             await RefreshPaymentTransactionsAsync().ConfigureAwait(false);
         }
 
         private async Task OnClientChangedAsync(string clientId)
         {
             PaymentTransactionFilter.TenantId = clientId;
+            PaymentTransactionFilter.PageNumber = 1;
             await RefreshPaymentTransactionsAsync().ConfigureAwait(false);
         }
 
@@ -274,6 +278,7 @@ namespace Allevik.Scoms.Students.Components.Reports
         private async Task PaymentStatusChanged(OnlinePaymentStatus paymentStatus)
         {
             PaymentTransactionFilter.PaymentStatus = paymentStatus;
+            PaymentTransactionFilter.PageNumber = 1;
             await RefreshPaymentTransactionsAsync().ConfigureAwait(false);
         }
     }

@@ -370,4 +370,22 @@ public class StudentsSetupScreenTests : SignedInScreenTest
         cut.WaitForAssertion(() => Assert.Equal(["TXN-21", "TXN-22", "TXN-23", "TXN-24", "TXN-25"], TransactionIds(cut)));
         Assert.Empty(Toasts.Errors);
     }
+
+    [Fact]
+    public async Task AnOnlinePaymentsSearchFromALaterPageListsItsMatchesFromTheFirstPage()
+    {
+        await KeepOnlinePaymentsAsync();
+        var cut = await OpenAsync("Reports.OnlinePaymentTransactionsComponent");
+        cut.WaitForAssertion(() => Assert.Equal(10, TransactionIds(cut).Count));
+        var grid = cut.FindComponent<Allevik.Scoms.Shared.Components.Grid.ScomsGridView<CYRODEX.Shared.Payment.ConnectIps.PaymentTransactionDto>>();
+        await grid.InvokeAsync(() => grid.Instance.OnPageChanged.InvokeAsync(3));
+        cut.WaitForAssertion(() => Assert.Equal("TXN-21", TransactionIds(cut)[0]));
+
+        // Every payment is a "Student" one: the matches are listed from the first.
+        cut.Find("input[placeholder='Search']").Input("Student");
+
+        cut.WaitForAssertion(() => Assert.Equal("TXN-1", TransactionIds(cut)[0]), TimeSpan.FromSeconds(5));
+        Assert.Equal(10, TransactionIds(cut).Count);
+        Assert.Empty(Toasts.Errors);
+    }
 }

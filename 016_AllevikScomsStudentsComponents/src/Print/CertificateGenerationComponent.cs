@@ -564,13 +564,14 @@ namespace Allevik.Scoms.Students.Components.Print
             }
         }
         /// <summary>
-        /// The filter value is stored at once, but the fetch waits 500 ms through DebounceService,
-        /// so fast typing ends in one request. Afterwards focus is put back on the column, because
-        /// the refresh re-renders it.
+        /// The filter value is stored at once, and the matches are asked for from their first page,
+        /// but the fetch waits 500 ms through DebounceService, so fast typing ends in one request.
+        /// Afterwards focus is put back on the column, because the refresh re-renders it.
         /// </summary>
         private async Task OnFirstNameInputAsync(string firstName)
         {
             CertificateFilter.FirstName = firstName;
+            CertificateFilter.PageNumber = 1;
             InvokeAsync(StateHasChanged);
             await DebounceService.DebounceAsync(async () =>
             {
@@ -583,6 +584,7 @@ namespace Allevik.Scoms.Students.Components.Print
         {
             // Blank text, or text that is no whole number, means no filter (0).
             CertificateFilter.StudentId = int.TryParse(studentId, out var id) ? id : 0;
+            CertificateFilter.PageNumber = 1;
             await DebounceService.DebounceAsync(async () =>
             {
                 await RefreshCertificatesAsync().ConfigureAwait(false);
@@ -594,6 +596,7 @@ namespace Allevik.Scoms.Students.Components.Print
             // Blank text, or text that is no number in the short range (e.g. 40000), means no
             // filter (0).
             CertificateFilter.RefNo = short.TryParse(refNo, out var number) ? number : (short)0;
+            CertificateFilter.PageNumber = 1;
             await DebounceService.DebounceAsync(async () =>
             {
                 await RefreshCertificatesAsync().ConfigureAwait(false);

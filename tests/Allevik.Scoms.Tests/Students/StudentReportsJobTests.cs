@@ -240,6 +240,30 @@ public class StudentReportsJobTests : SignedInScreenTest
         Assert.Empty(Toasts.Errors);
     }
 
+    [Theory]
+    [InlineData("Student's Name", "Sita")]
+    [InlineData("Student ID", "1")]
+    [InlineData("Ref No", "1")]
+    public async Task ACertificatesFilterTypedOnALaterPageListsItsMatchesFromTheFirstPage(string column, string text)
+    {
+        // Eleven certificates of Sita's: two pages of ten.
+        var certificates = new CYRODEX.Client.Services.Students.CertificateClient(Api.CreateClient());
+        foreach (var _ in Enumerable.Range(1, 10))
+            await certificates.GenerateCertificateAsync(new DtoForCertificateDash { Type = 13, StudentId = 1, OfficeId = 1, IssuedDate = NepDate.NepaliDate.Now.ToString() });
+        var cut = await OpenServerPagedCertificatesAsync();
+        var screen = cut.FindComponent<Allevik.Scoms.Students.Components.Print.CertificateGenerationComponent>();
+        var grid = cut.FindComponent<Allevik.Scoms.Shared.Components.Grid.ScomsGridView<DtoForCertificateDash>>();
+        await grid.InvokeAsync(() => grid.Instance.OnPageChanged.InvokeAsync(2));
+        cut.WaitForAssertion(() => Assert.Equal(2, screen.Instance.CertificateFilter.PageNumber));
+        var fetched = Sent.Count(s => s.Contains("Certificate/getcertificates"));
+
+        cut.WaitForAssertion(() => cut.Find($"input[placeholder=\"{column}\"]").Input(text));
+
+        cut.WaitForAssertion(() => Assert.True(Sent.Count(s => s.Contains("Certificate/getcertificates")) > fetched), TimeSpan.FromSeconds(5));
+        Assert.Equal(1, screen.Instance.CertificateFilter.PageNumber);
+        Assert.Empty(Toasts.Errors);
+    }
+
     [Fact]
     public async Task RegistrationAndSymbolNumbersUpdateTheStudent()
     {

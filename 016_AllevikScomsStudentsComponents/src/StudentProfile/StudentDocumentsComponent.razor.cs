@@ -215,7 +215,7 @@ public class StudentDocumentsComponent : ComponentBase
             // CreatedBy is set only when adding. On update, only UpdatedBy is sent, so the
             // original creator is not overwritten.
             if (!this.IsUpdate)
-                uploadRequest.CreatedBy = this.AuthResponse?.EmployeeInfo.StaffId ?? 0;
+                uploadRequest.CreatedBy = this.AuthResponse?.EmployeeInfo?.StaffId ?? 0;
 
             // The metadata part is appended to the same form that UploadDocument has already
             // filled with file parts. So the file must be chosen before submitting, or the request

@@ -97,6 +97,28 @@ public class StudentProfileTabsTests : SignedInScreenTest
         Assert.EndsWith("birth.pdf", document.DocUrl);
     }
 
+    [Fact]
+    public async Task ADocumentIsAddedByAUserWithNoEmployeeInfo()
+    {
+        await SignInAsync("admin", "Admin@123");
+        var orgnInfo = System.Text.Json.JsonSerializer.Deserialize<DtosForOrgnAuthResponse>(Login, System.Text.Json.JsonSerializerOptions.Web)!;
+        orgnInfo.EmployeeInfo = null;
+        Store("orgnInfo", orgnInfo);
+        ScomsConfig.OfficeApplicationsPermissions[0].ApplicationMenus[0].ApplicationSubMenus[0].Actions.Add(
+            new DtoForActions { Title = "Add Document", Function = "OnAddBtnClicked", ButtonClass = "btn-add-document" });
+        var tab = Open(typeof(StudentDocumentsComponent), "StudentId", 7);
+
+        tab.WaitForElement("button.btn-add-document").Click();
+        tab.FindComponent<Microsoft.AspNetCore.Components.Forms.InputFile>().UploadFiles(InputFileContent.CreateFromText("report", "report.pdf", contentType: "application/pdf"));
+        tab.Find("textarea").Input("Report card");
+        tab.FindAll("button").Single(b => b.TextContent.Trim() == "Add").Click();
+
+        tab.WaitForAssertion(() => Assert.Contains("Document added successfully!", Toasts.Successes));
+        Assert.Empty(Toasts.Errors);
+        var document = Assert.Single(await new CYRODEX.Client.Services.Students.StudentInfoesClient(Api.CreateClient()).GetDocumentsAsync(7));
+        Assert.Equal("Report card", document.Description);
+    }
+
     [Theory]
     [InlineData(typeof(StudentAcademicDetailsComponent), "StudentId", 7, "GET /scomsinfo/api/1/studentinfoes/academicdetails?studentId=7")]
     [InlineData(typeof(StudentActivityComponent), "StudentId", 7, "GET /scomsinfo/api/1/Activities/getactivities?StudentId=7")]

@@ -612,8 +612,8 @@ public partial class StudentFormComponent : ComponentBase
             // With YearId 4 the hyphens are removed from the generated number, for example "12-34"
             // becomes "1234". The same rule is applied to the full address strings below.
             var address = YearId == 4 
-                ? PermanentAddresses?.FirstOrDefault(x => x.Id == SelectedPermanentAddress?.Id)?.GeneratedNumber?.Replace("-", "")
-                : PermanentAddresses?.FirstOrDefault(x => x.Id == SelectedPermanentAddress?.Id)?.GeneratedNumber;
+                ? SelectedPermanentAddress?.GeneratedNumber?.Replace("-", "")
+                : SelectedPermanentAddress?.GeneratedNumber;
             var tAddress = YearId == 4
                 ? TemporaryAddresses?.FirstOrDefault(x => x.Id == SelectedTemporaryAddress?.Id)?.GeneratedNumber?.Replace("-", "")
                 : TemporaryAddresses?.FirstOrDefault(x => x.Id == SelectedTemporaryAddress?.Id)?.GeneratedNumber;

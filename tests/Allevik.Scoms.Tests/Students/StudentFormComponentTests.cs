@@ -1,3 +1,4 @@
+using System.Net.Http.Json;
 using Allevik.Scoms.Shared;
 using Allevik.Scoms.Shared.Services;
 using Allevik.Scoms.Students.Components.StudentProfile;
@@ -81,6 +82,32 @@ public class StudentFormComponentTests : SignedInScreenTest
         Button(form, "Save").Click();
         form.WaitForAssertion(() => Assert.Contains("Student registered successfully", Toasts.Successes));
         Assert.Contains("POST /scomsinfo/api/1/studentinfoes/insert", Sent);
+    }
+
+    [Fact]
+    public async Task AnEditedStudentIsSavedWithTheAddressDetailsOfItsParentsAddress()
+    {
+        await SignInAsync("admin", "Admin@123");
+        RecordingStub.Add<CYRODEX.Client.Interface.General.IAddressClient>(Services, s => s.Results["GetAddressAsync"] = new List<CYRODEX.Shared.Dtos.Address.DtoFoGetAddress>
+        {
+            new() { Id = 1, VdcId = 1, DistrictId = 27, ZoneId = 3, DistrictName = "Kathmandu", Address = "Kathmandu Metropolitan City, Kathmandu, Bagmati Province", GeneratedNumber = "1001" },
+        });
+        await Api.CreateClient().PutAsJsonAsync("scomsinfo/api/1/studentinfoes/updateparent", new
+        {
+            studentId = 1, zone = new[] { new { id = 3 } }, tZone = new[] { new { id = 3 } }, district = new[] { new { id = 27, districtName = "Kathmandu" } },
+        });
+        var form = Render<StudentFormComponent>(p => p.Add(x => x.Id, 1).Add(x => x.EditStudentFromProfile, true).Add(x => x.DialogTitle, "Edit Student"));
+        form.WaitForAssertion(() => Assert.Equal(1, form.Instance.SelectedPermanentAddress?.Id));
+
+        // The profile's edit form: Next past the personal and parent details, then Save.
+        form.WaitForAssertion(() => Button(form, "Next").Click());
+        form.WaitForAssertion(() => Assert.Equal("parentsInfo", form.Instance.ActiveTabId));
+        Button(form, "Next").Click();
+        form.WaitForAssertion(() => Button(form, "Save").Click());
+
+        form.WaitForAssertion(() => Assert.Contains("Student updated successfully", Toasts.Successes));
+        var parent = await Api.CreateClient().GetFromJsonAsync<DtoForParent>("scomsinfo/api/1/studentinfoes/studentparentdetail?studentId=1");
+        Assert.Equal("1001", parent!.StudentAddressDetails);
     }
 
     private static AngleSharp.Dom.IElement Button(IRenderedComponent<StudentFormComponent> form, string text) =>

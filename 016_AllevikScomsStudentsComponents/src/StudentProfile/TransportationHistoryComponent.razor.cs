@@ -272,6 +272,10 @@ public class TransportationHistoryComponent : ComponentBase
             SelectedBusRouteStop = BusRouteStops?.FirstOrDefault(x => x.BusStopId == TransportationHistories?.FirstOrDefault()?.BusStopId && x.RouteId == TransportationHistories?.FirstOrDefault()?.BusRouteId) ?? new DtoForBusRouteStop();
             OutgoingBusRouteStop = BusRouteStops?.FirstOrDefault(x => x.BusStopId == TransportationHistories?.FirstOrDefault()?.ToBusStopId && x.RouteId == TransportationHistories?.FirstOrDefault()?.ToRouteId) ?? new DtoForBusRouteStop();
             DirectionType = TransportationHistories?.FirstOrDefault()?.DirectionType ?? DirectionType.Incoming;
+            // A one-way outgoing assignment keeps its stop in the outgoing ids, and the single
+            // one-way dropdown shows it.
+            if (TransportationHistories?.FirstOrDefault()?.UsesType == TransportationUsesType.OneWay && DirectionType == DirectionType.Outgoing)
+                SelectedBusRouteStop = OutgoingBusRouteStop;
             // If the latest row is a Reset, the student has no current stops, so both dropdowns
             // start empty even when ids were matched.
             if (TransportationHistories?.FirstOrDefault()?.Status == TransportationChangeStatus.Reset)

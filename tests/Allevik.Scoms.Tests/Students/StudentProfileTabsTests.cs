@@ -119,6 +119,29 @@ public class StudentProfileTabsTests : SignedInScreenTest
         Assert.Equal("Report card", document.Description);
     }
 
+    [Fact]
+    public async Task TheBusStopDialogShowsTheStopOfAOneWayOutgoingAssignment()
+    {
+        await SignInAsync("admin", "Admin@123");
+        RecordingStub.Add<CYRODEX.Client.Interface.General.IBusRouteStopClient>(Services, s => s.Results["BusRouteStopsAsync"] = new List<DtoForBusRouteStop>
+        {
+            new() { BusStopId = 5, RouteId = 1, BusRouteStop = "Route 1 - Main Gate" },
+            new() { BusStopId = 7, RouteId = 2, BusRouteStop = "Route 2 - Temple" },
+        });
+        RecordingStub.Add<CYRODEX.Client.Interface.Students.IStudentInfoesClient>(Services, s => s.Results["GetTransportationHistoryAsync"] = new List<DtoForStudentTransportationHistory>
+        {
+            new() { FromDate = "2083-01-01", LastUpdatedDateTime = "2026-04-14T10:00:00", BusRouteStop = "Route 2 - Temple", ToBusStopId = 7, ToRouteId = 2, UsesType = TransportationUsesType.OneWay,
+                DirectionType = DirectionType.Outgoing, Status = TransportationChangeStatus.Assigned },
+        });
+        ScomsConfig.OfficeApplicationsPermissions[0].ApplicationMenus[0].ApplicationSubMenus[0].Actions.Add(
+            new DtoForActions { Title = "Bus Stop", Function = "OpenBusStopResetDialogAsync", ButtonClass = "btn-bus-stop" });
+        var tab = Open(typeof(TransportationHistoryComponent), "StudentId", 7);
+
+        tab.WaitForElement("button.btn-bus-stop").Click();
+
+        tab.WaitForAssertion(() => Assert.Equal("Route 2 - Temple", Assert.Single(tab.FindComponents<Allevik.Scoms.Shared.Components.DropdDownList.ScomsDropdownList<DtoForBusRouteStop, DtoForBusRouteStop>>()).Instance.SelectedValue?.BusRouteStop));
+    }
+
     [Theory]
     [InlineData(typeof(StudentAcademicDetailsComponent), "StudentId", 7, "GET /scomsinfo/api/1/studentinfoes/academicdetails?studentId=7")]
     [InlineData(typeof(StudentActivityComponent), "StudentId", 7, "GET /scomsinfo/api/1/Activities/getactivities?StudentId=7")]

@@ -473,13 +473,14 @@ public class HomeworkComponent : ComponentBase
             var maxAllowedFiles = 10;
             var maxFileSize = 5120000;
 
-            var file = e.GetMultipleFiles(maxAllowedFiles).FirstOrDefault();
-
-            var content = new StreamContent(file.OpenReadStream(maxFileSize));
-            content.Headers.ContentType = new MediaTypeHeaderValue(file.ContentType);
-            // Read in once, so the file is sent again by a save pressed again after an error.
-            await content.LoadIntoBufferAsync().ConfigureAwait(false);
-            DataContext.Add(content, "\"files\"", file.Name);
+            foreach (var file in e.GetMultipleFiles(maxAllowedFiles))
+            {
+                var content = new StreamContent(file.OpenReadStream(maxFileSize));
+                content.Headers.ContentType = new MediaTypeHeaderValue(file.ContentType);
+                // Read in once, so the file is sent again by a save pressed again after an error.
+                await content.LoadIntoBufferAsync().ConfigureAwait(false);
+                DataContext.Add(content, "\"files\"", file.Name);
+            }
         }
 
         private void OnCaptureAsync(string fileUrl)

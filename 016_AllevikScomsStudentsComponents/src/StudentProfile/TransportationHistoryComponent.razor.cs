@@ -382,7 +382,7 @@ public class TransportationHistoryComponent : ComponentBase
                 YearId = ScomsConfig.UserYear,
                 DirectionType = TransportationUsesType == TransportationUsesType.TwoWay ? DirectionType.Both : DirectionType,
                 UsesType = TransportationUsesType,
-                LastUpdatedBy = (AuthResponse?.EmployeeInfo?.StaffId).Value,
+                LastUpdatedBy = AuthResponse?.EmployeeInfo?.StaffId ?? 0,
             };
 
             // For one way, the single dropdown feeds only one pair of fields. Incoming fills

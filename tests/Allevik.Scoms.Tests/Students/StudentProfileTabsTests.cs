@@ -142,6 +142,31 @@ public class StudentProfileTabsTests : SignedInScreenTest
         tab.WaitForAssertion(() => Assert.Equal("Route 2 - Temple", Assert.Single(tab.FindComponents<Allevik.Scoms.Shared.Components.DropdDownList.ScomsDropdownList<DtoForBusRouteStop, DtoForBusRouteStop>>()).Instance.SelectedValue?.BusRouteStop));
     }
 
+    [Fact]
+    public async Task ABusStopIsSavedByAUserWithNoEmployeeInfo()
+    {
+        await SignInAsync("admin", "Admin@123");
+        var orgnInfo = System.Text.Json.JsonSerializer.Deserialize<DtosForOrgnAuthResponse>(Login, System.Text.Json.JsonSerializerOptions.Web)!;
+        orgnInfo.EmployeeInfo = null;
+        Store("orgnInfo", orgnInfo);
+        ScomsConfig.OfficeId = 1;
+        await new CYRODEX.Client.Services.General.BusRouteStopClient(Api.CreateClient()).SubmitBusRouteStopAsync([new() { BusStopId = 7, RouteId = 2, OfficeId = 1, BusRouteStop = "Route 2 - Temple" }]);
+        ScomsConfig.OfficeApplicationsPermissions[0].ApplicationMenus[0].ApplicationSubMenus[0].Actions.Add(
+            new DtoForActions { Title = "Bus Stop", Function = "OpenBusStopResetDialogAsync", ButtonClass = "btn-bus-stop" });
+        var tab = Open(typeof(TransportationHistoryComponent), "StudentId", 1);
+
+        // Two way: the same stop picked for both ways.
+        tab.WaitForElement("button.btn-bus-stop").Click();
+        var stop = tab.WaitForComponent<TransportationHistoryComponent>();
+        tab.WaitForAssertion(() => Assert.Single(stop.Instance.BusRouteStops));
+        foreach (var dropdown in tab.FindComponents<Allevik.Scoms.Shared.Components.DropdDownList.ScomsDropdownList<DtoForBusRouteStop, DtoForBusRouteStop>>())
+            await tab.InvokeAsync(() => dropdown.Instance.SelectedValueChanged.InvokeAsync(stop.Instance.BusRouteStops.Single()));
+        tab.WaitForAssertion(() => tab.FindAll("button").Single(b => b.TextContent.Trim() == "Save" && !b.HasAttribute("disabled")).Click());
+
+        tab.WaitForAssertion(() => Assert.Contains("Bus stop reset successfully!", Toasts.Successes));
+        Assert.Empty(Toasts.Errors);
+    }
+
     [Theory]
     [InlineData(typeof(StudentAcademicDetailsComponent), "StudentId", 7, "GET /scomsinfo/api/1/studentinfoes/academicdetails?studentId=7")]
     [InlineData(typeof(StudentActivityComponent), "StudentId", 7, "GET /scomsinfo/api/1/Activities/getactivities?StudentId=7")]

@@ -615,8 +615,8 @@ public partial class StudentFormComponent : ComponentBase
                 ? SelectedPermanentAddress?.GeneratedNumber?.Replace("-", "")
                 : SelectedPermanentAddress?.GeneratedNumber;
             var tAddress = YearId == 4
-                ? TemporaryAddresses?.FirstOrDefault(x => x.Id == SelectedTemporaryAddress?.Id)?.GeneratedNumber?.Replace("-", "")
-                : TemporaryAddresses?.FirstOrDefault(x => x.Id == SelectedTemporaryAddress?.Id)?.GeneratedNumber;
+                ? SelectedTemporaryAddress?.GeneratedNumber?.Replace("-", "")
+                : SelectedTemporaryAddress?.GeneratedNumber;
 
             if (Id > 0)
             {

@@ -110,6 +110,61 @@ public class StudentFormComponentTests : SignedInScreenTest
         Assert.Equal("1001", parent!.StudentAddressDetails);
     }
 
+    [Fact]
+    public async Task ANewStudentKeepsTheTemporaryAddressDetailsAfterThePermanentAddressIsCorrected()
+    {
+        Services.AddSingleton<CYRODEX.Client.Interface.General.IAddressClient>(new Addresses());
+        await SignInAsync("admin", "Admin@123");
+        var form = Render<StudentFormComponent>(p => p.Add(x => x.DialogTitle, "New Student"));
+        form.WaitForAssertion(() => form.Find("input[placeholder='First Name']"));
+        await form.InvokeAsync(() =>
+        {
+            var f = form.Instance;
+            (f.StudentInfoes.FirstName, f.StudentInfoes.LastName, f.StudentInfoes.Dob, f.StudentInfoes.Gender, f.StudentInfoes.PhoneNo) = ("Hari", "Thapa", "2070-01-01", "Male", "9812345678");
+            (f.StudentDetails.FreeId, f.StudentDetails.ClassId, f.StudentDetails.GroupId) = (1, 1, 1);
+            f.ShiftSection = new DtoForShiftSection { ShiftId = 1, SectionId = 1 };
+            var p = f.ParentDetails;
+            (p.PFirstName, p.PLastName, p.MobileNo, p.MFirstName, p.MLastName, p.MMobileNo) = ("Ram", "Thapa", "9801234599", "Sita", "Thapa", "9801234598");
+        });
+        Button(form, "Next").Click();
+        form.WaitForAssertion(() => Assert.Equal("studentAcademicInfo", form.Instance.ActiveTabId));
+        Button(form, "Next").Click();
+        form.WaitForAssertion(() => Assert.Equal("parentsInfo", form.Instance.ActiveTabId));
+        Button(form, "Next").Click();
+        form.WaitForAssertion(() => Assert.Equal("Save", form.Instance.NextButtonText));
+
+        // Kathmandu picked (the temporary address takes it too), then the permanent address retyped and Lalitpur picked.
+        var permanent = form.FindComponents<Allevik.Scoms.Shared.Components.AutoComplete.ScomsAutoComplete<CYRODEX.Shared.Dtos.Address.DtoFoGetAddress, CYRODEX.Shared.Dtos.Address.DtoFoGetAddress>>()[0];
+        await form.InvokeAsync(() => permanent.Instance.OnInput.InvokeAsync("Kathmandu"));
+        await form.InvokeAsync(() => permanent.Instance.SelectedValueChanged.InvokeAsync(form.Instance.PermanentAddresses.Single()));
+        await form.InvokeAsync(() => permanent.Instance.OnInput.InvokeAsync("L"));
+        await form.InvokeAsync(() => permanent.Instance.OnInput.InvokeAsync("Lalitpur"));
+        await form.InvokeAsync(() => permanent.Instance.SelectedValueChanged.InvokeAsync(form.Instance.PermanentAddresses.Single()));
+        Button(form, "Save").Click();
+
+        form.WaitForAssertion(() => Assert.Contains("Student registered successfully", Toasts.Successes));
+        var parents = await Api.CreateClient().GetFromJsonAsync<List<DtoForParent>>("scomsinfo/api/1/Parents/parents");
+        var parent = Assert.Single(parents!, p => p.MobileNo == "9801234599");
+        Assert.Equal(("2002", "1001"), (parent.StudentAddressDetails, parent.TStudentAddressDetail));
+    }
+
+    /// <summary>The address search: a new list of the addresses holding the text at each call.</summary>
+    private sealed class Addresses : CYRODEX.Client.Interface.General.IAddressClient
+    {
+        private static List<CYRODEX.Shared.Dtos.Address.DtoFoGetAddress> All() =>
+        [
+            new() { Id = 1, VdcId = 1, DistrictId = 27, ZoneId = 3, Address = "Kathmandu Metropolitan City, Kathmandu, Bagmati Province", GeneratedNumber = "1001" },
+            new() { Id = 2, VdcId = 2, DistrictId = 25, ZoneId = 3, Address = "Lalitpur Metropolitan City, Lalitpur, Bagmati Province", GeneratedNumber = "2002" },
+        ];
+        public Task<List<CYRODEX.Shared.Dtos.Address.DtoFoGetAddress>> GetAddressAsync(string searchText) => Task.FromResult(All().Where(a => a.Address.Contains(searchText)).ToList());
+        public Task<List<CYRODEX.Shared.Dtos.Address.DtoFoGetAddress>> GetAddressAsync() => Task.FromResult(All());
+        public Task<List<CYRODEX.Shared.Dtos.Address.DtoForGetAllStates>> GetAllStatesAsync() => Task.FromResult(new List<CYRODEX.Shared.Dtos.Address.DtoForGetAllStates>());
+        public Task<List<CYRODEX.Shared.Dtos.Address.DtoForGetAllDistricts>> GetAllDistrictsAsync() => Task.FromResult(new List<CYRODEX.Shared.Dtos.Address.DtoForGetAllDistricts>());
+        public Task<List<CYRODEX.Shared.Dtos.Address.DtoForGetDistrictsByState>> GetDistrictsByStateAsync(int stateId) => Task.FromResult(new List<CYRODEX.Shared.Dtos.Address.DtoForGetDistrictsByState>());
+        public Task<List<CYRODEX.Shared.Dtos.Address.DtoForGetAllMunicipalities>> GetAllMunicipalitiesAsync() => Task.FromResult(new List<CYRODEX.Shared.Dtos.Address.DtoForGetAllMunicipalities>());
+        public Task<List<CYRODEX.Shared.Dtos.Address.DtoForMunicipalitiesByDistrict>> GetMunicipalitiesByDistrictAsync(int districtId) => Task.FromResult(new List<CYRODEX.Shared.Dtos.Address.DtoForMunicipalitiesByDistrict>());
+    }
+
     private static AngleSharp.Dom.IElement Button(IRenderedComponent<StudentFormComponent> form, string text) =>
         form.FindAll("button").First(b => b.TextContent.Trim() == text);
 }

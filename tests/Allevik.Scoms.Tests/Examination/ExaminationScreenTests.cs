@@ -419,7 +419,7 @@ public class ExaminationScreenTests : SignedInScreenTest
         cut.WaitForAssertion(() => cut.FindAll("div.text-nowrap").Single(d => d.TextContent.Trim() == "Ledger").QuerySelector("input")!.Change(true));
 
         cut.WaitForAssertion(() => cut.Find("input[placeholder='Ledger Type']").Click());
-        cut.FindAll("li.dropdown-li").Single(li => li.TextContent.Trim() == ledgerType).Click();
+        cut.WaitForAssertion(() => cut.FindAll("li.dropdown-li").Single(li => li.TextContent.Trim() == ledgerType).Click());
         return cut;
     }
 

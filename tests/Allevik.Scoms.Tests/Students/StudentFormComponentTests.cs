@@ -52,16 +52,7 @@ public class StudentFormComponentTests : SignedInScreenTest
     [Fact]
     public async Task SavingTheLastStepRegistersTheStudentWithParentAndAddress()
     {
-        await SignInAsync("admin", "Admin@123");
-        var form = Render<StudentFormComponent>(p => p.Add(x => x.DialogTitle, "New Student"));
-        form.WaitForAssertion(() => form.Find("input[placeholder='First Name']"));
-        await form.InvokeAsync(() =>
-        {
-            var f = form.Instance;
-            (f.StudentInfoes.FirstName, f.StudentInfoes.LastName, f.StudentInfoes.Dob, f.StudentInfoes.Gender, f.StudentInfoes.PhoneNo) = ("Hari", "Thapa", "2070-01-01", "Male", "9812345678");
-            (f.StudentDetails.FreeId, f.StudentDetails.ClassId, f.StudentDetails.GroupId) = (1, 1, 1);
-            f.ShiftSection = new DtoForShiftSection { ShiftId = 1, SectionId = 1 };
-        });
+        var form = await NewStudentFormOfHariAsync();
         Button(form, "Next").Click();
         form.WaitForAssertion(() => Assert.Equal("studentAcademicInfo", form.Instance.ActiveTabId));
         Button(form, "Next").Click();
@@ -114,16 +105,10 @@ public class StudentFormComponentTests : SignedInScreenTest
     public async Task ANewStudentKeepsTheTemporaryAddressDetailsAfterThePermanentAddressIsCorrected()
     {
         Services.AddSingleton<CYRODEX.Client.Interface.General.IAddressClient>(new Addresses());
-        await SignInAsync("admin", "Admin@123");
-        var form = Render<StudentFormComponent>(p => p.Add(x => x.DialogTitle, "New Student"));
-        form.WaitForAssertion(() => form.Find("input[placeholder='First Name']"));
+        var form = await NewStudentFormOfHariAsync();
         await form.InvokeAsync(() =>
         {
-            var f = form.Instance;
-            (f.StudentInfoes.FirstName, f.StudentInfoes.LastName, f.StudentInfoes.Dob, f.StudentInfoes.Gender, f.StudentInfoes.PhoneNo) = ("Hari", "Thapa", "2070-01-01", "Male", "9812345678");
-            (f.StudentDetails.FreeId, f.StudentDetails.ClassId, f.StudentDetails.GroupId) = (1, 1, 1);
-            f.ShiftSection = new DtoForShiftSection { ShiftId = 1, SectionId = 1 };
-            var p = f.ParentDetails;
+            var p = form.Instance.ParentDetails;
             (p.PFirstName, p.PLastName, p.MobileNo, p.MFirstName, p.MLastName, p.MMobileNo) = ("Ram", "Thapa", "9801234599", "Sita", "Thapa", "9801234598");
         });
         Button(form, "Next").Click();
@@ -146,6 +131,22 @@ public class StudentFormComponentTests : SignedInScreenTest
         var parents = await Api.CreateClient().GetFromJsonAsync<List<DtoForParent>>("scomsinfo/api/1/Parents/parents");
         var parent = Assert.Single(parents!, p => p.MobileNo == "9801234599");
         Assert.Equal(("2002", "1001"), (parent.StudentAddressDetails, parent.TStudentAddressDetail));
+    }
+
+    /// <summary>The admin's New Student form with Hari Thapa's personal and academic details entered.</summary>
+    private async Task<IRenderedComponent<StudentFormComponent>> NewStudentFormOfHariAsync()
+    {
+        await SignInAsync("admin", "Admin@123");
+        var form = Render<StudentFormComponent>(p => p.Add(x => x.DialogTitle, "New Student"));
+        form.WaitForAssertion(() => form.Find("input[placeholder='First Name']"));
+        await form.InvokeAsync(() =>
+        {
+            var f = form.Instance;
+            (f.StudentInfoes.FirstName, f.StudentInfoes.LastName, f.StudentInfoes.Dob, f.StudentInfoes.Gender, f.StudentInfoes.PhoneNo) = ("Hari", "Thapa", "2070-01-01", "Male", "9812345678");
+            (f.StudentDetails.FreeId, f.StudentDetails.ClassId, f.StudentDetails.GroupId) = (1, 1, 1);
+            f.ShiftSection = new DtoForShiftSection { ShiftId = 1, SectionId = 1 };
+        });
+        return form;
     }
 
     /// <summary>The address search: a new list of the addresses holding the text at each call.</summary>

@@ -410,7 +410,7 @@ public class StudentDocumentsComponent : ComponentBase
         {
             this.ShowPdfSpinner = true;
             var certificate = await this.TemplateDesignClient!.GetDefaultTemplateAsync(ScomsConfig.OfficeId,
-                TemplateType.IdCard).ConfigureAwait(false);
+                TemplateType.Certificate).ConfigureAwait(false);
 
             // The template counts as missing when TemplateMaster is null or ReceiptTemplate is
             // empty. A null ReceiptTemplate makes the comparison false, so it passes this check.

@@ -120,6 +120,25 @@ public class StudentProfileTabsTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task TheDobCertificateIsDrawnOnTheCertificateTemplate()
+    {
+        await SignInAsync("admin", "Admin@123");
+        ScomsConfig.OfficeId = 1;
+        ScomsConfig.OfficeApplicationsPermissions[0].ApplicationMenus[0].ApplicationSubMenus[0].Actions.Add(
+            new DtoForActions { Title = "Generate Dob Certificate", Function = "GenerateDobCertificateAsync", ButtonClass = "btn-dob-certificate" });
+        var tab = Render<StudentDocumentsComponent>(p => p.Add(x => x.StudentId, 1).Add(x => x.SubMenuId, SubMenuId)
+            .Add(x => x.ApplicationUrl, "students").Add(x => x.MenuUrl, "profile")
+            .Add(x => x.StudentMain, new DtoForStudentMain { StudentID = 1, FirstName = "Sita", LastName = "Parent", Gender = "Female", Dob = "2070/05/12" }));
+
+        tab.WaitForElement("button.btn-dob-certificate").Click();
+
+        tab.WaitForAssertion(() => JSInterop.VerifyInvoke("generateCertificatePdf"));
+        var template = (CYRODEX.Shared.General.TemplateMasterDto)JSInterop.VerifyInvoke("generateCertificatePdf").Arguments[1]!;
+        Assert.Equal(((short)TemplateType.Certificate, "Character Certificate"), (template.TemplateType, template.TemplateName));
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
     public async Task TheBusStopDialogShowsTheStopOfAOneWayOutgoingAssignment()
     {
         await SignInAsync("admin", "Admin@123");

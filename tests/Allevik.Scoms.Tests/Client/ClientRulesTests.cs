@@ -2,7 +2,9 @@ using CYRODEX.Client.Services.Accounting;
 using CYRODEX.Client.Services.Auth;
 using CYRODEX.Client.Services.General;
 using CYRODEX.Shared.Dtos.Auth;
+using CYRODEX.Shared.HRM;
 using System.Net;
+using EmployeeInfoClient = CYRODEX.Client.Services.HRM.EmployeeInfoClient;
 using HrmOverviewClient = CYRODEX.Client.Services.HRM.OverviewClient;
 
 namespace Allevik.Scoms.Tests;
@@ -61,5 +63,14 @@ public class ClientRulesTests
         Assert.False(response.IsSuccess);
         Assert.Equal("Name taken", response.Message);
         Assert.Equal("POST /authorization/api/1/Products/createproduct", stub.Sent.Single());
+    }
+
+    [Fact]
+    public async Task AStaffPhotoUpdateTheServerRefusesThrows()
+    {
+        var stub = new ClientStubHandler(_ => ClientStubHandler.Json(HttpStatusCode.BadRequest, "{\"isSuccess\":false,\"message\":\"Photo too large\"}"));
+
+        await Assert.ThrowsAsync<HttpRequestException>(() => new EmployeeInfoClient(stub.Client()).UpdateStaffPhotoAsync(new DtoForUpdateStaffPhoto()));
+        Assert.Equal("PUT /allevikhrm/api/1/EmployeeInfo/updatestaffphoto", stub.Sent.Single());
     }
 }

@@ -35,7 +35,7 @@ public interface IEmployeeInfoClient
    Task<List<DtoForTeacherSubject>> GetTeacherSubjectsAsync(short staffId, short officeId, short yearId);
    Task<List<DtoForClassTeacherInfo>> GetClassTeacherInfoAsync( short classId, short sectionId, short yearId );
    /// <summary>
-   /// Returns no result, so the caller gets no outcome back from this call.
+   /// Returns no result; a failed update throws HttpRequestException.
    /// </summary>
    Task UpdateStaffPhotoAsync( DtoForUpdateStaffPhoto staffPhoto );
    Task<List<DtoForBusRoute>> GetStaffBusRoutesAsync(int staffId);

@@ -153,11 +153,12 @@ public class EmployeeInfoClient : IEmployeeInfoClient
     }
 
     /// <summary>
-    /// The response is discarded, so a failed update is never reported to the caller.
+    /// Throws HttpRequestException on any non-success status, so a failed update reaches the caller.
     /// </summary>
     public async Task UpdateStaffPhotoAsync(DtoForUpdateStaffPhoto staffPhoto)
     {
-        await httpClient.PutAsJsonAsync("/allevikhrm/api/1/EmployeeInfo/updatestaffphoto", staffPhoto).ConfigureAwait(false);
+        HttpResponseMessage response = await httpClient.PutAsJsonAsync("/allevikhrm/api/1/EmployeeInfo/updatestaffphoto", staffPhoto).ConfigureAwait(false);
+        response.EnsureSuccessStatusCode();
     }
 
     /// <summary>

@@ -118,4 +118,17 @@ public class ScomsGridViewTests : BunitContext
         Assert.Contains("Page 3 of 3", grid.Markup);
         Assert.Equal("Pupil 3", grid.Find("tbody tr td").TextContent);
     }
+
+    [Fact]
+    public void AGridWithColumnsFromItsRowsShowsTheEmptyMessageWhenTheRowsBecomeNone()
+    {
+        var grid = Render<ScomsGridView<Pupil>>(p => p
+            .Add(x => x.DataSource, Pupils)
+            .Add(x => x.DynamicColumns, true));
+        Assert.Equal(new[] { "Name", "Marks" }, grid.FindAll("thead th").Select(th => th.TextContent.Trim()));
+
+        grid.Render(p => p.Add(x => x.DataSource, new List<Pupil>()));
+
+        Assert.Equal("No records to display", grid.Find("tbody tr td").TextContent.Trim());
+    }
 }

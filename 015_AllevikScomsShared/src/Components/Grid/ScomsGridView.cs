@@ -125,10 +125,11 @@ public class ScomsGridView<TValue> : ComponentBase, IAsyncDisposable
         if (DynamicColumns)
         {
             // Clearing empties the list instance that was passed in. Columns is then replaced with
-            // one column per public property of the first row's runtime type.
+            // one column per public property of the first row's runtime type, or with no columns
+            // when there are no rows.
             Columns?.Clear();
             var data = DataSource.FirstOrDefault()?.GetType().GetProperties();
-            Columns = data?.Select(x => new GridColumn { Heading = x.Name, Field = x.Name }).ToList();
+            Columns = data?.Select(x => new GridColumn { Heading = x.Name, Field = x.Name }).ToList() ?? new();
         }
 
 

@@ -131,4 +131,25 @@ public class ScomsGridViewTests : BunitContext
 
         Assert.Equal("No records to display", grid.Find("tbody tr td").TextContent.Trim());
     }
+
+    [Fact]
+    public void ExportOfDictionaryRowsHoldsTheirCellsAndTotal()
+    {
+        var rows = Pupils.Take(2).Select(p =>
+        {
+            IDictionary<string, object?> row = new System.Dynamic.ExpandoObject();
+            row["Name"] = p.Name;
+            row["Marks"] = p.Marks;
+            return (System.Dynamic.ExpandoObject)row;
+        }).ToList();
+        var grid = Render<ScomsGridView<System.Dynamic.ExpandoObject>>(p => p
+            .Add(x => x.DataSource, rows)
+            .AddChildContent<GridColumn>(c => c.Add(x => x.Field, "Name").Add(x => x.Heading, "Name"))
+            .AddChildContent<GridColumn>(c => c.Add(x => x.Field, "Marks").Add(x => x.Heading, "Marks").Add(x => x.ShowAggregate, true)));
+
+        var exported = grid.Instance.GetVisibleData().Cast<IDictionary<string, object?>>().ToList();
+
+        Assert.Equal(new object?[] { "Pupil 1", "Pupil 2", null }, exported.Select(r => r["Name"]));
+        Assert.Equal(99m, exported[2]["Marks"]);
+    }
 }

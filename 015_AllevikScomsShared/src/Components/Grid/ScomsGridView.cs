@@ -679,8 +679,8 @@ public class ScomsGridView<TValue> : ComponentBase, IAsyncDisposable
     
     /// <summary>
     /// Export rows come from SortedDataSource, so every filtered row is included, not just the
-    /// current page. Values are read only as public properties, so dictionary keys are not looked
-    /// up here as they are in GetFieldValue.
+    /// current page. Values are read as in GetFieldValue: dictionary rows by key, others by
+    /// public property.
     /// </summary>
     public List<dynamic> GetVisibleData()
     {
@@ -692,7 +692,7 @@ public class ScomsGridView<TValue> : ComponentBase, IAsyncDisposable
             IDictionary<string, object?> record = new ExpandoObject();
             foreach (var column in visibleColumns)
             {
-                var value = item!.GetType().GetProperty(column.Field)?.GetValue(item);
+                var value = GetFieldValue(item, column.Field);
                 // Enum values are exported by name rather than by number.
                 if (value != null && value.GetType().IsEnum)
                 {
@@ -721,7 +721,7 @@ public class ScomsGridView<TValue> : ComponentBase, IAsyncDisposable
                     // page. Convert.ToDecimal is used without a parse check, so any aggregate
                     // value that is not numeric throws.
                     var values = SortedDataSource
-                        .Select(item => item!.GetType().GetProperty(column.Field)?.GetValue(item))
+                        .Select(item => GetFieldValue(item, column.Field))
                         .Where(value => value != null)
                         .Select(Convert.ToDecimal)
                         .ToList();

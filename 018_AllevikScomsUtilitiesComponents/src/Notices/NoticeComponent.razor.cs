@@ -238,14 +238,14 @@ public class NoticeComponent : ComponentBase
                 Notice.UserId = AuthResponse?.UserId;
                 Notice.SaveDate = NepDate.NepaliDate.Now.ToString();
                 Notice.CreatedDateTime = DateTime.UtcNow;
-                Notice.CreatedBy = (int)AuthResponse?.EmployeeInfo?.StaffId;
-                Notice.CUserID = (short)AuthResponse?.EmployeeInfo?.StaffId;
+                Notice.CreatedBy = AuthResponse?.EmployeeInfo?.StaffId ?? 0;
+                Notice.CUserID = (short)(AuthResponse?.EmployeeInfo?.StaffId ?? 0);
             }
 
             Notice.MUserId = AuthResponse?.UserId;
             Notice.MDate = DateTime.UtcNow;
             Notice.LastUpdatedDateTime = DateTime.UtcNow;
-            Notice.LastUpdatedBy = (int)AuthResponse?.EmployeeInfo?.StaffId;
+            Notice.LastUpdatedBy = AuthResponse?.EmployeeInfo?.StaffId ?? 0;
             Notice.YearId = ScomsConfig.UserYear;
             Notice.OfficeId = ScomsConfig.OfficeId;
             Notice.Notice = await RichEditor.GetHTML().ConfigureAwait(false);

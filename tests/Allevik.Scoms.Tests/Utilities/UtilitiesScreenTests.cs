@@ -270,6 +270,28 @@ public class UtilitiesScreenTests : SignedInScreenTest
         (await new CYRODEX.Client.Services.Notification.NoticeService(Api.CreateClient()).NoticesAsync()).Single(n => n.Title == "Sports day");
 
     [Fact]
+    public async Task ANoticeIsCreatedAndUpdatedByAUserWithNoEmployeeInfo()
+    {
+        await SignInAsAdminAsync();
+        var orgnInfo = System.Text.Json.JsonSerializer.Deserialize<DtosForOrgnAuthResponse>(Login, System.Text.Json.JsonSerializerOptions.Web)!;
+        orgnInfo.EmployeeInfo = null;
+        Store("orgnInfo", orgnInfo);
+        ScomsConfig.OfficeApplicationsPermissions[0].ApplicationMenus[0].ApplicationSubMenus[0].Actions.Add(
+            new DtoForActions { Title = "Add", Function = "OnAddBtnClicked", ButtonClass = "btn-add-notice" });
+        var screen = Open(typeof(NoticeComponent));
+
+        screen.WaitForElement("button.btn-add-notice").Click();
+        screen.WaitForElement("textarea[placeholder='Title']").Input("Sports day");
+        screen.WaitForAssertion(() => screen.FindAll("button").Single(b => b.TextContent.Trim() == "Create" && !b.HasAttribute("disabled")).Click());
+        screen.WaitForAssertion(() => Assert.Contains("Notice created successfully", Toasts.Successes));
+
+        screen.WaitForAssertion(() => screen.FindAll("tr").Single(r => r.TextContent.Contains("Sports day")).QuerySelector("i.fa-edit")!.ParentElement!.Click());
+        screen.WaitForAssertion(() => screen.FindAll("button").Single(b => b.TextContent.Trim() == "Update" && !b.HasAttribute("disabled")).Click());
+        screen.WaitForAssertion(() => Assert.Contains("Notice updated successfully", Toasts.Successes));
+        Assert.Empty(Toasts.Errors);
+    }
+
+    [Fact]
     public async Task EveryFilePickedForANoticeIsSavedWithIt()
     {
         var screen = await EditSportsDayAsync();

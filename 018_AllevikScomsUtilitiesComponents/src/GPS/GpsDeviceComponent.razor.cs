@@ -170,10 +170,10 @@ public class GpsDeviceComponent : ComponentBase
             DisablePrimaryButton = true;
             PrimaryButtonText = GpsDevice.Id > 0 ? "Updating..." : "Adding...";
 
-            // Both audit fields are set to the logged-in staff member on every save, whether the
-            // device is being added or updated.
-            GpsDevice.CreatedBy = (int)AuthResponse?.EmployeeInfo?.StaffId;
-            GpsDevice.UpdatedBy = (int)AuthResponse?.EmployeeInfo?.StaffId;
+            // Both audit fields are set to the logged-in staff member (0 for an account with no
+            // employee info) on every save, whether the device is being added or updated.
+            GpsDevice.CreatedBy = AuthResponse?.EmployeeInfo?.StaffId ?? 0;
+            GpsDevice.UpdatedBy = AuthResponse?.EmployeeInfo?.StaffId ?? 0;
             // This converts the km/h value typed in the panel back to knots just before sending,
             // so the stored value is always in knots. The conversion writes into GpsDevice itself
             // rather than into a copy, so the typed value is put back once the send is over: a

@@ -596,6 +596,37 @@ public class UtilitiesScreenTests : SignedInScreenTest
     }
 
     [Fact]
+    public async Task AGpsDeviceIsSavedByAUserWithNoEmployeeInfo()
+    {
+        await SignInAsAdminAsync();
+        var orgnInfo = System.Text.Json.JsonSerializer.Deserialize<DtosForOrgnAuthResponse>(Login, System.Text.Json.JsonSerializerOptions.Web)!;
+        orgnInfo.EmployeeInfo = null;
+        Store("orgnInfo", orgnInfo);
+        var (devices, fake) = UtilitiesComponentTests.Fake.Of<Allevik.Scoms.Shared.Interface.BusTracker.IGpsDeviceClient>();
+        var sent = new List<(int, int)>();
+        CYRODEX.Shared.GPS.GpsDeviceDto Device() => new() { Id = 1, DeviceId = "GPS-1", MaxSpeedLimit = 20 };
+        Task<CYRODEX.Shared.Dtos.Response.Response> Submit(CYRODEX.Shared.GPS.GpsDeviceDto device)
+        {
+            sent.Add((device.CreatedBy, device.UpdatedBy));
+            return Task.FromResult(new CYRODEX.Shared.Dtos.Response.Response { IsSuccess = true });
+        }
+        fake.Answer = (name, args) => name switch
+        {
+            "GetGpsDevicesAsync" => Task.FromResult<IEnumerable<CYRODEX.Shared.GPS.GpsDeviceDto>?>([Device()]),
+            "GetGpsDeviceAsync" => Task.FromResult<CYRODEX.Shared.GPS.GpsDeviceDto?>(Device()),
+            _ => Submit((CYRODEX.Shared.GPS.GpsDeviceDto)args[0]!),
+        };
+        Services.AddSingleton(devices);
+
+        var screen = Open(typeof(Allevik.Scoms.Utilities.Components.GPS.GpsDeviceComponent));
+        screen.WaitForAssertion(() => screen.Find("i.fa-edit").ParentElement!.Click());
+        screen.WaitForAssertion(() => screen.FindAll("button").Single(b => b.TextContent.Trim() == "Update").Click());
+
+        screen.WaitForAssertion(() => Assert.Contains("Device saved successfully", Toasts.Successes));
+        Assert.Equal([(0, 0)], sent);
+    }
+
+    [Fact]
     public void TheCalendarSteppedIntoTheNextYearShowsThatYearsEvents()
     {
         var (calendar, fake) = UtilitiesComponentTests.Fake.Of<CYRODEX.Client.Interface.General.IOfficeCalendarClient>();

@@ -137,4 +137,25 @@ public class GridViewTests : BunitContext
 
         Assert.Equal(new[] { "Pupil 11", "Pupil 12", "Pupil 10", "Pupil 08", "Pupil 06" }, Names(grid));
     }
+
+    [Fact]
+    public void ExportOfDictionaryRowsHoldsTheirCellsAndTotal()
+    {
+        var grid = Render<CYRODEXGridView<IDictionary<string, object>>>(p => p
+            .Add(x => x.DataSource, new List<IDictionary<string, object>>
+            {
+                new Dictionary<string, object> { ["Name"] = "Asha", ["Marks"] = 80 },
+                new Dictionary<string, object> { ["Name"] = "Bikash", ["Marks"] = 65 },
+            })
+            .Add(x => x.Columns, new List<GridColumn>
+            {
+                new() { Field = "Name", Heading = "Name" },
+                new() { Field = "Marks", Heading = "Marks", ShowAggregate = true },
+            }));
+
+        var rows = grid.Instance.GetVisibleData().Cast<IDictionary<string, object>>().ToList();
+
+        Assert.Equal(new object[] { "Asha", "Bikash", null }, rows.Select(r => r["Name"]).ToArray());
+        Assert.Equal(new object[] { 80, 65, 145m }, rows.Select(r => r["Marks"]).ToArray());
+    }
 }

@@ -593,7 +593,7 @@ namespace CYRODEX.UI.Components.Components.Grid
                 IDictionary<string, object> expando = new ExpandoObject();
                 foreach (var column in gridColumns)
                 {
-                    var value = item.GetType()?.GetProperty(column.Field)?.GetValue(item);
+                    var value = item is IDictionary<string, object> ? GetFieldValue(item, column.Field) : item.GetType()?.GetProperty(column.Field)?.GetValue(item);
                     // Enum values are exported as their names, not their numbers.
                     if (value != null && value.GetType().IsEnum)
                     {
@@ -618,7 +618,7 @@ namespace CYRODEX.UI.Components.Components.Grid
                         // In export, the aggregate row sums every non-null value across all sorted
                         // rows, whatever AggregateType is set. A column with no values gets null.
                         var values = SortedDataSource
-                            .Select(item => item.GetType()?.GetProperty(column.Field)?.GetValue(item))
+                            .Select(item => item is IDictionary<string, object> ? GetFieldValue(item, column.Field) : item.GetType()?.GetProperty(column.Field)?.GetValue(item))
                             .Where(value => value != null)
                             .Select(Convert.ToDecimal)
                             .ToList();

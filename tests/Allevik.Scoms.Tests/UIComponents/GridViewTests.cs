@@ -1,5 +1,6 @@
 using Bunit;
 using CYRODEX.UI.Components.Components.Grid;
+using CYRODEX.UI.Components.Enums;
 using CYRODEX.UI.Components.Extensions;
 
 namespace Allevik.Scoms.Tests;
@@ -157,5 +158,25 @@ public class GridViewTests : BunitContext
 
         Assert.Equal(new object[] { "Asha", "Bikash", null }, rows.Select(r => r["Name"]).ToArray());
         Assert.Equal(new object[] { 80, 65, 145m }, rows.Select(r => r["Marks"]).ToArray());
+    }
+
+    [Fact]
+    public void FooterOfDictionaryRowsShowsTheirTotalAndAverage()
+    {
+        var grid = Render<CYRODEXGridView<IDictionary<string, object>>>(p => p
+            .Add(x => x.DataSource, new List<IDictionary<string, object>>
+            {
+                new Dictionary<string, object> { ["Name"] = "Asha", ["Marks"] = 80 },
+                new Dictionary<string, object> { ["Name"] = "Bikash", ["Marks"] = 65 },
+            })
+            .Add(x => x.Columns, new List<GridColumn>
+            {
+                new() { Field = "Name", Heading = "Name" },
+                new() { Field = "Marks", Heading = "Marks", ShowAggregate = true },
+                new() { Field = "Marks", Heading = "Average", ShowAggregate = true, AggregateType = AggregateType.Average },
+            }));
+
+        Assert.Equal(new[] { "145", "72.5" },
+            grid.FindAll("tbody tr:last-child td").Skip(1).Select(td => td.TextContent.Trim()).ToArray());
     }
 }

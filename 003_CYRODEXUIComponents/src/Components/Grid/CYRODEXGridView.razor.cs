@@ -349,7 +349,7 @@ namespace CYRODEX.UI.Components.Components.Grid
             // Sum and average cover only the rows on the current page (ItemList), not the whole
             // filtered set. A missing property converts to 0 through Convert.ToDecimal(null).
             if (ItemList?.Any() == false) { return decimal.Zero; }
-            return ItemList.Sum(item => Convert.ToDecimal(item.GetType().GetProperty(columnField)?.GetValue(item)));
+            return ItemList.Sum(item => Convert.ToDecimal(item is IDictionary<string, object> ? GetFieldValue(item, columnField) : item.GetType().GetProperty(columnField)?.GetValue(item)));
         }
 
         /// <summary> 
@@ -360,7 +360,7 @@ namespace CYRODEX.UI.Components.Components.Grid
         private decimal CalculateAverage(string columnField)
         {
             if (ItemList?.Any() == false) { return decimal.Zero; }
-            return ItemList.Average(item => Convert.ToDecimal(item.GetType().GetProperty(columnField)?.GetValue(item)));
+            return ItemList.Average(item => Convert.ToDecimal(item is IDictionary<string, object> ? GetFieldValue(item, columnField) : item.GetType().GetProperty(columnField)?.GetValue(item)));
         }
 
         /// <summary>

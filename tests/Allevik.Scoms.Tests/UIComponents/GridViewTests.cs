@@ -179,4 +179,17 @@ public class GridViewTests : BunitContext
         Assert.Equal(new[] { "145", "72.5" },
             grid.FindAll("tbody tr:last-child td").Skip(1).Select(td => td.TextContent.Trim()).ToArray());
     }
+
+    [Fact]
+    public void AGridWithColumnsFromItsRowsShowsTheEmptyMessageWhenTheRowsBecomeNone()
+    {
+        var grid = Render<CYRODEXGridView<Pupil>>(p => p
+            .Add(x => x.DataSource, Pupils)
+            .Add(x => x.DynamicColumns, true));
+        Assert.Equal(new[] { "Name", "Marks" }, grid.Instance.Columns.Select(c => c.Heading));
+
+        grid.Render(p => p.Add(x => x.DataSource, new List<Pupil>()));
+
+        Assert.Equal("No records to display", grid.Find("tbody tr td").TextContent.Trim());
+    }
 }

@@ -232,7 +232,7 @@ namespace CYRODEX.UI.Components.Components.Grid
             if (DynamicColumns)
             {
                 // Generated columns take their names from the first item's runtime properties. An
-                // empty source leaves Columns null.
+                // empty source leaves no columns.
                 Columns?.Clear();
 
                 var value = DataSource.FirstOrDefault();
@@ -242,7 +242,7 @@ namespace CYRODEX.UI.Components.Components.Grid
                 {
                     Heading = x.Name,
                     Field = x.Name,
-                }).ToList();
+                }).ToList() ?? new();
             }
             _previousDataSource = DataSource.ToList();
             FilteredDataSource = DataSource;

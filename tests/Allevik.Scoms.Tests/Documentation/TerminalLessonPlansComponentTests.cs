@@ -74,23 +74,7 @@ public class TerminalLessonPlansComponentTests : BunitContext
     {
         static List<DtoForTerminalLessonPlan> Plans(int from, int to) =>
             Enumerable.Range(from, to - from + 1).Select(i => new DtoForTerminalLessonPlan { Id = i, Lesson = $"Lesson {i}", TotalCount = 25, EditDataLogs = [] }).ToList();
-        Services.AddNEAPESUI();
-        Services.AddScoped<GridColumnsStateHandler>();
-        Services.AddScoped<JsInteropService>();
-        Services.AddScoped<DebounceService>();
-        RecordingStub.Add<ILocalStorageService>(Services);
-        AddAuthorization();
-        JSInterop.Mode = JSRuntimeMode.Loose;
-        JSInterop.Setup<int>("calculatePageSize").SetResult(10);
-        RecordingStub.Add<IToastService>(Services);
-        RecordingStub.Add<IPreviewer>(Services);
-        var export = RecordingStub.Add<IExportService>(Services);
-        RecordingStub.Add<IAssignmentClient>(Services);
-        RecordingStub.Add<IEmployeeInfoClient>(Services);
-        RecordingStub.Add<IAuthService>(Services, s => s.Results["GetRolesFromClaimAsync"] = new List<string> { RolesOfUser.ExamController.GetDescription() });
-        RecordingStub.Add<IMasterDataService>(Services, s => s.Results["GetClassesAsync"] = new List<DtoForStudentClasses> { new() { ClassId = 9, ClassName = "Nine", LevelId = 6 } });
-        RecordingStub.Add<IExamTypeService>(Services, s => s.Results["GetAllExamTypesAsync"] = new List<DtoForExamType> { new() { ExamTypeId = 7 } });
-        RecordingStub.Add<IClassSubjectService>(Services, s => s.Results["ClassWiseSubjectAsync"] = new List<DtoForClassSubject> { new() { SubjectId = 4 } });
+        var export = AddServicesOfAnExamController(new DtoForClassSubject { SubjectId = 4 });
         var plans = RecordingStub.Add<ILessonPlanClient>(Services, s => s.Results["GetTerminalLessonPlansAsync"] = Plans(1, 10));
         var cut = Render<TerminalLessonPlansComponent>(p => p.Add(x => x.ApplicationUrl, "academic").Add(x => x.MenuUrl, "lessonplans"));
         cut.WaitForAssertion(() => Assert.Contains("Lesson 10", cut.Markup));
@@ -115,23 +99,7 @@ public class TerminalLessonPlansComponentTests : BunitContext
     {
         static List<DtoForTerminalLessonPlan> Plans(int count, int total) =>
             Enumerable.Range(1, count).Select(i => new DtoForTerminalLessonPlan { Id = i, Lesson = $"Lesson {i}", TotalCount = total, EditDataLogs = [] }).ToList();
-        Services.AddNEAPESUI();
-        Services.AddScoped<GridColumnsStateHandler>();
-        Services.AddScoped<JsInteropService>();
-        Services.AddScoped<DebounceService>();
-        RecordingStub.Add<ILocalStorageService>(Services);
-        AddAuthorization();
-        JSInterop.Mode = JSRuntimeMode.Loose;
-        JSInterop.Setup<int>("calculatePageSize").SetResult(10);
-        RecordingStub.Add<IToastService>(Services);
-        RecordingStub.Add<IPreviewer>(Services);
-        RecordingStub.Add<IExportService>(Services);
-        RecordingStub.Add<IAssignmentClient>(Services);
-        RecordingStub.Add<IEmployeeInfoClient>(Services);
-        RecordingStub.Add<IAuthService>(Services, s => s.Results["GetRolesFromClaimAsync"] = new List<string> { RolesOfUser.ExamController.GetDescription() });
-        RecordingStub.Add<IMasterDataService>(Services, s => s.Results["GetClassesAsync"] = new List<DtoForStudentClasses> { new() { ClassId = 9, ClassName = "Nine", LevelId = 6 } });
-        RecordingStub.Add<IExamTypeService>(Services, s => s.Results["GetAllExamTypesAsync"] = new List<DtoForExamType> { new() { ExamTypeId = 7 } });
-        RecordingStub.Add<IClassSubjectService>(Services, s => s.Results["ClassWiseSubjectAsync"] = new List<DtoForClassSubject> { new() { SubjectId = 4, SubjectName = "Science" }, new() { SubjectId = 5, SubjectName = "Mathematics" } });
+        AddServicesOfAnExamController(new() { SubjectId = 4, SubjectName = "Science" }, new() { SubjectId = 5, SubjectName = "Mathematics" });
         var plans = RecordingStub.Add<ILessonPlanClient>(Services, s => s.Results["GetTerminalLessonPlansAsync"] = Plans(10, 25));
         var cut = Render<TerminalLessonPlansComponent>(p => p.Add(x => x.ApplicationUrl, "academic").Add(x => x.MenuUrl, "lessonplans"));
         cut.WaitForAssertion(() => Assert.Contains("Lesson 10", cut.Markup));
@@ -155,8 +123,8 @@ public class TerminalLessonPlansComponentTests : BunitContext
         Assert.Equal((5, 1), (LastFilter().SubjectId, LastFilter().PageNumber));
     }
 
-    /// <summary>The services the daily and yearly plans take, as class One's teacher has them, ten plans a page; returns the export's recorder.</summary>
-    private RecordingStub AddServicesOfClassOnesTeacher()
+    /// <summary>The services the lesson plan screens take, ten plans a page; returns the export's recorder.</summary>
+    private RecordingStub AddServicesOfTheScreen()
     {
         Services.AddNEAPESUI();
         Services.AddScoped<GridColumnsStateHandler>();
@@ -168,7 +136,26 @@ public class TerminalLessonPlansComponentTests : BunitContext
         JSInterop.Setup<int>("calculatePageSize").SetResult(10);
         RecordingStub.Add<IToastService>(Services);
         RecordingStub.Add<IPreviewer>(Services);
-        var export = RecordingStub.Add<IExportService>(Services);
+        return RecordingStub.Add<IExportService>(Services);
+    }
+
+    /// <summary>The services the terminal plans take, as an exam controller has them for class Nine with <paramref name="subjects"/>; returns the export's recorder.</summary>
+    private RecordingStub AddServicesOfAnExamController(params DtoForClassSubject[] subjects)
+    {
+        var export = AddServicesOfTheScreen();
+        RecordingStub.Add<IAssignmentClient>(Services);
+        RecordingStub.Add<IEmployeeInfoClient>(Services);
+        RecordingStub.Add<IAuthService>(Services, s => s.Results["GetRolesFromClaimAsync"] = new List<string> { RolesOfUser.ExamController.GetDescription() });
+        RecordingStub.Add<IMasterDataService>(Services, s => s.Results["GetClassesAsync"] = new List<DtoForStudentClasses> { new() { ClassId = 9, ClassName = "Nine", LevelId = 6 } });
+        RecordingStub.Add<IExamTypeService>(Services, s => s.Results["GetAllExamTypesAsync"] = new List<DtoForExamType> { new() { ExamTypeId = 7 } });
+        RecordingStub.Add<IClassSubjectService>(Services, s => s.Results["ClassWiseSubjectAsync"] = subjects.ToList());
+        return export;
+    }
+
+    /// <summary>The services the daily and yearly plans take, as class One's teacher has them, ten plans a page; returns the export's recorder.</summary>
+    private RecordingStub AddServicesOfClassOnesTeacher()
+    {
+        var export = AddServicesOfTheScreen();
         RecordingStub.Add<IAssignmentClient>(Services, s => s.Results["GetTeacherAssignedClassAsync"] = new List<DtoForStudentClasses> { new() { ClassId = 1, ClassName = "One" } });
         RecordingStub.Add<IEmployeeInfoClient>(Services, s => s.Results["GetTeacherSubjectsAsync"] = new List<DtoForTeacherSubject> { new() { ClassId = 1, SubjectId = 1 } });
         RecordingStub.Add<IAuthService>(Services);
@@ -226,71 +213,50 @@ public class TerminalLessonPlansComponentTests : BunitContext
     }
 
     [Fact]
-    public async Task AYearlySearchTypedOrSubjectPickedOnPageTwoListsTheFirstPageOfItsPlans()
-    {
-        static List<DtoForYearlyLessonPlan> Plans(int count, int total) =>
-            Enumerable.Range(1, count).Select(i => new DtoForYearlyLessonPlan { Id = i, ClassName = $"Class {i}", TotalCount = total }).ToList();
-        AddServicesOfClassOnesTeacher();
-        RecordingStub.Add<IEmployeeInfoClient>(Services, s => s.Results["GetTeacherSubjectsAsync"] = new List<DtoForTeacherSubject>
-        {
-            new() { ClassId = 1, SubjectId = 1, SubjectName = "English" },
-            new() { ClassId = 1, SubjectId = 2, SubjectName = "Mathematics" }
-        });
-        var plans = RecordingStub.Add<ILessonPlanClient>(Services, s => s.Results["GetYearlyLessonPlansAsync"] = Plans(10, 25));
-        var cut = Render<YearlyLessonPlansComponent>(p => p.Add(x => x.ApplicationUrl, "academic").Add(x => x.MenuUrl, "lessonplans"));
-        cut.WaitForAssertion(() => Assert.Contains("Class 10", cut.Markup));
-        YearlyLessonPlanFilter LastFilter() => (YearlyLessonPlanFilter)plans.Calls.Last().Args[0]!;
-
-        await cut.InvokeAsync(() => cut.FindAll(".pagination-container button").First(b => b.TextContent == "2").Click());
-        cut.WaitForAssertion(() => Assert.Contains("2 of 3 pages", cut.Markup));
-        plans.Results["GetYearlyLessonPlansAsync"] = Plans(10, 21);
-        await cut.InvokeAsync(() => cut.Find("input[placeholder=Search]").Input("Lesson"));
-        cut.WaitForAssertion(() => Assert.Equal("Lesson", LastFilter().GlobalSearch), TimeSpan.FromSeconds(3));
-        Assert.Equal(1, LastFilter().PageNumber);
-        cut.WaitForAssertion(() => Assert.Contains("1 of 3 pages", cut.Markup));
-
-        await cut.InvokeAsync(() => cut.FindAll(".pagination-container button").First(b => b.TextContent == "2").Click());
-        cut.WaitForAssertion(() => Assert.Contains("2 of 3 pages", cut.Markup));
-        // Mathematics has three plans: one page, the first.
-        plans.Results["GetYearlyLessonPlansAsync"] = Plans(3, 3);
-        await cut.InvokeAsync(() => cut.Find("input[placeholder=Subject]").Click());
-        await cut.InvokeAsync(() => cut.FindAll("li.dropdown-li").First(li => li.TextContent.Trim() == "Mathematics").Click());
-        cut.WaitForAssertion(() => Assert.Contains("1 of 1 pages", cut.Markup));
-        Assert.Equal((2, 1), (LastFilter().SubjectId, LastFilter().PageNumber));
-    }
+    public Task AYearlySearchTypedOrSubjectPickedOnPageTwoListsTheFirstPageOfItsPlans() =>
+        SearchTypedOrSubjectPickedOnPageTwoListsTheFirstPageOfItsPlans<YearlyLessonPlansComponent, YearlyLessonPlanFilter>("GetYearlyLessonPlansAsync",
+            (count, total) => Enumerable.Range(1, count).Select(i => new DtoForYearlyLessonPlan { Id = i, ClassName = $"Class {i}", TotalCount = total }).ToList(),
+            "Class 10", f => (f.GlobalSearch, f.SubjectId, f.PageNumber));
 
     [Fact]
-    public async Task ADailySearchTypedOrSubjectPickedOnPageTwoListsTheFirstPageOfItsPlans()
+    public Task ADailySearchTypedOrSubjectPickedOnPageTwoListsTheFirstPageOfItsPlans() =>
+        SearchTypedOrSubjectPickedOnPageTwoListsTheFirstPageOfItsPlans<DailyLessonPlansComponent, DailyLessonPlanFilter>("GetDailyLessonPlansAsync",
+            (count, total) => Enumerable.Range(1, count).Select(i => new DtoForDailyLessonPlan { Id = i, Lesson = $"Lesson {i}", TotalCount = total }).ToList(),
+            "Lesson 10", f => (f.GlobalSearch, f.SubjectId, f.PageNumber));
+
+    /// <summary>Lists page 2 of 25 plans, then types a search and, from page 2 again, picks Mathematics: each asks for page 1.</summary>
+    private async Task SearchTypedOrSubjectPickedOnPageTwoListsTheFirstPageOfItsPlans<TScreen, TFilter>(string listMethod,
+        Func<int, int, object> plans, string tenthPlan, Func<TFilter, (string Search, int SubjectId, int Page)> read)
+        where TScreen : Microsoft.AspNetCore.Components.IComponent
     {
-        static List<DtoForDailyLessonPlan> Plans(int count, int total) =>
-            Enumerable.Range(1, count).Select(i => new DtoForDailyLessonPlan { Id = i, Lesson = $"Lesson {i}", TotalCount = total }).ToList();
         AddServicesOfClassOnesTeacher();
         RecordingStub.Add<IEmployeeInfoClient>(Services, s => s.Results["GetTeacherSubjectsAsync"] = new List<DtoForTeacherSubject>
         {
             new() { ClassId = 1, SubjectId = 1, SubjectName = "English" },
             new() { ClassId = 1, SubjectId = 2, SubjectName = "Mathematics" }
         });
-        var plans = RecordingStub.Add<ILessonPlanClient>(Services, s => s.Results["GetDailyLessonPlansAsync"] = Plans(10, 25));
-        var cut = Render<DailyLessonPlansComponent>(p => p.Add(x => x.ApplicationUrl, "academic").Add(x => x.MenuUrl, "lessonplans"));
-        cut.WaitForAssertion(() => Assert.Contains("Lesson 10", cut.Markup));
-        DailyLessonPlanFilter LastFilter() => (DailyLessonPlanFilter)plans.Calls.Last().Args[0]!;
+        var client = RecordingStub.Add<ILessonPlanClient>(Services, s => s.Results[listMethod] = plans(10, 25));
+        var cut = Render<Microsoft.AspNetCore.Components.DynamicComponent>(p => p.Add(x => x.Type, typeof(TScreen))
+            .Add(x => x.Parameters, new Dictionary<string, object> { ["ApplicationUrl"] = "academic", ["MenuUrl"] = "lessonplans" }));
+        cut.WaitForAssertion(() => Assert.Contains(tenthPlan, cut.Markup));
+        (string Search, int SubjectId, int Page) LastFilter() => read((TFilter)client.Calls.Last().Args[0]!);
 
         await cut.InvokeAsync(() => cut.FindAll(".pagination-container button").First(b => b.TextContent == "2").Click());
         cut.WaitForAssertion(() => Assert.Contains("2 of 3 pages", cut.Markup));
-        plans.Results["GetDailyLessonPlansAsync"] = Plans(10, 21);
+        client.Results[listMethod] = plans(10, 21);
         await cut.InvokeAsync(() => cut.Find("input[placeholder=Search]").Input("Lesson"));
-        cut.WaitForAssertion(() => Assert.Equal("Lesson", LastFilter().GlobalSearch), TimeSpan.FromSeconds(3));
-        Assert.Equal(1, LastFilter().PageNumber);
+        cut.WaitForAssertion(() => Assert.Equal("Lesson", LastFilter().Search), TimeSpan.FromSeconds(3));
+        Assert.Equal(1, LastFilter().Page);
         cut.WaitForAssertion(() => Assert.Contains("1 of 3 pages", cut.Markup));
 
         await cut.InvokeAsync(() => cut.FindAll(".pagination-container button").First(b => b.TextContent == "2").Click());
         cut.WaitForAssertion(() => Assert.Contains("2 of 3 pages", cut.Markup));
         // Mathematics has three plans: one page, the first.
-        plans.Results["GetDailyLessonPlansAsync"] = Plans(3, 3);
+        client.Results[listMethod] = plans(3, 3);
         await cut.InvokeAsync(() => cut.Find("input[placeholder=Subject]").Click());
         await cut.InvokeAsync(() => cut.FindAll("li.dropdown-li").First(li => li.TextContent.Trim() == "Mathematics").Click());
         cut.WaitForAssertion(() => Assert.Contains("1 of 1 pages", cut.Markup));
-        Assert.Equal((2, 1), (LastFilter().SubjectId, LastFilter().PageNumber));
+        Assert.Equal((2, 1), (LastFilter().SubjectId, LastFilter().Page));
     }
 
     [Fact]

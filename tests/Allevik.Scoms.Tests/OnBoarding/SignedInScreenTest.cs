@@ -79,6 +79,14 @@ public abstract class SignedInScreenTest : BunitContext
         Store("years", Login["Years"].Deserialize<List<CYRODEX.Shared.Scoms.DtoForYear>>(JsonSerializerOptions.Web));
     }
 
+    /// <summary>Stores the signed-in login without its employee info, as an account without one has it.</summary>
+    protected void StoreLoginWithNoEmployeeInfo()
+    {
+        var orgnInfo = Login.Deserialize<CYRODEX.Shared.Dtos.Auth.DtosForOrgnAuthResponse>(JsonSerializerOptions.Web)!;
+        orgnInfo.EmployeeInfo = null;
+        Store("orgnInfo", orgnInfo);
+    }
+
     protected void Store(string key, object? value) =>
         JSInterop.Setup<string>("localStorage.getItem", key).SetResult(JsonSerializer.Serialize(value));
 

@@ -101,9 +101,7 @@ public class StudentProfileTabsTests : SignedInScreenTest
     public async Task ADocumentIsAddedByAUserWithNoEmployeeInfo()
     {
         await SignInAsync("admin", "Admin@123");
-        var orgnInfo = System.Text.Json.JsonSerializer.Deserialize<DtosForOrgnAuthResponse>(Login, System.Text.Json.JsonSerializerOptions.Web)!;
-        orgnInfo.EmployeeInfo = null;
-        Store("orgnInfo", orgnInfo);
+        StoreLoginWithNoEmployeeInfo();
         ScomsConfig.OfficeApplicationsPermissions[0].ApplicationMenus[0].ApplicationSubMenus[0].Actions.Add(
             new DtoForActions { Title = "Add Document", Function = "OnAddBtnClicked", ButtonClass = "btn-add-document" });
         var tab = Open(typeof(StudentDocumentsComponent), "StudentId", 7);
@@ -165,9 +163,7 @@ public class StudentProfileTabsTests : SignedInScreenTest
     public async Task ABusStopIsSavedByAUserWithNoEmployeeInfo()
     {
         await SignInAsync("admin", "Admin@123");
-        var orgnInfo = System.Text.Json.JsonSerializer.Deserialize<DtosForOrgnAuthResponse>(Login, System.Text.Json.JsonSerializerOptions.Web)!;
-        orgnInfo.EmployeeInfo = null;
-        Store("orgnInfo", orgnInfo);
+        StoreLoginWithNoEmployeeInfo();
         ScomsConfig.OfficeId = 1;
         await new CYRODEX.Client.Services.General.BusRouteStopClient(Api.CreateClient()).SubmitBusRouteStopAsync([new() { BusStopId = 7, RouteId = 2, OfficeId = 1, BusRouteStop = "Route 2 - Temple" }]);
         ScomsConfig.OfficeApplicationsPermissions[0].ApplicationMenus[0].ApplicationSubMenus[0].Actions.Add(

@@ -139,10 +139,9 @@ public class GridViewTests : BunitContext
         Assert.Equal(new[] { "Pupil 11", "Pupil 12", "Pupil 10", "Pupil 08", "Pupil 06" }, Names(grid));
     }
 
-    [Fact]
-    public void ExportOfDictionaryRowsHoldsTheirCellsAndTotal()
-    {
-        var grid = Render<CYRODEXGridView<IDictionary<string, object>>>(p => p
+    /// <summary>Asha (80) and Bikash (65) as dictionary rows, under Name and a totalled Marks, then <paramref name="more"/>.</summary>
+    private IRenderedComponent<CYRODEXGridView<IDictionary<string, object>>> RenderDictionaryGrid(params GridColumn[] more) =>
+        Render<CYRODEXGridView<IDictionary<string, object>>>(p => p
             .Add(x => x.DataSource, new List<IDictionary<string, object>>
             {
                 new Dictionary<string, object> { ["Name"] = "Asha", ["Marks"] = 80 },
@@ -152,7 +151,12 @@ public class GridViewTests : BunitContext
             {
                 new() { Field = "Name", Heading = "Name" },
                 new() { Field = "Marks", Heading = "Marks", ShowAggregate = true },
-            }));
+            }.Concat(more).ToList()));
+
+    [Fact]
+    public void ExportOfDictionaryRowsHoldsTheirCellsAndTotal()
+    {
+        var grid = RenderDictionaryGrid();
 
         var rows = grid.Instance.GetVisibleData().Cast<IDictionary<string, object>>().ToList();
 
@@ -163,18 +167,7 @@ public class GridViewTests : BunitContext
     [Fact]
     public void FooterOfDictionaryRowsShowsTheirTotalAndAverage()
     {
-        var grid = Render<CYRODEXGridView<IDictionary<string, object>>>(p => p
-            .Add(x => x.DataSource, new List<IDictionary<string, object>>
-            {
-                new Dictionary<string, object> { ["Name"] = "Asha", ["Marks"] = 80 },
-                new Dictionary<string, object> { ["Name"] = "Bikash", ["Marks"] = 65 },
-            })
-            .Add(x => x.Columns, new List<GridColumn>
-            {
-                new() { Field = "Name", Heading = "Name" },
-                new() { Field = "Marks", Heading = "Marks", ShowAggregate = true },
-                new() { Field = "Marks", Heading = "Average", ShowAggregate = true, AggregateType = AggregateType.Average },
-            }));
+        var grid = RenderDictionaryGrid(new GridColumn { Field = "Marks", Heading = "Average", ShowAggregate = true, AggregateType = AggregateType.Average });
 
         Assert.Equal(new[] { "145", "72.5" },
             grid.FindAll("tbody tr:last-child td").Skip(1).Select(td => td.TextContent.Trim()).ToArray());

@@ -273,9 +273,7 @@ public class UtilitiesScreenTests : SignedInScreenTest
     public async Task ANoticeIsCreatedAndUpdatedByAUserWithNoEmployeeInfo()
     {
         await SignInAsAdminAsync();
-        var orgnInfo = System.Text.Json.JsonSerializer.Deserialize<DtosForOrgnAuthResponse>(Login, System.Text.Json.JsonSerializerOptions.Web)!;
-        orgnInfo.EmployeeInfo = null;
-        Store("orgnInfo", orgnInfo);
+        StoreLoginWithNoEmployeeInfo();
         ScomsConfig.OfficeApplicationsPermissions[0].ApplicationMenus[0].ApplicationSubMenus[0].Actions.Add(
             new DtoForActions { Title = "Add", Function = "OnAddBtnClicked", ButtonClass = "btn-add-notice" });
         var screen = Open(typeof(NoticeComponent));
@@ -563,28 +561,32 @@ public class UtilitiesScreenTests : SignedInScreenTest
         head.WaitForAssertion(() => Assert.Equal([(1, "First Terminal"), (3, "Board Preparation")], refreshes));
     }
 
-    [Fact]
-    public async Task AGpsDeviceSavedAgainAfterARefusalKeepsTheSpeedLimitTyped()
+    /// <summary>Opens GPS Devices over a server that lists GPS-1 (20 knots) and answers each save with <paramref name="submit"/>.</summary>
+    private IRenderedComponent<DynamicComponent> OpenGpsDevices(Func<CYRODEX.Shared.GPS.GpsDeviceDto, CYRODEX.Shared.Dtos.Response.Response> submit)
     {
-        await SignInAsAdminAsync();
         var (devices, fake) = UtilitiesComponentTests.Fake.Of<Allevik.Scoms.Shared.Interface.BusTracker.IGpsDeviceClient>();
-        var replies = new Queue<bool>([false, true]);
-        var sent = new List<decimal>();
         CYRODEX.Shared.GPS.GpsDeviceDto Device() => new() { Id = 1, DeviceId = "GPS-1", MaxSpeedLimit = 20 };
-        Task<CYRODEX.Shared.Dtos.Response.Response> Submit(CYRODEX.Shared.GPS.GpsDeviceDto device)
-        {
-            sent.Add(device.MaxSpeedLimit);
-            return Task.FromResult(new CYRODEX.Shared.Dtos.Response.Response { IsSuccess = replies.Dequeue(), Message = "Device busy" });
-        }
         fake.Answer = (name, args) => name switch
         {
             "GetGpsDevicesAsync" => Task.FromResult<IEnumerable<CYRODEX.Shared.GPS.GpsDeviceDto>?>([Device()]),
             "GetGpsDeviceAsync" => Task.FromResult<CYRODEX.Shared.GPS.GpsDeviceDto?>(Device()),
-            _ => Submit((CYRODEX.Shared.GPS.GpsDeviceDto)args[0]!),
+            _ => Task.FromResult(submit((CYRODEX.Shared.GPS.GpsDeviceDto)args[0]!)),
         };
         Services.AddSingleton(devices);
+        return Open(typeof(Allevik.Scoms.Utilities.Components.GPS.GpsDeviceComponent));
+    }
 
-        var screen = Open(typeof(Allevik.Scoms.Utilities.Components.GPS.GpsDeviceComponent));
+    [Fact]
+    public async Task AGpsDeviceSavedAgainAfterARefusalKeepsTheSpeedLimitTyped()
+    {
+        await SignInAsAdminAsync();
+        var replies = new Queue<bool>([false, true]);
+        var sent = new List<decimal>();
+        var screen = OpenGpsDevices(device =>
+        {
+            sent.Add(device.MaxSpeedLimit);
+            return new CYRODEX.Shared.Dtos.Response.Response { IsSuccess = replies.Dequeue(), Message = "Device busy" };
+        });
         screen.WaitForAssertion(() => screen.Find("i.fa-edit").ParentElement!.Click());
         AngleSharp.Dom.IElement Update() => screen.FindAll("button").Single(b => b.TextContent.Trim() == "Update");
         screen.WaitForAssertion(() => Update().Click());
@@ -599,26 +601,13 @@ public class UtilitiesScreenTests : SignedInScreenTest
     public async Task AGpsDeviceIsSavedByAUserWithNoEmployeeInfo()
     {
         await SignInAsAdminAsync();
-        var orgnInfo = System.Text.Json.JsonSerializer.Deserialize<DtosForOrgnAuthResponse>(Login, System.Text.Json.JsonSerializerOptions.Web)!;
-        orgnInfo.EmployeeInfo = null;
-        Store("orgnInfo", orgnInfo);
-        var (devices, fake) = UtilitiesComponentTests.Fake.Of<Allevik.Scoms.Shared.Interface.BusTracker.IGpsDeviceClient>();
+        StoreLoginWithNoEmployeeInfo();
         var sent = new List<(int, int)>();
-        CYRODEX.Shared.GPS.GpsDeviceDto Device() => new() { Id = 1, DeviceId = "GPS-1", MaxSpeedLimit = 20 };
-        Task<CYRODEX.Shared.Dtos.Response.Response> Submit(CYRODEX.Shared.GPS.GpsDeviceDto device)
+        var screen = OpenGpsDevices(device =>
         {
             sent.Add((device.CreatedBy, device.UpdatedBy));
-            return Task.FromResult(new CYRODEX.Shared.Dtos.Response.Response { IsSuccess = true });
-        }
-        fake.Answer = (name, args) => name switch
-        {
-            "GetGpsDevicesAsync" => Task.FromResult<IEnumerable<CYRODEX.Shared.GPS.GpsDeviceDto>?>([Device()]),
-            "GetGpsDeviceAsync" => Task.FromResult<CYRODEX.Shared.GPS.GpsDeviceDto?>(Device()),
-            _ => Submit((CYRODEX.Shared.GPS.GpsDeviceDto)args[0]!),
-        };
-        Services.AddSingleton(devices);
-
-        var screen = Open(typeof(Allevik.Scoms.Utilities.Components.GPS.GpsDeviceComponent));
+            return new CYRODEX.Shared.Dtos.Response.Response { IsSuccess = true };
+        });
         screen.WaitForAssertion(() => screen.Find("i.fa-edit").ParentElement!.Click());
         screen.WaitForAssertion(() => screen.FindAll("button").Single(b => b.TextContent.Trim() == "Update").Click());
 
